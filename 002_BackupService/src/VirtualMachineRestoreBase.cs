@@ -1,0 +1,33 @@
+using TorbeRo.Backup.Engine.Plan.VM;
+using TorbeRo.Backup.Engine.PlanHistory;
+
+internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
+{
+    protected BackupSession Context;
+    protected BackupOptions Storage;
+
+    protected VirtualMachineRestoreBase(BackupVirtualMachinesPlan p)
+        : base(p)
+    {
+    }
+
+    protected override void CheckSizeLimit(BackupItem item)
+    {
+        var vmRestoreEvent = item as VmRestoreEvent;
+        if (vmRestoreEvent != null)
+        {
+            var path = vmRestoreEvent.FilePath;
+            
+            // Strips the machine folder prefix plus one separator, e.g. "X/a.vhd" with folder "X"
+            // becomes "a.vhd", before the size check sees the path.
+            if (path.StartsWith(HistoryPathHelper.VMFolderName))
+            {
+                // Remove Folder
+                path = path.Substring(HistoryPathHelper.VMFolderName.Length + 1);
+
+                vmRestoreEvent.FilePath = path;
+            }
+        }
+        base.CheckSizeLimit(item);
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Backup.Console.Dialogs;
+using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Wizard;
+
+namespace TorbeRo.Backup.Console.Controls.Options
+{
+    /// <summary>
+    /// Options page for a Tiscali storage connection. It supplies the connection type and the
+    /// account link used by DunkelOptions.
+    /// </summary>
+    public class TiscaliOptions : DunkelOptions 
+    {
+        /// <summary>
+        /// Kept out of the Properties window and out of designer-generated code.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public override BaseConnection Connection
+        {
+            get
+            {
+                // A TiscaliConnection is created on the first read when none has been assigned. An
+                // assigned connection is kept as is.
+                if (m_connection == null)
+                {
+                    m_connection = new TiscaliConnection();
+                }
+                return base.Connection;
+            }
+            set
+            {
+                base.Connection = value;
+            }
+        }
+
+        /// <summary>
+        /// .ctor
+        /// </summary>
+        public TiscaliOptions()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Open url in external browser
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            // The account page address comes from the localized string resources.
+            ExternalLauncher.Open(strings.WEBLINK_TISCALI_FOR_MYACCOUNT);
+        }
+
+        /// <summary>
+        /// Never assigned here, hence the null check in Dispose.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TiscaliOptions));
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // prompt
+            // 
+            resources.ApplyResources(this.prompt, "prompt");
+            // 
+            // lblAccount
+            // 
+            resources.ApplyResources(this.lblAccount, "lblAccount");
+            // 
+            // pictureBox
+            // 
+            this.pictureBox.Image = Resources.tiscali_32;
+            // 
+            // lblDescription
+            // 
+            resources.ApplyResources(this.lblDescription, "lblDescription");
+            // 
+            // TiscaliOptions
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
+            this.Name = "TiscaliOptions";
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+
+public abstract class BackupItem
+{
+	private string displayName;
+
+	private string id;
+
+	private string label;
+
+	private string historyPath;
+
+	private DatabaseBase database;
+
+	/// <summary>
+	/// The same path is used for both Id and HistoryPath.
+	/// </summary>
+	protected BackupItem(string historyPath, DatabaseBase provider) : this(historyPath, historyPath, provider)
+	{
+	}
+
+	/// <summary>
+	/// Id takes historyPath and HistoryPath takes fullPath, the reverse of the parameter names.
+	/// </summary>
+	protected BackupItem(string fullPath, string historyPath, DatabaseBase provider)
+	{
+		Id = historyPath;
+		HistoryPath = fullPath;
+		Database = provider;
+	}
+
+	public string Id
+	{
+		get
+		{
+			return id;
+		}
+		set
+		{
+			id = value;
+		}
+	}
+
+	public string Label
+	{
+		get
+		{
+			return label;
+		}
+		set
+		{
+			label = value;
+		}
+	}
+
+	public string DisplayName
+	{
+		get
+		{
+			// Without an explicit display name the lower-cased Label is used, which fails when
+			// Label is null.
+			if (string.IsNullOrEmpty(displayName))
+			{
+				return Label.ToLowerInvariant();
+			}
+			return displayName;
+		}
+		set
+		{
+			displayName = value;
+		}
+	}
+
+	public string HistoryPath
+	{
+		get
+		{
+			return historyPath;
+		}
+		set
+		{
+			historyPath = value;
+		}
+	}
+
+	public DatabaseBase Database
+	{
+		get
+		{
+			return database;
+		}
+		internal set
+		{
+			database = value;
+		}
+	}
+
+	public override string ToString()
+	{
+		return Label;
+	}
+
+	public virtual CloudFile GetRootNode()
+	{
+		throw new NotSupportedException();
+	}
+
+	public virtual void Load()
+	{
+	}
+}

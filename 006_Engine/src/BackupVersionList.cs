@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using Obfuscated.Strings;
+
+public abstract class BackupVersionList : BackupItem
+{
+	private bool versionsLoaded;
+
+	protected readonly List<StoredVersion> versions = new List<StoredVersion>();
+
+	private bool keepAll;
+
+	public StoredVersion FindVersionAt(DateTime time)
+	{
+		foreach (StoredVersion item in GetVersions())
+		{
+			if (item.ModifyDateUTC == time)
+			{
+				return item;
+			}
+		}
+		return null;
+	}
+
+	public virtual List<StoredVersion> GetVersions()
+	{
+		if (!IsLoaded)
+		{
+			Load();
+		}
+		return versions;
+	}
+
+	/// <summary>
+	/// Returns the first version in list order at or before the time, which is the latest such
+	/// version only if the list is sorted newest first.
+	/// </summary>
+	public StoredVersion FindVersionOnOrBefore(DateTime time)
+	{
+		foreach (StoredVersion item in GetVersions())
+		{
+			if (item.ModifyDateUTC <= time)
+			{
+				return item;
+			}
+		}
+		return null;
+	}
+
+	public StoredVersion FindVersionOrLatest(DateTime time)
+	{
+		foreach (StoredVersion item in GetVersions())
+		{
+			if (item.ModifyDateUTC <= time)
+			{
+				return item;
+			}
+		}
+		// With no version at or before the time, falls back to the last list entry; null only when
+		// there are no versions.
+		if (GetVersions().Count > 0)
+		{
+			return GetVersions()[GetVersions().Count - 1];
+		}
+		Log2.WarnFormat5(StringTable.m(), time);
+		return null;
+	}
+
+	public bool VersionsLoaded
+	{
+		get
+		{
+			return versionsLoaded;
+		}
+		protected set
+		{
+			versionsLoaded = value;
+		}
+	}
+
+	public virtual bool IsLoaded
+	{
+		get
+		{
+			return true;
+		}
+	}
+
+	public virtual DateTime ExpirationTime
+	{
+		get
+		{
+			return DateTime.MaxValue;
+		}
+	}
+
+	public virtual bool IsKeepAll
+	{
+		get
+		{
+			return keepAll;
+		}
+	}
+
+	public virtual void SetKeepAll(bool value)
+	{
+		keepAll = value;
+	}
+
+	public virtual StoredVersion LatestVersion
+	{
+		get
+		{
+			// Scans the whole list for the newest ModifyDateUTC, so it does not depend on list
+			// order; ties keep the earlier entry.
+			if (GetVersions().Count < 1)
+			{
+				return null;
+			}
+			StoredVersion result = versions[0];
+			for (int i = 1; i < GetVersions().Count; i++)
+			{
+				if (result.ModifyDateUTC < versions[i].ModifyDateUTC)
+				{
+					result = versions[i];
+				}
+			}
+			return result;
+		}
+	}
+
+	internal BackupVersionList(string fullPath, string historyPath, DatabaseBase provider)
+		: base(fullPath, historyPath, provider)
+	{
+		// Label is the text after the last backslash; a path without one becomes its own label.
+		Label = historyPath.Substring(historyPath.LastIndexOf('\\') + 1);
+	}
+}

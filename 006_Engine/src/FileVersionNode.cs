@@ -1,0 +1,178 @@
+using System;
+using Obfuscated.Strings;
+using PlanHistory = TorbeRo.Backup.Engine.PlanHistory;
+
+/// <summary>
+///   Represents backup version node
+/// </summary>
+public class FileVersionNode : StoredVersion
+{
+    private PlanHistory.FileVersion fileVersion;
+
+    public PlanHistory.FileVersion Id()
+    {
+        return fileVersion;
+    }
+
+    private void SetVersion(PlanHistory.FileVersion version)
+    {
+        fileVersion = version;
+    }
+
+    public FileVersionNode(BackupVersionList historyFile, PlanHistory.FileVersion version, CloudHistoryDatabase progress)
+        : base(historyFile, version.HistoryPath, version.ModifyDateUTC, version.CompressedSize, progress)
+    {
+        SetVersion(version);
+    }
+
+    /// <summary>
+    /// The final argument is passed as true here; what it selects is decided by the connection.
+    /// </summary>
+    public override CloudFile GetRootNode()
+    {
+        return ((BackupItem) this).Database().GetConnection().FindFile(Id(), true);
+    }
+
+    public override void Verify()
+    {
+        // A differential version is read from the cloud path built from its parent's date and its
+        // own date. A full version is found through the connection's file lookup.
+        if (Id().IsDifferential)
+        {
+            try
+            {
+                Log2.InfoFormat4(StringTable.cx(), get_HistoryPath());
+                string remotePath = string.Empty;
+
+                // With no file-name IV, the path is built without encryption. With an IV, each
+                // known password is tried until a path that passes the check is found. If none
+                // passes, the path from the last password is still used.
+                if (Id().FileNameIV == null)
+                {
+                    remotePath =
+                        ((BackupItem) this).Database()
+                                 .GetConnection()
+                                 .GetCloudPath(get_HistoryPath(), Id().DifferentialParent.get_ModifyDateUTC(),
+                                               get_ModifyDateUTC(), false, string.Empty, null)
+                                 .B();
+                }
+                else
+                {
+                    foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
+                    {
+                        remotePath =
+                            ((BackupItem) this).Database()
+                                     .GetConnection()
+                                     .GetCloudPath(get_HistoryPath(), Id().DifferentialParent.get_ModifyDateUTC(),
+                                                   get_ModifyDateUTC(), true, filePass, Id().FileNameIV)
+                                     .B();
+
+                        if (((CloudFile)((BackupItem) this).Database().GetConnection().GetFile(remotePath)).CQ())
+                        {
+                            break;
+                        }
+                    }
+                }
+
+                var differentialInfo = ((BackupItem) this).Database().GetConnection().GetDifferentialFileInfo(remotePath);
+                // Each flag is written both to the stored version and to this node, so the two
+                // stay in step.
+                set_IsCompressed(Id().IsCompressed = differentialInfo.BKb);
+                set_IsEncrypted(Id().IsEncrypted = differentialInfo.BKB);
+
+                // Unpacked data is stored as it is, so its original size equals its stored size
+                // and no size from the remote header is needed.
+                if (get_IsCompressed() == false && get_IsEncrypted() == false)
+                {
+                    set_OriginalSize(Id().OriginalSize = get_CompressedSize());
+                }
+                else
+                {
+                    set_OriginalSize(Id().OriginalSize = differentialInfo.BKc);
+                }
+
+                ((BackupItem) this).Database().GetDatabase().a(Id().Parent, Id());
+            }
+            catch (Exception ex)
+            {
+                Log2.Error2(String.Format(StringTable.cY(), get_HistoryPath()), ex);
+                throw;
+            }
+        }
+        else
+        {
+            try
+            {
+                Log2.InfoFormat4(StringTable.cy(), get_HistoryPath());
+                CloudFile2 remoteFile = null;
+
+                // find the remote file
+                if (Id().FileNameIV == null)
+                {
+                    remoteFile = ((BackupItem) this).Database().GetConnection().GetFile(Id(), false, null);
+                }
+                else
+                {
+                    // if fileNameIV exists than file was encrypted with any password
+                    foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
+                    {
+                        remoteFile = ((BackupItem) this).Database().GetConnection().GetFile(Id(), true, filePass);
+                        if (((CloudFile) remoteFile).CQ())
+                        {
+                            break;
+                        }
+                    }
+                }
+
+
+                // When no remote file is found, nothing is updated and no error is raised.
+                if (remoteFile != null)
+                {
+                    var fileHistory = ((BackupItem) this).Database().GetDatabase().B(get_HistoryPath());
+                    if (fileHistory != null)
+                    {
+                        // The version is looked up again in the history database by date, kind and
+                        // differential flag, so the updates are saved to the stored record rather
+                        // than to this node's copy.
+                        var version = fileHistory.GetFileVersion(get_ModifyDateUTC(), get_isSimple(),
+                                                                 get_IsDifferential());
+                        if (version != null)
+                        {
+                            remoteFile.A(version.CompressedSize);
+                            set_IsCompressed(version.IsCompressed = remoteFile.fp());
+                            set_IsEncrypted(version.IsEncrypted = remoteFile.fQ());
+
+                            if (get_IsCompressed() == false && get_IsEncrypted() == false)
+                            {
+                                set_OriginalSize(version.OriginalSize = get_CompressedSize());
+                            }
+                            else
+                            {
+                                set_OriginalSize(version.OriginalSize = remoteFile.fR());
+                            }
+
+                            ((BackupItem) this).Database().GetDatabase().a(fileHistory, version);
+                        }
+                        else
+                        {
+                            // A missing version or a missing history record is an error; it is
+                            // logged and rethrown by the catch below.
+                            throw new Exception(
+                                string.Format(StringTable.cZ(), get_ModifyDateUTC(),
+                                              get_isSimple() ? StringTable.DA() : StringTable.cz(), fileHistory.HistoryPath));
+                        }
+                    }
+                    else
+                    {
+                        throw new Exception(string.Format(StringTable.Da(), get_HistoryPath()));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log2.Error2(String.Format(StringTable.cY(), get_HistoryPath()), ex);
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.PlanHistory;
+using TorbeRo.Backup.Engine.Utils;
+using TorbeRo.Backup.Engine.Status;
+using TorbeRo.Backup.Engine.Utils.Report;
+using TorbeRo.Backup.Engine.Cloud.Connection;
+
+public static class HistoryQueue
+{
+    private static int historyId;
+    private static Guid planId = Guid.Empty;
+    private static BackupDatabase historyDatabase;
+    private static Timer flushTimer;
+
+    private static List<BackupHistoryEntry> cache = new List<BackupHistoryEntry>();
+    private static object cacheSync = new object();
+
+    static BackupDatabase HistoryDatabase
+    {
+        get
+        {
+            if (historyDatabase == null)
+            {
+                historyDatabase = SqliteDatabaseAccessor.BaseDatabaseUtil;
+            }
+
+            return historyDatabase;
+        }
+    }
+
+    /// <summary>
+    /// Enables the cache.
+    /// </summary>
+    public static void StartFlushTimer()
+    {
+        flushTimer = new Timer(FlushCache, null, TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(10));
+    }
+
+    /// <summary>
+    /// Flushes the cache.
+    /// </summary>
+    public static void FlushPending()
+    {
+        try
+        {
+            lock (cacheSync)
+            {
+                if (cache.Count > 0)
+                {
+                    HistoryDatabase.SaveExecutions(cache);
+                    cache.Clear();
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Log2.Error2(Resources.strCantSaveHistory, ex);
+        }
+    }
+
+    private static void FlushCache(object state)
+    {
+        FlushPending();
+    }
+
+    /// <summary>
+    /// Disables the cache.
+    /// </summary>
+    public static void StopFlushTimer()
+    {
+      try
+      {
+            if (flushTimer != null)
+            {
+                FlushCache(null);
+                flushTimer.Dispose();
+                flushTimer = null;
+            }
+      }
+      catch (Exception ex)
+      {
+          Log2.Error2(Resources.strCantSaveHistory, ex);
+      }
+    }
+    /// <summary>
+    /// Sets the connection whose history database is used.
+    /// </summary>
+    /// <param name="connection">The connection.</param>
+    public static void SetConnection(BaseConnection connection)
+    {
+        historyDatabase = SqliteDatabaseAccessor.GetDatabaseUtil(connection, false);
+    }
+
+    /// <summary>
+    /// Adds to history.
+    /// </summary>
+    /// <param name="history">The history.</param>
+    public static void AddRecord(BackupHistoryEntry history)
+    {
+        history.HistoryId = historyId;
+        history.PlanId = planId;
+        if (planId != Guid.Empty)
+        {
+            if (flushTimer != null)
+            {
+                lock (cacheSync)
+                {
+                    cache.Add(history);
+                }
+
+                return;
+            }
+        }
+        HistoryDatabase.SaveExecution(history);
+    }
+
+    /// <summary>
+    /// Adds to history.
+    /// </summary>
+    /// <param name="historyEntities">The history entities.</param>
+    public static void SaveRecords(IList<BackupHistoryEntry>historyEntities)
+    {
+        HistoryDatabase.SaveExecutions(historyEntities);
+    }
+
+    /// <summary>
+    /// Gets the history entities.
+    /// </summary>
+    /// <param name="type">The type.</param>
+    /// <param name="result">if set to <c>true</c> [result].</param>
+    /// <param name="since">The since.</param>
+    /// <returns></returns>
+    public static List<BackupHistoryEntry> LoadRecords(OperationTypes type, bool result, DateTime since)
+    {
+        return HistoryDatabase.GetOperations(type, result, since);
+    }
+    /// <summary>
+    /// Queries the history.
+    /// </summary>
+    /// <param name="planId"></param>
+    /// <param name="type">The type.</param>
+    /// <param name="result">if set to <c>true</c> [result].</param>
+    /// <param name="errors">if set to <c>true</c> [errors].</param>
+    /// <param name="warnings">if set to <c>true</c> [warnings].</param>
+    /// <param name="since">The since.</param>
+    /// <returns></returns>
+    public static List<BackupHistoryEntry> LoadRecordsForPlan(Guid planId, OperationTypes type, bool result, bool errors, bool warnings, DateTime since)
+    {
+        return HistoryDatabase.QueryOperations(planId, type, result, errors, warnings, since);
+    }
+
+    /// <summary>
+    /// Applies the retention policy to the history database.
+    /// </summary>
+    public static void Compact()
+    {
+        HistoryDatabase.ApplyRetentionPolicy();
+    }
+
+    /// <summary>
+    /// Sets the history plan id.
+    /// </summary>
+    /// <param name="planId">The plan id.</param>
+    /// <param name="status">The status.</param>
+    /// <param name="runningTime">The running time.</param>
+    /// <param name="bytes">The bytes.</param>
+    public static void SetCopyStatus(Guid planId, CopyStatus status, TimeSpan runningTime, long bytes)
+    {
+        HistoryQueue.planId = planId;
+
+        if (HistoryDatabase is DatabaseUtil)
+        {
+            HistoryQueue.historyId = ((DatabaseUtil)HistoryDatabase).UpdateHistory(planId, status, runningTime, bytes);
+            return;
+        }
+        Log2.FatalFormat3("FOperationHistory expected", new object[0]);
+    }
+
+    /// <summary>
+    /// Gets the custom history version.
+    /// </summary>
+    /// <returns></returns>
+    public static ExecutionReport GetSingleRecord()
+    {
+        try
+        {
+            IEnumerable<ExecutionReport> versions = HistoryDatabase.GetRecentExecutions(1);
+            List<ExecutionReport> es = new List<ExecutionReport>(versions);
+            if(es.Count == 1)
+            {
+                return es[0];
+            }
+        }
+        catch (Exception)
+        {
+            Log2.Error3("Cant get version info");
+        }
+        return null;
+    }
+}

@@ -1,0 +1,6 @@
+internal class NamedWriterComponent : WriterComponent
+{
+    public NamedWriterComponent(string componentName) : base(componentName)
+    {
+    }
+}

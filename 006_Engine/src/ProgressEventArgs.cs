@@ -1,0 +1,47 @@
+using System;
+
+public class ProgressEventArgs : EventArgs
+{
+	double percentComplete;
+	int itemIndex = 0;
+	uint chunkSize;
+	long totalBytes;
+	bool isCompleted;
+	string path;
+
+	public double PercentComplete
+	{
+		get { return percentComplete; }
+		private set { percentComplete = value; }
+	}
+	public int ItemIndex
+	{
+		get { return itemIndex; }
+		private set { itemIndex = value; }
+	}
+	public uint ChunkSize
+	{
+		get { return chunkSize; }
+		private set { chunkSize = value; }
+	}
+	public long TotalBytes
+	{
+		get { return totalBytes; }
+		private set { totalBytes = value; }
+	}
+	public bool IsCompleted
+	{
+		get { return isCompleted; }
+		set { isCompleted = value; }
+	}
+	public string Path
+	{
+		get { return path; }
+		set { path = value; }
+	}
+
+	public ProgressEventArgs(string filePath, double percent, int index, uint chunk, long total)
+	{
+		Path = filePath; PercentComplete = percent; ItemIndex = index; ChunkSize = chunk; TotalBytes = total;
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Xml.Serialization;
+using TorbeRo.Client.Options;
+
+namespace TorbeRo.Backup.Engine.Cloud.Connection
+{
+    [Serializable]
+    [System.Reflection.Obfuscation]
+    public class ArubaCloudConnection : S3CommonConnection
+    {
+        /// <summary>
+        /// Presets the provider's storage host; callers may overwrite ServicePoint after
+        /// construction.
+        /// </summary>
+        public ArubaCloudConnection()
+        {
+
+            ServicePoint = "r1-it.storage.cloud.it";
+        }
+
+        [XmlIgnore]
+        public override string CloudType
+        {
+            get { return "Aruba"; }
+        }
+        
+        #region Overrides of BaseConnection
+
+        public override BaseConnection CreateInstance()
+        {
+            return new ArubaCloudConnection();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns a new provider-specific S3 settings object on every call.
+        /// </summary>
+        protected override S3SettingsBase GetSettingsIntance()
+        {
+            return new ArubaSettings();
+        }
+    }
+}

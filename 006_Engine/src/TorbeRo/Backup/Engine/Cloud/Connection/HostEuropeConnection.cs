@@ -1,0 +1,44 @@
+using System;
+using System.Xml.Serialization;
+using TorbeRo.Client.Options;
+
+namespace TorbeRo.Backup.Engine.Cloud.Connection
+{
+    [Serializable]
+    [System.Reflection.Obfuscation]
+    public class HostEuropeConnection : S3CommonConnection
+    {
+        /// <summary>
+        /// Presets the provider's storage host; callers may overwrite ServicePoint after
+        /// construction.
+        /// </summary>
+        public HostEuropeConnection()
+        {
+
+            ServicePoint = "cs.hosteurope.de";
+        }
+
+        [XmlIgnore]
+        public override string CloudType
+        {
+            get { return "HostEurope"; }
+        }
+
+        #region Overrides of BaseConnection
+
+        public override BaseConnection CreateInstance()
+        {
+            return new HostEuropeConnection();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns a new provider-specific S3 settings object on every call.
+        /// </summary>
+        protected override S3SettingsBase GetSettingsIntance()
+        {
+            return new HostEuropeSettings();
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace TorbeRo.Backup.Engine.Plan.VM
+{
+    [Serializable]
+	[Obfuscation(ApplyToMembers = true)]
+	public class RestoreVirtualMachinesESXiPlan : RestoreVirtualMachinesBasePlan
+	{
+		public RestoreVirtualMachinesESXiPlan()
+		{
+			// 902 is the default port for a new plan; SetPort can change it.
+			SetPort(902);
+		}
+
+		public string VCenter { get; set; }
+
+		public string Datastore { get; set; }
+
+		public override RestorePlanType RestorePlanType
+		{
+			get { return RestorePlanType.VMwareMachine; }
+			set {}
+		}
+
+        public override BasePlan CreatePlanCopy()
+        {
+            var plan = new RestoreVirtualMachinesESXiPlan();
+            // This calls base.CopyTo, which skips any CopyTo override in this class.
+            base.CopyTo(plan);
+            plan.Name = PlanRepository.CreateCopyName(this);
+            return plan;
+        }
+
+		
+	}
+}

@@ -1,0 +1,13 @@
+using System.Reflection;
+
+namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
+{
+    /// <summary>
+    /// Volume subjects add only MountPath to the common base.
+    /// </summary>
+    [Obfuscation]
+    public abstract class BackupSubjectVolume : BackupSubjectBase
+    {
+        public string MountPath { get; set; }
+    }
+}

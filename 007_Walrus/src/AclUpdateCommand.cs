@@ -1,0 +1,21 @@
+using TorbeRo.Base.Collections;
+using TorbeRo.Client;
+
+public class AclUpdateCommand : ConfigurableCommand
+{
+	public AclUpdateCommand(ItemBase item, Folder folder) : base(item, folder)
+	{
+	}
+
+	public AclUpdateCommand(object state) : base(state)
+	{
+	}
+
+	protected override void A()
+	{
+		ItemSummary item = base.d().A(base.D().E());
+		// The cast throws unless the source is a PseudoFolderItem.
+		PseudoFolderItem folder = (PseudoFolderItem)base.D();
+		folder.RepairChunks(item, this);
+	}
+}

@@ -1,0 +1,150 @@
+using TorbeRo.Base.Options;
+using TorbeRo.Client;
+using TorbeRo.Client.Command.Parameters;
+using TorbeRo.Client.Security;
+using TorbeRo.WalrusClient.Properties;
+using StringTables;
+using HttpFileHeader = TorbeRo.Base.HttpUtil.HttpFileHeader;
+using KeepHeadersType = TorbeRo.Base.HttpUtil.KeepHeadersType;
+
+internal static class CommandHelper
+{
+	public static ActionContext BuildAcl(ConfigurableCommand command)
+	{
+		return BuildAcl(command, false);
+	}
+
+	/// <summary>
+	/// Builds the ACL command that callers run after the transfer. Returns null when the
+	/// destination is not a WalrusItem or no rule applies. forceSourceAcl copies the source's ACL
+	/// and turns off both the overwrite rule and inheritance.
+	/// </summary>
+	public static ActionContext BuildAcl(ConfigurableCommand command, bool forceSourceAcl)
+	{
+		ActionContext aclCommand = null;
+		HH hH = command.F() as HH ?? new HH();
+		if (command.d() is WalrusItem)
+		{
+			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.A().a().CopyMoveOptions.b();
+			bool flag;
+			bool defaultToNewFolderOverride;
+			bool inheritPermissions;
+			if (forceSourceAcl)
+			{
+				flag = true;
+				defaultToNewFolderOverride = false;
+				inheritPermissions = false;
+			}
+			else
+			{
+				flag = AppConfiguration.A().a().CopyMoveOptions.C();
+				defaultToNewFolderOverride = AppConfiguration.A().a().CopyMoveOptions.c();
+				// Any non-zero inheritance setting counts as inheriting.
+				inheritPermissions = permissionsInheritance != 0;
+			}
+			ItemBase target = command.d();
+			// For a single item, the target is the destination child named by the rename, or by
+			// the source's own name when no rename is set.
+			if (command.D() is ItemSummary)
+			{
+				string key = string.IsNullOrEmpty(hH.a()) ? command.D().E() : hH.a();
+				target = command.d().A(key);
+			}
+			// This rule outranks the others. When the target exists, its ACL is cloned now, before
+			// the transfer replaces the object.
+			if (defaultToNewFolderOverride)
+			{
+				hH.A((target.f() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
+				if (hH.A() == ExistState.OverwriteExisting)
+				{
+					aclCommand = new AclSetCommand(target, null);
+					aclCommand.A(FakeCloudClientACL.Clone(target.c()));
+					inheritPermissions = false;
+				}
+			}
+			else if (flag && command.D() is WalrusFileItem)
+			{
+				aclCommand = new AclSetCommand(target, null);
+				aclCommand.A(FakeCloudClientACL.Clone(command.D().c()));
+				inheritPermissions = false;
+			}
+			if (inheritPermissions)
+			{
+				Folder parent = hH.B();
+				if (command.D() is ItemSummary && command.d().f())
+				{
+					parent = command.d();
+				}
+				if (parent == null)
+				{
+					ErrorLogger.B(StringTable.Text294());
+				}
+				else if (parent is IUrlItem)
+				{
+					FakeCloudClientACL fakeCloudClientACL = FakeCloudClientACL.Clone(parent.D());
+					// A default ACL produces no command, so the result stays null.
+					if (!fakeCloudClientACL.IsDefault)
+					{
+						aclCommand = new AclSetCommand(target, null);
+						aclCommand.A(fakeCloudClientACL);
+					}
+				}
+			}
+		}
+		return aclCommand;
+	}
+
+	/// <summary>
+	/// Carries the existing destination file's headers onto the command when the copy overwrites
+	/// it. With LeaveExisting, the file's value replaces the command's value. With KeepBoth, the
+	/// command's value wins on a clash.
+	/// </summary>
+	public static void MergeKeepHeaders(ConfigurableCommand command)
+	{
+		KeepHeadersType keepHeadersType;
+		// A missing header set or SDKDefault falls back to the configured option.
+		if (command.f() == null || command.f().A() == KeepHeadersType.SDKDefault)
+		{
+			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
+		}
+		else
+		{
+			keepHeadersType = command.f().A();
+		}
+		if (keepHeadersType == KeepHeadersType.LeaveExisting || keepHeadersType == KeepHeadersType.KeepBoth)
+		{
+			if (command.d() is WalrusItem && command.D() is ItemSummary)
+			{
+				HH hH = command.F() as HH ?? new HH();
+				string key = string.IsNullOrEmpty(hH.a()) ? command.D().E() : hH.a();
+				// The cast throws when the destination child is not a WalrusFileItem.
+				WalrusFileItem fileItem = (WalrusFileItem)command.d().A(key);
+				// DefAppType means undecided and is resolved by checking whether the file exists.
+				if (hH.A() == ExistState.DefAppType)
+				{
+					hH.A((fileItem.Exists() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
+				}
+				if (hH.A() == ExistState.OverwriteExisting)
+				{
+					if (command.f() == null)
+					{
+						// With no command headers, the file's whole set is taken.
+						command.A(new HeaderCollection(fileItem.Headers, keepHeadersType));
+						return;
+					}
+					foreach (HttpFileHeader value in fileItem.Headers.Values)
+					{
+						if (!command.f().ContainsKey(value.Name))
+						{
+							command.f().Add(value.Name, value);
+						}
+						else if (keepHeadersType == KeepHeadersType.LeaveExisting)
+						{
+							command.f()[value.Name] = value;
+						}
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using System.Reflection;
+using TorbeRo.Base;
+using TorbeRo.Base.Arguments;
+using TorbeRo.Base.Drivers;
+using TorbeRo.Base.Helpers;
+using TorbeRo.Base.Logging;
+using TorbeRo.Base.Transformation;
+using TorbeRo.Base.Transformation.Arguments;
+using TorbeRo.Base.Transformation.Source;
+using TorbeRo.Base.Transformation.Target;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+
+namespace TorbeRo.Backup.Exchange
+{
+	[Obfuscation(Exclude = true)]
+	public enum ExchangeServers
+	{
+		Unknown,
+		/// <summary>
+		/// Numeric values equal the release year, so casting a year such as 2010 gives the matching
+		/// member; Unknown is 0, the default for an unset field.
+		/// </summary>
+		Exchange2007 = 2007,
+		Exchange2010 = 2010,
+		Exchange2013 = 2013
+	}
+}
