@@ -1,0 +1,24 @@
+#!/usr/bin/env bash
+# Installs what is missing, builds the solution and runs the tests under Mono (windows under Xvfb).
+set -euo pipefail
+cd "$(dirname "$0")"
+need=()
+for p in mono-devel xvfb xauth mono-4.0-service; do
+  dpkg -s "$p" >/dev/null 2>&1 || need+=("$p")
+done
+if [ ${#need[@]} -gt 0 ]; then
+  apt-get update -q
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -q "${need[@]}"
+fi
+export MONO_IOMAP=all
+dotnet build TorbeRo.slnx -nologo -v:q -clp:ErrorsOnly
+out=.build/tests
+xvfb-run -a mono "$out/runner/xunit.console.exe" "$out"/*.Tests.dll -parallel none -noshadow -xml "$out/results.xml"
+python3 - "$out/results.xml" <<'PY'
+import sys, xml.etree.ElementTree as ET
+total = failed = skipped = 0
+for a in ET.parse(sys.argv[1]).getroot().iter("assembly"):
+    total += int(a.get("total")); failed += int(a.get("failed")) + int(a.get("errors")); skipped += int(a.get("skipped"))
+print(f"{total - failed - skipped} passed, {failed} failed, {skipped} skipped")
+sys.exit(1 if failed or total == 0 else 0)
+PY
