@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 need=()
-for p in mono-devel xvfb xauth mono-4.0-service; do
+for p in mono-devel xvfb xauth mono-4.0-service gcc; do
   dpkg -s "$p" >/dev/null 2>&1 || need+=("$p")
 done
 if [ ${#need[@]} -gt 0 ]; then
@@ -13,12 +13,19 @@ fi
 export MONO_IOMAP=all
 dotnet build TorbeRo.slnx -nologo -v:q -clp:ErrorsOnly
 out=.build/tests
-xvfb-run -a mono "$out/runner/xunit.console.exe" "$out"/*.Tests.dll -parallel none -noshadow -xml "$out/results.xml"
-python3 - "$out/results.xml" <<'PY'
+# one runner process per test assembly: Mono aborts when WinForms assemblies share one runner
+status=0
+rm -f "$out"/*.results.xml
+for dll in "$out"/*.Tests.dll; do
+  name=$(basename "$dll" .dll)
+  xvfb-run -a mono "$out/runner/xunit.console.exe" "$dll" -parallel none -noshadow -xml "$out/$name.results.xml" || status=1
+done
+python3 - "$out"/*.results.xml <<'PY'
 import sys, xml.etree.ElementTree as ET
 total = failed = skipped = 0
-for a in ET.parse(sys.argv[1]).getroot().iter("assembly"):
+for a in (a for f in sys.argv[1:] for a in ET.parse(f).getroot().iter("assembly")):
     total += int(a.get("total")); failed += int(a.get("failed")) + int(a.get("errors")); skipped += int(a.get("skipped"))
 print(f"{total - failed - skipped} passed, {failed} failed, {skipped} skipped")
 sys.exit(1 if failed or total == 0 else 0)
 PY
+exit $status

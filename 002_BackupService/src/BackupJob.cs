@@ -13,7 +13,7 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Plan;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils.Report;

@@ -9,7 +9,7 @@ using TorbeRo.Backup.Console.Wizard.CreateBackupPlan;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Wizard;
 using CreateBackupPlan = TorbeRo.Backup.Console.Wizard.CreateBackupPlan;

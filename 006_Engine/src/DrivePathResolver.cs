@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using TorbeRo.Backup.Engine.PlanHistory;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 
 public static class DrivePathResolver
 {

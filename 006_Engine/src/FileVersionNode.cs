@@ -33,7 +33,7 @@ public class FileVersionNode : StoredVersion
         return ((BackupItem) this).Database().GetConnection().FindFile(Id(), true);
     }
 
-    public override void Verify()
+    public virtual void Verify()
     {
         // A differential version is read from the cloud path built from its parent's date and its
         // own date. A full version is found through the connection's file lookup.

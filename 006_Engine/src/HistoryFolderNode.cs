@@ -414,8 +414,8 @@ public class HistoryFolderNode : FolderNode
     /// <summary>
     /// Returns whether the children are currently in memory.
     /// </summary>
-    public override bool CanLoad()
+    public override bool CanLoad
     {
-        return isLoaded;
+        get { return isLoaded; }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Plan;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Monitoring;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
@@ -106,7 +106,7 @@ public abstract class PlanMonitorBase
 
     public string CheckPathAccessible(string userName, string pwd, string path, bool isLocal, string planFolder)
     {
-        Func<string> func = () => GetMonitor().IsPathAccessible(userName, pwd, path, isLocal, planFolder);
+        Func<string> func = () => GetMonitor().IsPathAccessible(path, userName, pwd, isLocal, planFolder);
         return ExecuteOnMonitor(func);
     }
 

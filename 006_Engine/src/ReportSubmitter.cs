@@ -11,7 +11,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.Exchange;
 using TorbeRo.Backup.Engine.PlanHistory;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Engine.WebService;

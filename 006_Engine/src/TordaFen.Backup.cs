@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Properties;
 using Obfuscated.Strings;
 

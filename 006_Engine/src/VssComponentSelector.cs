@@ -24,9 +24,9 @@ class VssComponentSelector : VssBackupSession
     /// <summary>
     /// Every backup from this class is copy-only.
     /// </summary>
-    protected override bool IsCopyOnlyBackup()
+    protected override bool IsCopyOnlyBackup
     {
-        return true;
+        get { return true; }
     }
 
     /// <summary>

@@ -1,9 +1,9 @@
 /// <summary>
-/// Default is 0, so an unset NavigationMode property equals Default.
+/// COMPLETED is 0, so an unset NavigationMode property equals COMPLETED.
 /// </summary>
-public enum NavigationMode
+public enum NAV_MODE
 {
-    Default = 0,
-    Forward = 1,
-    Backward = 2,
+    COMPLETED = 0,
+    AVAILABLE = 1,
+    UNAVAILABLE = 2,
 }

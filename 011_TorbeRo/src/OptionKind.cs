@@ -4,13 +4,13 @@
 /// </summary>
 public enum OptionKind
 {
-	Option0 = 0,
-	Option1 = 1,
-	Option2 = 2,
-	Option3 = 3,
-	Option4 = 4,
-	Option5 = 5,
-	Option6 = 6
+	Default = 0,
+	Basic = 1,
+	Negotiate = 2,
+	NegotiateWithImplicitCredential = 3,
+	CredSsp = 4,
+	Digest = 5,
+	Kerberos = 6
 }
 
 internal static class FrameworkNotes

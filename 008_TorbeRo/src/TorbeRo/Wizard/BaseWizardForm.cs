@@ -95,10 +95,18 @@ namespace TorbeRo.Wizard
             set
             {
                 btnCancel.Enabled = value;
-                IntPtr hMenu = GetSystemMenu(Handle, 0);
-                // MF_BYCOMMAND is zero, so passing it alone turns the item back on. SC_CLOSE is a
-                // command identifier, not a menu position.
-                EnableMenuItem(hMenu, SC_CLOSE, (uint)(value ? MF_BYCOMMAND : MF_GRAYED));
+                try
+                {
+                    IntPtr hMenu = GetSystemMenu(Handle, 0);
+                    // MF_BYCOMMAND is zero, so passing it alone turns the item back on. SC_CLOSE is a
+                    // command identifier, not a menu position.
+                    EnableMenuItem(hMenu, SC_CLOSE, (uint)(value ? MF_BYCOMMAND : MF_GRAYED));
+                }
+                catch (TypeLoadException)
+                {
+                    // Outside Windows (Mono) user32 or its entry points are missing; the system menu
+                    // is left alone there and FormClosing still blocks closing while Cancel is off.
+                }
             }
         }
 

@@ -146,8 +146,8 @@ namespace TorbeRo.Wizard
         [DefaultValue( false )]
         public bool IsSelected { get; set; }
 
-        [DefaultValue( NavigationMode.Default )]
-        public NavigationMode NavigationMode { get; set; }
+        [DefaultValue( NAV_MODE.COMPLETED )]
+        public NAV_MODE NavigationMode { get; set; }
 
         [Obfuscation( Exclude = true )]
         [Localizable( true )]
@@ -213,7 +213,7 @@ namespace TorbeRo.Wizard
             }
         }
 
-        public void RaiseCloseFromBack( CancelEventArgs e )
+        public void MovedBackward( CancelEventArgs e )
         {
             if (CloseFromBack != null)
                 CloseFromBack( e );
@@ -265,6 +265,14 @@ namespace TorbeRo.Wizard
             IsSelected = false;
         }
 
+        /// <summary>
+        /// Called by the form each time the step is shown, after it is laid out and before IsValid
+        /// sets the Next button.
+        /// </summary>
+        public virtual void OnShow()
+        {
+        }
+
         protected virtual void OnChanged()
         {
             if (Changed != null)
@@ -275,7 +283,7 @@ namespace TorbeRo.Wizard
         /// Falls back to Title when NavigationText is null or empty. For example, NavigationText ""
         /// with Title "Setup" gives "Setup".
         /// </summary>
-        internal string GetNavigationLabel()
+        internal string GetTitle()
         {
             if (string.IsNullOrEmpty( NavigationText ))
                 return Title;

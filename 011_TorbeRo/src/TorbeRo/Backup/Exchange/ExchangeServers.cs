@@ -1,13 +1,5 @@
 using System.Reflection;
 using TorbeRo.Base;
-using TorbeRo.Base.Arguments;
-using TorbeRo.Base.Drivers;
-using TorbeRo.Base.Helpers;
-using TorbeRo.Base.Logging;
-using TorbeRo.Base.Transformation;
-using TorbeRo.Base.Transformation.Arguments;
-using TorbeRo.Base.Transformation.Source;
-using TorbeRo.Base.Transformation.Target;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 

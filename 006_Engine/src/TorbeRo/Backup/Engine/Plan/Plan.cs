@@ -14,7 +14,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Client.Options;
 using TorbeRo.Backup.Engine.PlanHistory;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Client;
 

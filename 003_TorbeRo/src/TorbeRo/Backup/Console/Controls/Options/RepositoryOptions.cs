@@ -8,7 +8,7 @@ using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
-using TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 
     namespace TorbeRo.Backup.Console.Controls.Options
     {

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+namespace TorbeRo.Base
+{
+    /// <summary>Counts of one kind of request: avE requests made, ave of them failed.</summary>
+    public class RequestCounter
+    {
+        public long avE;
+        public long ave;
+    }
+
+    /// <summary>
+    /// Process-wide request counters by name, written to the log on exit and shown in diagnostics.
+    /// A() and Instance() are the same single registry; b() is a snapshot of the counters.
+    /// </summary>
+    public class RequestCounterRegistry
+    {
+        private static readonly RequestCounterRegistry instance = new RequestCounterRegistry();
+        private readonly Dictionary<string, RequestCounter> counters = new Dictionary<string, RequestCounter>();
+
+        public static RequestCounterRegistry Instance()
+        {
+            return instance;
+        }
+
+        public static RequestCounterRegistry A()
+        {
+            return instance;
+        }
+
+        public Dictionary<string, RequestCounter> b()
+        {
+            lock (counters)
+            {
+                var copy = new Dictionary<string, RequestCounter>();
+                foreach (KeyValuePair<string, RequestCounter> pair in counters)
+                    copy[pair.Key] = new RequestCounter { avE = pair.Value.avE, ave = pair.Value.ave };
+                return copy;
+            }
+        }
+
+        public void Reset()
+        {
+            lock (counters)
+                counters.Clear();
+        }
+    }
+}

@@ -1,0 +1,159 @@
+using System;
+using TorbeRo.Base.Encryption;
+using TorbeRo.Base.Options;
+
+namespace TorbeRo.Client.Options
+{
+    public enum OverwriteAction
+    {
+        Ask,
+        Overwrite,
+        Skip,
+        OverwriteIfNewer
+    }
+
+    /// <summary>Process-wide options of the storage clients, set by the engine before it builds a client.</summary>
+    public class AppConfiguration
+    {
+        private static readonly AppConfiguration instance = new AppConfiguration();
+        private readonly ClientOptions options = new ClientOptions();
+
+        public static AppConfiguration Instance
+        {
+            get { return instance; }
+        }
+
+        public static AppConfiguration GetInstance()
+        {
+            return instance;
+        }
+
+        public static AppConfiguration GetEngineSettings()
+        {
+            return instance;
+        }
+
+        public ClientOptions Options
+        {
+            get { return options; }
+        }
+
+        /// <summary>The same options as Options.</summary>
+        public ClientOptions Settings
+        {
+            get { return options; }
+        }
+
+        public ClientOptions GetOptions()
+        {
+            return options;
+        }
+    }
+
+    public class ClientOptions
+    {
+        private readonly GeneralOptions general = new GeneralOptions();
+        private readonly CopyMoveOptions copyMove = new CopyMoveOptions();
+        private readonly AdvancedOptions advanced = new AdvancedOptions();
+
+        public GeneralOptions GeneralOptions { get { return general; } }
+
+        public CopyMoveOptions CopyMoveOptions { get { return copyMove; } }
+
+        public AdvancedOptions AdvancedOptions { get { return advanced; } }
+    }
+
+    public class GeneralOptions
+    {
+        public GeneralOptions()
+        {
+            RetryAttempts = 3;
+            RetryInterval = 5;
+            TransferBufferSize = 81920;
+        }
+
+        /// <summary>Tries of a failed request.</summary>
+        public int RetryAttempts { get; set; }
+
+        /// <summary>Seconds between tries.</summary>
+        public int RetryInterval { get; set; }
+
+        public bool TransferBufferUseCustomSize { get; private set; }
+
+        public int TransferBufferSize { get; private set; }
+
+        public bool CheckFileConsistency { get; private set; }
+
+        public void SetTransferBufferUseCustomSize(bool value) { TransferBufferUseCustomSize = value; }
+
+        public void SetTransferBufferSize(int value) { TransferBufferSize = value; }
+
+        public void SetTransferBufferSize(long value) { TransferBufferSize = (int)Math.Min(int.MaxValue, value); }
+
+        public void SetCheckFileConsistency(bool value) { CheckFileConsistency = value; }
+    }
+
+    public class CopyMoveOptions
+    {
+        public OverwriteAction OverwriteAction { get; private set; }
+
+        public PermissionsInheritance PermissionsInheritance { get; private set; }
+
+        public bool SuppressMoves { get; private set; }
+
+        public bool UnixIncrementalPath { get; private set; }
+
+        public bool ShareReadWriteModeOnError { get; private set; }
+
+        public void SetOverwriteAction(OverwriteAction value) { OverwriteAction = value; }
+
+        public void SetPermissionsInheritance(PermissionsInheritance value) { PermissionsInheritance = value; }
+
+        public void SetSuppressMoves(bool value) { SuppressMoves = value; }
+
+        public void SetUnixIncrementalPath(bool value) { UnixIncrementalPath = value; }
+
+        public void SetShareReadWriteModeOnError(bool value) { ShareReadWriteModeOnError = value; }
+
+        /// <summary>Largest upload in GB; 0 means none.</summary>
+        public long GetUploadLimitGb() { return 0; }
+    }
+
+    public class AdvancedOptions
+    {
+        public AdvancedOptions()
+        {
+            ThreadCount = 1;
+            ChunkSizeKB = 10 * 1024;
+            CommandQueueSizeLimit = int.MaxValue;
+        }
+
+        /// <summary>Files are stored as chunks the client writes itself when the storage has no multipart upload.</summary>
+        public bool ChunkTransparency { get; set; }
+
+        public bool UseChunks { get; set; }
+
+        public bool UseCompression { get; set; }
+
+        public EncryptionSettings EncryptionSettings { get; set; }
+
+        public string DecryptionPassword { get; set; }
+
+        public bool UseParallelUpload { get; set; }
+
+        public bool UseParallelDownload { get; set; }
+
+        public int RequestThrottlerNumRequests { get; set; }
+
+        public int RequestThrottlerTimeFrameWidth { get; set; }
+
+        /// <summary>Commands that run at the same time.</summary>
+        public int ThreadCount { get; set; }
+
+        public int CommandQueueSizeLimit { get; set; }
+
+        /// <summary>Part size of a multipart upload in KB.</summary>
+        public long ChunkSizeKB { get; set; }
+    }
+
+}
