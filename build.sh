@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 need=()
-for p in mono-devel xvfb xauth mono-4.0-service gcc; do
+for p in mono-devel xvfb xauth mono-4.0-service gcc openssh-server vsftpd; do
   dpkg -s "$p" >/dev/null 2>&1 || need+=("$p")
 done
 if [ ${#need[@]} -gt 0 ]; then

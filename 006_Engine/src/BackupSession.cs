@@ -31,7 +31,7 @@ public class BackupSession : IDisposable
 	{
 		internalPlanID = ServiceEventHub.CreateWindowsServerInstance();
 
-		ServiceEventHub.MessageReceived += OnPlanStatus;
+		ServiceEventHub.BackupFeatureInstallationFinished += OnPlanStatus;
 		ServiceEventHub.BackupFeatureInstallationFinished += OnCloseProgram;
 	}
 
@@ -99,7 +99,7 @@ public class BackupSession : IDisposable
 				ItemListEventArgs result = null;
 				// The handler is attached after the request is sent, but a reply can only pulse
 				// after Wait releases the lock.
-				ServiceEventHub.ValidVolumesReceived += (o, e) =>
+				ServiceEventHub.GetVolumesValidForBackupSubjectsFinished += (o, e) =>
 					{
 						result = e;
 						lock (syncLock)
@@ -148,7 +148,7 @@ public class BackupSession : IDisposable
 				};
 
 		ErrorEventArgs2 result = null;
-		ServiceEventHub.EstimatedSizeReceived += (o, e) =>
+		ServiceEventHub.GetEstimatedBackupSizeFinished += (o, e) =>
 			{
 				result = e;
 				lock (syncLock)

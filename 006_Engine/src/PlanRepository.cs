@@ -125,7 +125,7 @@ public static class PlanRepository
     {
         // A restore plan marked for deletion writes its log under the shared new-plan file name
         // instead of its own ID.
-        if (plan is RestorePlan && ((RestorePlan)plan).DeletePlan)
+        if (plan is RestorePlan && ((RestorePlan)plan).DeletePlan != DeletePlan.Never)
         {
             return GetNewPlanFilePath();
         }

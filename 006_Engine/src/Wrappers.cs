@@ -291,7 +291,7 @@ public abstract partial class VersionProviderBase
             {
                 return EngineSettings.Instance.DefaultRetentionTime;
             }
-            return retentionSettings.RetentionAge;
+            return retentionSettings.RetentionTime;
         }
     }
 

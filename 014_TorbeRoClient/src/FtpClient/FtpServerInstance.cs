@@ -1,13 +1,250 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using FluentFTP;
+using FluentFTP.Exceptions;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
 
 namespace TorbeRo.Client.FtpClient
 {
-    /// <summary>FTP account (not written yet, see PendingClient).</summary>
-    public class FtpServerInstance : PendingClient
+    /// <summary>
+    /// An FTP account, through FluentFTP. Paths use "/"; a path that does not start with "/" is
+    /// taken from the login folder; "" is the login folder itself. UseSSL asks for explicit TLS.
+    /// </summary>
+    public class FtpServerInstance : CloudClient
     {
-        public FtpServerInstance(Settings settings) : base(settings) { }
+        private readonly object sync = new object();
+        private FluentFTP.FtpClient client;
+
+        public FtpServerInstance(Settings settings)
+            : base(settings)
+        {
+        }
+
+        public FtpSettings FtpSettings
+        {
+            get { return (FtpSettings)Settings; }
+        }
+
+        public override string NormalizePath(string path)
+        {
+            return (path ?? string.Empty).Replace('\\', '/');
+        }
+
+        private FluentFTP.FtpClient CreateClient()
+        {
+            FtpSettings s = FtpSettings;
+            string host = s.FtpServer ?? string.Empty;
+            int port = s.Port > 0 ? s.Port : 21;
+            if (host.StartsWith("ftp://", StringComparison.OrdinalIgnoreCase))
+            {
+                host = host.Substring(6);
+            }
+            host = host.TrimEnd('/');
+            int colon = host.LastIndexOf(':');
+            if (colon > 0 && host.IndexOf(':') == colon)
+            {
+                port = int.Parse(host.Substring(colon + 1));
+                host = host.Substring(0, colon);
+            }
+            var ftp = new FluentFTP.FtpClient(host, new NetworkCredential(string.IsNullOrEmpty(s.UserName) ? "anonymous" : s.UserName, s.Password ?? string.Empty), port);
+            ftp.Config.DataConnectionType = s.UsePassive ? FtpDataConnectionType.AutoPassive : FtpDataConnectionType.AutoActive;
+            ftp.Config.EncryptionMode = s.UseSSL ? FtpEncryptionMode.Explicit : FtpEncryptionMode.None;
+            ftp.Config.ValidateAnyCertificate = s.UseSSL;
+            if (s.KeepAlive)
+            {
+                ftp.Config.SocketKeepAlive = true;
+            }
+            ftp.Connect();
+            return ftp;
+        }
+
+        private T Do<T>(Func<FluentFTP.FtpClient, T> action)
+        {
+            lock (sync)
+            {
+                if (client == null || !client.IsConnected)
+                {
+                    if (client != null)
+                    {
+                        client.Dispose();
+                    }
+                    client = CreateClient();
+                }
+                try
+                {
+                    return action(client);
+                }
+                catch (FtpCommandException ex)
+                {
+                    throw new FtpLightWebException(ex.Message, ex);
+                }
+            }
+        }
+
+        private static string Remote(string path)
+        {
+            if (path.Length > 1)
+            {
+                path = path.TrimEnd('/');
+            }
+            return path.Length == 0 ? "." : path;
+        }
+
+        protected internal override CloudItemInfo GetInfo(string path)
+        {
+            path = NormalizePath(path);
+            if (path.Length == 0)
+            {
+                return new CloudItemInfo(string.Empty, true, 0, DateTime.MinValue);
+            }
+            string remote = Remote(path);
+            return Do(ftp =>
+            {
+                if (!path.EndsWith("/", StringComparison.Ordinal) && ftp.FileExists(remote))
+                {
+                    long size = ftp.GetFileSize(remote);
+                    DateTime modified = ftp.GetModifiedTime(remote);
+                    return new CloudItemInfo(path, false, size, modified == DateTime.MinValue ? modified : modified.ToUniversalTime());
+                }
+                if (ftp.DirectoryExists(remote))
+                {
+                    return new CloudItemInfo(EnsureFolderPath(path), true, 0, DateTime.MinValue);
+                }
+                return null;
+            });
+        }
+
+        protected internal override IEnumerable<CloudItemInfo> ListFolder(string folderPath)
+        {
+            string prefix = EnsureFolderPath(folderPath);
+            string remote = Remote(NormalizePath(folderPath));
+            return Do(ftp =>
+            {
+                if (!ftp.DirectoryExists(remote))
+                {
+                    throw new DirectoryNotFoundException(folderPath);
+                }
+                var result = new List<CloudItemInfo>();
+                foreach (FtpListItem item in ftp.GetListing(remote))
+                {
+                    if (item.Name == "." || item.Name == "..")
+                    {
+                        continue;
+                    }
+                    DateTime modified = item.Modified == DateTime.MinValue ? item.Modified : item.Modified.ToUniversalTime();
+                    if (item.Type == FtpObjectType.Directory)
+                    {
+                        result.Add(new CloudItemInfo(prefix + item.Name + "/", true, 0, modified));
+                    }
+                    else if (item.Type == FtpObjectType.File)
+                    {
+                        result.Add(new CloudItemInfo(prefix + item.Name, false, item.Size, modified));
+                    }
+                }
+                return result;
+            });
+        }
+
+        /// <summary>Reads over a connection of its own, closed with the stream.</summary>
+        protected internal override Stream OpenRead(string path)
+        {
+            FluentFTP.FtpClient own = CreateClient();
+            try
+            {
+                return new OwningStream(own.OpenRead(Remote(NormalizePath(path))), own);
+            }
+            catch
+            {
+                own.Dispose();
+                throw;
+            }
+        }
+
+        protected internal override void WriteObject(string path, Stream content, long length, TransferContext context)
+        {
+            string remote = Remote(NormalizePath(path));
+            FtpStatus status = Do(ftp => ftp.UploadStream(content, remote, FtpRemoteExists.Overwrite, true, progress =>
+            {
+                long added = progress.TransferredBytes - context.Transferred;
+                if (added > 0)
+                {
+                    context.AddBytes(added);
+                }
+            }));
+            if (status == FtpStatus.Failed)
+            {
+                throw new FtpLightWebException("Upload of " + path + " failed");
+            }
+        }
+
+        protected internal override void DeleteObject(string path)
+        {
+            string remote = Remote(NormalizePath(path));
+            Do(ftp =>
+            {
+                if (ftp.FileExists(remote))
+                {
+                    ftp.DeleteFile(remote);
+                }
+                return true;
+            });
+        }
+
+        protected internal override void DeleteFolder(string path)
+        {
+            string remote = Remote(NormalizePath(path));
+            Do(ftp =>
+            {
+                if (ftp.DirectoryExists(remote))
+                {
+                    ftp.DeleteDirectory(remote);
+                }
+                return true;
+            });
+        }
+
+        protected internal override void CreateFolderAt(string path)
+        {
+            string remote = Remote(NormalizePath(path));
+            Do(ftp => ftp.CreateDirectory(remote, true));
+        }
+
+        /// <summary>Closes the stream, then the connection it came over.</summary>
+        private sealed class OwningStream : Stream
+        {
+            private readonly Stream inner;
+            private readonly IDisposable owner;
+
+            public OwningStream(Stream inner, IDisposable owner)
+            {
+                this.inner = inner;
+                this.owner = owner;
+            }
+
+            public override int Read(byte[] buffer, int offset, int count) { return inner.Read(buffer, offset, count); }
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return false; } }
+            public override long Length { get { return inner.Length; } }
+            public override long Position { get { return inner.Position; } set { throw new NotSupportedException(); } }
+            public override void Flush() { }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
+            public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    inner.Dispose();
+                    owner.Dispose();
+                }
+                base.Dispose(disposing);
+            }
+        }
     }
 
     public class FtpCommandFactory : CommandFactory

@@ -113,9 +113,10 @@ namespace TorbeRo.Client.Options
         // Secrets are kept in the settings files encrypted with a key bound to this program.
         private static readonly byte[] Entropy = Encoding.UTF8.GetBytes("TorbeRo.Client.Options.Settings");
 
-        private static byte[] DeriveKey(byte[] salt)
+        private static byte[] DeriveKey(byte[] salt, string password)
         {
-            using (var kdf = new Rfc2898DeriveBytes(Entropy, salt, 1000))
+            byte[] secret = password == null ? Entropy : Encoding.UTF8.GetBytes(password);
+            using (var kdf = new Rfc2898DeriveBytes(secret, salt, 1000))
             {
                 return kdf.GetBytes(32);
             }
@@ -126,6 +127,12 @@ namespace TorbeRo.Client.Options
         /// Null and empty stay as they are.
         /// </summary>
         public static string Encrypt(string value)
+        {
+            return Encrypt(value, null);
+        }
+
+        /// <summary>Encrypts value with a key made from password (e.g. the master password).</summary>
+        public static string Encrypt(string value, string password)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -138,7 +145,7 @@ namespace TorbeRo.Client.Options
             }
             using (Aes aes = Aes.Create())
             {
-                aes.Key = DeriveKey(salt);
+                aes.Key = DeriveKey(salt, password);
                 aes.GenerateIV();
                 byte[] plain = Encoding.UTF8.GetBytes(value);
                 byte[] data;
@@ -160,6 +167,12 @@ namespace TorbeRo.Client.Options
         /// </summary>
         public static string Decrypt(string value)
         {
+            return Decrypt(value, null);
+        }
+
+        /// <summary>Decrypts a value made by Encrypt(value, password); a wrong password gives an empty string.</summary>
+        public static string Decrypt(string value, string password)
+        {
             if (string.IsNullOrEmpty(value))
             {
                 return value;
@@ -177,7 +190,7 @@ namespace TorbeRo.Client.Options
                 Buffer.BlockCopy(all, 16, iv, 0, 16);
                 using (Aes aes = Aes.Create())
                 {
-                    aes.Key = DeriveKey(salt);
+                    aes.Key = DeriveKey(salt, password);
                     aes.IV = iv;
                     using (ICryptoTransform dec = aes.CreateDecryptor())
                     {

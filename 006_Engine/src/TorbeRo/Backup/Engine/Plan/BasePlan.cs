@@ -215,6 +215,14 @@ namespace TorbeRo.Backup.Engine.Plan
         }
 
         /// <summary>
+        /// The log file of the plan's runs.
+        /// </summary>
+        public string GetLogFileName()
+        {
+            return PlanRepository.GetSavePlanPath(this);
+        }
+
+        /// <summary>
         /// Name of the lock that a running worker of this plan holds.
         /// </summary>
         public string GetPlanIsRunningMutexPath()
@@ -359,7 +367,7 @@ namespace TorbeRo.Backup.Engine.Plan
                 CreateNoWindow = true,
                 WorkingDirectory = Path.GetDirectoryName(GetWorkerPath())
             };
-            Log2.InfoFormat4("Starting plan {0}: {1} {2}", ID, startInfo.FileName, startInfo.Arguments);
+            Log2.InfoFormat2("Starting plan {0}: {1} {2}", ID, startInfo.FileName, startInfo.Arguments);
             return Process.Start(startInfo);
         }
 

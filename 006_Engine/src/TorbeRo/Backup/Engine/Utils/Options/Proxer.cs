@@ -119,7 +119,7 @@ namespace TorbeRo.Backup.Engine.Utils.Options
 
         public void ApplySystemProxy()
         {
-            ProxySettings ProxyConfiguration = AppConfiguration.GetConfiguration().Engine.Proxy;
+            Proxer ProxyConfiguration = EngineSettings.Instance.Proxer;
             ProxyConfiguration.UseProxy = UseProxy;
             ProxyConfiguration.UseDefault = UseDefault;
             ProxyConfiguration.Address = Address;
@@ -129,6 +129,65 @@ namespace TorbeRo.Backup.Engine.Utils.Options
             ProxyConfiguration.Domain = Domain;
             ProxyConfiguration.Password = Password;
             ProxyConfiguration.Save();
+        }
+
+        /// <summary>
+        /// Stores the proxy with the engine settings and applies it to this process.
+        /// </summary>
+        public void Save()
+        {
+            EngineSettings.Save();
+            Init();
+        }
+
+        /// <summary>
+        /// Applies the proxy to the web requests of this process: none, the system's proxy, or the
+        /// given address with its credentials.
+        /// </summary>
+        public void Init()
+        {
+            if (!UseProxy)
+            {
+                System.Net.WebRequest.DefaultWebProxy = null;
+                return;
+            }
+            if (UseDefault)
+            {
+                System.Net.IWebProxy systemProxy = System.Net.WebRequest.GetSystemWebProxy();
+                systemProxy.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                System.Net.WebRequest.DefaultWebProxy = systemProxy;
+                return;
+            }
+            var proxy = new System.Net.WebProxy(Address, Port);
+            if (UseAuthentication)
+                proxy.Credentials = new System.Net.NetworkCredential(User, Password, Domain);
+            System.Net.WebRequest.DefaultWebProxy = proxy;
+        }
+
+        /// <summary>Applies the proxy (the command line's start).</summary>
+        public void Run()
+        {
+            Init();
+        }
+
+        /// <summary>Applies the proxy as the engine settings store it.</summary>
+        public void Restore()
+        {
+            Init();
+        }
+
+        /// <summary>Takes the proxy of the engine settings as they are on disk now and applies it.</summary>
+        public void Refresh()
+        {
+            EngineSettings.Load();
+            CopyFrom(EngineSettings.Instance.Proxer);
+            Init();
+        }
+
+        /// <summary>Applies the proxy for a long-running process (the scheduler).</summary>
+        public void StartBypassListUpdating()
+        {
+            Init();
         }
     }
 }

@@ -264,6 +264,12 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
             return false;
         }
 
+        /// <summary>Short name of the day in the current culture (Mon, Tue...).</summary>
+        public static string DayOfWeekToString(DayOfWeek day)
+        {
+            return System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedDayName(day);
+        }
+
         public override string ToString()
         {
             switch (RecurType)
