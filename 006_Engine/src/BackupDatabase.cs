@@ -3163,13 +3163,13 @@ public class BackupDatabase {
     /// <summary>
     /// Removes data of unknown accounts and downsizes the SQLite database file
     /// </summary>
-    public void ShrinkDatabase(EventHandler<MessageEventArgs2> shrinkDatabaseNotify)
+    public void ShrinkDatabase(EventHandler<MessageEventArgs> shrinkDatabaseNotify)
     {
         try
         {
             long dbSize = new DatabaseFile(DatabaseFilePath).GetSize();
             Log2.InfoFormat4(AppStrings.StringTable.gH(), BackupConvert.FormatByteSize(dbSize));
-            shrinkDatabaseNotify.Invoke(this, new MessageEventArgs2(Resources.shrinkDatabase_clearing));
+            shrinkDatabaseNotify.Invoke(this, new MessageEventArgs(Resources.shrinkDatabase_clearing));
             using (DatabaseConnection connection = OpenConnection())
             {
                 var accountIds = new List<int>();
@@ -3192,7 +3192,7 @@ public class BackupDatabase {
                                 ValueConverter.ToStringOrEmpty(reader[3]));
                             shrinkDatabaseNotify.Invoke(
                                 this,
-                                new MessageEventArgs2(
+                                new MessageEventArgs(
                                     Resources.shrinkDatabase_removingAccountData,
                                     new object[]
                                     {
@@ -3211,7 +3211,7 @@ public class BackupDatabase {
                     }
                 }
 
-                shrinkDatabaseNotify.Invoke(this, new MessageEventArgs2(Resources.shrinkDatabase_starting));
+                shrinkDatabaseNotify.Invoke(this, new MessageEventArgs(Resources.shrinkDatabase_starting));
                 using (var command = connection.CreateCommand(AppStrings.StringTable.gJ(), new object[0]))
                 {
                     command.ExecuteNonQuery();
@@ -3222,7 +3222,7 @@ public class BackupDatabase {
             Log2.InfoFormat4(AppStrings.StringTable.gj(), BackupConvert.FormatByteSize(resultSize));
             shrinkDatabaseNotify.Invoke(
                 this,
-                new MessageEventArgs2(Resources.shrinkDatabase_completed, new object[]
+                new MessageEventArgs(Resources.shrinkDatabase_completed, new object[]
                 {
                     BackupConvert.FormatByteSize(dbSize - resultSize)
                 }));

@@ -10,6 +10,7 @@ using TorbeRo.Backup.Engine.Utils.Options;
 using TorbeRo.Base.StreamImpl;
 using Obfuscated.Strings;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
+using TorbeRo.Client.Command;
 
 /// <summary>
 /// Represents backup file upload operation

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using Obfuscated.Strings;
+using TorbeRo.Client.Command;
 
 public class BackupFolder2 : BackupItem2
 {

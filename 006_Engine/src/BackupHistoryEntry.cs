@@ -45,7 +45,7 @@ public class BackupHistoryEntry : IComparable<BackupHistoryEntry>, IComparable
         if (item is BackupVersion)
         {
             Operation = OperationTypes.Purge;
-            Path = ((BackupItem)((BackupVersion)item).Connection.Item).Label;
+            Path = ((BackupItem)((BackupVersion)item).Date).Label;
         }
         else if (item is BackupFile2)
         {

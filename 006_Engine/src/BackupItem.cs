@@ -1,4 +1,5 @@
 using System;
+using TorbeRo.Client;
 
 public abstract class BackupItem
 {

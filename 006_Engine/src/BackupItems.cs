@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Client.Command;
 
 /// <summary>
 /// Sorts by name ignoring case, then by revision with ordinal, case-sensitive comparison. Any

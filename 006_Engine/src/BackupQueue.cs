@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Client.Command.CommandQueue;
 using TorbeRo.Client.Common;
 using Obfuscated.Strings;
+using TorbeRo.Client.Command;
 
 /// <summary>
 /// Runs backup sets through one lazily created queue engine. Sets whose commands could not be

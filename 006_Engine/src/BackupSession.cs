@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 using TorbeRo.Backup.Engine.Properties;
-using TorbeRo.Base.Localization;
 using System.Linq;
 using TorbeRo.Base.StreamImpl;
 using System.Threading;

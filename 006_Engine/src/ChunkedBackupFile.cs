@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
+using TorbeRo.Client.Command;
 
 public class ChunkedBackupFile : BackupFile2
 {

@@ -178,3 +178,8 @@ public class RemoteObjectNotFoundFault : ErrorInfo
     {
     }
 }
+
+/// <summary>
+/// Handler of a change of a list's items (BackupJob2.AddItemFailed).
+/// </summary>
+public delegate void StatusChangedHandler(object sender, EventArgs e);

@@ -12,6 +12,7 @@ using TorbeRo.Base.StreamImpl;
 using TorbeRo.Backup.Engine.Properties;
 using Obfuscated.Strings;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
+using TorbeRo.Client.Command;
 
 /// <summary>
 /// Backup job that walks plan folders, compares them with the history database and queues new,

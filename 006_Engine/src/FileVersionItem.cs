@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using Properties = TorbeRo.Backup.Engine.Properties;
+using TorbeRo.Client;
+using TorbeRo.Client.Command;
 
 /// <summary>
 /// Child class which encapsulate delete version command

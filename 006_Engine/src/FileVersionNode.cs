@@ -1,6 +1,7 @@
 using System;
 using Obfuscated.Strings;
 using PlanHistory = TorbeRo.Backup.Engine.PlanHistory;
+using TorbeRo.Client;
 
 /// <summary>
 ///   Represents backup version node

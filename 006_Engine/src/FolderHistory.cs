@@ -5,6 +5,7 @@ using System.Threading;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using Obfuscated.Strings;
+using TorbeRo.Client;
 
 /// <summary>
 /// File version

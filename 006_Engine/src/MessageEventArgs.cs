@@ -18,6 +18,14 @@ public class MessageEventArgs : EventArgs
         m_message = message;
     }
 
+    /// <summary>
+    /// The message formatted from the format and its values (the database shrink reports).
+    /// </summary>
+    public MessageEventArgs(string format, object[] args)
+    {
+        m_message = string.Format(format, args);
+    }
+
     #endregion
 
     #region Public properties

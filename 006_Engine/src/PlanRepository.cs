@@ -9,6 +9,8 @@ using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Utils;
+using TorbeRo.Backup.Engine.Properties;
+using File = System.IO.File;
 using TorbeRo.Client;
 
 /// <summary>
@@ -125,7 +127,7 @@ public static class PlanRepository
     {
         // A restore plan marked for deletion writes its log under the shared new-plan file name
         // instead of its own ID.
-        if (plan is RestorePlan && ((RestorePlan)plan).DeletePlan != DeletePlan.Never)
+        if (plan is RestorePlan && ((RestorePlan)plan).DeletePlan != TorbeRo.Backup.Engine.Plan.DeletePlan.Never)
         {
             return GetNewPlanFilePath();
         }
@@ -680,7 +682,7 @@ public static class PlanRepository
     public static void Initialize(PlanMonitorBase monitor)
     {
         ServiceEventHub.Attach(monitor);
-        ServiceEventHub.BackupFeatureInstallationFinished += new EventHandler<PlanStatusChangedEventArgs>(DalOnStatusChanged);
+        ServiceEventHub.PlanStatusRefreshRequired += new EventHandler<PlanStatusChangedEventArgs>(DalOnStatusChanged);
         InitWatcher();
     }
 

@@ -6,6 +6,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Client.FtpClient;
 using Obfuscated.Strings;
+using TorbeRo.Client;
 
 internal class FolderVersionEntry : BackupVersionList
 {

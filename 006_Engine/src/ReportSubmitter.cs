@@ -17,7 +17,6 @@ using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Backup.Product;
 using TorbeRo.Base;
-using TorbeRo.Base.Reporting;
 using TorbeRo.Client.Options;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Properties = TorbeRo.Backup.Engine.Properties;
+using TorbeRo.Client.Command;
 
 /// <summary>
 /// Child class which encapsulate upload one file for restore command

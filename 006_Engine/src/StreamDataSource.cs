@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using TorbeRo.Base.StreamImpl;
+using TorbeRo.Client;
 
 /// <summary>
 /// Exposes an in-memory stream as a data source identified by a random GUID.

@@ -1,4 +1,5 @@
 using System;
+using TorbeRo.Client.Command;
 
 /// <summary>
 ///     Represents a class that provides a backup item and a command as event data.

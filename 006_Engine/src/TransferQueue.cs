@@ -68,7 +68,7 @@ public class TransferQueue : IDisposable
 		{
 			// Each node of a finished version is marked in history. Errors are logged and do not
 			// stop the completion event.
-			foreach (BackupNode node in args.State().A().B())
+			foreach (BackupNode node in args.State().Date.DisplayName)
 			{
 				database.c(node.GetId());
 			}
@@ -379,7 +379,7 @@ public class TransferQueue : IDisposable
 			else if (args.Error() is Status404Exception && args.Context() is BackupVersion)
 			{
 				Log2.ErrorFormat5(StringTable.DU(), (object)args.Message());
-				foreach (BackupNode node in ((BackupVersion)args.Context()).A().B())
+				foreach (BackupNode node in ((BackupVersion)args.Context()).Date.DisplayName)
 				{
 					database.c(node.GetId());
 				}

@@ -11,15 +11,11 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Backup.Engine.Status;
-using TorbeRo.Backup.Engine.Tars;
 using TorbeRo.Backup.Engine.Utils;
-using TorbeRo.Backup.Engine.Utils.ReportList;
-using TorbeRo.Backup.Engine.Utils.TaskWorkerService;
-using TorbeRo.Backup.Engine.Utils.Volumes.VssServices;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Backup.Engine.Utils.Report;
-using TorbeRo.Base.Utils;
-using TorbeRo.CloudClient;
+using TorbeRo.Client.Common;
+using TorbeRo.Client.Command;
 
 
 #region For_Cloud_Version

@@ -15,5 +15,11 @@ namespace TorbeRo.Base.HttpUtil
         public string Value { get; set; }
 
         public bool IsSystemHeader { get; private set; }
+
+        /// <summary>IsSystemHeader under its other name.</summary>
+        public bool System
+        {
+            get { return IsSystemHeader; }
+        }
     }
 }

@@ -6,8 +6,8 @@ using TorbeRo.Client.Options;
 namespace TorbeRo.Client
 {
     /// <summary>
-    /// Base of the storage kinds whose client is not written yet (OpenStack, FTP, SFTP, Glacier,
-    /// Google, Azure): the object model is there, every request to the server fails with
+    /// Base for a storage kind whose client is not written yet (every storage kind has its client
+    /// now): the object model is there, every request to the server fails with
     /// NotSupportedException naming the kind.
     /// </summary>
     public abstract class PendingClient : CloudClient

@@ -60,10 +60,30 @@ namespace TorbeRo.Client.Command
                     }
                     break;
                 case CommandType.UploadFolder:
+                case CommandType.Zip: // the folder upload of Azure accounts
                     result.Add(new CreateFolderCommand(e));
                     break;
                 case CommandType.UploadStream:
                     result.Add(new UploadStreamCommand(e, (UploadCommand)e.FileOperation));
+                    break;
+                case CommandType.DifferentialUpload:
+                case CommandType.DifferentialUploadAdvanced:
+                    foreach (CloudFile source in e.Objects)
+                    {
+                        result.Add(new DifferentialUploadCommand(e, source, (DifferentialUploadOptions)e.CommandArgs));
+                    }
+                    break;
+                case CommandType.RestoreDifferential:
+                    foreach (CloudFile source in e.Objects)
+                    {
+                        result.Add(new RestoreDifferentialCommand(e, source, (DifferentialDownloadArgs)e.CommandArgs));
+                    }
+                    break;
+                case CommandType.DownloadStream:
+                    foreach (CloudFile source in e.Objects)
+                    {
+                        result.Add(new DownloadStreamCommand(e, source, (StreamDownloadState)e.CommandArgs));
+                    }
                     break;
                 default:
                     BackupCommand command = CreateSpecialCommand(e);

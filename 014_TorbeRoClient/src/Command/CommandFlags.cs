@@ -91,6 +91,45 @@ namespace TorbeRo.Client.Command
             Connections = connections;
             Tag = tag;
             StoredSize = storedSize;
+            var changed = new System.Collections.Generic.List<uint>();
+            foreach (object index in connections ?? new object[0])
+            {
+                changed.Add(System.Convert.ToUInt32(index, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            ChangedChunks = changed.ToArray();
+        }
+
+        /// <param name="changedChunks">Indexes of the chunks that changed since the full version.</param>
+        public DifferentialUploadOptions(TorbeRo.Base.Encryption.EncryptionSettings encryption, System.DateTime endTime, uint[] changedChunks, object tag, long storedSize)
+            : this(encryption, endTime, (object[])null, tag, storedSize)
+        {
+            ChangedChunks = changedChunks ?? new uint[0];
+            Connections = System.Array.ConvertAll(ChangedChunks, i => (object)i);
+        }
+
+        /// <summary>Indexes of the chunks (of PageSize bytes) that changed since the full version.</summary>
+        public uint[] ChangedChunks { get; private set; }
+
+        /// <summary>Chunk size the changes were found with; 0 takes the tag when it is a size, else the engine's size for the file length.</summary>
+        public int PageSize { get; set; }
+
+        /// <summary>The chunk size for a file of the given length.</summary>
+        public int GetPageSize(long length)
+        {
+            if (PageSize > 0)
+            {
+                return PageSize;
+            }
+            if (Tag is int && (int)Tag > 0)
+            {
+                return (int)Tag;
+            }
+            // The engine's FileChunkHasher.ChooseChunkSize.
+            if (length < 549755813888L)
+            {
+                return 131072;
+            }
+            return length < 1099511627776L ? 262144 : 524288;
         }
 
         public TorbeRo.Base.Encryption.EncryptionSettings Encryption { get; private set; }

@@ -201,13 +201,18 @@ namespace TorbeRo.Client.Options
 
         /// <summary>
         /// Connects the share with these credentials (Windows networking). Where the system has no
-        /// Windows networking a share path cannot be connected, and this throws.
+        /// Windows networking, a share that is already reachable as a folder (mounted, "\" standing
+        /// for "/") needs no connection; any other throws.
         /// </summary>
         public void Connect()
         {
             if (!IsWindows)
             {
-                throw new PlatformNotSupportedException("Network shares can be connected on Windows only");
+                if (!string.IsNullOrEmpty(Share) && System.IO.Directory.Exists(Share.Replace('\\', '/')))
+                {
+                    return;
+                }
+                throw new PlatformNotSupportedException("Network shares can be connected on Windows only; mount " + Share + " first");
             }
             var resource = new NetResource { Type = 1, RemoteName = Share.TrimEnd('\\') };
             int result = WNetAddConnection2(resource, string.IsNullOrEmpty(Login) ? null : Password, string.IsNullOrEmpty(Login) ? null : Login, 0);

@@ -142,6 +142,9 @@ namespace TorbeRo.Client.Options
         public string SecretKey { get; set; }
 
         public bool UseSSL { get; set; }
+
+        /// <summary>Endpoint host of the XML API, optionally with a port; empty means storage.googleapis.com.</summary>
+        public string ServicePoint { get; set; }
     }
 
     /// <summary>Azure blob storage.</summary>

@@ -19,15 +19,22 @@ namespace TorbeRo.Client.S3
     {
         private const long MinPartSize = 5L * 1024 * 1024;
         private readonly AmazonS3Client client;
+        private readonly S3SettingsBase s3Settings;
 
         public S3Server(Settings settings)
+            : this(settings, settings as S3SettingsBase)
+        {
+        }
+
+        /// <summary>An account of another kind (settings) reached through the S3 protocol with s3.</summary>
+        protected S3Server(Settings settings, S3SettingsBase s3)
             : base(settings)
         {
-            S3SettingsBase s3 = settings as S3SettingsBase;
             if (s3 == null)
             {
                 throw new ArgumentException("S3 settings expected", "settings");
             }
+            s3Settings = s3;
             var config = new AmazonS3Config
             {
                 ServiceURL = s3.GetServiceUrl(),
@@ -41,7 +48,7 @@ namespace TorbeRo.Client.S3
 
         public S3SettingsBase S3Settings
         {
-            get { return (S3SettingsBase)Settings; }
+            get { return s3Settings; }
         }
 
         /// <summary>The SDK client, for requests the object model has no member for.</summary>

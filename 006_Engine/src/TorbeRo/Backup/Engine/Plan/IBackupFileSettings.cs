@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorbeRo.Backup.Engine.DAL;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Options;
 using TorbeRo.Base.Encryption;

@@ -4,12 +4,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 
 using TorbeRo.Backup.Engine.Utils;
-using TorbeRo.Client.Billing;
-using TorbeRo.Client.Tools;
-using TorbeRo.Client.Utils;
 using TorbeRo.Backup.Engine.Utils.Options;
-using TorbeRo.Backup.Engine.Plan.Tasks;
-using TorbeRo.Backup.Engine.Tasks;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Client.Options;

@@ -614,13 +614,13 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             }
             CloudFolder cloudDestination = GetCloudDestinationFolder(source);
             res.SetDestinationFolder(cloudDestination);
-            if (source.ResolveCloudPath().FilenameConverter != null)
+            if (source.ResolveCloudPath.Path != null)
             {
-                res.SetFileNameConverter(source.ResolveCloudPath().FilenameConverter);
+                res.SetFileNameConverter(source.ResolveCloudPath.Path);
             }
             // A source that failed before is uploaded with overwrite turned on, so partial
             // leftovers from the failed attempt are replaced.
-            if (source.Error)
+            if (source.Error != null)
             {
                 ((CommandFlags) res.CommandArgs).SetOverWriteOnExist(true);
             }
@@ -648,10 +648,10 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             }
 
             list = new List<CloudFile> {destinationFolder};
-            EncryptionSettings encryptionSettings = ((BackupFile2)source).Tag.GetEncryptionSettings();
+            EncryptionSettings encryptionSettings = StringEncryptor.ToEncryptionSettings(((BackupFile2)source).EncryptionSettings);
             DifferentialUploadOptions options = new DifferentialUploadOptions(encryptionSettings, ((BackupFile2)source).EndTime,
-                source.Connection.ToArray(), source.Tag, source.CompressedSize);
-            options.UseChunking(source.Error);
+                source.HashList.ToArray(), source.Tag, source.CompressedSize);
+            options.UseChunking(source.Error != null);
 
             return new CommandEventArgs(list,
                 ((BackupItem2)source).IsSimple ? CommandType.DifferentialUploadAdvanced : CommandType.DifferentialUpload, null, null,
@@ -797,17 +797,17 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         public virtual CommandEventArgs GetBaseDownloadCommandEventArgs(BackupVersion3 download)
         {
             CommandEventArgs res;
-            if (download.Connection.IsDifferential)
+            if (download.Version.IsDifferential)
             {
                 //Should include full file
                 List<StoredVersion> versions = new List<StoredVersion>();
                 StoredVersion fullVersion = null;
-                BackupVersionList currentFile = download.Connection.DisplayName;
+                BackupVersionList currentFile = download.Version.DisplayName();
                 int currentVersionIndex = 0;
                 //finding index of current differential version
                 for (; currentVersionIndex < currentFile.GetVersions().Count; currentVersionIndex++)
                 {
-                    if (ReferenceEquals(currentFile.GetVersions()[currentVersionIndex], download.Connection))
+                    if (ReferenceEquals(currentFile.GetVersions()[currentVersionIndex], download.Version))
                     {
                         break;
                     }
@@ -831,7 +831,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
                 }
                 if (fullVersion == null)
                 {
-                    Log2.ErrorFormat4("Full version doesn't exist for version {0} ({1})", currentFile.HistoryPath, download.Connection.ToString());
+                    Log2.ErrorFormat4("Full version doesn't exist for version {0} ({1})", currentFile.HistoryPath, download.Version.ToString());
                     throw new Exception(string.Format("Full version doesn't exist for version {0}", currentFile.HistoryPath));
                 }
                 // Each differential in the chain must point to the same full version object, and
@@ -846,8 +846,8 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
                     }
                     if (version is FileVersionNode &&
                         fullVersion is FileVersionNode &&
-                        ((FileVersionNode)version).Id.DBDifferentialParentID !=
-                        ((FileVersionNode)fullVersion).Id.DBId)
+                        ((FileVersionNode)version).Id().DBDifferentialParentID !=
+                        ((FileVersionNode)fullVersion).Id().DBId)
                     {
                         throw new Exception(string.Format("Differential version parent is not the last full version {0}",
                             currentFile.HistoryPath));
@@ -857,8 +857,8 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 
                 if (fullVersion is FileVersionNode)
                 {
-                    fullFile = ((BackupItem2)download).Connection.GetFile(((FileVersionNode)fullVersion).Id, ((VersionedBackupItem)download).Connection,
-                                                       ((VersionedBackupItem)download).HistoryPath);
+                    fullFile = ((BackupItem2)download).Connection.GetFile(((FileVersionNode)fullVersion).Id(), ((VersionedBackupItem)download).HasEncryption,
+                                                       ((VersionedBackupItem)download).EncryptionKey);
                 }
                 else
                 {
@@ -880,14 +880,14 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
                     byte[] iv = null;
                     if (version1 is FileVersionNode)
                     {
-                        encrypt = ((FileVersionNode)version1).Id.IsFileNameEncryptionIsUsed;
-                        iv = ((FileVersionNode)version1).Id.FileNameIV;
+                        encrypt = ((FileVersionNode)version1).Id().IsFileNameEncryptionIsUsed;
+                        iv = ((FileVersionNode)version1).Id().FileNameIV;
                     }
                     // Each differential path is built under the full version's date and carries
                     // its own name-encryption IV when one was stored.
                     string diffVersionPath = ((BackupItem2)download).Connection.GetCloudPath(version1.HistoryPath, fullVersion.ModifyDateUTC,
                                                                       version1.ModifyDateUTC, encrypt,
-                                                                      ((VersionedBackupItem)download).HistoryPath, iv).Label;
+                                                                      ((VersionedBackupItem)download).EncryptionKey, iv).Label;
                     filesToAdd.Add(diffVersionPath);
                 }
                 commandArgs.FilesToAdd = filesToAdd;
@@ -897,14 +897,14 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             else
             {
              CloudFile2 source;
-             if (download.Connection is FileVersionNode)
+             if (download.Version is FileVersionNode)
              {
-                 source = ((BackupItem2)download).Connection.GetFile(((FileVersionNode)download.Connection).Id,
-                                                            ((VersionedBackupItem)download).Connection, ((VersionedBackupItem)download).HistoryPath);
+                 source = ((BackupItem2)download).Connection.GetFile(((FileVersionNode)download.Version).Id(),
+                                                            ((VersionedBackupItem)download).HasEncryption, ((VersionedBackupItem)download).EncryptionKey);
              }
              else
              {
-                 source = ((BackupItem2)download).Connection.GetFile(download.Connection);
+                 source = ((BackupItem2)download).Connection.GetFile(download.Version);
              }
              source.SetRestoreOptions(download.CompressedSize);
              res = new CommandEventArgs(new List<CloudFile> {source}, CommandType.Copy, source.ParentFolder, null, null);

@@ -1,7 +1,5 @@
 using System;
 using System.Security.Cryptography;
-using TorbeRo.Base.Arguments;
-using TorbeRo.Base.DataProtection;
 using TorbeRo.Backup.Product;
 using TorbeRo.Backup.Engine.PlanHistory;
 using System.Xml.Serialization;

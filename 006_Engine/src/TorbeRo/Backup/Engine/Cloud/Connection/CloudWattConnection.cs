@@ -1,13 +1,9 @@
 using System;
 using System.Xml.Serialization;
 
-using TorbeRo.Base.Crypto;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.OpenStack;
-using TorbeRo.Backup.Engine.Cloud.Operation;
-using TorbeRo.Backup.Engine.Cloud.Command;
 using TorbeRo.Backup.Product;
-using TorbeRo.Base.Arguments;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {

@@ -3,16 +3,13 @@ using System.IO;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using TorbeRo.Base.Arguments;
-using TorbeRo.Base.Logger;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
-using TorbeRo.Backup.Engine.Cloud.Operation;
-using TorbeRo.Backup.Engine.LocalEntities;
 using TorbeRo.Backup.Product;
-using TorbeRo.Backup.Engine.Cloud.Command;
 using TorbeRo.Backup.Engine.PlanHistory;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.FtpClient;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
@@ -368,20 +365,20 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 
         public override CommandEventArgs GetUploadFolderCommandEventArgs(BackupFolder2 operation)
         {
-            CloudFolder folder = GetServer().GetFullPath(operation.Connection.GetPath(), true);
-            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.UploadDirectory, folder, BackupPrefix: operation.Connection.ServicePrefix);
+            CloudFolder folder = GetServer().GetFullPath(operation.HistoryDirectory.Path, true);
+            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.UploadDirectory, folder, BackupPrefix: operation.HistoryDirectory.Name);
         }
 
         public override CloudFolder GetCloudDestinationFolder(BackupFile2 source)
         {
-            var relativePath = source.ResolveCloudPath().GetPath();
+            var relativePath = source.ResolveCloudPath.Name;
             var fullRamePath = GetServer().GetFullPath(relativePath, true);
             return fullRamePath;
         }
         
         public override CommandEventArgs GetUploadDiffCommandEventArgs(ChunkedBackupFile source)
         {
-            var relativePath = source.ResolveCloudPath().GetPath();
+            var relativePath = source.ResolveCloudPath.Name;
             CloudFolder folder = GetServer().GetFullPath(relativePath, true);
             var result     = getUploadDiffCommandEventArgs(source);
             result.SetDestinationFolder(folder);

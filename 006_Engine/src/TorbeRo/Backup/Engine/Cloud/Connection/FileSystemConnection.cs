@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
+using TorbeRo.Client;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
@@ -424,10 +425,10 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         {
             // The folder comes from the operation's own connection Path, not from this instance's
             // Path.
-            var obj = GetServer().GetCloudFolder(operation.Connection.Path);
+            var obj = GetServer().GetCloudFolder(operation.HistoryDirectory.Path);
             return new CommandEventArgs(null,
                 CommandType.UploadFolder, 
-                obj, null, operation.Connection.Name);
+                obj, null, operation.HistoryDirectory.Name);
         }
 
         /// <summary>
@@ -435,14 +436,14 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         /// </summary>
         public override CloudFolder GetCloudDestinationFolder(BackupFile2 source)
         {
-            string cloudPath = source.ResolveCloudPath().Path;
+            string cloudPath = source.ResolveCloudPath.Name;
             return GetServer().GetFolder(cloudPath, true );
         }
         #region Overrides of BaseConnection
 
         public override CommandEventArgs GetUploadDiffCommandEventArgs(ChunkedBackupFile source)
         {
-            string cloudPath = source.ResolveCloudPath().Path;
+            string cloudPath = source.ResolveCloudPath.Name;
             var obj = GetServer().GetFolder(cloudPath, true);
             CommandEventArgs uploadDiffCommandEventArgs = getUploadDiffCommandEventArgs(source);
             uploadDiffCommandEventArgs.SrcObjectFolder = obj;

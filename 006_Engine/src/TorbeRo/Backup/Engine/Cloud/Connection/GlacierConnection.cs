@@ -6,6 +6,8 @@ using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
+using TorbeRo.Client;
+using TorbeRo.Client.Glacier;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
@@ -349,7 +351,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             args.TargetPath = base.GetBackupPrefix(source.UsesFileNameEncryption) + ((BackupItem2)source).HistoryPath;
             // To resume a failed upload that has an upload id, the id, IsSimple and KdfSalt travel
             // in BlockSignaturePath, OriginalSigPath and LargeFileSize.
-            if (source.Error && !string.IsNullOrEmpty(source.UploadId))
+            if (source.Error != null && !string.IsNullOrEmpty(source.UploadId))
             {
                 args.BlockSignaturePath = source.UploadId;
                 args.OriginalSigPath = source.IsSimple;
@@ -422,7 +424,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             if (file != null)
             {
                 file.Extra =
-                    new FileVersionInfo(version.HistoryPath, version.ModifyDateUTC, parameters, version.OriginalSize);
+                    new FileVersionInfo(version.HistoryPath, version.ModifyDateUTC, parameters, version.OriginalSize.GetValueOrDefault());
             }
             return file;
         }

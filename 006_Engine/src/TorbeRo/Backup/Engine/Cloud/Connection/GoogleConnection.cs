@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.Command;
+using TorbeRo.Client;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
@@ -117,13 +118,13 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         public override CommandEventArgs GetUploadFolderCommandEventArgs(BackupFolder2 operation)
         {
             TorbeRo.Client.Options.Settings settings = ((BackupItem2)operation).Connection.GetSettings();
-            GoogleCloudBucket folder = new GoogleCloudBucket(settings, ((BackupItem2)operation).Connection.Bucket, operation.Connection.Path);
-            return new CommandEventArgs(null, CommandType.UploadFolder, folder, null, operation.Connection.Name);
+            GoogleCloudBucket folder = new GoogleCloudBucket(settings, ((BackupItem2)operation).Connection.Bucket, operation.HistoryDirectory.Path);
+            return new CommandEventArgs(null, CommandType.UploadFolder, folder, null, operation.HistoryDirectory.Name);
         }
 
         public override CloudFolder GetCloudDestinationFolder(BackupFile2 source)
         {
-            string folderPath = source.ResolveCloudPath().Path;
+            string folderPath = source.ResolveCloudPath.Name;
             TorbeRo.Client.Options.Settings settings = ((BackupItem2)source).Connection.GetSettings();
             return new GoogleCloudBucket(settings, ((BackupItem2)source).Connection.Bucket, folderPath);
         }

@@ -1,5 +1,7 @@
 using System;
 using TorbeRo.Client.Options;
+using TorbeRo.Client;
+using TorbeRo.Client.OpenStack;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {

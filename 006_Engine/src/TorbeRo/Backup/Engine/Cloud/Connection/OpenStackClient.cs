@@ -1,3 +1,6 @@
+using TorbeRo.Client;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.S3;
 #pragma warning disable 693
 namespace TorbeRo.Backup.Engine.Cloud.Connection {
 [System.SerializableAttribute()]
@@ -424,13 +427,13 @@ public class AzureConnection : BaseContainerConnection {
         /// </summary>
         public override CommandEventArgs GetUploadFolderCommandEventArgs(BackupFolder2 operation) {
             TorbeRo.Client.Options.Settings settings = ((BackupItem2)operation).Connection.GetSettings();
-            AzureFolder client = new AzureFolder(settings, ((BackupItem2)operation).Connection.Bucket, operation.Connection.Name);
-            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.Zip, client, null, operation.Connection.Path);
+            AzureFolder client = new AzureFolder(settings, ((BackupItem2)operation).Connection.Bucket, operation.HistoryDirectory.Name);
+            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.Zip, client, null, operation.HistoryDirectory.Path);
         }
 
         public override CloudFolder GetCloudDestinationFolder(BackupFile2 source) {
             // The resolved cloud path name becomes the folder name inside the connection's bucket.
-            string bucket = source.ResolveCloudPath().Name;
+            string bucket = source.ResolveCloudPath.Name;
             TorbeRo.Client.Options.Settings settings = ((BackupItem2)source).Connection.GetSettings();
             AzureFolder client = new AzureFolder(settings, ((BackupItem2)source).Connection.Bucket, bucket);
             return client;

@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-using TorbeRo.Base.Arguments;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.OpenStack;
 using TorbeRo.Client.S3;
 using TorbeRo.Backup.Product;
-using TorbeRo.Backup.Engine.Cloud.Operation;
-using TorbeRo.Backup.Engine.Cloud.Command;
+using TorbeRo.Client.Command;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
@@ -258,14 +256,14 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         
         public override CloudFolder GetCloudDestinationFolder(BackupFile2 source)
         {
-            var relativePath = source.ResolveCloudPath().GetPath();
+            var relativePath = source.ResolveCloudPath.Name;
             return new ContainerRootFolder((StorageClient)GetServer(), null, Region, Bucket, relativePath);
         }
 
         public override CommandEventArgs GetUploadFolderCommandEventArgs(BackupFolder2 operation)
         {
-            ContainerRootFolder folder = new ContainerRootFolder((StorageClient)GetServer(), null, Region, Bucket, operation.Connection.GetPath());
-            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.UploadDirectory, folder, BackupPrefix: operation.Connection.ServicePrefix);
+            ContainerRootFolder folder = new ContainerRootFolder((StorageClient)GetServer(), null, Region, Bucket, operation.HistoryDirectory.Path);
+            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.UploadDirectory, folder, BackupPrefix: operation.HistoryDirectory.Name);
         }
 
 

@@ -1,6 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using TorbeRo.Client.Options;
+using TorbeRo.Client;
+using TorbeRo.Client.OpenStack;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {

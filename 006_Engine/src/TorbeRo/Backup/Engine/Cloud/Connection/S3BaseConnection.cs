@@ -1,14 +1,12 @@
 using System;
 using System.Xml.Serialization;
 
-using TorbeRo.Base.Arguments;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client;
 using TorbeRo.Client.S3;
 using TorbeRo.Client.Options;
-using TorbeRo.Backup.Engine.Cloud.Operation;
-using TorbeRo.Backup.Engine.Cloud.Command;
 using TorbeRo.Backup.Product;
+using TorbeRo.Client.Command;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
@@ -42,13 +40,13 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         #region Operations
         public override CommandEventArgs GetUploadFolderCommandEventArgs(BackupFolder2 operation)
         {
-            S3Folder folder = new S3Folder((S3Server)GetServer(), Bucket, operation.Connection.GetPath());
-            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.UploadDirectory, folder, BackupPrefix: operation.Connection.ServicePrefix);
+            S3Folder folder = new S3Folder((S3Server)GetServer(), Bucket, operation.HistoryDirectory.Path);
+            return new CommandEventArgs(null, TorbeRo.Client.Command.CommandType.UploadDirectory, folder, BackupPrefix: operation.HistoryDirectory.Name);
         }
 
         public override CloudFolder GetCloudDestinationFolder(BackupFile2 source)
         {
-            var result = new S3Folder((S3Server) GetServer(), Bucket, source.ResolveCloudPath().GetPath());
+            var result = new S3Folder((S3Server) GetServer(), Bucket, source.ResolveCloudPath.Name);
             return result;
         }
 
@@ -60,7 +58,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             CommandEventArgs result = base.GetUploadCommandEventArgs(source);
             // For an upload that failed before, the upload ID and simple flag go in as meta tags
             // so the next attempt can match the earlier upload.
-            if (source.Error)
+            if (source.Error != null)
             {
                 S3UploadOptions impl = (S3UploadOptions) ((UploadCommand) result.FileOperation).GetUploadImpl();
                 impl.SetMetaTags(source.UploadId);
@@ -98,7 +96,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         {            
             EnableRRS(source.UsesReducedRedundancy);
             CommandEventArgs result = getUploadDiffCommandEventArgs(source);
-            result.SetDestinationFolder(new S3Folder((S3Server) GetServer(), Bucket, source.ResolveCloudPath().GetPath()));
+            result.SetDestinationFolder(new S3Folder((S3Server) GetServer(), Bucket, source.ResolveCloudPath.Name));
             return result;
         }
 

@@ -4,8 +4,6 @@ using IO = System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 
 using TorbeRo.Base;
-using TorbeRo.Base.IO;
-using TorbeRo.Backup.Engine.DataReports;
 using System.Xml.Serialization;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Backup.Engine.Plan;
@@ -14,6 +12,9 @@ using TorbeRo.S3Client;
 using TorbeRo.S3Client.Data;
 using TorbeRo.S3Client.ImportExport;
 using TorbeRo.S3Client.ImportExport.Data;
+using TorbeRo.Client;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.S3;
 
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
@@ -128,11 +129,11 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 				return base.GetUploadCommandEventArgs(source);
 			}
 
-			var importFolderPathInfo = GetImportFolderPath(source.ResolveCloudPath(),source.ImportOptions);
+			var importFolderPathInfo = GetImportFolderPath(source.ResolveCloudPath,source.ImportOptions);
 			var fileFactory = BaseConnection.GetLocalPhysicalFileInstance();
 			var importFolderPath = fileFactory.GetFolder(importFolderPathInfo, true);
 			// Set before the base call so the base builds its arguments for import mode.
-			source.IsImportMode = true;
+			source.IsImported = true;
 			var result = base.GetUploadCommandEventArgs(source);
 			result.TargetFolder = importFolderPath;
 			// Uses a file-system context because the target is a local folder, not the bucket.
@@ -160,9 +161,9 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 			}
 
 			var result = getUploadDiffCommandEventArgs(source);
-			var importFolderPath = GetImportFolderPath(source.ResolveCloudPath(),source.ImportOptions);
+			var importFolderPath = GetImportFolderPath(source.ResolveCloudPath,source.ImportOptions);
 			result.TargetFolder = BaseConnection.GetLocalPhysicalFileInstance().GetFolder(importFolderPath, true);
-			source.IsImportMode = true;
+			source.IsImported = true;
 			return result;
 		}
 

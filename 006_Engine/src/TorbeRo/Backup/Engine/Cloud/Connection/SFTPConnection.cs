@@ -2,15 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using TorbeRo.Base.Arguments;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.SFTP;
-using TorbeRo.Backup.Engine.Cloud.Command;
 using TorbeRo.Backup.Engine.Cloud.Connection;
-using TorbeRo.Backup.Engine.Cloud.Operation;
 using TorbeRo.Backup.Product;
 using Obfuscated.Strings;
+using TorbeRo.Client.Command;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {

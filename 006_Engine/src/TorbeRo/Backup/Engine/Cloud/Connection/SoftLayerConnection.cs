@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 
-using TorbeRo.Base.Crypto;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.OpenStack;
 

@@ -8,7 +8,6 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Base;
-using TorbeRo.Base.Cloud;
 
 
 namespace TorbeRo.Backup.Engine.Plan.Exchange

@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Threading;
+
+/// <summary>
+/// File operations of the engine (global, as its callers import no TorbeRo.Base namespace).
+/// Some members are called under their short names: C is Exists, b deletes a file (or, with
+/// text, writes it), H opens a file for reading, a creates a file for writing.
+/// </summary>
+public static class FileHelper
+{
+    private const int ReadRetries = 3;
+
+    public static bool Exists(string path)
+    {
+        return !string.IsNullOrEmpty(path) && File.Exists(path);
+    }
+
+    public static bool FileExists(string path)
+    {
+        return Exists(path);
+    }
+
+    public static bool CheckIfFileExists(string path)
+    {
+        return Exists(path);
+    }
+
+    public static bool C(string path)
+    {
+        return Exists(path);
+    }
+
+    public static void Delete(string path)
+    {
+        File.Delete(path);
+    }
+
+    public static void DeleteFile(string path)
+    {
+        Delete(path);
+    }
+
+    public static void b(string path)
+    {
+        Delete(path);
+    }
+
+    public static void Move(string sourcePath, string targetPath)
+    {
+        File.Move(sourcePath, targetPath);
+    }
+
+    public static FileAttributes GetAttributes(string path)
+    {
+        return File.GetAttributes(path);
+    }
+
+    public static DateTime GetLastWriteTime(string path)
+    {
+        return File.GetLastWriteTime(path);
+    }
+
+    public static FileStream2 OpenFile(string path, FileMode mode, FileAccess access, FileShare share)
+    {
+        return new FileStream2(path, mode, access, share);
+    }
+
+    public static FileStream2 OpenRead(string path)
+    {
+        return OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+    }
+
+    public static FileStream2 H(string path)
+    {
+        return OpenRead(path);
+    }
+
+    public static FileStream2 a(string path)
+    {
+        return OpenFile(path, FileMode.Create, FileAccess.Write, FileShare.None);
+    }
+
+    public static byte[] GetFileContent(string path)
+    {
+        using (FileStream2 stream = OpenRead(path))
+        {
+            byte[] content = new byte[stream.Length];
+            int offset = 0;
+            int read;
+            while (offset < content.Length && (read = stream.Read(content, offset, content.Length - offset)) > 0)
+            {
+                offset += read;
+            }
+            return content;
+        }
+    }
+
+    public static string ReadAllText(string path)
+    {
+        using (FileStream2 stream = OpenRead(path))
+        using (StreamReader reader = new StreamReader(stream))
+        {
+            return reader.ReadToEnd();
+        }
+    }
+
+    /// <summary>
+    /// Reads a file that another process may be writing (a log): a failed read is tried again
+    /// after a short wait, and the last failure is thrown.
+    /// </summary>
+    public static string FileReadAllTextWithRetry(string path)
+    {
+        for (int attempt = 1; ; attempt++)
+        {
+            try
+            {
+                return ReadAllText(path);
+            }
+            catch (IOException)
+            {
+                if (attempt >= ReadRetries)
+                {
+                    throw;
+                }
+                Thread.Sleep(500);
+            }
+        }
+    }
+
+    public static void WriteAllText(string path, string content)
+    {
+        File.WriteAllText(path, content);
+    }
+
+    public static void b(string path, string content)
+    {
+        WriteAllText(path, content);
+    }
+}

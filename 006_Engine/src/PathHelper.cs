@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+/// <summary>
+/// Path building of the engine (global, as its callers import no TorbeRo.Base namespace). Short
+/// names: a is Combine, c and C give the file name of a path (C also of a zip entry name), b gives
+/// a new temporary file path.
+/// </summary>
+public static class PathHelper
+{
+    private static readonly char[] Separators = { '\\', '/' };
+
+    public static string Combine(string path1, string path2)
+    {
+        return Path.Combine(path1, path2);
+    }
+
+    public static string a(string path1, string path2)
+    {
+        return Combine(path1, path2);
+    }
+
+    public static string CombineMulti(params string[] paths)
+    {
+        return Path.Combine(paths);
+    }
+
+    public static string CombinePath(string folder, object name)
+    {
+        return Combine(folder, Convert.ToString(name));
+    }
+
+    /// <summary>Joins two parts with one backslash between them.</summary>
+    public static string ConcatenateByDelimeter(string first, string second)
+    {
+        return first.TrimEnd('\\') + "\\" + second.TrimStart('\\');
+    }
+
+    /// <summary>The folder part of a custom path's label: all up to and with its last backslash.</summary>
+    public static string GetRootNameForCustomPath(string label)
+    {
+        int index = label.LastIndexOf('\\');
+        return index < 0 ? string.Empty : label.Substring(0, index + 1);
+    }
+
+    /// <summary>The file name of a path, with either separator.</summary>
+    public static string GetFileName(string path)
+    {
+        if (string.IsNullOrEmpty(path))
+        {
+            return path;
+        }
+        int index = path.LastIndexOfAny(Separators);
+        return index < 0 ? path : path.Substring(index + 1);
+    }
+
+    public static string GetFileNameWithoutDir(string path)
+    {
+        return GetFileName(path);
+    }
+
+    public static string c(string path)
+    {
+        return GetFileName(path);
+    }
+
+    public static string C(string path)
+    {
+        return GetFileName(path);
+    }
+
+    public static string GetExtension(string path)
+    {
+        string name = GetFileName(path);
+        int index = name.LastIndexOf('.');
+        return index < 0 ? string.Empty : name.Substring(index);
+    }
+
+    /// <summary>The folder of a path, with either separator; empty for a bare name.</summary>
+    public static string GetDirectoryName(string path)
+    {
+        if (string.IsNullOrEmpty(path))
+        {
+            return path;
+        }
+        int index = path.TrimEnd(Separators).LastIndexOfAny(Separators);
+        return index < 0 ? string.Empty : path.Substring(0, index);
+    }
+
+    public static string GetDirectoryPath(string path)
+    {
+        return GetDirectoryName(path);
+    }
+
+    public static string GetModuleDirectory(string moduleLocation)
+    {
+        return Path.GetDirectoryName(moduleLocation);
+    }
+
+    /// <summary>
+    /// The folder of the program of a command line: a quoted program path, else the longest
+    /// leading part that names a file, else the part before the first space.
+    /// </summary>
+    public static string Get_ParentFolder(string commandLine)
+    {
+        if (string.IsNullOrEmpty(commandLine))
+        {
+            return string.Empty;
+        }
+        string program = commandLine.Trim();
+        if (program.StartsWith("\""))
+        {
+            int end = program.IndexOf('"', 1);
+            program = end < 0 ? program.Substring(1) : program.Substring(1, end - 1);
+        }
+        else if (!File.Exists(program))
+        {
+            string candidate = program;
+            int space;
+            while ((space = candidate.LastIndexOf(' ')) > 0)
+            {
+                candidate = candidate.Substring(0, space);
+                if (File.Exists(candidate))
+                {
+                    break;
+                }
+            }
+            program = File.Exists(candidate) ? candidate : program.Split(' ')[0];
+        }
+        try
+        {
+            return Path.GetDirectoryName(program);
+        }
+        catch (ArgumentException)
+        {
+            return string.Empty;
+        }
+    }
+
+    public static string ConsolidatePath(string path)
+    {
+        return Path.GetFullPath(path);
+    }
+
+    public static string Root(string path)
+    {
+        return Path.GetPathRoot(path);
+    }
+
+    /// <summary>The folder for the program's cached files (under the user's temporary folder).</summary>
+    public static string GetCacheFolder()
+    {
+        return Path.GetTempPath();
+    }
+
+    /// <summary>A new, unused temporary file path (the file is created empty).</summary>
+    public static string GetTempFilePath()
+    {
+        return Path.GetTempFileName();
+    }
+
+    public static string b()
+    {
+        return GetTempFilePath();
+    }
+}
