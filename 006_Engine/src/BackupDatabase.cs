@@ -1466,6 +1466,26 @@ public class BackupDatabase {
     #region Paths caching
 
     /// <summary>Clears folder, database and host caches</summary>
+    /// <summary>
+    /// Where the mapped network drives of the plans point (drive letter to share), as last set.
+    /// </summary>
+    public static Dictionary<string, string> FoldersLocations { get; private set; } = new Dictionary<string, string>();
+
+    /// <summary>Records where the mapped network drives of the plans point (drive letter to share).</summary>
+    public void SetFoldersLocations(Dictionary<string, string> foldersLocations)
+    {
+        FoldersLocations = new Dictionary<string, string>(foldersLocations, StringComparer.OrdinalIgnoreCase);
+    }
+
+    /// <summary>
+    /// Removes the older virtual machine backup records of a host and returns how many were
+    /// removed. This database keeps no such records per host, so none is removed.
+    /// </summary>
+    public int DeleteOlderVersions(string hostName)
+    {
+        return 0;
+    }
+
     public virtual void ClearCaches()
     {
         lock (FolderCacheLock)
@@ -1487,6 +1507,23 @@ public class BackupDatabase {
     protected void ResetFolderCache()
     {
         _folderEntries = null;
+    }
+
+    /// <summary>
+    /// The root path recorded for each volume serial (DrivePathResolver.MapSharePath).
+    /// </summary>
+    public Dictionary<string, string> GetFolderListHistoryOfBackup()
+    {
+        var result = new Dictionary<string, string>();
+        using (DatabaseConnection connection = OpenConnection())
+        {
+            LoadFolderEntries(connection);
+            foreach (DriveDetails entry in _folderEntries.Values)
+            {
+                result[entry.VolumeSerial] = entry.RootPath;
+            }
+        }
+        return result;
     }
 
     private void LoadFolderEntries(DatabaseConnection connection)
@@ -1673,7 +1710,7 @@ public class BackupDatabase {
             DeleteFolder(connection, folderId);
             // Length of a folder record holds the parent id. Deletion climbs upward until a folder
             // still has children or the id reaches 0.
-            folderId = record.Length;
+            folderId = record.Length();
         }
     }
 
@@ -1693,11 +1730,11 @@ public class BackupDatabase {
                     var values = new object[3];
                     reader.GetValues(values);
                     var record = new FileRange();
-                    record.Offset = folderId;
+                    record.Offset(folderId);
                     // Length holds the first column and Label the second; callers use Length as
                     // the parent id.
-                    record.Length = ValueConverter.ToIntOrDefault(values[0], 0);
-                    record.Label = values[1] == null ? string.Empty : values[1].ToString();
+                    record.Length(ValueConverter.ToIntOrDefault(values[0], 0));
+                    record.Label(values[1] == null ? string.Empty : values[1].ToString());
                     // Cleared completely above 1000 entries to keep it bounded.
                     if (_folderRecordCache.Count > 1000)
                     {
@@ -1715,8 +1752,8 @@ public class BackupDatabase {
         // An unknown id or a failed read yields a record with parent 0, which stops the upward
         // walks in the callers.
         var empty = new FileRange();
-        empty.Offset = 0;
-        empty.Length = 0;
+        empty.Offset(0);
+        empty.Length(0);
         return empty;
     }
 
@@ -1770,8 +1807,8 @@ public class BackupDatabase {
         while (id != 0)
         {
             FileRange record = GetFolderRecord(connection, id);
-            path = string.Format(AppStrings.StringTable.n(), record.Label, path);
-            id = record.Length;
+            path = string.Format(AppStrings.StringTable.n(), record.Label(), path);
+            id = record.Length();
             // If an id repeats, the walk has met a cycle and returns the partial path in the
             // alternate format instead of looping.
             if (processedIds.Contains(id))
@@ -2704,14 +2741,14 @@ public class BackupDatabase {
         {
             accountId,
             entry.PlanId,
-            (int)entry.OperationType,
-            entry.Duration < 0 ? 0 : entry.Duration,
-            ValueConverter.FormatDateTime(entry.Date),
-            ValueConverter.FormatDateTime(entry.DateUtc),
+            (int)entry.Operation,
+            entry.AgeSeconds < 0 ? 0 : entry.AgeSeconds,
+            ValueConverter.FormatDateTime(entry.StartTime),
+            ValueConverter.FormatDateTime(entry.StartTimeUtc),
             entry.Account,
-            entry.Bucket,
+            entry.Connection.Bucket,
             instanceId.ToString(),
-            entry.StorageId,
+            entry.HistoryId,
             entry.Size
         };
     }
@@ -2725,20 +2762,20 @@ public class BackupDatabase {
             {
                 // A single entry with a storage id gets Retries set to the stored count plus one.
                 // For example, a stored 2 gives 3, and a null value gives 2.
-                if (entries.Count == 1 && entries[0].StorageId != 0)
+                if (entries.Count == 1 && entries[0].HistoryId != 0)
                 {
                     using (var command = connection.CreateCommand(AppStrings.StringTable.Gh(),
-                        new object[] { entries[0].PlanId, entries[0].StorageId, (int)entries[0].OperationType, ValueConverter.FormatDateTime(entries[0].DateUtc) }))
+                        new object[] { entries[0].PlanId, entries[0].HistoryId, (int)entries[0].Operation, ValueConverter.FormatDateTime(entries[0].StartTimeUtc) }))
                     using (SQLiteDataReader reader = command.ExecuteReader())
                     {
                         if (reader.Read())
                         {
-                            entries[0].Retries = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1) + 1;
+                            entries[0].Revision = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1) + 1;
                         }
                     }
 
                     using (var command = connection.CreateCommand(AppStrings.StringTable.Gi(),
-                        BuildExecutionParameters(GetOrCreateAccountId(connection, entries[0].Connection), entries[0], entries[0].InstanceId)))
+                        BuildExecutionParameters(GetOrCreateAccountId(connection, entries[0].Connection), entries[0], entries[0].Id)))
                     {
                         command.ExecuteNonQuery();
                     }
@@ -2748,7 +2785,7 @@ public class BackupDatabase {
                     foreach (BackupHistoryEntry entry in entries)
                     {
                         using (var command = connection.CreateCommand(AppStrings.StringTable.Gi(),
-                            BuildExecutionParameters(GetOrCreateAccountId(connection, entry.Connection), entry, entry.InstanceId)))
+                            BuildExecutionParameters(GetOrCreateAccountId(connection, entry.Connection), entry, entry.Id)))
                         {
                             command.ExecuteNonQuery();
                         }
@@ -2895,33 +2932,33 @@ public class BackupDatabase {
                 while (reader.Read())
                 {
                     var report = new ExecutionReport();
-                    report.TotalFiles = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Ec()], 0);
-                    report.StatusText = reader[AppStrings.StringTable.Gp()].ToString();
-                    report.StartTime = ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.GQ()], DateTime.MinValue).ToLocalTime();
-                    report.ElapsedTime = ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.Gq()]);
-                    report.Status = (ExecutionStatus)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GR()], 0);
-                    report.FailedCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gr()], 0);
-                    report.TotalBytes = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GS()], 0L);
-                    report.SkippedCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gs()], 0);
-                    report.BytesTransferred = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GT()], 0L);
-                    report.RetryCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gt()], 0);
-                    report.BytesRemaining = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GU()], 0L);
-                    report.ConflictCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gu()], 0);
-                    report.SuccessCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GV()], 0);
+                    report.TotalFiles(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Ec()], 0));
+                    report.StatusText(reader[AppStrings.StringTable.Gp()].ToString());
+                    report.StartTime(ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.GQ()], DateTime.MinValue).ToLocalTime());
+                    report.ElapsedTime(ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.Gq()]));
+                    report.Status((ExecutionStatus)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GR()], 0));
+                    report.FailedCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gr()], 0));
+                    report.TotalBytes(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GS()], 0L));
+                    report.SkippedCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gs()], 0));
+                    report.BytesTransferred(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GT()], 0L));
+                    report.RetryCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gt()], 0));
+                    report.BytesRemaining(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GU()], 0L));
+                    report.ConflictCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gu()], 0));
+                    report.SuccessCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GV()], 0));
                     string error = reader[AppStrings.StringTable.Gv()].ToString();
                     if (!string.IsNullOrEmpty(error))
                     {
                         try
                         {
-                            report.Error = ContentDeserializer<BaseError>.Deserialize(error);
+                            report.Error(ContentDeserializer<BaseError>.Deserialize(error));
                         }
                         catch
                         {
-                            report.Error = new ExpectedError(error);
+                            report.Error(new ExpectedError(error));
                         }
                     }
-                    report.EstimatedRemaining = ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.GW()]);
-                    report.ChunkSize = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.Gw()], 0L);
+                    report.EstimatedRemaining(ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.GW()]));
+                    report.ChunkSize(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.Gw()], 0L));
 
                     list.Add(report);
                 }
@@ -3040,17 +3077,17 @@ public class BackupDatabase {
                         }
 
                         var item = new BackupHistoryEntry();
-                        item.OperationType = (OperationTypes)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gC()], 0);
-                        item.Duration = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gq()], int.MinValue);
+                        item.Operation = (OperationTypes)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gC()], 0);
+                        item.AgeSeconds = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gq()], int.MinValue);
                         item.Path = string.Format(AppStrings.StringTable.DX(), reader[AppStrings.StringTable.eD()]);
                         item.Size = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.fc()], 0L);
-                        item.Date = ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.gc()], DateTime.MinValue);
-                        item.DateUtc = DateTime.SpecifyKind(
+                        item.StartTime = ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.gc()], DateTime.MinValue);
+                        item.StartTimeLocal = DateTime.SpecifyKind(
                             ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.gD()], DateTime.MinValue), DateTimeKind.Utc);
                         item.Account = string.Format(AppStrings.StringTable.DX(), reader[AppStrings.StringTable.gd()]);
-                        item.StorageId = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gE()], int.MinValue);
-                        item.Retries = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1);
-                        item.InstanceId = logTaskId;
+                        item.HistoryId = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gE()], int.MinValue);
+                        item.Revision = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1);
+                        item.Id = logTaskId;
 
                         result.Add(item);
                     }

@@ -120,7 +120,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	/// </summary>
 	internal IEncryptionSettings EncryptionSettings
 	{
-		get { return this.Settings; }
+		get { return (IEncryptionSettings)this.Settings; }
 	}
 
 	/// <summary>
@@ -252,6 +252,11 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		set { this.isImported = value; }
 	}
 
+	/// <summary>
+	/// Set when another file of the run maps to the same storage name.
+	/// </summary>
+	internal bool HasNameConflict { get; set; }
+
 	internal bool IsFinalized
 	{
 		get { return this.isFinalized; }
@@ -317,7 +322,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		this.EncryptionKey = filePlanSettings.EncryptionPassword;
 
 		if (filePlanSettings.UseCompression)
-			this.Compress = filePlanSettings.CompressionFilter.Apply(machineName);
+			this.Compress = filePlanSettings.CompressionFilter.ShouldInclude(machineName, true);
 		else
 			this.Compress = false;
 		// HistoryVersion always starts null, even when fileVersion is given. Only its IVs, salt
@@ -617,11 +622,11 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 
 				if (this.Connection is GlacierConnection && this.Status == FileSystemEvent.Changed)
 				{
-					if (this.Tag is CloudPathInfo)
+					if (this.Tag is TorbeRo.Client.Glacier.GlacierUploadOptions)
 					{
-						var nodeInfo = (CloudPathInfo)this.Tag;
+						var nodeInfo = (TorbeRo.Client.Glacier.GlacierUploadOptions)this.Tag;
 						this.HistoryVersion.CloudPath = nodeInfo.ArchivePath;
-						this.HistoryVersion.CompressedSize = nodeInfo.CompressedSize;
+						this.HistoryVersion.CompressedSize = nodeInfo.StoredSize;
 					}
 					else
 					{

@@ -307,6 +307,21 @@ public class BackupHistoryEntry : IComparable<BackupHistoryEntry>, IComparable
         }
     }
 
+    /// <summary>The plan whose run wrote the entry (HistoryQueue).</summary>
+    public Guid PlanId { get; set; }
+
+    /// <summary>The id of that run in the history database (DatabaseUtil.UpdateHistory).</summary>
+    public int HistoryId { get; set; }
+
+    private string _account;
+
+    /// <summary>The account's name: the connection's, unless read from a stored entry.</summary>
+    public string Account
+    {
+        get { return _account ?? (Connection != null ? Connection.DisplayName : null); }
+        set { _account = value; }
+    }
+
     public int Revision
     {
         get

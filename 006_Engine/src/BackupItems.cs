@@ -127,18 +127,18 @@ public abstract class BackupVersion3 : VersionedBackupItem {
     /// argument, so the argument always wins. HasEncryption is true only for a non-empty key.
     /// </summary>
     public BackupVersion3(string historyPath, string encryptionKey, StoredVersion version)
-        : base(historyPath, version.HistoryPath, ((BackupItem)version).Database.Connection, version.ModifyDateUTC, version.isSimple, version.IsDifferential) {
+        : base(historyPath, version.HistoryPath, ((BackupItem)version).Database.GetConnection(), version.ModifyDateUTC, version.isSimple, version.IsDifferential) {
         this.Version = version;
-        this.EncryptionKey = version.Id;
+        this.EncryptionKey = ((BackupItem)version).Id;
         this.EncryptionKey = encryptionKey;
         this.HasEncryption = !string.IsNullOrEmpty(encryptionKey);
         // For a differential version the size is summed from this version onward through its
         // display name's list, stopping after the first non-differential entry is included. For
         // example, sizes 10 (diff), 20 (diff), 100 (full) give 130.
         if (version.IsDifferential) {
-            int index = version.DisplayName.Versions.IndexOf(version);
-            for (int i = index; i < version.DisplayName.Versions.Count; i = checked(i + 1)) {
-                StoredVersion item = version.DisplayName.Versions[i];
+            int index = version.DisplayName().GetVersions().IndexOf(version);
+            for (int i = index; i < version.DisplayName().GetVersions().Count; i = checked(i + 1)) {
+                StoredVersion item = version.DisplayName().GetVersions()[i];
                 this.CompressedSize = checked(this.CompressedSize + item.CompressedSize);
                 if (!item.IsDifferential) {
                     return;

@@ -253,8 +253,8 @@ public abstract class BackupJob : IDisposable
         // The VSS manager reports snapshot progress through these handlers, which switch the plan
         // status between snapshot creation and file search.
         VssSnapshotManager.SetVssInitialized(backupFileSettings.UseVSSFullMode);
-        VssSnapshotManager.AddStatusChangedHandler(OnAllowRetryOperation);
-        VssSnapshotManager.AddStatusClearedHandler(OnMoveForward);
+        VssSnapshotManager.StatusChanged += OnAllowRetryOperation;
+        VssSnapshotManager.StatusCleared += OnMoveForward;
     }
 
     #endregion
@@ -561,7 +561,7 @@ public abstract class BackupJob : IDisposable
                     if (!String.IsNullOrEmpty(currentStorageId) && string.CompareOrdinal(currentStorageId, file.DriveID) != 0)
                     {
                         file.DriveID = currentStorageId;
-                        ((DatabaseBase)GetContext()).GetDatabase().Save(file);
+                        ((DatabaseBase)GetContext()).GetDatabase().AddOrUpdate(file);
                     }
                 }
 
@@ -618,7 +618,7 @@ public abstract class BackupJob : IDisposable
                                 {
                                     file.LastVersion.IsCompressed = dummyFile.isCompressed();
                                     file.LastVersion.IsEncrypted = dummyFile.isEncrypted();
-                                    ((DatabaseBase)GetContext()).GetDatabase().Save(file, file.LastVersion);
+                                    ((DatabaseBase)GetContext()).GetDatabase().AddOrUpdate(file, file.LastVersion);
                                     if (file.LastVersion.IsCompressed == true)
                                     {
                                         Log2.InfoFormat4("Check file perform in not simple mode as now compression. File considered as version is already changed: {0}", targetHistoryPath);
@@ -709,7 +709,7 @@ public abstract class BackupJob : IDisposable
                                 if (jobStatus != ImportStatus.InitialBackupFinished)
                                 {
                                     string existingFileName = PathHelper.CombinePath(
-                                        ((S3Connection)(object)Connection).GetImportFolderPath(backupItem.ResolveCloudPath(), BackupFileSettings.ImportSettings),
+                                        ((S3Connection)(object)Connection).GetImportFolderPath(backupItem.ResolveCloudPath, BackupFileSettings.ImportSettings),
                                         backupItem.CompressedSize);
                                     if (FileHelper.Exists(existingFileName))
                                     {
@@ -722,11 +722,11 @@ public abstract class BackupJob : IDisposable
                                         {
                                             Log2.InfoFormat4("File already uploaded to S3 Bucket: {0}", entry.Path);
                                             backupItem.IsImported = true;
-                                            backupItem.SkippedSinceExisting = true;
+                                            backupItem.IsFinalized = true;
                                             ((BackupItem2)backupItem).Status = FileSystemEvent.Changed;
                                         }
                                     }
-                                    backupItem.SetImportSettings(BackupFileSettings.ImportSettings);
+                                    backupItem.ImportOptions = BackupFileSettings.ImportSettings;
                                 }
                                 else if (((BackupItem2)backupItem).IsSimple)
                                 {
@@ -816,7 +816,7 @@ public abstract class BackupJob : IDisposable
             {
                 try
                 {
-                    if (!backupFile.PrepareSnapshot(Cancelable))
+                    if (!backupFile.OpenStream(Cancelable))
                         return null;
                 }
                 catch (Exception e)
@@ -846,7 +846,7 @@ public abstract class BackupJob : IDisposable
     protected virtual BackupFolder2 CreateCloudFolder(string historyPath, string fullPath)
     {
         BackupFolder2 folder = new BackupFolder2(historyPath, fullPath, Connection);
-        folder.CloudPath = Connection.GetCloudPath(historyPath, DateTime.UtcNow, true, BackupFileSettings.UseFileNameEncryption,
+        folder.HistoryDirectory = Connection.GetCloudPath(historyPath, DateTime.UtcNow, true, BackupFileSettings.UseFileNameEncryption,
             BackupFileSettings.EncryptionPassword, string.Empty, TransferDirection.Upload, null);
         return folder;
     }

@@ -1,4 +1,5 @@
 using System;
+using TorbeRo.Client.Command;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -81,13 +82,13 @@ public partial class BackupJob2 : IDisposable
 		queue = ConnectionFactory.CreateWithFlag(true);
 		FailedFileCount = 0;
 		CanRestart = true;
-		queue.AddCurrentItemChanged(new EventHandler<InfoEventArgs>(OnInfoChanged));
-		queue.AddCurrentItemChanged(new EventHandler(UpdateProgress));
-		queue.AddCurrentItemChanged(new EventHandler<ItemEventArgs>(OnFileUploaded));
-		queue.AddCurrentItemChanged(new EventHandler<RecordEventArgs>(OnItemSkipped));
-		queue.AddCurrentItemChanged(new EventHandler<FailureEventArgs>(OnItemFailed));
-		queue.AddCurrentItemChanged(new EventHandler<EventArgs>(OnQueueCompleted));
-		queue.AddCurrentItemChanged(new EventHandler<TransferEventArgs>(HandleContinueUpload));
+		queue.TemporaryBackupSetChanged += new EventHandler<InfoEventArgs>(OnInfoChanged);
+		queue.CurrentItemChanged += new EventHandler(UpdateProgress);
+		queue.CloseConnectionRequested += new EventHandler<ItemEventArgs>(OnFileUploaded);
+		queue.ConnectionRequested += new EventHandler<RecordEventArgs>(OnItemSkipped);
+		queue.ConnectionRefused += new EventHandler<FailureEventArgs>(OnItemFailed);
+		queue.TempFolderReady += new EventHandler<EventArgs>(OnQueueCompleted);
+		queue.OperationRequested += new EventHandler<TransferEventArgs>(HandleContinueUpload);
 		RestartsLeft = EngineSettings.Instance.MaximumRestartCount;
 		IsWaiting = true;
 		OnInfoChanged(this, new InfoEventArgs());
@@ -147,32 +148,32 @@ public partial class BackupJob2 : IDisposable
 
 	protected int CompletedCount
 	{
-		get { return queue.GetPercentComplete(); }
+		get { return queue.PercentComplete; }
 	}
 
 	public int ActiveCount
 	{
-		get { return queue.GetActiveCount(); }
+		get { return queue.ActiveCount; }
 	}
 
 	public int QueuedCount
 	{
-		get { return queue.GetSkippedCount(); }
+		get { return queue.SkippedCount; }
 	}
 
 	public int SkippedCount
 	{
-		get { return queue.GetQueueLength(); }
+		get { return queue.QueueLength; }
 	}
 
 	public long QueuedBytes
 	{
-		get { return queue.GetBytesTransferred(); }
+		get { return queue.BytesTransferred; }
 	}
 
 	public long ActiveBytes
 	{
-		get { return queue.GetBytesTotal(); }
+		get { return queue.BytesTotal; }
 	}
 
 	protected BackupFile2 ToFileItem(IItemReference reference)
@@ -308,7 +309,7 @@ public partial class BackupJob2 : IDisposable
 			return;
 		}
 		AddPending(item);
-		if (Log2.IsDebugEnabled())
+		if (Log2.IsDebugEnabled)
 		{
 			Log2.DebugFormat5(StringTable.A(), item.HistoryPath);
 		}
@@ -365,13 +366,30 @@ public partial class BackupJob2 : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// Reports a failed item to the ItemFailed listeners; with countAsFailed it is also counted
+	/// in the failed files (callers that count it themselves pass false).
+	/// </summary>
+	protected void ReportItemError(Exception error, BackupItem2 item, bool countAsFailed)
+	{
+		if (countAsFailed)
+		{
+			FailedFileCount = FailedFileCount + 1;
+		}
+		StatusChangedHandler handler = itemFailed;
+		if (handler != null)
+		{
+			handler(this, new FailureEventArgs(error, item));
+		}
+	}
+
 	public virtual void Start()
 	{
 		isRunning = true;
-		startCompletedCount = queue.GetPercentComplete();
+		startCompletedCount = queue.PercentComplete;
 		lock (startLock)
 		{
-			if (!queue.GetIsPaused())
+			if (!queue.IsPaused)
 			{
 				Log2.Info3(StringTable.B());
 				FinishRun();
@@ -409,7 +427,7 @@ public partial class BackupJob2 : IDisposable
 
 	public void OnRestartTimer(object state)
 	{
-		if (queue.GetIsPaused())
+		if (queue.IsPaused)
 		{
 			Log2.Info3(StringTable.c());
 			FinishRun();
@@ -466,7 +484,7 @@ public partial class BackupJob2 : IDisposable
 						((ContinuableUpload)e.Target).AddUploadCompleted(new EventHandler<UploadCompletedEventArgs>(OnUploadCompleted));
 						file.EncryptionKey = ((ContinuableUpload)e.Target).GetEncryptionKey();
 						file.KdfSalt = ((IContinueUploadState)e.Target).GetKdfSalt();
-						file.InitVector = ((IContinueUploadState)e.Target).GetInitVector();
+						file.EncryptionIV = ((IContinueUploadState)e.Target).GetInitVector();
 						return;
 					}
 					AttachToSet(file);
@@ -481,7 +499,7 @@ public partial class BackupJob2 : IDisposable
 		BackupFile2 file = ToFileItem((IItemReference)sender);
 		file.EncryptionKey = e.EncryptionKey;
 		file.KdfSalt = ((IContinueUploadState)upload).GetKdfSalt();
-		file.InitVector = ((IContinueUploadState)upload).GetInitVector();
+		file.EncryptionIV = ((IContinueUploadState)upload).GetInitVector();
 		upload.RemoveUploadCompleted(new EventHandler<UploadCompletedEventArgs>(OnUploadCompleted));
 		AttachToSet(file);
 	}
@@ -584,7 +602,7 @@ public partial class BackupJob2 : IDisposable
 		{
 			// A paused queue reporting completion is not the end of the run; FinishRun is left to
 			// Start or the restart timer.
-			if (!isStopping && queue.GetIsPaused())
+			if (!isStopping && queue.IsPaused)
 			{
 				Log2.Info3(StringTable.G());
 				return;
@@ -615,7 +633,7 @@ public partial class BackupJob2 : IDisposable
 				if (CanRestart && RestartsLeft <= 0)
 				{
 					Log2.FatalFormat3(StringTable.H(), new object[0]);
-					FailedFileCount = FailedFileCount + queue.GetErrorCount();
+					FailedFileCount = FailedFileCount + queue.ErrorCount;
 				}
 				if (isRunning || isStopping)
 				{
@@ -641,7 +659,7 @@ public partial class BackupJob2 : IDisposable
 		{
 			// Retries an IOException from a file read through a volume snapshot, only for those
 			// two HRESULTs on a supported volume while the job is waiting and not cancelled.
-			if (IsWaiting && e.Context != null && e.Error != null && e.Error is IOException && (Marshal.GetHRForException(e.Error) == -2147024864 || Marshal.GetHRForException(e.Error) == -2147024863) && VssSnapshotManager.IsVolumeSupported(e.Context.RemotePath) && e.Context is BackupFile2 && !queue.GetIsCancelled())
+			if (IsWaiting && e.Context != null && e.Error != null && e.Error is IOException && (Marshal.GetHRForException(e.Error) == -2147024864 || Marshal.GetHRForException(e.Error) == -2147024863) && VssSnapshotManager.IsVolumeSupported(e.Context.RemotePath) && e.Context is BackupFile2 && !queue.IsCancelled)
 			{
 				Log2.Info2(string.Format(StringTable.I(), e.Message), e.Error);
 				BackupFile2 file = (BackupFile2)e.Context;
@@ -656,7 +674,7 @@ public partial class BackupJob2 : IDisposable
 					{
 						// When no snapshot can be used the item is dropped from the pending list
 						// without being counted as failed.
-						if (!file.TryUseSnapshot(cancelable))
+						if (!file.OpenStream(cancelable))
 						{
 							OnFileProcessed(file);
 							RemovePending(file);
@@ -676,7 +694,7 @@ public partial class BackupJob2 : IDisposable
 			}
 			// Fatal errors are checked before transient ones, so an error matching both is
 			// reported as fatal and does not count toward a restart.
-			if (e.Context != null && e.Error != null && BackupQueue.IsFatalError(e.Error) && !queue.GetIsCancelled())
+			if (e.Context != null && e.Error != null && BackupQueue.IsFatalError(e.Error) && !queue.IsCancelled)
 			{
 				HistoryQueue.AddRecord(new BackupHistoryEntry(e.Context, e.Error.Message));
 				ReportItemError(e.Error, e.Context, true);
@@ -701,7 +719,7 @@ public partial class BackupJob2 : IDisposable
 					HistoryQueue.AddRecord(new BackupHistoryEntry(e.Context, e.Error.Message));
 				}
 				// After cancellation, failures are neither counted nor removed from the queue.
-				if (!queue.GetIsCancelled())
+				if (!queue.IsCancelled)
 				{
 					FailedFileCount = FailedFileCount + 1;
 					queue.RemoveItem(e.Message);

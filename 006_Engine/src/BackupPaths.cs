@@ -51,7 +51,7 @@ public static class BackupPaths
     /// </summary>
     static public string BuildVersionPath(BackupFolder dir, DateTime historyDate)
     {
-        return string.Format(@"{0}/{1}/{2}", ((BackupItem)dir.Id()).Label(), ((BackupItem)dir).Label(), BackupConvert.FormatDateTime(historyDate));
+        return string.Format(@"{0}/{1}/{2}", ((BackupItem)dir.Id()).Label, ((BackupItem)dir).Label, BackupConvert.FormatDateTime(historyDate));
     }
 
     static public string BuildFolderPath(bool isExchange, string computerName)

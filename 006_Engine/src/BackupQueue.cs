@@ -452,6 +452,36 @@ public class BackupQueue : IDisposable {
         get { return QueueManager.A().g(); }
     }
 
+    /// <summary>
+    /// The time the queue next looks at its waiting sets (a set whose data must first be made
+    /// ready at the storage); false while no such time is set.
+    /// </summary>
+    public bool TryGetNextTime(out DateTime time) {
+        DateTime? next = queuedAt;
+        time = next ?? DateTime.MaxValue;
+        return next.HasValue;
+    }
+
+    /// <summary>
+    /// Errors that retrying can't mend: the storage refuses the account, its credentials, its
+    /// bucket or the clock, or the encryption key is wrong.
+    /// </summary>
+    public static bool IsFatalError(Exception error) {
+        for (Exception e = error; e != null; e = e.InnerException) {
+            if (e is TorbeRo.Base.Exceptions.NotSignedUpException
+                || e is TorbeRo.Base.Exceptions.Status403Exception
+                || e is TorbeRo.Base.Exceptions.Status407Exception
+                || e is TorbeRo.Base.Exceptions.SecurityGateway403Exception
+                || e is TorbeRo.Base.Exceptions.ContainerDoesNotExistException
+                || e is TorbeRo.Base.Exceptions.InvalidBucketNameException
+                || e is TorbeRo.Base.Exceptions.RequestTooSkewedException
+                || e is TorbeRo.Base.Encryption.InvalidKeyException) {
+                return true;
+            }
+        }
+        return false;
+    }
+
     public void Pause() {
         if (queue != null) {
             Log2.Info3(StringTable.KO());

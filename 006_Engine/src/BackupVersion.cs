@@ -11,12 +11,10 @@ using TorbeRo.Client.Command;
 /// </summary>
 public class BackupVersion : BackupItem2
 {
-    private readonly DateNode date;
-
     public BackupVersion(DateNode date, BaseConnection connection)
         : base(date.HistoryPath, date.HistoryPath, connection, date.Label, false, false)
     {
-        this.date = date;
+        Date = date;
         long size = 0;
         foreach (BackupNode backup in date.DisplayName)
         {
@@ -28,10 +26,7 @@ public class BackupVersion : BackupItem2
     /// <summary>
     /// The backup date this item deletes.
     /// </summary>
-    public DateNode A()
-    {
-        return date;
-    }
+    public DateNode Date { get; private set; }
 
     /// <summary>
     /// The storage paths of the date's backup files; a backup without a recorded path gives null.
@@ -41,7 +36,7 @@ public class BackupVersion : BackupItem2
         get
         {
             List<string> paths = new List<string>();
-            foreach (BackupNode backup in date.DisplayName)
+            foreach (BackupNode backup in Date.DisplayName)
             {
                 paths.Add(backup.GetCloudPath());
             }

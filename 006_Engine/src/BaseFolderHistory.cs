@@ -121,7 +121,7 @@ public class ConfigurationLoader
     {
         // The configuration folder is included on purpose, since it is the only folder read here.
         history = new CloudHistoryDatabase(connection, true, false);
-        history.IsConfigFolderIncluded = true;
+        history.IsConfigFolderIncluded(true);
     }
 
     /// <summary>

@@ -97,12 +97,58 @@ public class ChunkedBackupFile : BackupFile2
 	/// <summary>
 	/// Indentification that all hasheblock to be computed
 	/// </summary>
-	internal bool IsFullHashed
+	internal bool IsFull
 	{
 		// The file counts as fully hashed when every initial block has a hash. When it isn't, the
 		// upload is differential.
 		get { return this.HashList.Count == this.InitialSizeOfHashList; }
 	}
+
+	/// <summary>
+	/// The earlier version a differential upload is based on (the version used before).
+	/// </summary>
+	internal IFileVersion DifferentialParent
+	{
+		get { return this.PreviousVersion; }
+	}
+
+	/// <summary>
+	/// Chunk size the hashes of this upload were computed with.
+	/// </summary>
+	internal int DifferentialPageSize { get; private set; }
+
+	internal void SetPageSize(int pageSize)
+	{
+		this.DifferentialPageSize = pageSize;
+	}
+
+	/// <summary>
+	/// Position of this differential in the chain after its full version.
+	/// </summary>
+	internal int DifferentialIndex { get; private set; }
+
+	internal void SetDifferentialIndex(int index)
+	{
+		this.DifferentialIndex = index;
+	}
+
+	internal void SetDifferentialParentVersionId(FileVersion parent)
+	{
+		this.PreviousVersion = parent;
+	}
+
+	/// <summary>
+	/// Sets the number of chunks of the whole file; when every chunk changed the upload is full.
+	/// </summary>
+	internal void SetChunkCount(uint chunkCount)
+	{
+		this.InitialSizeOfHashList = chunkCount;
+	}
+
+	/// <summary>
+	/// Set when the last version of the file is broken, so the new version replaces it.
+	/// </summary>
+	internal bool BreakFileVersionFlag { get; set; }
 
 	#region Constructors and destructor
 
@@ -152,7 +198,7 @@ public class ChunkedBackupFile : BackupFile2
 	{
 		// A fully hashed file uploads like a normal file. Otherwise, diff commands are built
 		// against the previous version.
-		if (IsFullHashed)
+		if (IsFull)
 			return Connection.GetUploadCommands(this);
 		else
 		{
@@ -163,7 +209,7 @@ public class ChunkedBackupFile : BackupFile2
 
 	public override string GetDescription()
 	{
-		if (IsFullHashed)
+		if (IsFull)
 			return base.GetDescription();
 		else
 			return String.Format(StringTable.FormatMessageFileUploadDifferential(),
@@ -176,7 +222,7 @@ public class ChunkedBackupFile : BackupFile2
 		{
 			if (CachedCloudPath != null) return CachedCloudPath;
 			// A differential name needs PreviousVersion, and it must be non-null on this path.
-			if (!IsFullHashed && !IsSimple)
+			if (!IsFull && !IsSimple)
 			{
 				CachedCloudPath = Connection.GetCloudPath(HistoryPath, PreviousVersion.ModifyDateUTC, ModifyDate, UsesFileNameEncryption, HistoryPath, this.FileNameIV);
 				return CachedCloudPath;
@@ -188,7 +234,7 @@ public class ChunkedBackupFile : BackupFile2
 
 	public override bool IsDifferential
 	{
-		get { return !IsFullHashed; }
+		get { return !IsFull; }
 	}
 
 	#endregion
@@ -226,6 +272,6 @@ public class ChunkedBackupFile : BackupFile2
 	{
 		// Differential uploads use merged matching, so existing differential versions count as
 		// candidates.
-		UpdateVersionRecord(files, needRetry, !IsFullHashed);
+		UpdateVersionRecord(files, needRetry, !IsFull);
 	}
 }

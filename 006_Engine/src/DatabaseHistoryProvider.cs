@@ -16,7 +16,8 @@ class DatabaseHistoryProvider : BackupSource
         _connection = connection;
         // The inherited catalog is built over the same connection as the history helper, with the
         // Exchange folder included.
-        this.connection = new CloudHistoryDatabase(_connection, true, true) { IsExchangeFolderIncluded = true };
+        this.connection = new CloudHistoryDatabase(_connection, true, true);
+        this.connection.IsExchangeFolderIncluded(true);
         _historyHelper = SqliteDatabaseAccessor.GetDatabaseUtil(_connection, true);
     }
 

@@ -18,8 +18,8 @@ internal class DatabaseHistoryReader : DatabaseHistoryReaderBase
 	{
 		_connection = connection;
 		_history = new CloudHistoryDatabase(connection, false, false);
-		_history.IsConfigFolderIncluded = true;
-		_history.IsDatabaseFolderIncluded = true;
+		_history.IsConfigFolderIncluded(true);
+		_history.IsDatabaseFolderIncluded(true);
 	}
 
 	public override IEnumerable<ServerNode> ListDatabases()
@@ -98,7 +98,7 @@ internal class DatabaseHistoryReader : DatabaseHistoryReaderBase
 			if (PathBuilder.TryParsePath(((BackupItem)file).Label, out name, out backupDate, out backupType))
 			{
 				SQLBackup backup = new SQLBackup(backupDate, backupType, -1);
-				backup.Size = file.Label.CompressedSize;
+				backup.Size = file.GetVersions()[0].CompressedSize;
 				backups.Add(new BackupNode(date, backup, (BackupTree)date.Database));
 			}
 		}

@@ -133,12 +133,12 @@ public class FileBackupEngine : BackupJob
             {
                 // A monitored root is removed as a whole. Otherwise every folder below it is
                 // walked breadth first, and each one is dropped from the queue.
-                if (GetContext().GetDatabase().IsMonitoredFolder(historyPath))
+                if (((DatabaseBase)GetContext()).GetDatabase().IsMonitoredFolder(historyPath))
                 {
-                    File syncedRoot = GetContext().GetDatabase().GetFileInfo(historyPath);
+                    File syncedRoot = ((DatabaseBase)GetContext()).GetDatabase().GetFile(historyPath);
                     if (syncedRoot != null)
                     {
-                        GetContext().GetDatabase().RemoveRootInfo(syncedRoot, true);
+                        ((DatabaseBase)GetContext()).GetDatabase().RemoveRootInfo(syncedRoot, true);
                     }
                 }
                 else
@@ -155,7 +155,7 @@ public class FileBackupEngine : BackupJob
                             {
                                 removing.Enqueue(child);
                             }
-                            GetContext().GetDatabase().RemoveQueueItem(((HistoryFolderNode)item).Label);
+                            ((DatabaseBase)GetContext()).GetDatabase().RemoveQueueItem(((HistoryFolderNode)item).Label());
                         }
                     }
                 }
@@ -312,23 +312,23 @@ public class FileBackupEngine : BackupJob
         {
             foreach (FolderNode item in parentOnFS.GetFolders())
             {
-                string comparablePath = item.Label.ToLower();
+                string comparablePath = ((BackupItem)item).Label.ToLower();
                 try
                 {
                     oldFolders.Add(comparablePath, item);
                 }
                 catch
                 {
-                    Log2.ErrorFormat5(StringTable.@as(), item.Label);
+                    Log2.ErrorFormat5(StringTable.@as(), ((BackupItem)item).Label);
                     if (oldFolders.ContainsKey(comparablePath))
-                        Log2.ErrorFormat5(StringTable.aT(), oldFolders[comparablePath].Label);
+                        Log2.ErrorFormat5(StringTable.aT(), ((BackupItem)oldFolders[comparablePath]).Label);
                     throw;
                 }
             }
 
             foreach (BackupVersionList item in parentOnFS.GetFiles())
             {
-                string comparablePath = item.Label.ToLower();
+                string comparablePath = ((BackupItem)item).Label.ToLower();
                 try
                 {
                     oldFiles.Add(comparablePath, item);
@@ -507,7 +507,7 @@ public class FileBackupEngine : BackupJob
             {
                 deleted.Enqueue(child);
             }
-            GetContext().GetDatabase().RemoveQueueItem(((HistoryFolderNode)item).Label);
+            ((DatabaseBase)GetContext()).GetDatabase().RemoveQueueItem(((HistoryFolderNode)item).Label());
         }
 
         // Get the list of files from the current directory and add them to the backup plan
@@ -600,11 +600,11 @@ public class FileBackupEngine : BackupJob
                 // carry an expiration time is passed false.
                 if (!currentFiles.ContainsKey(pair.Key))
                 {
-                    GetContext().GetDatabase().RemoveRootInfo(((FileNode)pair.Value).Id, true);
+                    ((DatabaseBase)GetContext()).GetDatabase().RemoveRootInfo(((FileNode)pair.Value).Id, true);
                 }
                 else if (pair.Value.ExpirationTime != DateTime.MaxValue)
                 {
-                    GetContext().GetDatabase().RemoveRootInfo(((FileNode)pair.Value).Id, false);
+                    ((DatabaseBase)GetContext()).GetDatabase().RemoveRootInfo(((FileNode)pair.Value).Id, false);
                 }
             }
 
@@ -719,8 +719,8 @@ public class FileBackupEngine : BackupJob
         // if cancel requested stop hashing
         if (Cancelled)
         {
-            // Setting Cancel on the event args stops the hasher in the middle of the file.
-            status.Cancel = true;
+            // Marking the event args completed stops the hasher in the middle of the file.
+            status.IsCompleted = true;
         }
     }
 
@@ -737,7 +737,7 @@ public class FileBackupEngine : BackupJob
             using (LocalFileHasher fileBaseCalculator = new LocalFileHasher(filePath, rootPath, 0))
             {
                 fileBaseCalculator.SetCancelToken(GetCancelable());
-                fileBaseCalculator.AddProgressHandler(new EventHandler<ProgressEventArgs>(UpdateMd5Status));
+                fileBaseCalculator.Progress += new EventHandler<ProgressEventArgs>(UpdateMd5Status);
 
                 differentialFileSize = fileBaseCalculator.ChunkCount;
 
@@ -746,17 +746,17 @@ public class FileBackupEngine : BackupJob
                 // at once, so a whole large file never sits in memory.
                 while ((md5Items = fileBaseCalculator.ReadChunks()).Count > 0)
                 {
-                    GetContext().GetDatabase().SaveDifferentialMd5(GetOperationId(), itemFile.LastVersion, md5Items);
+                    ((DatabaseBase)GetContext()).GetDatabase().SaveDifferentialMd5(GetOperationId(), itemFile.LastVersion, md5Items);
                 }
 
                 itemFile.LastVersion.DifferentialPageSize = fileBaseCalculator.ChunkSize;
                 // save last page info 
-                GetContext().GetDatabase().UpdateFileVersion(itemFile, itemFile.LastVersion);
+                ((DatabaseBase)GetContext()).GetDatabase().AddOrUpdate(itemFile, itemFile.LastVersion);
             }
 
             if (!Cancelled)
             {
-                GetContext().GetDatabase().AddDifferentialBaseFileInfo(GetOperationId(), itemFile.LastVersion, differentialFileSize);
+                ((DatabaseBase)GetContext()).GetDatabase().AddHashes(GetOperationId(), itemFile.LastVersion, differentialFileSize);
                 UpdateStatus(ExecutionStatus.UpdatedFileSearch, string.Empty);
             }
         }
@@ -793,7 +793,7 @@ public class FileBackupEngine : BackupJob
             {
                 if (useVss && BackupFileSettings.UseVSSForDifferentialUpload)
                 {
-                    if (!((BackupFile2)item).TryOpenSnapshot(Cancelable))
+                    if (!((BackupFile2)item).OpenStream(Cancelable))
                     {
                         return null;
                     }
@@ -812,7 +812,7 @@ public class FileBackupEngine : BackupJob
                 return item;
             }
 
-            options = new LocalFileHasher(((BackupItem2)item).RemotePath, ((BackupFile2)item).CompressedSize, pageSize);
+            options = new LocalFileHasher(((BackupItem2)item).RemotePath, uploadPath, pageSize);
         }
         else if (info is StreamEntry)
         {
@@ -829,29 +829,29 @@ public class FileBackupEngine : BackupJob
 
         // A full backup is forced either by a non-incremental run or by the runtime override.
         bool isFullBackupRuntime = !isIncremental || BackupFileSettings.RuntimeForceFullBackup;
-        item.UpdateVersionRecord(GetContext().GetDatabase(), true, !isFullBackupRuntime);
+        item.UpdateVersionRecord(((DatabaseBase)GetContext()).GetDatabase(), true, !isFullBackupRuntime);
 
         File.GetDifferentialFileInfoData differentialFileInfo = null;
 
         try
         {
             options.SetCancelToken(GetCancelable());
-            options.AddProgressHandler(new EventHandler<ProgressEventArgs>(UpdateMd5Status));
+            options.Progress += new EventHandler<ProgressEventArgs>(UpdateMd5Status);
             uint differentialCalculatorVersionId = options.CurrentChunkIndex;
 
             bool isRebuildChunks = false;
 
-            var fileInfo = GetContext().GetDatabase().GetFileInfo(historyPath);
+            var fileInfo = ((DatabaseBase)GetContext()).GetDatabase().GetFile(historyPath);
             if (fileInfo != null)
             {
                 // Broken versions that already have hashes are deleted, so chunks are never
                 // compared against them.
-                foreach (FileVersion ver in fileInfo.Versions)
+                foreach (FileVersion ver in fileInfo.Versions.ToArray())
                 {
                     if (ver.IsBroken && ver.IsMd5Calculated)
                     {
                         Log2.InfoFormat3(StringTable.BG(), historyPath, ver.ModifyDateUTC);
-                        GetContext().GetDatabase().DeleteFileVersion(ver.DBId);
+                        ((DatabaseBase)GetContext()).GetDatabase().DeleteFileVersion(fileInfo, ver);
                     }
                 }
 
@@ -895,7 +895,7 @@ public class FileBackupEngine : BackupJob
                 Log2.InfoFormat4(StringTable.Bh(), differentialFileInfo.PageSize);
                 options.SetChunkSize(differentialFileInfo.PageSize);
                 item.SetPageSize(options.ChunkSize);
-                item.UpdateVersionRecord(GetContext().GetDatabase(), true, true);
+                item.UpdateVersionRecord(((DatabaseBase)GetContext()).GetDatabase(), true, true);
             }
 
             List<FileFingerprint> resultChunks;
@@ -906,18 +906,18 @@ public class FileBackupEngine : BackupJob
                     // Only the stored hashes for the window starting at the chunk index before
                     // this batch are loaded, so each batch is compared with the matching old
                     // chunks.
-                    var oldDifferentialFileInfos = new List<FileFingerprint>(GetContext().GetDatabase().GetDifferentialVersionMd5s(differentialFileInfo.DifferentialVersions, options.ChunkCount, differentialCalculatorVersionId, FileChunkHasher.ChunksPerPass).Values);
+                    var oldDifferentialFileInfos = new List<FileFingerprint>(((DatabaseBase)GetContext()).GetDatabase().GetDifferentialVersionMd5s(differentialFileInfo.DifferentialVersions, options.ChunkCount, differentialCalculatorVersionId, FileChunkHasher.ChunksPerPass).Values);
                     resultChunks = FileChunkHasher.DiffChunks(oldDifferentialFileInfos, resultChunks);
                 }
 
                 for (int i = 0; i < resultChunks.Count; i++)
                 {
-                    item.Connection.Add(resultChunks[i].Checksum);
+                    item.HashList.Add(resultChunks[i].Checksum);
                 }
 
                 if (resultChunks.Count > 0)
                 {
-                    GetContext().GetDatabase().SaveDifferentialMd5(GetOperationId(), ((BackupFile2)item).HistoryPath, resultChunks);
+                    ((DatabaseBase)GetContext()).GetDatabase().SaveDifferentialMd5(GetOperationId(), ((BackupFile2)item).HistoryPath, resultChunks);
                 }
 
                 differentialCalculatorVersionId = options.CurrentChunkIndex;
@@ -937,10 +937,10 @@ public class FileBackupEngine : BackupJob
 
         // If no chunk differs from the base, there is nothing to upload. The file is only marked
         // as processed.
-        if (item.Connection.Count == 0)
+        if (item.HashList.Count == 0)
         {
             Log2.InfoFormat4(StringTable.BI(), historyPath);
-            GetContext().GetDatabase().RegisterItemWasProcessed(((BackupFile2)item).Connection, ((BackupFile2)item).HistoryPath);
+            ((DatabaseBase)GetContext()).GetDatabase().CalculateBackupMode(((BackupFile2)item).HistoryPath);
             return null;
         }
 
@@ -953,13 +953,13 @@ public class FileBackupEngine : BackupJob
             item.FileNameIV = file.LastVersion.FileNameIV;
         }
 
-        if (item.Status)
+        if (item.IsFull)
         {
-            Log2.InfoFormat2(StringTable.Bi(), historyPath, item.Connection.Count, item.HistoryPath);
+            Log2.InfoFormat2(StringTable.Bi(), historyPath, item.HashList.Count, item.HistoryPath);
         }
         else
         {
-            Log2.InfoFormat2(StringTable.BJ(), historyPath, item.Connection.Count, (differentialFileInfo == null ? StringTable.Bj() : differentialFileInfo.NextDifferentialIndex.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            Log2.InfoFormat2(StringTable.BJ(), historyPath, item.HashList.Count, (differentialFileInfo == null ? StringTable.Bj() : differentialFileInfo.NextDifferentialIndex.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         return item;

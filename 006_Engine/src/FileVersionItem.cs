@@ -60,7 +60,7 @@ public class FileVersionItem : BackupItem2
         // Connection stays null unless the version is a FileVersionNode, so GetDescription then
         // fails when it reads Connection.IsDifferential.
         if (fileVersion is FileVersionNode)
-            this.Connection = ((FileVersionNode)fileVersion).Id;
+            this.Connection = ((FileVersionNode)fileVersion).Id();
     }
 
     /// <summary>

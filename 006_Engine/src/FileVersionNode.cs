@@ -31,7 +31,7 @@ public class FileVersionNode : StoredVersion
     /// </summary>
     public override CloudFile GetRootNode()
     {
-        return ((BackupItem) this).Database().GetConnection().FindFile(Id(), true);
+        return ((BackupItem) this).Database.GetConnection().FindFile(Id(), true);
     }
 
     public virtual void Verify()
@@ -42,7 +42,7 @@ public class FileVersionNode : StoredVersion
         {
             try
             {
-                Log2.InfoFormat4(StringTable.cx(), get_HistoryPath());
+                Log2.InfoFormat4(StringTable.cx(), HistoryPath);
                 string remotePath = string.Empty;
 
                 // With no file-name IV, the path is built without encryption. With an IV, each
@@ -51,52 +51,52 @@ public class FileVersionNode : StoredVersion
                 if (Id().FileNameIV == null)
                 {
                     remotePath =
-                        ((BackupItem) this).Database()
+                        ((BackupItem) this).Database
                                  .GetConnection()
-                                 .GetCloudPath(get_HistoryPath(), Id().DifferentialParent.get_ModifyDateUTC(),
-                                               get_ModifyDateUTC(), false, string.Empty, null)
-                                 .B();
+                                 .GetCloudPath(HistoryPath, Id().DifferentialParent.ModifyDateUTC,
+                                               ModifyDateUTC, false, string.Empty, null)
+                                 .Path;
                 }
                 else
                 {
-                    foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
+                    foreach (string filePass in PasswordProvider.EnumeratePasswords(true))
                     {
                         remotePath =
-                            ((BackupItem) this).Database()
+                            ((BackupItem) this).Database
                                      .GetConnection()
-                                     .GetCloudPath(get_HistoryPath(), Id().DifferentialParent.get_ModifyDateUTC(),
-                                                   get_ModifyDateUTC(), true, filePass, Id().FileNameIV)
-                                     .B();
+                                     .GetCloudPath(HistoryPath, Id().DifferentialParent.ModifyDateUTC,
+                                                   ModifyDateUTC, true, filePass, Id().FileNameIV)
+                                     .Path;
 
-                        if (((CloudFile)((BackupItem) this).Database().GetConnection().GetFile(remotePath)).CQ())
+                        if (((CloudFile)((BackupItem) this).Database.GetConnection().GetFile(remotePath)).CQ())
                         {
                             break;
                         }
                     }
                 }
 
-                var differentialInfo = ((BackupItem) this).Database().GetConnection().GetDifferentialFileInfo(remotePath);
+                var differentialInfo = ((BackupItem) this).Database.GetConnection().GetDifferentialFileInfo(remotePath);
                 // Each flag is written both to the stored version and to this node, so the two
                 // stay in step.
-                set_IsCompressed(Id().IsCompressed = differentialInfo.BKb);
-                set_IsEncrypted(Id().IsEncrypted = differentialInfo.BKB);
+                IsCompressed = Id().IsCompressed = differentialInfo.IsCompressed;
+                IsEncrypted = Id().IsEncrypted = differentialInfo.IsEncrypted;
 
                 // Unpacked data is stored as it is, so its original size equals its stored size
                 // and no size from the remote header is needed.
-                if (get_IsCompressed() == false && get_IsEncrypted() == false)
+                if (IsCompressed == false && IsEncrypted == false)
                 {
-                    set_OriginalSize(Id().OriginalSize = get_CompressedSize());
+                    OriginalSize = Id().OriginalSize = CompressedSize;
                 }
                 else
                 {
-                    set_OriginalSize(Id().OriginalSize = differentialInfo.BKc);
+                    OriginalSize = Id().OriginalSize = differentialInfo.OriginalSize;
                 }
 
-                ((BackupItem) this).Database().GetDatabase().a(Id().Parent, Id());
+                ((BackupItem) this).Database.GetDatabase().AddOrUpdate(Id().Parent, Id());
             }
             catch (Exception ex)
             {
-                Log2.Error2(String.Format(StringTable.cY(), get_HistoryPath()), ex);
+                Log2.Error2(String.Format(StringTable.cY(), HistoryPath), ex);
                 throw;
             }
         }
@@ -104,20 +104,20 @@ public class FileVersionNode : StoredVersion
         {
             try
             {
-                Log2.InfoFormat4(StringTable.cy(), get_HistoryPath());
+                Log2.InfoFormat4(StringTable.cy(), HistoryPath);
                 CloudFile2 remoteFile = null;
 
                 // find the remote file
                 if (Id().FileNameIV == null)
                 {
-                    remoteFile = ((BackupItem) this).Database().GetConnection().GetFile(Id(), false, null);
+                    remoteFile = ((BackupItem) this).Database.GetConnection().GetFile(Id(), false, null);
                 }
                 else
                 {
                     // if fileNameIV exists than file was encrypted with any password
-                    foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
+                    foreach (string filePass in PasswordProvider.EnumeratePasswords(true))
                     {
-                        remoteFile = ((BackupItem) this).Database().GetConnection().GetFile(Id(), true, filePass);
+                        remoteFile = ((BackupItem) this).Database.GetConnection().GetFile(Id(), true, filePass);
                         if (((CloudFile) remoteFile).CQ())
                         {
                             break;
@@ -129,49 +129,49 @@ public class FileVersionNode : StoredVersion
                 // When no remote file is found, nothing is updated and no error is raised.
                 if (remoteFile != null)
                 {
-                    var fileHistory = ((BackupItem) this).Database().GetDatabase().B(get_HistoryPath());
+                    var fileHistory = ((BackupItem) this).Database.GetDatabase().GetFile(HistoryPath);
                     if (fileHistory != null)
                     {
                         // The version is looked up again in the history database by date, kind and
                         // differential flag, so the updates are saved to the stored record rather
                         // than to this node's copy.
-                        var version = fileHistory.GetFileVersion(get_ModifyDateUTC(), get_isSimple(),
-                                                                 get_IsDifferential());
+                        var version = fileHistory.GetFileVersion(ModifyDateUTC, isSimple,
+                                                                 IsDifferential);
                         if (version != null)
                         {
                             remoteFile.A(version.CompressedSize);
-                            set_IsCompressed(version.IsCompressed = remoteFile.fp());
-                            set_IsEncrypted(version.IsEncrypted = remoteFile.fQ());
+                            IsCompressed = version.IsCompressed = remoteFile.fp();
+                            IsEncrypted = version.IsEncrypted = remoteFile.fQ();
 
-                            if (get_IsCompressed() == false && get_IsEncrypted() == false)
+                            if (IsCompressed == false && IsEncrypted == false)
                             {
-                                set_OriginalSize(version.OriginalSize = get_CompressedSize());
+                                OriginalSize = version.OriginalSize = CompressedSize;
                             }
                             else
                             {
-                                set_OriginalSize(version.OriginalSize = remoteFile.fR());
+                                OriginalSize = version.OriginalSize = remoteFile.fR();
                             }
 
-                            ((BackupItem) this).Database().GetDatabase().a(fileHistory, version);
+                            ((BackupItem) this).Database.GetDatabase().AddOrUpdate(fileHistory, version);
                         }
                         else
                         {
                             // A missing version or a missing history record is an error; it is
                             // logged and rethrown by the catch below.
                             throw new Exception(
-                                string.Format(StringTable.cZ(), get_ModifyDateUTC(),
-                                              get_isSimple() ? StringTable.DA() : StringTable.cz(), fileHistory.HistoryPath));
+                                string.Format(StringTable.cZ(), ModifyDateUTC,
+                                              isSimple ? StringTable.DA() : StringTable.cz(), fileHistory.HistoryPath));
                         }
                     }
                     else
                     {
-                        throw new Exception(string.Format(StringTable.Da(), get_HistoryPath()));
+                        throw new Exception(string.Format(StringTable.Da(), HistoryPath));
                     }
                 }
             }
             catch (Exception ex)
             {
-                Log2.Error2(String.Format(StringTable.cY(), get_HistoryPath()), ex);
+                Log2.Error2(String.Format(StringTable.cY(), HistoryPath), ex);
                 throw;
             }
         }

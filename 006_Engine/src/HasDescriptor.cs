@@ -92,7 +92,7 @@ public class BackupFile : BackupItem
 
         // Label() here is this class's own getter, so the base label is set only after the modify
         // date is stored.
-        base.Label(BackupConvert.FormatShortDateTime(Label().ToLocalTime()));
+        base.Label = BackupConvert.FormatShortDateTime(Label().ToLocalTime());
     }
 }
 
@@ -180,19 +180,19 @@ public class BackupFolder : BackupItem
     /// Folder stored directly under the computer, outside the cloud prefix.
     /// </summary>
     internal BackupFolder(BackupRoot parentRoot, string name, ConnectionBackupCatalog catalog)
-        : base(BackupPaths.BuildNamedPath(false, ((BackupItem)parentRoot).Label(), name), (DatabaseBase)catalog)
+        : base(BackupPaths.BuildNamedPath(false, ((BackupItem)parentRoot).Label, name), (DatabaseBase)catalog)
     {
         SetParentRoot(parentRoot);
         // Label(string) writes the name field, so DisplayName() reads back the name just set.
         Label(name);
-        base.Label(DisplayName());
+        base.Label = DisplayName();
     }
 
     /// <summary>
     /// Folder found under the cloud prefix, keyed by a directory name and an inner name.
     /// </summary>
     internal BackupFolder(BackupRoot parentRoot, string dirName, string name, ConnectionBackupCatalog catalog)
-        : base(BackupPaths.BuildFormattedPath(false, ((BackupItem)parentRoot).Label(), dirName, name), (DatabaseBase)catalog)
+        : base(BackupPaths.BuildFormattedPath(false, ((BackupItem)parentRoot).Label, dirName, name), (DatabaseBase)catalog)
     {
         SetParentRoot(parentRoot);
         Id(dirName);
@@ -202,11 +202,11 @@ public class BackupFolder : BackupItem
         // part.
         if (String.IsNullOrEmpty(dirName))
         {
-            base.Label(name);
+            base.Label = name;
         }
         else
         {
-            base.Label(String.Format(UIResources.DirfullNameTemplate, name, dirName));
+            base.Label = String.Format(UIResources.DirfullNameTemplate, name, dirName);
         }
     }
 
@@ -267,7 +267,7 @@ public class BackupRoot : BackupItem
         : base(name, name, (DatabaseBase)tree)
     {
         SetSource(source);
-        base.Label(name);
+        base.Label = name;
     }
 
     public new IEnumerable<BackupFolder> DisplayName()
@@ -284,7 +284,7 @@ public class BackupRoot : BackupItem
     {
         foreach (BackupFolder folder in DisplayName())
         {
-            if (string.CompareOrdinal(((BackupItem)folder).Label(), name) == 0)
+            if (string.CompareOrdinal(((BackupItem)folder).Label, name) == 0)
             {
                 return folder;
             }

@@ -24,7 +24,7 @@ public class HistoryFolderNode : FolderNode
 
     private CloudHistoryDatabase HistoryDatabase()
     {
-        return (CloudHistoryDatabase) Database();
+        return (CloudHistoryDatabase) Database;
     }
 
     /// <summary>
@@ -95,8 +95,8 @@ public class HistoryFolderNode : FolderNode
             files.Clear();
             isModified = false;
 
-            PlanHistory.File[] allHistories = database.C(driveDbId);
-            FileRange[] driveHistories = database.A(driveDbId);
+            PlanHistory.File[] allHistories = database.GetFolderFiles(driveDbId);
+            FileRange[] driveHistories = database.GetSubFolders(driveDbId);
 
             try
             {
@@ -133,11 +133,11 @@ public class HistoryFolderNode : FolderNode
                     if (HistoryDatabase().IsAllowedDataFolder(fileHistory.FileName))
                     {
                         FileNode newNode = new FileNode(database, fileHistory, HistoryDatabase().GetEnabled(),
-                                            string.Format(StringTable.n(), ((BackupItem) this).Id(),
+                                            string.Format(StringTable.n(), ((BackupItem) this).Id,
                                                           fileHistory.FileName), HistoryDatabase());
                         // The first file with a given display name wins; later duplicates are
                         // logged and left out.
-                        if (files.ContainsKey(newNode.DisplayName()))
+                        if (files.ContainsKey(newNode.DisplayName))
                         {
                             Log2.WarnFormat5(StringTable.O(), fileHistory.HistoryPath);
                         }
@@ -167,9 +167,9 @@ public class HistoryFolderNode : FolderNode
                                 {
                                     generalDriveHistory = new HistoryFolderNode(database, string.Empty, HistoryDatabase(), driveHistory.Offset(), 0);
                                     generalDriveHistory.SetNodeKind(ProductType2.Trial);
-                                    ((BackupItem) generalDriveHistory).Label(Resources.BackupStorage_CustomPathNode);
-                                    generalDriveHistory.set_HistoryPath(StringTable.cu());
-                                    ((BackupItem) generalDriveHistory).Id(StringTable.cu());
+                                    ((BackupItem) generalDriveHistory).Label = Resources.BackupStorage_CustomPathNode;
+                                    generalDriveHistory.HistoryPath = StringTable.cu();
+                                    ((BackupItem) generalDriveHistory).Id = StringTable.cu();
                                     generalDriveHistory.isLoaded = false;
                                     AddFolder(generalDriveHistory);
                                 }
@@ -198,8 +198,8 @@ public class HistoryFolderNode : FolderNode
                                         // children when it is first expanded.
                                         retNode.isLoaded = false;
                                         retNode.SetNodeKind(ProductType2.Enterprise);
-                                        ((BackupItem) retNode).Label(computerName);
-                                        retNode.set_HistoryPath(driveFilePrefix);
+                                        ((BackupItem) retNode).Label = computerName;
+                                        retNode.HistoryPath = driveFilePrefix;
                                         AddFolder(retNode);
                                     }
                                 }
@@ -210,8 +210,8 @@ public class HistoryFolderNode : FolderNode
                                 var pNode = new HistoryFolderNode(database, letter.ToString(), HistoryDatabase(), driveHistory.Offset(),
                                                    deleteOption);
                                 pNode.SetNodeKind(ProductType2.Free);
-                                ((BackupItem) pNode).Label(driveHistory.Label());
-                                pNode.set_HistoryPath(driveHistory.Label().ToLower());
+                                ((BackupItem) pNode).Label = driveHistory.Label();
+                                pNode.HistoryPath = driveHistory.Label().ToLower();
                                 AddFolder(pNode);
                             }
                             else
@@ -223,8 +223,8 @@ public class HistoryFolderNode : FolderNode
                                 var pNode = new HistoryFolderNode(database, name, HistoryDatabase(), driveHistory.Offset(),
                                                    deleteOption);
                                 pNode.SetNodeKind(ProductType2.Standard);
-                                ((BackupItem) pNode).Label(driveHistory.Label());
-                                pNode.set_HistoryPath(driveHistory.Label().ToLower());
+                                ((BackupItem) pNode).Label = driveHistory.Label();
+                                pNode.HistoryPath = driveHistory.Label().ToLower();
                                 AddFolder(pNode);
                             }
 
@@ -245,8 +245,8 @@ public class HistoryFolderNode : FolderNode
                             var retNode = new HistoryFolderNode(database, string.Empty, HistoryDatabase(), driveDbId, deleteOption);
                             retNode.isLoaded = false;
                             retNode.SetNodeKind(ProductType2.Enterprise);
-                            ((BackupItem) retNode).Label(remoteMachineName);
-                            retNode.set_HistoryPath(driveFilePrefix);
+                            ((BackupItem) retNode).Label = remoteMachineName;
+                            retNode.HistoryPath = driveFilePrefix;
                             AddFolder(retNode);
                         }
                     }
@@ -261,7 +261,7 @@ public class HistoryFolderNode : FolderNode
                             // A share is added only when its computer name matches this node's
                             // label, compared without regard to case. Shares of other computers
                             // are ignored.
-                            if (String.Compare(remoteMachineName, ((BackupItem) this).Label(), StringComparison.OrdinalIgnoreCase) ==
+                            if (String.Compare(remoteMachineName, ((BackupItem) this).Label, StringComparison.OrdinalIgnoreCase) ==
                                 0)
                             {
                                 var remoteShareName =
@@ -273,7 +273,7 @@ public class HistoryFolderNode : FolderNode
                                 // Shares reached through the custom-path node have an empty
                                 // display text and a different history path prefix from shares
                                 // reached directly.
-                                if (PlanHistory.HistoryPathHelper.IsCustomPath(get_HistoryPath()))
+                                if (PlanHistory.HistoryPathHelper.IsCustomPath(HistoryPath))
                                 {
                                     fullDisplayName = string.Empty;
                                     driveFilePrefix = string.Format(StringTable.cW(), driveHistory.Label().ToLower());
@@ -290,8 +290,8 @@ public class HistoryFolderNode : FolderNode
                                 var remoteNode = new HistoryFolderNode(database, fullDisplayName, HistoryDatabase(),
                                                         driveHistory.Offset(), deleteOption);
 
-                                ((BackupItem) remoteNode).Label(remoteShareName);
-                                remoteNode.set_HistoryPath(driveFilePrefix);
+                                ((BackupItem) remoteNode).Label = remoteShareName;
+                                remoteNode.HistoryPath = driveFilePrefix;
                                 remoteNode.SetNodeKind(ProductType2.Professional);
                                 AddFolder(remoteNode);
                             }
@@ -300,17 +300,17 @@ public class HistoryFolderNode : FolderNode
                     else
                     {
                         // Default local path 
-                        var driveFilePrefix = string.Format(StringTable.n(), get_HistoryPath(),
+                        var driveFilePrefix = string.Format(StringTable.n(), HistoryPath,
                                                             driveHistory.Label().ToLower());
 
-                        var driveFileContainer = string.Format(StringTable.n(), ((BackupItem) this).Id(),
+                        var driveFileContainer = string.Format(StringTable.n(), ((BackupItem) this).Id,
                                                                driveHistory.Label());
 
                         var pNode = new HistoryFolderNode(database, driveFileContainer, HistoryDatabase(),
                                            driveHistory.Offset(), deleteOption);
                         pNode.SetNodeKind(ProductType2.Free);
-                        ((BackupItem) pNode).Label(driveHistory.Label());
-                        pNode.set_HistoryPath(driveFilePrefix);
+                        ((BackupItem) pNode).Label = driveHistory.Label();
+                        pNode.HistoryPath = driveFilePrefix;
 
                         AddFolder(pNode);
                     }
@@ -323,13 +323,13 @@ public class HistoryFolderNode : FolderNode
                 // exception is rethrown. isLoaded stays false, so the next call tries again.
                 if (allHistories != null)
                 {
-                    Log2.ErrorFormat5(StringTable.cw(), get_HistoryPath());
+                    Log2.ErrorFormat5(StringTable.cw(), HistoryPath);
                     foreach (var fileHistory in allHistories)
                     {
                         Log2.Error3(fileHistory.FileDisplayName);
                     }
 
-                    Log2.ErrorFormat5(StringTable.cX(), get_HistoryPath());
+                    Log2.ErrorFormat5(StringTable.cX(), HistoryPath);
                     foreach (var driveHistory in driveHistories)
                     {
                         Log2.Error3(driveHistory.Label());
@@ -368,12 +368,12 @@ public class HistoryFolderNode : FolderNode
     /// </summary>
     public static int CompareNodes(FolderNode nodeA, FolderNode nodeB)
     {
-        if (((BackupItem) nodeA).Label().Contains(StringTable.o()) && !((BackupItem) nodeB).Label().Contains(StringTable.o()))
+        if (((BackupItem) nodeA).Label.Contains(StringTable.o()) && !((BackupItem) nodeB).Label.Contains(StringTable.o()))
         {
             return -1;
         }
 
-        if (!((BackupItem) nodeA).Label().Contains(StringTable.o()) && ((BackupItem) nodeB).Label().Contains(StringTable.o()))
+        if (!((BackupItem) nodeA).Label.Contains(StringTable.o()) && ((BackupItem) nodeB).Label.Contains(StringTable.o()))
         {
             return 1;
         }
@@ -388,7 +388,7 @@ public class HistoryFolderNode : FolderNode
             return -1;
         }
 
-        return String.Compare(((BackupItem) nodeA).Label(), ((BackupItem) nodeB).Label(), true);
+        return String.Compare(((BackupItem) nodeA).Label, ((BackupItem) nodeB).Label, true);
     }
 
     public override FolderNode[] GetFolders()

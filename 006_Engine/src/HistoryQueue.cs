@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Utils.Report;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Backup.Engine.Properties;
 
 public static class HistoryQueue
 {

@@ -13,7 +13,7 @@ public class HistoryScanner : VersionProviderBase
     protected readonly IPlanPathSettings settings;
 
     public HistoryScanner(IPlanPathSettings plan, CloudHistoryDatabase progress, Mutex backupMutex)
-        : base(plan, progress, backupMutex)
+        : base((IRetentionSettings)plan, progress, backupMutex)
     {
         settings = plan;
     }
@@ -53,7 +53,7 @@ public class HistoryScanner : VersionProviderBase
                     }
 
                     // Delete versions which were deleted locally
-                    if (settings.get_DeleteCloudVersionIfDeletedLocally())
+                    if (settings.DeleteCloudVersionIfDeletedLocally)
                     {
                         // Try to delete version
                         var deletedVersions = new List<PlanHistory.FileVersion>();
@@ -64,13 +64,13 @@ public class HistoryScanner : VersionProviderBase
                             currentFile.DriveDbID == 0)
                         {
                             // A delay of 0 means that all versions are deleted at once.
-                            if (settings.get_DeleteIfDeletedLocallyAfter() == 0)
+                            if (settings.DeleteIfDeletedLocallyAfter == 0)
                             {
                                 deletedVersions.AddRange(currentFile.Versions);
                             }
                             else
                             {
-                                if ((DateTime.UtcNow.Subtract(currentFile.DeletedDateUTC)).TotalDays > settings.get_DeleteIfDeletedLocallyAfter()
+                                if ((DateTime.UtcNow.Subtract(currentFile.DeletedDateUTC)).TotalDays > settings.DeleteIfDeletedLocallyAfter
                                     )
                                 {
                                     deletedVersions.AddRange(currentFile.Versions);
@@ -80,21 +80,21 @@ public class HistoryScanner : VersionProviderBase
                                     // Example: a delay of 30 and a deletion 12.7 days ago give 30
                                     // - 12 = 18 days left. Limit() is lowered to the smallest
                                     // value seen across files and is never set below 0.
-                                    int remainDays = checked(settings.get_DeleteIfDeletedLocallyAfter()
+                                    int remainDays = checked(settings.DeleteIfDeletedLocallyAfter
                                                              -
                                                              (int)
                                                              Math.Floor(
                                                                  DateTime.UtcNow.Subtract(currentFile.DeletedDateUTC)
                                                                          .TotalDays));
-                                    if (Limit() > remainDays)
+                                    if (Limit > remainDays)
                                     {
                                         if (remainDays <= 0)
                                         {
-                                            Limit(0);
+                                            Limit = 0;
                                         }
                                         else
                                         {
-                                            Limit(remainDays);
+                                            Limit = remainDays;
                                         }
                                     }
                                 }
@@ -118,6 +118,33 @@ public class HistoryScanner : VersionProviderBase
         }
     }
 
+    /// <summary>
+    /// The versions of a file beyond the plan's limits: all but the newest GetMaxVersions, and
+    /// those older than GetRetentionTime. The newest version stays unless ShouldDeleteLastVersion,
+    /// and a version that a kept differential version is based on stays.
+    /// </summary>
+    private IEnumerable<FileVersionItem> GetFileVersions(PlanHistory.File currentFile)
+    {
+        List<PlanHistory.FileVersion> versions = currentFile.Versions;
+        var toDelete = new List<PlanHistory.FileVersion>();
+        for (int i = 0; i < versions.Count; i++)
+        {
+            if (i == versions.Count - 1 && !ShouldDeleteLastVersion)
+                continue;
+            bool overCount = GetMaxVersions != int.MaxValue && GetMaxVersions > 0 && versions.Count - i > GetMaxVersions;
+            bool overAge = GetRetentionTime != TimeSpan.MaxValue && GetRetentionTime != TimeSpan.Zero
+                           && DateTime.UtcNow - versions[i].ModifyDateUTC > GetRetentionTime;
+            if (overCount || overAge)
+                toDelete.Add(versions[i]);
+        }
+        foreach (PlanHistory.FileVersion version in versions)
+        {
+            if (!toDelete.Contains(version) && version.IsDifferential && version.DifferentialParent is PlanHistory.FileVersion)
+                toDelete.Remove((PlanHistory.FileVersion)version.DifferentialParent);
+        }
+        return WrapVersions(toDelete);
+    }
+
     public IEnumerable<FileVersionItem> GetVersions(PlanHistory.File currentFile, bool includeAll)
     {
         if (includeAll || settings.IsPathBelongsToPlan(currentFile.HistoryPath, true))
@@ -134,24 +161,24 @@ public class HistoryScanner : VersionProviderBase
     public override IEnumerable<FileVersionItem> GetVersions()
     {
         Log2.InfoFormat3(StringTable.Dc(),
-                         GetMaxVersions() != int.MaxValue ? GetMaxVersions().ToString() : StringTable.DD(),
-                         GetRetentionTime() != TimeSpan.MaxValue ? GetRetentionTime().ToString() : StringTable.Dd());
+                         GetMaxVersions != int.MaxValue ? GetMaxVersions.ToString() : StringTable.DD(),
+                         GetRetentionTime != TimeSpan.MaxValue ? GetRetentionTime.ToString() : StringTable.Dd());
 
         // When the last version may not be deleted, TimeSpan.MaxValue is passed in place of the
         // retention time.
-        int[] selectedHistories = ((DatabaseBase) context).GetDatabase().A(ShouldDeleteLastVersion() ? GetRetentionTime() : TimeSpan.MaxValue);
+        int[] selectedHistories = ((DatabaseBase) context).GetDatabase().GetRetentionCandidates(ShouldDeleteLastVersion ? GetRetentionTime : TimeSpan.MaxValue);
 
         for (int j = 0; j < selectedHistories.Length; j++)
         {
             int fileHistoryId = selectedHistories[j];
             // Cancellation is checked before each file and each version, and the enumeration stops
             // early. The broken-history pass does not check for cancellation.
-            if (Cancelable().Cancelled)
+            if (Cancelable.Cancelled)
             {
                 yield break;
             }
 
-            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().b(fileHistoryId);
+            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().GetFileById(fileHistoryId);
             // A file ID that no longer resolves to a record is skipped.
             if (historyFile == null)
             {
@@ -160,7 +187,7 @@ public class HistoryScanner : VersionProviderBase
 
             foreach (var result in GetVersions(historyFile, false))
             {
-                if (Cancelable().Cancelled)
+                if (Cancelable.Cancelled)
                 {
                     yield break;
                 }
@@ -168,13 +195,13 @@ public class HistoryScanner : VersionProviderBase
             }
         }
 
-        int[] selectedBrokenHistories = ((DatabaseBase) context).GetDatabase().D();
+        int[] selectedBrokenHistories = ((DatabaseBase) context).GetDatabase().GetBrokenFileIds();
 
         for (int j = 0; j < selectedBrokenHistories.Length; j++)
         {
             int fileHistoryId = selectedBrokenHistories[j];
 
-            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().b(fileHistoryId);
+            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().GetFileById(fileHistoryId);
             if (historyFile == null)
             {
                 continue;

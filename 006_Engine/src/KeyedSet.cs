@@ -27,6 +27,12 @@ public class KeyedSet<T> : ICollection<T>
 		return innerDict.ContainsKey(item);
 	}
 
+	/// <summary>The stored instance equal to the given one.</summary>
+	public T Get(T item)
+	{
+		return innerDict[item];
+	}
+
 	public void CopyTo(T[] array, int arrayIndex)
 	{
 		innerDict.Keys.CopyTo(array, arrayIndex);

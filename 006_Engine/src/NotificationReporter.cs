@@ -93,7 +93,7 @@ public class NotificationReporter
     {
         get
         {
-            if (LicenseManager.IsLicensed() || !LicenseManager.IsLicensingOff())
+            if (LicenseManager.IsLicensed || !LicenseManager.IsLicensingOff)
             {
                 return System.DateTime.MinValue;
             }
@@ -108,7 +108,7 @@ public class NotificationReporter
     {
         get
         {
-            if (LicenseManager.IsLicensed() || !LicenseManager.IsLicensingOff())
+            if (LicenseManager.IsLicensed || !LicenseManager.IsLicensingOff)
             {
                 return false;
             }

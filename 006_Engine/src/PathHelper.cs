@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 
 /// <summary>
 /// Path building of the engine (global, as its callers import no TorbeRo.Base namespace). Short

@@ -598,7 +598,7 @@ public class ReportSubmitter
                 report.AppendLine();
 
             }
-            else if (LicenseManager.IsLicensed() && !string.IsNullOrEmpty(LicenseData.Instance.UserEmail))
+            else if (LicenseManager.IsLicensed && !string.IsNullOrEmpty(LicenseData.Instance.UserEmail))
             {
                 report.AppendFormat(ResourcesEngine.BackupReportCommon.VACEmail, LicenseData.Instance.UserEmail);
                 report.AppendLine();
@@ -611,7 +611,7 @@ public class ReportSubmitter
 
             // The detailed licence state is reported only when neither V licensing nor a full
             // licence applies.
-            if (!Resources.VLicensing && !LicenseManager.IsLicensed())
+            if (!Resources.VLicensing && !LicenseManager.IsLicensed)
             {
                 LicenseState authorizationStatus = LicenseManager.GetLicenseState();
                 switch (authorizationStatus)

@@ -101,12 +101,12 @@ public class RestorePathItem : BackupVersion3
     {
         // Only a FileVersionNode carries differential data; other versions use the shorter format
         // with no differential fields.
-        if(base.Connection is FileVersionNode)
+        if(Version is FileVersionNode)
         {
-            FileVersionNode histCmd = (FileVersionNode)base.Connection;
-            return string.Format(Properties.Resources.RestoreFileInfo, ((BackupItem2)this).HistoryPath, IsSimple, histCmd.Id.IsDifferential, ModifyDate,
-                                 histCmd.Id.DifferentialParent == null ? string.Empty :
-                                 string.Format(Properties.Resources.BaseVersionIs, histCmd.Id.DifferentialParent.ModifyDateUTC),
+            FileVersionNode histCmd = (FileVersionNode)Version;
+            return string.Format(Properties.Resources.RestoreFileInfo, ((BackupItem2)this).HistoryPath, IsSimple, histCmd.Id().IsDifferential, ModifyDate,
+                                 histCmd.Id().DifferentialParent == null ? string.Empty :
+                                 string.Format(Properties.Resources.BaseVersionIs, histCmd.Id().DifferentialParent.ModifyDateUTC),
                                  CompressedSize);
         }
         else

@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Utils.Report;
 using Obfuscated.Strings;
+using TorbeRo.Client.Options;
 using Resources = TorbeRo.Backup.Engine.Properties.Resources;
 
 public class RestoreTask : IDisposable
@@ -157,8 +158,8 @@ public class RestoreTask : IDisposable
 
     public void RestorePlan(ScanRequest request)
     {
-        request.Database.Reset();
-        foreach (var path in request.LocalPaths)
+        request.Database().Reset();
+        foreach (var path in request.Paths())
         {
             Log2.DebugFormat5(StringTable.jt(), path);
             if (_cancelled)
@@ -167,10 +168,10 @@ public class RestoreTask : IDisposable
             }
             try
             {
-                var entry = request.Database.FindItem(HistoryPathHelper.GetHistoryPathFromLocal(path, null, null));
+                var entry = request.Database().FindItemByPath(HistoryPathHelper.GetHistoryPathFromLocal(path, null, null));
                 if (entry == null)
                 {
-                    HistoryQueue.AddRecord(new BackupHistoryEntry(request.Database.GetConnection(), Resources.strErrorFileDoesNotExistOnStorage, OperationTypes.Restore, path, 0L, _restoreId, DateTime.Now, 0));
+                    HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)request.Database()).GetConnection(), Resources.strErrorFileDoesNotExistOnStorage, OperationTypes.Restore, path, 0L, _restoreId, DateTime.Now, 0));
                     // A path missing from storage is recorded in history and marks the task
                     // finished; the remaining paths are still looked up.
                     IsFinished = true;
@@ -220,7 +221,7 @@ public class RestoreTask : IDisposable
             if (_nextStatusCheck < DateTime.MaxValue || PlanStatus.Speed == 0)
             {
 
-                if (_transferer.GetNextStatusCheck(out _nextStatusCheck))
+                if (_transferer.TryGetNextTime(out _nextStatusCheck))
                 {
 
                     PlanStatus.Description = String.Format(Resources.strNextRestoreStatusCheck);
@@ -249,11 +250,11 @@ public class RestoreTask : IDisposable
         RenameExisting = false;
         PointInTime = DateTime.MaxValue;
         _transferer = ConnectionFactory.CreateWithFlag(false);
-        _transferer.AddCurrentItemChanged(new EventHandler<InfoEventArgs>(UploadStatusHandler));
-        _transferer.AddCurrentItemChanged(new EventHandler<FailureEventArgs>(TransfererExceptionHandler));
-        _transferer.AddCurrentItemChanged(new EventHandler<ItemEventArgs>(DownloadStatusHanlder));
-        _transferer.AddCurrentItemChanged(new EventHandler(ProgressChangedHandler));
-        _transferer.AddCurrentItemChanged(new EventHandler<EventArgs>(OperationStatusHandler));
+        _transferer.TemporaryBackupSetChanged += new EventHandler<InfoEventArgs>(UploadStatusHandler);
+        _transferer.ConnectionRefused += new EventHandler<FailureEventArgs>(TransfererExceptionHandler);
+        _transferer.CloseConnectionRequested += new EventHandler<ItemEventArgs>(DownloadStatusHanlder);
+        _transferer.CurrentItemChanged += new EventHandler(ProgressChangedHandler);
+        _transferer.TempFolderReady += new EventHandler<EventArgs>(OperationStatusHandler);
     }
 
     private void UploadStatusHandler(object sender, InfoEventArgs e)
@@ -267,32 +268,32 @@ public class RestoreTask : IDisposable
         // Completion is signalled only after Run has finished queueing and the queue, the active
         // transfers and the thread limit are all zero; before that the event is only logged, so an
         // early empty queue cannot release the wait.
-        if (_waitingForCompletion && _transferer.GetQueueLength() == 0 &&
-            _transferer.GetActiveCount() == 0 &&
-            _transferer.GetThreadLimit() == 0)
+        if (_waitingForCompletion && _transferer.QueueLength == 0 &&
+            _transferer.ActiveCount == 0 &&
+            _transferer.ThreadLimit == 0)
         {
             Log2.Info3("Finishing restore");
 
             _completed.Set();
             return;
         }
-        Log2.WarnFormat2(StringTable.jv(), new object[] { _waitingForCompletion, _transferer.GetQueueLength(), _transferer.GetActiveCount(), _transferer.GetThreadLimit() });
+        Log2.WarnFormat2(StringTable.jv(), new object[] { _waitingForCompletion, _transferer.QueueLength, _transferer.ActiveCount, _transferer.ThreadLimit });
     }
 
     private void ProgressChangedHandler(object sender, EventArgs e)
     {
-        int percent = _transferer.GetPercentComplete();
+        int percent = _transferer.PercentComplete;
         // Maps the queue's 0..100 percent onto the ProgressStart..ProgressEnd slice of the overall
         // bar, e.g. start 20, end 80 and 50 percent give 20 + 50*60/100 = 50. The multiply comes
         // before the divide so integer division does not truncate the span to zero.
         PlanStatus.Progress = ProgressStart + percent * (ProgressEnd - ProgressStart) / 100;
-        PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
+        PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
         PlanStatus.Save();
     }
 
     void DownloadStatusHanlder(object sender, ItemEventArgs e)
     {
-        PlanStatus.FilesInProgress = _transferer.GetActiveCount();
+        PlanStatus.FilesInProgress = _transferer.ActiveCount;
         ((BackupItem2)e.Item).Error = null;
         try
         {
@@ -303,11 +304,11 @@ public class RestoreTask : IDisposable
                 nativeFileInfo.SetLastWriteTime(item.ModifyDate);
                 // Only the Hidden and ReadOnly flags of the stored attributes are copied back;
                 // other attributes on the restored file stay as they are.
-                if ((item.Connection.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
+                if ((item.Version.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
                 {
                     nativeFileInfo.Attributes = nativeFileInfo.Attributes | FileAttributes.Hidden;
                 }
-                if ((item.Connection.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                if ((item.Version.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
                     nativeFileInfo.Attributes = nativeFileInfo.Attributes | FileAttributes.ReadOnly;
                 }
@@ -333,7 +334,7 @@ public class RestoreTask : IDisposable
             {
                 _failedFiles.Add((BackupVersion3)e.Context);
             }
-            PlanStatus.FailedFileCount = _transferer.GetErrorCount();
+            PlanStatus.FailedFileCount = _transferer.ErrorCount;
             PlanStatus.Save();
             if (FileError != null)
             {
@@ -362,7 +363,7 @@ public class RestoreTask : IDisposable
         Log2.InfoFormat4(StringTable.jy(), SkipExisting);
         PlanStatus.Save(ExecutionStatus.Preparing);
 
-        ItemReference.SetNetworkShares(EngineSettings.Instance.GetSortedNetworkShares());
+        NetworkShareConnector.AssignSharedDrives(EngineSettings.Instance.GetSortedNetworkShares());
 
         EngineSettings.Instance.FindShareAndConnect(DestinationPath);
         foreach (var folder in _folders)
@@ -375,10 +376,10 @@ public class RestoreTask : IDisposable
                 }
                 // Folder contents are loaded here only when they are not loaded already and the
                 // database is not enabled.
-                if (!folder.CanLoad() && !folder.Database.GetEnabled())
+                if (!folder.CanLoad && !folder.Database.GetEnabled())
                     folder.GetAllFiles();
                 var restorePathTemp = DrivePathResolver.ResolveSharePath(UseOriginalPaths
-                            ? folder.Id
+                            ? ((BackupItem)folder).Id
                             : DestinationPath);
                 EngineSettings.Instance.FindShareAndConnect(restorePathTemp);
 
@@ -388,7 +389,7 @@ public class RestoreTask : IDisposable
             {
                 Log2.Error2(string.Format(StringTable.jZ(), folder.HistoryPath), ex);
                 FailedFileCount = FailedFileCount + 1;
-                HistoryQueue.AddRecord(new BackupHistoryEntry(folder.Database.GetConnection(), ex.Message, OperationTypes.Restore, folder.Id, 0L, _restoreId, DateTime.Now, 0));
+                HistoryQueue.AddRecord(new BackupHistoryEntry(folder.Database.GetConnection(), ex.Message, OperationTypes.Restore, ((BackupItem)folder).Id, 0L, _restoreId, DateTime.Now, 0));
             }
         }
 
@@ -424,7 +425,7 @@ public class RestoreTask : IDisposable
             }
             try
             {
-                var restorePathTemp = DrivePathResolver.ResolveSharePath(UseOriginalPaths ? PathHelper.GetDirectoryName(version.Id) : DestinationPath);
+                var restorePathTemp = DrivePathResolver.ResolveSharePath(UseOriginalPaths ? PathHelper.GetDirectoryName(((BackupItem)version).Id) : DestinationPath);
                 EngineSettings.Instance.FindShareAndConnect(restorePathTemp);
 
                 ExtractFilesFromClassicBackup(version, restorePathTemp, null);
@@ -434,7 +435,7 @@ public class RestoreTask : IDisposable
             {
                 Log2.Error2(string.Format(StringTable.KA(), version.HistoryPath), ex);
                 FailedFileCount = FailedFileCount + 1;
-                HistoryQueue.AddRecord(new BackupHistoryEntry(version.Database.GetConnection(), ex.Message, OperationTypes.Restore, version.Id, 0L, _restoreId, DateTime.Now, 0));
+                HistoryQueue.AddRecord(new BackupHistoryEntry(((BackupItem)version).Database.GetConnection(), ex.Message, OperationTypes.Restore, ((BackupItem)version).Id, 0L, _restoreId, DateTime.Now, 0));
             }
         }
         _versions.Clear();
@@ -533,7 +534,7 @@ public class RestoreTask : IDisposable
         if (_cancelled)
         {
             _cancelled = false;
-            PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
+            PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
             PlanStatus.Save(ExecutionStatus.Interrupted);
             return;
         }
@@ -542,7 +543,7 @@ public class RestoreTask : IDisposable
         _waitingForCompletion = true;
         // Run blocks on _completed only in this branch; otherwise it returns at once and the final
         // status is written while downloads may still be running.
-        if (_transferer.GetIsPaused())
+        if (_transferer.IsPaused)
         {
             if (_cancelled)
             {
@@ -562,7 +563,7 @@ public class RestoreTask : IDisposable
         _cancelled = false;
         PlanStatus.Progress = ProgressEnd;
         PlanStatus.LastFile = string.Empty;
-        PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
+        PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
         AppConfiguration.Instance.Settings.AdvancedOptions.DecryptionPassword = null;
         Log2.Info3(StringTable.KE());
         Log2.InfoFormat2(StringTable.Ke(), PlanStatus.UploadedFileCount, BackupConvert.FormatByteSize(PlanStatus.UploadedFileSize), DownloadedFiles.Count);
@@ -587,7 +588,7 @@ public class RestoreTask : IDisposable
         Log2.WarnFormat2(StringTable.KF(), new object[0]);
         _completed.Reset();
         _transferer.RetryFailed(DecryptionPassword);
-        if (_transferer.GetQueueLength() > 0 || _transferer.GetActiveCount() > 0 || _transferer.GetThreadLimit() > 0)
+        if (_transferer.QueueLength > 0 || _transferer.ActiveCount > 0 || _transferer.ThreadLimit > 0)
         {
             Log2.Info3(StringTable.Kf());
             _completed.WaitOne();
@@ -599,7 +600,7 @@ public class RestoreTask : IDisposable
         _cancelled = false;
         PlanStatus.Progress = ProgressEnd;
         PlanStatus.LastFile = string.Empty;
-        PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
+        PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
         PlanStatus.Save(ExecutionStatus.Preparing);
         AppConfiguration.Instance.Settings.AdvancedOptions.DecryptionPassword = null;
         Log2.Info3(StringTable.Kg());
@@ -618,7 +619,7 @@ public class RestoreTask : IDisposable
             return;
         }
 
-        Log2.DebugFormat5(StringTable.KH(), folder.Label);
+        Log2.DebugFormat5(StringTable.KH(), ((BackupItem)folder).Label);
         if (!FileSystemHelper2.DirectoryExists(restorePathTemp))
         {
             try
@@ -644,16 +645,16 @@ public class RestoreTask : IDisposable
         // when restoring to a new location, because original paths already include the folder.
         if (keepFolders)
         {
-            string folderName = folder.Label.Replace(StringTable.o(), string.Empty);
+            string folderName = ((BackupItem)folder).Label.Replace(StringTable.o(), string.Empty);
             // The two renamed roots apply only when RestoreRootName is set; the system image
             // folder gets a name built from the machine name.
             if (RestoreRootName != null)
             {
-                if (string.CompareOrdinal(folder.Label, HistoryPathHelper.SystemImageFolderName) == 0)
+                if (string.CompareOrdinal(((BackupItem)folder).Label, HistoryPathHelper.SystemImageFolderName) == 0)
                 {
                     folderName = String.Format(StringTable.Ki(), Environment.MachineName);
                 }
-                if (string.CompareOrdinal(folder.Label, StringTable.KJ()) == 0)
+                if (string.CompareOrdinal(((BackupItem)folder).Label, StringTable.KJ()) == 0)
                 {
                     folderName = RestoreRootName;
                 }
@@ -710,12 +711,12 @@ public class RestoreTask : IDisposable
                 {
                     // Versions are tried in the order GetVersions returns them and the first match
                     // wins, so that order decides which version is restored when several qualify.
-                    if (zipInfoFile.Id < PointInTime)
+                    if (zipInfoFile.Id() < PointInTime)
                     {
                         // ExpirationTime is compared against PointInTime in UTC while Id is
                         // compared against PointInTime as is; changing either side's kind shifts
                         // which version is chosen.
-                        if (zipInfoFile.DisplayName.ExpirationTime > PointInTime.ToUniversalTime())
+                        if (zipInfoFile.DisplayName().ExpirationTime > PointInTime.ToUniversalTime())
                         {
                             ExtractFilesFromClassicBackup(zipInfoFile, restorePath, null);
                             break;
@@ -728,9 +729,9 @@ public class RestoreTask : IDisposable
                 // With no point in time only the current version is restored, meaning one whose
                 // ExpirationTime is still DateTime.MaxValue; a file with no such version is
                 // skipped without an error or a history record.
-                if (zipFile.Label != null && zipFile.Label.DisplayName.ExpirationTime == DateTime.MaxValue)
+                if (zipFile.LatestVersion != null && zipFile.LatestVersion.DisplayName().ExpirationTime == DateTime.MaxValue)
                 {
-                    ExtractFilesFromClassicBackup(zipFile.Label, restorePath, null);
+                    ExtractFilesFromClassicBackup(zipFile.LatestVersion, restorePath, null);
                 }
             }
 
@@ -755,7 +756,7 @@ public class RestoreTask : IDisposable
             return null;
         }
 
-        Log2.DebugFormat4(StringTable.Kk(), zipInfoFile.Label, zipInfoFile.Id.ToString());
+        Log2.DebugFormat4(StringTable.Kk(), ((BackupItem)zipInfoFile).Label, zipInfoFile.Id().ToString());
         if (!FileSystemHelper2.DirectoryExists(restorePathTemp))
         {
             FileSystemHelper2.CreateDirectory(restorePathTemp);

@@ -41,7 +41,7 @@ internal class SqliteHistoryReader : DatabaseHistoryReaderBase
 
 		foreach (var backup in databaseUtil.GetSQLBackup(((BackupItem)database.Id).Label, ((BackupItem)database).Label))
 		{
-			if (backup.BackupType != SQLBackupType.Full)
+			if (backup.BackupType != BackupType.Full)
 			{
 				if (dateNode == null)
 					Log2.ErrorFormat3(AppStrings.StringTable.cs(), database.DisplayName, backup.DateCreatedUTC, backup.BackupType);
@@ -70,12 +70,12 @@ internal class SqliteHistoryReader : DatabaseHistoryReaderBase
 		{
 			if (fullBackupFound)
 			{
-				if (backup.BackupType == SQLBackupType.Full)
+				if (backup.BackupType == BackupType.Full)
 					yield break;
 
 				yield return new BackupNode(date, backup, (BackupTree)date.Database);
 			}
-			else if (backup.BackupType == SQLBackupType.Full && backup.DateCreatedUTC == date.Label)
+			else if (backup.BackupType == BackupType.Full && backup.DateCreatedUTC == date.Label)
 			{
 				yield return new BackupNode(date, backup, (BackupTree)date.Database);
 				fullBackupFound = true;

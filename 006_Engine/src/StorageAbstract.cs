@@ -21,7 +21,7 @@ internal abstract class BackupSource
         }
         foreach (FolderNode childNode in rootNode.GetFolders())
         {
-            BackupRoot folder = new BackupRoot(this, ((BackupItem)childNode).Label(), null);
+            BackupRoot folder = new BackupRoot(this, ((BackupItem)childNode).Label, null);
             folder.SetNode(childNode);
             yield return folder;
         }
@@ -29,7 +29,7 @@ internal abstract class BackupSource
 
     public virtual IEnumerable<BackupFolder> GetChildFolders(BackupRoot root)
     {
-        FolderNode rootNode = connection.FindFolderByPath(string.Format(@"{0}/{1}", HistoryPathHelper.ExchangeFolderName, ((BackupItem)root).Label()));
+        FolderNode rootNode = connection.FindFolderByPath(string.Format(@"{0}/{1}", HistoryPathHelper.ExchangeFolderName, ((BackupItem)root).Label));
         if (rootNode == null)
         {
             yield break;
@@ -38,7 +38,7 @@ internal abstract class BackupSource
         {
             // The cloud prefix folder nests directory and name levels, while every other child is
             // a plain folder.
-            if (string.Compare(((BackupItem)folderNode).Label(), BackupPaths.GetS3Prefix()) == 0)
+            if (string.Compare(((BackupItem)folderNode).Label, BackupPaths.GetS3Prefix()) == 0)
             {
                 foreach (FolderNode versionNode in folderNode.GetFolders())
                 {
@@ -46,26 +46,26 @@ internal abstract class BackupSource
                     {
                         // The data folder is a sibling of the named folders and not a backed-up
                         // folder itself.
-                        if (string.Compare(((BackupItem)fileNode).Label(), BackupPaths.GetDataFolderName()) == 0)
+                        if (string.Compare(((BackupItem)fileNode).Label, BackupPaths.GetDataFolderName()) == 0)
                         {
                             continue;
                         }
-                        BackupFolder entry = new BackupFolder(root, ((BackupItem)versionNode).Label(), ((BackupItem)fileNode).Label(), (ConnectionBackupCatalog)root.Database());
+                        BackupFolder entry = new BackupFolder(root, ((BackupItem)versionNode).Label, ((BackupItem)fileNode).Label, (ConnectionBackupCatalog)root.Database);
                         // Any of these lookups can return null; later readers check for null
                         // before use.
-                        entry.SetDataNode(connection.FindFolderByPath(BackupPaths.BuildDataPath(true, ((BackupItem)entry.Id()).Label(), entry.Label(), true)));
-                        entry.SetMetadataNode(connection.FindFolderByPath(BackupPaths.BuildFormattedPath(true, ((BackupItem)entry.Id()).Label(), entry.Label(), entry.DisplayName())));
-                        entry.SetHistoryNode(connection.FindFolderByPath(BackupPaths.BuildDataPath(true, ((BackupItem)entry.Id()).Label(), entry.Label(), false)));
+                        entry.SetDataNode(connection.FindFolderByPath(BackupPaths.BuildDataPath(true, ((BackupItem)entry.Id()).Label, entry.Label(), true)));
+                        entry.SetMetadataNode(connection.FindFolderByPath(BackupPaths.BuildFormattedPath(true, ((BackupItem)entry.Id()).Label, entry.Label(), entry.DisplayName())));
+                        entry.SetHistoryNode(connection.FindFolderByPath(BackupPaths.BuildDataPath(true, ((BackupItem)entry.Id()).Label, entry.Label(), false)));
                         yield return entry;
                     }
                 }
             }
             else
             {
-                BackupFolder folderEntry = new BackupFolder(root, ((BackupItem)folderNode).Label(), (ConnectionBackupCatalog)root.Database());
-                folderEntry.SetDataNode(connection.FindFolderByPath(BackupPaths.BuildNamedPath(true, ((BackupItem)folderEntry.Id()).Label(), ((BackupItem)folderEntry).Label())));
-                folderEntry.SetMetadataNode(connection.FindFolderByPath(BackupPaths.BuildItemPath(true, ((BackupItem)folderEntry.Id()).Label(), ((BackupItem)folderEntry).Label(), true, null)));
-                folderEntry.SetHistoryNode(connection.FindFolderByPath(BackupPaths.BuildItemPath(true, ((BackupItem)folderEntry.Id()).Label(), ((BackupItem)folderEntry).Label(), false, null)));
+                BackupFolder folderEntry = new BackupFolder(root, ((BackupItem)folderNode).Label, (ConnectionBackupCatalog)root.Database);
+                folderEntry.SetDataNode(connection.FindFolderByPath(BackupPaths.BuildNamedPath(true, ((BackupItem)folderEntry.Id()).Label, ((BackupItem)folderEntry).Label)));
+                folderEntry.SetMetadataNode(connection.FindFolderByPath(BackupPaths.BuildItemPath(true, ((BackupItem)folderEntry.Id()).Label, ((BackupItem)folderEntry).Label, true, null)));
+                folderEntry.SetHistoryNode(connection.FindFolderByPath(BackupPaths.BuildItemPath(true, ((BackupItem)folderEntry.Id()).Label, ((BackupItem)folderEntry).Label, false, null)));
                 yield return folderEntry;
             }
         }
@@ -82,7 +82,7 @@ internal abstract class BackupSource
         {
             foreach (BackupVersionList item in folder.GetMetadataNode().GetFiles())
             {
-                if (string.CompareOrdinal(((BackupItem)item).Label(), BackupPaths.GetMetadataFolderName()) != 0)
+                if (string.CompareOrdinal(((BackupItem)item).Label, BackupPaths.GetMetadataFolderName()) != 0)
                 {
                     archiveSet = item;
                     break;
@@ -95,7 +95,7 @@ internal abstract class BackupSource
         }
         foreach (StoredVersion archiveEntry in archiveSet.GetVersions())
         {
-            BackupFile file = new BackupFile(folder, archiveEntry.ModifyDateUTC, (ConnectionBackupCatalog)folder.Id().Database());
+            BackupFile file = new BackupFile(folder, archiveEntry.ModifyDateUTC, (ConnectionBackupCatalog)folder.Id().Database);
             file.SetIsCompressed(archiveEntry.IsCompressed);
             file.SetIsEncrypted(archiveEntry.IsEncrypted);
             long compressedTotal = archiveEntry.CompressedSize;

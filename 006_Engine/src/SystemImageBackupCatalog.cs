@@ -86,11 +86,11 @@ public class SystemImageBackupCatalog : DatabaseBase
 	}
 
 	/// <summary>
-	/// Sorts the given list in place, newest label first; returns null when it is empty.
+	/// Sorts the given list in place, newest first; returns null when it is empty.
 	/// </summary>
 	private SystemImageBackupEntry SelectNewest(List<SystemImageBackupEntry> backups)
 	{
-		backups.Sort((x, y) => -1 * x.Label.CompareTo(y.Label));
+		backups.Sort((x, y) => -1 * x.CreateDateUTC.CompareTo(y.CreateDateUTC));
 		if (backups.Count <= 0)
 		{
 			return null;
@@ -108,7 +108,7 @@ public class SystemImageBackupCatalog : DatabaseBase
 
 	public SystemImageBackupEntry FindLatestOfKind(SystemImageBackupKinds kind)
 	{
-		List<SystemImageBackupEntry> backups = new List<SystemImageBackupEntry>(GetConnection().Where(b => b.Id == kind));
+		List<SystemImageBackupEntry> backups = new List<SystemImageBackupEntry>(GetConnection().Where(b => b.Kind == kind));
 		return SelectNewest(backups);
 	}
 
@@ -118,11 +118,11 @@ public class SystemImageBackupCatalog : DatabaseBase
 	/// </summary>
 	public SystemImageBackupEntry FindLatestOfKindBefore(SystemImageBackupKinds kind, DateTime date)
 	{
-		List<SystemImageBackupEntry> backups = new List<SystemImageBackupEntry>(GetConnection().Where(b => b.Id == kind));
-		backups.Sort((x, y) => -1 * x.Label.CompareTo(y.Label));
+		List<SystemImageBackupEntry> backups = new List<SystemImageBackupEntry>(GetConnection().Where(b => b.Kind == kind));
+		backups.Sort((x, y) => -1 * x.CreateDateUTC.CompareTo(y.CreateDateUTC));
 		foreach (SystemImageBackupEntry backup in backups)
 		{
-			if (backup.Label <= date)
+			if (backup.CreateDateUTC <= date)
 			{
 				return backup;
 			}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.WindowsServer;
+using TorbeRo.Client;
 using Obfuscated.Strings;
 
 /// <summary>
@@ -35,7 +36,7 @@ internal class CloudSystemImageSource : SystemImageSource
         // IsSystemImageFolderIncluded must be set before FindFileByPath so the system image folder
         // is searched.
         _ComProvider = new CloudHistoryDatabase(conn, false, false);
-        _ComProvider.IsSystemImageFolderIncluded = true;
+        _ComProvider.IsSystemImageFolderIncluded(true);
     }
 
     public override IEnumerable<SystemImageBackupData> EnumerateBackups()
@@ -90,7 +91,7 @@ internal class DatabaseSystemImageSource : SystemImageSource
         _DatabaseUtil = SqliteDatabaseAccessor.GetDatabaseUtil(_ConnectionInfo, true);
         // _ComProvider is set up here but never read by this class.
         _ComProvider = new CloudHistoryDatabase(_ConnectionInfo, true, true);
-        _ComProvider.IsSystemImageFolderIncluded = true;
+        _ComProvider.IsSystemImageFolderIncluded(true);
     }
 
     public override IEnumerable<SystemImageBackupData> EnumerateBackups()

@@ -158,7 +158,7 @@ public class CloudHistoryDatabase : DatabaseBase
   {
     // Without an enabled database, the local clock's current time is returned.
     if (base.GetEnabled())
-      return BaseDatabaseUtil.GetDatabaseTimestamp(base.GetConnection());
+      return BaseDatabaseUtil.GetLastBackupTime(base.GetConnection());
     return DateTime.Now;
   }
 
@@ -166,7 +166,7 @@ public class CloudHistoryDatabase : DatabaseBase
   {
     if (!base.GetEnabled())
       return;
-    BaseDatabaseUtil.FlushDatabase(base.GetConnection());
+    BaseDatabaseUtil.UpdateLastBackupTime(base.GetConnection());
   }
 
   public long GetTotalCompressedSize()
@@ -212,12 +212,12 @@ public class CloudHistoryDatabase : DatabaseBase
     {
       string path = base.GetConnection().GetRootFolderPath(false);
       this.rootFolder = base.GetConnection().GetFolder(path);
-      this.rootFolder.Database(this);
+      this.rootFolder.Database = this;
       this.rootFolder.HistoryPath = string.Empty;
     }
     // The root counts as populated and is cached until Reset reloads it.
     this.rootFolder.SetPopulated(true);
-    ((BackupItem) this.rootFolder).Label(base.GetConnection().BackupPath);
+    ((BackupItem) this.rootFolder).Label = base.GetConnection().BackupPath;
     return this.rootFolder;
   }
 
@@ -290,7 +290,7 @@ public class CloudHistoryDatabase : DatabaseBase
     if (this.rootFolder != null)
       this.rootFolder.Load();
     if (base.GetEnabled())
-      base.GetDatabase().ClearCache();
+      base.GetDatabase().ClearCaches();
     // Cleared so the next lookup searches the reloaded folders.
     this.trialFolder = null;
   }
@@ -314,7 +314,7 @@ public class CloudHistoryDatabase : DatabaseBase
         return file1;
       foreach (FolderNode folder1 in folder.GetFolders())
       {
-        if (string.Compare(((BackupItem) folder1).DisplayName(), str, StringComparison.OrdinalIgnoreCase) == 0)
+        if (string.Compare(((BackupItem) folder1).DisplayName, str, StringComparison.OrdinalIgnoreCase) == 0)
           return folder1;
       }
       return null;
@@ -410,7 +410,7 @@ public class CloudHistoryDatabase : DatabaseBase
     List<File> files = new List<File>();
     // Every item must be a FileNode, or the foreach cast throws InvalidCastException.
     foreach (FileNode node in i)
-      files.Add(node.Id());
+      files.Add(node.Id);
     base.GetDatabase().SaveFiles(files);
   }
 

@@ -41,16 +41,16 @@ public class TransferQueue : IDisposable
 	{
 		database = storageHistory;
 		queue = ConnectionFactory.CreateWithFlag(true);
-		queue.AddCurrentItemChanged(new EventHandler<InfoEventArgs>(OnItemInfo));
-		queue.AddCurrentItemChanged(new EventHandler<EventArgs>(OnQueueCompleted));
-		queue.AddCurrentItemChanged(new EventHandler<FailureEventArgs>(OnItemFailed));
-		queue.AddCurrentItemChanged(new EventHandler(OnQueueChanged));
+		queue.TemporaryBackupSetChanged += new EventHandler<InfoEventArgs>(OnItemInfo);
+		queue.TempFolderReady += new EventHandler<EventArgs>(OnQueueCompleted);
+		queue.ConnectionRefused += new EventHandler<FailureEventArgs>(OnItemFailed);
+		queue.CurrentItemChanged += new EventHandler(OnQueueChanged);
 		// History handlers are attached only with a database, so those handlers may assume it is
 		// non-null.
 		if (database != null)
 		{
-			queue.AddCurrentItemChanged(new EventHandler<ResultEventArgs>(OnFileCompleted));
-			queue.AddCurrentItemChanged(new EventHandler<StateEventArgs>(OnVersionCompleted));
+			queue.BackupSetsCompleted += new EventHandler<ResultEventArgs>(OnFileCompleted);
+			queue.BackupSetAdded += new EventHandler<StateEventArgs>(OnVersionCompleted);
 		}
 	}
 
@@ -68,9 +68,9 @@ public class TransferQueue : IDisposable
 		{
 			// Each node of a finished version is marked in history. Errors are logged and do not
 			// stop the completion event.
-			foreach (BackupNode node in args.State().Date.DisplayName)
+			foreach (BackupNode node in args.State.Date.DisplayName)
 			{
-				database.c(node.GetId());
+				database.DeleteSQLBackup(node.GetId());
 			}
 		}
 		catch (Exception ex)
@@ -79,7 +79,7 @@ public class TransferQueue : IDisposable
 		}
 		if (itemCompleted != null)
 		{
-			itemCompleted(this, new PayloadEventArgs2(args.State()));
+			itemCompleted(this, new PayloadEventArgs2(args.State));
 		}
 	}
 
@@ -226,32 +226,32 @@ public class TransferQueue : IDisposable
 	/// </summary>
 	public bool IsRunning()
 	{
-		return queue.GetIsPaused();
+		return queue.IsPaused;
 	}
 
 	public int CompletedCount()
 	{
-		return queue.GetInitialItemCount();
+		return queue.InitialItemCount;
 	}
 
 	public int TotalCount()
 	{
-		return queue.GetRetryCount();
+		return queue.RetryCount;
 	}
 
 	public int ErrorCount()
 	{
-		return queue.GetQueueLength();
+		return queue.QueueLength;
 	}
 
 	public int RemainingCount()
 	{
-		return queue.GetActiveCount();
+		return queue.ActiveCount;
 	}
 
 	public int PendingCount()
 	{
-		return queue.GetErrorCount();
+		return queue.ErrorCount;
 	}
 
 	public Exception LastException()
@@ -285,7 +285,7 @@ public class TransferQueue : IDisposable
 	{
 		// Blocks only while the queue reports activity. The reset afterwards drops any stale
 		// completion signal before the next wait.
-		if (queue.GetIsPaused())
+		if (queue.IsPaused)
 		{
 			completedEvent.WaitOne();
 		}
@@ -345,7 +345,7 @@ public class TransferQueue : IDisposable
 		{
 			// Records the finished file's history path, date and flags. A failing write is logged
 			// so the completion event still fires.
-			database.A(((BackupItem2)args.Result()).HistoryPath(), args.Result().ModifyDate(), args.Result().IsSimple(), args.Result().IsDifferential());
+			database.DeleteFileVersion(((BackupItem2)args.Result).HistoryPath, args.Result.ModifyDate, args.Result.IsSimple, args.Result.IsDifferential);
 		}
 		catch (Exception ex)
 		{
@@ -353,7 +353,7 @@ public class TransferQueue : IDisposable
 		}
 		if (itemCompleted != null)
 		{
-			itemCompleted(this, new PayloadEventArgs2(args.Result()));
+			itemCompleted(this, new PayloadEventArgs2(args.Result));
 		}
 	}
 
@@ -371,30 +371,30 @@ public class TransferQueue : IDisposable
 		{
 			// A 404 on a file or version is treated as already gone: it is recorded in history
 			// instead of being reported as a failure.
-			if (args.Error() is Status404Exception && args.Context() is FileVersionItem)
+			if (args.Error is Status404Exception && args.Context is FileVersionItem)
 			{
-				Log2.ErrorFormat5(StringTable.Dt(), (object)args.Message());
-				database.A(args.Context().HistoryPath(), args.Context().ModifyDate(), args.Context().IsSimple(), args.Context().IsDifferential());
+				Log2.ErrorFormat5(StringTable.Dt(), (object)args.Message);
+				database.DeleteFileVersion(args.Context.HistoryPath, args.Context.ModifyDate, args.Context.IsSimple, args.Context.IsDifferential);
 			}
-			else if (args.Error() is Status404Exception && args.Context() is BackupVersion)
+			else if (args.Error is Status404Exception && args.Context is BackupVersion)
 			{
-				Log2.ErrorFormat5(StringTable.DU(), (object)args.Message());
-				foreach (BackupNode node in ((BackupVersion)args.Context()).Date.DisplayName)
+				Log2.ErrorFormat5(StringTable.DU(), (object)args.Message);
+				foreach (BackupNode node in ((BackupVersion)args.Context).Date.DisplayName)
 				{
-					database.c(node.GetId());
+					database.DeleteSQLBackup(node.GetId());
 				}
 			}
 			else
 			{
-				Log2.Error2(StringTable.Du(), args.Error());
-				LastException(args.Error());
+				Log2.Error2(StringTable.Du(), args.Error);
+				LastException(args.Error);
 				if (itemFailed != null)
 				{
 					itemFailed(this, args);
 				}
 			}
 			// The failed item leaves the queue in every branch, so it is not retried.
-			queue.RemoveItem(args.Message());
+			queue.RemoveItem(args.Message);
 		}
 		catch (Exception ex)
 		{

@@ -133,7 +133,7 @@ class VssComponentSelector : VssBackupSession
                 // A match needs the same caption and exactly two backslashes in its logical path.
                 // Two matching selectable components both get added, and SetWriterComponent is
                 // called once for each.
-                var items = writerMetadata.Components.Where(c => c.Caption == namedComponent.ComponentName() && c.LogicalPath.Count(p => p == '\\') == 2);
+                var items = writerMetadata.Components.Where(c => c.Caption == namedComponent.ComponentName && c.LogicalPath.Count(p => p == '\\') == 2);
                 foreach (IVssWMComponent namedMatch in items)
                 {
                     if (namedMatch.Selectable)
@@ -147,9 +147,9 @@ class VssComponentSelector : VssBackupSession
             if (aliasedComponent != null)
             {
                 // With no parent name, the caption alone is matched, at any depth of logical path.
-                if (string.IsNullOrEmpty(aliasedComponent.WriterComponent2()))
+                if (string.IsNullOrEmpty(aliasedComponent.WriterComponent2))
                 {
-                    var events = writerMetadata.Components.Where(c => c.Caption == aliasedComponent.ComponentName());
+                    var events = writerMetadata.Components.Where(c => c.Caption == aliasedComponent.ComponentName);
                     foreach (IVssWMComponent aliasedMatch in events)
                     {
                         if (aliasedMatch.Selectable)
@@ -164,10 +164,10 @@ class VssComponentSelector : VssBackupSession
                     // The parent must have a path with two backslashes, and only the first one
                     // found is used. Its children then need three backslashes and a path ending in
                     // the parent's component name.
-                    var parentComponent = writerMetadata.Components.FirstOrDefault(c => c.Caption == aliasedComponent.WriterComponent2() && c.LogicalPath.Count(p => p == '\\') == 2);
+                    var parentComponent = writerMetadata.Components.FirstOrDefault(c => c.Caption == aliasedComponent.WriterComponent2 && c.LogicalPath.Count(p => p == '\\') == 2);
                     if (parentComponent != null)
                     {
-                        var components = writerMetadata.Components.Where(c => c.Caption == aliasedComponent.ComponentName() && c.LogicalPath.Count(p => p == '\\') == 3 && c.LogicalPath.EndsWith(parentComponent.ComponentName));
+                        var components = writerMetadata.Components.Where(c => c.Caption == aliasedComponent.ComponentName && c.LogicalPath.Count(p => p == '\\') == 3 && c.LogicalPath.EndsWith(parentComponent.ComponentName));
                         foreach (IVssWMComponent childMatch in components)
                         {
                             if (childMatch.Selectable)
@@ -181,7 +181,7 @@ class VssComponentSelector : VssBackupSession
                     {
                         // A missing parent gives only a warning. The entry adds nothing and the
                         // snapshot goes on.
-                        Log2.WarnFormat5(AppStrings.StringTable.Cd(), aliasedComponent.WriterComponent2());
+                        Log2.WarnFormat5(AppStrings.StringTable.Cd(), aliasedComponent.WriterComponent2);
                     }
                 }
             }
@@ -199,7 +199,7 @@ class VssComponentSelector : VssBackupSession
     /// </summary>
     public override void CheckWriterStatus(OperationResult result)
     {
-        WriterSelector().GetStatesAndErrors(result, out var sinkWaitStates, out var sinkWaitErrors);
+        WriterSelector.GetStatesAndErrors(result, out var sinkWaitStates, out var sinkWaitErrors);
         GetBackupComponents().GatherWriterStatus();
 
         foreach (VssWriterStatusInfo statusInfo in GetBackupComponents().WriterStatus)

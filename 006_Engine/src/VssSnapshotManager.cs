@@ -386,7 +386,7 @@ public static class VssSnapshotManager
             if (DBFilesCollections.ContainsKey(key))
             {
                 WriterComponent task = DBFilesCollections[key];
-                if (task.HasWriterComponent())
+                if (task.HasWriterComponent)
                 {
                     foreach (var eventSink in _snapshotCreators)
                     {

@@ -6,6 +6,7 @@ using System.Threading;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Status.Monitoring;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
+using TorbeRo.Backup.Engine.WindowsServer.PowerShell;
 using Obfuscated.Strings;
 
 /// <summary>

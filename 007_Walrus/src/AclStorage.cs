@@ -205,10 +205,10 @@ public class AclStorage : ChunkStoreClient
         // gives DateTime.MaxValue.
         if (TimeSpan.Zero != expiryTime) {
             DateTime expiry = GetServerTime.Add(expiryTime);
-            return m_requestFactory.BuildSignedQueryString(reqStyle, bucketName, objectKey, referer, expiry);
+            return m_requestFactory.BuildSignedQueryString(reqStyle, RequestMethods.aIV, bucketName, objectKey, expiry);
         }
         else {
-            return m_requestFactory.BuildSignedQueryString(reqStyle, bucketName, objectKey, referer, DateTime.MaxValue);
+            return m_requestFactory.BuildSignedQueryString(reqStyle, RequestMethods.aIV, bucketName, objectKey, DateTime.MaxValue);
         }
     }
     #endregion
@@ -259,7 +259,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text152(), bucketName);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, null, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.HeadBucket(bucketName);
+            return requestFactory.SendHead(bucketName);
         }, null);
 
 
@@ -563,7 +563,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text179(), bucketName, prefix, keyMarker, maxKeys, delimiter);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, null, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.ListVersions(reqStyle, bucketName, query, options);
+            return requestFactory.GetBucketVersions(reqStyle, bucketName, query, options);
         }, null);
 
         // A null response is treated as 204, which falls through to the cancellation or error
@@ -672,7 +672,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text229(), bucketName, prefix, marker, maxKeys, delimiter);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, null, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.ListObjects(reqStyle, bucketName, query, options);
+            return requestFactory.GetBucket(reqStyle, bucketName, query, options);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text230(), bucketName, prefix, marker, maxKeys, delimiter, response.Status.Code);
@@ -735,6 +735,19 @@ public class AclStorage : ChunkStoreClient
         // Chunk handling is bypassed, so a chunked key deletes only the object stored under that
         // exact key.
         DeleteObjectCore(bucketName, objectKey, versionId);
+    }
+
+    /// <summary>
+    /// Deletes every object under a folder's prefix, its marker included. An empty prefix stands
+    /// for the whole bucket, which is deleted too once it is empty.
+    /// </summary>
+    public void DeleteFolder(string bucketName, string prefix, RequestOptions options) {
+        foreach (ItemInfo item in ListObjectsInFolder(bucketName, prefix ?? string.Empty, null, options)) {
+            DeleteObjectRaw(bucketName, item.Key, null);
+        }
+        if (string.IsNullOrEmpty(prefix)) {
+            DeleteBucket(bucketName);
+        }
     }
 
     private void DeleteObjectCore(string bucketName, string objectKey, string versionId) {
@@ -811,7 +824,7 @@ public class AclStorage : ChunkStoreClient
         }
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetObjectHead(reqStyle, bucketName, objectKey, versionId);
+            return requestFactory.GetObject(reqStyle, bucketName, objectKey, versionId);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text187(), bucketName, objectKey, response.Status.Code);
@@ -854,7 +867,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text189(), bucketName, objectKey);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetObjectHead(reqStyle, bucketName, objectKey, versionId);
+            return requestFactory.GetObject(reqStyle, bucketName, objectKey, versionId);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text190(), bucketName, objectKey, response.Status.Code);
@@ -868,7 +881,7 @@ public class AclStorage : ChunkStoreClient
         throw exc;
     }
 
-    public Stream OpenStreamSigned(string bucketName, string objectKey, ChunkToken token, RequestOptions options)
+    public override Stream OpenStreamSigned(string bucketName, string objectKey, ChunkToken token, RequestOptions options)
     {
         // token.Key is read, and objectKey is not used.
         return OpenRawStream(bucketName, token.Key, null, false, options);
@@ -923,7 +936,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text198(), bucketName, objectKey, fullObject);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetObjectStream(reqStyle, bucketName, objectKey, versionId, fullObject, options);
+            return requestFactory.DownloadObject(reqStyle, bucketName, objectKey, versionId, fullObject, options);
         }, options);
 
         ErrorLogger.Debug(StringTable.Text199(), bucketName, objectKey, fullObject, response.Status.Code);
@@ -1604,7 +1617,7 @@ public class AclStorage : ChunkStoreClient
             && metadata == null)
         {
             StorageResponse response = DoWithFallbackToCNAME(srcBucketName, srcObjectKey, delegate (StorageClient requestFactory, RequestStyle reqStyle) {
-                return requestFactory.GetObjectHead(reqStyle, srcBucketName, srcObjectKey, srcVersionId);
+                return requestFactory.GetObject(reqStyle, srcBucketName, srcObjectKey, srcVersionId);
             }, options);
 
             // A null response is turned into an exception by ToException as well.
@@ -1836,6 +1849,26 @@ public class AclStorage : ChunkStoreClient
 
     #region Security Methods
 
+    /// <summary>
+    /// True when everyone may read the bucket: its access list grants all users the read
+    /// permission (the one the ACL editor grants for read).
+    /// </summary>
+    public bool IsPublicAccess(string bucketName)
+    {
+        return GetAcl(bucketName).GetPermissions(AclConstants.WellKnownPrincipals.AllUsers).Contains(StringTable.Text3());
+    }
+
+    /// <summary>Grants all users the read permission on the bucket, or takes it from them.</summary>
+    public void SetPublicAccess(string bucketName, bool enabled)
+    {
+        AclContainer acl = GetAcl(bucketName);
+        if (enabled)
+            acl.AddPermission(AclConstants.WellKnownPrincipals.AllUsers, StringTable.Text3());
+        else
+            acl.RemoveAcl(AclConstants.WellKnownPrincipals.AllUsers, StringTable.Text3());
+        SetAcl(bucketName, acl);
+    }
+
     public AclContainer GetAcl(string bucketName)
     {
         return GetAclWithVersion(bucketName, null, null);
@@ -1876,7 +1909,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text237(), bucketName, objectKey);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate (StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetAcl(reqStyle, bucketName, objectKey);
+            return requestFactory.GetObjectAcl(reqStyle, bucketName, objectKey);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text238(), bucketName, objectKey, response.Status.Code);
@@ -2007,8 +2040,8 @@ public class AclStorage : ChunkStoreClient
                 mstream.Position = (long)writer.Settings.Encoding.GetPreamble().Length;
                 // A null or empty key sets the bucket ACL.
                 if (string.IsNullOrEmpty(objectKey))
-                    return requestFactory.SetAcl(reqStyle, bucketName, mstream);
-                return requestFactory.SetAcl(reqStyle, bucketName, objectKey, mstream);
+                    return requestFactory.SetBucketAcl(reqStyle, bucketName, mstream);
+                return requestFactory.SetObjectAcl(reqStyle, bucketName, objectKey, mstream);
             }, null);
 
             ErrorLogger.Debug(StringTable.Text256(), bucketName, objectKey, response.Status.Code);

@@ -18,8 +18,8 @@ public class SharedItemCommand : CommandBase
 
         // The context is created before base.Execute and completed after it. Complete is skipped
         // when no context was created.
-        ActionContext context = CommandHelper.CreateContext((ConfigurableCommand)this);
-        CommandHelper.Prepare(this);
+        ActionContext context = CommandHelper.BuildAcl((ConfigurableCommand)this);
+        CommandHelper.MergeKeepHeaders(this);
 
         base.Execute();
 
@@ -52,7 +52,7 @@ public class RemoveSharedCommand : ConfigurableCommand
     {
         if (CurrentCommandParameter.Settings is WalrusSettings)
         {
-            ((WalrusSettings)CurrentCommandParameter.Settings).SharedToMe.Remove(CurrentCommandParameter.BucketName);
+            ((WalrusSettings)CurrentCommandParameter.Settings).SharedBuckets.Remove(CurrentCommandParameter.BucketName);
         }
     }
 }

@@ -1,6 +1,7 @@
 using TorbeRo.Base.Options;
 using TorbeRo.Client;
 using TorbeRo.Client.Command.Parameters;
+using TorbeRo.Client.Options;
 using TorbeRo.Client.Security;
 using TorbeRo.WalrusClient.Properties;
 using StringTables;
@@ -25,7 +26,7 @@ internal static class CommandHelper
 		HH hH = command.F() as HH ?? new HH();
 		if (command.d() is WalrusItem)
 		{
-			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.A().a().CopyMoveOptions.b();
+			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.PermissionsInheritance;
 			bool flag;
 			bool defaultToNewFolderOverride;
 			bool inheritPermissions;
@@ -37,8 +38,8 @@ internal static class CommandHelper
 			}
 			else
 			{
-				flag = AppConfiguration.A().a().CopyMoveOptions.C();
-				defaultToNewFolderOverride = AppConfiguration.A().a().CopyMoveOptions.c();
+				flag = AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.C();
+				defaultToNewFolderOverride = AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.c();
 				// Any non-zero inheritance setting counts as inheriting.
 				inheritPermissions = permissionsInheritance != 0;
 			}
@@ -105,7 +106,7 @@ internal static class CommandHelper
 		// A missing header set or SDKDefault falls back to the configured option.
 		if (command.f() == null || command.f().A() == KeepHeadersType.SDKDefault)
 		{
-			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
+			keepHeadersType = ((!AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
 		}
 		else
 		{

@@ -57,12 +57,12 @@ public class ListBucketResult
 
 	public string Delimiter
 	{
-		get { return nextMarker; }
+		get { return delimiter; }
 	}
 
 	public string NextMarker
 	{
-		get { return delimiter; }
+		get { return nextMarker; }
 	}
 
 	public string EncodingType

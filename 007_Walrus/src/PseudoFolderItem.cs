@@ -48,7 +48,7 @@ public class PseudoFolderItem : WalrusFileItem
     {
     }
 
-    public override Boolean GetItemData()
+    public new Boolean GetItemData()
     {
         return true;
     }
@@ -110,7 +110,7 @@ public class PseudoFolderItem : WalrusFileItem
 
         if (chunkHelper == null)
         {
-            chunkHelper = new ChunkHelper(client, client.ChunkConfig());
+            chunkHelper = new ChunkHelper(client, client.ChunkConfig);
         }
     }
 
@@ -197,7 +197,7 @@ public class PseudoFolderItem : WalrusFileItem
                 EnsureClient();
                 Int64 length = sourceStream.Length;
                 HeaderMap headers = null;
-                Settings settings = AppConfiguration.GetInstance().GetSettings();
+                ClientOptions settings = AppConfiguration.GetInstance().GetOptions();
                 ChunkSettings chunkSettings = new ChunkSettings(true, settings.AdvancedOptions.ChunkSizeKB, settings.AdvancedOptions.ChunkTransparency);
 
                 EncryptionSettings encryption = null;

@@ -26,13 +26,13 @@ public class SharedItemsProvider : ItemWrapperFactory
     public bool TryAddShare(string bucketName, bool isS3, out Exception error)
     {
         error = null;
-        if (((WalrusSettings)m_settings).SharedToMe.Contains(bucketName))
+        if (((WalrusSettings)m_settings).SharedBuckets.Contains(bucketName))
         {
             error = new Exception(string.Format(Resources.strAlreadyAdded, bucketName));
             return false;
         }
 
-        foreach (Folder bucket in CreateRoot().GetPrefixPath())
+        foreach (Folder bucket in CreateRoot().GetChildFolders(null, System.IO.SearchOption.TopDirectoryOnly))
         {
             if (((ItemBase)bucket).GetName().Equals(bucketName, StringComparison.CurrentCultureIgnoreCase))
             {
@@ -44,7 +44,7 @@ public class SharedItemsProvider : ItemWrapperFactory
         var client = ClientFactory.GetClient(m_settings, isS3);
         try
         {
-            return client.CheckBucketAccess(bucketName);
+            return client.VerifyBucketAccess(bucketName);
         }
         catch (Exception ex)
         {

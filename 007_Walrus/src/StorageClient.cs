@@ -7,7 +7,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 using TorbeRo.Base;
+using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.Options;
 using TorbeRo.WalrusClient.Walrus;
 using TorbeRo.WalrusClient.Properties;
 using StringTables;
@@ -288,6 +290,24 @@ public class StorageClient : StorageClientBase
 		return SendRequest(style, RequestMethods.aIW, bucketName, key, RequestParameters.AclSubResource, acl, null);
 	}
 
+	/// <summary>Reads who pays for the requests on a bucket (its requestPayment configuration).</summary>
+	public StorageResponse GetRequestPayer(RequestStyle style, string bucketName)
+	{
+		return SendRequest(style, RequestMethods.aIV, bucketName, null, RequestPaymentSubResource, null);
+	}
+
+	/// <summary>Makes the requester (enabled) or the bucket owner pay for the requests on a bucket.</summary>
+	public StorageResponse SetRequestPayer(RequestStyle style, string bucketName, bool enabled)
+	{
+		string body = string.Format(RequestPaymentBody, enabled ? RequestPaymentRequester : RequestPaymentOwner);
+		return SendRequest(style, RequestMethods.aIW, bucketName, null, RequestPaymentSubResource, HttpHelper.B(body), null);
+	}
+
+	private const string RequestPaymentSubResource = "requestPayment";
+	private const string RequestPaymentRequester = "Requester";
+	private const string RequestPaymentOwner = "BucketOwner";
+	private const string RequestPaymentBody = "<RequestPaymentConfiguration xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><Payer>{0}</Payer></RequestPaymentConfiguration>";
+
 	public StorageResponse ListBuckets()
 	{
 		return SendRequest(RequestStyle.Default, RequestMethods.aIV, null, null, null, null);
@@ -483,7 +503,7 @@ public class StorageClient : StorageClientBase
 		// also requires an alphanumeric first character, lower case and no match of the naming
 		// pattern. Strict adds the 3–63 limit and the remaining substring and trailing-hyphen
 		// bans.
-		if (rule <= BucketNaming.None)
+		if (rule <= BucketNaming.Allowed)
 			return true;
 		//Name must start with alphanumeric char
 		if (!Char.IsLetterOrDigit(bucketName[0]))
@@ -497,7 +517,7 @@ public class StorageClient : StorageClientBase
 			return false;
 
 
-		if (rule <= BucketNaming.Relaxed)
+		if (rule <= BucketNaming.Valid)
 			return true;
 
 		//Strict naming conditions below
@@ -998,7 +1018,7 @@ public class StorageClient : StorageClientBase
 
 	private static IStorageOptions CreateDefaultOptions()
 	{
-		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.B(), AppConfiguration.A().a().GeneralOptions.b());
+		return new DefaultStorageOptions(AppConfiguration.GetInstance().GetOptions().GeneralOptions.RetryAttempts, AppConfiguration.GetInstance().GetOptions().GeneralOptions.RetryInterval);
 	}
 
 	private static class RequestParameters

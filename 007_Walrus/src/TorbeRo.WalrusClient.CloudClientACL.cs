@@ -19,6 +19,16 @@ public class AclEditor : CloudClientACL
 
     #region .ctor
 
+    static AclEditor()
+    {
+        // The entries give their rights under the permission names this editor grants.
+        CloudClientACE.FullControlPermission = StringTable.Text1();
+        CloudClientACE.WritePermission = StringTable.Text2();
+        CloudClientACE.ReadPermission = StringTable.Text3();
+        CloudClientACE.WriteAcpPermission = StringTable.Text4();
+        CloudClientACE.ReadAcpPermission = StringTable.Text5();
+    }
+
     public AclEditor(Settings settings, string bucketName, string bucketKey)
         :this(settings, bucketName, bucketKey, false)
     {
@@ -44,11 +54,11 @@ public class AclEditor : CloudClientACL
         // it.
         if (string.IsNullOrEmpty(bucketKey))
         {
-            acl = webServiceClient.GetBucketAcl(bucketName);
+            acl = webServiceClient.GetAcl(bucketName);
         }
         else
         {
-            acl = webServiceClient.GetObjectAcl(bucketName, bucketKey, null);
+            acl = webServiceClient.GetAclWithVersion(bucketName, bucketKey, null);
         }
         m_acl = acl;
 
@@ -231,7 +241,7 @@ public class AclEditor : CloudClientACL
         if (string.IsNullOrEmpty(settings.UserID))
         {
             var client = ClientFactory.GetClient(m_settings);
-            var owner = client.GetObjectAcl(m_bucketName, m_bucketKey, null);
+            var owner = client.GetAclWithVersion(m_bucketName, m_bucketKey, null);
 
             settings.UserID = owner.Owner.ID;
         }
@@ -266,7 +276,7 @@ public class AclEditor : CloudClientACL
             }
         }
 
-        var bucketAcl = client.GetBucketAcl(m_bucketName);
+        var bucketAcl = client.GetAcl(m_bucketName);
         // When the edited list's owner is not the bucket owner, the bucket owner is granted every
         // permission. Errors from adding one are ignored so that the other permissions are still
         // added.
@@ -294,11 +304,11 @@ public class AclEditor : CloudClientACL
         // The target, bucket or object, is chosen the same way as in the constructor.
         if (string.IsNullOrEmpty(m_bucketKey))
         {
-            client.PutBucketAcl(m_bucketName, m_acl);
+            client.SetAcl(m_bucketName, m_acl);
         }
         else
         {
-            client.PutObjectAcl(m_bucketName, m_bucketKey, null, m_acl);
+            client.SetAclWithVersion(m_bucketName, m_bucketKey, null, m_acl);
         }
     }
 
@@ -342,7 +352,7 @@ public class AclEditor : CloudClientACL
 
         var isIAMUser = m_acl.IsIAMUser;
         var owner = m_acl.Owner;
-        m_acl = new AclContainer(isIAMUser, owner, AclStorage.GetBucketOwner);
+        m_acl = new AclContainer(isIAMUser, owner, AclStorage.ResolvePermission);
         for (int i = m_acl.ToList().Count - 1; i >= 0; --i)
         {
             m_acl.RemoveAcl(m_acl.ToList()[i]);

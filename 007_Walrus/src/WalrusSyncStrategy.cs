@@ -133,7 +133,7 @@ public class WalrusSyncStrategy : CommandStrategyBase
         WalrusItem sourceItem = this.command.GetSource() as WalrusItem;
         // A file takes its bucket from its parent item; any other source must itself be a
         // WalrusItem, or the cast yields null and this line throws.
-        this.bucketName = ((sourceFile != null ? ((WalrusItem)((ItemBase)sourceFile).parentItem).GetBucketName() : sourceItem.GetBucketName()));
+        this.bucketName = ((sourceFile != null ? ((WalrusItem)((ItemBase)sourceFile).ParentItem).GetBucketName() : sourceItem.GetBucketName()));
         UserChoice choice = new UserChoice(TorbeRo.Client.Command.UserResponse.NO);
         // With server-side copy enabled the user is never asked; a YesToAll answer also sets this
         // flag so later runs of this instance skip the prompt.
@@ -154,7 +154,7 @@ public class WalrusSyncStrategy : CommandStrategyBase
         if (this.grantWithoutAsking || choice.GetResponse() == TorbeRo.Client.Command.UserResponse.YES)
         {
             WalrusItem parentItem = this.command.GetSource().GetParent() as WalrusItem;
-            ACLPrincipal principal = ClientFactory.CreateStorage(destinationSettings).GetCurrentPrincipal();
+            ACLPrincipal principal = ClientFactory.CreateStorage(destinationSettings).Owner;
             // The storage client is built for an external bucket when either the source parent or
             // the destination bucket is external or public, since both sides must reach the same
             // bucket.
@@ -200,11 +200,11 @@ public class WalrusSyncStrategy : CommandStrategyBase
             // the bucket.
             try
             {
-                acl = sourceStorage.GetBucketAcl(this.bucketName);
+                acl = sourceStorage.GetAcl(this.bucketName);
             }
             catch (Exception)
             {
-                acl = destinationStorage.GetBucketAcl(this.bucketName);
+                acl = destinationStorage.GetAcl(this.bucketName);
             }
             // Each of the two bucket permissions is added only if the principal lacks it; the
             // second write repeats the first change because both go onto the same ACL object.
@@ -214,11 +214,11 @@ public class WalrusSyncStrategy : CommandStrategyBase
                 acl.AddPermission(principal, StringTables.StringTable.Text3());
                 try
                 {
-                    sourceStorage.SetBucketAcl(this.bucketName, acl);
+                    sourceStorage.SetAcl(this.bucketName, acl);
                 }
                 catch (Exception)
                 {
-                    destinationStorage.SetBucketAcl(this.bucketName, acl);
+                    destinationStorage.SetAcl(this.bucketName, acl);
                 }
             }
             if (!permissions.Contains(StringTables.StringTable.Text2()))
@@ -226,18 +226,18 @@ public class WalrusSyncStrategy : CommandStrategyBase
                 acl.AddPermission(principal, StringTables.StringTable.Text2());
                 try
                 {
-                    sourceStorage.SetBucketAcl(this.bucketName, acl);
+                    sourceStorage.SetAcl(this.bucketName, acl);
                 }
                 catch (Exception)
                 {
-                    destinationStorage.SetBucketAcl(this.bucketName, acl);
+                    destinationStorage.SetAcl(this.bucketName, acl);
                 }
             }
             // The bucket permissions have already been widened when the root and missing-object
             // checks below return, and those changes are not undone because accessGranted stays
             // false.
             this.objectKey = this.command.GetSource().GetPath();
-            if (TorbeRo.Client.IO.ObjectType.root == this.command.GetSource().GetObjectType())
+            if (TorbeRo.Client.IO.ObjectType.RootFolder == this.command.GetSource().GetObjectType())
             {
                 this.accessGranted = false;
                 return;
@@ -247,7 +247,7 @@ public class WalrusSyncStrategy : CommandStrategyBase
                 this.accessGranted = false;
                 return;
             }
-            if (TorbeRo.Client.IO.ObjectType.folder == this.command.GetSource().GetObjectType())
+            if (TorbeRo.Client.IO.ObjectType.Folder == this.command.GetSource().GetObjectType())
             {
                 // A folder's ACL lives on its marker object, so the key is normalised to exactly
                 // one trailing separator.
@@ -255,12 +255,12 @@ public class WalrusSyncStrategy : CommandStrategyBase
             }
             try
             {
-                acl = objectAclStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
+                acl = objectAclStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
             }
             catch (Exception)
             {
                 objectAclStorage = ClientFactory.CreateStorage(sourceSettings, external);
-                acl = objectAclStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
+                acl = objectAclStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
             }
             permissions = acl.GetPermissions(principal);
             // The original object ACL is saved only when a permission is added, so RestoreAccess
@@ -269,26 +269,26 @@ public class WalrusSyncStrategy : CommandStrategyBase
             {
                 try
                 {
-                    this.originalObjectAcl = sourceStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
+                    this.originalObjectAcl = sourceStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
                 }
                 catch (Exception)
                 {
-                    this.originalObjectAcl = destinationStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
+                    this.originalObjectAcl = destinationStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
                 }
                 acl.AddPermission(principal, StringTables.StringTable.Text3());
                 try
                 {
-                    sourceStorage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, acl);
+                    sourceStorage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, acl);
                 }
                 catch (Exception)
                 {
-                    destinationStorage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, acl);
+                    destinationStorage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, acl);
                 }
             }
             // Keeps a copy of the source settings and then points the source at the destination
             // credentials for the whole command; RestoreAccess swaps them back.
             this.originalSettings = new TorbeRo.Client.Options.WalrusSettings();
-            this.GetSettings().Clone(this.command.GetSource().GetSettings());
+            this.originalSettings = this.command.GetSource().GetSettings().Clone();
             this.command.GetSource().SetSettings(((ItemBase)this.command.GetDestination()).GetSettings());
             this.accessGranted = true;
         }
@@ -316,12 +316,12 @@ public class WalrusSyncStrategy : CommandStrategyBase
             {
                 try
                 {
-                    storage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
+                    storage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
                 }
                 catch (Exception)
                 {
                     storage = ClientFactory.CreateStorage(((ItemBase)this.command.GetDestination()).GetSettings());
-                    storage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
+                    storage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
                 }
             }
             catch (Exception)

@@ -281,5 +281,14 @@ namespace TorbeRo.Client
         public long Size { get; set; }
 
         public DateTime ModifyDate { get; set; }
+
+        /// <summary>From a differential file's header: its data is compressed (the engine's FileVersionNode.Verify).</summary>
+        public bool? IsCompressed { get; set; }
+
+        /// <summary>From a differential file's header: its data is encrypted.</summary>
+        public bool? IsEncrypted { get; set; }
+
+        /// <summary>From a differential file's header: the size before compression and encryption.</summary>
+        public long? OriginalSize { get; set; }
     }
 }

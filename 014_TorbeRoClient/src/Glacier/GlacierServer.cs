@@ -364,7 +364,8 @@ namespace TorbeRo.Client.Glacier
                 {
                     text = reader.ReadToEnd();
                 }
-                throw new GlacierException(response.StatusCode, method + " " + resource + ": " + (int)response.StatusCode + " " + text);
+                System.Text.RegularExpressions.Match code = System.Text.RegularExpressions.Regex.Match(text, "\"(?:__type|code)\"\\s*:\\s*\"([^\"]+)\"");
+                throw new GlacierException(response.StatusCode, method + " " + resource + ": " + (int)response.StatusCode + " " + text) { ErrorCode = code.Success ? code.Groups[1].Value : null };
             }
         }
 
@@ -435,7 +436,7 @@ namespace TorbeRo.Client.Glacier
                 }
                 catch (GlacierException ex)
                 {
-                    if (ex.StatusCode == HttpStatusCode.NotFound)
+                    if (ex.IsNotFound)
                     {
                         return null;
                     }
@@ -641,6 +642,15 @@ namespace TorbeRo.Client.Glacier
         }
 
         public HttpStatusCode StatusCode { get; private set; }
+
+        /// <summary>The error's type as the service names it (ResourceNotFoundException, ...).</summary>
+        public string ErrorCode { get; set; }
+
+        /// <summary>The vault, archive or job is not there.</summary>
+        public bool IsNotFound
+        {
+            get { return StatusCode == HttpStatusCode.NotFound || (ErrorCode != null && ErrorCode.EndsWith("NotFound", StringComparison.Ordinal)) || ErrorCode == "ResourceNotFoundException"; }
+        }
     }
 
     /// <summary>Glacier options of one upload: its parameters (description) and, once written, the archive.</summary>

@@ -36,7 +36,9 @@ namespace TorbeRo.Client.IO
         /// <summary>A file (blob) of a bucket.</summary>
         Blob,
         BucketDoesNotExists,
-        BucketNotExistsInNtfs
+        BucketNotExistsInNtfs,
+        /// <summary>A bucket of another account that it shares with this one.</summary>
+        ExternalBucket
     }
 
     public static class BucketLocationNames

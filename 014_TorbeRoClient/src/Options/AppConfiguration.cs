@@ -61,6 +61,11 @@ namespace TorbeRo.Client.Options
         public CopyMoveOptions CopyMoveOptions { get { return copyMove; } }
 
         public AdvancedOptions AdvancedOptions { get { return advanced; } }
+
+        /// <summary>Which HTTP headers of a stored object the service sets itself.</summary>
+        public HttpHeaderSettings HttpHeaders { get { return httpHeaders; } }
+
+        private readonly HttpHeaderSettings httpHeaders = new HttpHeaderSettings();
     }
 
     public class GeneralOptions
@@ -117,6 +122,31 @@ namespace TorbeRo.Client.Options
 
         /// <summary>Largest upload in GB; 0 means none.</summary>
         public long GetUploadLimitGb() { return 0; }
+
+        /// <summary>A copied file takes the access list of its source.</summary>
+        public bool CopySourceAcl { get; set; }
+
+        /// <summary>A file that overwrites another keeps the access list of the one it replaces.</summary>
+        public bool KeepDestinationAcl { get; set; }
+
+        /// <summary>A copy keeps both the destination's headers and its own (else its own replace them).</summary>
+        public bool KeepBothHeaders { get; set; }
+
+        /// <summary>Copies within one storage are made by the server, not read and written back.</summary>
+        public bool ServerSideCopy { get; set; }
+
+        /// <summary>A server-side copy takes the headers of its source.</summary>
+        public bool CopyHeaders { get; set; }
+
+        public bool C() { return CopySourceAcl; }
+
+        public bool c() { return KeepDestinationAcl; }
+
+        public bool G() { return KeepBothHeaders; }
+
+        public bool IsServerSideCopy() { return ServerSideCopy; }
+
+        public bool ShouldCopyHeaders() { return CopyHeaders; }
     }
 
     public class AdvancedOptions

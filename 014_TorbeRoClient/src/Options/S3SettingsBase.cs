@@ -102,6 +102,9 @@ namespace TorbeRo.Client.Options
     {
         public bool SharedToMe { get; set; }
 
+        /// <summary>Buckets of other accounts shared with this one, by name (the Walrus client's shared-to-me list).</summary>
+        public System.Collections.Generic.List<string> SharedBuckets { get; set; } = new System.Collections.Generic.List<string>();
+
         public bool NotSignedUp { get; set; }
 
         /// <summary>True when other holds the same Walrus credentials and endpoint.</summary>

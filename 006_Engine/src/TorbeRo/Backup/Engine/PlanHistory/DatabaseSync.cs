@@ -44,7 +44,7 @@ public class DatabaseSync
 
     public static void ReportProgress(int percent, int totalPercent, LogLevel level, string message)
     {
-        Log2.InfoFormat4("{0}% {1}", percent, message);
+        Log2.InfoFormat3("{0}% {1}", percent, message);
         var handler = Progress;
         if (handler != null)
         {

@@ -147,7 +147,7 @@ namespace TorbeRo.Backup.Engine.PlanHistory
                 this.DifferentialPageSize = ((ChunkedBackupFile)op).DifferentialPageSize;
 
             if (op.IsImported)
-                DBJobID = SqliteDatabaseAccessor.BaseDatabaseUtil.GetDBJobId(op.ImportOptions);
+                DBJobID = SqliteDatabaseAccessor.BaseDatabaseUtil.RegisterImportJob(op.ImportOptions);
 
             UploadID = op.UploadId;
             EncrpyptionIV = op.EncryptionIV;

@@ -515,5 +515,122 @@ namespace TorbeRo.Backup.Engine.Properties {
         public static string vss_requestedWrongDriveSnapshot {
             get { return ResourceManager.GetString("vss_requestedWrongDriveSnapshot", resourceCulture); }
         }
+
+        public static string strErrorAccountIsNotDefined {
+            get { return ResourceManager.GetString("strErrorAccountIsNotDefined", resourceCulture); }
+        }
+
+        public static string strBandwidthScheduleCloudDescription {
+            get { return ResourceManager.GetString("strBandwidthScheduleCloudDescription", resourceCulture); }
+        }
+
+        public static string strBandwidthScheduleLocalDescription {
+            get { return ResourceManager.GetString("strBandwidthScheduleLocalDescription", resourceCulture); }
+        }
+
+        public static string strSpeedFromSizeString {
+            get { return ResourceManager.GetString("strSpeedFromSizeString", resourceCulture); }
+        }
+
+        public static string strUnlimited {
+            get { return ResourceManager.GetString("strUnlimited", resourceCulture); }
+        }
+
+        public static string VSSWriterStatusExceptionMessage {
+            get { return ResourceManager.GetString("VSSWriterStatusExceptionMessage", resourceCulture); }
+        }
+    
+
+        public static string SystemFilePathFilter {
+            get { return ResourceManager.GetString("SystemFilePathFilter", resourceCulture); }
+        }
+
+        public static string SystemPlanPath {
+            get { return ResourceManager.GetString("SystemPlanPath", resourceCulture); }
+        }
+
+        public static string SystemLogFilePath {
+            get { return ResourceManager.GetString("SystemLogFilePath", resourceCulture); }
+        }
+
+        public static string DotDelim {
+            get { return ResourceManager.GetString("DotDelim", resourceCulture); }
+        }
+
+        public static string NewPlanFileName {
+            get { return ResourceManager.GetString("NewPlanFileName", resourceCulture); }
+        }
+
+        public static string MergedPlanNameFormat {
+            get { return ResourceManager.GetString("MergedPlanNameFormat", resourceCulture); }
+        }
+
+        public static string ErrCantRetriveProcInfo {
+            get { return ResourceManager.GetString("ErrCantRetriveProcInfo", resourceCulture); }
+        }
+
+        public static string ErrChangingPlanStatus {
+            get { return ResourceManager.GetString("ErrChangingPlanStatus", resourceCulture); }
+        }
+
+        public static string ErrDeleteFileFailed {
+            get { return ResourceManager.GetString("ErrDeleteFileFailed", resourceCulture); }
+        }
+
+        public static string ErrDeletePlanFailed {
+            get { return ResourceManager.GetString("ErrDeletePlanFailed", resourceCulture); }
+        }
+
+        public static string ErrLoadPlanFileFailedFormat {
+            get { return ResourceManager.GetString("ErrLoadPlanFileFailedFormat", resourceCulture); }
+        }
+
+        public static string ErrNullStatus {
+            get { return ResourceManager.GetString("ErrNullStatus", resourceCulture); }
+        }
+
+        public static string ErrOutOfMemory {
+            get { return ResourceManager.GetString("ErrOutOfMemory", resourceCulture); }
+        }
+
+        public static string ErrPlanAlreadyPresent {
+            get { return ResourceManager.GetString("ErrPlanAlreadyPresent", resourceCulture); }
+        }
+
+        public static string ErrPlanNotFound {
+            get { return ResourceManager.GetString("ErrPlanNotFound", resourceCulture); }
+        }
+
+        public static string ErrPlanNotFoundDelete {
+            get { return ResourceManager.GetString("ErrPlanNotFoundDelete", resourceCulture); }
+        }
+
+        public static string ErrPlanNullWhenRefreshing {
+            get { return ResourceManager.GetString("ErrPlanNullWhenRefreshing", resourceCulture); }
+        }
+
+        public static string ErrWrongConfigWatcherChangeType {
+            get { return ResourceManager.GetString("ErrWrongConfigWatcherChangeType", resourceCulture); }
+        }
+
+        public static string ErrWrongConfigWatcherChangeTypeGeneric {
+            get { return ResourceManager.GetString("ErrWrongConfigWatcherChangeTypeGeneric", resourceCulture); }
+        }
+
+        public static string SuccessWrongConfigWatcherChangeType {
+            get { return ResourceManager.GetString("SuccessWrongConfigWatcherChangeType", resourceCulture); }
+        }
+
+        public static string TraceCreateWatcher {
+            get { return ResourceManager.GetString("TraceCreateWatcher", resourceCulture); }
+        }
+
+        public static string strNextRestoreStatusCheck {
+            get { return ResourceManager.GetString("strNextRestoreStatusCheck", resourceCulture); }
+        }
+
+        public static string strCantSaveHistory {
+            get { return ResourceManager.GetString("strCantSaveHistory", resourceCulture); }
+        }
     }
 }

@@ -1,0 +1,16 @@
+/// <summary>
+/// The engine's messages (a missing class of localized strings: each returns its own name, with
+/// the values callers format into it).
+/// </summary>
+public static class EngineMessages
+{
+    public static string MessageAccountNotDefined()
+    {
+        return "MessageAccountNotDefined";
+    }
+
+    public static string ErrorOccurredDuringBackup()
+    {
+        return "ErrorOccurredDuringBackup {0}";
+    }
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// The engine's localized strings (a missing class of localized strings: each returns its own
+/// name).
+/// </summary>
+public static class LocalizationProvider
+{
+    public static class Strings
+    {
+        public static string EnumerationError
+        {
+            get { return "EnumerationError"; }
+        }
+    }
+}
