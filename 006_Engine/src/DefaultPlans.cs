@@ -79,7 +79,7 @@ public class DefaultPlans
                 {
                     if (f.EndsWith(Product.Resources.placesFileName) || f.EndsWith(Product.Resources.places3FileName))
                     {
-                        plan.Items.Add(f);
+                        plan.Items.Add(new PlanItem(f));
                         Added = true;
                     }
                 }
@@ -91,7 +91,7 @@ public class DefaultPlans
             var files = FileSystemHelper2.GetFiles(folderName, Product.Resources.bookmarksFileName);
             foreach (var f in files)
             {
-                plan.Items.Add(f);
+                plan.Items.Add(new PlanItem(f));
                 Added = true;
             }
 
@@ -102,14 +102,14 @@ public class DefaultPlans
             var files = FileSystemHelper2.GetFiles(folderName, Product.Resources.bookmarksFileName);
             foreach (var f in files)
             {
-                plan.Items.Add(f);
+                plan.Items.Add(new PlanItem(f));
                 Added = true;
             }
         }
         string pathToFavorites = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
         if (FileSystemHelper2.Exists(pathToFavorites))
         {
-            plan.Items.Add(pathToFavorites);
+            plan.Items.Add(new PlanItem(pathToFavorites));
             Added = true;
         }
 
