@@ -120,11 +120,11 @@ public class BackupCommand : CommandBase {
             connection = connectionToUse;
         }
 
-        var session = new BackupSession(connection, true, false);
+        var session = new CloudHistoryDatabase(connection, true, false);
 
         try {
             // A storage that reports invalid is not an error. Only an exception stops the run.
-            if (session.Storage().IsValid()) {
+            if (((DatabaseBase)session).GetConnection().IsValid()) {
                 Print(M.StorageIsValid());
             }
         } catch (Exception ex) {
@@ -132,11 +132,11 @@ public class BackupCommand : CommandBase {
             return;
         }
 
-        var includeFiles = new List<FileItem>();
+        var includeFiles = new List<BackupVersionList>();
 
         if (files.IsFound()) {
             foreach (string path in files.Values()) {
-                FileItem file = session.FindFile(path);
+                BackupVersionList file = session.FindFileByPath(path);
                 if (file != null) {
                     includeFiles.Add(file);
                     Print(M.FileAdded(), new object[] { path });
@@ -148,11 +148,11 @@ public class BackupCommand : CommandBase {
             }
         }
 
-        var includeFolders = new List<FolderItem>();
+        var includeFolders = new List<FolderNode>();
 
         if (folders.IsFound()) {
             foreach (string path in folders.Values()) {
-                FolderItem folder = session.FindFolder(path);
+                FolderNode folder = session.FindFolderByPath(path);
                 if (folder != null) {
                     includeFolders.Add(folder);
                     Print(M.FolderAdded(), new object[] { path });
@@ -162,35 +162,35 @@ public class BackupCommand : CommandBase {
             }
         }
 
-        var task = new CopyTask();
-        task.AddFolders(includeFolders);
-        task.AddFiles(includeFiles);
+        var task = new RestoreTask();
+        task.AddEntries(includeFolders);
+        task.AddEntries(includeFiles);
 
         using (task) {
-            task.AddErrorHandler(new EventHandler<ExceptionEventArgs>(OnCopyError));
+            task.FileError += new EventHandler<FailureEventArgs>(OnCopyError);
             // Unchanged files are skipped by default, and both the full copy and force copy
             // options turn that off.
-            task.SetSkipUnchanged(true);
+            task.SkipExisting = true;
 
             if (fullCopy.IsFound()) {
-                task.SetSkipUnchanged(false);
-                // The flag printed here is the negation of SkipUnchanged, so it reads true once
+                task.SkipExisting = false;
+                // The flag printed here is the negation of SkipExisting, so it reads true once
                 // full copy is on.
-                Print(M.FullCopyEnabled(), new object[] { !task.SkipUnchanged() });
+                Print(M.FullCopyEnabled(), new object[] { !task.SkipExisting });
             }
 
             if (forceCopy.IsFound()) {
-                task.SetSkipUnchanged(false);
-                task.SetForceCopy(true);
+                task.SkipExisting = false;
+                task.CompareByDate = false;
                 Print(M.ForceCopyEnabled());
             }
 
             if (fileMask.IsFound()) {
-                task.SetFileMask(fileMask.Value());
+                task.FileMask = fileMask.Value();
                 Print(M.FileMaskApplied());
             }
 
-            task.SetUseDefaultDestination(true);
+            task.UseOriginalPaths = true;
 
             if (destinationPath.IsFound()) {
                 if (destinationPath.ValueIsOneOf(new string[] { M.DestinationDefaultKeyword(), M.DefaultKeyword() })) {
@@ -207,22 +207,22 @@ public class BackupCommand : CommandBase {
                         }
                     }
 
-                    task.SetUseDefaultDestination(false);
-                    task.SetDestination(destinationPath.Value());
+                    task.UseOriginalPaths = false;
+                    task.DestinationPath = destinationPath.Value();
                     Print(M.UsingDestination(), new object[] { destinationPath.Value() });
                 }
             }
 
             // DateTime.MaxValue stands for the latest version, the same value the latest and
             // default keywords give.
-            task.SetTimestamp(DateTime.MaxValue);
+            task.PointInTime = DateTime.MaxValue;
 
             if (startDateTime.IsFound()) {
                 DateTime timeStampStart;
                 if (startDateTime.ValueIsOneOf(new string[] { M.LatestKeyword(), M.DefaultKeyword() })) {
-                    task.SetTimestamp(DateTime.MaxValue);
+                    task.PointInTime = DateTime.MaxValue;
                 } else if (DateTime.TryParse(startDateTime.Value(), out timeStampStart)) {
-                    task.SetTimestamp(timeStampStart);
+                    task.PointInTime = timeStampStart;
                 } else {
                     ConsoleLog.Error(M.InvalidTimestamp() + startDateTime.Name(), new string[0]);
                     return;
@@ -236,37 +236,37 @@ public class BackupCommand : CommandBase {
                 return;
             }
 
-            task.AddStatusHandler(new EventHandler<StatusEventArgs<PlanStatus>>(OrderStatus));
-            task.Execute();
+            task.StatusChanged += new EventHandler<PayloadEventArgs<PlanStatus>>(OrderStatus);
+            task.Run();
 
             Console.WriteLine(M.BackupCompleted());
-            Print(M.BackupSize(), new object[] { SizeFormatter.Format(task.Status().DataSize) });
-            Print(M.BackupSpeed(), new object[] { SizeFormatter.Format(task.Status().Speed) });
-            Print(M.UploadedFiles(), new object[] { task.Status().UploadedFileCount });
+            Print(M.BackupSize(), new object[] { BackupConvert.FormatByteSize(task.PlanStatus.DataSize) });
+            Print(M.BackupSpeed(), new object[] { BackupConvert.FormatByteSize(task.PlanStatus.Speed) });
+            Print(M.UploadedFiles(), new object[] { task.PlanStatus.UploadedFileCount });
 
             // The skipped count is printed only when it is above zero, while the failed count is
             // always printed.
-            if (task.Status().ExistingFilesSkipCount > 0) {
-                Print(M.SkippedFiles(), new object[] { task.Status().ExistingFilesSkipCount });
+            if (task.PlanStatus.ExistingFilesSkipCount > 0) {
+                Print(M.SkippedFiles(), new object[] { task.PlanStatus.ExistingFilesSkipCount });
             }
 
-            Print(M.FailedFiles(), new object[] { task.Status().FailedFileCount });
+            Print(M.FailedFiles(), new object[] { task.PlanStatus.FailedFileCount });
         }
     }
 
-    private static void OnCopyError(object sender, ExceptionEventArgs e) {
-        ConsoleLog.Error(M.CopyFailed(), new string[] { e.Item().Name(), e.Exception().Message });
+    private static void OnCopyError(object sender, FailureEventArgs e) {
+        ConsoleLog.Error(M.CopyFailed(), new string[] { e.Message, e.Error.Message });
     }
 
     /// <summary>
     /// A file name is printed only when it differs, ignoring case, from the last one printed, so
     /// repeated status events for one file give one line.
     /// </summary>
-    private static void OrderStatus(object s, StatusEventArgs<PlanStatus> e) {
-        if (e.Status().Mode == ExecutionStatus.Restoring && !String.IsNullOrEmpty(e.Status().LastFile) &&
-            String.Compare(outputFileName, e.Status().LastFile, true) != 0) {
-            outputFileName = e.Status().LastFile;
-            Print(M.ProcessingFile(), new object[] { e.Status().LastFile });
+    private static void OrderStatus(object s, PayloadEventArgs<PlanStatus> e) {
+        if (e.Value.Mode == ExecutionStatus.Restoring && !String.IsNullOrEmpty(e.Value.LastFile) &&
+            String.Compare(outputFileName, e.Value.LastFile, true) != 0) {
+            outputFileName = e.Value.LastFile;
+            Print(M.ProcessingFile(), new object[] { e.Value.LastFile });
         }
     }
 

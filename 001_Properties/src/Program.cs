@@ -36,7 +36,7 @@ internal class Program {
             Diagnostics2.Info(M.StartupTrace(), new object[0]);
             Diagnostics2.Debug(M.StartupMessage());
 
-            EventHub.Register(new EventSink(M.SupportContact()));
+            ServiceEventHub.Attach(new WindowsServerClient(M.SupportContact()));
 
             // The arguments are joined with no separator, so the quiet marker can also be matched
             // across the edge of two arguments.

@@ -49,6 +49,16 @@ internal abstract class BackupJob : BackupPlanRunner {
     protected abstract new BackupRunner GetLastNotificationTime();
 
     /// <summary>
+    /// Starts watching for changes of a real-time plan
+    /// </summary>
+    protected abstract new void MarkPlanRunning();
+
+    /// <summary>
+    /// Runs the real-time backup loop after the first pass
+    /// </summary>
+    protected abstract new void IsPaused();
+
+    /// <summary>
     /// Initializes a new instance of the BackupJob class
     /// </summary>
     /// <param name="plan">The plan to run</param>

@@ -675,9 +675,8 @@ internal abstract class BackupPlanRunner2 : IDisposable
     /// With "only on failure" set, a notification goes out only for Failed, Warning or
     /// InterruptedBySchedule. A manual interrupt sends nothing.
     /// </summary>
-    protected virtual bool ShouldSendNotification
+    protected virtual bool ShouldSendNotification()
     {
-        get
         {
             bool shouldSendNotification = Plan.Notification.SendNotification;
             if (Plan.Notification.OnlyOnFailure && Status.Mode != ExecutionStatus.Failed
@@ -805,9 +804,8 @@ internal abstract class BackupPlanRunner2 : IDisposable
         IsInterruptedFlag = true;
     }
 
-    protected bool IsInterrupted
+    protected bool IsInterrupted()
     {
-        get
         {
             return !(InterruptReason == EngineInterruptedReason.None);
         }
@@ -833,9 +831,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
         ReportService.Save(Plan.ID, Status, new TimeSpan(0), 0);
     }
 
-    private void OnPlanStateChanged(object sender, PlanFlagEventArgs e)
+    private void OnPlanStateChanged(object sender, PlanFlagChangedEventArgs e)
     {
-        var flag = e.GetFlag();
+        var flag = e.PlanFlag;
         if (flag == null)
         {
             Log2.Log(Localization.LogMessages.NoStatusFlag());
@@ -1333,7 +1331,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         Status.Save();
         // Cancellation is passed back through the event args so the sync stops at its next
         // progress point.
-        if (IsInterrupted)
+        if (IsInterrupted())
         {
             e.SetCancel(true);
         }

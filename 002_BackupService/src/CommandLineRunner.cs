@@ -79,7 +79,7 @@ internal class CommandLineRunner {
                 // can interrupt the worker.
                 no.A(OnThreadException);
                 plan = ConnectionInfo.B(arguments[0]);
-                EngineRunner.A(new PlanStatusMessage(String.Format(Localization.LogMessages.cK(), plan.ID)));
+                EngineRunner.A(new WindowsServerClient(String.Format(Localization.LogMessages.cK(), plan.ID)));
                 // The log file switches from the global name to the plan's own file once the plan
                 // is known; the earlier lines go to the global log.
                 TordaFenLogger.LogFileName = ConnectionInfo.a(plan);

@@ -1,4 +1,5 @@
 using System;
+using LogMessages = Localization.LogMessages;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;

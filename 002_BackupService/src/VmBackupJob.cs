@@ -188,7 +188,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.None); //save engine mode
     }
 
-    private void ChangedHandler(object sender, ProgressEventArgs2 e)
+    private void ChangedHandler(object sender, TorbeRo.Backup.VM.ProgressEventArgs2 e)
     {
         ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.B();
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
@@ -220,7 +220,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     private void BackupVMApplyChanges(uO connection, uR vm, VmBackupSession vmSession)
     {
         var cancelable = CancelToken as IBackupCancellation;
-        EventHandler<ProgressEventArgs2> progressChanged = ChangedHandler;
+        EventHandler<TorbeRo.Backup.VM.ProgressEventArgs2> progressChanged = ChangedHandler;
         if (cancelable != null)
         {
             cancelable.B(progressChanged);

@@ -58,15 +58,15 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		welcomeStep.Description = Resources.strBackupDatabaseWizardDescription;
 		welcomeStep.Picture = Resources.BackupSqlWelcome;
 
-		wizardForm.A(welcomeStep);
+		wizardForm.AddStep(welcomeStep);
 
 		//Force to add account when none exists
 		if (FeatureFlags.O() && EngineSettings.Instance.Accounts.Count == 0)
 		{
 			accountStep = new SGAccount();
 			accountStep.OnCompleted += ForceRegistration;
-			accountStep.B(new StepEventHandler(ForceRegistration));
-			wizardForm.A(accountStep);
+			accountStep.AddCloseFromNextHandler(new StepEventHandler(ForceRegistration));
+			wizardForm.AddStep(accountStep);
 		}
 
 		//Step "SelectStorage"
@@ -76,8 +76,8 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
 
 		storageStep.AddStorageChanged(UpdateSummary);
-		storageStep.B(new StepEventHandler(UpdateSummary));
-		wizardForm.A(storageStep);
+		storageStep.AddCloseFromNextHandler(new StepEventHandler(UpdateSummary));
+		wizardForm.AddStep(storageStep);
 
 		// Step "PlanNameStep"
 		PlanNameStep = new PlanNameStep();
@@ -90,7 +90,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 			PlanNameStep.PlanName = _backupDatabasePlan.Name;
 		}
 		
-		wizardForm.A(PlanNameStep);
+		wizardForm.AddStep(PlanNameStep);
 
 		// Step "DatabaseConnection"
 		DatabaseConnection = new SqlServerLoginStep();
@@ -111,8 +111,8 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		// Passes the chosen SQL instance on to the database step, so the database list follows the
 		// server picked on the page before it.
-		DatabaseConnection.B(CloadSqlDatabases);
-		wizardForm.A(DatabaseConnection);
+		DatabaseConnection.AddCloseFromNextHandler(CloadSqlDatabases);
+		wizardForm.AddStep(DatabaseConnection);
 
 		// Step "SelectDatabase"
 		SelectDatabase = new SelectDatabase();
@@ -123,7 +123,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 			SelectDatabase.Databases = backupDatabasePlan.Databases;
 		}
 
-		wizardForm.A(SelectDatabase);
+		wizardForm.AddStep(SelectDatabase);
 
 		// Step "CompressionAndEncryption"
 		CompressionAndEncryption = new CompressionAndEncryption();
@@ -141,8 +141,8 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		CompressionAndEncryption.UseRRS = _backupDatabasePlan.UseRRS;
 		CompressionAndEncryption.UseSSE = _backupDatabasePlan.UseServerSideEncryption;
-		CompressionAndEncryption.B(DisplayAwsRetentionControls);
-		wizardForm.A(CompressionAndEncryption);
+		CompressionAndEncryption.AddShowFromNextHandler(DisplayAwsRetentionControls);
+		wizardForm.AddStep(CompressionAndEncryption);
 
 		// Step "PurgeOptionsStep"
 		PurgeOptionsStep = new PurgeOptionsStep();
@@ -151,7 +151,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		PurgeOptionsStep.NumberOfVersions = _backupDatabasePlan.RetentionNumberOfVersions;
 		PurgeOptionsStep.RetentionTime = _backupDatabasePlan.RetentionTime;
 		PurgeOptionsStep.RetentionDeleteLastVersion = _backupDatabasePlan.RetentionDeleteLastVersion;
-		wizardForm.A(PurgeOptionsStep);
+		wizardForm.AddStep(PurgeOptionsStep);
 
 		// Step "ScheduleOptions"
 		ScheduleOptions = new ScheduleOptions();
@@ -177,9 +177,9 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		// Both handlers show exactly one of the simple or advanced schedule pages, matching the
 		// option chosen.
 		ScheduleOptions.C(SetRecurringOption);
-		ScheduleOptions.B(CloudEnabledStep);
+		ScheduleOptions.AddShowFromNextHandler(CloudEnabledStep);
 
-		wizardForm.A(ScheduleOptions);
+		wizardForm.AddStep(ScheduleOptions);
 
 		ScheduleSimple = new ScheduleSimple();
 		ScheduleSimple.DefaultStartTime = afterTwoHours;
@@ -190,7 +190,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 				_backupDatabasePlan.Schedule, _backupDatabasePlan.ScheduleDiff, _backupDatabasePlan.ScheduleTLog);
 		}
 
-		wizardForm.A(ScheduleSimple);
+		wizardForm.AddStep(ScheduleSimple);
 
 		ScheduleAdvanced = new ScheduleAdvanced();
 
@@ -200,12 +200,12 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 				_backupDatabasePlan.Schedule, _backupDatabasePlan.ScheduleDiff, _backupDatabasePlan.ScheduleTLog);
 		}
 
-		wizardForm.A(ScheduleAdvanced);
+		wizardForm.AddStep(ScheduleAdvanced);
 
 		// Step "PrePostActions"
 		PrePostActions = new PrePostActions();
 		PrePostActions.Actions = _backupDatabasePlan.Actions;
-		wizardForm.A(PrePostActions);
+		wizardForm.AddStep(PrePostActions);
 
 		// Step "NotificationStep"
 		notificationStep = new DatabaseBackupNotificationStep();
@@ -214,20 +214,20 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		notificationStep.NotificationSettings = (GlobalNotificationSettings)EngineSettings.Instance.NotificationSettings.Clone();
 		notificationStep.NotificationObject = _backupDatabasePlan.Notification;
 		notificationStep.WindowsEventLogNotificationSettings = _backupDatabasePlan.WindowsEventLogNotification;
-		wizardForm.A(notificationStep);
+		wizardForm.AddStep(notificationStep);
 
 		// Step "Summary"
 		Summary = new Summary();
-		Summary.B(CreateSummaryText);
-		Summary.B(beforeCommit);
-		wizardForm.A(Summary);
+		Summary.AddShowFromNextHandler(CreateSummaryText);
+		Summary.AddCloseFromNextHandler(beforeCommit);
+		wizardForm.AddStep(Summary);
 
 		// Step "Finish"
 		finishStep.Title = Resources.strBackupFinishTitle;
 		finishStep.Description = string.Empty;
 		finishStep.CheckBoxText = Resources.strRunBackupNow;
-		finishStep.B(OnWizardFinished);
-		wizardForm.A(finishStep);
+		finishStep.AddCloseFromNextHandler(OnWizardFinished);
+		wizardForm.AddStep(finishStep);
 	}
 
 	#endregion

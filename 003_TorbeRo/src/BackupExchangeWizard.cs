@@ -54,20 +54,20 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		welcomeStep.Title = Resources.strBackupExchangeWizardTitle;
 		welcomeStep.Description = Resources.strBackupExchangeWizardDescription;
 		welcomeStep.Picture = Resources.backupExchangeWelcome;
-		wizardForm.A(welcomeStep);
+		wizardForm.AddStep(welcomeStep);
 		// An account step is inserted only under FeatureFlags.O() when no accounts exist yet.
 		if (FeatureFlags.O() && EngineSettings.Instance.Accounts.Count == 0)
 		{
 			accountStep = new SGAccount();
 			accountStep.OnCompleted += OnAccountCompleted;
-			accountStep.B(OnAccountStepLeaving);
-			wizardForm.A(accountStep);
+			accountStep.AddCloseFromNextHandler(OnAccountStepLeaving);
+			wizardForm.AddStep(accountStep);
 		}
 		storageStep = new SelectStorage();
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
 		storageStep.AddStorageChanged(OnStorageChanged);
-		storageStep.B(OnStorageStepLeaving);
-		wizardForm.A(storageStep);
+		storageStep.AddCloseFromNextHandler(OnStorageStepLeaving);
+		wizardForm.AddStep(storageStep);
 		planNameStep = new PlanNameStep();
 		planNameStep.PlanNameFormatString = Resources.strBackupExchangePlanName;
 		planNameStep.AllowAwsImportExport = false;
@@ -76,16 +76,16 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		{
 			planNameStep.PlanName = backupPlan.Name;
 		}
-		wizardForm.A(planNameStep);
+		wizardForm.AddStep(planNameStep);
 		selectDatabasesStep = new SelectExchangeDatabases();
-		selectDatabasesStep.B(OnSelectDatabasesShown);
+		selectDatabasesStep.AddShowFromNextHandler(OnSelectDatabasesShown);
 		// Exactly one of the two database steps is shown, depending on ExchangeManualMode.
 		selectDatabasesStep.ShowStep = !EngineSettings.Instance.ExchangeManualMode;
-		wizardForm.A(selectDatabasesStep);
+		wizardForm.AddStep(selectDatabasesStep);
 		selectDatabasesManuallyStep = new SelectExchangeDatabasesManually();
-		selectDatabasesManuallyStep.B(OnSelectDatabasesManuallyShown);
+		selectDatabasesManuallyStep.AddShowFromNextHandler(OnSelectDatabasesManuallyShown);
 		selectDatabasesManuallyStep.ShowStep = EngineSettings.Instance.ExchangeManualMode;
-		wizardForm.A(selectDatabasesManuallyStep);
+		wizardForm.AddStep(selectDatabasesManuallyStep);
 		compressionStep = new CompressionAndEncryption();
 		compressionStep.CompressionIsEnabled = backupPlan.UseCompression;
 		compressionStep.EncryptionIsEnabled = backupPlan.UseEncryption;
@@ -99,42 +99,42 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		}
 		compressionStep.UseRRS = backupPlan.UseRRS;
 		compressionStep.UseSSE = backupPlan.UseServerSideEncryption;
-		compressionStep.B(OnCompressionStepShown);
-		wizardForm.A(compressionStep);
+		compressionStep.AddShowFromNextHandler(OnCompressionStepShown);
+		wizardForm.AddStep(compressionStep);
 		purgeStep = new PurgeOptionsStep();
 		purgeStep.ShowDeleteFilesOption = false;
 		purgeStep.UseDefaults = backupPlan.RetentionUseDefaultSettings;
 		purgeStep.NumberOfVersions = backupPlan.RetentionNumberOfVersions;
 		purgeStep.RetentionTime = backupPlan.RetentionTime;
 		purgeStep.RetentionDeleteLastVersion = backupPlan.RetentionDeleteLastVersion;
-		wizardForm.A(purgeStep);
+		wizardForm.AddStep(purgeStep);
 		scheduleStep = new Schedule();
 		scheduleStep.ScheduleObject = backupPlan.Schedule;
 		scheduleStep.ForceMissed = backupPlan.ForceMissedSchedule;
 		scheduleStep.InstantBackupVisible = false;
-		wizardForm.A(scheduleStep);
+		wizardForm.AddStep(scheduleStep);
 		fullBackupScheduleStep = new FullBackupScheduleStep();
 		fullBackupScheduleStep.SetSchedule(backupPlan.ForceFullSchedule);
 		fullBackupScheduleStep.SetDifferentialEnabled(backupPlan.ForceFullApplyDiffSizeCondition);
 		fullBackupScheduleStep.SetDifferentialSize(backupPlan.ForceFullDiffSizeCondition);
-		wizardForm.A(fullBackupScheduleStep);
+		wizardForm.AddStep(fullBackupScheduleStep);
 		prePostActionsStep = new PrePostActions();
 		prePostActionsStep.Actions = backupPlan.Actions;
-		wizardForm.A(prePostActionsStep);
+		wizardForm.AddStep(prePostActionsStep);
 		notificationStep = new DatabaseBackupNotificationStep();
 		notificationStep.NotificationSettings = (GlobalNotificationSettings)EngineSettings.Instance.NotificationSettings.Clone();
 		notificationStep.NotificationObject = backupPlan.Notification;
 		notificationStep.WindowsEventLogNotificationSettings = backupPlan.WindowsEventLogNotification;
-		wizardForm.A(notificationStep);
+		wizardForm.AddStep(notificationStep);
 		summaryStep = new Summary();
-		summaryStep.B(OnSummaryShown);
-		summaryStep.B(OnSummaryLeaving);
-		wizardForm.A(summaryStep);
+		summaryStep.AddShowFromNextHandler(OnSummaryShown);
+		summaryStep.AddCloseFromNextHandler(OnSummaryLeaving);
+		wizardForm.AddStep(summaryStep);
 		finishStep.Title = Resources.strBackupFinishTitle;
 		finishStep.Description = string.Empty;
 		finishStep.CheckBoxText = Resources.strRunBackupNow;
-		finishStep.B(OnWizardFinished);
-		wizardForm.A(finishStep);
+		finishStep.AddCloseFromNextHandler(OnWizardFinished);
+		wizardForm.AddStep(finishStep);
 	}
 
 	protected override BasePlan GetPlan()
@@ -152,7 +152,7 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 
 	private void OnAccountCompleted(object sender, EventArgs e)
 	{
-		wizardForm.a();
+		wizardForm.GoNext();
 	}
 
 	private void OnStorageStepLeaving(CancelEventArgs e)

@@ -312,12 +312,12 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		}
 
 		this.wizardForm.Text = Resources.strCreateBackupPlanWizard;
-		this.wizardForm.Wizard += this.OnWizard;
+		this.wizardForm.Cancelling += this.OnWizard;
 
 		welcomeStep.Title = Resources.strBackupWelcomeTitle;
 		welcomeStep.Description = Resources.strBackupWelcomeDescription;
 		welcomeStep.Picture = Resources.BackupWelcome;
-		welcomeStep.EnterStep += this.OnWelcomeStepEntered;
+		welcomeStep.AddShowFromNextHandler(this.OnWelcomeStepEntered);
 		this.wizardForm.AddStep(welcomeStep);
 		// The account step is added only in simple mode, and only when no account exists yet, so
 		// the user can create one before picking storage.
@@ -327,15 +327,15 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			{
 				accountStep = new SGAccount();
 				accountStep.OnCompleted += this.OnSGAccountCompleted;
-				accountStep.StepEvent += this.OnSGAccountStepEvent;
+				accountStep.AddCloseFromNextHandler(this.OnSGAccountStepEvent);
 				this.wizardForm.AddStep(accountStep);
 			}
 		}
 
 		storageStep = new SelectStorage();
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.DefaultStorageAccount);
-		storageStep.StorageChanged += this.OnStorageChanged;
-		storageStep.StepEvent += this.OnSelectConnectionStepEvent;
+		storageStep.AddStorageChanged(this.OnStorageChanged);
+		storageStep.AddCloseFromNextHandler(this.OnSelectConnectionStepEvent);
 		this.wizardForm.AddStep(storageStep);
 
 		this.planNameStep = new PlanNameStep();
@@ -347,7 +347,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		{
 			this.planNameStep.PlanName = this.plan.Name;
 
-			this.planNameStep.UseAmazonImportChanged += this.OnUseAmazonImportChanged;
+			this.planNameStep.AddUseAmazonImportChanged(this.OnUseAmazonImportChanged);
 			if (FeatureFlags.IsAwsImportExportFeatureEnable)
 			{
 				// A plan with an unfinished import job keeps its storage locked, because the job
@@ -371,7 +371,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 						case ImportStatus.InProgress:
 							this.planNameStep.Status = ImportJobHelper.GetManageDeviceTitle();
 							this.planNameStep.ShowLinkInStatus = true;
-							this.planNameStep.WarningLinkClicked += this.OnLinkClickedStep;
+							this.planNameStep.AddWarningLinkClicked(this.OnLinkClickedStep);
 							break;
 						default:
 							Log.Error2(Localization.ResourceKeys.LogAssertUnexpectedImportStatus());
@@ -387,8 +387,8 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			}
 		}
 
-		this.planNameStep.EnterStep += this.OnPlanNameStepEntered;
-		this.planNameStep.ExitToStep += this.UpdateImportSteps;
+		this.planNameStep.AddShowFromNextHandler(this.OnPlanNameStepEntered);
+		this.planNameStep.AddCloseFromNextHandler(e => this.UpdateImportSteps(this.planNameStep, e));
 		this.wizardForm.AddStep(this.planNameStep);
 		if (!FeatureFlags.IsSimpleMode)
 		{
@@ -417,7 +417,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			cloudBlockLevel = new BlockLevelOptions();
 			cloudBlockLevel.UseDifferential = plan.UseDifferentialUpload;
 			cloudBlockLevel.ForceUseVss = plan.AlwaysUseVSS;
-			cloudBlockLevel.EnterStep += this.OnBlockLevelOptionStepEvent;
+			cloudBlockLevel.AddShowFromNextHandler(this.OnBlockLevelOptionStepEvent);
 			this.wizardForm.AddStep(cloudBlockLevel);
 		}
 
@@ -447,8 +447,8 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.cloudBackupSource = new BackupSource();
 		this.cloudBackupSource.SelectedItems = this.plan.Items;
 		this.cloudBackupSource.ExcludedItems = this.plan.ExcludedItems;
-		this.cloudBackupSource.EnterStep += this.OnBackupSourceEntered;
-		this.cloudBackupSource.StepEvent += this.OnBackupSourceLeave;
+		this.cloudBackupSource.AddShowFromNextHandler(this.OnBackupSourceEntered);
+		this.cloudBackupSource.AddCloseFromNextHandler(this.OnBackupSourceLeave);
 		this.cloudBackupSource.UsedShares = usedShares;
 		this.wizardForm.AddStep(this.cloudBackupSource);
 
@@ -481,7 +481,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.filesForCompress.Password = this.plan.EncryptionPassword;
 		this.filesForCompress.UseSSE = this.plan.UseServerSideEncryption;
 		this.filesForCompress.UseFileNameEncryption = this.plan.UseFileNameEncryption;
-		this.filesForCompress.EnterStep += this.OnFilesForCompressEntered;
+		this.filesForCompress.AddShowFromNextHandler(this.OnFilesForCompressEntered);
 		this.filesForCompress.UseRRS = this.plan.UseRRS;
 		this.wizardForm.AddStep(this.filesForCompress);
 
@@ -492,14 +492,14 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.purge.RetentionDeleteLastVersion = this.plan.RetentionDeleteLastVersion;
 		this.purge.DeleteFiles = this.plan.DeleteCloudVersionIfDeletedLocally;
 		this.purge.DeleteFilesAfter = this.plan.DeleteIfDeletedLocallyAfter;
-		this.purge.EnterStep += this.OnPurgeEntered;
+		this.purge.AddShowFromNextHandler(this.OnPurgeEntered);
 		this.wizardForm.AddStep(this.purge);
 
 		this.schedule = new CreateBackupPlan.Schedule();
 		this.schedule.ScheduleObject = this.plan.Schedule;
 		this.schedule.ForceMissed = this.plan.ForceMissedSchedule;
 		this.schedule.ExcludeMappedDriveLinkClicked += this.OnExcludeMappedDriveLinkClicked;
-		this.schedule.EnterStep += this.OnScheduleEntered;
+		this.schedule.AddShowFromNextHandler(this.OnScheduleEntered);
 		this.wizardForm.AddStep(this.schedule);
 
 		this.forceFullSchedule = new FullBackupScheduleStep();
@@ -514,7 +514,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.wizardForm.AddStep(this.forceFullSchedule);
 
 		this.preActions = new CreateBackupPlan.PrePostActions();
-		this.preActions.EnterStep += this.OnPreActionsEntered;
+		this.preActions.AddShowFromNextHandler(this.OnPreActionsEntered);
 		// The pre/post actions step is always created, because OnPreActionsEntered and the summary
 		// use it. It is added to the wizard only when the feature flag allows it.
 		if (FeatureFlags.AllowExecActionsBeforeAfter)
@@ -528,7 +528,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.notificationStep.NotificationSettings = (GlobalNotificationSettings)EngineSettings.Instance.NotificationSettings.Clone();
 		this.notificationStep.NotificationObject = this.plan.Notification;
 		this.notificationStep.WindowsEventLogNotificationSettings = this.plan.WindowsEventLogNotification;
-		this.notificationStep.EnterStep += this.OnNotificationEntered;
+		this.notificationStep.AddShowFromNextHandler(this.OnNotificationEntered);
 		this.wizardForm.AddStep(this.notificationStep);
 		// The three import steps start hidden. UpdateImportSteps shows them only when a new S3
 		// import job is being set up.
@@ -538,27 +538,27 @@ public class BackupPlanWizard : BackupPlanWizardBase
 
 		this.selectDestinationVolume = new ImportOptionsStep();
 		this.selectDestinationVolume.ShowStep = false;
-		this.selectDestinationVolume.StepEvent += this.OnImportOptionsLeave;
+		this.selectDestinationVolume.AddCloseFromNextHandler(this.OnImportOptionsLeave);
 		this.wizardForm.AddStep(this.selectDestinationVolume);
 
 		this.importStatusStep = new ImportStatusStep();
 		this.importStatusStep.ShowStep = false;
 		// The Back button is disabled both on entry and when returning to this step. Once a job
 		// has been created, the user cannot step back and change device options.
-		this.importStatusStep.Back += this.OnImportStatusEntered;
-		this.importStatusStep.EnterStep += this.OnImportStatusEntered;
+		this.importStatusStep.AddShowFromBackHandler(this.OnImportStatusEntered);
+		this.importStatusStep.AddShowFromNextHandler(this.OnImportStatusEntered);
 		this.wizardForm.AddStep(this.importStatusStep);
 
 		this.jobResultSumary = new Summary();
-		this.jobResultSumary.EnterStep += this.OnSummaryEntered;
-		this.jobResultSumary.StepEvent += this.OnSummaryLeave;
+		this.jobResultSumary.AddShowFromNextHandler(this.OnSummaryEntered);
+		this.jobResultSumary.AddCloseFromNextHandler(this.OnSummaryLeave);
 		this.wizardForm.AddStep(this.jobResultSumary);
 
 		this.finishStep.Title = Resources.strBackupFinishTitle;
 		this.finishStep.Description = string.Empty;
 		this.finishStep.CheckBoxText = Resources.strRunBackupNow;
-		this.finishStep.EnterStep += this.OnCompleteStepEntered;
-		this.finishStep.StepEvent += this.OnWizardFinished;
+		this.finishStep.AddShowFromNextHandler(this.OnCompleteStepEntered);
+		this.finishStep.AddCloseFromNextHandler(this.OnWizardFinished);
 		this.wizardForm.AddStep(this.finishStep);
 	}
 
@@ -665,7 +665,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	{
 		if (this.isLocalBackupRequested)
 		{
-			this.wizardForm.BackupNow();
+			this.wizardForm.GoNext();
 		}
 
 		// This is cleared after the first entry, so coming back to the welcome step does not
@@ -711,7 +711,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 	private void OnSGAccountCompleted(object sender, EventArgs e)
 	{
-		this.wizardForm.MoveToNextStep();
+		this.wizardForm.GoNext();
 	}
 
 	/// <summary>
@@ -768,7 +768,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 	private void OnUNCPasswordCompleted(object sender, EventArgs e)
 	{
-		this.wizardForm.MoveToNextStep();
+		this.wizardForm.GoNext();
 	}
 
 	/// <summary>
@@ -988,7 +988,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 
 			// Once the job exists, cancelling the wizard deletes it, so no orphaned job is left
 			// with the service.
-			this.wizardForm.AddOnCancel(this.OnCancelJobCreated);
+			this.wizardForm.Cancel += this.OnCancelJobCreated;
 		}
 		catch (Exception exception)
 		{

@@ -78,7 +78,7 @@ public class BackupPlanWizardBase
 
 	public DialogResult ShowWizard(IWin32Window owner)
 	{
-		return wizardForm.A(owner);
+		return wizardForm.ShowWizard(owner);
 	}
 
 	protected virtual BasePlan GetPlan()

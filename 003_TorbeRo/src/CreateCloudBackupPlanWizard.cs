@@ -22,7 +22,7 @@ using TorbeRo.Backup.Console.Properties;
 internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
 {
   protected SelectStorage TargetStorageStep;
-  private TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource backupSourceStep;
+  protected TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource backupSourceStep;
   private PlanNameStep planNameStep;
   protected BackupMode backupModeStep;
   protected FilesForBackup filesForBackupStep;
@@ -76,7 +76,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.welcomeStep.Title = Resources.strBackupWelcomeTitle;
     this.welcomeStep.Description = Resources.strBackupWelcomeDescription;
     this.welcomeStep.Picture = Resources.cloudBackupWelcome;
-    this.wizardForm.A(this.welcomeStep);
+    this.wizardForm.AddStep(this.welcomeStep);
   }
 
   protected virtual void CreateStorageStep()
@@ -86,7 +86,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.TargetStorageStep.Description = Resources.strSelectLocalStorageStepDescription;
     this.TargetStorageStep.ShowCheckBoxUseAsDefault = false;
     this.TargetStorageStep.ShowLocalBackupItem();
-    this.wizardForm.A((WizardStep) this.TargetStorageStep);
+    this.wizardForm.AddStep((WizardStep) this.TargetStorageStep);
   }
 
   protected virtual void CreateBackupModeStep()
@@ -95,8 +95,8 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.backupModeStep.IsCloudBackup = true;
     this.backupModeStep.IsSimpleMode = ((Plan) this.BackupPlan).IsSimple;
     this.backupModeStep.CustomPath = ((Plan) this.BackupPlan).CustomPath;
-    this.backupModeStep.B(new EventHandler(this.SyncSelectedConnection));
-    this.wizardForm.A((WizardStep) this.backupModeStep);
+    this.backupModeStep.AddShowFromNextHandler(new EventHandler(this.SyncSelectedConnection));
+    this.wizardForm.AddStep((WizardStep) this.backupModeStep);
   }
 
   /// <summary>
@@ -116,8 +116,8 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     {
       this.accountStep = new SGAccount();
       this.accountStep.OnCompleted += new EventHandler(this.OnAccountCompleted);
-      this.accountStep.B(new StepEventHandler(this.SaveAccount));
-      this.wizardForm.A((WizardStep) this.accountStep);
+      this.accountStep.AddCloseFromNextHandler(new StepEventHandler(this.SaveAccount));
+      this.wizardForm.AddStep((WizardStep) this.accountStep);
     }
     this.storageStep = new SelectStorage();
     this.storageStep.Description = Resources.strSelectCloudStorageStepDescription;
@@ -127,14 +127,14 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
     this.storageStep.HideLocalBackupItem();
     this.storageStep.HideOptionalStorageItem();
-    this.wizardForm.A((WizardStep) this.storageStep);
+    this.wizardForm.AddStep((WizardStep) this.storageStep);
     this.backupSourceStep = new TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource();
     this.backupSourceStep.SelectedItems = ((Plan) this.BackupPlan).Items;
     this.backupSourceStep.ExcludedItems = ((Plan) this.BackupPlan).ExcludedItems;
     // The source list depends on the chosen source connection, so it is filled by this handler
     // rather than here.
-    this.backupSourceStep.B(new EventHandler(this.FillBackupSource));
-    this.wizardForm.A((WizardStep) this.backupSourceStep);
+    this.backupSourceStep.AddShowFromNextHandler(new EventHandler(this.FillBackupSource));
+    this.wizardForm.AddStep((WizardStep) this.backupSourceStep);
     // Virtual: the target storage step must come after the source step and before the plan name
     // step.
     this.CreateStorageStep();
@@ -143,7 +143,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     if (!string.IsNullOrEmpty(this.BackupPlan.Name))
       this.planNameStep.PlanName = this.BackupPlan.Name;
     this.planNameStep.SavePlanInCloud = this.BackupPlan.SavePlanInCloud;
-    this.wizardForm.A((WizardStep) this.planNameStep);
+    this.wizardForm.AddStep((WizardStep) this.planNameStep);
     this.CreateBackupModeStep();
     this.filesForBackupStep = new FilesForBackup();
     this.filesForBackupStep.ShowDontBackupSystemAndHidden = false;
@@ -153,7 +153,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.filesForBackupStep.BackupOnlyAfterUTC = ((Plan) this.BackupPlan).BackupOnlyAfterUTC;
     this.filesForBackupStep.BackupAfterDays = ((Plan) this.BackupPlan).BackupOnlyModifiedDaysAgo;
     this.filesForBackupStep.MaxFileSize = ((Plan) this.BackupPlan).MaxFileSize;
-    this.wizardForm.A((WizardStep) this.filesForBackupStep);
+    this.wizardForm.AddStep((WizardStep) this.filesForBackupStep);
     this.CompressionStep = new FilesForCompress();
     this.CompressionStep.CompressionIsEnabled = this.BackupPlan.UseCompression;
     // The stored compression filter is loaded only for plans that already use compression.
@@ -167,9 +167,9 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.CompressionStep.UseFileNameEncryption = ((Plan) this.BackupPlan).UseFileNameEncryption;
     // Settings that depend on the target connection and the backup mode are applied later by this
     // handler, because both can change on earlier steps.
-    this.CompressionStep.B(new EventHandler(this.UpdateCompressionStep));
+    this.CompressionStep.AddShowFromNextHandler(new EventHandler(this.UpdateCompressionStep));
     this.CompressionStep.UseRRS = this.BackupPlan.UseRRS;
-    this.wizardForm.A((WizardStep) this.CompressionStep);
+    this.wizardForm.AddStep((WizardStep) this.CompressionStep);
     this.PurgeStep = new Purge();
     this.PurgeStep.UseDefaults = this.BackupPlan.RetentionUseDefaultSettings;
     this.PurgeStep.NumberOfVersions = this.BackupPlan.RetentionNumberOfVersions;
@@ -177,37 +177,37 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.PurgeStep.RetentionDeleteLastVersion = this.BackupPlan.RetentionDeleteLastVersion;
     this.PurgeStep.DeleteFiles = ((Plan) this.BackupPlan).DeleteCloudVersionIfDeletedLocally;
     this.PurgeStep.DeleteFilesAfter = ((Plan) this.BackupPlan).DeleteIfDeletedLocallyAfter;
-    this.PurgeStep.B(new EventHandler(this.UpdatePurgeStep));
-    this.wizardForm.A((WizardStep) this.PurgeStep);
+    this.PurgeStep.AddShowFromNextHandler(new EventHandler(this.UpdatePurgeStep));
+    this.wizardForm.AddStep((WizardStep) this.PurgeStep);
     this.scheduleStep = new Schedule();
     this.scheduleStep.ScheduleObject = this.BackupPlan.Schedule;
     this.scheduleStep.ForceMissed = this.BackupPlan.ForceMissedSchedule;
     this.scheduleStep.InstantBackupVisible = false;
-    this.scheduleStep.B(new EventHandler(this.UpdateScheduleStep));
-    this.wizardForm.A((WizardStep) this.scheduleStep);
+    this.scheduleStep.AddShowFromNextHandler(new EventHandler(this.UpdateScheduleStep));
+    this.wizardForm.AddStep((WizardStep) this.scheduleStep);
     this.prePostActionsStep = new PrePostActions();
-    this.prePostActionsStep.B(new EventHandler(this.UpdatePrePostActionsStep));
+    this.prePostActionsStep.AddShowFromNextHandler(new EventHandler(this.UpdatePrePostActionsStep));
     // The actions step is always created, but it is added only when the flag is on; BuildSummary
     // and SavePlan check ShowStep before using it.
     if (FeatureFlags.J())
-      this.wizardForm.A((WizardStep) this.prePostActionsStep);
+      this.wizardForm.AddStep((WizardStep) this.prePostActionsStep);
     this.notificationStep = new TorbeRo.Backup.Console.Wizard.CreateBackupPlan.Notification();
     // Works on a clone, so edits made in this step do not change the global notification settings.
     this.notificationStep.NotificationSettings = (GlobalNotificationSettings) EngineSettings.Instance.NotificationSettings.Clone();
     this.notificationStep.NotificationObject = this.BackupPlan.Notification;
     this.notificationStep.WindowsEventLogNotificationSettings = this.BackupPlan.WindowsEventLogNotification;
-    this.notificationStep.B(new EventHandler(this.UpdateNotificationStep));
-    this.wizardForm.A((WizardStep) this.notificationStep);
+    this.notificationStep.AddShowFromNextHandler(new EventHandler(this.UpdateNotificationStep));
+    this.wizardForm.AddStep((WizardStep) this.notificationStep);
     this.summaryStep = new Summary();
-    this.summaryStep.B(new EventHandler(this.BuildSummary));
-    this.summaryStep.B(new StepEventHandler(this.SavePlan));
-    this.wizardForm.A((WizardStep) this.summaryStep);
+    this.summaryStep.AddShowFromNextHandler(new EventHandler(this.BuildSummary));
+    this.summaryStep.AddCloseFromNextHandler(new StepEventHandler(this.SavePlan));
+    this.wizardForm.AddStep((WizardStep) this.summaryStep);
     this.finishStep.Title = Resources.strBackupFinishTitle;
     this.finishStep.Description = string.Empty;
     this.finishStep.CheckBoxText = Resources.strRunBackupNow;
-    ((WizardStep) this.finishStep).B(new EventHandler(this.UpdateFinishStep));
-    ((WizardStep) this.finishStep).B(new StepEventHandler(this.OnWizardFinished));
-    this.wizardForm.A((WizardStep) this.finishStep);
+    ((WizardStep) this.finishStep).AddShowFromNextHandler(new EventHandler(this.UpdateFinishStep));
+    ((WizardStep) this.finishStep).AddCloseFromNextHandler(new StepEventHandler(this.OnWizardFinished));
+    this.wizardForm.AddStep((WizardStep) this.finishStep);
   }
 
   /// <summary>
@@ -222,7 +222,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
 
   private void OnAccountCompleted(object e, EventArgs f)
   {
-    this.wizardForm.a();
+    this.wizardForm.GoNext();
   }
 
   private void FillBackupSource(object e, EventArgs f)

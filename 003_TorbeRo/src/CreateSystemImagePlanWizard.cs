@@ -41,7 +41,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 			wizardForm.Text = Properties.Resources.strCreateBackupSystemImagePlan;
 
-			wizardForm.AddCancel(OnWizardCancel);
+			wizardForm.Cancelling += OnWizardCancel;
 
 			// welcome step
 			welcomeStep.Title = Properties.Resources.strBackupSystemImageWizardTitle;
@@ -56,7 +56,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 				// account exists yet.
 				accountStep = new SGAccount();
 				accountStep.OnCompleted += OnAccountCompleted;
-				accountStep.AddNext(OnAccountNext);
+				accountStep.AddCloseFromNextHandler(OnAccountNext);
 				wizardForm.AddStep(accountStep);
 			}
 
@@ -76,7 +76,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 			            };
 			// Plan name Next checks that the Windows Server Backup feature is installed, so the
 			// install step after it is shown only when needed.
-			_planName.AddNext(OnPlanNameNext);
+			_planName.AddCloseFromNextHandler(OnPlanNameNext);
 
 			// previously entered plan name - plan is being edited
 			if (!string.IsNullOrEmpty(_plan.Name))
@@ -92,13 +92,13 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 			// Subjects step
 			_subjects = new SubjectsStep();
-			_subjects.AddShown(OnSubjectsShown);
-			_subjects.AddNext(OnSubjectsNext);
+			_subjects.AddShowFromNextHandler(OnSubjectsShown);
+			_subjects.AddCloseFromNextHandler(OnSubjectsNext);
 			wizardForm.AddStep(_subjects);
 
 			// target step
 			_target = new LocalDiskStep();
-			_target.AddNext(OnTargetNext);
+			_target.AddCloseFromNextHandler(OnTargetNext);
 			wizardForm.AddStep(_target);
 
 			// network shares step
@@ -124,7 +124,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 			_compressionEncryption.UseRRS = _plan.UseRRS;
 			_compressionEncryption.UseSSE = _plan.UseServerSideEncryption;
 
-			_compressionEncryption.AddShown(OnCompressionEncryptionShown);
+			_compressionEncryption.AddShowFromNextHandler(OnCompressionEncryptionShown);
 			wizardForm.AddStep(_compressionEncryption);
 
 			// purge options step
@@ -159,15 +159,15 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 			// summary step
 			_summary = new Summary();
-			_summary.AddShown(OnSummaryShown);
-			_summary.AddNext(OnSummaryNext);
+			_summary.AddShowFromNextHandler(OnSummaryShown);
+			_summary.AddCloseFromNextHandler(OnSummaryNext);
 			wizardForm.AddStep(_summary);
 
 			// finish step
 			finishStep.Title = Properties.Resources.strBackupFinishTitle;
 			finishStep.Description = string.Empty;
 			finishStep.CheckBoxText = Properties.Resources.strRunBackupNow;
-			finishStep.AddNext(OnWizardFinished);
+			finishStep.AddCloseFromNextHandler(OnWizardFinished);
 			wizardForm.AddStep(finishStep);
 		}
 
@@ -238,7 +238,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 		void OnAccountCompleted(object sender, EventArgs e)
 		{
-			wizardForm.MoveNext();
+			wizardForm.GoNext();
 		}
 
 		/// <summary>
@@ -268,7 +268,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 		void OnNetworkSharesCompleted(object sender, EventArgs e)
 		{
 			// After the share step completes, the wizard advances on its own.
-			wizardForm.MoveNext();
+			wizardForm.GoNext();
 		}
 
 		void OnCompressionEncryptionShown(object sender, EventArgs e)

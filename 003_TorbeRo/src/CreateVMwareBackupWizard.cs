@@ -50,7 +50,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 		{
 			accountStep = new SGAccount();
 			accountStep.OnCompleted += new EventHandler(OnSGAccountCompleted);
-			accountStep.AddCommitPage(new StepEventHandler(OnSGAccountCommitPage));
+			accountStep.AddCloseFromNextHandler(new StepEventHandler(OnSGAccountCommitPage));
 			wizardForm.AddStep(accountStep);
 		}
 
@@ -58,7 +58,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 		// New plans start from the default account; the edit wizard replaces this with the plan's
 		// own account.
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.GetSettings().DefaultStorageAccount);
-		storageStep.AddCommitPage(new StepEventHandler(OnSelectStorageCommitPage));
+		storageStep.AddCloseFromNextHandler(new StepEventHandler(OnSelectStorageCommitPage));
 		wizardForm.AddStep(storageStep);
 
 		m_planNameStep = new PlanNameStep
@@ -83,7 +83,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			m_selectHost.Login = newPlan.Login;
 			m_selectHost.Password = newPlan.Password;
 		}
-		m_selectHost.AddPageCommitted(m_selectHost_CommitPage);
+		m_selectHost.AddShowFromNextHandler(m_selectHost_CommitPage);
 		wizardForm.AddStep(m_selectHost);
 
 		m_selectVM = new SelectVirtualMachine();
@@ -92,7 +92,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			m_selectVM.VMSelectionType = newPlan.VMBackupType;
 			m_selectVM.Databases = newPlan.VirtualMachines;
 		}
-		m_selectVM.AddPageCommitted(SelectVMCommitPage);
+		m_selectVM.AddShowFromNextHandler(SelectVMCommitPage);
 		wizardForm.AddStep(m_selectVM);
 
 		m_compressionAndEncriptionStep = new CompressionAndEncryption
@@ -110,7 +110,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 		}
 		m_compressionAndEncriptionStep.UseRRS = newPlan.UseRRS;
 		m_compressionAndEncriptionStep.UseSSE = newPlan.UseServerSideEncryption;
-		m_compressionAndEncriptionStep.AddPageCommitted(CompressionAndEncriptionCommitPage);
+		m_compressionAndEncriptionStep.AddShowFromNextHandler(CompressionAndEncriptionCommitPage);
 		wizardForm.AddStep(m_compressionAndEncriptionStep);
 
 		m_purgeStep = new Purge {ShowDeleteFilesOption = false};
@@ -141,13 +141,13 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			};
 		wizardForm.AddStep(notificationStep);
 		m_summaryStep = new Summary();
-		m_summaryStep.AddPageCommitted(SummaryCommitPage);
-		m_summaryStep.AddCommitPage(new StepEventHandler(OnPlanNameStepCommitPage));
+		m_summaryStep.AddShowFromNextHandler(SummaryCommitPage);
+		m_summaryStep.AddCloseFromNextHandler(new StepEventHandler(OnPlanNameStepCommitPage));
 		wizardForm.AddStep(m_summaryStep);
 		finishStep.Title = Resources.strBackupFinishTitle;
 		finishStep.Description = String.Empty;
 		finishStep.CheckBoxText = Resources.strRunBackupNow;
-		finishStep.AddCommitPage(new StepEventHandler(OnWizardFinished));
+		finishStep.AddCloseFromNextHandler(new StepEventHandler(OnWizardFinished));
 		wizardForm.AddStep(finishStep);
 	}
 
@@ -175,7 +175,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 
 	private void OnSGAccountCompleted(object sender, EventArgs e)
 	{
-		wizardForm.Next();
+		wizardForm.GoNext();
 	}
 
 	private void m_selectHost_CommitPage(object sender, EventArgs e)

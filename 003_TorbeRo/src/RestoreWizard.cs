@@ -79,7 +79,7 @@ public class RestoreWizard : BackupPlanWizardBase
         welcomeStep.Title = Resources.strRestoreWelcomeTitle;
         welcomeStep.Description = Resources.strRestoreWelcomeDescription;
         welcomeStep.Picture = Resources.BackupWelcome;
-        welcomeStep.AfterStepChanged += welcomeStep_AfterStepChanged;
+        welcomeStep.AddShowFromNextHandler(welcomeStep_AfterStepChanged);
         wizardForm.AddStep(welcomeStep);
 
         // An account from the owner is used when it is still registered in the settings. Otherwise
@@ -104,7 +104,7 @@ public class RestoreWizard : BackupPlanWizardBase
             accountStep = new SGAccount();
             accountStep.Description = Resources.strRestoreSelectStorageDescription;
             accountStep.OnCompleted += OnWAWSAccountCompleted;
-            accountStep.BeforeStepChange += SaveWAWSAccount;
+            accountStep.AddCloseFromNextHandler(SaveWAWSAccount);
             wizardForm.AddStep(accountStep);
         }
 
@@ -112,20 +112,20 @@ public class RestoreWizard : BackupPlanWizardBase
         storageStep.Description = Resources.strRestoreSelectStorageDescription;
         storageStep.Connection = account;
         storageStep.AddStorageChanged(storageStep_StorageChanged);
-        storageStep.BeforeStepChange += storageStep_BeforeStepChange;
+        storageStep.AddCloseFromNextHandler(storageStep_BeforeStepChange);
         wizardForm.AddStep(storageStep);
 
         PlanNameStep = new RestorePlanName();
-        PlanNameStep.BeforeStepChange += planNameStep_BeforeStepChange;
+        PlanNameStep.AddCloseFromNextHandler(planNameStep_BeforeStepChange);
         wizardForm.AddStep(PlanNameStep);
 
         DataTypeChoice = new DataTypeStep();
-        DataTypeChoice.ShowStepChanged += dataTypeStep_ShowStepChanged;
+        DataTypeChoice.AddVisibilityChangedHandler(dataTypeStep_ShowStepChanged);
         wizardForm.AddStep(DataTypeChoice);
 
         PointInTimeSelector = new RestoreTypeStep();
         PointInTimeSelector.RestoreTypeChanged += restoreTypeStep_RestoreTypeChanged;
-        PointInTimeSelector.AfterStepChanged += restoreTypeStep_AfterStepChanged;
+        PointInTimeSelector.AddShowFromNextHandler(restoreTypeStep_AfterStepChanged);
         wizardForm.AddStep(PointInTimeSelector);
 
         SqlInstanceSelector = new SqlServerLoginStep();
@@ -138,36 +138,36 @@ public class RestoreWizard : BackupPlanWizardBase
         wizardForm.AddStep(VMwareHostSelector);
 
         SourceSelector = new Source();
-        SourceSelector.AfterStepChanged += sourceStep_AfterStepChanged;
+        SourceSelector.AddShowFromNextHandler(sourceStep_AfterStepChanged);
         wizardForm.AddStep(SourceSelector);
 
         DestinationSelector = new Destination();
-        DestinationSelector.AfterStepChanged += destinationStep_AfterStepChanged;
-        DestinationSelector.BeforeStepChange += destinationStep_BeforeStepChange;
+        DestinationSelector.AddShowFromNextHandler(destinationStep_AfterStepChanged);
+        DestinationSelector.AddCloseFromNextHandler(destinationStep_BeforeStepChange);
         wizardForm.AddStep(DestinationSelector);
 
         DatabaseSelector = new DatabasesToRestore();
-        DatabaseSelector.AfterStepChanged += databaseRestoreStep_AfterStepChanged;
+        DatabaseSelector.AddShowFromNextHandler(databaseRestoreStep_AfterStepChanged);
         DatabaseSelector.ShowStep = false;
         wizardForm.AddStep(DatabaseSelector);
 
         VirtualMachineSelector = new VirtualMachinesToRestore();
-        VirtualMachineSelector.AfterStepChanged += virtualMachinesRestoreStep_AfterStepChanged;
+        VirtualMachineSelector.AddShowFromNextHandler(virtualMachinesRestoreStep_AfterStepChanged);
         VirtualMachineSelector.ShowStep = false;
         wizardForm.AddStep(VirtualMachineSelector);
 
         DatabaseOptions = new DatabaseRestoreOptions();
-        DatabaseOptions.AfterStepChanged += databaseRestoreOptionsStep_AfterStepChanged;
+        DatabaseOptions.AddShowFromNextHandler(databaseRestoreOptionsStep_AfterStepChanged);
         DatabaseOptions.ShowStep = false;
         wizardForm.AddStep(DatabaseOptions);
 
         VMwareOptions = new RestoreVMwareOptions();
-        VMwareOptions.AfterStepChanged += restoreVMwareOptionsStep_AfterStepChanged;
+        VMwareOptions.AddShowFromNextHandler(restoreVMwareOptionsStep_AfterStepChanged);
         VMwareOptions.ShowStep = false;
         wizardForm.AddStep(VMwareOptions);
 
         DatabaseFileOptions = new DatabaseFilesRestoreOptions();
-        DatabaseFileOptions.AfterStepChanged += databaseFilesRestoreOptionStep_AfterStepChanged;
+        DatabaseFileOptions.AddShowFromNextHandler(databaseFilesRestoreOptionStep_AfterStepChanged);
         DatabaseFileOptions.ShowStep = false;
         wizardForm.AddStep(DatabaseFileOptions);
 
@@ -192,7 +192,7 @@ public class RestoreWizard : BackupPlanWizardBase
             SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
         }
 
-        SmartRestorePage.AfterStepChanged += smartRestoreStep_AfterStepChanged;
+        SmartRestorePage.AddShowFromNextHandler(smartRestoreStep_AfterStepChanged);
 
         wizardForm.AddStep(SmartRestorePage);
 
@@ -210,15 +210,15 @@ public class RestoreWizard : BackupPlanWizardBase
         wizardForm.AddStep(notificationStep);
 
         ProgressPage = new Progress();
-        ProgressPage.AfterStepChanged += progressStep_AfterStepChanged;
-        ProgressPage.BeforeStepChange += progressStep_BeforeStepChange;
+        ProgressPage.AddShowFromNextHandler(progressStep_AfterStepChanged);
+        ProgressPage.AddCloseFromNextHandler(progressStep_BeforeStepChange);
         wizardForm.AddStep(ProgressPage);
 
         finishStep.Title = Resources.strRestorePlanCreated;
         finishStep.Description = String.Empty;
         finishStep.Checked = false;
         finishStep.CheckBoxText = Resources.strRunRestoreNow;
-        finishStep.BeforeStepChange += OnWizardFinished;
+        finishStep.AddCloseFromNextHandler(OnWizardFinished);
         wizardForm.AddStep(finishStep);
 
         UpdateAllowFlags();
@@ -330,7 +330,7 @@ public class RestoreWizard : BackupPlanWizardBase
     {
         if (IsPlanNameStepPending)
         {
-            wizardForm.SkipToStep(PlanNameStep);
+            wizardForm.GoToStep(PlanNameStep);
         }
 
         IsPlanNameStepPending = false;
@@ -357,7 +357,7 @@ public class RestoreWizard : BackupPlanWizardBase
         SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
 
         // Skip select account page
-        wizardForm.SkipToNextStep();
+        wizardForm.GoNext();
     }
 
     /// <summary>

@@ -50,8 +50,8 @@ namespace TorbeRo.Backup.API {
         public long CalculateFolderSize() {
             // The two flags are passed through unchanged; the call blocks until the whole remote
             // folder has been walked, so keep it off UI threads.
-            FolderSizeCalculator fsc = new FolderSizeCalculator(con, true, false);
-            return fsc.GetFolderSize();
+            CloudHistoryDatabase fsc = new CloudHistoryDatabase(con, true, false);
+            return fsc.GetTotalCompressedSize();
         }
     }
 }

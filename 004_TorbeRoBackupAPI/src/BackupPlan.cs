@@ -28,13 +28,13 @@ namespace TorbeRo.Backup.API {
 
             // Only the underlying plan's events reach StatusChanged; no status is raised for the
             // initial state.
-            plan.StatusChanged += new EventHandler<PlanStatusEventArgs>(plan_StatusChanged);
+            plan.StatusChanged += new EventHandler<PlanCopyEventArgs>(plan_StatusChanged);
         }
 
         /// <summary>
         /// Propagate BackupPlan.StatusChanged event to upper level object
         /// </summary>
-        private void plan_StatusChanged(object sender, PlanStatusEventArgs e) {
+        private void plan_StatusChanged(object sender, PlanCopyEventArgs e) {
             // The engine arguments are dropped; subscribers get this wrapper as sender and must
             // read Status themselves.
             if (StatusChanged != null) {
@@ -65,7 +65,7 @@ namespace TorbeRo.Backup.API {
         /// <summary>
         /// True if this plan uses encryption
         /// </summary>
-        public bool UseEncryption { get { return plan.Notification.SendNotification; } }
+        public bool UseEncryption { get { return plan.UseEncryption; } }
 
         /// <summary>
         /// Raised when the BackupPlan status changed
@@ -87,7 +87,7 @@ namespace TorbeRo.Backup.API {
                 plan.Start(false, false);
             } else {
                 // Runs as a user-initiated start against the configured profile folder.
-                plan.Start(BackupProvider.profile, true, StartMode.User);
+                plan.Start(BackupProvider.profile, true, PlanRunFlags.Manual);
             }
         }
 

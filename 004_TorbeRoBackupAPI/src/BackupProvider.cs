@@ -20,8 +20,8 @@ namespace TorbeRo.Backup.API {
         /// before any plan is loaded.
         /// </summary>
         static BackupProvider() {
-            PlanManager.PlanChanged += new EventHandler<PlanChangeEventArgs>(PlanManager_PlanChanged);
-            PlanManager.PlanRemoved += new EventHandler<PlanRemovedEventArgs<BasePlan>>(PlanManager_PlanRemoved); 
+            PlanRepository.AddPlanChanged(new EventHandler<PlanEventArgs>(PlanManager_PlanChanged));
+            PlanRepository.AddPlanChanged(new EventHandler<PayloadEventArgs<BasePlan>>(PlanManager_PlanRemoved));
             EngineSettings.Instance.Proxer.Restore();
         }
 
@@ -36,14 +36,14 @@ namespace TorbeRo.Backup.API {
         /// Plans never returned by GetBackupPlans are not in the cache, so their removal raises
         /// nothing.
         /// </summary>
-        static void PlanManager_PlanRemoved(object sender, PlanRemovedEventArgs<BasePlan> e) {
-            if (plans.ContainsKey(e.Plan)) {
+        static void PlanManager_PlanRemoved(object sender, PayloadEventArgs<BasePlan> e) {
+            if (plans.ContainsKey(e.Value)) {
                 if (PlanRemoved != null) {
-                    PlanRemoved(null, new PlanRemoveEventArgs(plans[e.Plan]));
+                    PlanRemoved(null, new PlanRemoveEventArgs(plans[e.Value]));
                 }
                 // The event is raised before the entry is dropped so handlers still receive the
                 // cached wrapper.
-                plans.Remove(e.Plan);
+                plans.Remove(e.Value);
             }
         }
 
@@ -51,14 +51,14 @@ namespace TorbeRo.Backup.API {
         /// Only already-wrapped plans produce PlanChanged; a newly added plan appears only on the
         /// next GetBackupPlans call.
         /// </summary>
-        static void PlanManager_PlanChanged(object sender, PlanChangeEventArgs e) {
-            if (plans.ContainsKey(e.Id)) {
+        static void PlanManager_PlanChanged(object sender, PlanEventArgs e) {
+            if (plans.ContainsKey(e.Plan)) {
                 // Any engine action other than Added or Removed is reported as Changed.
                 var action = e.Action == EnumPlanAction.Added ? EnumAction.Added
                                 : e.Action == EnumPlanAction.Removed ? EnumAction.Removed
                                     : EnumAction.Changed;
                 if (PlanChanged != null) {
-                    PlanChanged(null, new ChangedEventArgs(action, plans[e.Id]));
+                    PlanChanged(null, new ChangedEventArgs(action, plans[e.Plan]));
                 }
             }
         }
@@ -76,12 +76,12 @@ namespace TorbeRo.Backup.API {
         static bool initialized = false;
 
         /// <summary>
-        /// Loads plans once; initialized is set only after both calls succeed, so a throwing load
-        /// is retried on the next call.
+        /// Loads plans once; initialized is set only after the load succeeds, so a throwing load
+        /// is retried on the next call. The engine's plan repository logs through the engine's one
+        /// logger, so there is no logger of its own to set here.
         /// </summary>
         static void init() {
-            PlanManager.Load();
-            PlanManager.SetLogger(new NamedLogger("Backup Provider"));
+            PlanRepository.ReloadPlans();
             initialized = true;
         }
 
@@ -95,7 +95,7 @@ namespace TorbeRo.Backup.API {
 
             // Wrappers are only ever added here; stale entries leave the cache through
             // PlanRemoved.
-            foreach (Plan plan in PlanManager.AllPlans) {
+            foreach (Plan plan in PlanRepository.GetPlans()) {
                 if (!plans.ContainsKey(plan)) {
                     plans.Add(plan, new BackupPlan(plan));
                 }

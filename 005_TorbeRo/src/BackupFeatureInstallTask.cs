@@ -2,7 +2,6 @@ using System;
 using TorbeRo.Backup.Engine.Status.Monitoring;
 using System.ServiceModel;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Base.IO.FileSystem;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Status.Monitoring;
 using System.ServiceModel;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Base.IO.FileSystem;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 
 /// <summary>

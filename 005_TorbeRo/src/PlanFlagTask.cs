@@ -1,4 +1,5 @@
 using TorbeRo.Backup.Engine.Plan;
+using TordaFen.Backup.Scheduler;
 
 /// <summary>
 /// Wraps a single plan flag as a message handler.
@@ -10,5 +11,10 @@ internal class PlanFlagTask : IMessageHandler
 	public PlanFlagTask(PlanFlag planFlag)
 	{
 		this.planFlag = planFlag;
+	}
+
+	public void Handle(CallbackSubscriber subscriber)
+	{
+		subscriber.Callback.PlanFlagChanged(planFlag);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using TordaFen.Backup.Scheduler;
 
 /// <summary>
 /// Wraps a plan id and its folder as a message handler.
@@ -12,5 +13,10 @@ internal class PlanIdTask : IMessageHandler
 	{
 		this.planId = planId;
 		this.folderPath = folderPath;
+	}
+
+	public void Handle(CallbackSubscriber subscriber)
+	{
+		subscriber.Callback.PlanStatusChanged(planId, folderPath);
 	}
 }

@@ -8,16 +8,16 @@ using TorbeRo.Base;
 /// <summary>
 /// Service-side monitor that logs failed calls and pushes flag changes to subscribers.
 /// </summary>
-class PlanMonitorProxy : PlanStatusMonitorBase
+class PlanMonitorProxy : PlanMonitorBase
 {
 	public PlanMonitorProxy()
 	{
 		// Registers with the static host in the constructor; nothing shown ever removes this
 		// handler.
-		PlanStatusHost.AddPlanFlagChangedHandler(OnPlanFlagChanged);
+		PlanStatusHost.PlanFlagChanged += OnPlanFlagChanged;
 	}
 
-	protected override TRet RunGuarded<TRet>(Func<TRet> callback)
+	protected override TRet ExecuteOnMonitor<TRet>(Func<TRet> callback)
 	{
 		try
 		{
@@ -39,6 +39,6 @@ class PlanMonitorProxy : PlanStatusMonitorBase
 	private void OnPlanFlagChanged(object sender, PlanFlagEventArgs e)
 	{
 		// Flag changes go out with false and no status.
-		NotifySubscribers(false, e.PlanFlag, null);
+		RaisePlanFlagChanged(false, e.PlanFlag, null);
 	}
 }

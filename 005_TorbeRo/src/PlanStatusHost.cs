@@ -40,7 +40,7 @@ public static class PlanStatusHost
             // A second Start while the host is running does nothing.
             if (!s_isStarted)
             {
-                Uri[] baseAddresses = new Uri[] { new Uri(ServiceConfiguration.Address) };
+                Uri[] baseAddresses = new Uri[] { new Uri(NamedPipeConfig.GetServiceBaseAddress()) };
 
                 PlanStatusMonitor monitor = new PlanStatusMonitor();
                 // A fresh monitor is made on every start. Plan statuses, flags and session caches
@@ -56,12 +56,12 @@ public static class PlanStatusHost
                 // Endpoints must be added before Open; ServiceHost rejects them once it is opened.
                 s_host.AddServiceEndpoint(
                     typeof(IPlanStatusMonitor),
-                    ServiceConfiguration.GetBinding(),
-                    ServiceConfiguration.Name
+                    NamedPipeConfig.GetServiceBinding(),
+                    NamedPipeConfig.GetPipeServiceName()
                 );
 
                 s_host.Open();
-                LogFacade.LogInfoFormat("Service is listening on {0}", ServiceConfiguration.Name);
+                LogFacade.LogInfoFormat("Service is listening on {0}", NamedPipeConfig.GetPipeServiceName());
 
                 // Set only after Open succeeds, so a failed open leaves the host marked as
                 // stopped.

@@ -11,22 +11,22 @@ internal class ProductNames
     {
         // The MSP check takes precedence over the edition, so an MSP build always uses the default
         // folder.
-        if (EditionInfo.IsMsp)
+        if (ProductFeatures.IsDisabled())
             return Resources.ApplicationDataFolder;
 
-        switch (EditionInfo.Edition)
+        switch (ProductFeatures.GetProductEdition())
         {
-            case EditionInfo.ProductEdition.NetworkEdition:
+            case ProductFeatures.ProductEdition.TypeA:
                 return Resources.ApplicationDataFolderEE;
-            case EditionInfo.ProductEdition.SystemImage:
+            case ProductFeatures.ProductEdition.TypeI:
                 return Resources.ApplicationDataFolderSystemImage;
-            case EditionInfo.ProductEdition.Sql:
+            case ProductFeatures.ProductEdition.TypeF:
                 return Resources.ApplicationDataFolderSQL;
-            case EditionInfo.ProductEdition.BasicEdition:
+            case ProductFeatures.ProductEdition.TypeB:
             // Both Basic editions share one folder. Editions not listed fall back to the default.
-            case EditionInfo.ProductEdition.Basic:
+            case ProductFeatures.ProductEdition.TypeH:
                 return Resources.ApplicationDataFolderSE;
-            case EditionInfo.ProductEdition.Exchange:
+            case ProductFeatures.ProductEdition.TypeC:
                 return Resources.ApplicationDataFolderExchange;
             default:
                 return Resources.ApplicationDataFolder;
@@ -35,23 +35,23 @@ internal class ProductNames
 
     public static string GetLogFileName()
     {
-        if (EditionInfo.IsMsp)
+        if (ProductFeatures.IsDisabled())
             return Resources.LogFileName;
 
         // Same precedence and mapping as the data folder, so log names and folders stay paired per
         // edition.
-        switch (EditionInfo.Edition)
+        switch (ProductFeatures.GetProductEdition())
         {
-            case EditionInfo.ProductEdition.NetworkEdition:
+            case ProductFeatures.ProductEdition.TypeA:
                 return Resources.LogFileNameEE;
-            case EditionInfo.ProductEdition.SystemImage:
+            case ProductFeatures.ProductEdition.TypeI:
                 return Resources.LogFileNameSystemImage;
-            case EditionInfo.ProductEdition.Sql:
+            case ProductFeatures.ProductEdition.TypeF:
                 return Resources.LogFileNameSQL;
-            case EditionInfo.ProductEdition.BasicEdition:
-            case EditionInfo.ProductEdition.Basic:
+            case ProductFeatures.ProductEdition.TypeB:
+            case ProductFeatures.ProductEdition.TypeH:
                 return Resources.LogFileNameSE;
-            case EditionInfo.ProductEdition.Exchange:
+            case ProductFeatures.ProductEdition.TypeC:
                 return Resources.LogFileNameExchange;
             default:
                 return Resources.LogFileName;
@@ -61,10 +61,10 @@ internal class ProductNames
     public static string BuildDisplayIdentifier()
     {
         // OEM takes precedence over every edition and over the MSP flag.
-        if (EditionInfo.IsOemVersion)
+        if (ProductFeatures.IsProductTypeG())
             return LocalizedStrings.DisplayIdentifierOem;
 
-        if (!EditionInfo.IsMsp && EditionInfo.Edition == EditionInfo.ProductEdition.Essentials)
+        if (!ProductFeatures.IsDisabled() && ProductFeatures.GetProductEdition() == ProductFeatures.ProductEdition.Unspecified)
         {
             string format = LocalizedStrings.DisplayIdentifierFormat;
             // Substring throws ArgumentOutOfRangeException if a part is too short. Part1 needs at

@@ -4,11 +4,10 @@ using System.Linq;
 using TorbeRo.Backup.Engine.Status.Monitoring;
 using System.ServiceModel;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Base.IO.FileSystem;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 
 /// <summary>
-/// Finds the volumes valid for the given subjects and returns them to the client as PVolume.
+/// Finds the volumes valid for the given subjects and returns them to the client as BackupSubjectItem.
 /// </summary>
 class ValidVolumesTask : AsyncOperationBase<List<IVolume>>
 {
@@ -32,12 +31,12 @@ class ValidVolumesTask : AsyncOperationBase<List<IVolume>>
 	protected override void OnCompleted(List<IVolume> result, Exception exception)
 	{
 		// An empty list, never null, is sent when the operation failed.
-		List<PVolume> vols = new List<PVolume>();
+		List<BackupSubjectItem> vols = new List<BackupSubjectItem>();
 		string error = null;
 		if (exception == null)
 		{
 			// result is only read on success, because it is null when the operation threw.
-			vols = new List<PVolume>(result.Count);
+			vols = new List<BackupSubjectItem>(result.Count);
 			vols.AddRange(result.Select(x => x.ToPVolume()));
 		}
 		else

@@ -150,6 +150,19 @@ public class BackupDatabase {
         return _lastUpdated;
     }
 
+    /// <summary>The files of this database on disk: the database file and the SQLite side files
+    /// (journal, write-ahead log, shared memory) that exist beside it.</summary>
+    internal List<string> GetPathToDbFiles()
+    {
+        var files = new List<string>();
+        foreach (string suffix in new[] { string.Empty, "-journal", "-wal", "-shm" })
+        {
+            if (System.IO.File.Exists(DatabaseFilePath + suffix))
+                files.Add(DatabaseFilePath + suffix);
+        }
+        return files;
+    }
+
     private void SetLastUpdated(DateTime value)
     {
         _lastUpdated = value;

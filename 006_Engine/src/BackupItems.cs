@@ -42,7 +42,7 @@ public abstract class BackupItem2 {
 
     public abstract string GetDescription();
 
-    public BaseConnection Connection { get; private set; }
+    public BaseConnection Connection { get; internal set; }
 
     /// <summary>
     /// EndTime starts at DateTime.MaxValue, Status at None and Error at null.

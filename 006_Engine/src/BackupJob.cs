@@ -11,6 +11,7 @@ using TorbeRo.Base.StreamImpl;
 using Obfuscated.Strings;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
 using TorbeRo.Client.Command;
+using TorbeRo.Client;
 
 public abstract class BackupJob : IDisposable
 {

@@ -65,7 +65,7 @@ public abstract class BackupProvider : IDisposable
     /// </summary>
     public static BackupProvider CreateDefault()
     {
-        return new eo(new em());
+        return new ProcessBackupProvider(new EmptyReleasable());
     }
 
     public BackupSubjectFactory GetSubjectFactory()

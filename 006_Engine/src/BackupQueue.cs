@@ -660,6 +660,9 @@ public class BackupQueue : IDisposable {
             if (QueueItemStatus.Error == e.A().a()) {
                 StartingBackupSetProcessed(backupSet, e.A().b().ed());
             }
+            else if (QueueItemStatus.Done == e.A().a()) {
+                BackupSetProcessed(backupSet, e.A().b().ea());
+            }
             else if (QueueItemStatus.Warning == e.A().a()) {                             
                 // A Warning status is reported to listeners as a cancellation.
                 StartingBackupSetProcessed(backupSet, new OperationCanceledException());
@@ -697,6 +700,50 @@ public class BackupQueue : IDisposable {
             }
             FailureEventArgs ll = new FailureEventArgs(ex, backupSet);
             connectionRefused(this, ll);
+        }
+    }
+
+    /// <summary>
+    /// A command of the set is done. Once every command of the set is done, the set leaves the
+    /// active list as succeeded and its listeners are told: versions through BackupSetAdded,
+    /// folders through ConnectionRequested, every other item through CloseConnectionRequested.
+    /// </summary>
+    private void BackupSetProcessed(BackupItem2 backupSet, BaseCommandArgs backupSetId) {
+        lock (queue.c()) {
+            foreach (QueuedItem item in queue.c()) {
+                if (Equals(item.b().ea(), backupSetId) && item.a() != QueueItemStatus.Done) {
+                    return;
+                }
+            }
+        }
+        bool createdLocked = false;
+        try {
+            Monitor.Enter(activeLock, ref createdLocked);
+            // Commands that finish together may all find the set complete; only the one that
+            // removes it from the active list reports it.
+            if (!activeItems.Remove(backupSet)) {
+                return;
+            }
+            UpdateActiveBackupSet();
+        }
+        finally {
+            if (createdLocked) {
+                Monitor.Exit(activeLock);
+            }
+        }
+        backupSet.Status = FileSystemEvent.Changed;
+        if (backupSet is BackupVersion) {
+            if (backupSetAdded != null) {
+                backupSetAdded(this, new StateEventArgs((BackupVersion)backupSet));
+            }
+        }
+        else if (backupSet is BackupFolder2) {
+            if (connectionRequested != null) {
+                connectionRequested(this, new RecordEventArgs((BackupFolder2)backupSet));
+            }
+        }
+        else if (closeConnectionRequested != null) {
+            closeConnectionRequested(this, new ItemEventArgs(backupSet));
         }
     }
 

@@ -34,7 +34,7 @@ public class ConnectionBackupCatalog : DatabaseBase
 		}
 		catch (Exception e)
 		{
-			Log2.Error2(MsSql.EnumerationError, e);
+			Log2.Error2(LocalizationProvider.Strings.EnumerationError, e);
 			_isL = false;
 			throw;
 		}

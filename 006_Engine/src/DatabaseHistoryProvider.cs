@@ -28,7 +28,7 @@ class DatabaseHistoryProvider : BackupSource
     public override void Initialize()
     {
         connection.Reset();
-        _historyHelper.DeleteHistoryLocalCopies();
+        _historyHelper.ClearCaches();
     }
 
     public override IEnumerable<BackupRoot> GetRootItems()
@@ -51,9 +51,9 @@ class DatabaseHistoryProvider : BackupSource
     {
         // Each version becomes one file node stamped with its UTC creation time and carrying its
         // size and flags.
-        foreach (var ExchageVersion in _historyHelper.GetVersions(((BackupItem)folder.Id).Label, folder.Label, folder.DisplayName))
+        foreach (var ExchageVersion in _historyHelper.GetVersions(((BackupItem)folder.Id()).Label, folder.Label(), folder.DisplayName()))
         {
-            var version = new BackupFile(folder, ExchageVersion.CreateDateUTC, (ConnectionBackupCatalog)folder.Id.Database);
+            var version = new BackupFile(folder, ExchageVersion.CreateDateUTC, (ConnectionBackupCatalog)folder.Id().Database);
             version.SetCompressedSize(ExchageVersion.CompressedSize);
             // The encrypted setter takes the Compressed value and the compressed setter takes
             // Encrypted.

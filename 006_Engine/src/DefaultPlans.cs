@@ -200,7 +200,7 @@ public class DefaultPlans
     public static Plan.Plan CreateDefaultPlan()
     {
         var plan = new Plan.Plan();
-        plan.Items.Add(Product.Resources.InstallerNameX64);
+        plan.Items.AddPath(Product.Resources.InstallerNameX64);
         plan.ID = DefaultPlanId;
         plan.Name = Product.Resources.StrDefaultSetupPlan;
         plan.Actions.Post = new BackupActionPost();

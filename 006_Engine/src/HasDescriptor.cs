@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TorbeRo.Backup.Engine;
 
 /// <summary>
 /// One dated version of a backed-up folder, taken from the folder's archive history; its storage

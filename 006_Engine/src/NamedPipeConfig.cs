@@ -32,4 +32,42 @@ public static class NamedPipeConfig
         }
         return _binding;
     }
+
+    /// <summary>
+    /// Setting: the environment variable TORBERO_SCHEDULER_ADDRESS. A net.tcp:// base address
+    /// (e.g. net.tcp://127.0.0.1:8737/) puts the scheduler's service on NetTcp without security,
+    /// since Mono has no duplex sessions over named pipes; unset, the named pipe above is used.
+    /// Both ends (the scheduler's host and WindowsServerClient) read it.
+    /// </summary>
+    public static string GetTcpBaseAddress()
+    {
+        string address = Environment.GetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS");
+        if (string.IsNullOrEmpty(address) || !address.StartsWith(Uri.UriSchemeNetTcp + "://", StringComparison.OrdinalIgnoreCase))
+            return null;
+        return address.EndsWith("/") ? address : address + "/";
+    }
+
+    public static System.ServiceModel.Channels.Binding GetServiceBinding()
+    {
+        if (GetTcpBaseAddress() == null)
+            return GetPipeBinding();
+        var binding = new NetTcpBinding(SecurityMode.None);
+        binding.ReceiveTimeout = new System.TimeSpan(1, 0, 0, 0);
+        return binding;
+    }
+
+    /// <summary>The base address the scheduler hosts its service under.</summary>
+    public static string GetServiceBaseAddress()
+    {
+        return GetTcpBaseAddress() ?? GetPipeAddress();
+    }
+
+    /// <summary>The address a client opens: the base address and the service name.</summary>
+    public static string GetServiceAddress()
+    {
+        string tcp = GetTcpBaseAddress();
+        if (tcp != null)
+            return tcp + GetPipeServiceName();
+        return GetPipeAddress() + AppStrings.StringTable.bA() + GetPipeServiceName();
+    }
 }

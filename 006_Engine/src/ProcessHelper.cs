@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Management;
 using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Properties;
 using Product = TorbeRo.Backup.Product;
 
 public class ProcessHelper

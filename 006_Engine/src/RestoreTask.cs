@@ -93,6 +93,11 @@ public class RestoreTask : IDisposable
 
     public bool IsFinished { get; set; }
 
+    /// <summary>
+    /// Wildcard mask ("*.doc"); when set, only files whose name matches it are restored.
+    /// </summary>
+    public string FileMask { get; set; }
+
     private readonly List<BackupVersion3> _failedFiles = new List<BackupVersion3>();
     private readonly List<FolderNode> _folders = new List<FolderNode>();
     private readonly List<BackupVersionList> _fileVersionLists = new List<BackupVersionList>();
@@ -460,6 +465,10 @@ public class RestoreTask : IDisposable
         }
 
         string path = item.RemotePath;
+        if (!string.IsNullOrEmpty(FileMask) && !TorbeRo.Backup.Engine.Utils.FilesFilter.MatchesMask(Path.GetFileName(path), FileMask))
+        {
+            return;
+        }
         bool exists = FileHelper.Exists(path);
         // SkipExisting takes precedence; date comparison and renaming apply only when it is off.
         if (exists && SkipExisting)

@@ -329,8 +329,8 @@ public class WindowsServerClient : PlanMonitorBase
 
                     DuplexChannelFactory<IPlanStatusMonitor> channelFactory =
                         new DuplexChannelFactory<IPlanStatusMonitor>(monitorCallback,
-                            NamedPipeConfig.GetPipeBinding(),
-                            new EndpointAddress(NamedPipeConfig.GetPipeAddress() + AppStrings.StringTable.bA() + NamedPipeConfig.GetPipeServiceName()));
+                            NamedPipeConfig.GetServiceBinding(),
+                            new EndpointAddress(NamedPipeConfig.GetServiceAddress()));
 
                     try
                     {

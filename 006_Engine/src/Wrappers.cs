@@ -16,6 +16,7 @@ using TorbeRo.Base.StreamImpl;
 using TorbeRo.Backup.Engine.Utils.Report;
 using TorbeRo.Client.Common;
 using TorbeRo.Client.Command;
+using TorbeRo.Client;
 
 
 #region For_Cloud_Version
@@ -391,6 +392,11 @@ public abstract partial class VersionProviderBase
     }
 }
 
+// Another version, nothing calls it: PathVersionSource reads VM backup data through DatabaseUtil
+// members (FindFileDataAndCloudFilesDataByListCached, DeleteBackupData, GetIdFromHistoryCached,
+// FindFilesDataByFileId, FindFilesById) and VersionProviderBase.GetFileVersionsFiltered, which this
+// version's history database does not have; it stays out of the build like the other-version files.
+#if ANOTHER_VERSION
 public class PathVersionSource : VersionProviderBase
 {
     private IEnumerable<string> Files;
@@ -476,4 +482,5 @@ public class PathVersionSource : VersionProviderBase
 
 
 }
+#endif
 #endregion

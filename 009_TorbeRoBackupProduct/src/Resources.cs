@@ -316,5 +316,26 @@ namespace TorbeRo.Backup.Product
         public static string strProductNameSystemImage { get { return TorbeRo.Backup.Product.Properties.Resources.strProductNameSystemImage; } }
         public static string LogFileNameSystemImage { get { return TorbeRo.Backup.Product.Properties.Resources.LogFileNameSystemImage; } }
         public static string ApplicationDataFolderSystemImage { get { return TorbeRo.Backup.Product.Properties.Resources.ApplicationDataFolderSystemImage; } }
+
+        // Process lookup (engine ProcessHelper) and default plans (engine DefaultPlans).
+        public static string strProcessKillError { get { return TorbeRo.Backup.Product.Properties.Resources.strProcessKillError; } }
+        public static string strProcessNotKilled { get { return TorbeRo.Backup.Product.Properties.Resources.strProcessNotKilled; } }
+        public static string wmiClass { get { return TorbeRo.Backup.Product.Properties.Resources.wmiClass; } }
+        public static string wmiCondition { get { return TorbeRo.Backup.Product.Properties.Resources.wmiCondition; } }
+        public static string wmiProcessIdToken { get { return TorbeRo.Backup.Product.Properties.Resources.wmiProcessIdToken; } }
+        public static string wmiCommandLineToken { get { return TorbeRo.Backup.Product.Properties.Resources.wmiCommandLineToken; } }
+        public static string wmiName { get { return TorbeRo.Backup.Product.Properties.Resources.wmiName; } }
+        public static string cimv2Namespace { get { return TorbeRo.Backup.Product.Properties.Resources.cimv2Namespace; } }
+        public static string strGettingProcessByPlanId { get { return TorbeRo.Backup.Product.Properties.Resources.strGettingProcessByPlanId; } }
+        public static string bookmarksFileName { get { return TorbeRo.Backup.Product.Properties.Resources.bookmarksFileName; } }
+        public static string cantCreateDefaultPlans { get { return TorbeRo.Backup.Product.Properties.Resources.cantCreateDefaultPlans; } }
+        public static string InstallerNameX64 { get { return TorbeRo.Backup.Product.Properties.Resources.InstallerNameX64; } }
+        public static string StrDefaultSetupPlan { get { return TorbeRo.Backup.Product.Properties.Resources.StrDefaultSetupPlan; } }
+        public static string psShutdownCommand { get { return TorbeRo.Backup.Product.Properties.Resources.psShutdownCommand; } }
+        public static string FFBookmarksFolder { get { return TorbeRo.Backup.Product.Properties.Resources.FFBookmarksFolder; } }
+        public static string places3FileName { get { return TorbeRo.Backup.Product.Properties.Resources.places3FileName; } }
+        public static string placesFileName { get { return TorbeRo.Backup.Product.Properties.Resources.placesFileName; } }
+        public static string OperaBookmarksFolder { get { return TorbeRo.Backup.Product.Properties.Resources.OperaBookmarksFolder; } }
+        public static string ChromeBookmarksFolder { get { return TorbeRo.Backup.Product.Properties.Resources.ChromeBookmarksFolder; } }
     }
 }

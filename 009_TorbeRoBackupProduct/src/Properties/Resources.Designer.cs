@@ -558,5 +558,119 @@ namespace TorbeRo.Backup.Product.Properties {
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static string strProcessKillError {
+            get {
+                return ResourceManager.GetString("strProcessKillError", resourceCulture);
+            }
+        }
+        
+        internal static string strProcessNotKilled {
+            get {
+                return ResourceManager.GetString("strProcessNotKilled", resourceCulture);
+            }
+        }
+        
+        internal static string wmiClass {
+            get {
+                return ResourceManager.GetString("wmiClass", resourceCulture);
+            }
+        }
+        
+        internal static string wmiCondition {
+            get {
+                return ResourceManager.GetString("wmiCondition", resourceCulture);
+            }
+        }
+        
+        internal static string wmiProcessIdToken {
+            get {
+                return ResourceManager.GetString("wmiProcessIdToken", resourceCulture);
+            }
+        }
+        
+        internal static string wmiCommandLineToken {
+            get {
+                return ResourceManager.GetString("wmiCommandLineToken", resourceCulture);
+            }
+        }
+        
+        internal static string wmiName {
+            get {
+                return ResourceManager.GetString("wmiName", resourceCulture);
+            }
+        }
+        
+        internal static string cimv2Namespace {
+            get {
+                return ResourceManager.GetString("cimv2Namespace", resourceCulture);
+            }
+        }
+        
+        internal static string strGettingProcessByPlanId {
+            get {
+                return ResourceManager.GetString("strGettingProcessByPlanId", resourceCulture);
+            }
+        }
+        
+        internal static string bookmarksFileName {
+            get {
+                return ResourceManager.GetString("bookmarksFileName", resourceCulture);
+            }
+        }
+        
+        internal static string cantCreateDefaultPlans {
+            get {
+                return ResourceManager.GetString("cantCreateDefaultPlans", resourceCulture);
+            }
+        }
+        
+        internal static string InstallerNameX64 {
+            get {
+                return ResourceManager.GetString("InstallerNameX64", resourceCulture);
+            }
+        }
+        
+        internal static string StrDefaultSetupPlan {
+            get {
+                return ResourceManager.GetString("StrDefaultSetupPlan", resourceCulture);
+            }
+        }
+        
+        internal static string psShutdownCommand {
+            get {
+                return ResourceManager.GetString("psShutdownCommand", resourceCulture);
+            }
+        }
+        
+        internal static string FFBookmarksFolder {
+            get {
+                return ResourceManager.GetString("FFBookmarksFolder", resourceCulture);
+            }
+        }
+        
+        internal static string places3FileName {
+            get {
+                return ResourceManager.GetString("places3FileName", resourceCulture);
+            }
+        }
+        
+        internal static string placesFileName {
+            get {
+                return ResourceManager.GetString("placesFileName", resourceCulture);
+            }
+        }
+        
+        internal static string OperaBookmarksFolder {
+            get {
+                return ResourceManager.GetString("OperaBookmarksFolder", resourceCulture);
+            }
+        }
+        
+        internal static string ChromeBookmarksFolder {
+            get {
+                return ResourceManager.GetString("ChromeBookmarksFolder", resourceCulture);
+            }
+        }
     }
 }

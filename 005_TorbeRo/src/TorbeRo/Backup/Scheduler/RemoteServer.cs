@@ -135,7 +135,7 @@ namespace TorbeRo.Backup.Scheduler
 
         public ISQLInstanceBase CreateMSSQLInstance(string name)
         {
-            if (EditionInfo.IsAppropriateVersionForSQL())
+            if (ProductFeatures.IsProductTypeF())
             {
                 return SqlInstanceFactory.Create(name);
             }

@@ -183,7 +183,7 @@ namespace TorbeRo.Backup.Engine
             get
             {
                 return typeof(BaseConnection).Assembly.GetTypes()
-                    .Where(t => !t.IsAbstract && typeof(BaseConnection).IsAssignableFrom(t))
+                    .Where(t => !t.IsAbstract && t.IsPublic && typeof(BaseConnection).IsAssignableFrom(t))
                     .ToArray();
             }
         }
@@ -386,6 +386,42 @@ namespace TorbeRo.Backup.Engine
                     return share;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Whether this process reaches the path: the share it lies on is connected first (with the
+        /// given account when the share is not one of the settings); the folder must be there, and
+        /// writable unless only read access is asked. message says why not.
+        /// </summary>
+        public bool CheckNetworkSharePermission(string path, string login, string password, bool onlyReadAccess, out string message)
+        {
+            message = null;
+            try
+            {
+                var share = FindShare(path);
+                if (share == null && !string.IsNullOrEmpty(login))
+                    share = new NetworkCredentialsSettings { Share = path, Login = login, Password = password };
+                if (share != null)
+                    share.Connect();
+
+                if (!Directory.Exists(path))
+                {
+                    message = string.Format("Path {0} is not found", path);
+                    return false;
+                }
+                if (!onlyReadAccess)
+                {
+                    string probe = Path.Combine(path, Guid.NewGuid().ToString("N") + ".tmp");
+                    File.WriteAllText(probe, string.Empty);
+                    File.Delete(probe);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return false;
+            }
         }
 
         /// <summary>Connects the share that the path lies on, if any.</summary>

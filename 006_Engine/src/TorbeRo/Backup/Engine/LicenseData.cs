@@ -63,6 +63,7 @@ namespace TorbeRo.Backup.Engine
         DateTime ExpirationDate { get; }
         string ProductName { get; }
         int Edition { get; }
+        string this[string key] { get; }
     }
 
     /// <summary>

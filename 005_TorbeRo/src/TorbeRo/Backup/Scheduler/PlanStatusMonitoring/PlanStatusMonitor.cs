@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Status.Monitoring;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
+using TordaFen.Backup.Scheduler;
 
 namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
 {
@@ -177,7 +178,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
 
         /// <summary>
         /// Unknown IDs throw the not-found exception so that the fault mapping below reports a
-        /// WindowsServerInstanceFault instead of a generic BackupFault.
+        /// ServiceFault instead of a generic ErrorInfo.
         /// </summary>
         private static WindowsServerInstance GetWindowsServerInstance(int instanceID)
         {
@@ -190,18 +191,18 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
         }
 
         /// <summary>
-        /// Maps a missing session to its own fault type. Everything else becomes a BackupFault
+        /// Maps a missing session to its own fault type. Everything else becomes an ErrorInfo
         /// carrying only the message.
         /// </summary>
         private static Exception GetSystemImageBackupFaultException(Exception ex)
         {
             if (ex is WindowsServerInstanceNotFoundException)
             {
-                return new FaultException<WindowsServerInstanceFault>(
-                    new WindowsServerInstanceFault(ex.Message));
+                return new FaultException<ServiceFault>(
+                    new ServiceFault(ex.Message));
             }
-            return new FaultException<BackupFault>(
-                new BackupFault(ex.Message));
+            return new FaultException<ErrorInfo>(
+                new ErrorInfo(ex.Message));
         }
         private static VmInstance GetVMInstance(int instanceID)
         {
@@ -219,11 +220,11 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
         {
             if (ex is VMInstanceNotFoundException)
             {
-                return new FaultException<VmInstanceFault>(
-                    new VmInstanceFault(ex.Message));
+                return new FaultException<RemoteObjectNotFoundFault>(
+                    new RemoteObjectNotFoundFault(ex.Message));
             }
-            return new FaultException<BackupFault>(
-                new BackupFault(ex.Message));
+            return new FaultException<ErrorInfo>(
+                new ErrorInfo(ex.Message));
         }
 
         public void UpdatePlanStatus(XmlStatus planStatus)
@@ -238,7 +239,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("UpdatePlanStatus failed", exception);
-                // The original exception is rethrown, not wrapped in a BackupFault as in the other
+                // The original exception is rethrown, not wrapped in an ErrorInfo as in the other
                 // operations.
                 throw;
             }
@@ -258,7 +259,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("GetPlanStatus failed", exception);
-                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
+                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
             }
         }
 
@@ -274,7 +275,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("GetPlanFlag failed", exception);
-                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
+                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
             }
         }
 
@@ -292,7 +293,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("UpdatePlanFlag failed", exception);
-                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
+                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
             }
         }
 
@@ -368,7 +369,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("IsPathAccessible failed", exception);
-                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
+                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
             }
         }
 
@@ -381,7 +382,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("GetServiceRunningAccount failed", exception);
-                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
+                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
             }
         }
 
@@ -437,7 +438,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (wsInstance)
                 {
                     BackupFeatureInstallTask bfi = new BackupFeatureInstallTask(wsInstance);
-                    bfi.Execute();
+                    bfi.Start();
                 }
             }
             catch (Exception exception)
@@ -455,7 +456,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (wsInstance)
                 {
                     ValidVolumesTask bfi = new ValidVolumesTask(wsInstance, subjects);
-                    bfi.Execute();
+                    bfi.Start();
                 }
             }
             catch (Exception exception)
@@ -473,7 +474,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (wsInstance)
                 {
                     EstimateSizeTask bfi = new EstimateSizeTask(wsInstance, subjects);
-                    bfi.Execute();
+                    bfi.Start();
                 }
             }
             catch (Exception exception)
@@ -496,7 +497,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (TorbeRo.Backup.Engine.WindowsServer.PowerShell.WindowsServerBackupFeatureNotInstalledException exception)
             {
                 LogFacade.LogError("CheckForBackupFeature failed", exception);
-                throw new FaultException<FeatureNotInstalledFault>(new FeatureNotInstalledFault(exception.Message));
+                throw new FaultException<OperationFault>(new OperationFault(exception.Message));
             }
             catch (Exception exception)
             {
@@ -509,7 +510,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             try
             {
                 // The login and password are passed only to VmInstance.Create. Creation failures
-                // surface as a BackupFault.
+                // surface as an ErrorInfo.
                 VmInstance vmInstance = VmInstance.Create(host, login, password);
                 int instanceID = Interlocked.Increment(ref s_nextVMInstanceID);
                 s_vmInstances.Add(instanceID, vmInstance);
@@ -545,12 +546,12 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 throw GetVMBackupFaultException(exception);
             }
         }
-        public List<HostInfo> GetHosts(int instanceID)
+        public List<LabelHolder> GetHosts(int instanceID)
         {
             try
             {
                 // Unknown IDs raise VMInstanceNotFoundException, which is reported as a
-                // VmInstanceFault.
+                // RemoteObjectNotFoundFault.
                 VmInstance vmInstance = GetVMInstance(instanceID);
                 lock (vmInstance)
                 {
@@ -563,7 +564,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 throw GetVMBackupFaultException(exception);
             }
         }
-        public List<VirtualMachineInfo> GetVirtualMachines(int instanceID, string host)
+        public List<TagHolder> GetVirtualMachines(int instanceID, string host)
         {
             try
             {
@@ -595,7 +596,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 throw GetVMBackupFaultException(exception);
             }
         }
-        public List<DatastoreInfo> GetDatastores(int instanceID, string host)
+        public List<TextHolder> GetDatastores(int instanceID, string host)
         {
             try
             {

@@ -300,6 +300,27 @@ namespace TorbeRo.Backup.Engine.Plan
                 Status = status;
         }
 
+        /// <summary>
+        /// RefreshStatus for the plan as one of the given settings folder (the scheduler serves
+        /// several folders).
+        /// </summary>
+        public void RefreshStatus(string settingsFolder)
+        {
+            XmlStatus status = null;
+            try
+            {
+                status = ServiceEventHub.GetStatus(ID, settingsFolder);
+            }
+            catch (Exception ex)
+            {
+                Log2.Error2("Plan status could not be read from the service", ex);
+            }
+            if (status == null)
+                status = CopyStatus.ReadStatusFile(ID);
+            if (status != null)
+                Status = status;
+        }
+
         public void OnChanged(EnumPlanAction action)
         {
             var handler = Changed;
@@ -403,6 +424,19 @@ namespace TorbeRo.Backup.Engine.Plan
                 PlanFolder = settingsFolder,
                 ForceInterrupt = true,
                 NoRestart = noRestart
+            };
+            ServiceEventHub.ReportPlanFlag(flag);
+        }
+
+        /// <summary>
+        /// Asks the running worker of this plan to pause.
+        /// </summary>
+        public void Pause()
+        {
+            var flag = new PlanFlag(ID)
+            {
+                PlanFolder = EngineSettings.DefaultSettingsFolder,
+                Paused = true
             };
             ServiceEventHub.ReportPlanFlag(flag);
         }

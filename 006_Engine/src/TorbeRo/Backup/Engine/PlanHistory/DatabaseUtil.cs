@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Text.RegularExpressions;
+using TorbeRo.Backup.Engine.BackupBrowser.Exchange;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Status;
+using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Base.StreamImpl;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
 
@@ -512,6 +514,75 @@ public class DatabaseUtil : BackupDatabase
         {
             Execute(db, "DELETE FROM hist_sql_backups WHERE id = ?", id);
         }
+    }
+
+    #endregion
+
+    #region The connection's transfer facts (diagnostics report)
+
+    /// <summary>Whether the storage of this history keeps folders (ReportSubmitter).</summary>
+    public bool SupportFolders()
+    {
+        return _connection.IsSupportVirtualFolders;
+    }
+
+    /// <summary>Whether the storage uploads large files in parts.</summary>
+    public bool SupportMultipart()
+    {
+        return _connection.GetSettings().IsMultipartSupported;
+    }
+
+    /// <summary>Tries of a failed request: the engine setting that SetCloudOptions gives the storage client.</summary>
+    public int MaxRetryCount()
+    {
+        return TorbeRo.Backup.Engine.EngineSettings.Instance.RetryAttempts;
+    }
+
+    /// <summary>Request timeout in milliseconds: the client's HTTP layer sets none of its own, so
+    /// requests run with HttpWebRequest's default timeout.</summary>
+    public long ConnectionTimeout()
+    {
+        return ((System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1/")).Timeout;
+    }
+
+    #endregion
+
+    #region Exchange backups
+
+    /// <summary>The hosts with Exchange backups: the folders right under the Exchange folder of the history.</summary>
+    public List<string> GetRegisteredAccounts()
+    {
+        string prefix = HistoryPathHelper.ExchangeFolderName + "\\";
+        return ReadStrings("SELECT name FROM hist_folders WHERE account = ? AND path LIKE ? AND path NOT LIKE ? ORDER BY name", _account, prefix + "%", prefix + "%\\%");
+    }
+
+    /// <summary>The storage groups and databases of a host: the folders two levels under it (group\database).</summary>
+    public List<Tuple<string, string>> GetDatabaseNames(string host)
+    {
+        string prefix = HistoryPathHelper.ExchangeFolderName + "\\" + host + "\\";
+        var result = new List<Tuple<string, string>>();
+        foreach (string path in ReadStrings("SELECT path FROM hist_folders WHERE account = ? AND path LIKE ? AND path NOT LIKE ? ORDER BY path", _account, prefix + "%\\%", prefix + "%\\%\\%"))
+        {
+            string[] names = path.Substring(prefix.Length).Split('\\');
+            result.Add(Tuple.Create(names[0], names[1]));
+        }
+        return result;
+    }
+
+    /// <summary>The backups of a database: every version of the files in its folder, oldest first.</summary>
+    public List<ExchangeBackupData> GetVersions(string host, string storageGroup, string database)
+    {
+        string folderPath = HistoryPathHelper.ExchangeFolderName + "\\" + host + "\\" + storageGroup + "\\" + database;
+        var result = new List<ExchangeBackupData>();
+        foreach (File file in ReadFiles("SELECT " + FileColumns + " FROM hist_files WHERE account = ? AND history_path LIKE ?", _account, folderPath + "\\%"))
+        {
+            foreach (FileVersion version in file.Versions)
+            {
+                result.Add(new ExchangeBackupData { CreateDateUTC = version.ModifyDateUTC, CompressedSize = version.CompressedSize, Compressed = version.IsCompressed, Encrypted = version.IsEncrypted, DataFileID = version.DBId, DataFileIsDifferential = version.IsDifferential, HostName = host, StorageGroupName = storageGroup, DatabaseName = database });
+            }
+        }
+        result.Sort();
+        return result;
     }
 
     #endregion

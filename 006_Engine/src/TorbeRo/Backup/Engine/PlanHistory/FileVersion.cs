@@ -124,7 +124,7 @@ namespace TorbeRo.Backup.Engine.PlanHistory
             this.OriginalSize = op.CompressedSize;
             this.isSimple = op.IsSimple;
 
-            this.IsCompressed = op.IsCompressed;
+            this.IsCompressed = op.Compress;
             this.IsEncrypted = op.HasEncryption;
             this.Attributes = op.Attributes;
 

@@ -632,5 +632,9 @@ namespace TorbeRo.Backup.Engine.Properties {
         public static string strCantSaveHistory {
             get { return ResourceManager.GetString("strCantSaveHistory", resourceCulture); }
         }
+
+        public static string myProcessNotFound {
+            get { return ResourceManager.GetString("myProcessNotFound", resourceCulture); }
+        }
     }
 }

@@ -12,7 +12,7 @@ using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
     [System.Reflection.Obfuscation]
-    public partial class SelectExchangeDatabases : Base.WizardStep {
+    public partial class SelectExchangeDatabases : TorbeRo.Wizard.WizardStep {
         /// <summary>
         /// Stays null until the first background load has run, which is why OnShowFromNext starts a
         /// load only then.

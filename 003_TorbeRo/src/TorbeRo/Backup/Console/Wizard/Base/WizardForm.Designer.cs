@@ -76,7 +76,19 @@ namespace TorbeRo.Backup.Console.Wizard.Base {
         }
 
         internal void RaiseWizardChanged() {
-            this.FinishButtonClick(this, System.EventArgs.Empty);
+            this.NextClicked(this, System.EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Takes a step out of the wizard together with its navigation link.
+        /// </summary>
+        public void RemoveStep(TorbeRo.Wizard.WizardStep step) {
+            this.Steps.Remove(step);
+            LinkLabel box;
+            if (this.Navigation.TryGetValue(step, out box)) {
+                this.panelLeft.Controls.Remove(box);
+                this.Navigation.Remove(step);
+            }
         }
 
         protected override void Dispose(bool disposing) {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Common;
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Dialogs;
@@ -12,7 +13,7 @@ using TorbeRo.Base;
 
 namespace TorbeRo.Backup.Console.Wizard.Common {
     [System.Reflection.Obfuscation]
-    public class SGAccount:Wizard.Base.WizardStep {
+    public class SGAccount:TorbeRo.Wizard.WizardStep {
 
         private SGConnection m_connection;
 

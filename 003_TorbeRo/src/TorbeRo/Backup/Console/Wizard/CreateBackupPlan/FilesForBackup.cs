@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Utils;
@@ -14,7 +15,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
     /// <summary>
     /// Specify files for backup wizard step: choose different filters for backup.
     /// </summary>
-    public class FilesForBackup : TorbeRo.Backup.Console.Wizard.Base.WizardStep
+    public class FilesForBackup : TorbeRo.Wizard.WizardStep
     {
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.CheckBox chkDontBackupSystemFiles;

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Options;
 using TorbeRo.Backup.Engine.Utils;
@@ -395,9 +396,8 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 
 
 
-        public override void FocusEmail()
+        public virtual void FocusEmail()
         {
-            base.FocusEmail();
             txtEmail.Focus();
         }        
 

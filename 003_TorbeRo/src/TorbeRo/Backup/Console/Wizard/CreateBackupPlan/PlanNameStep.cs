@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Shared.Controls;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
@@ -207,9 +208,9 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             base.MovedForward(e);
         }
 
-        public override void OnEnter()
+        public override void OnShow()
         {
-            base.OnEnter();
+            base.OnShow();
 
             // A default name is filled in only when the box is empty, so a loaded or typed name
             // survives re-entering the page.

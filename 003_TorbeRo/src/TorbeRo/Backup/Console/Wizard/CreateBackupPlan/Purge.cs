@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Utils;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
@@ -10,7 +11,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 	/// Wizard step for purge settings: either the engine's default retention or a custom version
 	/// age and count, plus an optional cleanup of files deleted locally after a number of days.
 	/// </summary>
-	public class Purge : TorbeRo.Backup.Console.Wizard.Base.WizardStep
+	public class Purge : TorbeRo.Wizard.WizardStep
 	{
 		#region Private members
 

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using Microsoft.Win32;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
@@ -46,9 +47,9 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             }
         }
 
-        public override void OnStepShown()
+        public override void OnShow()
         {
-            base.OnStepShown();
+            base.OnShow();
 
             // Clear the selection so the read-only text doesn't show highlighted.
             txtSummary.Select(0, 0);

@@ -1,4 +1,5 @@
 using TorbeRo.Backup.Engine.Plan;
+using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.MSSQL.Engine;
 using System.Drawing;

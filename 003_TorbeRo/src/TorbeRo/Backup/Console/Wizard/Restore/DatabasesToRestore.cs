@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
 using Windows = TorbeRo.Backup.Console.Properties.Resources;
 

@@ -1,6 +1,7 @@
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
     using System;
+    using TorbeRo.Wizard;
     using System.ComponentModel;
     using System.Drawing;
     using System.IO;

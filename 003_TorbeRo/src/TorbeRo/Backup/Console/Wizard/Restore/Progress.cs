@@ -2,6 +2,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 {
     using TorbeRo.Backup.Console.Properties;
     using TorbeRo.Backup.Console.Wizard.Base;
+    using TorbeRo.Wizard;
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
@@ -65,9 +66,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             this.Description = Resources.strRestoreProgressDescription;
         }
 
-        public override void OnPageShown()
+        public override void OnShow()
         {
-            base.OnPageShown();
+            base.OnShow();
                 
             // Resets the bar each time the page is shown, since the designer leaves a nonzero
             // starting value.

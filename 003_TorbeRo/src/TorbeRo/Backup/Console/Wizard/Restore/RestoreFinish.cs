@@ -163,9 +163,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
         }
 
-        public override void OnPageShown()
+        public override void OnShow()
         {
-            base.OnPageShown();
+            base.OnShow();
 
             // Going back from the result page is not allowed once the restore has finished.
             this.m_wizardForm.ButtonBackEnabled = false;

@@ -369,6 +369,12 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
             return m_schedule == null ? DateTime.MinValue : m_schedule.GetNextExecutionTime();
         }
 
+        /// <summary>The first time of the task strictly after the given one; DateTime.MinValue for none.</summary>
+        public virtual DateTime GetNextExecutionTime(DateTime after)
+        {
+            return m_schedule == null ? DateTime.MinValue : m_schedule.GetNextExecutionTime(after);
+        }
+
         public override string ToString()
         {
             return Name ?? ID.ToString();

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace TorbeRo.Backup.Engine.Remote
+{
+    /// <summary>The account the service runs under, as the console asks it over remoting.</summary>
+    [Serializable]
+    public class GlobalCredentials
+    {
+        public string Domain { get; set; }
+        public string UserName { get; set; }
+        public string MachineName { get; set; }
+    }
+
+    public interface IRemoteServer
+    {
+        GlobalCredentials GetRemoteCredentials();
+    }
+
+    public interface ISQLInstanceBase
+    {
+    }
+
+    public interface IRemoteMSSQLServer
+    {
+        ISQLInstanceBase CreateMSSQLInstance(string name);
+    }
+
+    /// <summary>
+    /// Stand-in: a SQL Server instance reached through the service. SQL Server is a later issue's
+    /// stand-in; this one only holds the instance name.
+    /// </summary>
+    public class SQLInstanceRemote : MarshalByRefObject, ISQLInstanceBase
+    {
+        public SQLInstanceRemote(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+    }
+
+    /// <summary>
+    /// How the service offers its remoting server: the channel ("tcp", otherwise IPC) and the TCP
+    /// port it got. Kept in the common settings folder, where the console reads it.
+    /// </summary>
+    [Serializable]
+    public class RemotingSettings
+    {
+        private static RemotingSettings s_current;
+
+        public string Channel { get; set; }
+
+        public int Port { get; set; }
+
+        public static string FileName
+        {
+            get { return Path.Combine(EngineSettings.CommonSettingsFolder, "remotingsettings.xml"); }
+        }
+
+        public static RemotingSettings GetCurrent()
+        {
+            if (s_current == null)
+            {
+                s_current = File.Exists(FileName)
+                    ? XmlSettings<RemotingSettings>.ReadSettings(EngineSettings.CommonSettingsFolder, new Type[0])
+                    : new RemotingSettings();
+            }
+            return s_current;
+        }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(EngineSettings.CommonSettingsFolder);
+            using (var stream = new FileStream(FileName, FileMode.Create, FileAccess.Write))
+            {
+                new XmlSerializer(typeof(RemotingSettings)).Serialize(stream, GetCurrent());
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Backup.Engine.Plan;
+using Xunit;
+
+/// <summary>
+/// The worker (002) run as BasePlan.Start runs it: `worker.exe "plan file" "settings folder"`, on a
+/// settings folder of its own with one local-folder account, through Program and CommandLineRunner.
+/// </summary>
+public class WorkerRunTests : IDisposable
+{
+    private const string Blocked = "002 Program/CommandLineRunner and the runners are still in the \"not built yet\" list, and the history database's SQL is hidden (engine AppStrings.StringTable), so BackupDatabase's constructor throws and no run can write history";
+
+    private readonly string root = Path.Combine(Path.GetTempPath(), "worker-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string settingsFolder;
+    private readonly string storage;
+    private readonly string source;
+    private readonly FileSystemConnection account;
+
+    public WorkerRunTests()
+    {
+        settingsFolder = Path.Combine(root, "settings") + Path.DirectorySeparatorChar;
+        storage = Path.Combine(root, "storage");
+        source = Path.Combine(root, "source");
+        Directory.CreateDirectory(settingsFolder);
+        Directory.CreateDirectory(storage);
+        Directory.CreateDirectory(source);
+        File.WriteAllText(Path.Combine(source, "a.txt"), "first file");
+        File.WriteAllText(Path.Combine(source, "b.txt"), "second file");
+
+        EngineSettings.DefaultSettingsFolder = settingsFolder;
+        account = new FileSystemConnection { ID = Guid.NewGuid(), DisplayName = "local", Path = storage };
+        EngineSettings.Instance.Accounts.Add(account);
+        EngineSettings.Save();
+    }
+
+    public void Dispose()
+    {
+        EngineSettings.UpdateDefaultSettingsFolder();
+        try { Directory.Delete(root, true); } catch (IOException) { }
+    }
+
+    private string SavePlan(BasePlan plan)
+    {
+        plan.ConnectionID = account.ID;
+        string file = Path.Combine(settingsFolder, string.Concat(plan.ID, ".", EngineSettings.ProjectFileExtension));
+        plan.ToXml(file);
+        return file;
+    }
+
+    private static int RunWorker(string planFile, string settingsFolder)
+    {
+        string exe = Path.Combine(Path.GetDirectoryName(typeof(WorkerRunTests).Assembly.Location), "..", "bin", EngineSettings.ServiceExecutableName);
+        var start = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + planFile + "\" \"" + settingsFolder.TrimEnd(Path.DirectorySeparatorChar) + "\"")
+        {
+            UseShellExecute = false
+        };
+        using (Process worker = Process.Start(start))
+        {
+            Assert.True(worker.WaitForExit(120000), "worker did not end");
+            return worker.ExitCode;
+        }
+    }
+
+    private Plan FilePlan()
+    {
+        var plan = new Plan { Name = "files" };
+        plan.Items.Add(new PlanItem(source));
+        return plan;
+    }
+
+    [Fact(Skip = Blocked)]
+    public void BackupThenRestoreBringsTheFilesBack()
+    {
+        Assert.Equal(0, RunWorker(SavePlan(FilePlan()), settingsFolder));
+
+        string target = Path.Combine(root, "restored");
+        var restore = new RestorePlan { Name = "restore", Destination = target };
+        restore.Items.Add(new PlanItem(source));
+        Assert.Equal(0, RunWorker(SavePlan(restore), settingsFolder));
+
+        foreach (string name in new[] { "a.txt", "b.txt" })
+        {
+            string[] found = Directory.GetFiles(target, name, SearchOption.AllDirectories);
+            Assert.Single(found);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(source, name)), File.ReadAllBytes(found[0]));
+        }
+    }
+
+    [Fact(Skip = Blocked)]
+    public void SecondRunUploadsOnlyTheChangedFile()
+    {
+        string planFile = SavePlan(FilePlan());
+        Assert.Equal(0, RunWorker(planFile, settingsFolder));
+        int storedAfterFirst = Directory.GetFiles(storage, "*", SearchOption.AllDirectories).Length;
+
+        File.WriteAllText(Path.Combine(source, "b.txt"), "second file, changed");
+        File.SetLastWriteTimeUtc(Path.Combine(source, "b.txt"), DateTime.UtcNow.AddMinutes(1));
+        Assert.Equal(0, RunWorker(planFile, settingsFolder));
+
+        // one new stored version: the changed file's
+        Assert.Equal(storedAfterFirst + 1, Directory.GetFiles(storage, "*", SearchOption.AllDirectories).Length);
+    }
+}
