@@ -28,8 +28,8 @@ using LogMessages = Localization.LogMessages;
 /// <summary>
 /// Runs a file backup plan: scanning, uploading, deleting outdated files and notifications
 /// </summary>
-internal abstract class BackupJob : BackupPlanRunner {
-    protected BackupRunner transferJob;
+internal abstract class BackupPlanJob : BackupPlanRunner {
+    protected BackupJob transferJob;
     protected readonly PlanStatus planStatus = null;
     private bool importToDisk;
     private bool showImportStatus;
@@ -46,7 +46,7 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// <summary>
     /// Creates the runner that scans and transfers the plan files
     /// </summary>
-    protected abstract new BackupRunner GetLastNotificationTime();
+    protected abstract new BackupJob GetLastNotificationTime();
 
     /// <summary>
     /// Starts watching for changes of a real-time plan
@@ -62,18 +62,18 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// Initializes a new instance of the BackupJob class
     /// </summary>
     /// <param name="plan">The plan to run</param>
-    public BackupJob(TorbeRo.Backup.Engine.Plan.Plan plan)
+    public BackupPlanJob(TorbeRo.Backup.Engine.Plan.Plan plan)
         : base(plan) {
         operationPlan = plan;
         planStatus = new PlanStatus(plan.ID);
         SetStatus(planStatus);
-        Status().SetEngineMode();
+        ((BackupPlanRunner2)this).Status.SetEngineMode();
 
         // Scanning counts as unfinished until the scanner returns, at which point ExecuteBackup
         // sets the flag.
         planStatus.SearchFinished = false;
 
-        ((CopyStatus)Status()).Save(ExecutionStatus.Scanning);
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Scanning);
     }
 
     protected override void SetupEnvironment() {
@@ -107,9 +107,9 @@ internal abstract class BackupJob : BackupPlanRunner {
             string message = LogMessages.PlanTotals();
             object[] args = new object[6];
             args[0] = planStatus.TotalScannedFileCount;
-            args[1] = FormatHelper.FormatBytes(planStatus.TotalScannedFileSize);
+            args[1] = BackupConvert.FormatByteSize(planStatus.TotalScannedFileSize);
             args[2] = planStatus.TotalUploadedFileCount;
-            args[3] = FormatHelper.FormatBytes(planStatus.TotalUploadedFileSize);
+            args[3] = BackupConvert.FormatByteSize(planStatus.TotalUploadedFileSize);
             args[4] = planStatus.TotalDeletedFileCount;
             args[5] = planStatus.TotalFailedFileCount;
             Log2.Message(message, args);
@@ -117,9 +117,9 @@ internal abstract class BackupJob : BackupPlanRunner {
             if (ArchiveWriter != null) {
                 message = LogMessages.PlanPlanTotalsFormat();
                 args = new object[3];
-                args[0] = ArchiveWriter.UploadedCount();
-                args[1] = ArchiveWriter.UploadedSize();
-                args[2] = FormatHelper.FormatBytes(ArchiveWriter.UploadedSize());
+                args[0] = planStatus.UploadedFileCount;
+                args[1] = planStatus.UploadedFileSize;
+                args[2] = BackupConvert.FormatByteSize(planStatus.UploadedFileSize);
                 Log2.Message(message, args);
             }
         } catch (Exception ex) {
@@ -146,10 +146,10 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// versions of the three configuration files are yielded. The remaining-days count is read only
     /// after the enumeration runs to its end.
     /// </summary>
-    private IEnumerable<FileToDelete> GetFilesToDelete() {
-        HistoryCleanupScanner fileScanner = new HistoryCleanupScanner(operationPlan, BackupJob2, GetMutex());
-        fileScanner.SetCancelToken(CancelToken);
-        foreach (FileToDelete currentItem in fileScanner.GetLocalFiles()) {
+    private IEnumerable<FileVersionItem> GetFilesToDelete() {
+        HistoryScanner fileScanner = new HistoryScanner(operationPlan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+        fileScanner.Cancelable = CancelToken;
+        foreach (FileVersionItem currentItem in fileScanner.GetVersions()) {
             // Stopping the enumeration here also skips the configuration files and leaves
             // daysLeftToDelete unchanged.
             if (IsInterrupted()) {
@@ -160,12 +160,12 @@ internal abstract class BackupJob : BackupPlanRunner {
 
         if (operationPlan.SavePlanInCloud) {
             foreach (string settingsName in ConfigurationFileNames) {
-                string configPath = string.Format(LogMessages.ConfigurationPathFormat(), HistoryPathHelper.ConfigurationFolderName, PathBuilder.GetFileName(settingsName));
-                var historyFile = ((BackupEngine)BackupJob2).GetHistory().FindFile(configPath);
+                string configPath = string.Format(LogMessages.ConfigurationPathFormat(), HistoryPathHelper.ConfigurationFolderName, PathHelper.GetFileName(settingsName));
+                var historyFile = ((DatabaseBase)BackupJob2).GetDatabase().GetFile(configPath);
                 if (historyFile == null) {
                     continue;
                 }
-                foreach (FileToDelete cloudItem in fileScanner.GetFileVersions(historyFile, true)) {
+                foreach (FileVersionItem cloudItem in fileScanner.GetVersions(historyFile, true)) {
                     yield return cloudItem;
                 }
             }
@@ -173,7 +173,7 @@ internal abstract class BackupJob : BackupPlanRunner {
 
         // This assignment runs only when the enumerator is fully consumed. An early yield break,
         // or a caller that stops early, leaves the previous value in place.
-        daysLeftToDelete = fileScanner.DaysLeftToDelete();
+        daysLeftToDelete = fileScanner.Limit;
     }
 
     protected override void OnCompleted() {
@@ -194,7 +194,7 @@ internal abstract class BackupJob : BackupPlanRunner {
         if (ArchiveWriter != null) {
             // The queue items are cleared after CollectErrorSummary has read them. Clearing them
             // earlier would empty the error list.
-            ArchiveWriter.Items().Clear();
+            ArchiveWriter.PendingItems.Clear();
         }
 
         FailureException = null;
@@ -202,7 +202,7 @@ internal abstract class BackupJob : BackupPlanRunner {
         Log2.Message(LogMessages.PlanStartSending());
 
         try {
-            if (Plan == null || Status() == null) {
+            if (Plan == null || ((BackupPlanRunner2)this).Status == null) {
                 return;
             }
 
@@ -247,8 +247,8 @@ internal abstract class BackupJob : BackupPlanRunner {
                             importProgressStatus = ((ImportBackupPlanInfo)objectToKeep).ImportJobProgressStatus.ToString();
                         }
 
-                        BackupNotification notification = BuildNotification(errors, true);
-                        notification.CreateBackupNotification(planStatus.TotalUploadedFileCount, filesFailed, planStatus.TotalScannedFileCount, planStatus.TotalFileCount, planStatus.TotalUploadedFileSize,
+                        NotificationReporter notification = BuildNotification(errors, true);
+                        notification.SendBackupReport(planStatus.TotalUploadedFileCount, filesFailed, planStatus.TotalScannedFileCount, planStatus.TotalFileCount, planStatus.TotalUploadedFileSize,
                             planStatus.TotalDataSize, planStatus.TotalScannedFileSize, filesCount, daysLeft, diffDataToBackupSize, isAWSUsed, importToDisk,
                             importJobStatus, importJobID, importCreationDate, importDeviceLocationStatus, importProgressStatus, detailedReportUrl);
                     }
@@ -299,7 +299,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                             eventLogBody.Append(Environment.NewLine);
                             eventLogBody.Append(Environment.NewLine);
                             eventLogBody.Append(LogMessages.MailOperationCompletedAt());
-                            eventLogBody.Append(DurationFormatter.Format(((CopyStatus)Status()).ElapsedTime));
+                            eventLogBody.Append(BackupConvert.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                             eventLogBody.Append(Environment.NewLine);
                             if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName)) {
                                 eventLogBody.Append(LogMessages.MailUser());
@@ -409,7 +409,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             // is saved as Fail, but only if the post command expects the report.
             if (AcquireLock()) {
                 RunPostAction(true);
-                ((CopyStatus)Status()).Save(ExecutionStatus.Fail);
+                ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Fail);
             }
             return false;
         }
@@ -434,32 +434,32 @@ internal abstract class BackupJob : BackupPlanRunner {
             var currentReport = new CylenoJob();
 
             currentReport.Command.EndTime = DateTime.Now;
-            currentReport.Command.StartTime = ((CopyStatus)Status()).LastRunTime;
+            currentReport.Command.StartTime = ((CopyStatus)((BackupPlanRunner2)this).Status).LastRunTime;
             bool success = false;
 
             // On a 32-bit OS a Failed record is added and success is set to true. This skips the
             // upload summary record, so the result can only be Failed.
-            if (!LicenseChecker.Is64BitOs()) {
+            if (!Environment.Is64BitOperatingSystem) {
                 var record = new CylenoLogRecord();
-                record.SetStatus(CylenoJobResult.Failed);
+                record.SetStatus(ShareAccess.ReadWrite);
                 record.Message = LogMessages.CylenoNotAvailable();
                 currentReport.Command.Records.Add(record);
                 success = true;
             }
             else {
                 try {
-                    DateTime expirationDate = LicenseExpiry.GetExpirationDate();
+                    DateTime expirationDate = LicenseManager.GetExpirationDateLocal();
                     // A record is added only inside the warning window. Before expiry the whole
                     // days left are shown, with fractions dropped, so 2.9 days shows as 2; after
                     // expiry the record is Failed.
                     if (DateTime.Now.AddDays(LicenseExpiry.GetWarningDays()) > expirationDate) {
                         var record = new CylenoLogRecord();
                         if (DateTime.Now < expirationDate) {
-                            record.SetStatus(CylenoJobResult.Warning);
+                            record.SetStatus(ShareAccess.Write);
                             record.Message = string.Format(LogMessages.LicenseExpiresInDays(), (int)expirationDate.Subtract(DateTime.Now).TotalDays);
                         }
                         else {
-                            record.SetStatus(CylenoJobResult.Failed);
+                            record.SetStatus(ShareAccess.ReadWrite);
                             record.Message = LogMessages.CylenoNotAvailable();
                         }
 
@@ -473,10 +473,10 @@ internal abstract class BackupJob : BackupPlanRunner {
             if (error != null) {
                 var record = new CylenoLogRecord();
                 if (executionStatus == ExecutionStatus.Fail) {
-                    record.SetStatus(CylenoJobResult.Failed);
+                    record.SetStatus(ShareAccess.ReadWrite);
                 }
                 else {
-                    record.SetStatus(CylenoJobResult.Warning);
+                    record.SetStatus(ShareAccess.Write);
                 }
                 record.Message = error.Message;
                 currentReport.Command.Records.Add(record);
@@ -488,18 +488,18 @@ internal abstract class BackupJob : BackupPlanRunner {
                 if (filesFailed == 0 || planStatus.TotalUploadedFileCount > 0) {
                     CylenoLogRecord record = new CylenoLogRecord();
                     if (filesFailed == 0 && planStatus.TotalUploadedFileCount >= 0) {
-                        record.SetStatus(CylenoJobResult.Success);
+                        record.SetStatus(ShareAccess.Read);
                     }
                     else if (filesFailed > 0 && planStatus.TotalUploadedFileCount > 0) {
-                        record.SetStatus(CylenoJobResult.Warning);
+                        record.SetStatus(ShareAccess.Write);
                     }
                     else if (filesFailed > 0 && planStatus.TotalUploadedFileCount == 0) {
-                        record.SetStatus(CylenoJobResult.Failed);
+                        record.SetStatus(ShareAccess.ReadWrite);
                     }
                     record.Message = string.Format(
                         LogMessages.UploadedFilesCountForCyleno(),
                         planStatus.TotalUploadedFileCount,
-                        FormatHelper.FormatBytes(planStatus.TotalUploadedFileSize),
+                        BackupConvert.FormatByteSize(planStatus.TotalUploadedFileSize),
                         planStatus.TotalFileCount
                     );
 
@@ -512,10 +512,10 @@ internal abstract class BackupJob : BackupPlanRunner {
                 // Deletion counts as successful only when every file that was found to delete was
                 // actually deleted.
                 if (planStatus.TotalFilesToDeleteCount == planStatus.TotalDeletedFileCount) {
-                    record.SetStatus(CylenoJobResult.Success);
+                    record.SetStatus(ShareAccess.Read);
                 }
                 else {
-                    record.SetStatus(CylenoJobResult.Failed);
+                    record.SetStatus(ShareAccess.ReadWrite);
                 }
                 record.Message = string.Format(LogMessages.DeletedFilesCountForCyleno(), planStatus.TotalDeletedFileCount, planStatus.TotalFilesToDeleteCount);
 
@@ -524,19 +524,19 @@ internal abstract class BackupJob : BackupPlanRunner {
 
             // The overall result is the worst of all records: Failed outranks Warning, which
             // outranks Success. With no records the result is Success.
-            CylenoJobResult result = CylenoJobResult.Success;
+            ShareAccess result = ShareAccess.Read;
             foreach (CylenoLogRecord logRecord in currentReport.Command.Records) {
-                if (logRecord.StatusEnum == CylenoJobResult.Failed) {
-                    result = CylenoJobResult.Failed;
+                if (logRecord.StatusEnum == ShareAccess.ReadWrite) {
+                    result = ShareAccess.ReadWrite;
                 }
-                else if (logRecord.StatusEnum == CylenoJobResult.Warning && result != CylenoJobResult.Failed) {
-                    result = CylenoJobResult.Warning;
+                else if (logRecord.StatusEnum == ShareAccess.Write && result != ShareAccess.ReadWrite) {
+                    result = ShareAccess.Write;
                 }
             }
 
             currentReport.Command.SetResult(result);
 
-            reportBody = CylenoJobSerializer.Serialize(currentReport);
+            reportBody = CylenoReportFormatter.SerializeJob(currentReport);
 
             Log2.Message(LogMessages.CylenoResult(), reportBody);
         }
@@ -569,7 +569,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             base.Interrupt(reason);
             if (transferJob != null) {
                 try {
-                    transferJob.Stop();
+                    transferJob.FinishBackup();
                     Log2.Warning(LogMessages.BackupStopped());
                 } catch (Exception ex) {
                     Log2.Error(LogMessages.BackupStopFailed(), ex);
@@ -605,7 +605,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             return ExecutionStatus.Fail;
         }
 
-        if (transferJob != null && transferJob.ScanErrorCount() > 0) {
+        if (transferJob != null && transferJob.GetAccessDeniedCount() > 0) {
             if (log) {
                 Log2.Warning(LogMessages.FoundScanningErrors());
             }
@@ -613,7 +613,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             return ExecutionStatus.Warning;
         }
 
-        if (transferJob != null && transferJob.MaskErrorCount() > 0) {
+        if (transferJob != null && transferJob.GetMissingFileCount() > 0) {
             if (log) {
                 Log2.Warning(LogMessages.FoundErrorsInSmartMasks());
             }
@@ -634,7 +634,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             importPlanInfo = new ImportBackupPlanInfo();
             importPlanInfo.IsAWSUsed = true;
             ImportStatus importStatus = BaseDatabaseUtil.GetImportStatus(operationPlan.ImportSettings.JobID);
-            importPlanInfo.ImportBackupPlanStatus = FormatHelper.ToImportPlanStatus(importStatus);
+            importPlanInfo.ImportBackupPlanStatus = BackupConvert.ToImportPlanStatus(importStatus);
             importPlanInfo.JobID = operationPlan.ImportSettings.JobID;
 
             // For a job that is already Created, the remote job status is queried. A Completed or
@@ -643,8 +643,8 @@ internal abstract class BackupJob : BackupPlanRunner {
             if (importStatus == ImportStatus.Created) {
                 GetStatusResult jobStatus = ((S3Connection)Plan.GetActualConnection()).GetImportJobStatus(operationPlan.ImportSettings.JobID);
                 importPlanInfo.JobCreationDate = jobStatus.CreationDate;
-                importPlanInfo.ImportDeviceLocationStatus = FormatHelper.ToDeviceLocationStatus(jobStatus.LocationCode);
-                importPlanInfo.ImportJobProgressStatus = FormatHelper.ToJobProgressStatus(jobStatus.ProgressCode);
+                importPlanInfo.ImportDeviceLocationStatus = BackupConvert.ToImportDeviceLocationStatus(jobStatus.LocationCode);
+                importPlanInfo.ImportJobProgressStatus = BackupConvert.ToImportJobProgressStatus(jobStatus.ProgressCode);
                 Log2.Message(LogMessages.ImportJobLocation(), jobStatus.LocationMessage);
                 Log2.Message(LogMessages.ImportJobProgress(), jobStatus.ProgressMessage);
                 if (!string.IsNullOrEmpty(jobStatus.WarningMessage)) {
@@ -656,8 +656,8 @@ internal abstract class BackupJob : BackupPlanRunner {
                     if (jobStatus.ProgressCode == JobProgressStatus.Expired) {
                         Log2.Critical(LogMessages.ImportJobExpired(), new object[0]);
                     }
-                    BaseDatabaseUtil.RemoveImportJob(operationPlan.ImportSettings.JobID);
-                    BaseDatabaseUtil.UpdateImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Completed);
+                    BaseDatabaseUtil.DeleteImport(operationPlan.ImportSettings.JobID);
+                    BaseDatabaseUtil.SetImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Completed);
                 }
                 else {
                     showImportStatus = true;
@@ -666,7 +666,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             else if (importStatus == ImportStatus.None || importStatus == ImportStatus.Calculated) {
                 importToDisk = true;
                 showImportStatus = true;
-                ((ShutdownHelper)Snapshot).RegisterImportJob(operationPlan.ImportSettings.JobID);
+                ((BackupDatabase)Snapshot).RegisterImportJob(operationPlan.ImportSettings);
             }
 
             importPlanInfo.ImportBackupToDisk = importToDisk;
@@ -679,30 +679,30 @@ internal abstract class BackupJob : BackupPlanRunner {
         }
 
         if (InterruptReason == EngineInterruptedReason.Undefined) {
-            object mode = ((CopyStatus)Status()).Mode;
-            if (!StatusHelper.IsAnyOf(mode, new object[] {
+            object mode = ((CopyStatus)((BackupPlanRunner2)this).Status).Mode;
+            if (!ArrayHelper.IsOneOf(mode, new object[] {
                     ExecutionStatus.Continue,
                     ExecutionStatus.Fail,
                     ExecutionStatus.Pausing,
                     ExecutionStatus.Paused,
                     ExecutionStatus.Interrupted,
                     ExecutionStatus.Successfull })) {
-                ((CopyStatus)Status()).Save(ExecutionStatus.Scanning);
+                ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Scanning);
             }
 
-            ArchiveWriter = new UploadQueueSession(operationPlan.ID, Snapshot, (PlanStatus)Status());
-            ArchiveWriter.AddLockHandler(OnSessionCheckpoint);
-            ArchiveWriter.AddErrorHandler(OnUploadError);
-            ArchiveWriter.AddQueueChangedHandler(OnQueueChanged);
+            ArchiveWriter = new FileListCollector(operationPlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+            ArchiveWriter.AddItemStarting(OnSessionCheckpoint);
+            ArchiveWriter.AddItemFailed(OnUploadError);
+            ArchiveWriter.AddFileUploaded(OnQueueChanged);
             AddPausedHandler(OnPaused);
             AddResumedHandler(OnResumed);
 
             Connection.SetBackupOptions(!operationPlan.IsSimple, operationPlan);
 
             transferJob = GetLastNotificationTime();
-            transferJob.SetSizeLimit(RemainingCostBytes);
-            transferJob.AddItemFoundHandler(OnItemFound);
-            transferJob.Run(operationPlan.Items, operationPlan.ExcludedItems, operationPlan.ID);
+            transferJob.SetDataLimit(RemainingCostBytes);
+            transferJob.AddTaskFinished(OnItemFound);
+            transferJob.BackupItemsWithExtra(operationPlan.Items, new PlanItems(), operationPlan.ID);
 
             // Scanning is marked finished before the plan and settings files are added, so those
             // files are not counted as part of the scan.
@@ -711,24 +711,24 @@ internal abstract class BackupJob : BackupPlanRunner {
             // The plan, engine settings and UI settings are uploaded after the scan, but only
             // while the run is not interrupted.
             if (InterruptReason == EngineInterruptedReason.Undefined && operationPlan.SavePlanInCloud) {
-                string planPath = ConnectionPathBuilder.ExportPlan(Plan, true);
+                string planPath = SettingsExporter.ResolvePlanPath(Plan, true);
                 transferJob.AddFile(planPath, ConnectionInfo.GetPlanFileName(Plan));
-                string settingsPath = ConnectionPathBuilder.ExportSettings(new List<Guid>());
+                string settingsPath = SettingsExporter.PruneAccounts(new List<Guid>());
                 if (settingsPath != null) {
                     transferJob.AddFile(settingsPath, EngineSettings.FileName);
                 }
-                if (FileUtils.Exists(EngineSettings.UISettings)) {
+                if (FileHelper.Exists(EngineSettings.UISettings)) {
                     transferJob.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
                 }
             }
 
             // CompleteAdding must follow the last AddFile. Otherwise WaitForCompletion would wait
             // for items that are never added.
-            ArchiveWriter.CompleteAdding();
+            ArchiveWriter.Start();
 
             if (InterruptReason == EngineInterruptedReason.Undefined) {
                 Log2.Message(LogMessages.WaitingForUploadCompletion());
-                ArchiveWriter.WaitForCompletion();
+                ArchiveWriter.WaitForResume();
                 // There is a fixed one-second pause after the queue drains and before the deletion
                 // stage.
                 Thread.Sleep(1000);
@@ -748,7 +748,7 @@ internal abstract class BackupJob : BackupPlanRunner {
             IsPaused();
         }
 
-        ((CopyStatus)Status()).Description = string.Empty;
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
 
         if (EnvironmentChecks.IsImportSupported()) {
             if (importToDisk) {
@@ -757,12 +757,12 @@ internal abstract class BackupJob : BackupPlanRunner {
                     // and the run is treated as an import error. If nothing uploaded, only the
                     // error is raised. The job is marked Created only when files uploaded with no
                     // failures.
-                    if (((CopyStatus)Status()).UploadedFileCount > 0 && ((CopyStatus)Status()).FailedFileCount > 0) {
-                        BaseDatabaseUtil.UpdateImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Calculated);
+                    if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0 && ((CopyStatus)((BackupPlanRunner2)this).Status).FailedFileCount > 0) {
+                        BaseDatabaseUtil.SetImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Calculated);
                         InterruptReason = EngineInterruptedReason.ImportError;
                     }
-                    else if (((CopyStatus)Status()).UploadedFileCount > 0) {
-                        BaseDatabaseUtil.UpdateImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Created);
+                    else if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0) {
+                        BaseDatabaseUtil.SetImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Created);
                     }
                     else {
                         InterruptReason = EngineInterruptedReason.ImportError;
@@ -771,17 +771,17 @@ internal abstract class BackupJob : BackupPlanRunner {
 
                 // The signature file is written to the device whenever any file was uploaded, even
                 // if the run was flagged as an import error just above.
-                if (((CopyStatus)Status()).UploadedFileCount > 0) {
+                if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0) {
                     Log2.Warning(LogMessages.CreatingSignatureFile(), new object[0]);
                     GetStatusResult signatureStatus = ((S3Connection)Connection).GetImportJobStatus(operationPlan.ImportSettings.JobID);
-                    string signaturePath = PathBuilder.Combine(operationPlan.ImportSettings.DevicePath, LogMessages.SignatureFileName());
-                    FileUtils.WriteStringToFile(signaturePath, signatureStatus.SignatureFileContents);
+                    string signaturePath = PathHelper.Combine(operationPlan.ImportSettings.DevicePath, LogMessages.SignatureFileName());
+                    FileHelper.WriteAllText(signaturePath, signatureStatus.SignatureFileContents);
                 }
             }
 
             if (showImportStatus) {
                 Log2.Message(LogMessages.ShowingImportStatus());
-                ((CopyStatus)Status()).Description = operationPlan.GetImportStatusDescription();
+                ((CopyStatus)((BackupPlanRunner2)this).Status).Description = operationPlan.GetImportStatusDescription();
             }
         }
     }
@@ -792,7 +792,7 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// </summary>
     public override void Dispose() {
         base.Dispose();
-        CancelSignal.Reset();
+        VssSnapshotManager.DisposeActiveOperations();
     }
     #endregion
 
@@ -814,7 +814,7 @@ internal abstract class BackupJob : BackupPlanRunner {
 
             // The queue length counts queued, in-flight and pending items together, so scanning
             // pauses even when the waiting list alone is short but uploads are still running.
-            int queued = ArchiveWriter.QueuedCount() + ArchiveWriter.ProcessingCount() + ArchiveWriter.PendingCount();
+            int queued = ArchiveWriter.QueuedCount + ArchiveWriter.ActiveCount + ArchiveWriter.SkippedCount;
             // Pausing happens at or above the maximum and resuming only at or below the lower
             // mark. For example, with 1000 and 500 the scanner stops at 1000 items and restarts
             // only after the queue drains to 500, which avoids toggling on every item.
@@ -828,17 +828,18 @@ internal abstract class BackupJob : BackupPlanRunner {
         }
     }
 
-    private void OnQueueChanged(object sender, QueueChangedEventArgs e) {
+    private void OnQueueChanged(object sender, ItemEventArgs e) {
         BalanceUploadQueue();
     }
 
-    private void OnUploadError(object sender, UploadErrorEventArgs e) {
+    private void OnUploadError(object sender, EventArgs args) {
+        FailureEventArgs e = (FailureEventArgs)args;
         // A fatal upload error stops the scanner and sets the interrupt reason. Later stages check
         // that the reason is still Undefined, so deletion and the upload wait are skipped after
         // this point.
-        if (e.IsFatal()) {
-            ((CopyStatus)Status()).Save(ExecutionStatus.Fail);
-            transferJob.Stop();
+        if (BackupQueue.IsFatalError(e.Error)) {
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Fail);
+            transferJob.FinishBackup();
             InterruptReason = EngineInterruptedReason.FatalError;
             return;
         }
@@ -855,40 +856,40 @@ internal abstract class BackupJob : BackupPlanRunner {
         planStatus.DeletedFileCount = 0;
 
         if (InterruptReason == EngineInterruptedReason.Undefined) {
-            ((CopyStatus)Status()).Progress = 85;
-            if (ArchiveWriter.FatalError() == null) {
-                object mode = ((CopyStatus)Status()).Mode;
-                if (!StatusHelper.IsAnyOf(mode, new object[] {
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
+            if (ArchiveWriter.LastException == null) {
+                object mode = ((CopyStatus)((BackupPlanRunner2)this).Status).Mode;
+                if (!ArrayHelper.IsOneOf(mode, new object[] {
                         ExecutionStatus.Pausing,
                         ExecutionStatus.Paused,
                         ExecutionStatus.Interrupted,
                         ExecutionStatus.Successfull })) {
-                    ((CopyStatus)Status()).Save(ExecutionStatus.Deleting);
+                    ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Deleting);
                 }
-                ((CopyStatus)Status()).Progress = 85;
+                ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
                 // Deletion always uses the advanced backup options, whatever the plan's simple
                 // setting.
                 Connection.SetBackupOptions(true, operationPlan);
 
-                using (FileOperation deletion = CreateFileOperation(Snapshot, true)) {
-                    foreach (FileToDelete file in GetFilesToDelete()) {
-                        deletion.Add(file);
+                using (TransferQueue deletion = CreateFileOperation(Snapshot, true)) {
+                    foreach (FileVersionItem file in GetFilesToDelete()) {
+                        deletion.EnqueueTask(file);
                     }
                     // The count is taken after every candidate has been added and before waiting
                     // for the deletions to finish.
-                    planStatus.FilesToDeleteCount = deletion.Count();
+                    planStatus.FilesToDeleteCount = deletion.TotalCount();
                     WaitForFileOperation();
                 }
 
                 Log2.Message(LogMessages.FilesToDeleteFound(), planStatus.FilesToDeleteCount);
             }
-            ((CopyStatus)Status()).Progress = 100;
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 100;
         }
     }
 
-    private void OnItemFound(object sender, ItemEventArgs<BackupItem> e) {
+    private void OnItemFound(object sender, PayloadEventArgs<BackupItem2> e) {
         try {
-            ArchiveWriter.Enqueue(e.GetItem());
+            ArchiveWriter.ProcessItem(e.Value);
             BalanceUploadQueue();
         } catch (Exception) {
             throw;
@@ -901,8 +902,8 @@ internal abstract class BackupJob : BackupPlanRunner {
     private string CollectErrorSummary() {
         // A status-level error takes precedence over the per-file summary and is returned by
         // itself.
-        if (Status() != null && ((CopyStatus)Status()).Error != null) {
-            return ((CopyStatus)Status()).Error.Message;
+        if (((BackupPlanRunner2)this).Status != null && ((CopyStatus)((BackupPlanRunner2)this).Status).Error != null) {
+            return ((CopyStatus)((BackupPlanRunner2)this).Status).Error.Message;
         }
 
         StringBuilder errorsStringBuilder = new StringBuilder();
@@ -911,17 +912,17 @@ internal abstract class BackupJob : BackupPlanRunner {
                 Dictionary<string, int> errorsInfo = new Dictionary<string, int>();
                 // The items are locked while being read because upload handlers can change the
                 // collection at the same time.
-                lock (ArchiveWriter.Items()) {
-                    foreach (BackupItem item in ArchiveWriter.Items()) {
+                lock (ArchiveWriter.PendingItems) {
+                    foreach (BackupItem2 item in ArchiveWriter.PendingItems) {
                         if (item.GetState() != EventKind.Completed) {
                             string failure = string.Empty;
                             // Failed items caused by a missing file or denied access are left out
                             // of the summary.
-                            if (item.GetState() == EventKind.Failed && item.GetError() != null && !(item.GetError() is FileNotFoundException) && !(item.GetError() is UnauthorizedAccessException)) {
-                                failure = item.GetError() == null ? LogMessages.FileFailedDefault() : item.GetError().Message;
+                            if (item.GetState() == EventKind.Failed && item.Error != null && !(item.Error is FileNotFoundException) && !(item.Error is UnauthorizedAccessException)) {
+                                failure = item.Error == null ? LogMessages.FileFailedDefault() : item.Error.Message;
                             }
                             else if (item.GetState() == EventKind.Locked) {
-                                failure = item.GetError() == null ? LogMessages.FileLockedDefault() : item.GetError().Message;
+                                failure = item.Error == null ? LogMessages.FileLockedDefault() : item.Error.Message;
                             }
                             else if (item.GetState() == EventKind.InProgress && InterruptReason == EngineInterruptedReason.Undefined) {
                                 failure = LogMessages.FileNotUploaded();
@@ -968,20 +969,20 @@ internal abstract class BackupJob : BackupPlanRunner {
         var result = planStatus.TotalFailedFileCount;
 
         if (transferJob != null) {
-            result += transferJob.MaskErrorCount();
-            result += transferJob.ScanErrorCount();
+            result += transferJob.GetMissingFileCount();
+            result += transferJob.GetAccessDeniedCount();
         }
 
         return result;
     }
 
     private void OnResumed(object sender, EventArgs e) {
-        ((CopyStatus)Status()).Save(ExecutionStatus.Continue);
-        ArchiveWriter.Resume();
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Continue);
+        ArchiveWriter.ResumeUploads();
     }
 
     private void OnPaused(object sender, EventArgs e) {
-        ArchiveWriter.Pause();
+        ArchiveWriter.PauseUploads();
     }
 
     #region report
@@ -1001,46 +1002,47 @@ internal abstract class BackupJob : BackupPlanRunner {
                         tempFileName = Path.GetTempFileName();
                         WriteBackupLog(tempFileName);
 
-                        var backupFileSettings = new BackupOptions();
+                        var backupFileSettings = new BackupSettings();
                         backupFileSettings.IsSimple = false;
                         backupFileSettings.UseCompression = true;
                         // The report file is uploaded with compression and advanced mode. The
                         // finally block restores the plan's own options even if the upload throws.
                         Connection.SetBackupOptions(false, backupFileSettings);
 
-                        VmRestoreEvent capturedFile = null;
-                        using (BackupRunner backup = new BackupSession(backupFileSettings, BackupJob2, CancelToken, null, null)) {
-                            backup.AddItemFoundHandler((s, a) => {
-                                capturedFile = (VmRestoreEvent)a.GetItem();
+                        BackupItem2 capturedFile = null;
+                        using (BackupJob backup = new FileBackupEngine(backupFileSettings, BackupJob2, CancelToken, null, null)) {
+                            backup.AddTaskFinished((object s, PayloadEventArgs<BackupItem2> a) => {
+                                capturedFile = a.Value;
                             });
-                            backup.BackupFile(tempFileName, Plan.ID);
+                            backup.AddReportFolder(tempFileName, Plan.ID);
                         }
 
                         if (capturedFile != null) {
                             // The report uses its own queue with an empty plan id and a new
                             // status, so the plan's counters are not changed.
-                            using (BackupSession2 notification = new UploadQueueSession(Guid.Empty, Snapshot, new PlanStatus())) {
-                                notification.SetCancelToken(CancelToken);
-                                notification.Enqueue(capturedFile);
-                                notification.CompleteAdding();
-                                notification.WaitForCompletion();
+                            using (BackupJob2 notification = new FileListCollector(Guid.Empty, Snapshot, new PlanStatus())) {
+                                notification.Cancelable = CancelToken;
+                                notification.AddFileUploaded((s, a) => ((BackupItem2)a.Item).SetKind(EventKind.Completed));
+                                notification.ProcessItem(capturedFile);
+                                notification.Start();
+                                notification.WaitForResume();
                             }
 
                             // On success, the report URL is kept and its size is added to the
                             // uploaded total. On failure, the item joins the queue items so the
                             // error summary lists it.
                             if (capturedFile.GetState() == EventKind.Completed) {
-                                detailedReportUrl = capturedFile.GetPublicUrl();
-                                XmlStatus status = Status();
-                                ((CopyStatus)status).UploadedFileSize = ((CopyStatus)status).UploadedFileSize + capturedFile.GetSize();
+                                detailedReportUrl = capturedFile.RemotePath;
+                                XmlStatus status = ((BackupPlanRunner2)this).Status;
+                                ((CopyStatus)status).UploadedFileSize = ((CopyStatus)status).UploadedFileSize + capturedFile.CompressedSize;
                             }
                             else {
-                                ArchiveWriter.Items().Add(capturedFile);
+                                ArchiveWriter.PendingItems.Add(capturedFile);
                             }
                         }
 
-                        if (FileUtils.Exists(tempFileName)) {
-                            FileUtils.Delete(tempFileName);
+                        if (FileHelper.Exists(tempFileName)) {
+                            FileHelper.Delete(tempFileName);
                         }
                     }
                 }
@@ -1059,7 +1061,7 @@ internal abstract class BackupJob : BackupPlanRunner {
 
         // The entries and start time both come from the last notification time, so the report
         // covers only what happened since the previous notice.
-        List<ReportEntry> files = ReportService.GetEntries(Plan.ID, OperationTypes.All, false, true, false, base.GetLastNotificationTime());
+        List<BackupHistoryEntry> files = HistoryQueue.LoadRecordsForPlan(Plan.ID, OperationTypes.All, false, true, false, base.GetLastNotificationTime());
         XmlWriterSettings settings = new XmlWriterSettings();
         settings.Indent = true;
         settings.IndentChars = LogMessages.ReportIndentChars();
@@ -1083,9 +1085,9 @@ internal abstract class BackupJob : BackupPlanRunner {
             writer.WriteAttributeString(LogMessages.ReportIsFilenameEncryptedAttribute(), operationPlan.UseFileNameEncryption ? LogMessages.ReportTrue() : LogMessages.ReportFalse());
             writer.WriteAttributeString(LogMessages.ReportUseCompressionAttribute(), operationPlan.UseCompression ? LogMessages.ReportTrue() : LogMessages.ReportFalse());
             writer.WriteAttributeString(LogMessages.ReportProfileAttribute(), operationPlan.GetActualConnection().DisplayName);
-            writer.WriteAttributeString(LogMessages.ReportStartTimeAttribute(), FormatHelper.FormatDateTime(base.GetLastNotificationTime()));
-            writer.WriteAttributeString(LogMessages.ReportTotalTimeSpentAttribute(), FormatHelper.FormatTimeInterval(DateTime.Now.Subtract(base.GetLastNotificationTime())));
-            writer.WriteAttributeString(LogMessages.ReportStatusAttribute(), ((CopyStatus)Status()).Error == null ? string.Empty : ((CopyStatus)Status()).Error.ToString());
+            writer.WriteAttributeString(LogMessages.ReportStartTimeAttribute(), BackupConvert.FormatDateTime(base.GetLastNotificationTime()));
+            writer.WriteAttributeString(LogMessages.ReportTotalTimeSpentAttribute(), BackupConvert.FormatDuration(DateTime.Now.Subtract(base.GetLastNotificationTime())));
+            writer.WriteAttributeString(LogMessages.ReportStatusAttribute(), ((CopyStatus)((BackupPlanRunner2)this).Status).Error == null ? string.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status).Error.ToString());
             writer.WriteAttributeString(LogMessages.ReportDeletedFilesCountAttribute(), planStatus.TotalDeletedFileCount.ToString());
             writer.WriteAttributeString(LogMessages.ReportFailedFilesCountAttribute(), CalculateFailedFilesCount().ToString());
             writer.WriteAttributeString(LogMessages.ReportScannedFilesCountAttribute(), planStatus.TotalScannedFileCount.ToString());
@@ -1096,34 +1098,34 @@ internal abstract class BackupJob : BackupPlanRunner {
             writer.WriteAttributeString(LogMessages.ReportUploadedFileSizeAttribute(), planStatus.TotalUploadedFileSize.ToString());
 
             Log2.Message(LogMessages.WriteReportRecords());
-            foreach (ReportEntry file in files) {
+            foreach (BackupHistoryEntry file in files) {
                 // A copy with an error reason falls through to the failed-file branch. A delete is
                 // always written as deleted, even if it has an error.
-                if (file.GetOperationType() == OperationTypes.Copy && string.IsNullOrEmpty(file.GetErrorReason())) {
+                if (file.Operation == OperationTypes.Copy && string.IsNullOrEmpty(file.Title)) {
                     writer.WriteStartElement(LogMessages.ReportFileType());
-                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.GetSize().ToString());
-                    writer.WriteCData(file.GetPath());
+                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.Size.ToString());
+                    writer.WriteCData(file.Path);
                     writer.WriteEndElement();
                 }
-                else if (file.GetOperationType() == OperationTypes.Delete) {
+                else if (file.Operation == OperationTypes.Delete) {
                     writer.WriteStartElement(LogMessages.ReportDeletedFileRecord());
-                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.GetSize().ToString());
-                    writer.WriteCData(file.GetPath());
+                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.Size.ToString());
+                    writer.WriteCData(file.Path);
                     writer.WriteEndElement();
                 }
-                else if (!string.IsNullOrEmpty(file.GetErrorReason())) {
+                else if (!string.IsNullOrEmpty(file.Title)) {
                     // A failed record whose cause cannot be written is logged, and the remaining
                     // records are still written.
                     try {
                         writer.WriteStartElement(LogMessages.ReportFailedFileRecord());
-                        writer.WriteCData(file.GetPath());
+                        writer.WriteCData(file.Path);
                         writer.WriteStartElement(LogMessages.ReportCauseElement());
-                        writer.WriteCData(file.GetErrorReason());
+                        writer.WriteCData(file.Title);
                         writer.WriteEndElement();
                         writer.WriteEndElement();
                     }
                     catch (Exception ex) {
-                        Log2.Error(LogMessages.BadXmlValue() + file.GetErrorReason(), ex);
+                        Log2.Error(LogMessages.BadXmlValue() + file.Title, ex);
                     }
                 }
             }
@@ -1140,7 +1142,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                 xslt.Load(xslReader);
                 // The XML is built in memory, and the XSLT output overwrites the same temp file
                 // that is later uploaded.
-                using (StreamWriter sw = FileUtils.CreateText(tempFileName)) {
+                using (StreamWriter sw = System.IO.File.CreateText(tempFileName)) {
                     XPathDocument xpathDoc = new XPathDocument(inputReader);
                     XPathNavigator nav = xpathDoc.CreateNavigator();
                     XsltArgumentList arguments = new XsltArgumentList();

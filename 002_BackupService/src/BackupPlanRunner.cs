@@ -16,7 +16,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// <summary>
     /// Cloud Storage access class
     /// </summary>
-    protected BackupSession2 ArchiveWriter;
+    protected BackupJob2 ArchiveWriter;
     /// <summary>
     /// Flag, if exceeded limit of storage size
     /// </summary>
@@ -28,7 +28,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// <summary>
     /// File backup session
     /// </summary>
-    protected BackupSession FileBackup;
+    protected FileBackupEngine FileBackup;
     private ErrorCounter collector;
 
     /// <summary>
@@ -45,32 +45,32 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// Take action depends on info about the file
     /// </summary>
     /// <param name="fileInfo"></param>
-    protected virtual void CheckSizeLimit(BackupItem fileInfo)
+    protected virtual void CheckSizeLimit(BackupItem2 fileInfo)
     {
         // Uses checked arithmetic, so a sum that overflows long throws instead of wrapping to a
         // small value that would pass the quota test. The file counts as over quota when bytes
         // already copied plus this file exceed the remaining allowance, e.g. 900 copied + 200 new
         // against 1000 remaining.
-        if (RemainingCostBytes < checked(((CopyStatus)base.Status()).DataSize + fileInfo.GetLength()))
+        if (RemainingCostBytes < checked(((CopyStatus)base.Status).DataSize + fileInfo.CompressedSize))
         {
             // Stays set for the rest of the run and makes ComputeExecutionStatus report Failed
             // with an expected error.
             LimitExceeded = true;
             fileInfo.SetKind(EventKind.FileSizeExceeded);
-            ReportService.Add(new ReportEntry(fileInfo, Resources.strMessageFileSizeLimitExceeded));
+            HistoryQueue.AddRecord(new BackupHistoryEntry(fileInfo, Resources.strMessageFileSizeLimitExceeded));
         }
         // The file is still handed to the writer when over quota; it goes marked with the
         // FileSizeExceeded kind rather than being dropped here.
-        ArchiveWriter.AddFile(fileInfo);
+        ArchiveWriter.ProcessItem(fileInfo);
     }
 
     /// <summary>
     /// Constructs copy options accordingly to the plan
     /// </summary>
     /// <returns></returns>
-    protected new BackupOptions Status()
+    protected new BackupSettings Status()
     {
-        var options = new BackupOptions();
+        var options = new BackupSettings();
         options.EncryptionKeySize = Plan2.EncryptionKeySize;
         options.EncryptionAlgorithm = Plan2.EncryptionAlgorithm;
         options.EncryptionPassword = ((BasePlan)Plan2).EncryptionPassword;
@@ -94,14 +94,14 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// </summary>
     /// <param name="settings">Settings for file scan</param>
     /// <returns>An instance of file collector</returns>
-    protected BackupSession CreateFileBackup(IBackupFileSettings settings)
+    protected FileBackupEngine CreateFileBackup(IBackupFileSettings settings)
     {
         // The local name shadows the cached error collector field; this is the file backup
         // session.
-        var collector = new BackupSession(settings, BackupJob2, CancelToken, null, null);
+        var collector = new FileBackupEngine(settings, BackupJob2, CancelToken, null, null);
         // Every collected item passes through CheckSizeLimit, which also forwards it to
         // ArchiveWriter, so ArchiveWriter must be set before collection starts.
-        collector.AddItemCollectedHandler(collector_FileCollected);
+        collector.AddTaskFinished(collector_FileCollected);
         return collector;
     }
 
@@ -128,7 +128,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
                 {
                     // Abort failures are logged and swallowed so the interrupt itself still
                     // completes.
-                    ArchiveWriter.Abort();
+                    ArchiveWriter.ScheduleRestart();
                     Log2.Write(Localization.LogMessages.CopyAborted());
                 }
                 catch (Exception e)
@@ -187,7 +187,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
             {
                 if (ArchiveWriter != null)
                 {
-                    foreach (BackupItem fileInfo in ArchiveWriter.GetErrors())
+                    foreach (BackupItem2 fileInfo in ArchiveWriter.PendingItems)
                     {
                         collector.RecordError(fileInfo, InterruptReason);
                     }
@@ -208,16 +208,16 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     protected override ExecutionStatus ComputeExecutionStatus(bool shouldLog, out BaseError error)
     {
         // Check if cloud has an error
-        if (ArchiveWriter != null && ArchiveWriter.GetError() != null)
+        if (ArchiveWriter != null && ArchiveWriter.LastException != null)
         {
             if (shouldLog)
-                Log2.WriteError(Localization.LogMessages.GeneralErrorOccured(), ArchiveWriter.GetError());
+                Log2.WriteError(Localization.LogMessages.GeneralErrorOccured(), ArchiveWriter.LastException);
             // A missing container or invalid bucket name is reported as a distinct error type
             // rather than a general copy failure.
-            if (ArchiveWriter.GetError() is ContainerDoesNotExistException || ArchiveWriter.GetError() is InvalidBucketNameException)
-                error = new NoBucketError(ArchiveWriter.GetError().Message);
+            if (ArchiveWriter.LastException is ContainerDoesNotExistException || ArchiveWriter.LastException is InvalidBucketNameException)
+                error = new NoBucketError(ArchiveWriter.LastException.Message);
             else
-                error = new GeneralError(string.Format(ErrorMessages.WarningErrorCopyingFile(), ArchiveWriter.GetError().Message));
+                error = new GeneralError(string.Format(ErrorMessages.WarningErrorCopyingFile(), ArchiveWriter.LastException.Message));
             return ExecutionStatus.Failed;
         }
 
@@ -231,7 +231,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check file backup scan error
-        if (FileBackup != null && FileBackup.GetScanErrorCount() > 0)
+        if (FileBackup != null && FileBackup.GetMissingFileCount() > 0)
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ServerFilesListGetFailed());
@@ -241,7 +241,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check file backup error
-        if (FileBackup != null && FileBackup.GetErrorCount() > 0)
+        if (FileBackup != null && FileBackup.GetAccessDeniedCount() > 0)
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ErrorOccured());
@@ -252,12 +252,12 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
 
         // Check error collector
         ErrorCounter errorCollector = LoadItemCounts();
-        if (errorCollector.GetErrorCount() > 0)
+        if (errorCollector.GetErrorCount > 0)
         {
             if (shouldLog)
             {
-                Log2.WriteError(Localization.LogMessages.ErrorCountInfo(), errorCollector.GetErrorCount());
-                foreach (KeyValuePair<Type, int> error_row in errorCollector.GetExceptionCounts())
+                Log2.WriteError(Localization.LogMessages.ErrorCountInfo(), errorCollector.GetErrorCount);
+                foreach (KeyValuePair<Type, int> error_row in errorCollector.GetExceptionCounts)
                 {
                     Log2.WriteError(Localization.LogMessages.ErrorStatistics(), error_row.Key.ToString(), error_row.Value);
                 }
@@ -269,7 +269,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check Missing files error
-        if (errorCollector.GetFileMissing())
+        if (errorCollector.GetFileMissing)
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ServerFilesListGetFailed());
@@ -279,7 +279,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check Access denied error
-        if (errorCollector.GetAccessDenied())
+        if (errorCollector.GetAccessDenied)
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ErrorOccured());
@@ -292,8 +292,8 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         return base.ComputeExecutionStatus(shouldLog, out error);
     }
 
-    private void collector_FileCollected(object sender, ItemEventArgs<BackupItem> e)
+    private void collector_FileCollected(object sender, PayloadEventArgs<BackupItem2> e)
 {
-        CheckSizeLimit(e.GetItem());
+        CheckSizeLimit(e.Value);
 }
 }

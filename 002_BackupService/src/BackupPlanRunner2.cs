@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils.Report;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Engine.WebService;
+using TorbeRo.Base;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client.Options;
 using System;
@@ -21,13 +22,13 @@ internal abstract class BackupPlanRunner2 : IDisposable
     protected abstract void ExecuteBackup();
 
     protected readonly BasePlan Plan;
-    protected FileList Snapshot;
-    protected BackupConnection BackupJob2;
+    protected DatabaseUtil Snapshot;
+    protected CloudHistoryDatabase BackupJob2;
     protected readonly BaseConnection Connection;
     protected EngineInterruptedReason InterruptReason;
     protected Exception FailureException;
     protected SleepBlocker SleepBlocker;
-    private FileOperation _fileOperation;
+    private TransferQueue _fileOperation;
     private XmlStatus _xmlStatus;
     private System.Threading.Timer _statusTimer;
     private EventHandler handlerPause;
@@ -68,7 +69,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected DateTime StartTime = DateTime.UtcNow;
     protected long RemainingCostBytes = long.MaxValue;
-    protected ICancelable CancelToken = new CancelSource();
+    protected ICancelable CancelToken = new CancelToken();
     protected readonly Notification2 Notifications = WebServiceFactory.GetNotification();
     protected object SyncLock = new object();
 
@@ -77,7 +78,6 @@ internal abstract class BackupPlanRunner2 : IDisposable
         SetLastNotificationTime(DateTime.Now);
         Plan = plan;
         Connection = plan.GetActualConnection();
-        EngineSettings.Instance.SslCertificateSubscribe();
         LicenseNotifier.Instance().Subscribe(OnLicenseEvent);
     }
 
@@ -231,7 +231,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         string licenseErrorDescription;
         bool expired;
         // A failed license check only blocks plans that cannot run without a license.
-        if (!LicenseChecker.ValidateLicense(out licenseErrorDescription, out expired) && !Plan.IsPlanCanBeRunnedWithoutLicense)
+        if (!LicenseManager.CheckLicense(out licenseErrorDescription, out expired) && !Plan.IsPlanCanBeRunnedWithoutLicense)
         {
             Log2.Log(licenseErrorDescription);
             var error = new LicenseError(licenseErrorDescription);
@@ -271,9 +271,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             Log2.LogError(Localization.LogMessages.CantSetProcessPriority(), ex);
         }
-        ReportService.AppendAbortedRetryCodes();
-        Log2.LogNotice(Localization.LogMessages.AppendAbortedRetryCodes());
-        ReportService.SetRetryDelay();
+        HistoryQueue.StartFlushTimer();
         if (EngineSettings.Instance.PreventSleepMode)
         {
             try
@@ -355,9 +353,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
             if (InterruptReason == EngineInterruptedReason.None)
             {
                 var errMessage = Plan.Actions.Pre.Failed ? Plan.Actions.Pre.ErrorMessage : null;
-                var entry = new ReportEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PreCommand,
+                var entry = new BackupHistoryEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PreCommand,
                     Plan.Actions.Pre.FullCommandLine, 0, Plan.ID, DateTime.Now, 0);
-                ReportService.Queue(entry);
+                HistoryQueue.AddRecord(entry);
                 // A failed pre command ends the run only when it is set to terminate on failure.
                 // Otherwise ComputeExecutionStatus later reports it as a Warning.
                 if (Plan.Actions.Pre.Failed && Plan.Actions.Pre.TerminateOnFailure)
@@ -368,7 +366,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected string GetLicenseKey()
     {
-        if (LicenseChecker.IsLicenseValid())
+        if (LicenseManager.IsLicensed)
         {
             return LicenseData.Instance.LicenseKey;
         }
@@ -377,7 +375,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected string GetTrialKey()
     {
-        if (!LicenseChecker.IsLicenseValid() && LicenseChecker.IsTrial())
+        if (!LicenseManager.IsLicensed && (LicenseManager.GetLicenseState() == LicenseState.Trial))
         {
             return LicenseData.Instance.TrialKey;
         }
@@ -386,7 +384,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected string GetTrialExpiresOn()
     {
-        if (!LicenseChecker.IsLicenseValid() && LicenseChecker.IsTrial())
+        if (!LicenseManager.IsLicensed && (LicenseManager.GetLicenseState() == LicenseState.Trial))
         {
             return LicenseData.Instance.TrialExpiresOn;
         }
@@ -536,7 +534,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
             {
                 costInfo = new CostEstimatesInfo()
                 {
-                    CurrentDataSize = BackupJob2 == null ? 0 : BackupJob2.GetStorageSize(),
+                    CurrentDataSize = BackupJob2 == null ? 0 : BackupJob2.GetTotalCompressedSize(),
                     PriceGB = Connection.CostPriceGB,
                     ThresholdCost = Connection.CostThreshold,
                     UseThreshold = Connection.CostThresholdEnabled
@@ -597,7 +595,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         return string.Empty;
     }
 
-    protected BackupNotification BuildNotification(string message, bool failureNotification)
+    protected NotificationReporter BuildNotification(string message, bool failureNotification)
     {
         var computerName = Environment.MachineName;
         // When the backup path differs from the machine name, both go into the displayed computer
@@ -608,29 +606,19 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Plan.GetActualConnection().BackupPath);
         }
         
-        var notification = new BackupNotification();
-        notification.Alias = message;
-        notification.PlanName = Plan.Name;
+        var notification = new NotificationReporter();
+        // The engine's report carries the message, plan, computer, version, product, subject and
+        // result; the bucket, duration, commands, cost lines and run time have no place in it.
+        notification.ErrorDetails = message;
+        notification.ReportTitle = Plan.Name;
         notification.ComputerName = computerName;
-        notification.BucketName = Plan.GetActualConnection().Bucket;
-        notification.Duration = DurationFormatter.Format(Status.ElapsedTime);
-        notification.BuildNumber = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-        notification.ProductAlias = EngineSettings.ProductAlias;
-        notification.PreBackupCommand = GetPreCommand() == null ? string.Empty : GetPreCommand().Command;
-        notification.PreBackupCommandResult = GetPreCommand() == null ? string.Empty : GetPreCommand().Result.ToString();
-        notification.PreBackupCommandError = GetPreCommand() == null ? string.Empty : GetPreCommand().ErrorMessage;
-        notification.PostBackupCommand = GetPostCommand() == null ? string.Empty : GetPostCommand().Command;
-        notification.PostBackupCommandResult = GetPostCommand() == null ? string.Empty : GetPostCommand().Result.ToString();
-        notification.PostBackupCommandError = GetPostCommand() == null ? string.Empty : GetPostCommand().ErrorMessage;
-        notification.CostEstimatesMessage = GetCostThresholdText();
-        notification.CostEstimatesError = GetCostWarning();
-        notification.ProductPurchaseID = EngineSettings.ProductID;
-        notification.RunOn = Status.LastRunTime.ToString(CultureInfo.CurrentCulture);
+        notification.ProductVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        notification.CompanyName = EngineSettings.ProductAlias;
         // True only for Success, so a Warning run, which maps to Failed, is reported as
         // unsuccessful.
-        notification.BackupStatus = GetBackupStatus() == BackupStatuses.Success;
-        notification.PlanSubject = Plan.Notification.Subject;
-        notification.IsFailure = failureNotification;
+        notification.Succeeded = GetBackupStatus() == BackupStatuses.Success;
+        notification.ResultLabel = GetBackupStatus().ToString();
+        notification.MessageTemplate = Plan.Notification.Subject;
         return notification;
     }
 
@@ -648,14 +636,14 @@ internal abstract class BackupPlanRunner2 : IDisposable
         notification.PlanName = Plan.Name;
         notification.BucketName = Plan.GetActualConnection().Bucket;
         notification.RunOn = Status.LastRunTime.ToString(CultureInfo.CurrentCulture);
-        notification.Duration = DurationFormatter.Format(Status.ElapsedTime);
+        notification.Duration = BackupConvert.FormatDuration(Status.ElapsedTime);
         notification.BuildNumber = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         notification.UserEmail = EngineSettings.Instance.NotificationSettings.Email;
         notification.UserName = EngineSettings.Instance.NotificationSettings.UserName;
         notification.LicenseKey = GetLicenseKey();
         notification.TrialKey = GetTrialKey();
         notification.TrialExpiresOn = GetTrialExpiresOn();
-        notification.Serial = LicenseChecker.GetMachineSerial();
+        notification.Serial = LicenseManager.GetMachineId();
         notification.BackupStatus = GetBackupStatus();
         notification.Message = message;
         notification.StorageProvider = GetStorageProvider(Connection);
@@ -696,30 +684,30 @@ internal abstract class BackupPlanRunner2 : IDisposable
     protected void InitializeBackup(bool cleanUp)
     {
         Log2.LogNotice(Localization.LogMessages.GetFileSystem());
-        SyncRunner.AddProgressHandler(OnSyncProgress);
+        DatabaseSync.Progress += OnSyncProgress;
 
         if (InterruptReason == EngineInterruptedReason.None && Plan.SyncBeforeRun)
         {
             Log2.LogNotice(Localization.LogMessages.FileSystemSync());
-            var syncronizer = new SyncRunner(Plan.GetActualConnection(), null);
-            syncronizer.Synchronize();
+            var syncronizer = new DatabaseSync(Plan.GetActualConnection(), null);
+            syncronizer.DownloadDB();
         }
         if (InterruptReason == EngineInterruptedReason.None)
         {
-            BackupJob2 = new BackupConnection(Plan.GetActualConnection(), true, cleanUp);
-            BackupJob2.AddFolderCountingSupport(true);
-            BackupJob2.AddFileCountingSupport(true);
-            BackupJob2.AddFolderSyncSupport(true);
-            BackupJob2.AddConditionalSyncSupport(true);
-            BackupJob2.AddDistributedFileListSupport(true);
-            BackupJob2.SetSmartRestoreCache(true);
-            Snapshot = BackupJob2.GetFileList();
+            BackupJob2 = new CloudHistoryDatabase(Plan.GetActualConnection(), true, cleanUp);
+            BackupJob2.IsConfigFolderIncluded(true);
+            BackupJob2.IsVmFolderIncluded(true);
+            BackupJob2.IsExchangeFolderIncluded(true);
+            BackupJob2.IsDatabaseFolderIncluded(true);
+            BackupJob2.IsSystemImageFolderIncluded(true);
+            BackupJob2.IsDataFolderIncluded(true);
+            Snapshot = ((DatabaseBase)BackupJob2).GetDatabase();
 
             // The cost budget is computed only when both the threshold and the estimation display
             // are on. Otherwise it stays at long.MaxValue.
             if (Connection.CostThresholdEnabled && Connection.CostShowEstimation)
             {
-                var currentSize = Snapshot.GetTotalSize();
+                var currentSize = Snapshot.GetTotalCompressedSize();
                 try
                 {
                     // Bytes that can still be added before the cost threshold is reached:
@@ -756,9 +744,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
                         Status.Save(ExecutionStatus.PostActionStarted);
                         Plan.Actions.Post.Run();
                         var errMessage = Plan.Actions.Post.Failed ? Plan.Actions.Post.ErrorMessage : null;
-                        var entry = new ReportEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PostCommand,
+                        var entry = new BackupHistoryEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PostCommand,
                             Plan.Actions.Post.FullCommandLine, 0, Plan.ID, DateTime.Now, 0);
-                        ReportService.Queue(entry);
+                        HistoryQueue.AddRecord(entry);
                     }
                 }
             }
@@ -792,7 +780,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             try
             {
-                _fileOperation.Stop();
+                _fileOperation.FlushQueue();
                 Log2.LogMessage(Localization.LogMessages.FileOperationStopped());
             }
             catch (Exception ex)
@@ -818,17 +806,17 @@ internal abstract class BackupPlanRunner2 : IDisposable
     {
         if (Connection == null)
         {
-            throw new AccountNotDefinedException();
+            throw new BackupException();
         }
         Connection.SetCloudOptions();
         MarkPlanRunning();
         EngineRunner.SubscribeFlagChanged(OnPlanStateChanged);
         EngineSettings.Instance.Proxer.Init();
         EngineSettings.Instance.EnableBandwidthWatcher();
-        ReportService.SaveConnection(Connection);
+        HistoryQueue.SetConnection(Connection);
         // An initial report record is written with zero CPU time and zero memory.
         // ReportProcessStats overwrites it with real figures at the end.
-        ReportService.Save(Plan.ID, Status, new TimeSpan(0), 0);
+        HistoryQueue.SetCopyStatus(Plan.ID, Status, new TimeSpan(0), 0);
     }
 
     private void OnPlanStateChanged(object sender, PlanFlagChangedEventArgs e)
@@ -955,7 +943,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 if (Status != null)
                 {
                     Status.TimeLeft = new TimeSpan(0);
-                    if (ex is AccountNotDefinedException)
+                    if (ex is BackupException)
                         Status.Error = new AccountNotDefinedError();
                     else
                         Status.Error = new GeneralError(ex.Message);
@@ -983,8 +971,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             networkCredentialsSettings.Disconnect();
         }
-        ShutdownHelper.Clear();
-        ReportService.UnloadReportSourceSwitchHandler();
+        HistoryQueue.StopFlushTimer();
         if (SleepBlocker != null)
         {
             try
@@ -1000,22 +987,21 @@ internal abstract class BackupPlanRunner2 : IDisposable
         // request dump.
         if (EngineSettings.Instance.LogRequestCountersOnExit == Localization.LogMessages.True())
         {
-            var requestTable = RequestCounters.Instance().Dump();
+            var requestTable = RequestCounterRegistry.Instance().b();
             foreach (var item in requestTable)
             {
-                Log2.LogNotice(Localization.LogMessages.StatRequestLine(), item.Key, item.Value.SuccessCount, item.Value.FailedCount);
+                Log2.LogNotice(Localization.LogMessages.StatRequestLine(), item.Key, item.Value.avE, item.Value.ave);
             }
         }
-        ConnectionPathBuilder.Close();
     }
 
-    protected void OnFatalError(object sender, FatalErrorEventArgs e)
+    protected void OnFatalError(object sender, FailureEventArgs e)
     {
         // Only exceptions classified as fatal stop the run. Other errors raised by the file
         // operation are ignored here.
-        if (FatalErrorFilter.IsFatal(e.GetException()))
+        if (BackupQueue.IsFatalError(e.Error))
         {
-            FailureException = e.GetException();
+            FailureException = e.Error;
             Interrupt(EngineInterruptedReason.FatalError);
         }
     }
@@ -1042,11 +1028,11 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Log2.LogError(Localization.LogMessages.GetCurrentProcessInfoFailed(), ex);
             }
             if (Plan != null)
-                ReportService.Save(Plan.ID, Status, kernelTime, peakPageBytes);
+                HistoryQueue.SetCopyStatus(Plan.ID, Status, kernelTime, peakPageBytes);
             Log2.LogNotice(Localization.LogMessages.StatLine(),
-                FormatHelper.ToProgressString(DateTime.UtcNow.Subtract(StartTime)),
-                FormatHelper.ToRoundedFileSize(peakPageBytes),
-                FormatHelper.ToProgressString(kernelTime));
+                BackupConvert.FormatDuration(DateTime.UtcNow.Subtract(StartTime)),
+                BackupConvert.FormatByteSize(peakPageBytes),
+                BackupConvert.FormatDuration(kernelTime));
             MemoryManager.Instance().ReleaseAllTemporaryFilesForThread();
         }
         catch (Exception ex)
@@ -1082,11 +1068,11 @@ internal abstract class BackupPlanRunner2 : IDisposable
         var expiredMessage = string.Empty;
         // The trial date is checked only in trial mode with a valid license. If reading it fails,
         // the date is treated as not expired.
-        if (EnvironmentChecks.IsTrialMode() && LicenseChecker.IsLicenseValid())
+        if (EnvironmentChecks.IsTrialMode() && LicenseManager.IsLicensed)
         {
             try
             {
-                var trialExpDate = LicenseExpiry.GetTrialExpirationDate();
+                var trialExpDate = LicenseData.Instance.TrialExpiresOnDate;
                 if (DateTime.Now > trialExpDate)
                 {
                     trialExpired = true;
@@ -1124,14 +1110,14 @@ internal abstract class BackupPlanRunner2 : IDisposable
             return ExecutionStatus.InterruptedManually;
         }
 
-        if (CancelSignal.GetError() != null)
+        if (VssSnapshotManager.GetCurrentError() != null)
         {
             if (shouldWriteLog)
             {
-                Log2.LogError(Localization.LogMessages.FailedByErrorInSystemState(), CancelSignal.GetError().Message);
+                Log2.LogError(Localization.LogMessages.FailedByErrorInSystemState(), VssSnapshotManager.GetCurrentError().Message);
             }
-            failureReason = CancelSignal.GetError();
-            if (shouldWriteLog && CancelSignal.HasException())
+            failureReason = VssSnapshotManager.GetCurrentError();
+            if (shouldWriteLog && (VssSnapshotManager.GetLastException() != null))
             {
                 Log2.LogError(Localization.LogMessages.SeeLogFileForDetails());
             }
@@ -1190,33 +1176,33 @@ internal abstract class BackupPlanRunner2 : IDisposable
     /// Replaces any previous operation reference. Interrupt and WaitForFileOperation act only on
     /// the latest one.
     /// </summary>
-    protected FileOperation CreateFileOperation(FileList fileList, bool trackDeleteProgress)
+    protected TransferQueue CreateFileOperation(DatabaseUtil fileList, bool trackDeleteProgress)
     {
-        _fileOperation = new FileOperation(fileList);
-        _fileOperation.AddFileProgressHandler(OnFileProgress);
-        _fileOperation.AddFinishedHandler(OnFileOperationFinished);
-        _fileOperation.AddFatalErrorHandler(OnFatalError);
-        _fileOperation.AddFileDeletedHandler(OnFileDeleted);
+        _fileOperation = new TransferQueue(fileList);
+        _fileOperation.ErrorOccurred(new EventHandler<InfoEventArgs>(OnFileProgress));
+        _fileOperation.Disposed(OnFileOperationFinished);
+        _fileOperation.ErrorOccurred(new EventHandler<FailureEventArgs>(OnFatalError));
+        _fileOperation.ErrorOccurred(new EventHandler<PayloadEventArgs2>(OnFileDeleted));
         if (trackDeleteProgress)
         {
             // Deletion progress is added as a second handler, so each deletion first counts in
             // OnFileDeleted and then updates progress.
-            _fileOperation.AddFileDeletedHandler(OnDeleteProgress);
+            _fileOperation.ErrorOccurred(new EventHandler<PayloadEventArgs2>(OnDeleteProgress));
         }
         return _fileOperation;
     }
 
-    private void OnFileProgress(object sender, FileProgressEventArgs e)
+    private void OnFileProgress(object sender, InfoEventArgs e)
     {
-        Status.LastFile = e.GetFileName();
+        Status.LastFile = e.GetInfoText();
         Status.Save();
     }
 
-    private void OnFileDeleted(object sender, FileDeletedEventArgs e)
+    private void OnFileDeleted(object sender, PayloadEventArgs2 e)
     {
         try
         {
-            ReportService.Queue(new ReportEntry(e.GetItem()));
+            HistoryQueue.AddRecord(new BackupHistoryEntry(e.Payload));
             if (Status is PlanStatus)
             {
                 var status = (PlanStatus)Status;
@@ -1231,7 +1217,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         }
     }
 
-    private void OnDeleteProgress(object sender, FileDeletedEventArgs e)
+    private void OnDeleteProgress(object sender, PayloadEventArgs2 e)
     {
         if (Status is PlanStatus)
         {
@@ -1283,7 +1269,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             if (InterruptReason != EngineInterruptedReason.None)
             {
-                _fileOperation.Stop();
+                _fileOperation.FlushQueue();
             }
             Thread.Sleep(500);
         }
@@ -1318,7 +1304,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         }            
     }
     
-    private void OnSyncProgress(object sender, ProgressEventArgs e)
+    private void OnSyncProgress(int progress, int totalProgress, LogLevel level, string description)
     {
         // The Counting mode is saved once, on the first progress event, and not on every event.
         if (Status.Mode != ExecutionStatus.Counting)
@@ -1326,14 +1312,8 @@ internal abstract class BackupPlanRunner2 : IDisposable
             Log2.LogNotice(Localization.LogMessages.ProgressChanged());
             Status.Save(ExecutionStatus.Counting);
         }
-        Status.Description = e.GetDescription();
-        Status.Progress = e.GetProgress();
+        Status.Description = description;
+        Status.Progress = progress;
         Status.Save();
-        // Cancellation is passed back through the event args so the sync stops at its next
-        // progress point.
-        if (IsInterrupted())
-        {
-            e.SetCancel(true);
-        }
     }
 }

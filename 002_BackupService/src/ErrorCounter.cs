@@ -29,42 +29,42 @@ internal class ErrorCounter
         private set { accessDenied = value; }
     }
 
-    public virtual void RecordError(BackupItem e, EngineInterruptedReason reason)
+    public virtual void RecordError(BackupItem2 e, EngineInterruptedReason reason)
     {
         // Removed items are never counted, whatever the reason.
-        if (e.EventType == EventKind.Removed)
+        if (e.GetState() == EventKind.Removed)
         {
             return;
         }
 
-        if (e.EventType == EventKind.Failed)
+        if (e.GetState() == EventKind.Failed)
         {
             // Cancellation and aborted requests are not failures of the item, so they leave every
             // counter untouched.
-            if (e.Exception != null && e.Exception is OperationCanceledException)
+            if (e.Error != null && e.Error is OperationCanceledException)
             {
                 return;
             }
             
-            if (e.Exception != null && e.Exception is TorbeRo.Base.Exceptions.RequestAbortedException)
+            if (e.Error != null && e.Error is TorbeRo.Base.Exceptions.RequestAbortedException)
             {
                 return;
             }
 
-            if (e.Exception != null && e.Exception == CancelSignal.TaskCancelledException)
+            if (e.Error != null && e.Error is System.Threading.Tasks.TaskCanceledException)
             {
                 return;
             }
 
             // A missing file or denied access sets its flag once and does not raise the error
             // count or the per-type tally.
-            if (e.Exception != null && e.Exception is System.IO.FileNotFoundException)
+            if (e.Error != null && e.Error is System.IO.FileNotFoundException)
             {
                 GetFileMissing = true;
                 return;
             }
 
-            if (e.Exception != null && e.Exception is System.UnauthorizedAccessException)
+            if (e.Error != null && e.Error is System.UnauthorizedAccessException)
             {
                 GetAccessDenied = true;
                 return;
@@ -73,40 +73,40 @@ internal class ErrorCounter
             // Failures with a null exception raise the count but add nothing to the per-type
             // tally, so the tally can sum to less than the count.
             GetErrorCount++;
-            if (e.Exception != null)
+            if (e.Error != null)
             {
-                if (!errorTypesToNumber.ContainsKey(e.Exception.GetType()))
+                if (!errorTypesToNumber.ContainsKey(e.Error.GetType()))
                 {
-                    errorTypesToNumber[e.Exception.GetType()] = 1;
+                    errorTypesToNumber[e.Error.GetType()] = 1;
                 }
                 else
                 {
-                    errorTypesToNumber[e.Exception.GetType()]++;
+                    errorTypesToNumber[e.Error.GetType()]++;
                 }
             }
             return;
 
         }
 
-        if (e.EventType == EventKind.BackupFailed)
+        if (e.GetState() == EventKind.BackupFailed)
         {
-            Log2.Error(Localization.LogMessages.BackupStorageProcessFailed, e.FilePath, (e.Exception == null ? string.Empty : e.Exception.Message));
+            Log2.Error(Localization.LogMessages.BackupStorageProcessFailed, e.HistoryPath, (e.Error == null ? string.Empty : e.Error.Message));
             GetErrorCount++;
             return;
 
         }
 
         // These two branches count only when the run was not interrupted for a known reason.
-        if (e.EventType == EventKind.Backuped && reason == EngineInterruptedReason.Unknown)
+        if (e.GetState() == EventKind.Backuped && reason == EngineInterruptedReason.Unknown)
         {
-            Log2.Info(string.Format(Localization.LogMessages.BackupSuccessful, e.FilePath));
+            Log2.Info(string.Format(Localization.LogMessages.BackupSuccessful, e.HistoryPath));
             GetErrorCount++;
             return;
         }
 
-        if (e.EventType == EventKind.Finished && reason == EngineInterruptedReason.Unknown)
+        if (e.GetState() == EventKind.Finished && reason == EngineInterruptedReason.Unknown)
         {
-            Log2.Info(string.Format(Localization.LogMessages.BackupFailedNotExistOnStorage, e.FilePath));
+            Log2.Info(string.Format(Localization.LogMessages.BackupFailedNotExistOnStorage, e.HistoryPath));
             GetErrorCount++;
         }
 

@@ -5,10 +5,10 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Status;
 
-class FileBackupTask : BackupJob
+class FileBackupTask : BackupPlanJob
 {
 	private readonly TorbeRo.Backup.Engine.Plan.Plan plan;
-	private BackupSession session;
+	private FileBackupEngine session;
 	private BackupPlanner planner;
 
 	public FileBackupTask(TorbeRo.Backup.Engine.Plan.Plan plan)
@@ -24,9 +24,9 @@ class FileBackupTask : BackupJob
 		planner.Start();
 	}
 
-	protected override BackupRunner GetLastNotificationTime()
+	protected override BackupJob GetLastNotificationTime()
 	{
-		session = new BackupSession((IBackupFileSettings)plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
+		session = new FileBackupEngine((IBackupFileSettings)plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
 		return session;
 	}
 
@@ -63,7 +63,7 @@ class FileBackupTask : BackupJob
 		while (true)
 		{
 			planStatus.ClearCurrentCounters();
-			while (DateTime.Now < ArchiveWriter.LastRunTime + EngineSettings.Instance.InstantBackupInterval)
+			while (DateTime.Now < ArchiveWriter.LastResetTime + EngineSettings.Instance.InstantBackupInterval)
 			{
 				if (InterruptReason != 0)
 				{
@@ -71,11 +71,11 @@ class FileBackupTask : BackupJob
 				}
 				// The time left is rounded down to whole seconds, and the status is updated only
 				// while it is positive.
-				int secondsLeft = (int)Math.Floor((ArchiveWriter.LastRunTime + EngineSettings.Instance.InstantBackupInterval - DateTime.Now).TotalSeconds);
+				int secondsLeft = (int)Math.Floor((ArchiveWriter.LastResetTime + EngineSettings.Instance.InstantBackupInterval - DateTime.Now).TotalSeconds);
 				if (secondsLeft > 0)
 				{
-					((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strInstantBackupStartsIn, secondsLeft);
-					((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Waiting);
+					((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strInstantBackupStartsIn, secondsLeft);
+					((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Waiting);
 				}
 				Thread.Sleep(1000);
 			}
@@ -83,18 +83,18 @@ class FileBackupTask : BackupJob
 			{
 				return;
 			}
-			((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Empty;
-			((BackupEngine)BackupJob2).ResetSession();
-			transferJob.Reset();
-			ArchiveWriter.BeginScan();
+			((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
+			((DatabaseBase)BackupJob2).Reset();
+			transferJob.ResetCounters();
+			ArchiveWriter.ResetStatus();
 			FileSelection selection = planner.GetSelection();
 			foreach (SelectedFile file in selection.Changed)
 			{
-				if (FileSystemHelper.IsFileExists(file.Path))
+				if (FileHelper.Exists(file.Path))
 				{
 					try
 					{
-						transferJob.AddFile(file.Folder, file.Path, file.Key, true);
+						((FileBackupEngine)transferJob).TryBackupFile(file.Folder, file.Path, file.Path, true);
 						// A local file that disappears between the check and the add is logged and
 						// skipped, and it is not looked up remotely.
 						continue;
@@ -105,21 +105,21 @@ class FileBackupTask : BackupJob
 						continue;
 					}
 				}
-				if (RemoteFolders.Exists(file.Path))
+				if (Snapshot.GetFile(file.Key) != null)
 				{
-					session.AddFile(file.Folder, file.Path, file.Key, true);
+					session.TryBackupFile(file.Folder, file.Path, file.Path, true);
 				}
 			}
 			// The scan must be ended and flushed before deletions are marked, so that changes and
 			// removals are written in order.
-			ArchiveWriter.EndScan();
-			ArchiveWriter.Flush();
+			ArchiveWriter.Start();
+			ArchiveWriter.WaitForResume();
 			foreach (SelectedFile removed in selection.Removed)
 			{
-				var historyFile = Snapshot.FindFile(removed.Key);
+				var historyFile = Snapshot.GetFile(removed.Key);
 				if (historyFile != null)
 				{
-					Snapshot.MarkDeleted(historyFile, true);
+					Snapshot.RemoveRootInfo(historyFile, true);
 				}
 			}
 			if (planner.HasDeletedFiles())

@@ -68,7 +68,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         #endregion
         #region Public
-        public override void RecordError(BackupItem item, EngineInterruptedReason reason)
+        public override void RecordError(BackupItem2 item, EngineInterruptedReason reason)
         {
             if (item.GetEventKind() == EventKind.Failed && item.GetException() != null)
             {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using TorbeRo.Backup.BackupService;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud;
 using TorbeRo.Backup.Engine.Cloud.Connection;
@@ -22,13 +23,16 @@ using TorbeRo.Backup.Engine.WindowsServer;
 /// versions), runs it, then sends notifications.
 /// </summary>
 internal class RestorePlanWorker : RestoreExecutionBase {
+    private new readonly TorbeRo.Backup.Engine.Plan.RestorePlan RestorePlan;
+
     public RestorePlanWorker(RestorePlan plan) : base(plan) {
+        RestorePlan = plan;
         // The status object is created and registered before it is saved as Running, because
         // Status() returns whatever SetStatus stored.
         Status4 = new PlanStatus(plan.ID);
         Status4.SetEngineMode();
         SetStatus(Status4);
-        ((CopyStatus) Status()).Save(ExecutionStatus.Running);
+        ((CopyStatus) ((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Running);
     }
 
     /// <summary>
@@ -43,45 +47,45 @@ internal class RestorePlanWorker : RestoreExecutionBase {
         } else {
             BaseConnection connection = Plan.GetActualConnection();
             connection.BackupPath = RestorePlan.RestoreSourcePrefix;
-            BackupJob2 = new BackupConnection(connection, false, true);
-            BackupJob2.B(true);
-            BackupJob2.c(true);
-            BackupJob2.D(true);
-            BackupJob2.d(true);
-            BackupJob2.C(true);
-            BackupJob2.b(false);
+            BackupJob2 = new CloudHistoryDatabase(connection, false, true);
+            BackupJob2.IsConfigFolderIncluded(true);
+            BackupJob2.IsVmFolderIncluded(true);
+            BackupJob2.IsExchangeFolderIncluded(true);
+            BackupJob2.IsDatabaseFolderIncluded(true);
+            BackupJob2.IsSystemImageFolderIncluded(true);
+            BackupJob2.IsDataFolderIncluded(false);
         }
 
         // Each later step checks InterruptReason again, so an interrupt raised while connecting
         // skips the status reset and the whole restore.
-        if (InterruptReason == Am.Ok) {
-            ((CopyStatus) Status()).Description = string.Empty;
-            ((CopyStatus) Status()).Save(ExecutionStatus.Running);
+        if (InterruptReason == EngineInterruptedReason.None) {
+            ((CopyStatus) ((BackupPlanRunner2)this).Status).Description = string.Empty;
+            ((CopyStatus) ((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Running);
         }
 
-        if (InterruptReason == Am.Ok) {
+        if (InterruptReason == EngineInterruptedReason.None) {
             Connection.SetRestoreOptions(RestorePlan.LimitRestore, RestorePlan.PeakRetrievalRateLimit);
             try {
                 // The result of this call is discarded.
                 Status();
-                List<ReportEntry> failedEntries;
+                List<BackupHistoryEntry> failedEntries;
                 // In restart-failed mode only the entries already reported as failed for this plan
                 // are restored; the plan's own items, versions and image type are ignored.
-                if (IsMarked2()) {
+                if (IsMarked2) {
                     // DateTime.MinValue is passed as the time argument, so the lookup is not
                     // bounded by an earlier date.
-                    failedEntries = ReportService.A(Plan.ID, OperationTypes.Restore, true, false, true, DateTime.MinValue);
-                    List<IFileItem> filesToRestore = new List<IFileItem>();
-                    foreach (ReportEntry entry in failedEntries) {
-                        ParentFolder folder = BackupJob2.b(entry.c());
+                    failedEntries = HistoryQueue.LoadRecordsForPlan(Plan.ID, OperationTypes.Restore, true, false, true, DateTime.MinValue);
+                    List<BackupItem> filesToRestore = new List<BackupItem>();
+                    foreach (BackupHistoryEntry entry in failedEntries) {
+                        BackupVersionList folder = BackupJob2.FindFileByPath(entry.Path);
                         // A failed entry whose folder is gone from storage is reported again as
                         // missing and left out, so it does not stop the other files.
                         if (folder == null) {
-                            ReportService.A(new ReportEntry(((BackupEngine) BackupJob2).a(), Resources.strErrorFileDoesNotExistOnStorage,
+                            HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase) BackupJob2).GetConnection(), Resources.strErrorFileDoesNotExistOnStorage,
                                 OperationTypes.Restore,
-                                entry.c(), 0L, Plan.ID, DateTime.Now, 0));
+                                entry.Path, 0L, Plan.ID, DateTime.Now, 0));
                         } else {
-                            RemoteFile file = folder.A(entry.f());
+                            StoredVersion file = folder.FindVersionOrLatest(entry.EndTime);
                             // A folder that exists but has no matching file for the entry is
                             // skipped silently, with no report entry.
                             if (file != null) {
@@ -90,14 +94,14 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                         }
                     }
 
-                    Session.A(filesToRestore);
+                    Session.AddEntries(filesToRestore);
                 } else if (RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystem ||
                            RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystemHyperV) {
                     // Image restores select only the system image folder; the version is chosen
                     // separately by time.
                     RestoreSelection imageSelection = new RestoreSelection(BackupJob2);
                     imageSelection.a().Add(HistoryPathHelper.SystemImageFolderName);
-                    SystemImageCatalog catalog = SystemImageCatalog.A(((BackupEngine) BackupJob2).a(), ((BackupEngine) BackupJob2).A());
+                    SystemImageBackupCatalog catalog = SystemImageBackupCatalog.Create(((DatabaseBase) BackupJob2).GetConnection(), ((DatabaseBase) BackupJob2).GetEnabled());
                     SystemImageBackupKinds imageKind = SystemImageBackupKinds.Full;
                     if (RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystemHyperV) {
                         imageKind = SystemImageBackupKinds.HyperVVm;
@@ -105,14 +109,14 @@ internal class RestorePlanWorker : RestoreExecutionBase {
 
                     // The point in time is converted to UTC before the catalog lookup; a local
                     // value would shift the chosen version by the machine's UTC offset.
-                    SystemImageVersion imageVersion = catalog.A(imageKind, RestorePlan.PointInTime.ToUniversalTime());
+                    SystemImageBackupEntry imageVersion = catalog.FindLatestOfKindBefore(imageKind, RestorePlan.PointInTime.ToUniversalTime());
                     // Having no image version at that time aborts the restore before the session
                     // runs.
                     if (imageVersion == null)
                         throw new Exception(Localization.LogMessages.cD());
 
-                    Session.a(imageVersion.B());
-                    Session.A(imageSelection);
+                    Session.RestoreRootName = imageVersion.VersionPath;
+                    Session.AddEntries(imageSelection.Items());
                 } else {
                     // A file restore with neither items nor versions is treated as an error rather
                     // than a restore that does nothing.
@@ -125,45 +129,45 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                             itemSelection.a().Add(item.Path);
                         }
 
-                        Session.A(itemSelection);
+                        Session.AddEntries(itemSelection.Items());
                     }
 
                     if (RestorePlan.Versions.Count > 0) {
-                        List<RemoteFile> versionFiles = new List<RemoteFile>();
+                        List<StoredVersion> versionFiles = new List<StoredVersion>();
                         foreach (VersionInfo version in RestorePlan.Versions) {
                             // Each version's local path is mapped to its history path on storage,
                             // and the version is then picked by its ModifyDate.
-                            ParentFolder versionFolder = BackupJob2.b(HistoryPathHelper.GetHistoryPathFromLocal(version.Path, null, null));
+                            BackupVersionList versionFolder = BackupJob2.FindFileByPath(HistoryPathHelper.GetHistoryPathFromLocal(version.Path, null, null));
                             // A missing history folder is reported per file and the remaining
                             // versions go on.
                             if (versionFolder == null) {
-                                ReportService.A(new ReportEntry(((BackupEngine) BackupJob2).a(), Resources.strErrorFileDoesNotExistOnStorage,
+                                HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase) BackupJob2).GetConnection(), Resources.strErrorFileDoesNotExistOnStorage,
                                     OperationTypes.Restore,
                                     version.Path, 0L, Plan.ID, DateTime.Now, 0));
                             } else {
-                                RemoteFile versionFile = versionFolder.A(version.ModifyDate);
+                                StoredVersion versionFile = versionFolder.FindVersionAt(version.ModifyDate);
                                 if (versionFile != null) {
                                     versionFiles.Add(versionFile);
                                 }
                             }
                         }
 
-                        Session.A(versionFiles);
+                        Session.AddEntries(versionFiles);
                     }
                 }
 
                 // These options are applied in all three modes, after the selection is set.
-                Session.A(RestorePlan.Destination);
-                Session.a(RestorePlan.RenameExistingFilesBeforeOverride);
-                Session.b(RestorePlan.OnlyNewFiles);
-                Session.B(RestorePlan.RestoreToOriginalLocation);
-                Session.A(RestorePlan.PointInTime);
-                Session.A(RestorePlan.SkipExistingFiles);
+                Session.DestinationPath = RestorePlan.Destination;
+                Session.RenameExisting = RestorePlan.RenameExistingFilesBeforeOverride;
+                Session.CompareByDate = RestorePlan.OnlyNewFiles;
+                Session.UseOriginalPaths = RestorePlan.RestoreToOriginalLocation;
+                Session.PointInTime = RestorePlan.PointInTime;
+                Session.SkipExisting = RestorePlan.SkipExistingFiles;
 
                 // Checked once more just before the run, so an interrupt raised while building the
                 // selection means no data is written.
-                if (InterruptReason == Am.Ok) {
-                    Session.i();
+                if (InterruptReason == EngineInterruptedReason.None) {
+                    Session.Run();
                 }
             } finally {
                 if (Session != null)
@@ -180,12 +184,12 @@ internal class RestorePlanWorker : RestoreExecutionBase {
         Log2.a((object) Localization.LogMessages.af());
         // The error message is taken up front so that both notification paths report the same
         // text.
-        string errorMessage = Status() != null && ((CopyStatus) Status()).Error != null
-            ? ((CopyStatus) Status()).Error.Message
+        string errorMessage = ((BackupPlanRunner2)this).Status != null && ((CopyStatus) ((BackupPlanRunner2)this).Status).Error != null
+            ? ((CopyStatus) ((BackupPlanRunner2)this).Status).Error.Message
             : string.Empty;
         try {
             try {
-                if (Plan == null || Status() == null)
+                if (Plan == null || ((BackupPlanRunner2)this).Status == null)
                     return;
 
                 // -1 and -1L are passed for the deleted count and the diff size, since a restore
@@ -203,8 +207,8 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                         // turned on; otherwise a files notification goes through the notification
                         // service.
                         if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer) {
-                            BackupNotification mailNotification = BuildNotification(errorMessage, false);
-                            mailNotification.A(Status4.TotalUploadedFileCount, Status4.TotalFailedFileCount,
+                            NotificationReporter mailNotification = BuildNotification(errorMessage, false);
+                            mailNotification.SendBackupReport(Status4.TotalUploadedFileCount, Status4.TotalFailedFileCount,
                                 Status4.TotalScannedFileCount, Status4.TotalFileCount, Status4.TotalUploadedFileSize,
                                 Status4.TotalDataSize, Status4.TotalScannedFileSize, deletedFileCount, 0, diffDataSize,
                                 false, false, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, null);
@@ -256,7 +260,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                             report.Append(Environment.NewLine);
                             report.Append(Environment.NewLine);
                             report.Append(Localization.LogMessages.aK());
-                            report.Append(DurationFormatter.A(((CopyStatus) Status()).ElapsedTime));
+                            report.Append(BackupConvert.FormatDuration(((CopyStatus) ((BackupPlanRunner2)this).Status).ElapsedTime));
                             report.Append(Environment.NewLine);
                             if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName)) {
                                 report.Append(Localization.LogMessages.ak());

@@ -11,7 +11,7 @@ internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
     {
     }
 
-    protected override void CheckSizeLimit(BackupItem item)
+    protected override void CheckSizeLimit(BackupItem2 item)
     {
         var vmRestoreEvent = item as VmRestoreEvent;
         if (vmRestoreEvent != null)

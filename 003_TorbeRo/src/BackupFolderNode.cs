@@ -9,7 +9,6 @@ using TorbeRo.Backup.Console.Controls.VirtualList;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.Destination;
 using TorbeRo.Backup.Engine.Plan.Source;
-using TorbeRo.Base.Helpers;
 using TorbeRo.Backup.Console.Properties;
 
 /// <summary>

@@ -90,17 +90,13 @@ public static class ConsoleActions
     /// <summary>
     /// Returns the application icon extracted from resources
     /// </summary>
-    public static Icon AppIcon
+    public static Icon AppIcon()
     {
-        get
-        {
-            return TorbeRo.Backup.Product.Resources.MainIcon;
-        }
+        return TorbeRo.Backup.Product.Resources.MainIcon;
     }
 
-    public static PlanList BackupPlanFactory
+    public static PlanList BackupPlanFactory()
     {
-        get
         {
             if (Connections == null)
             {
@@ -120,9 +116,8 @@ public static class ConsoleActions
         }
     }
 
-    public static PlanList RestorePlanFactory
+    public static PlanList RestorePlanFactory()
     {
-        get
         {
             if (RestoreConnections == null)
             {
@@ -147,9 +142,9 @@ public static class ConsoleActions
     /// <summary>
     /// Gets the main form.
     /// </summary>
-    public static MainControl MainControlView
+    public static MainControl MainControlView()
     {
-        get { return mainControl; }
+        return mainControl;
     }
 
     public static void SetMainControlView(TorbeRo.Backup.Console.Controls.MainControl form)
@@ -161,15 +156,15 @@ public static class ConsoleActions
 
     private static void ConsoleDatabases_SqliteConvertMessage(object sender, ConvertDatabaseMessageEventArgs eventArgs)
     {
-        if (MainControlView.InvokeRequired)
+        if (MainControlView().InvokeRequired)
         {
-            MainControlView.Invoke(new EventHandler<ConvertDatabaseMessageEventArgs>(ConsoleDatabases_SqliteConvertMessage), new Object[] {sender, eventArgs});
+            MainControlView().Invoke(new EventHandler<ConvertDatabaseMessageEventArgs>(ConsoleDatabases_SqliteConvertMessage), new Object[] {sender, eventArgs});
             return;
         }
 
         FilenameEncyptionPasswordForm dialog = new FilenameEncyptionPasswordForm();
         dialog.TopLevel = true;
-        if (dialog.ShowDialog(MainControlView) == DialogResult.OK)
+        if (dialog.ShowDialog(MainControlView()) == DialogResult.OK)
         {
             eventArgs.SetAction(dialog.GetAction());
             eventArgs.SetOldPassword(dialog.GetOldPassword());
@@ -178,9 +173,9 @@ public static class ConsoleActions
 
     public static void RunBackgroundCheck()
     {
-        if (MainControlView.InvokeRequired)
+        if (MainControlView().InvokeRequired)
         {
-            MainControlView.InvokeOnUi(new ThreadStart(RunBackgroundCheck));
+            MainControlView().InvokeOnUi(new ThreadStart(RunBackgroundCheck));
             return;
         }
 
@@ -200,7 +195,7 @@ public static class ConsoleActions
     private static void GlobalPasswordWorkedCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
         if(e.Error != null)
-            ShowErrorMessageFor(MainControlView, e.Error.Message);
+            ShowErrorMessageFor(MainControlView(), e.Error.Message);
     }
 
     private static void EngineSettings_AccountAdded(object sender, EventArgs e)
@@ -235,7 +230,7 @@ public static class ConsoleActions
         // Must be called on the UI thread, because the error continuation is scheduled on that
         // thread's context.
         TaskScheduler ui = TaskScheduler.FromCurrentSynchronizationContext();
-        Task bt = Task.Factory.StartNew(CheckServiceInstalledAsync, MainControlView.Owner.Handle);
+        Task bt = Task.Factory.StartNew(CheckServiceInstalledAsync, MainControlView().Owner.Handle);
         bt.ContinueWith(ConsoleEngine_OnError, CancellationToken.None,
             TaskContinuationOptions.OnlyOnFaulted, ui);
         // This continuation runs whatever the outcome, refreshing the service state after the
@@ -246,7 +241,7 @@ public static class ConsoleActions
     public static void HideProgressInBackground()
     {
         TaskScheduler ui = TaskScheduler.FromCurrentSynchronizationContext();
-        Task bt = Task.Factory.StartNew(UninstallServiceAsync, MainControlView.Owner.Handle);
+        Task bt = Task.Factory.StartNew(UninstallServiceAsync, MainControlView().Owner.Handle);
         bt.ContinueWith(RemoveService_OnError, CancellationToken.None,
             TaskContinuationOptions.OnlyOnFaulted, ui);
         bt.ContinueWith(RemoveService_OnBefore);
@@ -256,7 +251,7 @@ public static class ConsoleActions
     {
         TaskScheduler taskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
 
-        Task startTask = Task.Factory.StartNew(CheckAndStartTrayIfClosedAsync, MainControlView.Owner.Handle);
+        Task startTask = Task.Factory.StartNew(CheckAndStartTrayIfClosedAsync, MainControlView().Owner.Handle);
         startTask.ContinueWith(CheckAndStartTrayIfClosedOnError, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, taskScheduler);
         startTask.ContinueWith(CheckAndStartTrayIfClosedOnBefore);
     }
@@ -287,9 +282,9 @@ public static class ConsoleActions
             // in-process dialog.
             if (ButtonStyler.IsElevationRequired())
             {
-                return UacElevation.ConfigureServiceLogon(MainControlView.Owner, serviceNowInstalled);
+                return UacElevation.ConfigureServiceLogon(MainControlView().Owner, serviceNowInstalled);
             }
-            return ConfigureServiceLogonForWindow(MainControlView.Owner, serviceNowInstalled);
+            return ConfigureServiceLogonForWindow(MainControlView().Owner, serviceNowInstalled);
         }
         catch (Exception exception)
         {
@@ -308,7 +303,7 @@ public static class ConsoleActions
             {
                 ServiceAccountProgress = new TorbeRo.Backup.Console.Dialogs.ProgressForm();
                 AccountPrivileges.ProgressChanged += ChangeGlobalPasswordCommand;
-                ServiceAccountProgress.Text = ProductTitle;
+                ServiceAccountProgress.Text = ProductTitle();
                 
                 if (serviceNowInstalled)
                 {
@@ -391,7 +386,7 @@ public static class ConsoleActions
         OverviewPlanPresenter runningPlan = null;
         // Every node in the backup plan list is cast to OverviewPlanPresenter, so any other
         // presenter type throws.
-        foreach (PlanPresenter node in BackupPlanFactory.GetSnapshot())
+        foreach (PlanPresenter node in BackupPlanFactory().GetSnapshot())
         {
             OverviewPlanPresenter plan = (OverviewPlanPresenter)node;
             if ((plan.Plan.Status != null) && (plan.Plan.Status.Mode == ExecutionStatus.Running))
@@ -440,7 +435,7 @@ public static class ConsoleActions
         }
 
         UpdateRepository wizard = new UpdateRepository(account);
-        wizard.ShowDialog(MainControlView.Owner);
+        wizard.ShowDialog(MainControlView().Owner);
     }
 
     public static void OpenPlanDialog(System.Type planType, params object[] args)
@@ -463,7 +458,7 @@ public static class ConsoleActions
         // and a failed precheck simply opens nothing.
         if (EditionInfo.IsTrialExceeded())
         {
-            TrialExpired.Show(MainControlView.Owner);
+            TrialExpired.Show(MainControlView().Owner);
         }
         else if (type.IsSupported.HasValue && !type.IsSupported.Value)
         {
@@ -472,7 +467,7 @@ public static class ConsoleActions
             NotSupportedForm frm = (NotSupportedForm)Activator.CreateInstance(type.NotSupportedFormType);
             frm.MyInitializeComponents();
             System.Media.SystemSounds.Asterisk.Play();
-            frm.ShowDialog(MainControlView.Owner);
+            frm.ShowDialog(MainControlView().Owner);
         }
         else if (type.Precheck != null && !type.Precheck())
         {
@@ -485,17 +480,17 @@ public static class ConsoleActions
             if(type.Initializer != null)
                 type.Initializer(wizard, args);
 
-            if (wizard.ShowWizard(MainControlView.Owner) != DialogResult.OK)
+            if (wizard.ShowWizard(MainControlView().Owner) != DialogResult.OK)
                 return;
 
             if (wizard.RunBackupNow)
             {
                 // The new plan is found in the shared list so the run starts through its
                 // presenter; if it is missing, the plan is saved but not started.
-                var plan2 = BackupPlanFactory.FindPlanItem(wizard.Plan) as OverviewPlanPresenter;
+                var plan2 = BackupPlanFactory().FindPlanItem(wizard.Plan) as OverviewPlanPresenter;
                 if (plan2 != null)
                 {
-                    plan2.StartPlan(MainControlView.Owner, false, false);
+                    plan2.StartPlan(MainControlView().Owner, false, false);
                 }
                 else
                 {
@@ -513,7 +508,7 @@ public static class ConsoleActions
 
         if (selectedItems.Count == 0)
         {
-            MessageBox.Show(MainControlView.Owner, Resources.strNoItemsSelected, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show(MainControlView().Owner, Resources.strNoItemsSelected, ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Information);
             return;
         }
 
@@ -524,18 +519,18 @@ public static class ConsoleActions
             BackupVersion[] dependants = ((BackupVersion)selectedItems[0]).Dependants;
             selectedItems.AddRange(dependants);
 
-            DialogResult result = MessageBox.Show(MainControlView.Owner,
+            DialogResult result = MessageBox.Show(MainControlView().Owner,
                                     string.Format(Resources.strDoYouWantToDeleteVersionWithDependants, dependants.Length),
-                                    ProductTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                                    ProductTitle(), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
             if (result != DialogResult.Yes)
                 return;
         }
         else
         {
-            if (MessageBox.Show(MainControlView.Owner,
+            if (MessageBox.Show(MainControlView().Owner,
                                 Resources.strDoYouWantToDeleteAllItems,
-                                ProductTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+                                ProductTitle(), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
                 return;
         }
 
@@ -545,26 +540,26 @@ public static class ConsoleActions
             // selection spans several contexts.
             var conn = selectedItems[0].Context.Account;
             DeletionProgress = new TorbeRo.Backup.Console.Dialogs.ProgressForm();
-            DeletionProgress.Text = ProductTitle;
+            DeletionProgress.Text = ProductTitle();
             DeletionProgress.DoWork = delete_WorkerOnDoWork;
             DeletionProgress.Argument = selectedItems;
             DeletionProgress.UpdateProgress(0, Resources.strInitializing);
-            DialogResult res = DeletionProgress.ShowProgress(MainControlView.Owner);
+            DialogResult res = DeletionProgress.ShowProgress(MainControlView().Owner);
 
             if (res == DialogResult.Cancel)
-                MessageBox.Show(MainControlView.Owner, Resources.strOperationWasCancelled, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(MainControlView().Owner, Resources.strOperationWasCancelled, ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Information);
             else
             {
                 if (DeletionProgress.Result is Exception)
-                    MessageBox.Show(MainControlView.Owner, ((Exception)DeletionProgress.Result).Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(MainControlView().Owner, ((Exception)DeletionProgress.Result).Message, ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 else
                 {
                     int deletedCount = 0;
                     if (DeletionProgress.Result is int)
                         deletedCount = (int)DeletionProgress.Result;
-                    MessageBox.Show(MainControlView.Owner,
+                    MessageBox.Show(MainControlView().Owner,
                                     string.Format(Resources.strFilesRemovedFromStorage, deletedCount,
-                                                  conn.CloudStorageDisplayName), ProductTitle, MessageBoxButtons.OK,
+                                                  conn.CloudStorageDisplayName), ProductTitle(), MessageBoxButtons.OK,
                                     MessageBoxIcon.Information);
                 }
             }
@@ -575,7 +570,7 @@ public static class ConsoleActions
             DeletionProgress = null;
         }
 
-        MainControlView.versionControlPage.Deleted();
+        MainControlView().versionControlPage.Deleted();
     }
 
     public static void ShowDeletedFiles(Plan plan)
@@ -583,7 +578,7 @@ public static class ConsoleActions
         try
         {
             TorbeRo.Backup.Console.Dialogs.DeletedFiles dlg = new TorbeRo.Backup.Console.Dialogs.DeletedFiles(plan);
-            dlg.ShowDialog(MainControlView.Owner);
+            dlg.ShowDialog(MainControlView().Owner);
             if (dlg.SomeActionHappened)
             {
                 if (DeletedFilesChanged != null)
@@ -745,12 +740,12 @@ public static class ConsoleActions
 
     public static void ShowErrorMessage(string message)
     {
-        MessageBox.Show(MainControlView.Owner, message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        MessageBox.Show(MainControlView().Owner, message, ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
 
     public static void ShowErrorMessageFor(IWin32Window owner, string message)
     {
-        MessageBox.Show(owner, message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        MessageBox.Show(owner, message, ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
 
     public static void RestoreLatest()
@@ -776,15 +771,15 @@ public static class ConsoleActions
             }
 
             RestoreWizard wizard = new RestorePlanWizard(templates, plan, null);
-            if (wizard.ShowWizard(MainControlView.Owner) != DialogResult.OK)
+            if (wizard.ShowWizard(MainControlView().Owner) != DialogResult.OK)
                 return;
 
             if (wizard.RunBackupNow)
             {
-                PlanPresenter plan2 = RestorePlanFactory.FindPlanItem(wizard.Plan);
+                PlanPresenter plan2 = RestorePlanFactory().FindPlanItem(wizard.Plan);
                 if (plan2 != null)
                 {
-                    plan2.StartPlan(MainControlView.Owner, false, false);
+                    plan2.StartPlan(MainControlView().Owner, false, false);
                 }
                 else
                 {
@@ -858,15 +853,15 @@ public static class ConsoleActions
             if (restorePlanType != RestorePlanType.Default)
                 wizard.SetPlanDataType(restorePlanType);
 
-            if (wizard.ShowWizard(MainControlView.Owner) != DialogResult.OK)
+            if (wizard.ShowWizard(MainControlView().Owner) != DialogResult.OK)
                 return;
 
             if (wizard.RunBackupNow)
             {
-                PlanPresenter plan2 = RestorePlanFactory.FindPlanItem(wizard.Plan);
+                PlanPresenter plan2 = RestorePlanFactory().FindPlanItem(wizard.Plan);
                 if (plan2 != null)
                 {
-                    plan2.StartPlan(MainControlView.Owner, false, false);
+                    plan2.StartPlan(MainControlView().Owner, false, false);
                 }
                 else
                 {
@@ -923,15 +918,15 @@ public static class ConsoleActions
             else
                 throw new NotSupportedException("Not implemened");
 
-            if (wizard.ShowWizard(MainControlView.Owner) != DialogResult.OK)
+            if (wizard.ShowWizard(MainControlView().Owner) != DialogResult.OK)
                 return;
 
             if (wizard.RunBackupNow)
             {
-                PlanPresenter plan2 = RestorePlanFactory.FindPlanItem(wizard.Plan);
+                PlanPresenter plan2 = RestorePlanFactory().FindPlanItem(wizard.Plan);
                 if (plan2 != null)
                 {
-                    plan2.StartPlan(MainControlView.Owner, false, false);
+                    plan2.StartPlan(MainControlView().Owner, false, false);
                 }
                 else
                 {
@@ -1014,7 +1009,7 @@ public static class ConsoleActions
     {
         try
         {
-            MainControlView.OpenOnlineHelp();
+            MainControlView().OpenOnlineHelp();
         }
         catch (Exception ex)
         {
@@ -1029,7 +1024,7 @@ public static class ConsoleActions
     {
         try
         {
-            MainControlView.OpenUrl(EngineSettings.OnlineWebAccessSite);
+            MainControlView().OpenUrl(EngineSettings.OnlineWebAccessSite);
         }
         catch (Exception ex)
         {
@@ -1048,13 +1043,13 @@ public static class ConsoleActions
             if (type == CloudType.SecurityGateway)
             {
                 SecurityGatewayAccount ccount = new SecurityGatewayAccount();
-                ccount.ShowDialog(MainControlView.Owner);
+                ccount.ShowDialog(MainControlView().Owner);
             }
             else
             {
                 TorbeRo.Backup.Console.Dialogs.Account.StorageAccounts accounts = new TorbeRo.Backup.Console.Dialogs.Account.StorageAccounts();
                 accounts.SelectCloudTab(type);
-                accounts.ShowDialog(MainControlView.FindForm());
+                accounts.ShowDialog(MainControlView().FindForm());
             }
         }
         catch (Exception ex)
@@ -1066,22 +1061,22 @@ public static class ConsoleActions
 
     public static void SwitchTab(MainControlTab tab)
     {
-        MainControlView.SelectTab(tab);
+        MainControlView().SelectTab(tab);
     }
 
     public static void SelectHistoryPlan(PlanPresenter plan)
     {
-        MainControlView.historyPage.SelectedPlan = plan;
+        MainControlView().historyPage.SelectedPlan = plan;
     }
 
     public static void ShowHistoryPlan(PlanPresenter plan)
     {
-        MainControlView.historyPage.ForceSelectedPlanReread(plan);
+        MainControlView().historyPage.ForceSelectedPlanReread(plan);
     }
 
-    public static string ProductTitle
+    public static string ProductTitle()
     {
-        get { return EngineSettings.ProductName; }
+        return EngineSettings.ProductName;
     }
 
     #region Database Import
@@ -1333,7 +1328,7 @@ public static class ConsoleActions
         try
         {
             ArchiveToGlacierSettings archivingToGlacierDlg = new ArchiveToGlacierSettings();
-            archivingToGlacierDlg.ShowDialog(MainControlView.Owner);
+            archivingToGlacierDlg.ShowDialog(MainControlView().Owner);
         }
         catch (Exception e)
         {
@@ -1343,7 +1338,7 @@ public static class ConsoleActions
 
     public static void RefreshVersionControl()
     {
-        MainControlView.versionControlPage.PlanOrVersionsChanged();
+        MainControlView().versionControlPage.PlanOrVersionsChanged();
     }
 
     private static void CheckServiceInstalledAsync(object o)
@@ -1437,7 +1432,7 @@ public static class ConsoleActions
     {
         if (!ProcessorInfo.IsVssSupported())
         {
-            MessageBox.Show(Resources.ConsoleEngine_OpenBackupSystemWizard_This_feature_requires_Windows_Server_2008_or_higher_, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(Resources.ConsoleEngine_OpenBackupSystemWizard_This_feature_requires_Windows_Server_2008_or_higher_, ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
         }
 

@@ -181,7 +181,7 @@ public class FullBackupScheduleStep : WizardStep
         this.m_lblText = new System.Windows.Forms.Label();
         this.m_nudDifferentalSize = new System.Windows.Forms.NumericUpDown();
         this.llbtnRecurringOptions = new System.Windows.Forms.LinkLabel();
-        this.noteControl = new TorbeRo.Shared.Controls.NoteControl();
+        this.noteControl = new TorbeRo.Backup.Console.Controls.NoteControl();
         this.txtScheduled = new System.Windows.Forms.TextBox();
         this.m_chkUseDifferential = new System.Windows.Forms.CheckBox();
         this.chkEnabled = new System.Windows.Forms.CheckBox();
@@ -268,7 +268,7 @@ public class FullBackupScheduleStep : WizardStep
     private NumericUpDown m_nudDifferentalSize;
     private LinkLabel llbtnRecurringOptions;
     private CheckBox m_chkUseDifferential;
-    private TorbeRo.Shared.Controls.NoteControl noteControl;
+    private TorbeRo.Backup.Console.Controls.NoteControl noteControl;
     private TextBox txtScheduled;
     private CheckBox chkEnabled;
     private TorbeRo.Backup.Console.Controls.Schedule.StopAfterControl m_ucStopAfter;

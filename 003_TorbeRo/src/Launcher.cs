@@ -111,7 +111,7 @@ internal static class Launcher
 					// data decides whether the common folder or the per-user folder is the source.
 					if (appFolder.Exists)
 					{
-						LicenseData licenseData = LicenseData.A(PathHelper2.a(appFolder.FullName, Localization.ResourceKeys.OO()));
+						LicenseData licenseData = LicenseData.Load(PathHelper2.a(appFolder.FullName, Localization.ResourceKeys.OO()));
 						bool isCommonUserMode = licenseData.CommonUserMode;
 						DirectoryInfo appOldFolder = isCommonUserMode ? appFolder : appUserFolder;
 						if (appOldFolder.Exists)
@@ -130,7 +130,7 @@ internal static class Launcher
 						Log.Info2("MoveSettingsLogFiles");
 
 						LicenseData.Instance.UserEmail = licenseData.UserEmail;
-						LicenseData.b();
+						LicenseData.Save();
 
 						// The folder is updated only after the copy. The log file name is then
 						// rebuilt under the new folder and saved, so later runs use the moved
@@ -272,7 +272,7 @@ internal static class Launcher
 					try
 					{
 						// Service tasks report success as ExitCodeReboot, not ExitCodeSuccess.
-						AccountPrivileges.a(true);
+						ServiceAccountManager.ResetServiceAccount();
 						return ExitCodeReboot;
 					}
 					catch (Exception ex)
@@ -291,7 +291,7 @@ internal static class Launcher
 				{
 					try
 					{
-						AccountPrivileges.d();
+						ServiceAccountManager.StartServiceIfNotRunning();
 						return ExitCodeReboot;
 					}
 					catch (Exception ex)
@@ -310,7 +310,7 @@ internal static class Launcher
 				{
 					try
 					{
-						AccountPrivileges.A(true);
+						ServiceAccountManager.RestartService();
 						return ExitCodeReboot;
 					}
 					catch (Exception ex)
@@ -376,7 +376,7 @@ internal static class Launcher
 						{
 							// Any failure in this first licensing call ends the process with exit
 							// code 1.
-							LicenseManager.f();
+							LicenseManager2.IsLicensedInRegistry();
 						}
 						catch (WrongProductException ex)
 						{
@@ -401,7 +401,7 @@ internal static class Launcher
 							// A missing licence is only logged, and the licence file dialog still
 							// opens. Other licence errors are shown but startup continues. Any
 							// other exception exits with 1.
-							LicenseManager.F();
+							LicenseManager2.LoadLicenseFromFile();
 						}
 						catch (NoLicenseException ex)
 						{
@@ -541,11 +541,11 @@ internal static class Launcher
 	/// </summary>
 	static void RunMainForm()
 	{
-		PlanStore.A(new MessageLogger(Localization.ResourceKeys.ok()));
+		PlanRepository.Initialize(new WindowsServerClient(Localization.ResourceKeys.ok()));
 		if (!AppSettingsStore.B())
 		{
 			ConsoleActions.DoBackgroundCheck(null, null);
-			PlanStore.C();
+			PlanRepository.ReloadPlans();
 		}
 
 		ConsoleForm frmConsole = new ConsoleForm();

@@ -9,30 +9,30 @@ public class PlanList : List<PlanPresenter>
     /// Subscribers are added and removed only through the methods below, which update this field
     /// atomically.
     /// </summary>
-    EventHandler<PlanActionEventArgs> PlanUpdated;
+    EventHandler<PlanEventArgs> PlanUpdated;
 
     private readonly List<Type> mPlanTypes;
 
-    public void AddPlanChanged(EventHandler<PlanActionEventArgs> value)
+    public void AddPlanChanged(EventHandler<PlanEventArgs> value)
     {
         // Lock-free subscribe: combine with the current list and retry if another thread swapped
         // the field in between. This is the same pattern the compiler uses for field-like events.
-        EventHandler<PlanActionEventArgs> handler, tmpHandler = PlanUpdated;
+        EventHandler<PlanEventArgs> handler, tmpHandler = PlanUpdated;
         do
         {
             handler = tmpHandler;
-            EventHandler<PlanActionEventArgs> combined = (EventHandler<PlanActionEventArgs>) Delegate.Combine(handler, value);
+            EventHandler<PlanEventArgs> combined = (EventHandler<PlanEventArgs>) Delegate.Combine(handler, value);
             tmpHandler = System.Threading.Interlocked.CompareExchange(ref PlanUpdated, combined, handler);
         } while (tmpHandler != handler);
     }
 
-    public void RemovePlanChanged(EventHandler<PlanActionEventArgs> value)
+    public void RemovePlanChanged(EventHandler<PlanEventArgs> value)
     {
-        EventHandler<PlanActionEventArgs> handler, tmpHandler = PlanUpdated;
+        EventHandler<PlanEventArgs> handler, tmpHandler = PlanUpdated;
         do
         {
             handler = tmpHandler;
-            EventHandler<PlanActionEventArgs> combined = (EventHandler<PlanActionEventArgs>)Delegate.Remove(handler, value);
+            EventHandler<PlanEventArgs> combined = (EventHandler<PlanEventArgs>)Delegate.Remove(handler, value);
             tmpHandler = System.Threading.Interlocked.CompareExchange(ref PlanUpdated, combined, handler);
         } while (tmpHandler != handler);
     }
@@ -50,7 +50,7 @@ public class PlanList : List<PlanPresenter>
             }
             Add(PlanPresenter.Create(item));
         }
-        PlanStore.AddPlanChanged(new EventHandler<PlanActionEventArgs>(SynchContent));
+        PlanStore.AddPlanChanged(new EventHandler<PlanEventArgs>(SynchContent));
     }
 
     public PlanPresenter FindPlanItem(BasePlan plan)
@@ -66,7 +66,7 @@ public class PlanList : List<PlanPresenter>
         return null;
     }
 
-    private void SynchContent(object s, PlanActionEventArgs e) {
+    private void SynchContent(object s, PlanEventArgs e) {
         if (e == null) {
             return;
         }
@@ -78,8 +78,8 @@ public class PlanList : List<PlanPresenter>
 
         // Re-entered on the UI thread when called from elsewhere, so list edits and subscriber
         // callbacks run on that thread.
-        if (ConsoleActions.MainControlView != null && ConsoleActions.MainControlView.InvokeRequired) {
-            ConsoleActions.MainControlView.Invoke(new EventHandler<PlanActionEventArgs>(SynchContent), new object[] { s, e });
+        if (ConsoleActions.MainControlView() != null && ConsoleActions.MainControlView().InvokeRequired) {
+            ConsoleActions.MainControlView().Invoke(new EventHandler<PlanEventArgs>(SynchContent), new object[] { s, e });
             return; 
         }
 

@@ -32,7 +32,7 @@ public class PlanPresenter
 		this.plan = plan;
 		// The plan holds these handlers until Detach removes them, so the plan keeps this
 		// presenter alive while subscribed.
-		this.plan.PlanChanged += new EventHandler<PlanActionEventArgs>(OnPlanChanged);
+		this.plan.PlanChanged += new EventHandler<PlanEventArgs>(OnPlanChanged);
 		this.plan.StatusChanged += new EventHandler<PlanStatusChangedEventArgs>(OnStatusChanged);
 	}
 
@@ -119,7 +119,7 @@ public class PlanPresenter
 		}
 	}
 
-	protected void OnPlanChanged(object sender, PlanActionEventArgs args)
+	protected void OnPlanChanged(object sender, PlanEventArgs args)
 	{
 		// Blocks until the UI is up, unlike OnStatusChanged, which just drops events that arrive
 		// early.
@@ -222,7 +222,7 @@ public class PlanPresenter
 
 	protected void Detach(object obj, EventArgs args)
 	{
-		plan.PlanChanged -= new EventHandler<PlanActionEventArgs>(OnPlanChanged);
+		plan.PlanChanged -= new EventHandler<PlanEventArgs>(OnPlanChanged);
 		plan.StatusChanged -= new EventHandler<PlanStatusChangedEventArgs>(OnStatusChanged);
 	}
 

@@ -1,3 +1,4 @@
+using TorbeRo.Client;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -38,7 +39,7 @@ class StorageTreeNode : TreeNode
     {
         DataItem = value;
 
-        Bucket item = (Bucket)DataItem;
+        CloudFolder item = (CloudFolder)DataItem;
 
         Text = item.Name;
         Tag = item;
@@ -53,14 +54,14 @@ class StorageTreeNode : TreeNode
 
     protected virtual string GetPath()
     {
-        return ((StorageObject)GetDataItem()).Fullname;
+        return ((CloudFile)GetDataItem()).Fullname;
     }
 
     /// <summary>
     /// Offsets into the combined image list, past the CountOfTreeImages images that come first; a
     /// blob with IsModified set uses 7 instead of 6.
     /// </summary>
-    protected static int GetImageIndex(StorageObject objectInfo)
+    protected static int GetImageIndex(CloudFile objectInfo)
     {
         int index = 0;
         switch (objectInfo.ObjectType)
@@ -76,7 +77,7 @@ class StorageTreeNode : TreeNode
                 index = 1;
                 break;
             case ObjectType.Blob:
-                index = ((Bucket)objectInfo).IsModified ? 7 : 6;
+                index = ((CloudFolder)objectInfo).IsModified ? 7 : 6;
                 break;
         }
         return index + CloudBackupSource.CountOfTreeImages;
@@ -187,7 +188,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == 1)
             return;
 
-        if (((StorageObject)GetDataItem()).Fullname.Equals(parent.Path, StringComparison.Ordinal))
+        if (((CloudFile)GetDataItem()).Fullname.Equals(parent.Path, StringComparison.Ordinal))
         {
             StateImageIndex = 1;
             SelectedItems.Clear();
@@ -412,8 +413,8 @@ class StorageTreeNode : TreeNode
         {
             StartupInitializer.Initialize();
 
-            Bucket[] elements = ((Bucket)GetDataItem()).GetItems();
-            StorageFile[] files = ((Bucket)GetDataItem()).GetFiles();
+            CloudFolder[] elements = ((CloudFolder)GetDataItem()).GetItems();
+            CloudFile2[] files = ((CloudFolder)GetDataItem()).GetFiles();
             e.Result = new object[] {elements, files};
         }
         catch (Exception ex)
@@ -438,8 +439,8 @@ class StorageTreeNode : TreeNode
         {
             var result = (object[])e.Result;
 
-            var itemsList = (Bucket[])result[0];
-            var filesList = (StorageFile[])result[1];
+            var itemsList = (CloudFolder[])result[0];
+            var filesList = (CloudFile2[])result[1];
 
             if (itemsList != null)
             {
@@ -460,7 +461,7 @@ class StorageTreeNode : TreeNode
         isFilling = false;
     }
 
-    protected virtual void AddFiles(StorageFile[] filesList)
+    protected virtual void AddFiles(CloudFile2[] filesList)
     {
         foreach (var file in filesList)
         {
@@ -468,7 +469,7 @@ class StorageTreeNode : TreeNode
         }
     }
 
-    protected virtual void AddFile(StorageFile file)
+    protected virtual void AddFile(CloudFile2 file)
     {
         FileTreeNode node = new FileTreeNode();
         node.SetDataItem(file);
@@ -481,15 +482,15 @@ class StorageTreeNode : TreeNode
         Nodes.Add(node);
     }
 
-    protected virtual void AddFolders(Bucket[] itemsList)
+    protected virtual void AddFolders(CloudFolder[] itemsList)
     {
-        foreach (Bucket blob in itemsList)
+        foreach (CloudFolder blob in itemsList)
         {
             AddFolder(blob);
         }
     }
 
-    protected virtual void AddFolder(Bucket item)
+    protected virtual void AddFolder(CloudFolder item)
     {
         StorageTreeNode node = new StorageTreeNode();
         node.SetDataItem(item);

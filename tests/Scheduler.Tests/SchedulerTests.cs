@@ -1,23 +1,28 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.ServiceModel;
+using System.Runtime.Remoting.Channels;
 using System.Threading;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
+using TorbeRo.Backup.Engine.Status;
+using TorbeRo.Backup.Engine.Status.Monitoring;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using Xunit;
 
-// The scheduler's own start (SchedulerService, as SchedulerServiceHost.OnStart runs it) on a
-// settings folder with one plan, its WCF service on the NetTcp binding chosen by the setting.
-public class SchedulerTests
+/// <summary>
+/// The scheduler's own start (SchedulerService, as SchedulerServiceHost.OnStart runs it) on a
+/// settings folder with one plan, its WCF service on the NetTcp binding chosen by the setting.
+/// </summary>
+public class RunningScheduler : IDisposable
 {
-    static readonly string Folder = Path.Combine(Path.GetTempPath(), "schedtest-" + Guid.NewGuid().ToString("n")) + "/";
-    static readonly Guid PlanId = Guid.NewGuid();
-    static bool s_started;
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "schedtest-" + Guid.NewGuid().ToString("n")) + "/";
+    public readonly Guid PlanId = Guid.NewGuid();
+    readonly SchedulerService scheduler = new SchedulerService();
 
-    static void StartScheduler()
+    public RunningScheduler()
     {
-        if (s_started) return;
-        s_started = true;
         Environment.SetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS", "net.tcp://127.0.0.1:8738/");
         Directory.CreateDirectory(Folder);
         EngineSettings.DefaultSettingsFolder = Folder;
@@ -25,33 +30,80 @@ public class SchedulerTests
         var plan = new RestorePlan { ID = PlanId, Name = "once" };
         plan.Schedule = new ScheduleSettings { RecurType = RecurType.Once, OnceDate = DateTime.Now.AddSeconds(4) };
         plan.ToXml(Path.Combine(Folder, PlanId + ".plan"));
-        new SchedulerService().StartService();
+        scheduler = new SchedulerService();
+        // Mono has no secured IPC remoting channel: the remoting setting picks TCP, as the README says.
+        TorbeRo.Backup.Engine.Remote.RemotingSettings.GetCurrent().Channel = "tcp";
+        scheduler.StartService();
+        // The boot thread opens the WCF host.
+        for (int i = 0; i < 100 && PlanStatusHost.GetMonitor() == null; i++)
+            Thread.Sleep(100);
+    }
+
+    public void Dispose()
+    {
+        scheduler.StopService();
+        foreach (var channel in ChannelServices.RegisteredChannels)
+            ChannelServices.UnregisterChannel(channel);
+    }
+}
+
+public class SchedulerTests : IClassFixture<RunningScheduler>
+{
+    readonly RunningScheduler service;
+
+    public SchedulerTests(RunningScheduler service)
+    {
+        this.service = service;
     }
 
     [Fact]
     public void PlanIsStartedWhenItsScheduleComes()
     {
-        StartScheduler();
         // A start pushes the plan's status for its folder to the monitor, then starts the worker.
         XmlStatus status = null;
         for (int i = 0; i < 150 && status == null; i++)
         {
             Thread.Sleep(100);
-            status = PlanStatusHost.GetMonitor() == null ? null : PlanStatusHost.GetMonitor().GetPlanStatus(PlanId, Folder);
+            status = PlanStatusHost.GetMonitor().GetPlanStatus(service.PlanId, service.Folder);
         }
         Assert.NotNull(status);
-        Assert.Equal(PlanId, status.PlanID);
+        Assert.Equal(service.PlanId, status.PlanID);
+    }
+
+    class Subscriber : IPlanStatusMonitorCallback
+    {
+        public readonly ManualResetEvent FlagReceived = new ManualResetEvent(false);
+        public PlanFlag Flag;
+        public string GetSubscriberName() { return "tests"; }
+        public void PlanStatusChanged(Guid planID, string planFolder) { }
+        public void PlanFlagChanged(PlanFlag planFlag) { Flag = planFlag; FlagReceived.Set(); }
+        public void BackupFeatureInstallationFinished(string error) { }
+        public void GetVolumesValidForBackupSubjectsFinished(List<BackupSubjectItem> result, string error) { }
+        public void GetEstimatedBackupSizeFinished(long result, string error) { }
     }
 
     [Fact]
-    public void FlagSetByAClientIsServedBack()
+    public void FlagSetByAClientIsStoredAndSentToSubscribers()
     {
-        StartScheduler();
-        var client = new WindowsServerClient("tests");
-        var id = Guid.NewGuid();
-        client.SaveFlag(new PlanFlag(id) { PlanFolder = Folder, Paused = true });
-        PlanFlag flag = client.GetFlag(id, Folder);
-        Assert.True(flag.Paused);
-        Assert.Null(client.GetFlag(id, Folder + "other"));
+        // A console pauses a plan; the worker, subscribed, is called back; the flag is kept.
+        var worker = new Subscriber();
+        var factory = new DuplexChannelFactory<IPlanStatusMonitor>(worker, NamedPipeConfig.GetServiceBinding(), new EndpointAddress(NamedPipeConfig.GetServiceAddress()));
+        try
+        {
+            IPlanStatusMonitor monitor = factory.CreateChannel();
+            Assert.True(monitor.Subscribe(worker.GetSubscriberName()));
+            var id = Guid.NewGuid();
+            monitor.UpdatePlanFlag(new PlanFlag(id) { PlanFolder = service.Folder, Paused = true });
+
+            Assert.True(worker.FlagReceived.WaitOne(10000));
+            Assert.True(worker.Flag.Paused);
+            Assert.True(monitor.GetPlanFlag(id, service.Folder).Paused);
+            Assert.Null(monitor.GetPlanFlag(id, service.Folder + "other"));
+            monitor.Unsubscribe();
+        }
+        finally
+        {
+            factory.Close();
+        }
     }
 }

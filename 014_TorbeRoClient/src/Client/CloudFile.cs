@@ -203,7 +203,8 @@ namespace TorbeRo.Client
             return Name;
         }
 
-        /// <summary>Path of the data.</summary>
+        /// <summary>Name of the item as its folder lists it (the engine's history nodes and the console's
+        /// tree name items by it).</summary>
         public virtual string Cq()
         {
             return Path;
@@ -215,10 +216,11 @@ namespace TorbeRo.Client
             return FullPath;
         }
 
-        /// <summary>True when the data is a file (a source of bytes), not a folder.</summary>
+        /// <summary>True when the item is on the server (the engine checks a found file or a listed
+        /// folder with it).</summary>
         public virtual bool CQ()
         {
-            return !IsFolder;
+            return Server == null || Server.GetInfo(Path) != null;
         }
 
         /// <summary>Opens the data for reading (a subclass that is a data source overrides Cr).</summary>

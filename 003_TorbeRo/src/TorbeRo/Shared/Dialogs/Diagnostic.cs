@@ -60,7 +60,7 @@ namespace TorbeRo.Shared.Dialogs {
     public Diagnostic() {
       InitializeComponent();
       // In the designer, the runtime sizing and virtual hooks below are skipped.
-      if ( LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
+      if ( System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
         return;
       }
       // Keeps the busy overlay above every other control so it covers them whenever LockControls
@@ -197,7 +197,7 @@ namespace TorbeRo.Shared.Dialogs {
     }
 
     private void Diagnostic_Load( object sender, EventArgs e ) {
-      if ( LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
+      if ( System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
         return;
       }
 
@@ -252,7 +252,7 @@ namespace TorbeRo.Shared.Dialogs {
     }
 
     private void Diagnostic_FormClosing( object sender, FormClosingEventArgs e ) {
-      if ( LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
+      if ( System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
         return;
       }
       // Prevent close form when background operation in progress

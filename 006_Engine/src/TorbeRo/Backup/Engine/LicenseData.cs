@@ -130,6 +130,12 @@ namespace TorbeRo.Backup.Engine
             }
         }
 
+        /// <summary>Reads licence data from another file (the console's settings migration).</summary>
+        public static LicenseData Load(string fileName)
+        {
+            return Read(fileName);
+        }
+
         private static LicenseData Read(string fileName)
         {
             if (File.Exists(fileName))

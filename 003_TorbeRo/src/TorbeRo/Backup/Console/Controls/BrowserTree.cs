@@ -1,3 +1,4 @@
+using TorbeRo.Client;
 using System;
 using System.Linq;
 using System.IO;
@@ -15,7 +16,7 @@ namespace TorbeRo.Backup.Console.Controls
 {
     public partial class BrowserTree : UserControl
     {
-        Bucket m_rootFolder;
+        CloudFolder m_rootFolder;
         PlanItems m_originalSelectedPlanItems;
         readonly PlanItems m_reserved = new PlanItems();
         PlanItems m_reservedExcluded;
@@ -41,7 +42,7 @@ namespace TorbeRo.Backup.Console.Controls
             }
 
             // Stops here in the designer so that icons and feature flags are not loaded there.
-            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime) return;
+            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime) return;
 
             navigateTree.ImageList = IconProvider.a();
             navigateTree.StateImageList = IconProvider.A();
@@ -308,7 +309,7 @@ namespace TorbeRo.Backup.Console.Controls
                         // A plain prefix match. Besides real children it also matches siblings
                         // whose names share the prefix (for example, a path ending in "Data" also
                         // matches "Data2").
-                        if (path.StartsWith(((StorageObject)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
+                        if (path.StartsWith(((CloudFile)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             m_reserved.RemoveAt(i);
                         }
@@ -323,7 +324,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         var path = m_reservedExcluded[i].Path;
 
-                        if (path.StartsWith(((StorageObject)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
+                        if (path.StartsWith(((CloudFile)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             m_reservedExcluded.RemoveAt(i);
                         }
@@ -459,9 +460,9 @@ namespace TorbeRo.Backup.Console.Controls
             }
         }
 
-        private SettingsTreeSource CreateMyFtpServer()
+        private PhysicalFileClient CreateMyFtpServer()
         {
-            return new SettingsTreeSource(new PhysicalFileSettings());
+            return new PhysicalFileClient(new PhysicalFileSettings());
         }
 
         /// <summary>
@@ -469,14 +470,14 @@ namespace TorbeRo.Backup.Console.Controls
         /// It builds TreeNodes without attaching them to the tree. It also updates the node lists
         /// and m_reserved/m_reservedExcluded, so it must not run twice at once.
         /// </summary>
-        private TreeNode[] GetFolderChilds(Bucket folder, bool isChecked, string mask, out PlanItems preserved)
+        private TreeNode[] GetFolderChilds(CloudFolder folder, bool isChecked, string mask, out PlanItems preserved)
         {
             var childNodes = new List<TreeNode>();
 
             EngineSettings.Instance.FindShareAndConnect(folder.fc());
-            Bucket[] childFolders = folder.a(folder.fc());
+            CloudFolder[] childFolders = folder.a(folder.fc());
 
-            var treeNodeProperties = new Dictionary<Bucket, TreeNodeTypeAndVssProps>();
+            var treeNodeProperties = new Dictionary<CloudFolder, TreeNodeTypeAndVssProps>();
 
 
             // A null path means the root: the node lists are rebuilt from scratch, so the clears
@@ -513,7 +514,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     if (!skipDrive) continue;
 
-                    foreach (Bucket childFolder in childFolders)
+                    foreach (CloudFolder childFolder in childFolders)
                     {
                         if (String.Compare(childFolder.fc(), drive.Name, true) == 0)
                         {
@@ -611,12 +612,12 @@ namespace TorbeRo.Backup.Console.Controls
 
                 foreach (var hostRemoteShare in hostRemoteShares)
                 {
-                    Bucket mappedDrive = CreateMyFtpServer().A(Localization.ResourceKeys.gJ() + hostRemoteShare);
+                    CloudFolder mappedDrive = CreateMyFtpServer().A(Localization.ResourceKeys.gJ() + hostRemoteShare);
                     treeNodeProperties.Add(mappedDrive, new TreeNodeTypeAndVssProps(NodeKind.MappedDrive, false));
                 }
 
                 //prepare for next stuff
-                childFolders = new Bucket[treeNodeProperties.Keys.Count];
+                childFolders = new CloudFolder[treeNodeProperties.Keys.Count];
                 // From here on, root children come only from treeNodeProperties, in the order the
                 // keys were added, not sorted like subfolders.
                 treeNodeProperties.Keys.CopyTo(childFolders, 0);
@@ -624,7 +625,7 @@ namespace TorbeRo.Backup.Console.Controls
             }
             else if (childFolders != null)
             {
-                var childFoldersSorted = new List<Bucket>(childFolders);
+                var childFoldersSorted = new List<CloudFolder>(childFolders);
                 childFoldersSorted.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
                 childFolders = childFoldersSorted.ToArray();
             }
@@ -699,10 +700,10 @@ namespace TorbeRo.Backup.Console.Controls
                 }
 
 
-            StorageFile[] childFilesUn = folder.c();
+            CloudFile2[] childFilesUn = folder.c();
             if (childFilesUn != null)
             {
-                var childFiles = new List<StorageFile>(childFilesUn);
+                var childFiles = new List<CloudFile2>(childFilesUn);
                 childFiles.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
             
                 foreach (var f in childFiles)
@@ -735,7 +736,7 @@ namespace TorbeRo.Backup.Console.Controls
                         {
                             foreach (TreeNode subNode in childNodes)
                             {
-                                string nodePath = ((StorageObject)subNode.Tag).CR();
+                                string nodePath = ((CloudFile)subNode.Tag).CR();
                                 if (!nodePath.EndsWith(Localization.ResourceKeys.DS())) nodePath += Localization.ResourceKeys.DS();
 
                                 if (path.Equals(nodePath.TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase))
@@ -794,7 +795,7 @@ namespace TorbeRo.Backup.Console.Controls
                     if (path.StartsWith(mask, StringComparison.InvariantCultureIgnoreCase))
                         foreach (TreeNode subNode in childNodes)
                         {
-                            string nodePath = ((StorageObject)subNode.Tag).CR();
+                            string nodePath = ((CloudFile)subNode.Tag).CR();
 
                             if (path.Equals(nodePath, StringComparison.InvariantCultureIgnoreCase))
                             {
@@ -848,7 +849,7 @@ namespace TorbeRo.Backup.Console.Controls
         /// Gets the node type from filesystem item.
         /// </summary>
         /// <param name="container">The container.</param>
-        private static int GetNodeTypeFromFilesystemItem(StorageObject container)
+        private static int GetNodeTypeFromFilesystemItem(CloudFile container)
         {
             int imageIndex;
             switch (container.b())
@@ -875,9 +876,9 @@ namespace TorbeRo.Backup.Console.Controls
             //set icon
             foreach (TreeNode folderNode in nodes)
             {
-                if (folderNode.ImageIndex == -1 && folderNode.Tag is StorageObject)
+                if (folderNode.ImageIndex == -1 && folderNode.Tag is CloudFile)
                 {
-                    int imageIndex = GetNodeTypeFromFilesystemItem((StorageObject)folderNode.Tag);
+                    int imageIndex = GetNodeTypeFromFilesystemItem((CloudFile)folderNode.Tag);
 
                     folderNode.ImageIndex = imageIndex;
                     folderNode.SelectedImageIndex = imageIndex;
@@ -920,7 +921,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 if (node.StateImageIndex == 0 && addParentIfChecked)
                 {
-                    var mDrive = node.Tag as StorageObject;
+                    var mDrive = node.Tag as CloudFile;
                     if (mDrive != null)
                     {
                         m_excludedItems.A(mDrive.CR());
@@ -929,14 +930,14 @@ namespace TorbeRo.Backup.Console.Controls
                 else if (node.StateImageIndex == 1
                          && addChildIfChecked)
                 {
-                    var mDrive = node.Tag as StorageObject;
+                    var mDrive = node.Tag as CloudFile;
                     if (mDrive != null) foldersToBackup.A(mDrive.CR());
                 }
                 else if (node.StateImageIndex == 2)
                 {
                     if (addParentIfChecked)
                     {
-                        var mDrive = node.Tag as StorageObject;
+                        var mDrive = node.Tag as CloudFile;
                         if (mDrive != null)
                         {
                             m_excludedItems.A(mDrive.CR());
@@ -944,7 +945,7 @@ namespace TorbeRo.Backup.Console.Controls
                     }
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((Bucket)node.Tag).CR();
+                        var path = ((CloudFolder)node.Tag).CR();
 
                         foreach (var plannedPath in m_reserved)
                         {
@@ -974,7 +975,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((Bucket)node.Tag).CR();
+                        var path = ((CloudFolder)node.Tag).CR();
 
                         foreach (var plannedPath in m_reserved)
                         {
@@ -995,14 +996,14 @@ namespace TorbeRo.Backup.Console.Controls
                             }
                         }
 
-                        var mDrive = node.Tag as StorageObject;
+                        var mDrive = node.Tag as CloudFile;
                         if (mDrive != null) foldersToBackup.A(mDrive.CR());
                     }
                     else
                     {
                         if (addChildIfChecked)
                         {
-                            var mDrive = node.Tag as StorageObject;
+                            var mDrive = node.Tag as CloudFile;
                             if (mDrive != null) foldersToBackup.A(mDrive.CR()); 
                         }
                         // Below a state 3 node the ancestor path already covers the children, so
@@ -1084,7 +1085,7 @@ namespace TorbeRo.Backup.Console.Controls
             var expandedNode = (TreeNode)e.Argument;
 
 
-            var folder = expandedNode.Tag as Bucket;
+            var folder = expandedNode.Tag as CloudFolder;
             if (folder == null) return;
 
             try
@@ -1149,7 +1150,7 @@ namespace TorbeRo.Backup.Console.Controls
             }
         }
 
-        public void SetRootFolder(Bucket folder)
+        public void SetRootFolder(CloudFolder folder)
         {
             if (folder != m_rootFolder)
             {
@@ -1236,7 +1237,7 @@ namespace TorbeRo.Backup.Console.Controls
                 var addFolderDlg = new Dialogs.AddSharedFolder();
                 if (addFolderDlg.ShowDialog(this) != DialogResult.OK) return;
 
-                Bucket share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
+                CloudFolder share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
 
                 var tronNode = new TreeNode(share.CR());
                 tronNode.Tag = share;

@@ -6,10 +6,8 @@ using TorbeRo.Base;
 using TorbeRo.Backup.Engine;
 
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Console.Runtime;
 using TorbeRo.Backup.Console.Controls.Pages;
 using TorbeRo.Backup.Console.Controls.TabControl;
-using TorbeRo.Backup.Engine.Runtime;
 using System.ComponentModel;
 using EngineSettingsGlobals = TorbeRo.Backup.Engine.EngineSettings;
 
@@ -50,7 +48,7 @@ namespace TorbeRo.Backup.Console.Controls
 
             // In the designer no account settings are read and no pages are built, so page fields
             // stay null at design time.
-            if ( LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime )
+            if ( System.ComponentModel.LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime )
             {
                 EngineSettingsGlobals.AccountAdded += new EventHandler( EngineSettings_AccountAdded );
 

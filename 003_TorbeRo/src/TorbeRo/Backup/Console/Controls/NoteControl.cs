@@ -6,7 +6,6 @@ namespace TorbeRo.Backup.Console.Controls
     using System.Windows.Forms;
     using nx;
     using TorbeRo.Base;
-    using TorbeRo.Base.DataObjects;
     using TorbeRo.Wizard;
     
     public partial class NoteControl : UserControl

@@ -927,7 +927,7 @@ namespace TorbeRo.Backup.Console.Controls
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PlanControl));
-            this.panelWithBorderInfo = new TorbeRo.Backup.Console.PanelWithBorder();
+            this.panelWithBorderInfo = new TorbeRo.Backup.Console.Controls.PanelWithBorder();
             this.tableLayoutInfo = new System.Windows.Forms.TableLayoutPanel();
             this.lblBackupTitle = new System.Windows.Forms.Label();
             this.lblSource = new System.Windows.Forms.Label();
@@ -1215,7 +1215,7 @@ namespace TorbeRo.Backup.Console.Controls
         private System.Windows.Forms.Label lblCurrentStatus;
         private System.Windows.Forms.Label lblLastRunDate;
         private System.Windows.Forms.Label lblLastRunResult;
-        private Console.PanelWithBorder panelWithBorderInfo;
+        private TorbeRo.Backup.Console.Controls.PanelWithBorder panelWithBorderInfo;
         private System.Windows.Forms.TableLayoutPanel tableLayoutInfo;
         private System.Windows.Forms.Label lblFilesUploadedTitle;
         private System.Windows.Forms.Label lblResultTitle;

@@ -1,3 +1,4 @@
+using TorbeRo.Client;
 using System;
 using System.Drawing;
 using System.ComponentModel;
@@ -9,7 +10,6 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Console.Properties;
 using System.Reflection;
 using TorbeRo.Backup.Console.Controls.Account;
-using TorbeRo.Base.Extended;
 namespace TorbeRo.Backup.Console.Dialogs
 {
 	/// <summary>
@@ -44,7 +44,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// <summary>
 		/// The instance argument is not used; only the bucket and the path fill the tree.
 		/// </summary>
-		public void SetCloudInstance(CloudInstance instance, Bucket root, String path)
+		public void SetCloudInstance(CloudClient instance, CloudFolder root, String path)
 		{
 			// A null path is passed on as an empty string, so Fill always receives a non-null
 			// path.
@@ -85,7 +85,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			this.lblDescription = new System.Windows.Forms.Label();
 			this.line = new System.Windows.Forms.Label();
 			this.pictureBox = new System.Windows.Forms.PictureBox();
-			this.browserTree = new TorbeRo.Shared.Controls.BrowserTree();
+			this.browserTree = new TorbeRo.Backup.Console.Controls.BrowserTree();
 			this.ButtonsPanel.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
 			this.SuspendLayout();

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.WebService;
-using TorbeRo.Backup.Console.Options;
+using TorbeRo.Backup.Engine.Options;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
@@ -198,7 +198,7 @@ namespace TorbeRo.Backup.Console.Dialogs
         {
             LicenseData.Instance.UserName = txtUserName.Text.Trim();
             LicenseData.Instance.UserEmail = txtEmail.Text.Trim();
-            OptionsFactory.Instance.SaveSettings();
+            SettingsManager.SaveSettings();
 
             bool registered = LicenseManager.Register(txtUserName.Text.Trim(), txtEmail.Text.Trim(),
                                                       txtSerialNumber.Text.Trim());
@@ -212,7 +212,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                                 MessageBoxIcon.Information);
                 LicenseData.Instance.RegisterKey = txtSerialNumber.Text.Trim();
                 LicenseData.Free();
-                OptionsFactory.Instance.SaveSettings();
+                SettingsManager.SaveSettings();
 
                 DialogResult = DialogResult.OK;
             }
@@ -252,7 +252,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             LicenseData.Instance.UserName = txtUserName.Text.Trim();
             LicenseData.Instance.UserEmail = txtEmail.Text.Trim();
             LicenseData.Free();
-            OptionsFactory.Instance.SaveSettings();
+            SettingsManager.SaveSettings();
 
             string request = LicenseManager.RegisteredKeyRequest(txtUserName.Text.Trim(), txtEmail.Text.Trim());
 

@@ -92,6 +92,9 @@ namespace TorbeRo.Backup.Engine.Plan
         /// <summary>Keep a copy of the plan on the storage too.</summary>
         public bool SavePlanInCloud { get; set; }
 
+        /// <summary>Bring the account's history database up to date with the storage before the run.</summary>
+        public bool SyncBeforeRun { get; set; }
+
         /// <summary>Run a run that the schedule missed while the scheduler was not running.</summary>
         public bool ForceMissedSchedule { get; set; }
 

@@ -65,6 +65,14 @@ namespace TorbeRo.Backup.Engine.PlanHistory
         /// </summary>
         public static string GetHistoryPathFromLocal(string path, string customPath = null, string rootPathForTrim = null)
         {
+            // Off Windows a local path "/home/x/a.txt" takes the history form of a folder on this
+            // machine, "home\\x\\a.txt" (GetLocalPathFromHistory turns it back).
+            if (Path.DirectorySeparatorChar == '/' && path.StartsWith("/"))
+            {
+                path = path.TrimStart('/').ReplaceSlashToBackSlash();
+                rootPathForTrim = rootPathForTrim?.TrimStart('/').ReplaceSlashToBackSlash();
+            }
+
 			if (customPath != null)
             {
                 if (!string.IsNullOrEmpty(rootPathForTrim))
@@ -158,6 +166,10 @@ namespace TorbeRo.Backup.Engine.PlanHistory
             // Paths under the cloud folder become slash-separated relative paths.
             if (shareName.StartsWith(CloudFolderName, StringComparison.Ordinal))
                 return shareName.Substring(CloudFolderName.Length).TrimStart('\\').ReplaceBackSlashToSlash();
+
+            // Off Windows this is a folder on this machine: "home\\x" is "/home/x".
+            if (IsLocalShare(shareName) && Path.DirectorySeparatorChar == '/')
+                return "/" + shareName.ReplaceBackSlashToSlash();
 
             if (IsLocalShare(shareName))
                 return string.Format(@"\\{0}\{1}", Environment.MachineName, shareName);

@@ -315,6 +315,8 @@ namespace TorbeRo.Backup.Engine.Status
         {
         }
 
+        /// <summary>The scan of the run has finished; until then the file count still grows.</summary>
+        [DataMember] public bool SearchFinished { get; set; }
         [DataMember] public int TotalFileCount { get; set; }
         [DataMember] public long TotalDataSize { get; set; }
         [DataMember] public int TotalScannedFileCount { get; set; }

@@ -41,7 +41,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
             // text. In the designer it is always null.
             get
             {
-                if( LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime )
+                if( System.ComponentModel.LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime )
                 {
                     foreach( var connection in EngineSettings.Instance.Accounts )
                         if( connection.DisplayName.Equals( SelectedItem.ToString() ) )

@@ -9,7 +9,6 @@ using TorbeRo.Backup.Console.Dialogs.CreateBucket;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
-using TorbeRo.Base.Helpers;
 
 namespace TorbeRo.Backup.Console.Controls.Account
 {
@@ -227,7 +226,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
             m_createBucketString   = Resources.strCreateNewBucket;
 
             // Fills the combo only at run time, not while the designer hosts the control.
-            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Runtime)
+            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Runtime)
                 ResetCombo();
         }
 

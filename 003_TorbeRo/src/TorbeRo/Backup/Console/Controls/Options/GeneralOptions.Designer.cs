@@ -49,7 +49,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             this.txtMasterPassword = new System.Windows.Forms.TextBox();
             this.lblConfirmPassword = new System.Windows.Forms.Label();
             this.txtConfirmPassword = new System.Windows.Forms.TextBox();
-            this.noteMasterPassword = new TorbeRo.Shared.Controls.NoteControl();
+            this.noteMasterPassword = new TorbeRo.Backup.Console.Controls.NoteControl();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer)).BeginInit();
             this.splitContainer.Panel1.SuspendLayout();

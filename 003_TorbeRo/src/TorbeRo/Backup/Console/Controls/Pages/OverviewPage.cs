@@ -79,7 +79,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       EngineSettings.SettingsChanged += new EventHandler<SettingsChangedEventArgs>(UpdateSettings);
       // Fill the settings labels now; later changes arrive through SettingsChanged.
       UpdateSettings((object) null, EventArgs.Empty);
-      ConsoleActions.BackupPlanFactory().PlanAction += new EventHandler<PlanActionEventArgs>(this.OnPlanAction);
+      ConsoleActions.BackupPlanFactory().PlanAction += new EventHandler<PlanEventArgs>(this.OnPlanAction);
       ConsoleActions.AddSyncStateChanged(new EventHandler<StatusEventArgs<Guid>>(OnExecutionStateChanged));
       // Removes the designer placeholder tiles before adding one tile per configured account.
       this.flowLayoutPanelAccounts.Controls.Clear();
@@ -343,11 +343,11 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     /// <summary>
     /// Plan events can come from other threads, so the handler re-enters itself on the UI thread.
     /// </summary>
-    private void OnPlanAction(object sender, PlanActionEventArgs eventArgs)
+    private void OnPlanAction(object sender, PlanEventArgs eventArgs)
     {
       if (InvokeRequired)
       {
-        Invoke((Delegate) new EventHandler<PlanActionEventArgs>(this.OnPlanAction), sender, (object) eventArgs);
+        Invoke((Delegate) new EventHandler<PlanEventArgs>(this.OnPlanAction), sender, (object) eventArgs);
       }
       else
       {

@@ -42,7 +42,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 			// In the designer only the layout is built; starting the refresh and the timer there
 			// would try to reach the backup engine.
-			if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
+			if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
 				return;
 
 			InitControls();

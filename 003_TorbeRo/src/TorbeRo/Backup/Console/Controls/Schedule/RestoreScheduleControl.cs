@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Base.Helpers;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Base;
 

@@ -248,41 +248,41 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             {
                 return;
             }
-            foreach (ToolStripItem item in ConsoleActions.MainControlView.versionControlPage.contextMenu.Items)
+            foreach (ToolStripItem item in ConsoleActions.MainControlView().versionControlPage.contextMenu.Items)
             {
                 item.Visible = false;
             }
             if (m_folderNode is BackupFolderNode)
             {
-                ConsoleActions.MainControlView.versionControlPage.mnuRestore.Visible = ConsoleActions.MainControlView.versionControlPage.mnuRestore.Enabled = true;
+                ConsoleActions.MainControlView().versionControlPage.mnuRestore.Visible = ConsoleActions.MainControlView().versionControlPage.mnuRestore.Enabled = true;
             }
             else
             {
-                ConsoleActions.MainControlView.versionControlPage.mnuDelete.Visible = ConsoleActions.MainControlView.versionControlPage.mnuDelete.Enabled = true;
+                ConsoleActions.MainControlView().versionControlPage.mnuDelete.Visible = ConsoleActions.MainControlView().versionControlPage.mnuDelete.Enabled = true;
             }
-            ConsoleActions.MainControlView.versionControlPage.contextMenu.Show(versionsListView, location);
+            ConsoleActions.MainControlView().versionControlPage.contextMenu.Show(versionsListView, location);
         }
 
         private void ShowContextMenu(Point location)
         {
-            foreach (ToolStripItem item in ConsoleActions.MainControlView.versionControlPage.contextMenu.Items)
+            foreach (ToolStripItem item in ConsoleActions.MainControlView().versionControlPage.contextMenu.Items)
             {
 	            item.Visible = false;
             }
-            ConsoleActions.MainControlView.versionControlPage.toolStripSeparator1.Visible = true;
-            ConsoleActions.MainControlView.versionControlPage.toolStripBeforeDelete.Visible = true;
-            ConsoleActions.MainControlView.versionControlPage.mnuRestore.Visible = true;
-            ConsoleActions.MainControlView.versionControlPage.mnuRefresh.Visible = true;
-            ConsoleActions.MainControlView.versionControlPage.mnuDelete.Visible = true;
+            ConsoleActions.MainControlView().versionControlPage.toolStripSeparator1.Visible = true;
+            ConsoleActions.MainControlView().versionControlPage.toolStripBeforeDelete.Visible = true;
+            ConsoleActions.MainControlView().versionControlPage.mnuRestore.Visible = true;
+            ConsoleActions.MainControlView().versionControlPage.mnuRefresh.Visible = true;
+            ConsoleActions.MainControlView().versionControlPage.mnuDelete.Visible = true;
 
             // Restore folders get Update File Data unless the connection is Glacier. View
             // Differences is offered only for S3 or file-system connections outside a cloud
             // folder, and is enabled for exactly one selected item.
             if (m_folderNode.VersionFile is RestoreFolderNode)
             {
-                ConsoleActions.MainControlView.versionControlPage.mnuUpdateFileData.Visible = !(m_folderNode.Connection is GlacierConnection);
+                ConsoleActions.MainControlView().versionControlPage.mnuUpdateFileData.Visible = !(m_folderNode.Connection is GlacierConnection);
                 
-                ConsoleActions.MainControlView.versionControlPage.mnuRestore.Enabled = true;
+                ConsoleActions.MainControlView().versionControlPage.mnuRestore.Enabled = true;
                 BaseConnection conn = m_folderNode.Connection;
                 if (conn is S3Connection || conn is FileSystemConnection)
                 {
@@ -299,16 +299,16 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
                             break;
                         }
                     }
-                    ConsoleActions.MainControlView.versionControlPage.mnuViewDifferences.Visible = flag;
-                    ConsoleActions.MainControlView.versionControlPage.mnuViewDifferences.Enabled = virtualListView.listView.SelectedIndices.Count == 1;
+                    ConsoleActions.MainControlView().versionControlPage.mnuViewDifferences.Visible = flag;
+                    ConsoleActions.MainControlView().versionControlPage.mnuViewDifferences.Enabled = virtualListView.listView.SelectedIndices.Count == 1;
                 }
             }
             else if (m_folderNode is BackupFolderNode)
             {
                 // Backup folders allow restore only for a single selected item.
-                ConsoleActions.MainControlView.versionControlPage.mnuRestore.Enabled = virtualListView.listView.SelectedIndices.Count == 1;
+                ConsoleActions.MainControlView().versionControlPage.mnuRestore.Enabled = virtualListView.listView.SelectedIndices.Count == 1;
             }
-            ConsoleActions.MainControlView.versionControlPage.contextMenu.Show(virtualListView, location);
+            ConsoleActions.MainControlView().versionControlPage.contextMenu.Show(virtualListView, location);
         }
 
         private void lvVirtual_SelectedIndexChanged(object sender, EventArgs e)

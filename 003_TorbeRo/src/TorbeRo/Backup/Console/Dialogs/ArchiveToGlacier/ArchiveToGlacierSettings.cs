@@ -1,3 +1,4 @@
+using TorbeRo.Client;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,8 +8,6 @@ using TorbeRo.Backup.Console.Controls.Account;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.EntityModel;
 using TorbeRo.Backup.Engine.Utils;
-using TorbeRo.Base.Collections;
-using TorbeRo.Base.Extended;
 using TorbeRo.Shared.Controls;
 using TorbeRo.S3Client.Data;
 using TorbeRo.Backup.Console.Properties;
@@ -24,7 +23,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 	{
 		private S3Connection m_currentConnection = null;
 		private LifecycleConfiguration m_currentConfiguration;
-		private Bucket m_currentBucket;
+		private CloudFolder m_currentBucket;
 
 		private bool m_closeDialog = false;
 		private bool m_needSave = false;

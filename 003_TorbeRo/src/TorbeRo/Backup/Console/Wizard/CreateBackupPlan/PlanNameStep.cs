@@ -286,11 +286,11 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             this.lblCreateDate = new System.Windows.Forms.Label();
             this.lblJobIDValue = new System.Windows.Forms.Label();
             this.lblCreatedValue = new System.Windows.Forms.Label();
-            this.noteControlImportExport = new TorbeRo.Shared.Controls.NoteControl();
+            this.noteControlImportExport = new TorbeRo.Backup.Console.Controls.NoteControl();
             this.lnkUseAwsImportExport = new System.Windows.Forms.LinkLabel();
             this.chkUseAwsImportExport = new System.Windows.Forms.CheckBox();
             this.chkSavePlanInCloud = new System.Windows.Forms.CheckBox();
-            this.noteSaveConfiguration = new TorbeRo.Shared.Controls.NoteControl();
+            this.noteSaveConfiguration = new TorbeRo.Backup.Console.Controls.NoteControl();
             this.tableImportJobDetails.SuspendLayout();
             this.SuspendLayout();
             // 

@@ -154,8 +154,9 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 
         public override string GetBaseFolderPath()
         {
-            // Ensures exactly one trailing backslash: both "D:\B" and "D:\B\\" give "D:\B\".
-            string path = Path.TrimEnd(new char[] { '\\' }) + "\\";
+            // Ensures exactly one trailing backslash: both "D:\B" and "D:\B\\" give "D:\B\". A '/' becomes
+            // '\' as in the client's own paths, so "/srv/b" gives "\srv\b\".
+            string path = Path.Replace('/', '\\').TrimEnd(new char[] { '\\' }) + "\\";
 
             return path;
         }

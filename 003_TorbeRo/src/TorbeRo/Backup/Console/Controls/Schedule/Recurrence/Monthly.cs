@@ -72,7 +72,7 @@ namespace TorbeRo.Backup.Console.Controls.Schedule.Recurrence
             this.InitializeComponent();
             // At design time the lists stay empty. Day and Week rely on FillLists having run,
             // because their getters cast SelectedItem.
-            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
+            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
             {
                 return;
             }

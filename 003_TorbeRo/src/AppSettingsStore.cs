@@ -1,0 +1,121 @@
+using System;
+using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Options;
+
+/// <summary>
+/// The console's settings as the console calls them: the general options of the settings file
+/// (006 SettingsManager, Engine.Options.GeneralOptions) under the several names the console's
+/// files use, their saving, and the path of the licence file.
+/// </summary>
+public static class AppSettingsStore
+{
+    /// <summary>The general options of the settings file.</summary>
+    public static GeneralOptions Instance
+    {
+        get { return SettingsManager.GetGeneralOptions(); }
+    }
+
+    public static GeneralOptions b()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions Current()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions GetConsoleSettings()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions GetRegistry()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions GetGlobal()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions GetInstance()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions GetSettings()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    public static GeneralOptions GetDefaultConnection()
+    {
+        return SettingsManager.GetGeneralOptions();
+    }
+
+    /// <summary>Writes the settings file.</summary>
+    public static void Save()
+    {
+        SettingsManager.SaveSettings();
+    }
+
+    public static void I()
+    {
+        SettingsManager.SaveSettings();
+    }
+
+    public static void SaveConsoleSettings()
+    {
+        SettingsManager.SaveSettings();
+    }
+
+    public static void SaveGlobal()
+    {
+        SettingsManager.SaveSettings();
+    }
+
+    /// <summary>Puts the proxy of the settings in force for this process (before any web request).</summary>
+    public static void H()
+    {
+        SettingsManager.ApplyProxySettings();
+    }
+
+    /// <summary>
+    /// True when no settings file exists yet (first start): the background quota check and the
+    /// plan preload are then skipped (Launcher.RunMainForm).
+    /// </summary>
+    public static bool B()
+    {
+        return !SettingsManager.SettingsFileExists();
+    }
+
+    /// <summary>Path of the licence file in the settings folder.</summary>
+    public static string d()
+    {
+        return LicenseData.FileName;
+    }
+
+    /// <summary>The message of the last failed request to the licence service.</summary>
+    public static string GetWebClientLastError()
+    {
+        return EditionInfo.LastError;
+    }
+
+    public static string GetLastErrorMessage()
+    {
+        return EditionInfo.LastError;
+    }
+
+    public static string GetSystemEnvironment()
+    {
+        return EditionInfo.LastError;
+    }
+
+    /// <summary>The support address of the product.</summary>
+    public static string SupportAddress()
+    {
+        return SettingsManager.GetSupportEmail();
+    }
+}
