@@ -207,7 +207,7 @@ namespace TorbeRo.Client
         /// tree name items by it).</summary>
         public virtual string Cq()
         {
-            return Path;
+            return Name;
         }
 
         /// <summary>Identity of the data: its full path.</summary>

@@ -31,17 +31,6 @@ namespace TorbeRo.Backup.Console.Dialogs
     private TorbeRo.Backup.Console.Controls.Options.RepositoryOptions repositoryOptions;
     public bool ShowLinkToLog { set { diagnosticOptions.ShowLinkToLog = value; } }
 
-    /// <summary>The pages ShowOnlyTab can keep.</summary>
-    public enum TabKind
-    {
-      General,
-      Proxy,
-      Notification,
-      Purge,
-      Logging,
-      Advanced
-    }
-
     /// <summary>
     /// Asks the general options control to show its product key part before the form is used.
     /// </summary>

@@ -15,7 +15,7 @@ namespace TorbeRo.Backup.Console.Controls
     /// </summary>
     public interface IConfigurationPage
     {
-        TabControl CustomTabControl { get; set; }
+        System.Windows.Forms.TabControl CustomTabControl { get; set; }
         TabPage TabPage { get; set; }
         void PreInit();
         void AddChangedHandler(EventHandler handler);
@@ -100,7 +100,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public TabControl CustomTabControl { get; set; }
+        public System.Windows.Forms.TabControl CustomTabControl { get; set; }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public TabPage TabPage { get; set; }

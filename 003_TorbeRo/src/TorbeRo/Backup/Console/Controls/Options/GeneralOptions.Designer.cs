@@ -223,7 +223,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         private Label lblLanguage;
         private ComboBox cmbLanguage;
         private SplitContainer splitContainer;
-        private Shared.Controls.NoteControl noteMasterPassword;
+        private TorbeRo.Backup.Console.Controls.NoteControl noteMasterPassword;
         private TextBox txtConfirmPassword;
         private Label lblConfirmPassword;
         private TextBox txtMasterPassword;
