@@ -16,10 +16,11 @@ using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Report;
 using TorbeRo.Backup.Engine.WebService;
-using TorbeRo.Backup.MSSQL;
+using TorbeRo.Backup.MSSQL.Server;
 using TorbeRo.Backup.MSSQL.Exceptions;
 using TorbeRo.Base;
 using TorbeRo.Base.StreamImpl;
+using TorbeRo.Backup.VM;
 using TorbeRo.Client;
 
 internal class MssqlDatabaseBackup : BackupPlanRunner
@@ -70,17 +71,17 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         #region Public
         public override void RecordError(BackupItem2 item, EngineInterruptedReason reason)
         {
-            if (item.GetEventKind() == EventKind.Failed && item.GetException() != null)
+            if (item.GetState() == EventKind.Failed && item.Error != null)
             {
-                if (item.GetException() != null && item.GetException() is InvalidDatabaseStateException)
+                if (item.Error != null && item.Error is InvalidDatabaseStateException)
                 {
                     SetExceptionCounts(invalidDatabaseStateCount + 1);
                 }
-                else if (item.GetException() != null && item.GetException() is InvalidRecoveryModelException)
+                else if (item.Error != null && item.Error is InvalidRecoveryModelException)
                 {
                     SetErrorCount(invalidRecoveryModelCount + 1);
                 }
-                else if (item.GetException() is MissedBackupException)
+                else if (item.Error is MissedBackupException)
                 {
                     SetAccessDenied(missedBackupCount + 1);
                 }
@@ -139,8 +140,8 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         SetStatus(planStatus);
 
-        ((BackupPlanRunner2)this).Status().SetEngineMode();
-        ((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Backuping);
+        ((BackupPlanRunner2)this).Status.SetEngineMode();
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Backuping);
     }
 
     #endregion
@@ -181,7 +182,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                 Log2.Info(LogMessages.FailedDatabasesFormat(), failedDatabaseCount);
             }
 
-            Log2.Info(LogMessages.FileTotalsFormat(), planStatus.TotalUploadedFileCount, FormatHelper.FormatSize(planStatus.TotalUploadedFileSize),
+            Log2.Info(LogMessages.FileTotalsFormat(), planStatus.TotalUploadedFileCount, BackupConvert.FormatByteSize(planStatus.TotalUploadedFileSize),
                 planStatus.TotalDeletedFileCount, planStatus.TotalFailedFileCount);
 
         } catch (Exception ex)
@@ -242,7 +243,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     else
                     {
                         Log2.Error(LogMessages.DatabaseNotFoundFormat(), DatabaseToBackup);
-                        ReportService.Add(new ReportEntry(Connection, Resources.strErrorDatabaseNotFound, OperationTypes.MSSQLDump, DatabaseToBackup, 0L, databasePlan.ID, DateTime.Now, 0));
+                        HistoryQueue.AddRecord(new BackupHistoryEntry(Connection, Resources.strErrorDatabaseNotFound, OperationTypes.MSSQLDump, DatabaseToBackup, 0L, databasePlan.ID, DateTime.Now, 0));
                         // This flag makes ComputeExecutionStatus return Failed ahead of every
                         // other check.
                         databaseNotFound = true;
@@ -258,14 +259,14 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         // currently being backed up and its progress into the status.
         cancellation.AddProgressHandler(delegate(object sender, ProgressEventArgs2 e)
         {
-            ((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strBackupDatabase, databaseName, e.GetProgress());
-            ((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Preparing);
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strBackupDatabase, databaseName, e.GetProgress());
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Preparing);
         });
                     
         // The archive has to exist before CheckSizeLimit records any history items.
-        ArchiveWriter = new BackupHistoryArchive(databasePlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status());
+        ArchiveWriter = new BackupHistoryArchive(databasePlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
 
-        BackupOptions options = base.Status();
+        BackupSettings options = base.Status();
         options.UseCompression = !server.SupportsCompression() && databasePlan.UseCompression;
         // Simple mode is set for the database file uploads. It is switched off at line 469 before
         // the plan files are uploaded.
@@ -277,11 +278,11 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         // Backup history is loaded once, before the loop. Both the chain decisions and the
         // retention cleanup read this same instance data.
-        RestoreSession restoreSession = RestoreSession.Load(Connection, true);
+        BackupTree restoreSession = BackupTree.Create(Connection, true);
 
         // This can be null when the instance has no history. Every database then falls back to
         // Full, and retention cleanup is skipped.
-        InstanceBackups instanceBackups = restoreSession.GetInstance(databasePlan.InstanceName);
+        ServerNode instanceBackups = restoreSession.FindServer(databasePlan.InstanceName);
 
         // Each database is handled on its own. One database's exception is caught inside the loop,
         // so the others still run.
@@ -312,11 +313,11 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                 try
                 {
-                    DatabaseBackups databaseBackups = null;
+                    DatabaseNode databaseBackups = null;
 
                     if (instanceBackups != null)
                     {
-                        databaseBackups = instanceBackups.GetDatabase(databaseName);
+                        databaseBackups = instanceBackups.FindDatabase(databaseName);
                     }
 
                     DateTime lastFullPreferenceBackupDate = DateTime.MinValue;
@@ -326,7 +327,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     // latest set date is kept as the base for the new file.
                     if (backupType != BackupType.Full)
                     {
-                        if (databaseBackups == null || databaseBackups.GetBackupSets().Count == 0)
+                        if (databaseBackups == null || databaseBackups.Label.Count == 0)
                         {
                             Log2.Info(LogMessages.NoFullBackupFormat(), databaseName);
                             backupType = BackupType.Full;
@@ -335,11 +336,11 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         {
                             // Keeps the newest date across all sets. DateTime.MinValue is the
                             // starting value and marks that no set was found.
-                            foreach (BackupSet backupSet in databaseBackups.GetBackupSets())
+                            foreach (DateNode backupSet in databaseBackups.Label)
                             {
-                                if (backupSet.GetDate() > lastFullPreferenceBackupDate)
+                                if (backupSet.Label > lastFullPreferenceBackupDate)
                                 {
-                                    lastFullPreferenceBackupDate = backupSet.GetDate();
+                                    lastFullPreferenceBackupDate = backupSet.Label;
                                 }
                             }
                         }
@@ -360,42 +361,42 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     // or marked Missed.
                     if (databaseBackups != null)
                     {
-                        foreach (BackupSet backupSet in databaseBackups.GetBackupSets())
+                        foreach (DateNode backupSet in databaseBackups.Label)
                         {
-                            foreach (BackupFile backupFile in backupSet.GetFiles())
+                            foreach (BackupNode backupFile in backupSet.DisplayName)
                             {
                                 // Only InProgress files are checked. Uploaded or already missed
                                 // files are left alone.
-                                if (backupFile.GetStatus() == MSSQLBackupFileStatus.InProgress)
+                                if (backupFile.Database == MSSQLBackupFileStatus.InProgress)
                                 {
-                                    Log2.Warning(LogMessages.BackupInProgressFormat(), ((IFileItem)backupFile).HistoryPath, backupFile.GetDate(), backupFile.GetBackupType());
+                                    Log2.Warning(LogMessages.BackupInProgressFormat(), ((BackupItem)backupFile).HistoryPath, backupFile.DisplayName, backupFile.Label);
 
                                     // The local path is rebuilt from the database name, the file's
                                     // type and the file's date. It must match the naming used at
                                     // line 396, or existing files are reported as missing.
-                                    string backupPath = PathBuilder.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName),
-                                        NameBuilder.GetFileName(backupdb.GetName(), backupFile.GetBackupType(), backupFile.GetDate()));
+                                    string backupPath = PathHelper.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName),
+                                        PathBuilder.BuildFileName(backupdb.GetName(), backupFile.Label, backupFile.DisplayName));
 
                                     bool isMissing = false;
 
                                     try
                                     {
-                                        DatabaseBackupEvent historyItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName, backupFile.GetBackupSet().GetDate(), backupFile.GetBackupType(), backupFile.GetDate(),
+                                        BackupFileItem historyItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupFile.Id.Label, backupFile.Label, backupFile.DisplayName,
                                             backupFile.GetSize(), backupFile.GetId(), backupPath, Connection, options);
 
                                         // A FileNotFoundException thrown while building or
                                         // checking the history item counts as missing, the same as
                                         // a false result from Exists.
-                                        if (FileUtils.Exists(backupPath))
+                                        if (FileHelper.Exists(backupPath))
                                         {
                                             // Resume state is copied only when it is non-empty, so
                                             // a partly uploaded file continues instead of
                                             // restarting.
-                                            if (!string.IsNullOrEmpty(backupFile.GetResumeState()))
+                                            if (!string.IsNullOrEmpty(backupFile.GetUploadId()))
                                             {
                                                 ((VmRestoreEvent)historyItem).SetResumed(true);            
-                                                ((VmRestoreEvent)historyItem).SetResumeState(backupFile.GetResumeState());
-                                                ((VmRestoreEvent)historyItem).SetResumeData(backupFile.GetResumeData());
+                                                ((VmRestoreEvent)historyItem).SetResumeState(backupFile.GetUploadId());
+                                                ((VmRestoreEvent)historyItem).SetResumeData(backupFile.GetEncryptionIv());
                                             }
                                             CheckSizeLimit(historyItem);
                                         }
@@ -411,7 +412,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                                     if (isMissing)
                                     {
-                                        Log2.Error(LogMessages.BackupFileMissingFormat(), ((IFileItem)backupFile).HistoryPath, backupFile.GetDate());
+                                        Log2.Error(LogMessages.BackupFileMissingFormat(), ((BackupItem)backupFile).HistoryPath, backupFile.DisplayName);
 
                                         String errorMessage = String.Format(Resources.errorMissedDatabaseBackup,
                                             backupdb.GetName(), backupPath);
@@ -420,9 +421,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                         // The missed entry carries this run's start time and the
                                         // current backup type. Size 0 and id -1 mark that there is
                                         // no real file behind it.
-                                        DatabaseBackupEvent missedItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName, backupStarted,
+                                        BackupFileItem missedItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupStarted,
                                             backupType,
-                                            backupFile.GetDate(), 0, -1,
+                                            backupFile.DisplayName, 0, -1,
                                             String.Empty, Connection, options);
 
                                         // The Failed kind with a MissedBackupException is what
@@ -434,7 +435,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                                         CheckSizeLimit(missedItem);
 
-                                        ReportService.Add(new ReportEntry(missedItem, errorMessage));
+                                        HistoryQueue.AddRecord(new BackupHistoryEntry(missedItem, errorMessage));
 
                                         // The snapshot row is marked Missed, so a later run does
                                         // not pick up the same file again.
@@ -445,7 +446,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                         // database's run is forced to a full backup.
                                         // lastFullPreferenceBackupDate is reset so that line 423
                                         // sets it to this run's start time.
-                                        if (backupType != BackupType.Full && lastFullPreferenceBackupDate == backupSet.GetDate())
+                                        if (backupType != BackupType.Full && lastFullPreferenceBackupDate == backupSet.Label)
                                         {
                                             Log2.Error(LogMessages.SwitchToFullBackupFormat(), backupType);
                                             lastFullPreferenceBackupDate = DateTime.MinValue;
@@ -466,9 +467,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         // The file name is built from backupStarted, the UTC time taken at the
                         // start of this database's iteration. The history entries below use the
                         // same time.
-                        string fileName = NameBuilder.GetFileName(backupdb.GetName(), backupType, backupStarted);
+                        string fileName = PathBuilder.BuildFileName(backupdb.GetName(), backupType, backupStarted);
 
-                        string filePath = PathBuilder.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName), fileName);
+                        string filePath = PathHelper.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName), fileName);
 
                         // Compression is asked for only when the plan wants it and the server
                         // supports it.
@@ -477,7 +478,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                         // When the output file does not exist after Backup returns, nothing is
                         // recorded and the database is not counted as backed up.
-                        if (FileUtils.Exists(filePath))
+                        if (FileHelper.Exists(filePath))
                         {
                             // Only full backups are copied to the extra location. The target name
                             // depends only on the database name, and the copy overwrites any
@@ -485,8 +486,8 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                             if (!String.IsNullOrEmpty(databasePlan.CopyFullToAnotherLocation) &&
                                 backupType == BackupType.Full)
                             {
-                                FileUtils.Copy(filePath,
-                                    PathBuilder.Combine(databasePlan.CopyFullToAnotherLocation,
+                                FileHelper.Copy(filePath,
+                                    PathHelper.Combine(databasePlan.CopyFullToAnotherLocation,
                                         string.Format(LogMessages.CopyFullFileNameFormat(),
                                             backupdb.GetName())), true);
                             }
@@ -516,7 +517,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                 // The first date is the set this file belongs to and the second is
                                 // the file's own time. For an incremental with a newest set at
                                 // 02:00 and a run at 14:00, these are 02:00 and 14:00.
-                                DatabaseBackupEvent reportBackupDatafileHistoryItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName,
+                                BackupFileItem reportBackupDatafileHistoryItem = new BackupFileItem(databasePlan.InstanceName, databaseName,
                                     lastFullPreferenceBackupDate, backupType,
                                     backupStarted, fileSize, backupFileId, filePath, Connection, options);
 
@@ -551,12 +552,12 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                         // The failed event uses size 0, id -1 and an empty path, the same way as a
                         // missed backup.
-                        var failedItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName, backupStarted, backupType, backupStarted, 0, -1, string.Empty, Connection, options);
+                        var failedItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupStarted, backupType, backupStarted, 0, -1, string.Empty, Connection, options);
                         failedItem.SetEventKind(EventKind.Failed);
                         failedItem.SetException(backupDatabaseException);
                         CheckSizeLimit(failedItem);
 
-                        ReportService.Add(new ReportEntry(failedItem, backupDatabaseException.Message));
+                        HistoryQueue.AddRecord(new BackupHistoryEntry(failedItem, backupDatabaseException.Message));
                     }
                 }
             }
@@ -581,15 +582,15 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     session.UploadFile(settingsFilePath, EngineSettings.FileName);
                 }
 
-                if (FileUtils.Exists(EngineSettings.UISettings))
+                if (FileHelper.Exists(EngineSettings.UISettings))
                 {
                     session.UploadFile(EngineSettings.UISettings, EngineSettings.UISettings);
                 }
             }
         }
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Empty;
-        ((CopyStatus)((BackupPlanRunner2)this).Status()).Save();
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
         // History is always flushed, but it is committed only when the run was not interrupted.
         ArchiveWriter.Flush();
@@ -601,9 +602,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         if (InterruptReason == EngineInterruptedReason.None)
         {
-            ((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Finishing);
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Finishing);
 
-            ((CopyStatus)((BackupPlanRunner2)this).Status()).Progress = 85;
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
             ((BackupEngine)BackupJob2).BeginCleanup();
 
@@ -620,7 +621,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                 foreach (Database database in databases)
                 {
-                    DatabaseBackups backupFileLocationStatus = instanceBackups.GetDatabase(database.GetName());
+                    DatabaseNode backupFileLocationStatus = instanceBackups.FindDatabase(database.GetName());
 
                     if (backupFileLocationStatus != null)
                     {
@@ -629,7 +630,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                 }
 
                 planStatus.FilesToDeleteCount = filesToDelete.Count;
-                ((CopyStatus)((BackupPlanRunner2)this).Status()).Progress = 85;
+                ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
                 Log2.Info(LogMessages.FilesToDeleteFormat(), filesToDelete.Count);
 
@@ -736,7 +737,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
     {
         try
         {
-            String errorMessage = ((CopyStatus)((BackupPlanRunner2)this).Status()).Error == null ? String.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status()).Error.Message;
+            String errorMessage = ((CopyStatus)((BackupPlanRunner2)this).Status).Error == null ? String.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status).Error.Message;
 
             List<DatabaseInfo> report = new List<DatabaseInfo>();
 
@@ -744,14 +745,14 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             {
                 foreach (BackupItem report1 in ArchiveWriter.GetItems())
                 {
-                    if (report1 is DatabaseBackupEvent)
+                    if (report1 is BackupFileItem)
                     {
                         DatabaseInfo item = new DatabaseInfo();
-                        item.SetDatabaseName(((DatabaseBackupEvent) report1).GetDatabaseName());
-                        item.SetBackupType(((DatabaseBackupEvent) report1).GetBackupType());
+                        item.SetDatabaseName(((BackupFileItem) report1).GetDatabaseName());
+                        item.SetBackupType(((BackupFileItem) report1).GetBackupType());
                         item.SetSize(report1.GetSize());
                         item.SetEventKind(report1.GetEventKind());
-                        item.SetDuration(((VmRestoreEvent)(DatabaseBackupEvent)report1).GetDuration());
+                        item.SetDuration(((VmRestoreEvent)(BackupFileItem)report1).GetDuration());
                         report.Add(item);
                     }
                 }
@@ -827,7 +828,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         msg.Append(Environment.NewLine);
 
                         msg.Append(LogMessages.DurationLabel());
-                        msg.Append(DurationFormatter.Format(((CopyStatus)((BackupPlanRunner2)this).Status()).ElapsedTime));
+                        msg.Append(DurationFormatter.Format(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                         msg.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -952,7 +953,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
     /// </summary>
     protected override bool ShouldSendNotification()
     {
-        if (Status() == BackupType.Preference && ((CopyStatus)((BackupPlanRunner2)this).Status()).Mode != ExecutionStatus.FinishWithError)
+        if (Status() == BackupType.Preference && ((CopyStatus)((BackupPlanRunner2)this).Status).Mode != ExecutionStatus.FinishWithError)
         {
             return false;
         }

@@ -427,7 +427,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		// The plan is stored first and the SQL login settings afterwards, so failing to save the
 		// login does not lose the plan.
-		PlanStore.B(_backupDatabasePlan);
+		PlanRepository.SavePlan(_backupDatabasePlan);
 
 		DatabaseConnection.SaveSettings();
 	}

@@ -188,7 +188,7 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 	{
 		// Runs each time the step is shown, so storage-dependent options follow the storage picked
 		// earlier.
-		compressionStep.ApplyConnectionSettings(base.SelectedConnection(), true, false, true, true, true);
+		compressionStep.ApplyConnectionSettings(base.SelectedConnection, true, false, true, true, true);
 	}
 
 	private void OnSummaryShown(object sender, EventArgs e)
@@ -224,7 +224,7 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 
 	private void OnSummaryLeaving(CancelEventArgs e)
 	{
-		backupPlan.ConnectionID = base.SelectedConnection().ID;
+		backupPlan.ConnectionID = base.SelectedConnection.ID;
 		backupPlan.Name = planNameStep.PlanName;
 		backupPlan.SavePlanInCloud = planNameStep.SavePlanInCloud;
 		// Database and storage group lists are rebuilt from scratch so databases deselected while
@@ -313,6 +313,6 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		backupPlan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
 		// The plan is saved only here; cancelling earlier leaves the stored plan unchanged, though
 		// the step handlers above may already have changed the in-memory object.
-		PlanStore.B(backupPlan);
+		PlanRepository.SavePlan(backupPlan);
 	}
 }

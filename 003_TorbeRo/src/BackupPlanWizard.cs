@@ -425,7 +425,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		// backup plans. The source step can then flag those shares.
 		List<string> usedShares = new List<string>();
 
-		foreach (BasePlan bplan in PlanStore.GetPlans())
+		foreach (BasePlan bplan in PlanRepository.GetPlans())
 		{
 			var otherPlan = bplan as Plan;
 			if (otherPlan != null && !(otherPlan is BaseCloudBackupPlan) && otherPlan != this.plan)
@@ -454,7 +454,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 
 		this.uncPathPassword = new NetworkSharesStep();
 		this.uncPathPassword.ShowStep = false;
-		this.uncPathPassword.Completed += this.OnUNCPasswordCompleted;
+		this.uncPathPassword.AddCompleted(this.OnUNCPasswordCompleted);
 		this.wizardForm.AddStep(this.uncPathPassword);
 
 		this.filesForBackup = new FilesForBackup();
@@ -498,7 +498,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.schedule = new CreateBackupPlan.Schedule();
 		this.schedule.ScheduleObject = this.plan.Schedule;
 		this.schedule.ForceMissed = this.plan.ForceMissedSchedule;
-		this.schedule.ExcludeMappedDriveLinkClicked += this.OnExcludeMappedDriveLinkClicked;
+		this.schedule.AddExcludeMappedDriveLinkClicked(this.OnExcludeMappedDriveLinkClicked);
 		this.schedule.AddShowFromNextHandler(this.OnScheduleEntered);
 		this.wizardForm.AddStep(this.schedule);
 
@@ -930,7 +930,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 
 				this.plan.ImportSettings = null;
 
-				PlanStore.UpdatePlan(this.plan);
+				PlanRepository.SavePlan(this.plan);
 			}
 			else
 			{
@@ -1184,7 +1184,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			this.plan.ImportSettings = (this.ChosenAwsImportExport ? this.PendingImport : null);
 		}
 
-		PlanStore.UpdatePlan(this.plan);
+		PlanRepository.SavePlan(this.plan);
 	}
 
 	/// <summary>

@@ -10,7 +10,7 @@ using TorbeRo.Backup.Console.Controls.Pages;
 /// </summary>
 internal class BackupRootNode : BackupTreeNode
 {
-    readonly BackupPlan m_connectionNode;
+    readonly CloudHistoryDatabase m_connectionNode;
 
     public override VersionControl VersionControlPage
     {
@@ -29,7 +29,7 @@ internal class BackupRootNode : BackupTreeNode
     public BackupRootNode(BaseConnection connection)
     {
         m_connection = connection;
-        m_connectionNode = new BackupPlan(connection, true, true);
+        m_connectionNode = new CloudHistoryDatabase(connection, true, true);
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ internal class BackupRootNode : BackupTreeNode
     /// per other backup path in the same bucket; with it off, it is the current node's own child
     /// nodes.
     /// </summary>
-    public static List<TreeNode> BuildBackupNodes(BackupPlan connectionNode, VersionControl ver, IVirtualListViewManager manager)
+    public static List<TreeNode> BuildBackupNodes(CloudHistoryDatabase connectionNode, VersionControl ver, IVirtualListViewManager manager)
     {
         List<TreeNode> list = new List<TreeNode>();
 
@@ -47,7 +47,7 @@ internal class BackupRootNode : BackupTreeNode
         // Marked loaded because its right panel data is filled right here from the watch folders.
         backupNode.IsLoaded = true;
         backupNode.FillRightPanelWithData(connectionNode.GetWatchFolders());
-        backupNode.Text = ((BrowserContext)connectionNode).GetConnection().BackupPath;
+        backupNode.Text = ((DatabaseBase)connectionNode).GetConnection().BackupPath;
         backupNode.ImageIndex = 8;
         backupNode.SelectedImageIndex = 8;
 
@@ -63,22 +63,22 @@ internal class BackupRootNode : BackupTreeNode
             // current backup node.
             try
             {
-                string[] backups = ((BrowserContext)connectionNode).GetConnection().GetAllBackupPaths(((BrowserContext)connectionNode).GetConnection().Bucket);
+                string[] backups = ((DatabaseBase)connectionNode).GetConnection().GetAllBackupPaths(((DatabaseBase)connectionNode).GetConnection().Bucket);
 
                 foreach (string backup in backups)
                 {
                     // The current backup path is already the first node, so an ordinal match is
                     // skipped to avoid listing it twice.
-                    if (String.Compare(backup, ((BrowserContext)connectionNode).GetConnection().BackupPath, StringComparison.Ordinal) == 0)
+                    if (String.Compare(backup, ((DatabaseBase)connectionNode).GetConnection().BackupPath, StringComparison.Ordinal) == 0)
                     {
                         continue;
                     }
                     // Each other path gets a cloned connection so that setting BackupPath does not
                     // change the shared connection.
-                    BaseConnection connection = ((BrowserContext)connectionNode).GetConnection().Clone();
+                    BaseConnection connection = ((DatabaseBase)connectionNode).GetConnection().Clone();
                     connection.BackupPath = backup;
-                    BackupPlan conNode = new BackupPlan(connection, false, false);
-                    BackupVersionNode backupTreeNode = new BackupVersionNode(new BackupPlan(connection, false, false));
+                    CloudHistoryDatabase conNode = new CloudHistoryDatabase(connection, false, false);
+                    BackupVersionNode backupTreeNode = new BackupVersionNode(new CloudHistoryDatabase(connection, false, false));
                     backupTreeNode.SetVersionControl(ver);
                     backupTreeNode.SetListViewManager(manager);
                     backupTreeNode.FillRightPanelWithData(conNode.GetWatchFolders());

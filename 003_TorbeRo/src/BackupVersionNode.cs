@@ -11,10 +11,10 @@ using TorbeRo.Backup.Engine.PlanHistory;
 /// </summary>
 internal class BackupVersionNode : BackupTreeNode
 {
-    private readonly BackupPlan plan;
+    private readonly CloudHistoryDatabase plan;
     private bool isLoaded;
 
-    public BackupVersionNode(BackupPlan plan)
+    public BackupVersionNode(CloudHistoryDatabase plan)
     {
         this.plan = plan;
         connection = plan.GetConnection();

@@ -6,7 +6,7 @@ using TorbeRo.Backup.Engine.PlanHistory;
 /// </summary>
 internal class CloudFolderNode : BackupTreeNode
 {
-    private BackupPlan m_plan;
+    private CloudHistoryDatabase m_plan;
 
     public CloudFolderNode()
     {
@@ -14,11 +14,11 @@ internal class CloudFolderNode : BackupTreeNode
         SelectedImageIndex = 21;
     }
 
-    public void Initialize(BackupPlan plan)
+    public void Initialize(CloudHistoryDatabase plan)
     {
         m_plan = plan;
         m_folder = plan.GetFolder(HistoryPathHelper.CloudFolderName);
-        m_connection = ((BrowserContext)plan).GetConnection();
+        m_connection = ((DatabaseBase)plan).GetConnection();
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ public static class ConsoleActions
 {
     private static TorbeRo.Backup.Console.Dialogs.ProgressForm DeletionProgress;
     private static CloudOperationManager versionsDeleter;
-    private static BackupPlan storageDeleter;
+    private static CloudHistoryDatabase storageDeleter;
     private static System.Threading.Timer consoleToolTipTimer;
     private static PlanList Connections;
     private static PlanList RestoreConnections;
@@ -502,7 +502,7 @@ public static class ConsoleActions
         }
     }
 
-    public static void DeleteSelectedVersions(List<BackupEntity> selectedItems)
+    public static void DeleteSelectedVersions(List<BackupItem> selectedItems)
     {
         ConsoleDatabases.SuppressBackupRepositoryRefresh(false);
 
@@ -598,12 +598,12 @@ public static class ConsoleActions
         // Breadth-first walk over the selection: folders enqueue their nested folders, and every
         // version found is grouped under its browser context so each context is deleted in one
         // batch.
-        Queue<BackupEntity> needToSearch = new Queue<BackupEntity>((List<BackupEntity>)doWorkEventArgs.Argument);
-        Dictionary<BrowserContext, List<BackupVersion>> connectionsToRemove = new Dictionary<BrowserContext, List<BackupVersion>>();
+        Queue<BackupItem> needToSearch = new Queue<BackupItem>((List<BackupItem>)doWorkEventArgs.Argument);
+        Dictionary<DatabaseBase, List<BackupVersion>> connectionsToRemove = new Dictionary<DatabaseBase, List<BackupVersion>>();
 
         while (needToSearch.Count > 0)
         {
-            BackupEntity item = needToSearch.Dequeue();
+            BackupItem item = needToSearch.Dequeue();
             if (!connectionsToRemove.ContainsKey(item.Context))
             {
                 connectionsToRemove.Add(item.Context, new List<BackupVersion>());
@@ -643,10 +643,10 @@ public static class ConsoleActions
         {
             try
             {
-                // The dictionary is keyed by BrowserContext but iterated as BackupPlan, so each
+                // The dictionary is keyed by DatabaseBase but iterated as CloudHistoryDatabase, so each
                 // key is cast on enumeration; a key of another type throws an InvalidCastException
                 // inside the worker.
-                foreach (BackupPlan storage in connectionsToRemove.Keys)
+                foreach (CloudHistoryDatabase storage in connectionsToRemove.Keys)
                 {
                     // storageDeleter and versionsDeleter are static so the progress handler, which
                     // runs on the UI thread, can read the current operation.
@@ -764,10 +764,10 @@ public static class ConsoleActions
         try
         {
             BaseConnection account = EngineSettings.Instance.GetAccountByID(plan.ConnectionID);
-            BackupPlan templates = null;
+            CloudHistoryDatabase templates = null;
             if (account != null)
             {
-                templates = new BackupPlan(account, true, false);
+                templates = new CloudHistoryDatabase(account, true, false);
             }
 
             RestoreWizard wizard = new RestorePlanWizard(templates, plan, null);
@@ -801,7 +801,7 @@ public static class ConsoleActions
     /// <param name="selectedItems">Item to restore</param>
     /// <param name="restorePoint"></param>
     /// <param name="restorePlanType"></param>
-    public static void RestoreSelection(List<BackupEntity> selectedItems, DateTime restorePoint, RestorePlanType restorePlanType)
+    public static void RestoreSelection(List<BackupItem> selectedItems, DateTime restorePoint, RestorePlanType restorePlanType)
     {
         if (SyncEventHub.IsSynchronizing())
         {
@@ -811,7 +811,7 @@ public static class ConsoleActions
 
         try
         {
-            BrowserContext account = null; 
+            DatabaseBase account = null; 
 
             // With no selection the context stays null and the wizard opens with no preselected
             // items.
@@ -830,7 +830,7 @@ public static class ConsoleActions
             {
                 //restoring from storage
                 RestorePlan plan = new RestorePlan();
-                foreach (BackupEntity item in selectedItems)
+                foreach (BackupItem item in selectedItems)
                 {
                     if (item is BackupVersion)
                         plan.Versions.Add(new VersionInfo(item.Path, ((BackupVersion)item).ModifyDateUTC));
@@ -893,7 +893,7 @@ public static class ConsoleActions
             if (account == null)
                 throw new Exception(Resources.strAccountNotSetted);
 
-            BackupPlan templates = new BackupPlan(account, true, false);
+            CloudHistoryDatabase templates = new CloudHistoryDatabase(account, true, false);
             RestoreWizard wizard;
             if (plan is Plan)
             {
@@ -942,7 +942,7 @@ public static class ConsoleActions
         }
     }
 
-    public static RestorePlanWizard CreateRestoreFromPlan(Plan plan, BackupPlan connection)
+    public static RestorePlanWizard CreateRestoreFromPlan(Plan plan, CloudHistoryDatabase connection)
     {
         RestorePlan bPlan = new RestorePlan();
         // Trailing separators are stripped so the folder paths match the form the restore plan
@@ -951,7 +951,7 @@ public static class ConsoleActions
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromExchange(BackupExchangePlan plan, BackupPlan connection)
+    public static RestorePlanWizard CreateRestoreFromExchange(BackupExchangePlan plan, CloudHistoryDatabase connection)
     {
         BackupExchangePlan eplan = plan;
         RestorePlan planExchange;
@@ -963,7 +963,7 @@ public static class ConsoleActions
         return new RestorePlanWizard(connection, planExchange, eplan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromSystemImage(BackupSystemImagePlan plan, BackupPlan connection)
+    public static RestorePlanWizard CreateRestoreFromSystemImage(BackupSystemImagePlan plan, CloudHistoryDatabase connection)
     {
         var bPlan = new RestorePlan();
 
@@ -975,7 +975,7 @@ public static class ConsoleActions
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromDatabase(BackupDatabasePlan plan, BackupPlan connection)
+    public static RestorePlanWizard CreateRestoreFromDatabase(BackupDatabasePlan plan, CloudHistoryDatabase connection)
     {
         var bPlan = new RestoreDatabasePlan();
         bPlan.DestinationInstanceName = plan.InstanceName;
@@ -994,7 +994,7 @@ public static class ConsoleActions
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromEsxi(BackupVirtualMachinesESXiPlan plan, BackupPlan connection)
+    public static RestorePlanWizard CreateRestoreFromEsxi(BackupVirtualMachinesESXiPlan plan, CloudHistoryDatabase connection)
     {
         var bPlan = new RestoreVirtualMachinesESXiPlan();
         ((IVirtualMachineSelection)bPlan).VirtualMachines.AddRange(plan.VirtualMachines.Select(m => new RestoredVirtualMachine(plan.Host, m)));
@@ -1125,12 +1125,12 @@ public static class ConsoleActions
 
     #region Quota
 
-    public static BackupPlan FindConnection(Guid accountId)
+    public static CloudHistoryDatabase FindConnection(Guid accountId)
     {
         foreach (BaseConnection account in EngineSettings.Instance.Accounts)
         {
             if (accountId == account.ID)
-                return new BackupPlan(account, true, false);
+                return new CloudHistoryDatabase(account, true, false);
         }
 
         return null;
@@ -1139,7 +1139,7 @@ public static class ConsoleActions
     public static void ForEachRetentionEstimate(Guid connectionId, List<RetentionEstimate> needToFind,
                                                 Action<RetentionEstimate> action)
     {
-        BackupPlan connection = FindConnection(connectionId);
+        CloudHistoryDatabase connection = FindConnection(connectionId);
 
         if (connection == null)
         {
@@ -1175,7 +1175,7 @@ public static class ConsoleActions
         if (!plan.DeleteCloudVersionIfDeletedLocally) //check if version deletion is enabled for current plan
             return timeLeft;
 
-        BackupPlan connection = FindConnection(plan.ConnectionID);
+        CloudHistoryDatabase connection = FindConnection(plan.ConnectionID);
 
         if (connection == null)
         {

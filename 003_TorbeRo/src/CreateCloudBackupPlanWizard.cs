@@ -17,7 +17,7 @@ using TorbeRo.Backup.Console.Properties;
 /// <summary>
 /// Builds the wizard for a cloud backup plan: source account, target storage, items, mode, filters,
 /// compression and encryption, retention, schedule, actions, notifications and summary, then saves
-/// the plan through PlanStore.
+/// the plan through PlanRepository.
 /// </summary>
 internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
 {
@@ -365,7 +365,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.BackupPlan.DeleteIfDeletedLocallyAfter = this.PurgeStep.DeleteFilesAfter;
     this.BackupPlan.Schedule = this.scheduleStep.ScheduleObject;
     this.BackupPlan.ForceMissedSchedule = this.scheduleStep.ForceMissed;
-    PlanStore.B((BasePlan) this.BackupPlan);
+    PlanRepository.SavePlan((BasePlan) this.BackupPlan);
   }
 
   private void UpdateFinishStep(object e, EventArgs f)

@@ -273,7 +273,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 		void OnCompressionEncryptionShown(object sender, EventArgs e)
 		{
-			_compressionEncryption.ApplyConnectionSettings(SelectedConnection(), true, false, true, true, true);
+			_compressionEncryption.ApplyConnectionSettings(SelectedConnection, true, false, true, true, true);
 		}
 
 		/// <summary>
@@ -311,7 +311,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 		{
 			// Copies every step's value into the plan and stores it; runs only when leaving the
 			// summary.
-			_plan.ConnectionID = SelectedConnection().ID;
+			_plan.ConnectionID = SelectedConnection.ID;
 			_plan.Name = _planName.PlanName;
 			_plan.SavePlanInCloud = _planName.SavePlanInCloud;
 
@@ -359,7 +359,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 			_plan.Notification = notificationStep.NotificationObject;
 			_plan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
 
-			PlanStore.AddPlan(_plan);
+			PlanRepository.SavePlan(_plan);
 		}
 
 		/// <summary>

@@ -195,7 +195,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 	{
 		// Applied on every commit, so changing the storage account and coming back re-applies its
 		// limits to this step.
-		m_compressionAndEncriptionStep.ApplyConnectionSettings(SelectedConnection(), true, false, true, true, true);
+		m_compressionAndEncriptionStep.ApplyConnectionSettings(SelectedConnection, true, false, true, true, true);
 	}
 
 	private void SummaryCommitPage(object sender, EventArgs e)
@@ -234,7 +234,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 	/// </summary>
 	private void OnPlanNameStepCommitPage(CancelEventArgs e)
 	{
-		plan.ConnectionID = SelectedConnection().ID;
+		plan.ConnectionID = SelectedConnection.ID;
 		plan.Name = m_planNameStep.PlanName;
 		plan.SavePlanInCloud = m_planNameStep.SavePlanInCloud;
 		((BackupVirtualMachinesESXiPlan)plan).VCenter = m_selectHost.VCenter;
@@ -301,7 +301,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			plan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
 		}
 
-		PlanStore.AddPlan(plan);
+		PlanRepository.SavePlan(plan);
 		// The password is remembered only after the plan is added, so an exception in AddPlan
 		// skips it.
 		m_selectHost.RememberPassword();

@@ -17,7 +17,7 @@ public class ExchangeBackupItem : VirtualListItem
 
 		// Five values in column order: entity name, local date and time, then three formatted
 		// sizes.
-		return new string[]  	{((BackupEntity)GetParentNode().Entity).DisplayName,
+		return new string[]  	{((BackupItem)GetParentNode().Entity).DisplayName,
 			ct,
 			SizeFormatter.FormatSize(GetParentNode().LastCompressedSize),
 			SizeFormatter.FormatSize(GetParentNode().Size),

@@ -5,16 +5,16 @@ using Res = TorbeRo.Backup.Console.Properties.Resources;
 
 public class ExchangeInstancesNode : BackupTreeNode
 {
-	BackupPlan plan;
+	CloudHistoryDatabase plan;
 	ExchangeInstanceSource exchangeConnectionInfo;
 
-	public void Initialize(BackupPlan plan)
+	public void Initialize(CloudHistoryDatabase plan)
 	{
 		this.plan = plan;
 		listView = PlanHistoryRootNode.exchangeBackupControl;
 		// A separate plan in Exchange mode is built only to locate the history info under the
 		// Exchange folder.
-		BackupPlan historyInfoFolder = new BackupPlan(plan.Connection, plan.Tag, false);
+		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(plan.Connection, plan.Tag, false);
 		historyInfoFolder.SetExchangeMode(true);
 		PlanHistoryInfo = historyInfoFolder.PlanHistoryInfo(HistoryPathHelper.ExchangeFolderName);
 

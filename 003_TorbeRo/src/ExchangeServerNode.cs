@@ -78,9 +78,9 @@ public class ExchangeServerNode : BackupTreeNode
 		return true;
 	}
 
-	public override List<BackupEntity> GetBackupItems()
+	public override List<BackupItem> GetBackupItems()
 	{
-		return new List<BackupEntity> { exchangeServer };
+		return new List<BackupItem> { exchangeServer };
 	}
 
 	public override BaseRestorePlan CreateRestorePlan()
@@ -91,9 +91,9 @@ public class ExchangeServerNode : BackupTreeNode
 		BackupTreeNode parentNode = (BackupTreeNode)Parent;
 		// The parent's history info supplies the archive root; without it the default Exchange
 		// folder name is used.
-		string archiveFolder = parentNode.PlanHistoryInfo != null ? ((BackupEntity)parentNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
+		string archiveFolder = parentNode.PlanHistoryInfo != null ? ((BackupItem)parentNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
 
-		foreach (BackupEntity item in GetBackupItems())
+		foreach (BackupItem item in GetBackupItems())
 		{
 			// The restore path joins the archive root with the server's own archive folder.
 			plan.Items.Add(string.Format(Localization.ResourceKeys.ExchangeServerFolderFormat(), archiveFolder, item.ArchiveFolder));

@@ -73,9 +73,9 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		return true;
 	}
 
-	public override List<BackupEntity> GetBackupItems()
+	public override List<BackupItem> GetBackupItems()
 	{
-		return new List<BackupEntity> { storageGroup };
+		return new List<BackupItem> { storageGroup };
 	}
 
 	public override BaseRestorePlan CreateRestorePlan()
@@ -87,10 +87,10 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		// holds the archive root.
 		BackupTreeNode rootNode = (BackupTreeNode)Parent.Parent;
 		// When the root has no history info the default Exchange folder name is used instead.
-		string archiveFolder = rootNode.PlanHistoryInfo != null ? ((BackupEntity)rootNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
+		string archiveFolder = rootNode.PlanHistoryInfo != null ? ((BackupItem)rootNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
 		string hostFolderName = ((ExchangeServerNode)Parent).GetServer().ArchiveFolder;
 
-		foreach (BackupEntity item in GetBackupItems())
+		foreach (BackupItem item in GetBackupItems())
 		{
 			// Each item path is built from archive folder, server folder and storage group name.
 			plan.Items.Add(string.Format(Localization.ResourceKeys.ExchangeStorageGroupFolderFormat(), archiveFolder, hostFolderName, item.Name));

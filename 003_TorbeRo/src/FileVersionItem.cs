@@ -26,7 +26,7 @@ public class FileVersionItem : VirtualListItem
 
     public override int GetImageIndex()
     {
-        return IconProvider.GetIconIndex(((BackupEntity)GetParentNode()).GetName());
+        return IconProvider.GetIconIndex(((BackupItem)GetParentNode()).GetName());
     }
 
     public override string[] GetSubItems()
@@ -46,7 +46,7 @@ public class FileVersionItem : VirtualListItem
             compressedSize = SizeFormatter.Format(version.CompressedSize);
         }
 
-        return new string[] { ((BackupEntity)GetParentNode()).GetName(), date, originalSize, compressedSize };
+        return new string[] { ((BackupItem)GetParentNode()).GetName(), date, originalSize, compressedSize };
     }
 
     public FileVersionItem(BackupTreeNode parent, BackupFile file)

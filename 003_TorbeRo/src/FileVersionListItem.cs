@@ -23,7 +23,7 @@ public class FileVersionListItem : ListViewItem
   {
     m_cloudFileVersion = value;
     // The name column shows only the file name taken from the cloud path.
-    this.Text = ((BackupEntity)m_cloudFileVersion.CloudFilePath).FileName;
+    this.Text = ((BackupItem)m_cloudFileVersion.CloudFilePath).FileName;
     this.SubItems.Add(m_cloudFileVersion.ModificationDate.ToShortDateString() + Resources.CommonPhraseAt + m_cloudFileVersion.ModificationDate.ToShortTimeString());
     this.SubItems.Add(SizeFormatter.FormatSizeToString(m_cloudFileVersion.OriginalSize));
     this.SubItems.Add(SizeFormatter.FormatSizeToString(m_cloudFileVersion.CompressedSize));

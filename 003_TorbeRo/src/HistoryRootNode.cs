@@ -12,7 +12,7 @@ internal class HistoryRootNode : BackupTreeNode
 {
     #region Private Fields
 
-    private BackupPlan m_plan;
+    private CloudHistoryDatabase m_plan;
     private SqlInstanceLoader m_loader;
 
     #endregion // Private Fields
@@ -22,7 +22,7 @@ internal class HistoryRootNode : BackupTreeNode
     /// <summary>
     /// Must run before selection or loading, since both use the loader created here.
     /// </summary>
-    public void BindRoot(BackupPlan plan)
+    public void BindRoot(CloudHistoryDatabase plan)
     {
         m_plan = plan;
 

@@ -4,10 +4,10 @@ using TorbeRo.Backup.Console.Properties;
 
 internal class MssqlInstancesNode : BackupTreeNode
 {
-	BackupPlan plan;
+	CloudHistoryDatabase plan;
 	MssqlInstanceSource connectionInfo;
 
-	public void Initialize(BackupPlan plan)
+	public void Initialize(CloudHistoryDatabase plan)
 	{
 		this.plan = plan;
 		// Without a root node the list view stays unset, so LoadChildren would fail on it.

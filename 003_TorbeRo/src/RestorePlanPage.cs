@@ -54,10 +54,10 @@ public class RestorePlanPage : PlanPresenter
         {
             // If the account is gone, the wizard still opens with a null provider.
             TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection baseConnection = TorbeRo.Backup.Engine.EngineSettings.Instance.GetAccountByID(plan.ConnectionID);
-            BackupPlan serviceProvider = null;
+            CloudHistoryDatabase serviceProvider = null;
             if (baseConnection != null)
             {
-                serviceProvider = new BackupPlan(baseConnection, true, false);
+                serviceProvider = new CloudHistoryDatabase(baseConnection, true, false);
             }
             RestorePlanWizard newWizard = new RestorePlanWizard(serviceProvider, (BaseRestorePlan)plan);
             DialogResult dialogResult = ((BackupPlanWizardBase)newWizard).ShowWizard(iWin32Window);

@@ -13,11 +13,11 @@ public class RestorePlanTreeNode : TreeNode
 {
     protected bool expanded;
     protected RestoreTreeView restoreTreeView;
-    protected BrowserContext restoreContext;
+    protected DatabaseBase restoreContext;
     public event EventHandler StateChanged;
-    private BackupEntity nodeInfo;
+    private BackupItem nodeInfo;
 
-    public virtual BackupEntity NodeInfo
+    public virtual BackupItem NodeInfo
     {
         get { return nodeInfo; }
         set { nodeInfo = value; }
@@ -53,7 +53,7 @@ public class RestorePlanTreeNode : TreeNode
         get { return State > 0; }
     }
 
-    public BrowserContext RestoreContext
+    public DatabaseBase RestoreContext
     {
         get { return restoreContext; }
     }

@@ -892,7 +892,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
             // The plan is saved before the VMware password is remembered. If the save throws, no
             // password is stored.
-            PlanStore.Save(RestorePlan);
+            PlanRepository.SavePlan(RestorePlan);
 
             VMwareHostSelector.RememberPassword();
         }

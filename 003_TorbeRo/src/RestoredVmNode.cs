@@ -12,12 +12,12 @@ internal class RestoredVmNode : PlanTreeNode
     private RestorePoint m_item;
     private string m_newVmName;
 
-    public override BackupEntity Item
+    public override BackupItem Item
     {
         get { return m_item; }
     }
 
-    public override void SetItem(BackupEntity item)
+    public override void SetItem(BackupItem item)
     {
         m_item = (RestorePoint)item;
         Text = m_item.GetDisplayName();

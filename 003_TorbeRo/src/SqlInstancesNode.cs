@@ -12,7 +12,7 @@ internal class SqlInstancesNode : PlanTreeNode
 {
     private SqlInstanceLoader m_loader;
 
-    public void Bind(BackupPlan plan)
+    public void Bind(CloudHistoryDatabase plan)
     {
         restoreContext = plan;
         Text = Resources.strMSSQLServerInstances;

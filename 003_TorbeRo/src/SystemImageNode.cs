@@ -6,16 +6,16 @@ using Res = TorbeRo.Backup.Console.Properties.Resources;
 
 public class SystemImageNode : BackupTreeNode
 {
-	BackupPlan plan;
+	CloudHistoryDatabase plan;
 	SystemImageCatalog connectionInfo;
 
-	public void Initialize(BackupPlan plan)
+	public void Initialize(CloudHistoryDatabase plan)
 	{
 		this.plan = plan;
 		listView = PlanHistoryRootNode.systemImageRightPanelControl;
 		// A separate plan with history files turned off is built only to resolve the system image
 		// history folder.
-		BackupPlan historyInfoFolder = new BackupPlan(plan.Connection, plan.Tag, false);
+		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(plan.Connection, plan.Tag, false);
 		historyInfoFolder.NoHistoryFiles(true);
 		PlanHistoryInfo = historyInfoFolder.PlanHistoryInfo(HistoryPathHelper.SystemImageFolderName);
 

@@ -58,8 +58,8 @@ internal class VersionColumnSorter : IComparer
         switch (GetColumn())
         {
             case 0:
-                result = string.Compare(((BackupEntity)first.GetItem()).GetName(),
-                                        ((BackupEntity)second.GetItem()).GetName(),
+                result = string.Compare(((BackupItem)first.GetItem()).GetName(),
+                                        ((BackupItem)second.GetItem()).GetName(),
                                         StringComparison.InvariantCultureIgnoreCase);
                 break;
             case 1:

@@ -40,7 +40,7 @@ public class VersionListItem2 : ListViewItem
 
 	public VersionInfo CreateVersionInfo()
 	{
-		return new VersionInfo { Path = ((BackupEntity)Owner.A()).A(), ModifyDate = this.version.ModifyDateUTC };
+		return new VersionInfo { Path = ((BackupItem)Owner.A()).A(), ModifyDate = this.version.ModifyDateUTC };
 	}
 
 	public VersionListView Owner

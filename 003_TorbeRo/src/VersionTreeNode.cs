@@ -27,11 +27,11 @@ public class VersionTreeNode : RestorePlanTreeNode
 			ImageIndex = 0;
 			SelectedImageIndex = ImageIndex;
 
-			restoreContext = ((BackupEntity)value).b();
+			restoreContext = ((BackupItem)value).b();
 		}
 	}
 
-	public override BackupEntity GetNodeInfo()
+	public override BackupItem GetNodeInfo()
 	{
 		return Version;
 	}

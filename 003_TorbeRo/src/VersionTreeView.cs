@@ -47,7 +47,7 @@ public class VersionTreeView : RestorePlanTreeNode
         restoreContext = source.GetContext();
     }
 
-    public override BackupEntity GetNodeInfo()
+    public override BackupItem GetNodeInfo()
     {
         return GetSource();
     }

@@ -2,6 +2,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Utils;
+using TorbeRo.Client.Command;
 using Obfuscated.Strings;
 using System;
 
@@ -64,16 +65,19 @@ public class BackupFileItem : BackupFile2
 		this.recordId = recordId;
 	}
 
-	internal override FileRecord ResolveCloudPath()
+	internal override FileRecord ResolveCloudPath
 	{
+		get
+		{
 		// The cloud path is resolved once and cached. Later calls reuse it even if dates or
 		// settings change afterwards.
 		if (CachedCloudPath == null)
 		{
 			string path = PathBuilder.BuildFilePath(rootName, Connection(), backupDate, RemotePath(), HistoryPath());
-			CachedCloudPath = ((BackupItem2)this).Connection().GetCloudPath(path, ModifyDate(), true, UsesFileNameEncryption(), ((VersionedBackupItem)this).HistoryPath(), string.Empty, TransferDirection.Upload, ErrorMessage());
+			CachedCloudPath = ((BackupItem2)this).Connection.GetCloudPath(path, ModifyDate, true, UsesFileNameEncryption, ((VersionedBackupItem)this).HistoryPath, string.Empty, TransferDirection.Upload, FileNameIV);
 		}
 		return CachedCloudPath;
+		}
 	}
 
 	/// <summary>
@@ -86,22 +90,22 @@ public class BackupFileItem : BackupFile2
 		string pathText;
 		try
 		{
-			DateTime modified = ModifyDate();
+			DateTime modified = ModifyDate;
 			dateText = modified.ToString();
-			pathText = ResolveCloudPath().Label();
+			pathText = ResolveCloudPath.Label;
 		}
 		catch
 		{
 			dateText = StringTable.DK();
-			pathText = HistoryName();
+			pathText = HistoryName;
 		}
 		return string.Format(StringTable.Dk(), new object[5]
 		{
 			pathText,
-			((BackupItem2)this).IsSimple(),
+			((BackupItem2)this).IsSimple,
 			dateText,
-			BackupConvert.FormatByteSize(((BackupItem2)this).CompressedSize()),
-			((BackupItem2)this).CompressedSize()
+			BackupConvert.FormatByteSize(((BackupItem2)this).CompressedSize),
+			((BackupItem2)this).CompressedSize
 		});
 	}
 
@@ -115,25 +119,21 @@ public class BackupFileItem : BackupFile2
 			{
 				string uploadPath = null;
 				// On failure the key material is cleared before recording. An upload path is
-				// stored only when the tag carries a CloudPathInfo.
+				// stored only when the tag carries one (a string).
 				if (!succeeded)
 				{
-					base.EncryptionKey((string)null);
-					base.a((byte[])null);
-					if (((BackupItem2)this).Tag() is CloudPathInfo)
-					{
-						CloudPathInfo pathInfo = (CloudPathInfo)((BackupItem2)this).Tag();
-						uploadPath = pathInfo.A();
-					}
+					base.EncryptionKey = null;
+					EncryptionIV = null;
+					uploadPath = ((BackupItem2)this).Tag as string;
 				}
 				// Success records the compressed size and failure records the original size.
-				database.A(recordId, succeeded ? MSSQLBackupFileStatus.Success : MSSQLBackupFileStatus.Failed, IsSimple(), UploadId(), uploadPath, succeeded ? ((BackupItem2)this).CompressedSize() : Size());
+				database.UpdateBackupFile(recordId, succeeded ? MSSQLBackupFileStatus.Success : MSSQLBackupFileStatus.Failed, UploadId, EncryptionIV, uploadPath, succeeded ? ((BackupItem2)this).CompressedSize : Size);
 			}
 		}
 	}
 
-	public override string FileName()
+	public override string FileName
 	{
-		return Connection();
+		get { return Connection(); }
 	}
 }

@@ -84,6 +84,7 @@ public static class PathBuilder
             case BackupType.Differential:
                 return AppStrings.StringTable.Bu();
             case BackupType.Log:
+            case BackupType.Incremental:
                 return AppStrings.StringTable.Bn();
             default:
                 throw new ArgumentOutOfRangeException(AppStrings.StringTable.Bv());
@@ -104,6 +105,7 @@ public static class PathBuilder
                 extension = AppStrings.StringTable.BW();
                 break;
             case BackupType.Log:
+            case BackupType.Incremental:
                 extension = AppStrings.StringTable.Bw();
                 break;
             default:

@@ -151,7 +151,7 @@ public class BackupWalker : BackupJob
         BackupFile2 backupFile = base.CreateFullFile(file, fileHistoryName, fileName, entry, direction, lastModified, size, version);
         // Only uploads read from the cloud through this connection, so only they get it attached.
         if (direction == TransferDirection.Upload)
-            backupFile.Connection = conn;
+            backupFile.Connection2 = conn;
         return backupFile;
     }
 

@@ -4,7 +4,6 @@ namespace TorbeRo.Backup.Console.Controls
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using nx;
     using TorbeRo.Base;
     using TorbeRo.Wizard;
     

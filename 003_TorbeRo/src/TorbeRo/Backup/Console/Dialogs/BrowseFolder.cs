@@ -22,7 +22,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		protected System.Windows.Forms.Label lblDescription;
 		protected System.Windows.Forms.Label line;
 		protected System.Windows.Forms.PictureBox pictureBox;
-		private Shared.Controls.BrowserTree browserTree;
+		private TorbeRo.Backup.Console.Controls.BrowserTree browserTree;
 
 		public BrowseFolder()
 		{

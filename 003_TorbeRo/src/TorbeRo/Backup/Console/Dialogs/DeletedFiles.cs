@@ -87,7 +87,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		private List<DeletedFileRow> m_dataSource = new List<DeletedFileRow>();
 
 		readonly Plan m_enginePlan;
-		readonly BackupPlan browser;
+		readonly CloudHistoryDatabase browser;
 
 		public DeletedFiles(Plan plan)
 			: base()
@@ -184,7 +184,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		{
 			m_browserConnection = m_enginePlan.GetActualConnection();
 
-			m_filesToDelete = new List<BackupEntity>();
+			m_filesToDelete = new List<BackupItem>();
 			foreach (DeletedFileRow dr in m_dataSource)
 			{
 				if (dr.IsChecked)
@@ -236,7 +236,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		private BaseConnection m_browserConnection;
 
-		private List<BackupEntity> m_filesToDelete;
+		private List<BackupItem> m_filesToDelete;
 		private CloudOperationManager _mCloudOperationManager;
 
 		private ProgressForm m_progressForm;
@@ -249,7 +249,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		void OnDeleting(object sender, DoWorkEventArgs e)
 		{
 			StartupInitializer.Initialize();
-			var orginalQ = new Queue<BackupEntity>(m_filesToDelete);
+			var orginalQ = new Queue<BackupItem>(m_filesToDelete);
 			var allVersions = new List<BackupVersion>();
 			while (orginalQ.Count > 0)
 			{
@@ -281,7 +281,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 					using (manager)
 					{
 						_mCloudOperationManager.Initialized += OnDeleteInitialized;
-						_mCloudOperationManager.DeleteVersions(((BrowserContext)browser).GetConnection(), allVersions);
+						_mCloudOperationManager.DeleteVersions(((DatabaseBase)browser).GetConnection(), allVersions);
 						// Polls every half second, and passes a cancel from the progress form on
 						// to the manager until it stops running.
 						while (_mCloudOperationManager.IsRunning)

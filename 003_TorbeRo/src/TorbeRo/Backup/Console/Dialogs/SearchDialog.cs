@@ -18,7 +18,7 @@ namespace TorbeRo.Backup.Console.Dialogs
         /// over from one showing to the next.
         /// </summary>
         private static readonly SearchDialog m_searchDialog = new SearchDialog();
-        private readonly List<BackupEntity> m_searchResult = new List<BackupEntity>();
+        private readonly List<BackupItem> m_searchResult = new List<BackupItem>();
         private NeverCancelable m_cancelSearch = new NeverCancelable();
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             if (e.ItemIndex >= localSerachResults.Count)
                 return;
 
-            BackupEntity path = localSerachResults[e.ItemIndex];
+            BackupItem path = localSerachResults[e.ItemIndex];
             var item = new ListViewItem(path.GetName());
             item.SubItems.Add(path.GetConnection().GetSettings().DisplayName);
             e.Item = item;
@@ -77,7 +77,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                     e.Cancel = true;
                     return;
                 }
-                var connection = new BackupPlan(baseConnection, true, true);
+                var connection = new CloudHistoryDatabase(baseConnection, true, true);
 
                 if (bw.CancellationPending)
                 {
@@ -87,7 +87,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
                 // m_cancelSearch is also passed to Find, so Stop can interrupt a single Find call
                 // and not only the loop between results.
-                foreach (BackupEntity path in connection.Find(string.Empty, searchString, m_cancelSearch))
+                foreach (BackupItem path in connection.Find(string.Empty, searchString, m_cancelSearch))
                 {
                     m_searchResult.Add(path);
                     if (bw.CancellationPending)

@@ -507,6 +507,33 @@ public class DatabaseUtil : BackupDatabase
         return result;
     }
 
+    /// <summary>
+    /// Records a new SQL Server backup file of a database (the worker's MssqlDatabaseBackup) and
+    /// returns its id; the upload later updates it through UpdateBackupFile.
+    /// </summary>
+    public int AddBackupFile(string server, string database, BackupType backupType, DateTime createdUtc, long size, bool isCompressed, bool isEncrypted, byte[] encryptionIV, MSSQLBackupFileStatus status)
+    {
+        using (DatabaseConnection db = OpenConnection())
+        {
+            Execute(db, "INSERT INTO hist_sql_backups (account, server, database, backup_type, created_utc, size, in_cloud, upload_id, encryption_iv, cloud_path, is_encrypted, is_compressed) VALUES (?, ?, ?, ?, ?, ?, ?, NULL, ?, NULL, ?, ?)",
+                _account, server, database, (int)backupType, createdUtc.ToUniversalTime().Ticks, size, (int)status, encryptionIV, isEncrypted ? 1 : 0, isCompressed ? 1 : 0);
+            using (DatabaseCommand command = db.CreateCommand("SELECT last_insert_rowid()", new object[0]))
+            {
+                return Convert.ToInt32(command.ExecuteScalar());
+            }
+        }
+    }
+
+    /// <summary>The outcome of an SQL Server backup file: its state, upload id, IV, cloud path and size.</summary>
+    public void UpdateBackupFile(int id, MSSQLBackupFileStatus status, string uploadId, byte[] encryptionIV, string cloudPath, long size)
+    {
+        using (DatabaseConnection db = OpenConnection())
+        {
+            Execute(db, "UPDATE hist_sql_backups SET in_cloud = ?, upload_id = ?, encryption_iv = ?, cloud_path = ?, size = ? WHERE id = ? AND account = ?",
+                (int)status, uploadId, encryptionIV, cloudPath, size, id, _account);
+        }
+    }
+
     /// <summary>Deletes the record of an SQL Server backup (purged, or gone from the storage).</summary>
     public void DeleteSQLBackup(int id)
     {

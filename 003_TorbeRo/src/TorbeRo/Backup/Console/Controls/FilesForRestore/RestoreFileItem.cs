@@ -23,11 +23,11 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       set
       {
         m_fileItem = value;
-        Text = ((BackupEntity)m_fileItem).a();
+        Text = ((BackupItem)m_fileItem).a();
         StateImageIndex = 0;
         SubItems.Add(Localization.ResourceKeys.CO());
         SubItems.Add(Localization.ResourceKeys.CO());
-        SubItems.Add(((BackupEntity)m_fileItem).A());
+        SubItems.Add(((BackupItem)m_fileItem).A());
         m_listItems = new List<VersionListItem2>(m_fileItem.ba().Count);
         // Versions are numbered down from the count. With 3 versions, the first in the list is
         // labelled 3 and the last is labelled 1.

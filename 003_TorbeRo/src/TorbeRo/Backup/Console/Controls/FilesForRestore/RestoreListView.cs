@@ -15,7 +15,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
   public class RestoreListView : UserControl, IPlanSelection
   {
     private EventHandler Changed;
-    private List<BackupEntity> m_checkedBackupItems;
+    private List<BackupItem> m_checkedBackupItems;
     private IContainer components;
     private ListView listView;
     private ColumnHeader columnFileName;
@@ -50,14 +50,14 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Localizable(false), Browsable(false)]
-    public BackupPlan Browser { get; set; }
+    public CloudHistoryDatabase Browser { get; set; }
 
     /// <summary>
     /// Stored by reference and enumerated on the worker thread. It must be set before LoadItems,
     /// since a null list makes the load end in the error message box.
     /// </summary>
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false), Localizable(false)]
-    public List<BackupEntity> CheckedBackupItems
+    public List<BackupItem> CheckedBackupItems
     {
       set
       {
@@ -159,7 +159,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       StartupInitializer.A();
       List<ListViewItem> lvis = new List<ListViewItem>();
       try {
-        foreach(BackupEntity i in m_checkedBackupItems) {
+        foreach(BackupItem i in m_checkedBackupItems) {
           // A failing entity is logged and skipped so the rest still load. Types that are neither
           // folder nor file are logged and left out.
           try {
@@ -203,7 +203,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
           foreach (ListViewItem lvi in lvis)
             {
               if (lvi is RestoreFileItem)
-                lvi.ImageIndex = IconProvider.a(((BackupEntity)((RestoreFileItem)lvi).FileItem).a());
+                lvi.ImageIndex = IconProvider.a(((BackupItem)((RestoreFileItem)lvi).FileItem).a());
               else if (lvi is VersionListItem2)
                 lvi.ImageIndex = 0;
               listView.Items.Add(lvi);

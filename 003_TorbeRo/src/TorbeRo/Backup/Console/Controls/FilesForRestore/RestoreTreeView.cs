@@ -25,7 +25,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     private EventHandler m_changed;
     private IContainer components;
     private TreeView treeView;
-    private BackupPlan m_source;
+    private CloudHistoryDatabase m_source;
 
     /// <summary>
     /// Lock-free add. If another thread swapped the delegate between the read and the exchange,
@@ -63,7 +63,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false), Localizable(false)]
-    public BackupPlan Source
+    public CloudHistoryDatabase Source
     {
       get
       {
@@ -228,7 +228,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     /// Returns the context of the first top-level node holding a check, or null when nothing is
     /// checked. Checking one source clears the others, so the first is normally the only one.
     /// </summary>
-    public BrowserContext GetCheckedSource()
+    public DatabaseBase GetCheckedSource()
     {
       foreach (TreeNode tn in treeView.Nodes)
         {
@@ -254,7 +254,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       if (m_worker != null && m_worker.IsBusy)
         return;
       treeView.Nodes.Clear();
-      if (m_source == null || ((BrowserContext)m_source).a() == null || !((BrowserContext)m_source).a().IsValid())
+      if (m_source == null || ((DatabaseBase)m_source).a() == null || !((DatabaseBase)m_source).a().IsValid())
         {
           treeView.Nodes.Add(new RestorePlanTreeNode(TorbeRo.Backup.Console.Properties.Resources.strAccountNotSetted, 4, 4));
         }
@@ -376,7 +376,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
                   databaseNode.A(m_source);
                   databaseNode.FillRestoreDatabases(ref m_databases);
-                  databaseNode.Text = ((BrowserContext)m_source).a().BackupPath;
+                  databaseNode.Text = ((DatabaseBase)m_source).a().BackupPath;
                   databaseNode.ImageIndex = 8;
                   databaseNode.SelectedImageIndex = 8;
                   databaseNode.Expand();
@@ -387,7 +387,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   SqlInstancesNode vmNode = new SqlInstancesNode();
                   vmNode.Bind(m_source);
                   vmNode.FillRestoredVirtualMachines(ref m_virtualMachines);
-                  vmNode.Text = ((BrowserContext)m_source).a().BackupPath;
+                  vmNode.Text = ((DatabaseBase)m_source).a().BackupPath;
                   vmNode.ImageIndex = 8;
                   vmNode.SelectedImageIndex = 8;
                   vmNode.Expand();
@@ -397,13 +397,13 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                 {
                   PlanSourceNode sourceNode = new PlanSourceNode(m_source);
                   ((PlanTreeNode)sourceNode).A(m_source.g());
-                  sourceNode.Text = ((BrowserContext)m_source).a().BackupPath;
+                  sourceNode.Text = ((DatabaseBase)m_source).a().BackupPath;
                   sourceNode.ImageIndex = 8;
                   sourceNode.SelectedImageIndex = 8;
                   sourceNode.SetRestoreTreeView(this);
                   sourceNode.SetState(0);
                   sourceNode.AddStateChanged(new EventHandler(this.OnNodeStateChanged));
-                  ApplySelection(sourceNode, ((BrowserContext)m_source).a().BackupPath);
+                  ApplySelection(sourceNode, ((DatabaseBase)m_source).a().BackupPath);
                   if (m_source.h().Count > 0)
                     sourceNode.Nodes.Add(PlanTreeNode.A());
                   ns.Add(sourceNode);
@@ -418,15 +418,15 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                 {
                   // Each other backup path in the same bucket becomes its own top-level node. The
                   // current path is skipped because the first node already covers it.
-                  string[] backupPaths = ((BrowserContext) m_source).a().GetAllBackupPaths(((BrowserContext) m_source).a().Bucket);
+                  string[] backupPaths = ((DatabaseBase) m_source).a().GetAllBackupPaths(((DatabaseBase) m_source).a().Bucket);
                   foreach (string path in backupPaths)
                   {
                     // String.Compare here is culture-sensitive and case-sensitive.
-                    if (String.Compare(path, ((BrowserContext) m_source).a().BackupPath) != 0)
+                    if (String.Compare(path, ((DatabaseBase) m_source).a().BackupPath) != 0)
                     {
-                      BaseConnection conn = ((BrowserContext) m_source).a().Clone();
+                      BaseConnection conn = ((DatabaseBase) m_source).a().Clone();
                       conn.BackupPath = path;
-                      BackupPlan br = new BackupPlan(conn, false, false);
+                      CloudHistoryDatabase br = new CloudHistoryDatabase(conn, false, false);
                       br.D(FeatureFlags.n());
                       br.c(FeatureFlags.M());
                       br.C(FeatureFlags.s());
@@ -439,7 +439,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                       pathNode.SetRestoreTreeView(this);
                       pathNode.SetState(0);
                       pathNode.AddStateChanged(this.OnNodeStateChanged);
-                      ApplySelection(pathNode, ((BrowserContext) br).a().BackupPath);
+                      ApplySelection(pathNode, ((DatabaseBase) br).a().BackupPath);
                       pathNode.Nodes.Add(PlanTreeNode.A());
                       ns.Add(pathNode);
                     }

@@ -242,7 +242,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 			// Cancel leaves the connection untouched.
 			if (result != DialogResult.OK) return;
 			m_connection.BackupPath = m_dlgAccountAdvancedSettings.BackupPath;
-			m_connection.UseSSL = m_dlgAccountAdvancedSettings.UseSSL;
+			m_connection.UseSSL = m_dlgAccountAdvancedSettings.UseSSL();
 			if (!m_connection.IsEqual(oldConnection))
 			{
 				m_changed = true;

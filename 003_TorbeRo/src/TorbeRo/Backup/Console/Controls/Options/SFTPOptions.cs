@@ -84,7 +84,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
             tbPrivateKeyPath.Text = m_connection.PrivateKeyFilePath;
 
-            advancedSettings.FillControls(m_connection);
+            advancedSettings.Init(m_connection);
 
             // Setting Checked to a value it already has raises no CheckedChanged, so the enabled
             // state of the key and password controls is synced explicitly here.
@@ -137,7 +137,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             m_connection.UsePublicKeyAuthentication = rbUsePublicKey.Checked;
             m_connection.PrivateKeyFilePath = tbPrivateKeyPath.Text;
 
-            advancedSettings.UpdateConnectionObject();
+            advancedSettings.ApplySettings();
 
             m_changed = true;
             RecalculateWarningPromptVirtualDisk(tbPath.Text);
@@ -220,7 +220,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             // panel as changed.
             BaseConnection prevativeConnection = m_connection.Clone();
 
-            advancedSettings.FillControls(m_connection);
+            advancedSettings.Init(m_connection);
 
             // On cancel the connection and m_changed stay as they were.
             if (advancedSettings.ShowDialog(FindForm()) != DialogResult.OK)
@@ -228,7 +228,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 return;
             }
 
-            m_connection.BackupPath = advancedSettings.DefaultBackupPath;
+            m_connection.BackupPath = advancedSettings.BackupPath;
 
             if (!m_connection.IsEqual(prevativeConnection))
             {

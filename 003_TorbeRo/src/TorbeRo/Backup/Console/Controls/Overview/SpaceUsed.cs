@@ -117,7 +117,7 @@ namespace TorbeRo.Backup.Console.Controls.Overview
 					return;
 				}
 
-				BackupPlan stats = new BackupPlan(m_connection, true, false);
+				CloudHistoryDatabase stats = new CloudHistoryDatabase(m_connection, true, false);
 
 				// Progress from the size calculation arrives through this handler while TotalSize
 				// runs, so subscribing must come before that call.

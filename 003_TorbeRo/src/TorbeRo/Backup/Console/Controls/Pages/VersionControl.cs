@@ -92,9 +92,9 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 		/// folder of the selected node, otherwise the checked items of the visible right view. With
 		/// filterNodes false, a selected BackupFolderNode yields an empty list.
 		/// </summary>
-		public List<BackupEntity> GetSelectedItems(bool filterNodes = false)
+		public List<BackupItem> GetSelectedItems(bool filterNodes = false)
 		{
-			List<BackupEntity> arrSelectedContent = new List<BackupEntity>();
+			List<BackupItem> arrSelectedContent = new List<BackupItem>();
 
 			//if we need to filter selected items we should not rely on checked nodes
 			if (!filterNodes && navigateTree.SelectedNode is BackupFolderNode)
@@ -114,7 +114,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			}
 			else
 			{
-				arrSelectedContent.AddRange((IEnumerable<BackupEntity>)CurViewItemsManager.GetCheckedItems());
+				arrSelectedContent.AddRange((IEnumerable<BackupItem>)CurViewItemsManager.GetCheckedItems());
 			}
 
 			return arrSelectedContent;
@@ -487,13 +487,13 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			List<BackupVersion> arrVersions = new List<BackupVersion>();
 			// Walks the selection breadth-first: folders enqueue their files and subfolders, files
 			// add all their versions, versions are added as they are.
-			Queue<BackupEntity> qWorkFolderStack = new Queue<BackupEntity>();
-			foreach (BackupEntity curContentHolder in GetSelectedItems(true))
+			Queue<BackupItem> qWorkFolderStack = new Queue<BackupItem>();
+			foreach (BackupItem curContentHolder in GetSelectedItems(true))
 				qWorkFolderStack.Enqueue(curContentHolder);
 
 			while (qWorkFolderStack.Count > 0)
 			{
-				BackupEntity curContentHolder = qWorkFolderStack.Dequeue();
+				BackupItem curContentHolder = qWorkFolderStack.Dequeue();
 
 				if (curContentHolder is BackupFile)
 				{
@@ -577,7 +577,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 		private void mnuViewDifferences_Click(object sender, EventArgs e)
 		{
-			List<BackupEntity> selectedContent = GetSelectedItems(false);
+			List<BackupItem> selectedContent = GetSelectedItems(false);
 			if (selectedContent == null || selectedContent.Count < 1) return;
 			// Only the first selected item is compared, and only when it is a FileVersionItem2.
 			if (!(selectedContent[0] is FileVersionItem2)) return;
@@ -665,7 +665,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				List<TreeNode> nodes = new List<TreeNode>();
 				if (TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts.Count == 1)
 				{
-					BackupPlan backupPlan = new BackupPlan(TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts[0], true, true);
+					CloudHistoryDatabase backupPlan = new CloudHistoryDatabase(TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts[0], true, true);
 					nodes = BackupRootNode.BuildBackupNodes(backupPlan, this, (IVirtualListViewManager)filesBackupControl.VirtualListViewManager);
 				}
 				else

@@ -137,9 +137,9 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             return default( RestorePlanType );
         }
 
-        public virtual List < BackupEntity > GetCheckedItems()
+        public virtual List < BackupItem > GetCheckedItems()
         {
-            return new List < BackupEntity >();
+            return new List < BackupItem >();
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 namespace TorbeRo.Backup.Console.Controls.VirtualList
 {
     [Obfuscation(Exclude = true)]
-    public partial class FilesBackupControl : UserControl, IRestoreListView<BackupEntity>
+    public partial class FilesBackupControl : UserControl, IRestoreListView<BackupItem>
     {
         private BackupTreeNode m_folderNode;
 
@@ -63,7 +63,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             set { m_folderNode = value; }
         }
 
-        public BackupEntity SelectedItem
+        public BackupItem SelectedItem
         {
             get { return null; }
         }
@@ -123,9 +123,9 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         /// The focused list decides the source: a focused versions list gives the selected
         /// versions, otherwise the selected files in the virtual list are used.
         /// </summary>
-        public List<BackupEntity> GetCheckedItems()
+        public List<BackupItem> GetCheckedItems()
         {
-            List<BackupEntity> itemsList = new List<BackupEntity>();
+            List<BackupItem> itemsList = new List<BackupItem>();
 
             if (versionsListView.Focused)
             {
@@ -149,7 +149,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         {
             RestorePlan plan = new RestorePlan();
             plan.ConnectionID = m_folderNode.Connection.ID; 
-            foreach (BackupEntity vFile in GetCheckedItems())
+            foreach (BackupItem vFile in GetCheckedItems())
             {
                 plan.Items.Add(vFile.GetPath());
             }

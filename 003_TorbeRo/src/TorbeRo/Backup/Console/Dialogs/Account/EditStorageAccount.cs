@@ -200,7 +200,7 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
                 var skipGlacieSync = true;
                 if (conn is GlacierConnection)
                 {
-                    var glacier = new BackupPlan(conn, true, true);
+                    var glacier = new CloudHistoryDatabase(conn, true, true);
                     // The sync prompt is shown only when E() returns DateTime.MinValue; No is the
                     // default button, and declining keeps the skip flag true.
                     if (glacier.E() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)

@@ -181,7 +181,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 		private TableLayoutPanel tableLayoutPanel;
 		private PictureBox pictureBox;
 		private LinkLabel linkLabel;
-		private NoteControl noteControl1;
+		private TorbeRo.Backup.Console.Controls.NoteControl noteControl1;
 		private BackgroundWorker backgroundLoadConfiguration;
 		protected BlockControl blockControl;
 		private BackgroundWorker backgroundSaveConfiguration;

@@ -85,9 +85,9 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             return Engine.Plan.RestorePlanType.DigitalMachineFileCopy;
         }
 
-        public override List<BackupEntity> GetCheckedItems()
+        public override List<BackupItem> GetCheckedItems()
         {
-            var result = new List<BackupEntity>();
+            var result = new List<BackupItem>();
 
             if (SelectedItem != null)
             {
