@@ -118,7 +118,7 @@ internal class CommandLineRunner {
                     } else if (plan is BackupSystemImagePlan) {
                         runner = new SystemImageBackupEngine(plan as BackupSystemImagePlan);
                     } else if (plan is RestoreDatabaseFilesPlan || plan is RestoreDatabasePlan) {
-                        runner = new DatabaseRestoreTask(plan as DatabaseRestorePlan);
+                        runner = new DatabaseRestoreTask(plan as RestoreDatabasesBasePlan);
                     } else if (plan is RestoreVirtualMachinesESXiPlan) {
                         runner = new e(plan as RestoreVirtualMachinesESXiPlan);
                     } else {

@@ -132,7 +132,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 		get { return ((BackupPlanRunner2)this).Status(); }
 	}
 
-	public DatabaseRestoreTask(DatabaseRestorePlan plan)
+	public DatabaseRestoreTask(RestoreDatabasesBasePlan plan)
 		: base(plan)
 	{
 		Status4 = new PlanStatus(plan.ID);
@@ -188,7 +188,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 
 				var sqlHistory = RestoreSession.GetHistory(Connection, RestorePlan.UseHistory);
 
-				foreach (var database in ((DatabaseRestorePlan)this.RestorePlan).GetDatabases())
+				foreach (var database in ((RestoreDatabasesBasePlan)this.RestorePlan).GetRestoreDatabases())
 				{
 					//enum SQL Server Instances
 					var mssqlInstance = sqlHistory.GetInstance(database.InstanceName);

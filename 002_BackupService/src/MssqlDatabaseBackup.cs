@@ -264,7 +264,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         });
                     
         // The archive has to exist before CheckSizeLimit records any history items.
-        ArchiveWriter = new BackupHistoryArchive(databasePlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+        ArchiveWriter = new FileListCollector(databasePlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
 
         BackupSettings options = base.Status();
         options.UseCompression = !server.SupportsCompression() && databasePlan.UseCompression;
@@ -394,9 +394,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                             // restarting.
                                             if (!string.IsNullOrEmpty(backupFile.GetUploadId()))
                                             {
-                                                ((VmRestoreEvent)historyItem).SetResumed(true);            
-                                                ((VmRestoreEvent)historyItem).SetResumeState(backupFile.GetUploadId());
-                                                ((VmRestoreEvent)historyItem).SetResumeData(backupFile.GetEncryptionIv());
+                                                ((BackupFile2)historyItem).HasVersionData = true;            
+                                                ((BackupFile2)historyItem).UploadId = backupFile.GetUploadId();
+                                                ((BackupFile2)historyItem).EncryptionIV = backupFile.GetEncryptionIv();
                                             }
                                             CheckSizeLimit(historyItem);
                                         }
@@ -430,8 +430,8 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                         // ErrorCounter.RecordError counts into missedBackupCount.
                                         // ComputeExecutionStatus later turns that count into a
                                         // Failed run.
-                                        missedItem.SetEventKind(EventKind.Failed);
-                                        missedItem.SetException(new MissedBackupException(errorMessage));
+                                        missedItem.SetKind(EventKind.Failed);
+                                        missedItem.Error = new MissedBackupException(errorMessage);
 
                                         CheckSizeLimit(missedItem);
 
@@ -486,13 +486,13 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                             if (!String.IsNullOrEmpty(databasePlan.CopyFullToAnotherLocation) &&
                                 backupType == BackupType.Full)
                             {
-                                FileHelper.Copy(filePath,
+                                System.IO.File.Copy(filePath,
                                     PathHelper.Combine(databasePlan.CopyFullToAnotherLocation,
                                         string.Format(LogMessages.CopyFullFileNameFormat(),
                                             backupdb.GetName())), true);
                             }
 
-                            long fileSize = new BackupDataFile(filePath).GetLength();
+                            long fileSize = new LocalFile(filePath).Length;
 
                             // The file is added to the snapshot as InProgress. The InProgress
                             // check at line 324 in a later run finds it there if its upload did
@@ -553,8 +553,8 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         // The failed event uses size 0, id -1 and an empty path, the same way as a
                         // missed backup.
                         var failedItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupStarted, backupType, backupStarted, 0, -1, string.Empty, Connection, options);
-                        failedItem.SetEventKind(EventKind.Failed);
-                        failedItem.SetException(backupDatabaseException);
+                        failedItem.SetKind(EventKind.Failed);
+                        failedItem.Error = backupDatabaseException;
                         CheckSizeLimit(failedItem);
 
                         HistoryQueue.AddRecord(new BackupHistoryEntry(failedItem, backupDatabaseException.Message));
@@ -570,21 +570,21 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             options.IsSimple = false;
             options.UseCompression = databasePlan.UseCompression;
 
-            using (BackupRunner session = new BackupSession(options, BackupJob2, CancelToken, null, null))
+            using (FileBackupEngine session = new FileBackupEngine(options, BackupJob2, CancelToken, null, null))
             {
-                session.AddItemHandler(delegate(object sender, ItemEventArgs<BackupItem> e) { CheckSizeLimit(e.GetItem()); });
-                string planFilePath = ConnectionPathBuilder.GetPlanFilePath(Plan, true);
-                session.UploadFile(planFilePath, ConnectionInfo.GetPlanFileName(Plan));
+                session.AddTaskFinished(delegate(object sender, PayloadEventArgs<BackupItem2> e) { CheckSizeLimit(e.Value); });
+                string planFilePath = SettingsExporter.ResolvePlanPath(Plan, true);
+                session.AddFile(planFilePath, ConnectionInfo.GetPlanFileName(Plan));
 
-                string settingsFilePath = ConnectionPathBuilder.GetSettingsFilePath(new List<Guid>());
+                string settingsFilePath = SettingsExporter.PruneAccounts(new List<Guid>());
                 if (settingsFilePath != null)
                 {
-                    session.UploadFile(settingsFilePath, EngineSettings.FileName);
+                    session.AddFile(settingsFilePath, EngineSettings.FileName);
                 }
 
                 if (FileHelper.Exists(EngineSettings.UISettings))
                 {
-                    session.UploadFile(EngineSettings.UISettings, EngineSettings.UISettings);
+                    session.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
                 }
             }
         }
@@ -592,12 +592,14 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-        // History is always flushed, but it is committed only when the run was not interrupted.
-        ArchiveWriter.Flush();
+        // History is always flushed (the queue completes and is waited for), but it is committed
+        // (the history database written) only when the run was not interrupted.
+        ArchiveWriter.Start();
+        ArchiveWriter.WaitForResume();
 
         if (InterruptReason == EngineInterruptedReason.None)
         {
-            ArchiveWriter.Commit();
+            BackupJob2.FlushDatabase();
         }
 
         if (InterruptReason == EngineInterruptedReason.None)
@@ -606,18 +608,18 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
-            ((BackupEngine)BackupJob2).BeginCleanup();
+            BackupJob2.Reset();
 
             // Retention cleanup runs only when there is history for the instance, and only for the
             // databases picked in this run.
             if (instanceBackups != null)
             {
-                List<StoredFile> filesToDelete = new List<StoredFile>();
+                List<BackupVersion> filesToDelete = new List<BackupVersion>();
 
-                RetentionCleaner cleaner = new RetentionCleaner(databasePlan, Connection);
+                RetentionManager cleaner = new RetentionManager(databasePlan, Connection);
                 // The cleaner only collects files. The deletes happen together in one file
                 // operation, and the code waits for it to finish before logging.
-                cleaner.AddFileHandler(delegate(object sender, ItemEventArgs<StoredFile> e) { filesToDelete.Add(e.GetItem()); });
+                cleaner.VersionPruned += delegate(object sender, PayloadEventArgs<BackupVersion> e) { filesToDelete.Add(e.Value); };
 
                 foreach (Database database in databases)
                 {
@@ -625,7 +627,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                     if (backupFileLocationStatus != null)
                     {
-                        cleaner.Process(backupFileLocationStatus);
+                        cleaner.ApplyRetention(backupFileLocationStatus);
                     }
                 }
 
@@ -634,9 +636,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                 Log2.Info(LogMessages.FilesToDeleteFormat(), filesToDelete.Count);
 
-                using (FileOperation operation = CreateFileOperation(Snapshot, true))
+                using (TransferQueue operation = CreateFileOperation(Snapshot, true))
                 {
-                    operation.DeleteFiles(filesToDelete);
+                    operation.EnqueueItems(filesToDelete);
                     WaitForFileOperation();
                 }
 
@@ -739,20 +741,22 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         {
             String errorMessage = ((CopyStatus)((BackupPlanRunner2)this).Status).Error == null ? String.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status).Error.Message;
 
-            List<DatabaseInfo> report = new List<DatabaseInfo>();
+            List<SqlDatabaseResult> report = new List<SqlDatabaseResult>();
 
             if (ArchiveWriter != null)
             {
-                foreach (BackupItem report1 in ArchiveWriter.GetItems())
+                foreach (BackupItem2 report1 in ArchiveWriter.PendingItems)
                 {
                     if (report1 is BackupFileItem)
                     {
-                        DatabaseInfo item = new DatabaseInfo();
-                        item.SetDatabaseName(((BackupFileItem) report1).GetDatabaseName());
-                        item.SetBackupType(((BackupFileItem) report1).GetBackupType());
-                        item.SetSize(report1.GetSize());
-                        item.SetEventKind(report1.GetEventKind());
-                        item.SetDuration(((VmRestoreEvent)(BackupFileItem)report1).GetDuration());
+                        SqlDatabaseResult item = new SqlDatabaseResult();
+                        item.DatabaseName = ((BackupFileItem) report1).Connection();
+                        item.BackupKind = ((BackupFileItem) report1).RemotePath();
+                        item.DataSize = ((BackupFile2)report1).Size;
+                        // The result's status speaks FileSystemEvent: Changed is a success, Deleted a failure.
+                        item.ResultStatus = report1.GetState() == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.Changed;
+                        // From the backup file's time (the start of its backup) to the end of its upload.
+                        item.Duration = report1.EndTime == DateTime.MinValue ? TimeSpan.Zero : report1.EndTime.ToUniversalTime().Subtract(report1.ModifyDate.ToUniversalTime());
                         report.Add(item);
                     }
                 }
@@ -762,19 +766,19 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             // notification is sent through the notification service with a per-database list.
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.IsEmailRequired() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+                if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
-                    BackupNotification notification = BuildNotification(errorMessage, true);
-                    notification.SetSqlDetails(databasePlan.InstanceName, sqlServerVersion, scannedDatabaseCount, planStatus.UploadedDatabaseCount, planStatus.TotalFailedFileCount,
+                    NotificationReporter notification = BuildNotification(errorMessage, true);
+                    notification.SendSqlReport(databasePlan.InstanceName, sqlServerVersion, scannedDatabaseCount, planStatus.UploadedDatabaseCount, planStatus.TotalFailedFileCount,
                         report);
                 }
                 else
                 {
                     List<SQLDatabaseBackupInfo> backupInfos = new List<SQLDatabaseBackupInfo>();
 
-                    foreach (DatabaseInfo db in report)
+                    foreach (SqlDatabaseResult db in report)
                     {
-                        backupInfos.Add(db.ToBackupInfo());
+                        backupInfos.Add(db.ToSqlBackupInfo());
                     }
 
                     BackupNotificationSQLServer notification = new BackupNotificationSQLServer();
@@ -828,7 +832,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         msg.Append(Environment.NewLine);
 
                         msg.Append(LogMessages.DurationLabel());
-                        msg.Append(DurationFormatter.Format(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                        msg.Append(BackupConvert.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                         msg.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))

@@ -40,13 +40,13 @@ public class BackupFolderNode : BackupTreeNode
         // matches. Otherwise a single root placeholder is shown and the list is reloaded.
         if (m_storedBackupPlansProvider.IsCacheValid && m_backupNodes != null && m_storedBackupPlansProvider.BackupPlans.Count == m_backupNodes.Count)
         {
-            ((FilesBackupControl)m_filesVersionedControl).virtualListView.ListEntries = m_backupNodes;
+            ((FilesBackupControl)m_filesVersionedControl).virtualListView.Elements = m_backupNodes;
         }
         else
         {
             var items = new List<VirtualListItem>(1);
-            items.Add(((FilesBackupControl) m_filesVersionedControl).virtualListView.Root.EntryC());
-            ((FilesBackupControl)m_filesVersionedControl).virtualListView.ListEntries = items;
+            items.Add(((FilesBackupControl) m_filesVersionedControl).virtualListView.VirtualListViewManager.CreatePlaceholderElement());
+            ((FilesBackupControl)m_filesVersionedControl).virtualListView.Elements = items;
             Reload();
         }
         ((FilesBackupControl)m_filesVersionedControl).FillVersionsList();

@@ -141,7 +141,7 @@ internal class BackupRootNode : BackupTreeNode
         else
         {
             List<VirtualListItem> list = new List<VirtualListItem>(1);
-            list.Add(m_computersBackupControl.VirtualListViewManager.GetSubFolderElement());
+            list.Add(m_computersBackupControl.VirtualListViewManager.CreatePlaceholderElement());
             m_computersBackupControl.Elements = list;
 
             FillRightPanel();

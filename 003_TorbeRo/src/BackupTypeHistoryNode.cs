@@ -3,7 +3,7 @@ using TorbeRo.Backup.Console.Properties;
 
 public class BackupTypeHistoryNode : BackupNodeBase
 {
-	public override ColumnHeader[] CreateColumns()
+	public override ColumnHeader[] GetColumnHeaders()
 	{
 		return new ColumnHeader[] {
 			new ColumnHeader { Text = Resources.strColumnBackupType, Width = 300 },
@@ -14,7 +14,7 @@ public class BackupTypeHistoryNode : BackupNodeBase
 		};
 	}
 
-	public override VirtualListItem CreateLoadingItem()
+	public override VirtualListItem CreatePlaceholderElement()
 	{
 		string[] texts = { Resources.strRetrievingData, string.Empty, string.Empty, string.Empty, string.Empty };
 		VirtualListItem loadingItem = new VirtualListItem(texts, 3);
@@ -23,7 +23,7 @@ public class BackupTypeHistoryNode : BackupNodeBase
 		return loadingItem;
 	}
 
-	public override ItemSorter GetSorter()
+	public override ItemSorter GetViewSettings()
 	{
 		// One cached comparer per node keeps the user's sort choice between calls.
 		return sorter ?? (sorter = new BackupItemComparer());

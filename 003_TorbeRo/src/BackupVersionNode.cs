@@ -181,7 +181,7 @@ internal class BackupVersionNode : BackupTreeNode
         }
 
         List<VirtualListItem> loadingItems = new List<VirtualListItem>(1);
-        loadingItems.Add(backupControl.VirtualListViewManager.CreateLoadingItem());
+        loadingItems.Add(backupControl.VirtualListViewManager.CreatePlaceholderElement());
         backupControl.Elements = loadingItems;
         StartLoading();
     }

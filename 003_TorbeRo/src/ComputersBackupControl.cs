@@ -23,7 +23,7 @@ public class ComputersBackupControl : BaseRightPanelControl<VirtualListItem>
             if( virtualListView.listView.SelectedIndices.Count > 0 )
             {
                 int top = virtualListView.listView.SelectedIndices[ 0 ];
-                return virtualListView.GetRow( top );
+                return virtualListView.GetElementAt( top );
             }
             else
                 return null;
@@ -34,7 +34,7 @@ public class ComputersBackupControl : BaseRightPanelControl<VirtualListItem>
     {
         InitializeComponent();
 
-        virtualListView.Model = new LoadingListViewManager();
+        virtualListView.VirtualListViewManager = new LoadingListViewManager();
     }
 
     /// <summary>

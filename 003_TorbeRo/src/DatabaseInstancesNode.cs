@@ -29,7 +29,7 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		}
 
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
+		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
 		listView.Elements = items;
 		BeginLoading();
 	}

@@ -246,4 +246,14 @@ public static class EditionInfo
     {
         return LicenseManager.GetPurchaseUrl;
     }
+
+    /// <summary>
+    /// How many modules the licence covers (About). The engine's limit is unlimited when it does
+    /// not fit an int; that gives 0, and About then keeps its own text.
+    /// </summary>
+    public static int GetLicensedModules()
+    {
+        long limit = LicenseManager.GetMaxLicenseLimit;
+        return limit > int.MaxValue ? 0 : (int)limit;
+    }
 }

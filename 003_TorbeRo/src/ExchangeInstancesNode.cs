@@ -39,7 +39,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 			return;
 		}
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
+		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
 		listView.Elements = items;
 		BeginLoading();
 	}

@@ -37,7 +37,7 @@ public class ExchangeServerNode : BackupTreeNode
 		}
 
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
+		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
 		listView.Elements = items;
 		BeginLoading();
 	}

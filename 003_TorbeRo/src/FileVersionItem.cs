@@ -110,10 +110,10 @@ public class FileVersionItem : VirtualListItem
         var control = (FilesBackupControl)parentNode.GetOwnerControl();
         // The versions are shown only if this item is still the single selected item, so a late
         // result cannot replace another file's versions.
-        if (control.virtualListView.InnerListView.SelectedIndices.Count == 1)
+        if (control.virtualListView.listView.SelectedIndices.Count == 1)
         {
-            int index = control.virtualListView.InnerListView.SelectedIndices[0];
-            if (control.virtualListView.GetItem(index) == this)
+            int index = control.virtualListView.listView.SelectedIndices[0];
+            if (control.virtualListView.GetElementAt(index) == this)
             {
                 control.SetVersions(m_versions);
             }

@@ -460,8 +460,8 @@ internal static class Launcher
 				if (args.Length == 2 && args[0].Equals(Localization.ResourceKeys.oh()))
 				{
 					string path = args[1];
-					plan.InputParameters = InputFileReader.A(path, Encoding.Unicode);
-					InputFileReader.b(path);
+					plan.InputParameters = File.ReadAllLines(path, Encoding.Unicode);
+					FileHelper.b(path);
 				}
 				else
 				{
@@ -486,7 +486,7 @@ internal static class Launcher
 		{
 			// Runs on every exit path, including the early returns, so request counters are logged
 			// and cleanup always happens.
-			if (EngineSettings.Instance.LogRequestCountersOnExit == true)
+			if (EngineSettings.Instance.LogRequestCountersOnExit == bool.TrueString)
 			{
 				Dictionary<string, RequestCounter> rcDict = RequestCounterRegistry.A().b();
 				foreach (KeyValuePair<string, RequestCounter> entry in rcDict)
@@ -494,7 +494,7 @@ internal static class Launcher
 					Log.NoticeFormat("ProcRequestCounter", new object[] { entry.Key, entry.Value.avE, entry.Value.ave });
 				}
 			}
-			ApplicationCleanup.A().D();
+			SettingsExporter.CleanupTempFiles();
 		}
 		// Reached after a caught exception or after the plan form closes.
 		return 0;
@@ -536,7 +536,7 @@ internal static class Launcher
 	#endregion
 
 	/// <summary>
-	/// The background check and the PlanStore.C call run only when AppSettingsStore.B() is false,
+	/// The background check and the PlanRepository.ReloadPlans call run only when AppSettingsStore.B() is false,
 	/// before the console form is built.
 	/// </summary>
 	static void RunMainForm()

@@ -35,7 +35,7 @@ internal class MssqlInstancesNode : BackupTreeNode
 			return;
 		}
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
+		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
 		listView.Elements = items;
 		BeginLoading();
 	}

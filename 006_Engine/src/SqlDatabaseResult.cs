@@ -12,6 +12,8 @@ public class SqlDatabaseResult
     public string ResultMessage { get; set; }
     public FileSystemEvent ResultStatus { get; set; }
     public long DataSize { get; set; }
+    /// <summary>How long the database's backup took (the worker's SQL Server report).</summary>
+    public TimeSpan Duration { get; set; }
     /// <summary>
     /// Throws ArgumentOutOfRangeException for any backup kind or status outside the listed cases.
     /// </summary>
@@ -27,6 +29,7 @@ public class SqlDatabaseResult
                 info.BackupType = SQLBackupType.Diff;
                 break;
             case BackupType.Log:
+            case BackupType.Incremental:
                 info.BackupType = SQLBackupType.TLog;
                 break;
             default:

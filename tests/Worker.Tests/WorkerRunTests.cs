@@ -4,6 +4,7 @@ using System.IO;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
+using TorbeRo.Backup.Engine.Status;
 using Xunit;
 
 /// <summary>
@@ -70,6 +71,29 @@ public class WorkerRunTests : IDisposable
         var plan = new Plan { Name = "files" };
         plan.Items.Add(new PlanItem(source));
         return plan;
+    }
+
+    [Fact]
+    public void SecondWorkerOfARunningPlanRefuses()
+    {
+        Plan plan = FilePlan();
+        string planFile = SavePlan(plan);
+        string status = CopyStatus.GetStatusFilePath(plan.ID);
+
+        // the plan's run lock as a running worker holds it: the first byte of its lock file in the
+        // temporary folder (002 InstanceLock)
+        string name = plan.GetPlanIsRunningMutexPath().Replace('\\', '_');
+        foreach (char c in Path.GetInvalidFileNameChars())
+            name = name.Replace(c, '_');
+        using (var held = new FileStream(Path.Combine(Path.GetTempPath(), name + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+        {
+            held.Lock(0, 1);
+            Assert.Equal(1, RunWorker(planFile, settingsFolder));
+            Assert.False(File.Exists(status), "the second worker ran the plan");
+        }
+
+        RunWorker(planFile, settingsFolder);
+        Assert.True(File.Exists(status), "the worker did not run the plan once the lock was free");
     }
 
     [Fact(Skip = Blocked)]

@@ -7,9 +7,10 @@ using System.Threading;
 /// Named locks of the worker: the plan's run lock (a second worker of the same plan must not
 /// start) and the pause lock that the console and the worker share (LogMessages.LockFilePrefix +
 /// plan ID). On Windows a named mutex is seen by every process; Mono's named mutexes are only
-/// seen inside one process, so each lock is also a lock file in the temporary folder, opened
-/// without sharing while held: the smallest change that makes the locks work between processes
-/// under Mono. The named mutex is kept for the threads of this process (GetMutex).
+/// seen inside one process, so each lock is also a lock file in the temporary folder whose first
+/// byte is locked (FileStream.Lock) while held: the smallest change that makes the locks work
+/// between processes under Mono, whose FileShare.None is not seen by other processes either. The
+/// named mutex is kept for the threads of this process (GetMutex).
 /// </summary>
 internal static class InstanceLock
 {
@@ -30,12 +31,17 @@ internal static class InstanceLock
 
     private static FileStream TryLock(string name)
     {
+        FileStream stream = null;
         try
         {
-            return new FileStream(LockFilePath(name), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            stream = new FileStream(LockFilePath(name), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            stream.Lock(0, 1);
+            return stream;
         }
         catch (IOException)
         {
+            if (stream != null)
+                stream.Dispose();
             return null;
         }
     }

@@ -70,7 +70,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                 lblLicenseKey.Text = string.Empty;
                 // When unlicensed, the count comes from the plan store rather than from the
                 // licence.
-                licencedModules = PlanStore.GetAvailableModules();
+                licencedModules = PlanRepository.CountDatabases();
             }
             // At zero or below, the modules text keeps its designer value.
             if (licencedModules > 0)
@@ -85,11 +85,11 @@ namespace TorbeRo.Backup.Console.Dialogs
             // values set above.
             if (FeatureFlags.IsShellExtension())
             {
-                lblLicensedToValue.Text = LicenseManager.GetLicenseUser(Resources.extensionId);
+                lblLicensedToValue.Text = LicenseManager2.GetLicenseValue(Resources.extensionId);
                 lblTrialVersion.Visible = false;
                 try
                 {
-                    var expirationDateIso8601 = LicenseManager.GetLicenseExpireDate();
+                    var expirationDateIso8601 = LicenseManager2.GetExpirationDate();
                     lblLicenseExpiresOn.Visible = true;
                     lblLicenseExpiresOnValue.Visible = true;
                     lblLicenseExpiresOnValue.Text = expirationDateIso8601.ToLongDateString();
@@ -124,7 +124,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
         private void LinkBuyProductClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkOpener.NavigateTo(EditionInfo.GetRegistrationUrl());
+            LinkOpener.NavigateTo(EditionInfo.BuyNowLink());
         }
 
         private void LinkActivationClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -23,7 +23,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// Passed to the DoWork handlers so they can stop when the form closes. CancelAsync alone
 		/// only sets a flag on the worker.
 		/// </summary>
-		private readonly ICancelSource m_sync = new CancelSignal();
+		private readonly TorbeRo.Base.StreamImpl.ICancelable m_sync = new CancelToken();
 		private BackgroundWorker m_worker = null;
 
 		public string SuccessMessage = Properties.Resources.strOperationCompletedSuccessfully;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using TorbeRo.Backup.Engine.EntityModel.Backup.Scheduled;
 using System.Reflection;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Utils.Schedule;

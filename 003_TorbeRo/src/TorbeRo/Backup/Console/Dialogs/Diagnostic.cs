@@ -16,13 +16,13 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// <summary>
     /// One helper per dialog; its completion handler is attached in the constructor.
     /// </summary>
-    private ReportHelper hlp = new ReportHelper();
+    private ReportSubmitter hlp = new ReportSubmitter();
 
     public Diagnostic() {
       InitializeComponent();
       Icon = ConsoleActions.AppIcon();
       strThankYouForFeedback = Resources.strThankYouForFeedback;
-      hlp.AddCompletedHandler( ProcessCompleted );
+      hlp.Completed += ProcessCompleted;
       // btnClose also carries DialogResult OK, but FormClosing cancels while locked, so during a
       // send the click only cancels the report.
       btnClose.Click += new EventHandler( btnClose_Click );
@@ -135,13 +135,13 @@ namespace TorbeRo.Backup.Console.Dialogs {
 
 
       try {
-        hlp.SetIncludeLogs( true );
-        hlp.SetUserName( textUserName.Text.Trim() );
-        hlp.SetUserEmail( textUserEmail.Text.Trim() );
-        hlp.SetMessage( this.textBox.Text.Trim() );
-        // Logs go with the report; settings do not.
-        hlp.SetIncludeSettings( false );
-        hlp.Send();
+        hlp.IncludeLogFile = true;
+        hlp.Name = textUserName.Text.Trim();
+        hlp.Email = textUserEmail.Text.Trim();
+        // The report service takes no message text; it is written to the log, which goes with
+        // the report. Settings are not sent.
+        Log.Notice2( this.textBox.Text.Trim() );
+        hlp.SendInBackground();
       }
       catch ( Exception ex ) {
         Log.ErrorWithException( Localization.ResourceKeys.ReportIssueFailed(), ex );
@@ -149,11 +149,11 @@ namespace TorbeRo.Backup.Console.Dialogs {
       }
     }
 
-    private void ProcessCompleted( object sender, ReportHelper.ReportResultArgs e ) {
+    private void ProcessCompleted( object sender, ReportSubmitter.CompletedEventArgs e ) {
       btnSend.Image = null;
       btnSend.Text = Resources.strSendToSupport;
       // The button is restored before submitCompleted closes the form.
-      submitCompleted( e.GetError() );
+      submitCompleted( e.Error );
     }
 
     void btnClose_Click( object sender, EventArgs e ) {

@@ -37,7 +37,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             this.btnFind = new System.Windows.Forms.Button();
             this.txtFind = new System.Windows.Forms.TextBox();
             this.lblFind = new System.Windows.Forms.Label();
-            this.listView = new VirtualListView();
+            this.listView = new System.Windows.Forms.ListView();
             this.clmName = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
             this.clmLocation = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
             this.backgroundSearch = new System.ComponentModel.BackgroundWorker();
@@ -160,7 +160,7 @@ namespace TorbeRo.Backup.Console.Dialogs
         #endregion
 
         private System.Windows.Forms.Panel topPanel;
-        private VirtualListView listView;
+        private System.Windows.Forms.ListView listView;
         private System.Windows.Forms.Label lblFind;
         private System.Windows.Forms.Button btnFind;
         private System.Windows.Forms.TextBox txtFind;

@@ -6,7 +6,6 @@ using System.Media;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Base.StreamImpl;
-using TorbeRo.Backup.Console.Resources;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {

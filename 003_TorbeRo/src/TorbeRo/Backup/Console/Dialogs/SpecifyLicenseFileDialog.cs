@@ -57,13 +57,13 @@ namespace TorbeRo.Backup.Console.Dialogs
 			string text = "Failed to set up license.";
 			try
 			{
-				LicenseManager.Parse(txtLicenseFile.Text.Trim());
-				LicenseData.Instance.UserEmail = LicenseManager.GetUserEmail();
+				LicenseManager2.InstallLicenseFile(txtLicenseFile.Text.Trim());
+				LicenseData.Instance.UserEmail = LicenseManager2.GetLicenseValue("Email");
 				// The notification user name is filled from the license's first and last name only
 				// when it is empty, so an existing name is never overwritten.
 				if (string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
 				{
-					EngineSettings.Instance.NotificationSettings.UserName = string.Format("{0} {1}", LicenseManager.GetLicenseField("First name"), LicenseManager.GetLicenseField("Last name"));
+					EngineSettings.Instance.NotificationSettings.UserName = string.Format("{0} {1}", LicenseManager2.GetLicenseValue("First name"), LicenseManager2.GetLicenseValue("Last name"));
 					EngineSettings.Save();
 				}
 				LicenseData.Save();
@@ -75,7 +75,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				System.Windows.Forms.MessageBox.Show(this, ex2.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				DialogResult = DialogResult.None;
 			}
-			catch (LicenseException ex3)
+			catch (TorbeRo.Backup.Engine.LicenseException ex3)
 			{
 				// An empty license exception message falls back to the generic "Failed to set up
 				// license." text.

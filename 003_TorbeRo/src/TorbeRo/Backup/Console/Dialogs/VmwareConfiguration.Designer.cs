@@ -1,4 +1,3 @@
-using TorbeRo.Backup.Console.Resources;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {

@@ -59,7 +59,40 @@ namespace TorbeRo.Backup.Console.Controls.Options
         protected string m_errorMessage = string.Empty;
         protected string m_actionIfInvalid = string.Empty;
         protected bool m_changed;
+
+        /// <summary>Values of m_actionIfInvalid: the control SetFocusToInvalidControl focuses.</summary>
+        protected const string ActionIfInvalidAddress = "ActionIfInvalidAddress";
+        protected const string ActionIfInvalidPort = "ActionIfInvalidPort";
+        protected const string ActionIfInvalidDomen = "ActionIfInvalidDomen";
+        protected const string ActionIfInvalidUser = "ActionIfInvalidUser";
+
+        /// <summary>
+        /// Header every page's InitializeComponent lays out: the page picture, its description and
+        /// the line under them.
+        /// </summary>
+        protected PictureBox pictureBox = new PictureBox();
+        protected Label lblDescription = new Label();
+        protected Label line = new Label();
         private EventHandler changed;
+
+        public BaseOptions()
+        {
+            pictureBox.Name = "pictureBox";
+            pictureBox.Location = new Point(8, 8);
+            pictureBox.Size = new Size(48, 48);
+            pictureBox.SizeMode = PictureBoxSizeMode.Zoom;
+            pictureBox.TabStop = false;
+            lblDescription.Name = "lblDescription";
+            lblDescription.Location = new Point(64, 8);
+            lblDescription.Size = new Size(400, 48);
+            line.Name = "line";
+            line.BorderStyle = BorderStyle.Fixed3D;
+            line.Location = new Point(8, 62);
+            line.Size = new Size(456, 2);
+            Controls.Add(pictureBox);
+            Controls.Add(lblDescription);
+            Controls.Add(line);
+        }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public virtual BaseConnection Connection
@@ -96,8 +129,11 @@ namespace TorbeRo.Backup.Console.Controls.Options
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public virtual bool IsInit
         {
-            get { return true; }
+            get { return m_isInit; }
+            set { m_isInit = value; }
         }
+
+        private bool m_isInit = true;
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public System.Windows.Forms.TabControl CustomTabControl { get; set; }
@@ -185,6 +221,12 @@ namespace TorbeRo.Backup.Console.Controls.Options
         protected virtual void OnImportLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
         }
+    }
+
+    /// <summary>Values of m_actionIfInvalid shared by the account pages.</summary>
+    public static class ActionIfInvalid
+    {
+        public const string SetFocusToDisplayName = "SetFocusToDisplayName";
     }
 
     /// <summary>

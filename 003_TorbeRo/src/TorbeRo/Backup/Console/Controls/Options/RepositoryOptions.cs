@@ -88,14 +88,14 @@ using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
                 BaseDatabaseUtil.ShrinkDatabase(Database_ShrinkProgress);
             }
 
-            private void Database_ShrinkProgress(object sender, ShrinkProgressEventArgs e)
+            private void Database_ShrinkProgress(object sender, MessageEventArgs e)
             {
                 if (workingDialog != null)
                 {
-                    workingDialog.UpdateProgress(0, e.Message);
+                    workingDialog.UpdateProgress(0, e.GetMessage());
                     // The last progress message is kept as the result text for the completion box,
                     // so the box shows whatever the shrink reported last.
-                    strErrorMessage = e.Message;
+                    strErrorMessage = e.GetMessage();
                 }
             }
 

@@ -175,7 +175,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 if (tbBucket.Text.Trim() == String.Empty)
                 {
                     m_errorMessage = Resources.strDisplayNameIsNotSpecified;
-                    m_actionIfInvalid = UiText.ResourceNames.Ch();
+                    m_actionIfInvalid = Localization.ResourceKeys.Ch();
                     return m_isValid = false;
                 }
 
@@ -186,7 +186,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 if (accountWithSameDisplayName != null && Connection.ID != accountWithSameDisplayName.ID)
                 {
                     m_errorMessage = Resources.strAccountIsAlreadyRegistered;
-                    m_actionIfInvalid = UiText.ResourceNames.Ch();
+                    m_actionIfInvalid = Localization.ResourceKeys.Ch();
                     return m_isValid = false;
                 }
 
@@ -197,7 +197,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
         public override void SetFocusTo(string action)
         {
-            if (action != null && action == UiText.ResourceNames.Cj())
+            if (action != null && action == Localization.ResourceKeys.Cj())
             {
                 tbBucket.Select();
             }
@@ -205,7 +205,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
         public override void SetFocusToInvalidControl()
         {
-            if (m_actionIfInvalid != null && m_actionIfInvalid == UiText.ResourceNames.Ch())
+            if (m_actionIfInvalid != null && m_actionIfInvalid == Localization.ResourceKeys.Ch())
             {
                 tbBucket.Focus();
                 tbBucket.SelectAll();
@@ -267,13 +267,13 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     }
                     catch (Exception ex)
                     {
-                        Log.ErrorWithException(UiText.ResourceNames.CK(), ex);
+                        Log.ErrorWithException(Localization.ResourceKeys.CK(), ex);
                     }
                 }
             }
             catch (Exception exc)
             {
-                Log.ErrorWithException(UiText.ResourceNames.Ck(), exc);
+                Log.ErrorWithException(Localization.ResourceKeys.Ck(), exc);
             }
         }
 

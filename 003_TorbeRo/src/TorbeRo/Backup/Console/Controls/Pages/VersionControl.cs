@@ -554,7 +554,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				}
 				else
 				{
-					FileVersionItem fileVersion = (FileVersionItem)filesBackupControl.virtualListView.GetItemByIndex(filesBackupControl.virtualListView.InnerListView.SelectedIndices[0]);
+					FileVersionItem fileVersion = (FileVersionItem)filesBackupControl.virtualListView.GetElementAt(filesBackupControl.virtualListView.listView.SelectedIndices[0]);
 					backupVersion = fileVersion.GetChosenItem().GetVersion();
 				}
 

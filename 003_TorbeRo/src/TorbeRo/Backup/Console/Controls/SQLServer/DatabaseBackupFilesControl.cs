@@ -22,7 +22,7 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
                     int itemId = virtualListView.listView.SelectedIndices[0];
                     // Only the first selected row counts; the row is mapped back to its parent
                     // backup node, so every file of one backup gives the same item.
-                    return ((DatabaseBackupItem)virtualListView.GetItemById(itemId)).GetParentNode();
+                    return ((DatabaseBackupItem)virtualListView.GetElementAt(itemId)).GetParentNode();
                 }
                 return null;
             }
@@ -31,7 +31,7 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
         public DatabaseBackupFilesControl()
         {
             InitializeComponent();
-            virtualListView.viewSettings = new BackupTypeHistoryNode();
+            virtualListView.VirtualListViewManager = new BackupTypeHistoryNode();
         }
 
         public override DateTime GetPointInTime()

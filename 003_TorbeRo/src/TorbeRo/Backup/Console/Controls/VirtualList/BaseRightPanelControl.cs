@@ -35,7 +35,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         {
             get
             {
-                return virtualListView.Model;
+                return virtualListView.VirtualListViewManager;
             }
         }
 
@@ -46,7 +46,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         {
             set
             {
-                virtualListView.Rows = value;
+                virtualListView.Elements = value;
 
             }
         }
@@ -83,13 +83,13 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             // match wins. The selection is cleared beforehand, so an element that is not found
             // leaves nothing selected.
             int itemIndex = -1;
-            for( int i = 0; i < virtualListView.Rows.Count; i++ )
+            for( int i = 0; i < virtualListView.Elements.Count; i++ )
             {
-                if( virtualElement == virtualListView.Rows[i] )
+                if( virtualElement == virtualListView.Elements[i] )
                     itemIndex = i;
             }
 
-            if( itemIndex < 0 || itemIndex >= virtualListView.Rows.Count )
+            if( itemIndex < 0 || itemIndex >= virtualListView.Elements.Count )
                 return;
 
             virtualListView.listView.EnsureVisible( itemIndex );

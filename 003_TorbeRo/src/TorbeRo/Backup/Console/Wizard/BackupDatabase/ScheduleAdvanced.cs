@@ -1,5 +1,4 @@
 using System;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Controls.Schedule;
 using TorbeRo.Backup.Engine.Utils.Progress;

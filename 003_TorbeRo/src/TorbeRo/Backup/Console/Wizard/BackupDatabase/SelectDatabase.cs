@@ -8,7 +8,6 @@ using TorbeRo.Backup.Console.Core.Sql;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Base;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.BackupDatabase

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using TorbeRo.Backup.Base.Localization;
 using TorbeRo.Backup.Console.Dialogs;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Cloud.AWS.S3;
 using TorbeRo.Backup.Engine.Cloud.Connection;

@@ -68,7 +68,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         }
 
         #endregion
-        protected Shared.Controls.NoteControl noteControlVSS;
+        protected TorbeRo.Backup.Console.Controls.NoteControl noteControlVSS;
         protected System.Windows.Forms.CheckBox chkUseVSS;
         protected System.Windows.Forms.CheckBox chkUseDifferential;
     }

@@ -2,9 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
-using TorbeRo.Shared.Controls;
+using TorbeRo.Backup.Console.Controls;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 {

@@ -10,7 +10,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
 using Windows = TorbeRo.Backup.Console.Properties.Resources;

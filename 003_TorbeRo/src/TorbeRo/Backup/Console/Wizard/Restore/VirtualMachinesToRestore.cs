@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Reflection;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Engine.Plan.VM;
 using Windows = TorbeRo.Backup.Console.Properties.Resources;
 

@@ -34,10 +34,10 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             // counts, and the result is null when no row is selected.
             get
             {
-                if (virtualListView.ListView.SelectedIndices.Count > 0)
+                if (virtualListView.listView.SelectedIndices.Count > 0)
                 {
-                    int index = virtualListView.ListView.SelectedIndices[0];
-                    var item = (VersionListItem)virtualListView.GetItem(index);
+                    int index = virtualListView.listView.SelectedIndices[0];
+                    var item = (VersionListItem)virtualListView.GetElementAt(index);
                     return item.GetParentNode();
                 }
                 return null;
@@ -53,7 +53,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             InitializeComponent();
             // The manager supplies this panel's five columns, its "retrieving data" placeholder
             // row and its sort comparer.
-            virtualListView.Manager = new VMwareListViewManager();
+            virtualListView.VirtualListViewManager = new VMwareListViewManager();
         }
 
         #endregion // Constructors
