@@ -13,7 +13,7 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
     protected PlanStatus Status4;
     /// <summary>The files the restore session failed on, as it reported them.</summary>
     protected readonly System.Collections.Generic.List<FailureEventArgs> FailedFiles = new System.Collections.Generic.List<FailureEventArgs>();
-    protected readonly CancelToken Cancellation = new CancelToken();
+    protected readonly CancellationController Cancellation = new CancellationController();
 
     protected RestoreExecutionBase(BaseRestorePlan p)
         : base(p)

@@ -235,27 +235,27 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		if (selectDatabasesStep.ShowStep)
 		{
 			backupPlan.ExchangeVersion = selectDatabasesStep.ExchangeVersion.ToString();
-			foreach (ExchangeDatabaseEntry selectedDatabase in selectDatabasesStep.SelectedDatabases)
+			foreach (ExchangeEntry selectedDatabase in selectDatabasesStep.SelectedDatabases)
 			{
 				// Any entry that is not a mailbox database is stored as a public folder database.
-				DatabaseTypes databaseTypes = ((!(selectedDatabase is MailboxDatabaseEntry)) ? DatabaseTypes.PublicFolder : DatabaseTypes.Mailbox);
-				Database database = new Database(selectedDatabase.A(), databaseTypes);
-				database.DataFilePath = selectedDatabase.Hv();
-				IExchangeLogDatabase logDatabase = selectedDatabase as IExchangeLogDatabase;
+				DatabaseTypes databaseTypes = ((!(selectedDatabase is ExchangeSummary)) ? DatabaseTypes.PublicFolder : DatabaseTypes.Mailbox);
+				Database database = new Database(selectedDatabase.Name, databaseTypes);
+				database.DataFilePath = selectedDatabase.Context;
+				ExchangeEntry logDatabase = selectedDatabase;
 				if (logDatabase != null)
 				{
-					database.LogFolderPath = logDatabase.Hw();
+					database.LogFolderPath = logDatabase.SecondValue;
 				}
 				IExchangeStorageGroupItem storageGroupItem = selectedDatabase as IExchangeStorageGroupItem;
 				if (storageGroupItem != null)
 				{
-					StorageGroupInfo storageGroupInfo = storageGroupItem.HT(null);
-					database.StorageGroupName = storageGroupInfo.A();
+					StorageGroupInfo storageGroupInfo = storageGroupItem.GetExName(null);
+					database.StorageGroupName = storageGroupInfo.Name;
 					// Several databases can share a storage group; the dictionary keeps one
 					// StorageGroup per group name.
-					if (!dictionary.ContainsKey(storageGroupInfo.A()))
+					if (!dictionary.ContainsKey(storageGroupInfo.Name))
 					{
-						dictionary[storageGroupInfo.A()] = new StorageGroup(storageGroupInfo.A(), storageGroupInfo.a());
+						dictionary[storageGroupInfo.Name] = new StorageGroup(storageGroupInfo.Name, storageGroupInfo.LogPath);
 					}
 				}
 				backupPlan.Databases.Add(database);

@@ -47,7 +47,7 @@ public static class ConsoleActions
         if (FeatureFlags.IsProductKeyPresent() && EngineSettings.Instance.GetMBSConnection() == null)
             EngineSettings.AccountAdded += EngineSettings_AccountAdded;
 
-        EngineSettings.Instance.SslCertificateSubscribe();
+        SslCertificateInvalidSingleton.getInstance().Install();
         
         SslCertificateInvalidSingleton.getInstance().subscribe(GlobalsSslCertificateInvalidCallback);
     }
@@ -65,9 +65,9 @@ public static class ConsoleActions
         SSLCertificateActionDialog form = new SSLCertificateActionDialog();
         try
         {
-            form.SetExceptionMessage(@event.ExceptionMessage);
-            form.SetStackTrace(@event.StackTrace);
-            form.SetDebugMessage(@event.DebugMessage);
+            form.Certificate = @event.Certificate;
+            form.Host = @event.Host;
+            form.Issues = @event.Issues;
             DialogResult dialogResult = form.ShowDialog();
             // Any other result leaves the event's action unchanged.
             if (dialogResult == DialogResult.OK)
@@ -265,7 +265,7 @@ public static class ConsoleActions
     /// </summary>
     private static void ConsoleToolTip2Callback(object i)
     {
-        bool serviceRunning = AccountPrivileges.IsServiceRunning();
+        bool serviceRunning = ServiceAccountManager.IsServiceRunning();
         if (serviceRunning != serviceExecuting)
         {
             serviceExecuting = serviceRunning;
@@ -302,7 +302,7 @@ public static class ConsoleActions
             try
             {
                 ServiceAccountProgress = new TorbeRo.Backup.Console.Dialogs.ProgressForm();
-                AccountPrivileges.ProgressChanged += ChangeGlobalPasswordCommand;
+                ServiceAccountManager.AddProgressHandler(ChangeGlobalPasswordCommand);
                 ServiceAccountProgress.Text = ProductTitle();
                 
                 if (serviceNowInstalled)
@@ -342,7 +342,7 @@ public static class ConsoleActions
             {
                 // Unsubscribing in finally keeps later progress events from reaching a finished
                 // form.
-                AccountPrivileges.ProgressChanged -= ChangeGlobalPasswordCommand;
+                ServiceAccountManager.RemoveProgressHandler(ChangeGlobalPasswordCommand);
             }
         }
 
@@ -351,7 +351,7 @@ public static class ConsoleActions
 
     private static void ChangeEncPassword(Object sender, DoWorkEventArgs args)
     {
-        AccountPrivileges.ChangeEncryptionPassword((String) args.Argument);
+        ServiceAccountManager.SetServicePassword((String) args.Argument);
     }
 
     private static void ChangeHostAccount(Object sender, DoWorkEventArgs args)
@@ -361,19 +361,19 @@ public static class ConsoleActions
         if (!isLocalSystem)
         {
             string accountDomain, accountName;
-            AccountPrivileges.ConvertAccountNameToDomainAccountName(account, out accountDomain, out accountName);
-            AccountPrivileges.ChangeServiceAccount(accountDomain, accountName, ((String[])args.Argument)[1]);
+            ServiceAccountManager.SplitAccountName(account, out accountDomain, out accountName);
+            ServiceAccountManager.ConfigureServiceLogon(accountDomain, accountName, ((String[])args.Argument)[1]);
         }
         else
         {
-            AccountPrivileges.ChangeServiceAccountToLocalSystem();
+            ServiceAccountManager.ResetServiceAccount();
         }
     }
 
-    private static void ChangeGlobalPasswordCommand(object sender, AccountPrivileges.ProgressEventArgs e)
+    private static void ChangeGlobalPasswordCommand(object sender, ServiceAccountManager.ProgressEventArgs e)
     {
         if (ServiceAccountProgress != null)
-            ServiceAccountProgress.UpdateProgress(e.Progress, e.Message);
+            ServiceAccountProgress.UpdateProgress(e.GetPercent(), e.GetMessage());
     }
 
     /// <summary>
@@ -1352,7 +1352,7 @@ public static class ConsoleActions
         }
         else
         {
-            AccountPrivileges.CheckServiceRegistered(true);
+            ServiceAccountManager.ResetServiceAccount();
         }
     }
 
@@ -1376,7 +1376,7 @@ public static class ConsoleActions
         }
         else
         {
-            AccountPrivileges.UninstallService(true);
+            ServiceAccountManager.StopServiceIfRunning(true);
         }
     }
 
@@ -1400,7 +1400,7 @@ public static class ConsoleActions
         }
         else
         {
-            AccountPrivileges.CheckAndStartTrayIfClosed();
+            ServiceAccountManager.StartServiceIfNotRunning();
         }
     }
 

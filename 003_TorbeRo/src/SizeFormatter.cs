@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Engine.Driver;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Base;
@@ -153,6 +154,12 @@ public static class SizeFormatter
             case ProcessPriorityClass.RealTime: return Resources.strProcessPriorityRealtime;
             default: return Resources.strProcessPriorityNormal;
         }
+    }
+
+    /// <summary>State of the virtual disk driver: its own name.</summary>
+    public static string ToLocalString(DriverStatus status)
+    {
+        return status.ToString();
     }
 
     /// <summary>The choice's own name (the console has no texts for these choices).</summary>

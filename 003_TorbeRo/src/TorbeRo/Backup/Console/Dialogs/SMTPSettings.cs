@@ -283,7 +283,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
         protected virtual void DoTestSend(object sender, DoWorkEventArgs e)
         {
-            // Runs on the worker thread before the send; it must stay ahead of TestMailSender.A.
+            // Runs on the worker thread before the send; it must stay ahead of NotificationReporter.SendTestNotification.
             StartupInitializer.A();
 
             BackgroundWorker worker = (BackgroundWorker)sender;
@@ -295,7 +295,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                 object[] args = (object[])e.Argument;
                 GlobalNotificationSettings settings = (GlobalNotificationSettings)args[0];
 
-                TestMailSender.A(settings);
+                NotificationReporter.SendTestNotification(settings);
             }
             catch (Exception ex)
             {

@@ -45,7 +45,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ExternalLauncher.Open(Resources.strArubaCloudAccountURL);
+            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strArubaCloudAccountURL);
         }
         #endregion
 

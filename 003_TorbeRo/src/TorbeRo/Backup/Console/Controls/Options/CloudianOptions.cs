@@ -46,7 +46,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ExternalLauncher.Open(Resources.strCloudianAccountURL);
+            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strCloudianAccountURL);
         }
         #endregion
 

@@ -86,7 +86,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ExternalLauncher.Open(Resources.strDunkelAccountURL);
+            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strDunkelAccountURL);
         }        
         #endregion
 

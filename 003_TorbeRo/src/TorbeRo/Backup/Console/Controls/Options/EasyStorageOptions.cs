@@ -38,7 +38,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 		{
 			// The help link opens the provider's credentials page rather than the base class's
 			// help.
-			ExternalLauncher.Open(Resources.urlEasyStorageCredentials);
+			TorbeRo.Backup.Console.LinkOpener.Open(Resources.urlEasyStorageCredentials);
 		}
 
 

@@ -158,7 +158,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// <param name="e">The <see cref="LinkLabelLinkClickedEventArgs"/> instance containing the event data.</param>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ExternalLauncher.OpenUrl(Constants.Product.GoogleOptions_URL);
+            TorbeRo.Backup.Console.LinkOpener.OpenUrl(Constants.Product.GoogleOptions_URL);
         }
         #endregion
 

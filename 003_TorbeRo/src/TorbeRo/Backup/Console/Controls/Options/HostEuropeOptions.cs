@@ -51,7 +51,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         #region Overriden Methods
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ExternalLauncher.OpenUrl(Constants.Product.HostEuropeOptions_URL);
+            TorbeRo.Backup.Console.LinkOpener.OpenUrl(Constants.Product.HostEuropeOptions_URL);
         }
 
         protected override void Dispose(bool disposing)

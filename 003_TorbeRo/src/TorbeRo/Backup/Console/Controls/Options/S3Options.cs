@@ -294,7 +294,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected virtual void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ExternalLauncher.Open(Resources.strAmazonAccountURL);
+            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strAmazonAccountURL);
         }
         #endregion
 

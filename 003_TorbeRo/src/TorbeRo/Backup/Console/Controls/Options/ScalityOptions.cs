@@ -55,7 +55,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The account page address comes from the localized string resources.
-            ExternalLauncher.Open(strings.WEBLINK_SCALITY_FOR_MYACCOUNT);
+            TorbeRo.Backup.Console.LinkOpener.Open(strings.WEBLINK_SCALITY_FOR_MYACCOUNT);
         }
 
         /// <summary>

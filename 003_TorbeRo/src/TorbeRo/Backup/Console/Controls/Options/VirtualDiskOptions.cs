@@ -5,13 +5,8 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using TorbeRo.Backup.Console.Controls.MyRestore;
-using TorbeRo.Backup.Console.Dialogs.Warning;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Backup.Engine.Tasks;
-using TorbeRo.Backup.Engine.Tasks.Scheduled;
-using TorbeRo.Exceptions;
 using Exception = System.Exception;
 using TorbeRo.Backup.Engine.Driver;
 
@@ -180,7 +175,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         bool restartRequired;
         bool isAppliedToDesktop = false;
         // Desktop icons are processed before the driver is removed.
-        DriverManager.ForceProcessDesktopIcons(Windows.User.GetDesktopFolder(), ref isAppliedToDesktop);
+        DriverManager.ForceProcessDesktopIcons(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), ref isAppliedToDesktop);
         DriverManager.UninstallDriver(Product.Resources.strProductName, out restartRequired);
         if (restartRequired)
         {
@@ -255,10 +250,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
           Resources.MainIcon.Save(stream);
         }
         bool isAppliedToDesktop = false;
-        DriverManager.ForceProcessDesktopIcons(Windows.User.GetDesktopFolder(), ref isAppliedToDesktop);
+        DriverManager.ForceProcessDesktopIcons(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), ref isAppliedToDesktop);
         // Reset so the logged value reflects only SetDesktopIcon.
         isAppliedToDesktop = false;
-        DriverManager.SetDesktopIcon(tmpIco, Windows.User.GetDesktopFolder(), ref isAppliedToDesktop);
+        DriverManager.SetDesktopIcon(tmpIco, Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), ref isAppliedToDesktop);
         Log.InfoFormat4("Remove Icon={0}", isAppliedToDesktop);
         File.Delete(tmpIco);
       }
@@ -409,10 +404,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
       {
         case ProcessorArchitecture.IA64:
         case ProcessorArchitecture.Amd64:
-          ExternalLauncher.OpenURL(Resources.strDriverPackageX64);
+          TorbeRo.Backup.Console.LinkOpener.OpenUrl(Resources.strDriverPackageX64);
           break;
         default:
-          ExternalLauncher.OpenURL(Resources.strDriverPackageX86);
+          TorbeRo.Backup.Console.LinkOpener.OpenUrl(Resources.strDriverPackageX86);
           break;
       }
       

@@ -17,8 +17,8 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
         /// Stays null until the first background load has run, which is why OnShowFromNext starts a
         /// load only then.
         /// </summary>
-        private ExchangeInstance m_exchInstance;
-        public ExchangeInstance ExchInstance {
+        private ExchangeContext m_exchInstance;
+        public ExchangeContext ExchInstance {
             get {
                 return m_exchInstance;
             }
@@ -33,12 +33,12 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
         /// Built fresh from the checked rows on every read, so callers get a new list each time and
         /// it is empty while the list still shows the loading message.
         /// </summary>
-        public List<ExchangeDatabaseEntry> SelectedDatabases {
+        public List<ExchangeEntry> SelectedDatabases {
             get {
-                List<ExchangeDatabaseEntry> dbs = new List<ExchangeDatabaseEntry>();
+                List<ExchangeEntry> dbs = new List<ExchangeEntry>();
                 foreach (ListViewItem item in lstDatabases.Items) {
                     if (item.Checked) {
-                        dbs.Add((ExchangeDatabaseEntry)item.Tag);
+                        dbs.Add((ExchangeEntry)item.Tag);
                     }
                 }
                 return dbs;
@@ -50,7 +50,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
         public override string SummaryText {
             get {
                 string result = Properties.Resources.summaryBackupDatabases + Environment.NewLine;
-                foreach (ExchangeDatabaseEntry db in SelectedDatabases) {
+                foreach (ExchangeEntry db in SelectedDatabases) {
                     result += "\t" + db.Name + Environment.NewLine;
                 }
 
@@ -135,37 +135,36 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
         /// </summary>
         private void getDatabasesWorker_DoWork(object sender, DoWorkEventArgs e) {
             var worker = (BackgroundWorker)sender;
-            IExchangeContext context = new ExchangeContext();
             try {
-                 m_exchInstance = ExchangeInstance.GetInstance(context, null);
-            } catch (FatalExchangeException) {
+                 m_exchInstance = ExchangeContext.Create(new SnapInConfigurationProvider());
+            } catch (ExchangeNotFoundException) {
                 EngineSettings.Instance.ExchangeManualMode = true;
                 EngineSettings.Save();
                 throw;
             }
 
-            // A forced version other than "2010" or "2013" still reaches SetExchangeMajorVersion,
+            // A forced version other than "2010" or "2013" still reaches SetExchangeVersion,
             // with a null value.
             if (!String.IsNullOrEmpty(EngineSettings.Instance.ForceExchangeVersion)) {
                 ExchangeServers? forcedVersion = null;
                 switch (EngineSettings.Instance.ForceExchangeVersion) {
                     case "2010":
-                        forcedVersion = ExchangeServers.E14;
+                        forcedVersion = ExchangeServers.Exchange2010;
                         break;
                     case "2013":
-                        forcedVersion = ExchangeServers.E15;
+                        forcedVersion = ExchangeServers.Exchange2013;
                         break;
                     default:
                         break;
                 }                                
-                m_exchInstance.SetExchangeMajorVersion(forcedVersion);
+                m_exchInstance.SetExchangeVersion(forcedVersion);
             }
 
             List<ListViewItem> items = new List<ListViewItem>();
 
-            CancelToken token = new CancelToken();
-            ExchangeVersion = m_exchInstance.GetServerInfo().GetVersion();
-            foreach (ExchangeDatabaseEntry item in m_exchInstance.GetDatabases(token)) {
+            QueryOptions token = new QueryOptions();
+            ExchangeVersion = m_exchInstance.GetServerVersion(token).ServerVersion;
+            foreach (ExchangeEntry item in m_exchInstance.GetAllItems(token)) {
                 ListViewItem lvi = new ListViewItem();
                 string storageGroupName = null;
                 IExchangeStorageGroupItem exchangeStorageGroup = item as IExchangeStorageGroupItem;
@@ -182,7 +181,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
 
                 // Image 15 marks mailbox databases and 16 every other kind, including public
                 // folder databases.
-                if (item is MailboxDatabaseEntry) {
+                if (item is ExchangeSummary) {
                     lvi.ImageIndex = 15;
                 } else {
                     lvi.ImageIndex = 16;
@@ -203,10 +202,10 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
                     // so a mailbox and a public folder database with the same name are not
                     // confused.
                     if (foundDatabase != null) {
-                        if (item is MailboxDatabaseEntry && foundDatabase.DatabaseType == DatabaseTypes.MAPI) {
+                        if (item is ExchangeSummary && foundDatabase.DatabaseType == DatabaseTypes.Mailbox) {
                             lvi.Checked = true;
                         }
-                        else if (item is PublicFolderDatabaseEntry && foundDatabase.DatabaseType == DatabaseTypes.PublicFolder) {
+                        else if (item is RangedEntry && foundDatabase.DatabaseType == DatabaseTypes.PublicFolder) {
                             lvi.Checked = true;
                         }
                     }

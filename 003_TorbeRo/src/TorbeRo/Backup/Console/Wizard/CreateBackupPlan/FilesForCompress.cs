@@ -176,7 +176,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 						break;
 					default:
 						summaryText += Resources.strCompressFileTypes +
-									   specifyFileTypes.Filter.Filters.JoinFilters();
+									   BackupConvert.JoinList(specifyFileTypes.Filter.Filters);
 						break;
 				}
 				return summaryText;
@@ -360,7 +360,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 			this.specifyFileTypes.IncludeExcludeVisible = false;
 			this.specifyFileTypes.Name = "specifyFileTypes";
 			this.specifyFileTypes.ShowDontSpecifyRadioButton = true;
-			this.specifyFileTypes.Changed += new System.EventHandler(this.SpecifyFileTypes_Changed);
+			this.specifyFileTypes.AddChanged(new System.EventHandler(this.SpecifyFileTypes_Changed));
 			// 
 			// lblCompression
 			// 

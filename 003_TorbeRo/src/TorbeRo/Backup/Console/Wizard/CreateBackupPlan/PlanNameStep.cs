@@ -118,7 +118,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 if (SavePlanInCloud)
                 {
                     strRes +=
-                        Environment.NewLine + summaryText_Bullet + Resources.summaryText_SaveBackupPlanConfiguraionToTheCloud;
+                        Environment.NewLine + Constants.SummaryPadding + Resources.summaryText_SaveBackupPlanConfiguraionToTheCloud;
                 }
                 return strRes;
             }

@@ -157,7 +157,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 				    if (rbUseDefaults.Checked)
 				    {
                         res +=
-                            Tab() + Properties.Resources.strDefaultPurgeOptions +
+                            Constants.SummaryPadding + Properties.Resources.strDefaultPurgeOptions +
                             Environment.NewLine;
 					}
 					else
@@ -167,11 +167,11 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 					    if (purgeOptions.RetentionTime == TimeSpan.Zero ||
 					        purgeOptions.RetentionTime == TimeSpan.MaxValue)
 					    {
-                            res += Tab() + Properties.Resources.strNeverPurgeVersions + Environment.NewLine;
+                            res += Constants.SummaryPadding + Properties.Resources.strNeverPurgeVersions + Environment.NewLine;
                         }
 					    else
 					    {
-                            res += Tab() + String.Format(Properties.Resources.strPurgeVersionsOlderThan,
+                            res += Constants.SummaryPadding + String.Format(Properties.Resources.strPurgeVersionsOlderThan,
                                 purgeOptions.FileVersionAgeNum, purgeOptions.FileVersionAge) + Environment.NewLine;
 					    }                    
 
@@ -179,17 +179,17 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 					    // default of 2147483647.
 					    if (purgeOptions.NumberOfVersions == Int32.MaxValue)
 						{
-						    res += Tab() + Properties.Resources.strKeepAllVersions + Environment.NewLine;
+						    res += Constants.SummaryPadding + Properties.Resources.strKeepAllVersions + Environment.NewLine;
 						}
 						else
 						{
-                            res += Tab() + String.Format(Properties.Resources.strKeepOnlyNVersions, purgeOptions.NumberOfVersions) + Environment.NewLine;
+                            res += Constants.SummaryPadding + String.Format(Properties.Resources.strKeepOnlyNVersions, purgeOptions.NumberOfVersions) + Environment.NewLine;
                         }
 				    }
                 }
                 else
                 {
-                    res += Tab() + Properties.Resources.strDoesntAllowedForSimpleMode +
+                    res += Constants.SummaryPadding + Properties.Resources.strDoesntAllowedForSimpleMode +
                     Environment.NewLine;
 				}
 
@@ -197,7 +197,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 				// checked.
 				if (m_showDeleteFilesOption && chkDeleteFiles.Checked)
 				{
-                    res += Tab() +
+                    res += Constants.SummaryPadding +
                         String.Format(Properties.Resources.strDeleteFilesThatHaveBeenDeletedLocally, DeleteFilesAfter);					
 				}
 

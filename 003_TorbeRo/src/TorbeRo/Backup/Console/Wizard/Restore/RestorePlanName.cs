@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
-using TorbeRo.Backup.Console.Wizard.Restore.Base;
 using TorbeRo.Backup.Console.Properties;
 
 using TorbeRo.Backup.Console.Wizard.CreateBackupPlan;

@@ -91,7 +91,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 			progressForm.DoWork = new DoWorkEventHandler(getDatastores_DoWork);
 			progressForm.SetProgressStyle(ProgressBarStyle.Marquee);
 			progressForm.ForceCancel = true;
-			progressForm.UpdateProgress(0, string.Format(Resources.strGettingDatastores, m_vmwareInstanceWrapper.A()));
+			progressForm.UpdateProgress(0, string.Format(Resources.strGettingDatastores, m_vmwareInstanceWrapper.GetName()));
 
 			// delay for datastore request
 			m_pauseWorker.Reset();
@@ -104,14 +104,14 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 
 			if (progressForm.Error != null)
 			{
-				Logger.b("Error on getting datastore", progressForm.Error);
-				BrowserService.A(m_wizardForm, progressForm.Error.Message);
+				Log.ErrorWithException("Error on getting datastore", progressForm.Error);
+				ConsoleActions.ShowErrorMessageFor(m_wizardForm, progressForm.Error.Message);
 				return;
 			}
 
 			if (progressForm.Result == null)
 			{
-				Logger.b("No datastores", progressForm.Error);
+				Log.ErrorWithException("No datastores", progressForm.Error);
 				return;
 			}
 
@@ -121,7 +121,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 			cmbDatastore.Items.Clear();
 			foreach (VMwareDatastore ds in datastores)
 			{
-				cmbDatastore.Items.Add(ds.A());
+				cmbDatastore.Items.Add(ds.GetName());
 			}
 			cmbDatastore.EndUpdate();
 
@@ -139,13 +139,13 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 		{
 			try
 			{
-				System.Collections.Generic.List<VMwareHost> hosts = m_vmwareInstanceWrapper.A(null);
+				System.Collections.Generic.List<VMwareHost> hosts = m_vmwareInstanceWrapper.GetHosts(null);
 				// The host is matched by exact string equality. If no host matches, a not-found
 				// error goes to the progress form.
-				VMwareHost host = hosts.Find(h => h.A() == Host);
+				VMwareHost host = hosts.Find(h => h.GetName() == Host);
 				if (host == null) throw new Exception(String.Format(Resources.strHostNotFound, Host));
 
-				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.B(host.A(), new NeverCancelable());
+				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.GetDatastores(host.GetName(), new NeverCancelable());
 				e.Result = datastores;
 			}
 			catch { m_pauseWorker.WaitOne(); throw; }
