@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.WebService;
+using TorbeRo.Base.StreamImpl;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -31,7 +32,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                         if (!backupData.VSSCompleteCalled)
                         {
                             Log2.DebugFormat(Localization.LogMessages.EndVssBackup(), backupData.DatabaseName, backupData.Success);
-                            CancelSignal.EndBackup(backupData.StorageGroupName, backupData.DatabaseName, backupData.Success);
+                            VssSnapshotManager.NotifyComponentChanged(backupData.StorageGroupName, backupData.DatabaseName, backupData.Success);
                             backupData.VSSCompleteCalled = true;
                         }
                         else
@@ -59,8 +60,8 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         m_backupPlanStatus = new PlanStatus(plan.ID);
 
         this.SetStatus(m_backupPlanStatus);
-        ((BackupPlanRunner2)this).Status().SetEngineMode();
-        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.InProgress);
+        ((BackupPlanRunner2)this).Status.SetEngineMode();
+        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.InProgress);
     }
 
     private bool IsInterrupted
@@ -87,7 +88,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             base.LogRunInfo();
             Log2.InfoFormat(Localization.LogMessages.DatabasesCopiedFormat(), m_copied);
             if (m_failed > 0) Log2.InfoFormat(Localization.LogMessages.DatabasesFailedFormat(), m_failed);
-            Log2.InfoFormat(Localization.LogMessages.FilesSummaryFormat(), m_backupPlanStatus.TotalUploadedFileCount, FormatHelper.GetStringFromFileSize(m_backupPlanStatus.TotalUploadedFileSize), m_backupPlanStatus.TotalDeletedFileCount, m_backupPlanStatus.TotalFailedFileCount);
+            Log2.InfoFormat(Localization.LogMessages.FilesSummaryFormat(), m_backupPlanStatus.TotalUploadedFileCount, BackupConvert.FormatByteSize(m_backupPlanStatus.TotalUploadedFileSize), m_backupPlanStatus.TotalDeletedFileCount, m_backupPlanStatus.TotalFailedFileCount);
         }
         catch (Exception ex)
         {
@@ -104,16 +105,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         List<ExchangeFile> res = new List<ExchangeFile>();
 
         List<string> allfiles = new List<string>();
-        allfiles.AddRange(RemoteFolders.GetFilesIfDirExists(searchDirectory, Localization.LogMessages.FlogFilePattern()));
-        allfiles.AddRange(RemoteFolders.GetFilesIfDirExists(searchDirectory, Localization.LogMessages.LogFilePattern()));
+        allfiles.AddRange(FileSystemHelper2.ListFiles(searchDirectory, Localization.LogMessages.FlogFilePattern()));
+        allfiles.AddRange(FileSystemHelper2.ListFiles(searchDirectory, Localization.LogMessages.LogFilePattern()));
         foreach (string fi in allfiles)
         {
             ExchangeFile exchFile = new ExchangeFile();
 
-            exchFile.DateModifiedUTC = FileTimes.GetLastWriteTimeUtc(fi);
-            exchFile.HistoryPath = string.Format(Localization.LogMessages.RelatedFileHistoryPathFormat(), historyDirectory, PathBuilder.GetFileName(fi));
+            exchFile.DateModifiedUTC = new LocalFile(fi).LastWriteTimeUtc;
+            exchFile.HistoryPath = string.Format(Localization.LogMessages.RelatedFileHistoryPathFormat(), historyDirectory, PathHelper.GetFileName(fi));
 
-            this.FileBackup.BackupFile(fi, exchFile.HistoryPath, false);
+            this.FileBackup.AddFileToHistoryPath(fi, exchFile.HistoryPath, DateTime.MinValue);
 
             res.Add(exchFile);
         }
@@ -123,14 +124,14 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
     protected override void ExecuteBackup()
     {
-        List<VmRestoreEvent> operations = null;
+        List<BackupFile2> operations = null;
 
         #region Collect backup-data
 
         this.InitializeBackup(true);
 
         // Create backup file options.
-        BackupOptions settings = this.Status();
+        BackupSettings settings = this.Status();
 
         settings.BackupEmptyFolders = false;
         settings.BackupFilter.FilterType = FilterTypes.ByExplicitFileList;
@@ -142,41 +143,42 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         settings.UseVSSForDifferentialUpload = false;
         settings.UseDifferentialUpload = true;
 
-        BackupOptionsApplier.SetBackupOptions(true, settings);
+        Connection.SetBackupOptions(true, settings);
 
-        ArchiveWriter = new BackupArchiveWriter(m_plan.ID, this.Snapshot,
-                                         (PlanStatus)((BackupPlanRunner2)this).Status());
-        ((BackupArchiveWriter)ArchiveWriter).AddCompletedHandler(EndVssBackup);
+        ArchiveWriter = new FileListCollector(m_plan.ID, this.Snapshot,
+                                         (PlanStatus)((BackupPlanRunner2)this).Status);
+        ArchiveWriter.Finishing += EndVssBackup;
 
         if (!IsInterrupted)
         {
-            FileBackup = new BackupSession(settings, BackupJob2, CancelToken, null, null);
+            FileBackup = new FileBackupEngine(settings, BackupJob2, CancelToken, null, null);
 
-            CancelSignal.AddAbortHandler(OnVssAborted);
-            CancelSignal.AddAbortResetHandler(OnVssAbortReset);
-            CancelSignal.StatusChanged += OnVssStatusChanged;
+            VssSnapshotManager.StatusChanged += OnVssAborted;
+            VssSnapshotManager.StatusCleared += OnVssAbortReset;
+            VssSnapshotManager.SnapshotProgress += OnVssStatusChanged;
 
-            // Runs for every item the session adds. Only VmRestoreEvent items are recorded, and
+            // Runs for every item the session adds. Only BackupFile2 items are recorded, and
             // only while a target list is set. Every item is still checked against the size limit.
-            EventHandler<ItemEventArgs<BackupItem>> operationAdded = (sender, e) =>
+            EventHandler<PayloadEventArgs<BackupItem2>> operationAdded = (sender, e) =>
             {
-                VmRestoreEvent op = e.Item as VmRestoreEvent;
+                BackupFile2 op = e.Value as BackupFile2;
                 if (op != null)
                 {
-                    if (op.Path.StartsWith(HistoryPathHelper.ExchangeFolderName))
+                    if (((BackupItem2)op).HistoryPath.StartsWith(HistoryPathHelper.ExchangeFolderName))
                     {
-                        // Removes the folder name and the one separator after it. For a folder
-                        // name "X", "X\db\file" becomes "db\file".
-                        op.Path = op.Path.Substring(HistoryPathHelper.ExchangeFolderName.Length + 1);
+                        // Removes the folder name and the one separator after it from the
+                        // history path and keeps the rest as HistoryName. For a folder name "X",
+                        // "X\db\file" becomes "db\file".
+                        op.HistoryName = ((BackupItem2)op).HistoryPath.Substring(HistoryPathHelper.ExchangeFolderName.Length + 1);
                     }
 
                     if (operations != null) operations.Add(op);
                 }
 
-                CheckSizeLimit(e.Item);
+                CheckSizeLimit(e.Value);
             };
 
-            FileBackup.AddItemHandler(operationAdded);
+            FileBackup.AddTaskFinished(operationAdded);
 
             #region clear cache for affected volumes
             // The set keeps each volume root once when databases and storage groups share a
@@ -185,31 +187,31 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
             foreach (Database database in m_plan.Databases)
             {
-                affectedVolumes.Add(CancelSignal.GetVolumeRoot(database.DataFilePath));
+                affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(database.DataFilePath));
 
                 if (!String.IsNullOrEmpty(database.LogFolderPath))
                 {
-                    affectedVolumes.Add(CancelSignal.GetVolumeRoot(database.LogFolderPath));
+                    affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(database.LogFolderPath));
                 }
 
                 if (!string.IsNullOrEmpty(database.StorageGroupName))
                 {
                     // A database that names a storage group expects that group to be found in the
                     // plan, because its LogPath is read with no null check.
-                    affectedVolumes.Add(CancelSignal.GetVolumeRoot(m_plan.GetStorageGroupByName(database.StorageGroupName).LogPath));
+                    affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(m_plan.GetStorageGroupByName(database.StorageGroupName).LogPath));
                 }
 
                 // Every database is registered with the cancel signal before any file is read.
                 // EndVssBackup later ends them by the same storage group and database names.
-                CancelSignal.AddDatabase(database.StorageGroupName, database.Name);
+                VssSnapshotManager.RegisterComponent(database.StorageGroupName, database.Name);
             }
 
             foreach (StorageGroup storageGroup in m_plan.StorageGroups)
             {
-                affectedVolumes.Add(CancelSignal.GetVolumeRoot(storageGroup.LogPath));
+                affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(storageGroup.LogPath));
             }
 
-            CancelSignal.ClearCacheForVolumes(affectedVolumes, CancelToken);
+            VssSnapshotManager.ClearCachedVolumes(affectedVolumes, CancelToken);
             #endregion
 
             //Filter files
@@ -229,18 +231,19 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 b.Encrypted = m_plan.UseEncryption;
                 // Milliseconds are dropped, so this time is also used unchanged as the backup file
                 // date and the metadata date.
-                b.CreateDateUTC = FormatHelper.RemoveMilliseconds(DateTime.UtcNow);
+                DateTime utcNow = DateTime.UtcNow;
+                b.CreateDateUTC = new DateTime(utcNow.Ticks - utcNow.Ticks % TimeSpan.TicksPerSecond, DateTimeKind.Utc);
 
                 // The item handler adds each new operation to whatever list `operations` points to
                 // at that moment. Pointing it at this database's list here sends the data file's
                 // operations to this database.
                 operations = b.Operations;
 
-                string relativeNameOfDataFile = PathBuilder.GetFileName(databaseObj.DataFilePath);
-                string srcFile = CancelSignal.ExpandPath(databaseObj.DataFilePath, CancelToken);
-                string destFile = ExchangeHistoryPaths.CreateDataFilePath(true, m_plan.InstanceName, databaseObj.StorageGroupName, databaseObj.Name, relativeNameOfDataFile);
+                string relativeNameOfDataFile = PathHelper.GetFileName(databaseObj.DataFilePath);
+                string srcFile = VssSnapshotManager.GetSnapshotPath(databaseObj.DataFilePath, CancelToken);
+                string destFile = BackupPaths.BuildPathOrFallback(true, m_plan.InstanceName, databaseObj.StorageGroupName, databaseObj.Name, relativeNameOfDataFile);
 
-                FileBackup.BackupExchangeFile(srcFile, destFile, b.CreateDateUTC, false);
+                FileBackup.AddFileToHistoryPath(srcFile, destFile, b.CreateDateUTC);
 
                 DateTime srcModifyTime;
 
@@ -250,11 +253,11 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 // an exception.
                 if (operations.Count == 1)
                 {
-                    srcModifyTime = operations[0].ModifyDateUTC;
+                    srcModifyTime = operations[0].ModifyDate;
                 }
                 else
                 {
-                    TorbeRo.Backup.Engine.PlanHistory.File file = this.Snapshot.GetFileInfo(destFile);
+                    TorbeRo.Backup.Engine.PlanHistory.File file = this.Snapshot.GetFile(destFile);
 
                     if (file != null && file.LastVersion != null)
                     {
@@ -269,7 +272,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 b.AddDataFile(new ExchangeFile { DateModifiedUTC = srcModifyTime, HistoryPath = destFile });
 
                 // A missing data file is only flagged here. The database stays in the list.
-                if (!FileUtils.Exists(srcFile))
+                if (!FileHelper.Exists(srcFile))
                 {
                     b.PathNotFoundError = true;
                 }
@@ -278,16 +281,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 {
                     if (!String.IsNullOrEmpty(databaseObj.LogFolderPath))
                     {
-                        string logPath = CancelSignal.ExpandPath(databaseObj.LogFolderPath, CancelToken);
+                        string logPath = VssSnapshotManager.GetSnapshotPath(databaseObj.LogFolderPath, CancelToken);
 
                         // An inaccessible log folder marks the database but does not stop the scan
                         // of that folder.
-                        if (!RemoteFolders.VerifyAccessToPath(logPath))
+                        if (!FileSystemHelper2.DirectoryExists(logPath))
                         {
                             b.PathNotFoundError = true;
                         }
 
-                        string hlogPath = ExchangeHistoryPaths.CreateLogsDirectory(true, m_plan.InstanceName, databaseObj.Name, false, null);
+                        string hlogPath = BackupPaths.BuildItemPath(true, m_plan.InstanceName, databaseObj.Name, false, null);
 
                         var relatedFiles = GetRelatedFiles(logPath, hlogPath);
 
@@ -306,10 +309,10 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                         // group, not on the first database that reached it.
                         operations = mgOps.GetOperations();
 
-                        string storageGroupLogFolder = CancelSignal.ExpandPath(m_plan.GetStorageGroupByName(databaseObj.StorageGroupName).LogPath, CancelToken);
-                        string storageGroupLogsHistoryDirectory = ExchangeHistoryPaths.CreateStorageGroupLogsDirectory(true, m_plan.InstanceName, databaseObj.StorageGroupName, false);
+                        string storageGroupLogFolder = VssSnapshotManager.GetSnapshotPath(m_plan.GetStorageGroupByName(databaseObj.StorageGroupName).LogPath, CancelToken);
+                        string storageGroupLogsHistoryDirectory = BackupPaths.BuildDataPath(true, m_plan.InstanceName, databaseObj.StorageGroupName, false);
 
-                        if (!RemoteFolders.VerifyAccessToPath(storageGroupLogFolder))
+                        if (!FileSystemHelper2.DirectoryExists(storageGroupLogFolder))
                         {
                             mgOps.SetPathError(true);
                         }
@@ -341,24 +344,24 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // not interrupted. The UI settings file is skipped when it does not exist.
         if (!IsInterrupted && m_plan.SavePlanInCloud)
         {
-            string plan = ConnectionPathBuilder.GetPlanXml(Plan, true);
-            FileBackup.BackupFile(plan, ConnectionInfo.GetPlanFileName(Plan));
+            string plan = SettingsExporter.ResolvePlanPath(Plan, true);
+            FileBackup.AddFile(plan, ConnectionInfo.GetPlanFileName(Plan));
 
-            string uiSettings = ConnectionPathBuilder.GetUISettingsXml(new List<Guid>());
+            string uiSettings = SettingsExporter.PruneAccounts(new List<Guid>());
             if (uiSettings != null)
             {
-                FileBackup.BackupFile(uiSettings, EngineSettings.FileName);
+                FileBackup.AddFile(uiSettings, EngineSettings.FileName);
             }
 
-            if (FileUtils.Exists(EngineSettings.UISettings))
+            if (FileHelper.Exists(EngineSettings.UISettings))
             {
-                FileBackup.BackupFile(EngineSettings.UISettings, EngineSettings.UISettings);
+                FileBackup.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
             }
         }
 
         // Update status.
-        ((BackupPlanRunner2)this).Status().Description = string.Empty;
-        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Uploading);
+        ((BackupPlanRunner2)this).Status.Description = string.Empty;
+        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Uploading);
 
         // Detaching the list stops the plan and settings files above, and any later uploads, from
         // being added to the last database's operations.
@@ -367,12 +370,13 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // Closing flushes what was queued while the completed handler is still attached, so
         // EndVssBackup runs for the collected databases. The writer is reopened only when the run
         // goes on. The handler is detached so later closes do not end VSS again.
-        ArchiveWriter.Close();
+        ArchiveWriter.Start();
+        ArchiveWriter.WaitForResume();
         if (!IsInterrupted)
         {
-            ArchiveWriter.Open();
+            ArchiveWriter.ClearRunning();
         }
-        ((BackupArchiveWriter)ArchiveWriter).RemoveCompletedHandler(EndVssBackup);
+        ArchiveWriter.Finishing -= EndVssBackup;
         #endregion
 
         #region Backup collected files.
@@ -381,10 +385,10 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             // The metadata uploads below run with encryption turned off in the session settings.
             settings.UseEncryption = false;
 
-            BackupOptionsApplier.SetBackupOptions(true, settings);
+            Connection.SetBackupOptions(true, settings);
 
             bool needUpdateBackup = false;
-            ArchiveWriter.Clear();
+            ArchiveWriter.PendingItems.Clear();
 
             foreach (ExchangeBackupData data in m_exchangeDatas)
             {
@@ -395,8 +399,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             // finish before history is saved below.
             if (needUpdateBackup)
             {
-                ArchiveWriter.Close();
-                ArchiveWriter.Open();
+                ArchiveWriter.Start();
+                ArchiveWriter.WaitForResume();
+                ArchiveWriter.ClearRunning();
             }
 
             foreach (ExchangeBackupData backupObj in m_exchangeDatas)
@@ -408,14 +413,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                     ExchangeFile backupInfo = new ExchangeFile();
 
                     backupInfo.DateModifiedUTC = backupObj.CreateDateUTC;
-                    backupInfo.HistoryPath = ExchangeHistoryPaths.CreateMetadataFilePath(true, m_plan.InstanceName, backupObj.StorageGroupName, backupObj.DatabaseName);
+                    backupInfo.HistoryPath = BackupPaths.BuildPathWithDefaults(true, m_plan.InstanceName, backupObj.StorageGroupName, backupObj.DatabaseName);
 
                     backupObj.Files.Add(backupInfo);
 
                     //save result in history DB 
                     this.Snapshot.NotifyBackupInMemory(backupObj, true);
 
-                    this.Snapshot.SaveBackupData(backupObj);
+                    // The record is the versions of the backup's files in the history; the backup
+                    // set that holds them is archived.
+                    this.Snapshot.Archive(Plan.ID);
                 }
             }
 
@@ -427,7 +434,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 // still deleted.
                 try
                 {
-                    FileUtils.Delete(file);
+                    FileHelper.Delete(file);
                 }
                 catch (Exception ex)
                 {
@@ -441,29 +448,29 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         if (!IsInterrupted)
         {
             // Update status.
-            ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.DeletingInProgress);
-            ((BackupPlanRunner2)this).Status().Progress = 85;
+            ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.DeletingInProgress);
+            ((BackupPlanRunner2)this).Status.Progress = 85;
 
-            ((BackupEngine)BackupJob2).BeginUpdate();
+            BackupJob2.Reset();
 
-            List<StorageOperation> filesListToDelete = new List<StorageOperation>();
+            List<FileVersionItem> filesListToDelete = new List<FileVersionItem>();
 
-            ExchangeFilesCleanup filesDeletion = new ExchangeFilesCleanup(m_plan.InstanceName, m_plan.Databases, m_plan, this.Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
-            filesDeletion.CleanDirectories(CancelToken);
+            HistoryScanner filesDeletion = new HistoryScanner((IPlanPathSettings)m_plan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+            filesDeletion.Cancelable = CancelToken;
             // Directories are cleaned first. Orphaned files are then gathered, and their count is
             // stored before any are deleted.
-            filesListToDelete.AddRange(filesDeletion.DeleteOrphanedFiles());
+            filesListToDelete.AddRange(filesDeletion.GetVersions());
 
             m_backupPlanStatus.FilesToDeleteCount = filesListToDelete.Count;
-            ((BackupPlanRunner2)this).Status().Progress = 85;
+            ((BackupPlanRunner2)this).Status.Progress = 85;
 
             Log2.InfoFormat(Localization.LogMessages.FilesToDeleteFormat(), filesListToDelete.Count);
 
-            FileOperation operationCursor = this.CreateFileOperation(this.Snapshot, true);
+            TransferQueue operationCursor = this.CreateFileOperation(this.Snapshot, true);
 
             try
             {
-                operationCursor.Execute(filesListToDelete);
+                operationCursor.EnqueueItems(filesListToDelete);
                 this.WaitForFileOperation();
             }
             finally
@@ -492,13 +499,13 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             }
 
             this.Snapshot.NotifyBackupInMemory(exchangeData, true);
-            string tmp = PathBuilder.GetTempFile();
+            string tmp = PathHelper.GetTempFilePath();
 
             JsonSerializer<ExchangeBackupData>.Serialize(tmp, exchangeData, null, false);
-            (new BackupDataFile(tmp)).SetDateUTC(exchangeData.CreateDateUTC);
+            System.IO.File.SetLastWriteTimeUtc(tmp, exchangeData.CreateDateUTC);
             // The temp file is uploaded under the database's metadata history path. The same path
             // is recorded as the metadata entry in the Files list later.
-            FileBackup.BackupFile(tmp, tmp, ExchangeHistoryPaths.CreateMetadataFilePath(true, m_plan.InstanceName, exchangeData.StorageGroupName, exchangeData.DatabaseName), false);
+            FileBackup.AddFileToHistoryPath(tmp, BackupPaths.BuildPathWithDefaults(true, m_plan.InstanceName, exchangeData.StorageGroupName, exchangeData.DatabaseName), DateTime.MinValue);
 
             m_metadataFiles.Add(tmp);
 
@@ -525,9 +532,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             return ExecutionStatus.BackupError;
         }
 
-        if (CancelSignal.AbortException != null)
+        if (VssSnapshotManager.GetLastException() != null)
         {
-            lastError = new GeneralError(CancelSignal.AbortException.Message);
+            lastError = new GeneralError(VssSnapshotManager.GetLastException().Message);
 
             return ExecutionStatus.Error;
         }
@@ -542,7 +549,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
     {
         base.Dispose();
 
-        CancelSignal.Reset();
+        VssSnapshotManager.DisposeActiveOperations();
     }
 
     /// <summary>
@@ -550,7 +557,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
     /// </summary>
     internal override void Interrupt(EngineInterruptedReason reason)
     {
-        lock (this.SyncLock())
+        lock (this.SyncLock)
         {
             if (this.IsInterruptedFlag)
             {
@@ -574,7 +581,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // Any failure while building notifications is logged and never escapes completion.
         try
         {
-            string error = ((BackupPlanRunner2)this).Status().Error == null ? string.Empty : ((BackupPlanRunner2)this).Status().Error.Message;
+            string error = ((BackupPlanRunner2)this).Status.Error == null ? string.Empty : ((BackupPlanRunner2)this).Status.Error.Message;
             List<ExchangeDatabaseBackupInfo> databasesInfo = new List<ExchangeDatabaseBackupInfo>();
 
             // The copied and failed counters are only incremented here. They stay zero until
@@ -600,12 +607,12 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             {
                 // With the notification server enabled and SMTP in use, a built notification is
                 // filled in. Otherwise the Exchange-specific notification is sent directly.
-                if (EnvironmentChecks.IsNotificationServerEnabled()
+                if (EnvironmentChecks.CanSendSmtpNotification()
                     && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
-                    BackupNotification notification = this.BuildNotification(error, true);
+                    NotificationReporter notification = this.BuildNotification(error, true);
 
-                    notification.SetNotificationParams(m_plan.InstanceName, m_plan.ExchangeVersion,
+                    notification.SendExchangeReport(m_plan.InstanceName, m_plan.ExchangeVersion,
                                                        m_scanned,
                                                        m_copied, m_failed,
                                                        databasesInfo);
@@ -663,7 +670,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                         notificationBuilder.Append(Environment.NewLine);
 
                         notificationBuilder.Append(Localization.LogMessages.DurationLabel());
-                        notificationBuilder.Append(DurationFormatter.Format(((BackupPlanRunner2)this).Status().ElapsedTime));
+                        notificationBuilder.Append(BackupConvert.FormatDuration(((BackupPlanRunner2)this).Status.ElapsedTime));
                         notificationBuilder.Append(Environment.NewLine);
 
                         if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -782,22 +789,22 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         }
     }
 
-    private void OnVssAborted(object sender, StatusMessageEventArgs e)
+    private void OnVssAborted(object sender, StatusEventArgs e)
     {
-        ((BackupPlanRunner2)this).Status().Description = e.Message;
-        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Preparing);
+        ((BackupPlanRunner2)this).Status.Description = e.GetStatusMessage();
+        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Preparing);
     }
 
-    private void OnVssAbortReset(object sender, StatusMessageEventArgs e)
+    private void OnVssAbortReset(object sender, StatusEventArgs e)
     {
-        ((BackupPlanRunner2)this).Status().Description = e.Message;
-        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.InProgress);
+        ((BackupPlanRunner2)this).Status.Description = e.GetStatusMessage();
+        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.InProgress);
     }
 
-    private void OnVssStatusChanged(object sender, VssStatusEventArgs e)
+    private void OnVssStatusChanged(object sender, RetryEventArgs e)
     {
-        ((BackupPlanRunner2)this).Status().Description = e.Message;
-        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Preparing);
+        ((BackupPlanRunner2)this).Status.Description = e.Message;
+        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Preparing);
     }
 
     /// <summary>
@@ -806,16 +813,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
     /// </summary>
     private class StorageGroupFiles
     {
-        private List<VmRestoreEvent> m_operations;
+        private List<BackupFile2> m_operations;
         private List<ExchangeFile> m_files;
         private bool m_pathError;
 
-        public List<VmRestoreEvent> GetOperations()
+        public List<BackupFile2> GetOperations()
         {
             return m_operations;
         }
 
-        private void SetOperations(List<VmRestoreEvent> operations)
+        private void SetOperations(List<BackupFile2> operations)
         {
             m_operations = operations;
         }
@@ -842,7 +849,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
         public StorageGroupFiles()
         {
-            this.SetOperations(new List<VmRestoreEvent>());
+            this.SetOperations(new List<BackupFile2>());
             this.SetFiles(new List<ExchangeFile>());
         }
     }

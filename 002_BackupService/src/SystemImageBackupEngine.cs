@@ -17,7 +17,9 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Base;
+using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client;
+using TorbeRo.Client.Options;
 using LogMessages = Localization.LogMessages;
 
 /// <summary>
@@ -30,7 +32,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 {
     private readonly TorbeRo.Backup.Engine.Plan.BackupSystemImagePlan backupPlan;
     private readonly PlanStatus _planStatus;
-    private BackupSession _uploadStorage;
+    private FileBackupEngine _uploadStorage;
     /// <summary>
     /// Holds the error from removing the local image folder. ComputeExecutionStatus reports it as
     /// Failed even when every upload succeeded.
@@ -63,8 +65,8 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         // The status has to be attached and saved as Initialized before the run starts, so the
         // plan already shows a state while the image is still being taken.
         SetStatus(_planStatus);
-        ((BackupPlanRunner2)this).Status().SetEngineMode();
-        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Initialized);
+        ((BackupPlanRunner2)this).Status.SetEngineMode();
+        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Initialized);
     }
 
     protected override void LogConnectionDetails()
@@ -79,7 +81,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         {
             base.LogRunInfo();
             Log2.Info(LogMessages.BackupSystemImageFinish(), _planStatus.TotalUploadedFileCount,
-            FormatHelper.FormatSize(_planStatus.TotalUploadedFileSize), _planStatus.TotalDeletedFileCount,
+            BackupConvert.FormatByteSize(_planStatus.TotalUploadedFileSize), _planStatus.TotalDeletedFileCount,
                 _planStatus.TotalFailedFileCount);
         }
         catch (Exception e)
@@ -131,8 +133,10 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         {
             // Only one system-image plan may run on a machine at a time. The wait timeout of 0
             // fails at once instead of queuing behind another run, and Dispose releases the lock.
-            _backupMutex = InstanceLock.Lock(LogMessages.SystemImageBackupPlan());
-            if (!InstanceLock.Wait(_backupMutex, 0))
+            // The lock file (InstanceLock.C: true when another process holds it) is what other
+            // processes see under Mono, whose named mutex is seen only inside this process.
+            _backupMutex = InstanceLock.GetMutex(LogMessages.SystemImageBackupPlan());
+            if (InstanceLock.C(LogMessages.SystemImageBackupPlan()) || !_backupMutex.WaitOne(0))
             {
                 throw new Exception(TorbeRo.Backup.Engine.Properties.Resources.errorAnotherSystemImageBackupPlanIsRunning);
             }
@@ -154,25 +158,26 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             // follow work on folders that are already on the target.
             if ((EngineSettings.Instance.TestMode & 2) != 2)
             {
-                using (var bs = BackupSubjectEnumerator.Create())
+                using (var bs = BackupProvider.CreateDefault())
                 {
-                    bs.AddPreprocessedHandler(BackupFileSystemPreprocessed);
+                    bs.AddOutputReceived(BackupFileSystemPreprocessed);
 
-                    bs.StartNewBackup(bs.GetFilteredSubjects(backupPlan.BackupSubjects),
+                    bs.StartBackup(bs.ConvertSubjects(backupPlan.BackupSubjects),
                         backupPlan.BackupTarget, backupPlan.TargetPath, login, password, CancelToken);
                 }
             }
 
-            ((BackupPlanRunner2)this).Status().Description = string.Empty;
-            ((BackupPlanRunner2)this).Status().Save();
-            // This changes the engine-wide configuration object, not only this plan's options.
-            EngineSettingsProvider.GetInstance().GetConfiguration().AdvancedOptions.UseSynchronousTransferForFiles = true;
+            ((BackupPlanRunner2)this).Status.Description = string.Empty;
+            ((BackupPlanRunner2)this).Status.Save();
+            // This changes the engine-wide configuration object, not only this plan's options: files
+            // are transferred one after another, not in parallel.
+            AppConfiguration.Instance.Settings.AdvancedOptions.UseParallelUpload = false;
 
             systemImageData.Kind = backupPlan.SystemImageBackupKind;
             systemImageData.Compressed = backupPlan.UseCompression;
             systemImageData.Encrypted = backupPlan.UseEncryption;
             systemImageData.CreateDateUTC = DateTime.UtcNow;
-            BackupOptions settings = Status();
+            BackupSettings settings = Status();
 
             // The image files are already complete, so they are uploaded as plain files. VSS,
             // differential upload, empty folders and simple mode are all turned off for this
@@ -189,35 +194,36 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                 Connection.SetBackupOptions(true, settings);
 
-                ArchiveWriter = new BackupSession2(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status());
-                ArchiveWriter.SetupTarget(false);
+                ArchiveWriter = new FileListCollector(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+                // A locked image file is not retried through a volume snapshot.
+                ArchiveWriter.IsWaiting = false;
 
-                ArchiveWriter.AddFileProcessedHandler(OnBackupFileProcessed);
+                ArchiveWriter.AddFileUploaded(OnBackupFileProcessed);
 
                 _uploadStorage = CreateFileBackup(settings);
-                _uploadStorage.AddFileUploadedHandler(OnUploadStorageFileUploaded);
+                _uploadStorage.AddTaskFinished(OnUploadStorageFileUploaded);
             }
 
             // Expected layout: target path, then the image subfolder, then the from-scratch
             // folder, then this machine's host name. For example, "D:\Img\" has its trailing
             // backslash trimmed before the subfolder path is added.
             var customTargetFolder = backupPlan.TargetPath.TrimEnd('\\') + LogMessages.SystemImageSubFolderPath();
-            var historyFolder = PathBuilder.Combine(customTargetFolder, LogMessages.SystemImageFromScratchFolderName());
-            var backupFolder = PathBuilder.Combine(historyFolder, Dns.GetHostName());
+            var historyFolder = PathHelper.Combine(customTargetFolder, LogMessages.SystemImageFromScratchFolderName());
+            var backupFolder = PathHelper.Combine(historyFolder, Dns.GetHostName());
             string backupFolderName = string.Empty;
             if (InterruptReason == EngineInterruptedReason.None)
             {
                 // If no folder matches this machine's host name, the run fails. The candidate
                 // folders are logged first, so an image taken under another host name can be
                 // found.
-                if (!RemoteFolders.Exists(backupFolder))
+                if (!FileSystemHelper2.DirectoryExists(backupFolder))
                 {
                     Log2.Warn(LogMessages.BackupFolderIsNotExists(), backupFolder);
 
-                    if (RemoteFolders.Exists(historyFolder))
+                    if (FileSystemHelper2.DirectoryExists(historyFolder))
                     {
                         Log2.Warn(LogMessages.AvailableBackupFolder(), historyFolder);
-                        foreach (var folder in RemoteFolders.GetSubDirs(historyFolder))
+                        foreach (var folder in FileSystemHelper2.GetDirectories(historyFolder))
                         {
                             Log2.Warn(LogMessages.FoundBackupFolder(), folder);
                         }
@@ -229,7 +235,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     throw new Exception(LogMessages.CurrentMachineNotFoundInTarget());
                 }
 
-                var computerBackupFolders = RemoteFolders.GetMatchedFolders(backupFolder, LogMessages.SystemImageInfoFolderSuffix());
+                var computerBackupFolders = System.IO.Directory.GetDirectories(backupFolder, "*" + LogMessages.SystemImageInfoFolderSuffix());
                 // Exactly one info folder must exist, because its name becomes the image's history
                 // folder name. Zero matches fail here as well.
                 if (computerBackupFolders.Length != 1)
@@ -243,51 +249,52 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                 }
 
                 backupFolderName = computerBackupFolders[0];
-                systemImageData.BackupFolderName = PathBuilder.GetHistoryFolderName(backupFolderName);
+                systemImageData.BackupFolderName = HistoryPathHelper.GetHistoryFolderNameFromHistoryPath(backupFolderName);
             }
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                foreach (var backupDate in RemoteFolders.GetSubDirs(backupFolder))
+                foreach (var backupDate in FileSystemHelper2.GetDirectories(backupFolder))
                 {
                     // The info folder uploads only the image-information files. Every other dated
-                    // folder uploads whole, under its own history name.
+                    // folder uploads whole, under the history path of its local path.
                     if (string.CompareOrdinal(backupDate, backupFolderName) == 0)
                     {
-                        _uploadStorage.AddDirectory(backupFolderName, backupFolderName,
-                            FileFilters.Create(true, LogMessages.ImageInformation()), false);
+                        foreach (var infoFile in FileSystemHelper2.GetFiles(backupFolderName, LogMessages.ImageInformation()))
+                        {
+                            _uploadStorage.AddFileEntry(infoFile, infoFile, DateTime.MinValue, false);
+                        }
                     }
                     else
                     {
-                        _uploadStorage.AddDirectory(backupFolder, backupDate,
-                            FileFilters.Create(true, PathBuilder.GetHistoryFolderName(backupDate)), false);
+                        _uploadStorage.AddFileEntry(backupDate, backupDate, DateTime.MinValue, false);
                     }
                 }
 
-                foreach (var backupFile in RemoteFolders.GetFiles(backupFolder))
+                foreach (var backupFile in FileSystemHelper2.GetFiles(backupFolder))
                 {
-                    _uploadStorage.AddFile(backupFolder, backupFile, FileFilters.Create(true, PathBuilder.GetHistoryFolderName(backupFile)), false);
+                    _uploadStorage.AddFileEntry(backupFile, backupFile, DateTime.MinValue, false);
                 }
 
                 //configs backup
                 if (InterruptReason == EngineInterruptedReason.None && backupPlan.SavePlanInCloud)
                 {
-                    var backupPlanIds = ConnectionPathBuilder.GetSerializeFileId(Plan, true);
-                    _uploadStorage.AddFile(backupPlanIds, ConnectionInfo.GetFileName(Plan));
+                    var backupPlanIds = SettingsExporter.ResolvePlanPath(Plan, true);
+                    _uploadStorage.AddFile(backupPlanIds, ConnectionInfo.GetPlanFileName(Plan));
 
-                    var serializeFileIds = ConnectionPathBuilder.GetSerializeFileId(new List<Guid>());
+                    var serializeFileIds = SettingsExporter.PruneAccounts(new List<Guid>());
                     _uploadStorage.AddFile(serializeFileIds, EngineSettings.FileName);
-                    if (PathHelper.FileExists(EngineSettings.UISettings))
+                    if (FileHelper.Exists(EngineSettings.UISettings))
                     {
                         _uploadStorage.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
                     }
                 }
             }
-            // The writer is ended on every path, including after an interrupt, and only the upload
-            // is skipped.
-            ArchiveWriter.EndWork();
+            // The writer is ended on every path, including after an interrupt, and only the wait
+            // for the upload is skipped.
+            ArchiveWriter.Start();
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                ArchiveWriter.UploadAll();
+                ArchiveWriter.WaitForResume();
             }
 
             //backup internal image data
@@ -296,12 +303,12 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             // The image counts as successful only when at least one file uploaded and every data
             // file reports Success. A run that uploads nothing never commits a record and never
             // deletes the local image.
-            if (InterruptReason == EngineInterruptedReason.None && ((BackupPlanRunner2)this).Status().UploadedFileCount > 0)
+            if (InterruptReason == EngineInterruptedReason.None && ((BackupPlanRunner2)this).Status.UploadedFileCount > 0)
             {
                 backupSuccessful = true;
-                foreach (var df in ArchiveWriter.GetDataFiles())
+                foreach (var df in ArchiveWriter.PendingItems)
                 {
-                    if (df.GetStatus() != EventKind.Success)
+                    if (df.GetState() != EventKind.Completed)
                     {
                         backupSuccessful = false;
                         break;
@@ -313,24 +320,26 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             {
                 if (backupSuccessful)
                 {
-                    var tempFileName = PathBuilder.GenerateTempFile();
+                    var tempFileName = PathHelper.GetTempFilePath();
                     // The image record goes up last, as a configuration file, so it is left out of
                     // its own file list. Encryption is turned off for this upload only, and the
                     // file's dates are set to the image's creation time.
                     JsonSerializer<SystemImageBackupData>.Serialize(tempFileName, systemImageData, null, false);
-                    new BackupDataFile(tempFileName).PreserveDates(systemImageData.CreateDateUTC);
+                    System.IO.File.SetCreationTimeUtc(tempFileName, systemImageData.CreateDateUTC);
+                    System.IO.File.SetLastWriteTimeUtc(tempFileName, systemImageData.CreateDateUTC);
 
                     settings.UseEncryption = false;
                     Connection.SetBackupOptions(true, settings);
 
-                    _uploadStorage.AddFile(tempFileName, tempFileName, FileFilters.Create(true, FileFilters.CreateConfigurationSettings()), false);
+                    _uploadStorage.AddConfigFolder(tempFileName, tempFileName);
 
-                    ArchiveWriter.UploadAll();
+                    ArchiveWriter.Start();
+                    ArchiveWriter.WaitForResume();
 
                     //cleanup
                     try
                     {
-                        PathHelper.DeleteFile(tempFileName);
+                        FileHelper.Delete(tempFileName);
                     }
                     catch (Exception e)
                     {
@@ -348,7 +357,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     Log2.Info(LogMessages.RemovingFilesFromBackupTarget(), backupFolder);
                     try
                     {
-                        RemoteFolders.DeleteDirectory(backupFolder, true);
+                        System.IO.Directory.Delete(backupFolder, true);
                     }
                     catch (Exception ex)
                     {
@@ -362,34 +371,36 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             {
                 if (backupSuccessful)
                 {
-                    Snapshot.Commit(systemImageData);
+                    // The image's record is the description uploaded above; the backup set that
+                    // holds it is archived in the plan's history.
+                    Snapshot.Archive(Plan.ID);
                 }
             }
 
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.DataUploaded);
-                ((BackupPlanRunner2)this).Status().Progress = 85;
+                ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.DataUploaded);
+                ((BackupPlanRunner2)this).Status.Progress = 85;
 
                 // History pruning runs after every run that was not interrupted, even when the
                 // upload was not successful.
-                BackupJob2.Prepare();
+                BackupJob2.Reset();
 
-                var historyToDelete = new List<IFileVersionInformation>();
+                var historyToDelete = new List<FileVersionItem>();
 
-                var removeFilesProcessor = new RemoveHistoryFilesHelper((HistoryPlan)backupPlan, Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
-                removeFilesProcessor.SetCancelToken(CancelToken);
-                historyToDelete.AddRange(removeFilesProcessor.GetFilesToRemove());
+                var removeFilesProcessor = new HistoryScanner((IPlanPathSettings)backupPlan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+                removeFilesProcessor.Cancelable = CancelToken;
+                historyToDelete.AddRange(removeFilesProcessor.GetVersions());
 
                 _planStatus.FilesToDeleteCount = historyToDelete.Count;
 
-                ((BackupPlanRunner2)this).Status().Progress = 85;
+                ((BackupPlanRunner2)this).Status.Progress = 85;
 
                 Log2.Info(LogMessages.UploadingHistory(), historyToDelete.Count);
 
                 using (var fileOperation = CreateFileOperation(Snapshot, true))
                 {
-                    fileOperation.RemoveHistory(historyToDelete);
+                    fileOperation.EnqueueItems(historyToDelete);
                     WaitForFileOperation();
                 }
                 Log2.Info(LogMessages.HistoryUploadCompleted());
@@ -399,16 +410,16 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         { }
     }
 
-    private void BackupFileSystemPreprocessed(object sender, FilePreprocessedEventArgs e)
+    private void BackupFileSystemPreprocessed(object sender, RetryEventArgs e)
     {
         // This handler only logs and saves the status when the description changes, which keeps
         // repeated progress events from flooding the log and the saved status.
-        if (string.Compare(lastDescription, e.GetDescription()) != 0)
+        if (string.Compare(lastDescription, e.Message) != 0)
         {
-            Log2.Info(e.GetDescription());
-            ((BackupPlanRunner2)this).Status().Description = e.GetDescription();
-            ((BackupPlanRunner2)this).Status().Save();
-            lastDescription = e.GetDescription();
+            Log2.Info(e.Message);
+            ((BackupPlanRunner2)this).Status.Description = e.Message;
+            ((BackupPlanRunner2)this).Status.Save();
+            lastDescription = e.Message;
         }
     }
 
@@ -418,7 +429,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
     /// </summary>
     protected override ExecutionStatus ComputeExecutionStatus(bool verbose, out BaseError error)
     {
-        if (_uploadStorage != null && _uploadStorage.GetErrorsCount() > 0)
+        if (_uploadStorage != null && _uploadStorage.GetAccessDeniedCount() > 0)
         {
             if (verbose)
             {
@@ -427,7 +438,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             error = new GeneralError(ErrorMessages.GetUploadFailedMessage());
             return ExecutionStatus.Failed;
         }
-        if (_uploadStorage != null && _uploadStorage.GetFilesWithDifferentTimestampCount() > 0)
+        if (_uploadStorage != null && _uploadStorage.GetMissingFileCount() > 0)
         {
             if (verbose)
             {
@@ -455,10 +466,11 @@ internal class SystemImageBackupEngine : BackupPlanRunner
     public override void Dispose()
     {
         base.Dispose();
-        CancelSignal.Release();
+        VssSnapshotManager.DisposeActiveOperations();
         if (_backupMutex != null)
         {
             _backupMutex.ReleaseMutex();
+            InstanceLock.Release(LogMessages.SystemImageBackupPlan());
         }
         if (_uploadStorage != null)
         {
@@ -497,14 +509,14 @@ internal class SystemImageBackupEngine : BackupPlanRunner
     {
         try
         {
-            var errorText = ((BackupPlanRunner2)this).Status().Error == null ? string.Empty : ((BackupPlanRunner2)this).Status().Error.Message;
+            var errorText = ((BackupPlanRunner2)this).Status.Error == null ? string.Empty : ((BackupPlanRunner2)this).Status.Error.Message;
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.CanSendDirectNotification() &&
+                if (EnvironmentChecks.CanSendSmtpNotification() &&
                     EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
                     var mailMessage = BuildNotification(errorText, true);
-                    mailMessage.FillImageBackupDetails(systemImageData.CreateDateUTC.ToString(), backupPlan.SystemImageBackupKind,
+                    mailMessage.SendSystemImageReport(systemImageData.CreateDateUTC.ToString(), backupPlan.SystemImageBackupKind,
                         systemImageData.OriginalSize, systemImageData.CompressedSize, systemImageData.Compressed, systemImageData.Encrypted, systemImageData.Files.Count);
                 }
                 else
@@ -568,7 +580,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                         textSb.Append(Environment.NewLine);
                         textSb.Append(LogMessages.EventLogSummaryCompletedIn());
-                        textSb.Append(DurationFormatter.Format(((BackupPlanRunner2)this).Status().ElapsedTime));
+                        textSb.Append(BackupConvert.FormatDuration(((BackupPlanRunner2)this).Status.ElapsedTime));
                         textSb.Append(Environment.NewLine);
 
                         if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -667,15 +679,16 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         }
     }
 
-    private void OnBackupFileProcessed(object sender, FileStoreProcessedEventArgs e)
+    private void OnBackupFileProcessed(object sender, ItemEventArgs e)
     {
-        // The archive writer's items are VmRestoreEvent instances, and this cast throws for any
+        // The archive writer's items are BackupFile2 instances, and this cast throws for any
         // other type.
-        AddFileVersion(((VmRestoreEvent)e.GetItem()).GetVersion());
+        AddFileVersion(((BackupFile2)e.Item).HistoryVersion);
     }
 
-    private void OnUploadStorageFileUploaded(object sender, ItemEventArgs<UploadedFile> e)
+    /// <summary>A file that was not modified is not uploaded again; its stored version is part of the image.</summary>
+    private void OnUploadStorageFileUploaded(object sender, PayloadEventArgs<FileVersionNode> e)
     {
-        AddFileVersion(e.GetItem().GetVersion());
+        AddFileVersion(e.Value.Id());
     }
 }

@@ -3,8 +3,8 @@ using TorbeRo.Backup.Engine.PlanHistory;
 
 internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
 {
-    protected BackupSession Context;
-    protected BackupOptions Storage;
+    protected FileBackupEngine Context;
+    protected BackupSettings Storage;
 
     protected VirtualMachineRestoreBase(BackupVirtualMachinesPlan p)
         : base(p)
@@ -13,19 +13,20 @@ internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
 
     protected override void CheckSizeLimit(BackupItem2 item)
     {
-        var vmRestoreEvent = item as VmRestoreEvent;
+        var vmRestoreEvent = item as BackupFile2;
         if (vmRestoreEvent != null)
         {
-            var path = vmRestoreEvent.FilePath;
+            var path = ((BackupItem2)vmRestoreEvent).HistoryPath;
             
-            // Strips the machine folder prefix plus one separator, e.g. "X/a.vhd" with folder "X"
-            // becomes "a.vhd", before the size check sees the path.
+            // Strips the machine folder prefix plus one separator from the history path, e.g.
+            // "X/a.vhd" with folder "X" becomes "a.vhd", and keeps it as the file's HistoryName
+            // before the size check.
             if (path.StartsWith(HistoryPathHelper.VMFolderName))
             {
                 // Remove Folder
                 path = path.Substring(HistoryPathHelper.VMFolderName.Length + 1);
 
-                vmRestoreEvent.FilePath = path;
+                vmRestoreEvent.HistoryName = path;
             }
         }
         base.CheckSizeLimit(item);

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Cloud.Connection;
-using TorbeRo.Backup.Engine.Cloud.Core;
-using TorbeRo.Backup.Engine.Cloud.Entries;
 using TorbeRo.Backup.Console.Controls.VirtualList;
 using TorbeRo.Backup.Engine.Plan;
-using TorbeRo.Backup.Engine.Plan.Destination;
-using TorbeRo.Backup.Engine.Plan.Source;
 using TorbeRo.Backup.Console.Properties;
 
 /// <summary>

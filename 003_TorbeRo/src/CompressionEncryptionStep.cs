@@ -1,11 +1,10 @@
 using System.Text;
-using BackupDatabase = TorbeRo.Backup.Console.Wizard.BackupDatabase;
 using Properties = TorbeRo.Backup.Console.Properties;
 
 /// <summary>
 /// Summary of the compression and encryption settings, one indented line per option.
 /// </summary>
-public class CompressionEncryptionStep : BackupDatabase.CompressionAndEncryption
+public class CompressionEncryptionStep : TorbeRo.Backup.Console.Wizard.BackupDatabase.CompressionAndEncryption
 	{
 		public override string SummaryText
 		{

@@ -1,7 +1,6 @@
 using TorbeRo.Backup.Engine.Plan;
 using System.Diagnostics.CodeAnalysis;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Backup.Engine.Plan.Base;
 
 /// <summary>
 /// Leaf node for a file; adds no placeholder, so it never expands or loads children.

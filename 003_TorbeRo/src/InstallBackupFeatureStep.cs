@@ -6,7 +6,7 @@ using TorbeRo.Shared.Dialogs;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Wizard.BackupSystemImage;
 
-public class InstallBackupFeatureStep : TorbeRo.Backup.Console.Wizard.Base.WizardStep
+public class InstallBackupFeatureStep : WizardStep
 {
     private IContainer components;
     private CheckBox cbxEnableBackupFeature;

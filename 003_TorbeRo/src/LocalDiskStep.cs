@@ -7,8 +7,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Console.Utils;
-using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 

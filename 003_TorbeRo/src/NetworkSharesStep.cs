@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Client.Options;
 using TorbeRo.Wizard;
@@ -110,10 +109,10 @@ public class NetworkSharesStep : WizardStep
         base.OnShowFromNext(wizardForm);
     }
 
-    public override void OnShowFromPrevious(BaseWizardForm wizardForm)
+    public override void OnShowFromBack(BaseWizardForm wizardForm)
     {
         isShareCheckingNeeded = true;
-        base.OnShowFromPrevious(wizardForm);
+        base.OnShowFromBack(wizardForm);
     }
 
     public override void MovedForward(CancelEventArgs e)

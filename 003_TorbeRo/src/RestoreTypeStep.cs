@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
 
 public partial class RestoreTypeStep : WizardStep
@@ -49,7 +49,7 @@ public partial class RestoreTypeStep : WizardStep
         {
             switch (GetRestoreType())
             {
-                case RestoreType.Latest:
+                case RestoreType.LatestVersion:
                     // MaxValue means no cutoff, so the newest version of every file is taken.
                     return DateTime.MaxValue;
                 case RestoreType.Specific:
@@ -81,7 +81,7 @@ public partial class RestoreTypeStep : WizardStep
     /// </summary>
     public RestoreType GetRestoreType()
     {
-        if (rdbLatestVersion.Checked) return RestoreType.Latest;
+        if (rdbLatestVersion.Checked) return RestoreType.LatestVersion;
         if (rdbManual.Checked) return RestoreType.Manual;
         // Specific is the fallback when neither of the other options is checked.
         return RestoreType.Specific;
@@ -95,7 +95,7 @@ public partial class RestoreTypeStep : WizardStep
         // Values not listed here leave the current selection unchanged.
         switch (value)
         {
-            case RestoreType.Latest:
+            case RestoreType.LatestVersion:
                 rdbLatestVersion.Checked = true;
                 break;
             case RestoreType.Specific:
@@ -146,7 +146,7 @@ public partial class RestoreTypeStep : WizardStep
             string result = Resources.strRestoreType;
             switch (GetRestoreType())
             {
-                case RestoreType.Latest:
+                case RestoreType.LatestVersion:
                     return result + Resources.strLatestVersion;
                 case RestoreType.Specific:
                     return result + string.Format(Resources.strPointInTime, dtpSpecificDate.Value.ToShortDateString(), dtpSpecificTime.Value.ToShortTimeString());
@@ -156,8 +156,8 @@ public partial class RestoreTypeStep : WizardStep
         }
     }
 
-    public override void OnPageEntered() {
-        base.OnPageEntered();
+    public override void OnShow() {
+        base.OnShow();
         // Raising a change on entry lets the wizard re-check this page's current state.
         OnChanged();
     }

@@ -510,7 +510,7 @@ public class RestoreWizard : BackupPlanWizardBase
             case RestorePlanType.BareMetal:
             case RestorePlanType.SystemState:
                 SourceSelector.ControlType = Source.ControlKind.SystemState;
-                if (PointInTimeSelector.GetRestoreType() == RestoreType.PointInTime)
+                if (PointInTimeSelector.GetRestoreType() == RestoreType.Specific)
                 {
                     SourceSelector.PointInTime = PointInTimeSelector.PointInTime;
                 }
@@ -799,7 +799,7 @@ public class RestoreWizard : BackupPlanWizardBase
             if (DataTypeChoice.TypeOfData == RestorePlanType.BareMetal ||
                 DataTypeChoice.TypeOfData == RestorePlanType.SystemState)
             {
-                if (PointInTimeSelector.GetRestoreType() != RestoreType.Latest)
+                if (PointInTimeSelector.GetRestoreType() != RestoreType.LatestVersion)
                 {
                     RestorePlan.PointInTime = SourceSelector.PointInTime;
                 }

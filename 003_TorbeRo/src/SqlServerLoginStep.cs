@@ -4,11 +4,9 @@ using System.Reflection;
 using System.Resources;
 using System.ComponentModel;
 using TorbeRo.Base;
-using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Console.Core.Sql;
-using TorbeRo.Backup.Console.Core;
 using TorbeRo.Backup.Engine;
 using System.Threading;
 using TorbeRo.Backup.Engine.Options;
@@ -134,9 +132,9 @@ public partial class SqlServerLoginStep : WizardStep
         AppSettingsStore.Save();
     }
 
-    public override void OnActivated()
+    public override void OnShow()
     {
-        base.OnActivated();
+        base.OnShow();
 
         if(m_firstActivation == false)
         {

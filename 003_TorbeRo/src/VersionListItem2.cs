@@ -2,7 +2,6 @@
 
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
-using TorbeRo.Backup.Engine.Tree;
 using TorbeRo.Base;
 using System;
 using System.Windows.Forms;

@@ -459,6 +459,16 @@ public abstract class BackupJob : IDisposable
         AddFileWithMode(path, path, historyPath, versions, TransferDirection.Download, false);
     }
 
+    /// <summary>
+    /// Uploads a local file under the given history path (an Exchange data, log or metadata file),
+    /// dated modifyDate, or with the file's own time when that is DateTime.MinValue.
+    /// </summary>
+    public BackupFile2 AddFileToHistoryPath(string localPath, string historyPath, DateTime modifyDate)
+    {
+        BackupVersionList versions = GetContext().FindFileByPath(historyPath);
+        return AddFileWithTime(localPath, localPath, historyPath, versions, modifyDate, TransferDirection.Both, false);
+    }
+
     protected BackupFile2 AddFileWithMode(string cloudName, string localPath, string fullPath, BackupVersionList versions, TransferDirection direction, bool checkFilter)
     {
         return AddFileWithTime(cloudName, localPath, fullPath, versions, DateTime.MinValue, direction, checkFilter);

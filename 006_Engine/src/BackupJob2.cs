@@ -646,8 +646,16 @@ public partial class BackupJob2 : IDisposable
 		}
 	}
 
+	/// <summary>Raised when the run finishes, before its volume snapshots are released.</summary>
+	public event EventHandler Finishing;
+
 	protected virtual void FinishRun()
 	{
+		EventHandler finishing = Finishing;
+		if (finishing != null)
+		{
+			finishing(this, EventArgs.Empty);
+		}
 		VssSnapshotManager.DisposeActiveOperations();
 		HistoryQueue.FlushPending();
 		SignalResume();

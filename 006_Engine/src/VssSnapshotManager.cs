@@ -203,6 +203,25 @@ public static class VssSnapshotManager
         }
     }
 
+    /// <summary>
+    /// Drops the cached state of the given volume roots (as ResolveVolumeRoot gives them), so the
+    /// next lookup on those volumes reads the drive again and takes a new snapshot. Stops early
+    /// when cancelled.
+    /// </summary>
+    public static void ClearCachedVolumes(IEnumerable<string> volumeRoots, ICancelable cancelable)
+    {
+        lock (vssSnapshotCreatorsCreationLock)
+        {
+            foreach (string volumeRoot in volumeRoots)
+            {
+                if (cancelable != null && cancelable.Cancelled)
+                    break;
+                if (!string.IsNullOrEmpty(volumeRoot))
+                    driveInfoCacheCollection.Remove(volumeRoot);
+            }
+        }
+    }
+
     #region Helpers
 
     /// <summary>

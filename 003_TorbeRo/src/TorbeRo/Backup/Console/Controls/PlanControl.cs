@@ -12,7 +12,6 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.Exchange;
 using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.Engine.Backup;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Status;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
-using TorbeRo.Backup.Engine.EntityModel;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Console.Properties;
 using System.Reflection;

@@ -38,13 +38,13 @@ namespace TorbeRo.Backup.Console.Dialogs {
       selectStorageAccount.Select();
       // Subscribes to a static hub; the FormClosing handler unsubscribes, so the handler must stay
       // a named method for removal to match.
-      SyncEventHub.A(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.Subscribe(OnSynchronizerSyncMsgChanged);
     }
 
     void OnSyncMessageChanged(SyncStatus msg) {
-      lblCurrentStatus.Text = msg.C();
+      lblCurrentStatus.Text = msg.GetDescription();
 
-      switch (msg.b()) {
+      switch (msg.GetPhase()) {
         case SyncPhase.Initializing:
           progressBar.Style = ProgressBarStyle.Marquee;
           break;
@@ -56,7 +56,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
           }
 
           // Progress is treated as a percentage for the bar's default 0 to 100 range.
-          progressBar.Value = msg.B();
+          progressBar.Value = msg.GetPercent();
           break;
         default:
           // Other phases change only the status text and leave the bar as it is.
@@ -166,7 +166,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         } else {
           // Only updates tagged with no account or with the selected account reach the UI on this
           // path; the marshalled path above skips this filter.
-          if (e.A() == null || selectStorageAccount.SelectedAccount.IsEqual(e.A())) {
+          if (e.GetConnection() == null || selectStorageAccount.SelectedAccount.IsEqual(e.GetConnection())) {
             OnSyncMessageChanged(e);
           }
         }
@@ -195,7 +195,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         m_syncHelper = null;
       }
 
-      SyncEventHub.a(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.Unsubscribe(OnSynchronizerSyncMsgChanged);
 
     }
   }

@@ -10,7 +10,12 @@ namespace TorbeRo.Backup.Engine.Plan
 	{
 		LatestVersion,
 		
-		AllVersions
+		AllVersions,
+
+		// the console's restore wizard: versions as of a chosen date (PointInTime), or picked by hand
+		Specific,
+
+		Manual
 	}
 
 	[Serializable]

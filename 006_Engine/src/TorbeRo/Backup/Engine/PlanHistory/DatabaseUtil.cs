@@ -612,6 +612,40 @@ public class DatabaseUtil : BackupDatabase
         return result;
     }
 
+    /// <summary>
+    /// Brings an Exchange backup up to date from this history: each of its files gets the id and
+    /// sizes of its stored version at the file's time (files not stored yet keep id 0); with
+    /// recalculateSizes the backup's sizes become the sums over its files.
+    /// </summary>
+    public void NotifyBackupInMemory(ExchangeBackupData backup, bool recalculateSizes)
+    {
+        long compressedSize = 0;
+        long originalSize = 0;
+        foreach (ExchangeFile exchangeFile in backup.Files)
+        {
+            File file = GetFile(exchangeFile.HistoryPath);
+            if (file == null || file.Versions == null)
+                continue;
+            foreach (FileVersion version in file.Versions)
+            {
+                if (version.ModifyDateUTC == exchangeFile.DateModifiedUTC)
+                {
+                    exchangeFile.FileVersionID = version.DBId;
+                    exchangeFile.Size = version.CompressedSize;
+                    exchangeFile.OriginalSize = version.OriginalSize;
+                    break;
+                }
+            }
+            compressedSize += exchangeFile.Size;
+            originalSize += exchangeFile.OriginalSize.GetValueOrDefault();
+        }
+        if (recalculateSizes)
+        {
+            backup.CompressedSize = compressedSize;
+            backup.OriginalSize = originalSize;
+        }
+    }
+
     #endregion
 
     #region Helpers

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Backup.Engine.Cloud.CB;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Console.Dialogs;
 

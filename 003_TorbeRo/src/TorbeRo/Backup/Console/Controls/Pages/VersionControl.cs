@@ -7,7 +7,6 @@ using System.Xml;
 
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Controls.SQLServer;
-using TorbeRo.Backup.Console.Controls.SystemState;
 using TorbeRo.Backup.Console.Controls.VirtualList;
 using TorbeRo.Backup.Console.Controls.VMware.VersionControl;
 using TorbeRo.Backup.Console.Dialogs;
@@ -661,7 +660,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			try
 			{
 				StartupInitializer.Initialize();
-				SyncEventHub.AddProgressChanged(new EventHandler<SyncStatus>(OnProgress));
+				SyncEventHub.Subscribe(new EventHandler<SyncStatus>(OnProgress));
 				List<TreeNode> nodes = new List<TreeNode>();
 				if (TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts.Count == 1)
 				{
@@ -690,7 +689,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			{
 				// On failure the progress handler added above is removed, so a failed fill leaves
 				// no subscription behind.
-				SyncEventHub.RemoveProgressChanged(new EventHandler<SyncStatus>(OnProgress));
+				SyncEventHub.Unsubscribe(new EventHandler<SyncStatus>(OnProgress));
 				e.Result = new Object[] { null, ex };
 			}
 		}

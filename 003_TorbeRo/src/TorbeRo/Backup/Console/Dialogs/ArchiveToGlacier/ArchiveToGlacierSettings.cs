@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Controls.Account;
 using TorbeRo.Backup.Engine.Cloud.Connection;
-using TorbeRo.Backup.Engine.EntityModel;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Shared.Controls;
 using TorbeRo.S3Client.Data;
