@@ -26,7 +26,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     #region Definitions
     private class VmBackupSession : IDisposable
     {
-        private readonly Dictionary<VmRestoreEvent, VMFile> _vmFiles;
+        private readonly Dictionary<BackupFile2, VMFile> _vmFiles;
 
         private readonly List<string> _backupConfigFiles = new List<string>();
 
@@ -46,12 +46,12 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             if (!string.IsNullOrEmpty(Name))
                 return Name;
 
-            return ((BackupItem)_vmFiles.First(pair => ((BackupItem)pair.Key).D() == EventKind.Uploaded).Key).E();
+            return ((BackupItem2)_vmFiles.First(pair => ((BackupItem2)pair.Key).GetState() == EventKind.Completed).Key).FileName;
         }
 
         public VmBackupSession(BackupVirtualMachinesPlan plan, string vmName, DateTime startTime, ICancelable cancelable)
         {
-            _vmFiles = new Dictionary<VmRestoreEvent, VMFile>();
+            _vmFiles = new Dictionary<BackupFile2, VMFile>();
 
             BackupData = new VMBackupData(vmName, startTime);
             BackupData.HostName = plan.Host;
@@ -73,7 +73,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             foreach (var vmFilePair in _vmFiles)
             {
-                vmFilePair.Value.Size = vmFilePair.Key.i();
+                vmFilePair.Value.Size = vmFilePair.Key.HistoryVersion != null ? vmFilePair.Key.HistoryVersion.CompressedSize : ((BackupItem2)vmFilePair.Key).CompressedSize;
 
                 BackupData.OriginalSize += vmFilePair.Value.OriginalSize;
                 BackupData.CompressedSize += vmFilePair.Value.Size;
@@ -84,11 +84,11 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             VMConfigESXi vmConfig = snapshot.C();
 
-            var tmpFileName = PathBuilder.b();
+            var tmpFileName = PathHelper.GetTempFilePath();
 
-            JsonSerializer<VMConfigESXi>.A(tmpFileName, vmConfig, (Type[])null, false);
+            JsonSerializer<VMConfigESXi>.Serialize(tmpFileName, vmConfig, (Type[])null, false);
 
-            ((ie)new BackupDataFile(tmpFileName)).c(BackupData.CreateDateUTC);
+            System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
             _backupConfigFiles.Add(tmpFileName);
 
@@ -99,24 +99,24 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             UpdateSizes();
 
-            var tmpFileName = PathBuilder.b();
+            var tmpFileName = PathHelper.GetTempFilePath();
 
-            JsonSerializer<VMBackupData>.A(tmpFileName, BackupData, (Type[])null, false);
+            JsonSerializer<VMBackupData>.Serialize(tmpFileName, BackupData, (Type[])null, false);
 
-            ((ie)new BackupDataFile(tmpFileName)).c(BackupData.CreateDateUTC);
+            System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
             _backupConfigFiles.Add(tmpFileName);
 
             return tmpFileName;
         }
 
-        public void AddVmFile(VmRestoreEvent fileItem)
+        public void AddVmFile(BackupFile2 fileItem)
         {
             VMFile vmFile = new VMFile();
-            vmFile.DateModifiedUTC = ((BackupItem)fileItem).CF();
-            vmFile.Size = fileItem.i();
-            vmFile.OriginalSize = ((BackupItem)fileItem).b();
-            vmFile.HistoryPath = ((BackupItem)fileItem).a();
+            vmFile.DateModifiedUTC = ((BackupItem2)fileItem).ModifyDate;
+            vmFile.Size = fileItem.HistoryVersion != null ? fileItem.HistoryVersion.CompressedSize : ((BackupItem2)fileItem).CompressedSize;
+            vmFile.OriginalSize = ((BackupItem2)fileItem).CompressedSize;
+            vmFile.HistoryPath = ((BackupItem2)fileItem).HistoryPath;
             BackupData.AddFile(vmFile);
 
             // Add throws on a duplicate event key, so each event can be registered only once.
@@ -135,7 +135,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 {
                     if (_vmFiles.Count == 0)
                         return false;
-                    return _vmFiles.All(param => ((BackupItem)param.Key).D() == EventKind.Uploaded);
+                    return _vmFiles.All(param => ((BackupItem2)param.Key).GetState() == EventKind.Completed);
                 }
             }
         }
@@ -150,7 +150,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 try
                 {
-                    @if.b(tmpFile);
+                    FileHelper.Delete(tmpFile);
                 }
                 catch (Exception ex)
                 {
@@ -190,7 +190,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
     private void ChangedHandler(object sender, TorbeRo.Backup.VM.ProgressEventArgs2 e)
     {
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.B();
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.Percent;
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
     }
 
@@ -223,7 +223,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         EventHandler<TorbeRo.Backup.VM.ProgressEventArgs2> progressChanged = ChangedHandler;
         if (cancelable != null)
         {
-            cancelable.B(progressChanged);
+            cancelable.AddProgressHandler(progressChanged);
         }
 
         ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
@@ -284,17 +284,17 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                                         EngineSettings.Instance.VMBufferSize,
                                         CancelToken);
 
-                ParentFolder parentFolder = null;
+                BackupVersionList parentFolder = null;
                 var localPath = file.a();
-                var fileVersionHistoryPath = dg.A(true, EsxiPlan.Host, vm.hD(), localPath);
+                var fileVersionHistoryPath = BackupPaths2.BuildFilePath(true, EsxiPlan.Host, vm.hD(), localPath);
 
-                VmRestoreEvent fileItem;
+                BackupFile2 fileItem;
                 // If the upload call throws, the ESXi stream is closed here because nothing else
                 // owns it yet; on success the stream is not closed in this method.
                 try
                 {
-                    parentFolder = BackupJob2.b(fileVersionHistoryPath);
-                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.a(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(Ge));
+                    parentFolder = BackupJob2.FindFileByPath(fileVersionHistoryPath);
+                    fileItem = FileBackup.AddStreamFile((Stream)easyStream, fileVersionHistoryPath, file.a(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(TorbeRo.Client.Command.TransferDirection));
                 }
                 catch
                 {
@@ -310,12 +310,12 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 if (fileItem == null)
                 {
                     VMFile vmFile = new VMFile();
-                    vmFile.FileVersionID = ((eZ)(object)parentFolder.a()).A().DBId;
-                    vmFile.DateModifiedUTC = parentFolder.a().ModifyDateUTC;
+                    vmFile.FileVersionID = ((FileVersionNode)(object)parentFolder.LatestVersion).Id().DBId;
+                    vmFile.DateModifiedUTC = parentFolder.LatestVersion.ModifyDateUTC;
                     vmFile.HistoryPath = fileVersionHistoryPath;
-                    long? originalSize = parentFolder.a().OriginalSize;
+                    long? originalSize = parentFolder.LatestVersion.OriginalSize;
                     vmFile.OriginalSize = originalSize ?? 0L;
-                    vmFile.Size = parentFolder.a().CompressedSize;
+                    vmFile.Size = parentFolder.LatestVersion.CompressedSize;
                     vmSession.BackupData.AddFile(vmFile);
                 }
                 else
@@ -329,14 +329,14 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             // The VM configuration goes through Context, not FileBackup, and is stored under the
             // host and VM path without a disk name.
-            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, dg.A(true, EsxiPlan.Host, vm.hD()), false);
+            var fileItemVM = Context.AddFileToHistoryPath(vmConfigTmpFile, BackupPaths2.BuildDefaultFilePath(true, EsxiPlan.Host, vm.hD()), DateTime.MinValue);
             vmSession.AddVmFile(fileItemVM);
 
             if (!IsInterrupted())
             {
-                ArchiveWriter.Bv();
+                ArchiveWriter.Start();
 
-                ArchiveWriter.k();
+                ArchiveWriter.WaitForResume();
             }
 
             CheckCancellation();
@@ -346,7 +346,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // leaves no descriptor.
             if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0)
             {
-                ArchiveWriter.I();
+                ArchiveWriter.ClearRunning();
 
                 bool mixedFlushed = false;
 
@@ -361,48 +361,48 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                     var vmHistoryTmpFile = vmSession.SaveBackupData();
 
-                    vmSession.AddVmFile(((BackupRunner)Context).A(vmHistoryTmpFile, vmHistoryTmpFile, dg.a(true, EsxiPlan.Host, vmSession.BackupData.MachineName), false));
+                    vmSession.AddVmFile(Context.AddFileToHistoryPath(vmHistoryTmpFile, BackupPaths2.BuildAlternateFilePath(true, EsxiPlan.Host, vmSession.BackupData.MachineName), DateTime.MinValue));
                     mixedFlushed = true;
                 }
 
                 // A second flush is needed because the descriptor is queued after the first flush.
                 if (mixedFlushed)
                 {
-                    ArchiveWriter.Bv();
-                    ArchiveWriter.k();
+                    ArchiveWriter.Start();
+                    ArchiveWriter.WaitForResume();
                 }
 
                 if (vmSession.AreAllFilesDone)
                 {
-                    Snapshot.B(vmSession.BackupData);
-                    Snapshot.A(vmSession.BackupData);
+                    Snapshot.NotifyBackupInMemory(vmSession.BackupData);
+                    Snapshot.Archive(Plan.ID);
                 }
             }
 
             CheckCancellation();
 
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Deleting);
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.DeletingInProgress);
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
-            ((BackupEngine)BackupJob2).bR();
+            BackupJob2.Reset();
 
-            var filesToDeleteList = new List<fk>();
+            var filesToDeleteList = new List<FileVersionItem>();
 
             // Purging old versions is limited to this one VM on this host; the list is fully built
             // before deletion begins, and WaitForFileOperation blocks until it finishes.
-            var filter = new DI(EsxiPlan.Host, new[] { vmName }, (dq)Plan, Snapshot, BackupJob2, GetMutex());
-            filter.A(CancelToken);
+            var filter = new PathVersionSource(EsxiPlan.Host, new[] { vmName }, (IRetentionSettings)Plan, Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+            filter.Cancelable = CancelToken;
 
-            filesToDeleteList.AddRange(filter.bv());
+            filesToDeleteList.AddRange(filter.GetVersions());
 
             ((PlanStatus)((BackupPlanRunner2)this).Status).FilesToDeleteCount = filesToDeleteList.Count;
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
             Log2.a(Localization.LogMessages.bp(), (object)filesToDeleteList.Count);
-            using (FileOperation fileOperation = CreateFileOperation(Snapshot, true))
+            using (TransferQueue fileOperation = CreateFileOperation(Snapshot, true))
             {
-                fileOperation.A(filesToDeleteList);
+                fileOperation.EnqueueItems(filesToDeleteList);
                 WaitForFileOperation();
             }
             Log2.a((object)Localization.LogMessages.bQ());
@@ -415,7 +415,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             if (cancelable != null)
             {
-                cancelable.b(progressChanged);
+                cancelable.RemoveProgressHandler(progressChanged);
             }
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strConnectingTo, EsxiPlan.ConnectionHost);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
@@ -430,7 +430,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // plan's token has been cancelled; passing CancelToken here would abort the cleanup
             // and leave the snapshot on the host.
             IBackupCancellation c = new CancellationController();
-            c.B(progressChanged);
+            c.AddProgressHandler(progressChanged);
 
             // The snapshot is removed over a new connection because the one passed in may be stale
             // or broken after a long upload or a failure; the orderId-named snapshot is looked up
@@ -473,7 +473,8 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private void BackupVirtualMachine(uO connection, uR machine)
     {
-        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), FormatHelper.B(DateTime.UtcNow), CancelToken);
+        DateTime utcNow = DateTime.UtcNow;
+        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), new DateTime(utcNow.Ticks - utcNow.Ticks % TimeSpan.TicksPerSecond, DateTimeKind.Utc), CancelToken);
         _vmSnapshots.Add(vmSession);
         try
         {
@@ -484,14 +485,14 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             vmSession.Name = ex.Message;
             Log2.b((object)String.Format(Localization.LogMessages.bq(), machine), ex);
 
-            ReportEntry errorEntry = new ReportEntry(Connection, ex.Message,
+            BackupHistoryEntry errorEntry = new BackupHistoryEntry(Connection, ex.Message,
                                                      OperationTypes.Backup,
                                                      String.Format(Localization.LogMessages.bd(),
                                                                    connection.A(), machine.hD()), 0,
                                                      Plan.ID,
                                                      DateTime.UtcNow, 0);
 
-            ReportService.A(errorEntry);
+            HistoryQueue.AddRecord(errorEntry);
         }
     }
 
@@ -535,7 +536,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
         if (!IsInterrupted())
         {
-            Storage = base.Status;
+            Storage = base.Status();
             Storage.IsSimple = false;
             Storage.UseVSSForDifferentialUpload = false;
             Storage.RuntimeForceFullBackup = EsxiPlan.RuntimeForceFullBackup;
@@ -544,16 +545,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             Connection.SetBackupOptions(true, Storage);
 
-            ArchiveWriter = new BackupSession2(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
-            ArchiveWriter.a(false);
+            ArchiveWriter = new FileListCollector(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+            ArchiveWriter.IsWaiting = false;
+            // A file whose upload finished is Completed, the state AreAllFilesDone looks for.
+            ArchiveWriter.AddFileUploaded((s, a) => ((BackupItem2)a.Item).SetKind(EventKind.Completed));
 
             Context = base.CreateFileBackup(Storage);
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strConnectingTo, EsxiPlan.ConnectionHost);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Preparing);
 
-            FileBackup = new BackupSession(Storage, BackupJob2, CancelToken, (Mutex)null, (PlanStatus)((BackupPlanRunner2)this).Status);
-            ((BackupRunner)FileBackup).A(new EventHandler<ItemEventArgs<BackupItem>>(ItemProcessedHandler));
+            FileBackup = new FileBackupEngine(Storage, BackupJob2, CancelToken, (Mutex)null, (PlanStatus)((BackupPlanRunner2)this).Status);
+            FileBackup.AddTaskFinished(new EventHandler<PayloadEventArgs<BackupItem2>>(ItemProcessedHandler));
         }
         #endregion
 
@@ -618,7 +621,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 Log2.b(Localization.LogMessages.bR(), (object)erroneousMachine);
 
-                ReportService.A(new ReportEntry(Connection, Resources.strErrorVMwareNotFound,
+                HistoryQueue.AddRecord(new BackupHistoryEntry(Connection, Resources.strErrorVMwareNotFound,
                                                 OperationTypes.Backup,
                                                 erroneousMachine, 0,
                                                 Plan.ID,
@@ -636,27 +639,27 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         if (Plan.SavePlanInCloud)
         {
             //backup plan xml
-            ArchiveWriter.I();
-            var serializedPlan = ConnectionPathBuilder.A(Plan, true);
+            ArchiveWriter.ClearRunning();
+            var serializedPlan = SettingsExporter.ResolvePlanPath(Plan, true);
 
-            ((BackupRunner)FileBackup).A(serializedPlan, ConnectionInfo.A(Plan));
+            FileBackup.AddFile(serializedPlan, ConnectionInfo.GetPlanFileName(Plan));
 
-            var backupHistoryFilesPlanID = ConnectionPathBuilder.A(new List<Guid>());
+            var backupHistoryFilesPlanID = SettingsExporter.PruneAccounts(new List<Guid>());
             if (backupHistoryFilesPlanID != null)
             {
-                ((BackupRunner)FileBackup).A(backupHistoryFilesPlanID, EngineSettings.FileName);
+                FileBackup.AddFile(backupHistoryFilesPlanID, EngineSettings.FileName);
             }
 
-            if (@if.C(EngineSettings.UISettings))
+            if (FileHelper.Exists(EngineSettings.UISettings))
             {
-                ((BackupRunner)FileBackup).A(EngineSettings.UISettings, EngineSettings.UISettings);
+                FileBackup.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
             }
 
             if (!IsInterrupted())
             {
-                ArchiveWriter.Bv();
+                ArchiveWriter.Start();
 
-                ArchiveWriter.k();
+                ArchiveWriter.WaitForResume();
             }
         }
         #endregion
@@ -726,12 +729,12 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+                if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
                     var notifyMixed = BuildNotification(fatalError, true);
                     // The scanned total equals machines not found plus machines attempted; for
                     // example 1 missing, 3 successful and 2 failed gives 6.
-                    notifyMixed.A(EsxiPlan.Host, _vmwareVersion, _vmwareNotFound + countSuccess + countErrors, countSuccess, countErrors, machines.ToArray());
+                    notifyMixed.SendVMwareReport(EsxiPlan.Host, _vmwareVersion, _vmwareNotFound + countSuccess + countErrors, countSuccess, countErrors, machines.ToArray());
                 }
                 else
                 {
@@ -777,7 +780,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                         sb.Append(Environment.NewLine);
                         sb.Append(Localization.LogMessages.aK());
-                        sb.Append(DurationFormatter.A(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                        sb.Append(BackupConvert.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                         sb.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -885,9 +888,9 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// <summary>
     /// Runs for each processed item and enforces the plan's size limit.
     /// </summary>
-    private void ItemProcessedHandler(object sender, ItemEventArgs<BackupItem> e)
+    private void ItemProcessedHandler(object sender, PayloadEventArgs<BackupItem2> e)
     {
-        CheckSizeLimit(e.A());
+        CheckSizeLimit(e.Value);
     }
 
     #region Private vars

@@ -28,57 +28,57 @@ public class BackupFolderNode : BackupTreeNode
         return base.GetConnection();
     }
 
-    public override void OnTreeNodeSelected(object sender, TreeViewEventArgs e)
+    public override void HandleSelect(object sender, TreeViewEventArgs e)
     {
-        ((FilesBackupControl)m_filesVersionedControl).versionsListView.Items.Clear();
+        ((FilesBackupControl)listView).versionsListView.Items.Clear();
 
         // The built entries are reused only while the cache is valid and the plan count still
         // matches. Otherwise a single root placeholder is shown and the list is reloaded.
-        if (m_storedBackupPlansProvider.IsCacheValid && m_backupNodes != null && m_storedBackupPlansProvider.BackupPlans.Count == m_backupNodes.Count)
+        if (m_storedBackupPlansProvider.IsCacheValid && cachedElements != null && m_storedBackupPlansProvider.BackupPlans.Count == cachedElements.Count)
         {
-            ((FilesBackupControl)m_filesVersionedControl).virtualListView.Elements = m_backupNodes;
+            ((FilesBackupControl)listView).virtualListView.Elements = cachedElements;
         }
         else
         {
             var items = new List<VirtualListItem>(1);
-            items.Add(((FilesBackupControl) m_filesVersionedControl).virtualListView.VirtualListViewManager.CreatePlaceholderElement());
-            ((FilesBackupControl)m_filesVersionedControl).virtualListView.Elements = items;
-            Reload();
+            items.Add(((FilesBackupControl) listView).virtualListView.VirtualListViewManager.CreatePlaceholderElement());
+            ((FilesBackupControl)listView).virtualListView.Elements = items;
+            BeginLoading();
         }
-        ((FilesBackupControl)m_filesVersionedControl).FillVersionsList();
+        ((FilesBackupControl)listView).FillVersionsList();
 
     }
 
-    public override TreeNode[] GetTreeNodes(bool refresh)
+    public override TreeNode[] FetchNodes(bool refresh)
     {
         if (refresh)
             m_storedBackupPlansProvider.Refresh();
 
 
         var backupPlans = m_storedBackupPlansProvider.BackupPlans;
-        m_backupNodes = new List<VirtualListItem>(backupPlans.Count);
+        cachedElements = new List<VirtualListItem>(backupPlans.Count);
         foreach (var plan in backupPlans)
         {
             var node = new DirectoryVersionItem(this, plan);
-            node.SetListView(((FilesBackupControl)m_filesVersionedControl).virtualListView);
+            node.SetListView(((FilesBackupControl)listView).virtualListView);
             // Entries take state image 1 only when this node has 1; every other value maps to 0.
             node.SetStateImageIndex(StateImageIndex == 1 ? 1 : 0);
-            m_backupNodes.Add(node);
+            cachedElements.Add(node);
         }
 
-        // No child tree nodes are ever returned; the plans live in m_backupNodes.
+        // No child tree nodes are ever returned; the plans live in cachedElements.
         return new TreeNode[0];
     }
 
 
     public override bool UpdateRefreshMenu()
     {
-        if (m_mainForm == null)
+        if (versionControl == null)
             return false;
 
-        m_mainForm.mnuRefresh.Visible = true;
+        versionControl.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while a load is in progress.
-        m_mainForm.mnuRefresh.Enabled = !m_inProgress;
+        versionControl.mnuRefresh.Enabled = !IsLoading;
         return true;
     }
 }

@@ -20,7 +20,7 @@ public class BackupPlanWizardBase
 	protected TorbeRo.Backup.Console.Wizard.Common.SelectStorage storageStep;
 	protected TorbeRo.Backup.Console.Wizard.Common.SGAccount accountStep;
 	protected TorbeRo.Backup.Console.Wizard.CreateBackupPlan.Notification notificationStep;
-	protected BackupPlan optionsStep;
+	protected DatabaseBase optionsStep;
 
 	#endregion
 

@@ -23,7 +23,7 @@ internal class BackupRootNode : BackupTreeNode
     public override void SetVersionControlPage(VersionControl value)
     {
         this.versionControl = value;
-        this.m_computersBackupControl = this.versionControl.computersBackupControl;
+        this.listView = this.versionControl.computersBackupControl;
     }
 
     public BackupRootNode(BaseConnection connection)
@@ -42,7 +42,7 @@ internal class BackupRootNode : BackupTreeNode
         List<TreeNode> list = new List<TreeNode>();
 
         BackupVersionNode backupNode = new BackupVersionNode(connectionNode);
-        backupNode.SetVersionControl(ver);
+        backupNode.SetVersionControlPage(ver);
         backupNode.SetListViewManager(manager);
         // Marked loaded because its right panel data is filled right here from the watch folders.
         backupNode.IsLoaded = true;
@@ -55,7 +55,7 @@ internal class BackupRootNode : BackupTreeNode
         {
             // The empty placeholder child keeps the expand arrow visible until the real children
             // are loaded.
-            backupNode.Nodes.Add(BackupTreeNode.CreateEmptyNode());
+            backupNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
 
             list.Add(backupNode);
 
@@ -79,13 +79,13 @@ internal class BackupRootNode : BackupTreeNode
                     connection.BackupPath = backup;
                     CloudHistoryDatabase conNode = new CloudHistoryDatabase(connection, false, false);
                     BackupVersionNode backupTreeNode = new BackupVersionNode(new CloudHistoryDatabase(connection, false, false));
-                    backupTreeNode.SetVersionControl(ver);
+                    backupTreeNode.SetVersionControlPage(ver);
                     backupTreeNode.SetListViewManager(manager);
                     backupTreeNode.FillRightPanelWithData(conNode.GetWatchFolders());
                     backupTreeNode.Text = backup;
                     backupTreeNode.ImageIndex = 9;
                     backupTreeNode.SelectedImageIndex = 9;
-                    backupTreeNode.Nodes.Add(BackupTreeNode.CreateEmptyNode());
+                    backupTreeNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
 
                     list.Add(backupTreeNode);
                 }
@@ -103,10 +103,10 @@ internal class BackupRootNode : BackupTreeNode
     }
 
     /// <summary>
-    /// A forced refresh resets the folder before the nodes are rebuilt, and m_elements is always
+    /// A forced refresh resets the folder before the nodes are rebuilt, and cachedElements is always
     /// replaced with one list item per returned node.
     /// </summary>
-    public override TreeNode[] GetTreeNodes(bool forse)
+    public override TreeNode[] FetchNodes(bool forse)
     {
         if (forse)
         {
@@ -117,34 +117,34 @@ internal class BackupRootNode : BackupTreeNode
         TreeNode[] nodes = new TreeNode[nodeList.Count];
         nodeList.CopyTo(nodes);
 
-        m_elements = new List<VirtualListItem>();
+        cachedElements = new List<VirtualListItem>();
         foreach (BackupTreeNode navigationTreeNode in nodeList)
         {
             var element = new VirtualListItem(new string[] { navigationTreeNode.Text }, navigationTreeNode.ImageIndex);
             element.SetParentNode(navigationTreeNode);
-            m_elements.Add(element);
+            cachedElements.Add(element);
         }
 
         return nodes;
     }
 
     /// <summary>
-    /// When GetTreeNodes has not run yet, a single sub-folder placeholder is shown and the right
+    /// When FetchNodes has not run yet, a single sub-folder placeholder is shown and the right
     /// panel is filled directly.
     /// </summary>
     public override void HandleSelect(object sender, TreeViewEventArgs e) 
     {
-        if (m_elements != null)
+        if (cachedElements != null)
         {
-            m_computersBackupControl.Elements = m_elements;
+            listView.Elements = cachedElements;
         }
         else
         {
             List<VirtualListItem> list = new List<VirtualListItem>(1);
-            list.Add(m_computersBackupControl.VirtualListViewManager.CreatePlaceholderElement());
-            m_computersBackupControl.Elements = list;
+            list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+            listView.Elements = list;
 
-            FillRightPanel();
+            BeginLoading();
         }
     }
 
@@ -156,7 +156,7 @@ internal class BackupRootNode : BackupTreeNode
         }
         versionControl.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while a refresh is already running.
-        versionControl.mnuRefresh.Enabled = !Refresh;
+        versionControl.mnuRefresh.Enabled = !IsLoading;
 
         return true;
     }

@@ -17,7 +17,7 @@ internal class BackupVersionNode : BackupTreeNode
     public BackupVersionNode(CloudHistoryDatabase plan)
     {
         this.plan = plan;
-        connection = plan.GetConnection();
+        m_connection = plan.GetConnection();
     }
 
     public bool IsLoaded
@@ -26,25 +26,25 @@ internal class BackupVersionNode : BackupTreeNode
         set { isLoaded = value; }
     }
 
-    public override NodeKind NodeKind
+    public NodeKind NodeKind
     {
         get { return NodeKind.BackupVersion; }
     }
 
-    public override VersionControl GetVersionControl()
+    public override VersionControl VersionControlPage
     {
-        return versionControl;
+        get { return versionControl; }
     }
 
-    public override void SetVersionControl(VersionControl control)
+    public override void SetVersionControlPage(VersionControl control)
     {
         versionControl = control;
-        backupControl = versionControl.computersBackupControl;
+        listView = versionControl.computersBackupControl;
     }
 
-    public override string GetBackupPath()
+    public override string StoragePathString
     {
-        return plan.GetConnection().BackupPath;
+        get { return plan.GetConnection().BackupPath; }
     }
 
     public BackupTreeNode[] BuildChildNodes()
@@ -61,12 +61,12 @@ internal class BackupVersionNode : BackupTreeNode
                 continue;
 
             BackupTreeNode folderNode = new BackupTreeNode();
-            folderNode.SetVersionControl(versionControl);
-            folderNode.SetNodeContext(nodeContext);
+            folderNode.SetVersionControlPage(versionControl);
+            folderNode.SetListViewManager(m_virtualListViewManager);
             folderNode.SetEntity(folder);
             // The placeholder child makes the node show as expandable before its real children are
             // loaded.
-            folderNode.Nodes.Add(BackupTreeNode.CreatePlaceholderNode());
+            folderNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
             if (!folder.GetName().Contains(Localization.ResourceKeys.FolderNameMarker()))
             {
                 folderNode.ImageIndex = 5;
@@ -80,7 +80,7 @@ internal class BackupVersionNode : BackupTreeNode
             CloudFolderNode cloudNode = new CloudFolderNode();
             // File-system connections get the plain cloud label; any other connection type gets
             // the cloud-to-cloud label and icon.
-            if (connection is FileSystemConnection)
+            if (m_connection is FileSystemConnection)
             {
                 cloudNode.Text = Resources.strCloudBackupNode;
             }
@@ -90,17 +90,17 @@ internal class BackupVersionNode : BackupTreeNode
                 cloudNode.ImageIndex = 23;
                 cloudNode.SelectedImageIndex = 23;
             }
-            cloudNode.SetVersionControl(versionControl);
+            cloudNode.SetVersionControlPage(versionControl);
             cloudNode.Initialize(plan);
-            cloudNode.SetNodeContext(nodeContext);
-            cloudNode.Nodes.Add(BackupTreeNode.CreatePlaceholderNode());
+            cloudNode.SetListViewManager(m_virtualListViewManager);
+            cloudNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
             nodes.Add(cloudNode);
         }
 
         if (FeatureFlags.IsSystemImageEnabled())
         {
             SystemImageNode systemImageNode = new SystemImageNode();
-            systemImageNode.SetVersionControl(versionControl);
+            systemImageNode.SetVersionControlPage(versionControl);
             systemImageNode.Initialize(plan);
             nodes.Add(systemImageNode);
         }
@@ -108,7 +108,7 @@ internal class BackupVersionNode : BackupTreeNode
         if (FeatureFlags.IsMssqlEnabled())
         {
             MssqlInstancesNode mssqlNode = new MssqlInstancesNode();
-            mssqlNode.SetVersionControl(versionControl);
+            mssqlNode.SetVersionControlPage(versionControl);
             mssqlNode.Initialize(plan);
             nodes.Add(mssqlNode);
         }
@@ -116,7 +116,7 @@ internal class BackupVersionNode : BackupTreeNode
         if (FeatureFlags.IsExchangeEnabled())
         {
             ExchangeInstancesNode exchangeNode = new ExchangeInstancesNode();
-            exchangeNode.SetVersionControl(versionControl);
+            exchangeNode.SetVersionControlPage(versionControl);
             exchangeNode.Initialize(plan);
             nodes.Add(exchangeNode);
         }
@@ -124,7 +124,7 @@ internal class BackupVersionNode : BackupTreeNode
         if (FeatureFlags.IsHistoryEnabled())
         {
             HistoryRootNode historyNode = new HistoryRootNode();
-            historyNode.SetVersionControl(versionControl);
+            historyNode.SetVersionControlPage(versionControl);
             historyNode.Initialize(plan);
             nodes.Add(historyNode);
         }
@@ -134,7 +134,7 @@ internal class BackupVersionNode : BackupTreeNode
         {
             int imageIndex = IconProvider.GetConnectionIconIndex(plan.GetConnection());
             BackupFolderNode backupFolderNode = new BackupFolderNode();
-            backupFolderNode.SetVersionControl(versionControl);
+            backupFolderNode.SetVersionControlPage(versionControl);
             backupFolderNode.SetConnection(plan.GetConnection());
             backupFolderNode.ImageIndex = imageIndex;
             backupFolderNode.SelectedImageIndex = imageIndex;
@@ -145,10 +145,10 @@ internal class BackupVersionNode : BackupTreeNode
     }
 
     /// <summary>
-    /// Rebuilds the child nodes and caches matching list items; OnNodeSelected reuses that cache
+    /// Rebuilds the child nodes and caches matching list items; HandleSelect reuses that cache
     /// until the nodes are rebuilt.
     /// </summary>
-    public override TreeNode[] LoadNodes(bool refresh)
+    public override TreeNode[] FetchNodes(bool refresh)
     {
         if (refresh)
         {
@@ -157,43 +157,43 @@ internal class BackupVersionNode : BackupTreeNode
 
         BackupTreeNode[] nodes = BuildChildNodes();
         // Starts with capacity 0 and grows as each child node is added.
-        listItems = new List<VirtualListItem>(0);
+        cachedElements = new List<VirtualListItem>(0);
         foreach (BackupTreeNode node in nodes)
         {
             VirtualListItem item = new VirtualListItem(new string[] { node.Text }, node.ImageIndex);
             item.SetParentNode(node);
-            listItems.Add(item);
+            cachedElements.Add(item);
         }
         return nodes;
     }
 
-    public override void OnNodeSelected(object sender, TreeViewEventArgs e)
+    public override void HandleSelect(object sender, TreeViewEventArgs e)
     {
-        if (nodeContext == null)
+        if (m_virtualListViewManager == null)
             return;
 
         // Cached items are shown at once; otherwise a single loading item is shown while loading
         // starts.
-        if (listItems != null)
+        if (cachedElements != null)
         {
-            backupControl.Elements = listItems;
+            listView.Elements = cachedElements;
             return;
         }
 
         List<VirtualListItem> loadingItems = new List<VirtualListItem>(1);
-        loadingItems.Add(backupControl.VirtualListViewManager.CreatePlaceholderElement());
-        backupControl.Elements = loadingItems;
-        StartLoading();
+        loadingItems.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+        listView.Elements = loadingItems;
+        BeginLoading();
     }
 
-    public override bool CanRefresh()
+    public override bool UpdateRefreshMenu()
     {
         if (versionControl == null)
             return false;
 
         versionControl.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while a load is in progress.
-        versionControl.mnuRefresh.Enabled = !isLoading;
+        versionControl.mnuRefresh.Enabled = !IsLoading;
         return true;
     }
 }

@@ -25,7 +25,7 @@ internal class CloudFolderNode : BackupTreeNode
     /// The folder lookup is retried only on a forced refresh; while it is still null the node has
     /// no children.
     /// </summary>
-    public override TreeNode[] GetTreeNodes(bool forse)
+    public override TreeNode[] FetchNodes(bool forse)
     {
         if (forse && m_folder == null)
         {
@@ -33,7 +33,7 @@ internal class CloudFolderNode : BackupTreeNode
         }
         if (m_folder != null)
         {
-            TreeNode[] nodes = base.GetTreeNodes(forse);
+            TreeNode[] nodes = base.FetchNodes(forse);
             foreach (TreeNode node in nodes)
             {
                 node.ImageIndex = 22;

@@ -28,7 +28,7 @@ using TorbeRo.Base;
 public static class ConsoleActions
 {
     private static TorbeRo.Backup.Console.Dialogs.ProgressForm DeletionProgress;
-    private static CloudOperationManager versionsDeleter;
+    private static TransferQueue versionsDeleter;
     private static CloudHistoryDatabase storageDeleter;
     private static System.Threading.Timer consoleToolTipTimer;
     private static PlanList Connections;
@@ -651,28 +651,28 @@ public static class ConsoleActions
                     // storageDeleter and versionsDeleter are static so the progress handler, which
                     // runs on the UI thread, can read the current operation.
                     storageDeleter = storage;
-                    using (versionsDeleter = new CloudOperationManager(storage))
+                    using (versionsDeleter = new TransferQueue(storage))
                     {
-                        versionsDeleter.Progress += versionsDeleter_Progress;
-                        versionsDeleter.DeleteFilesFromVersions(storage.Account, connectionsToRemove[storage]);
+                        versionsDeleter.ErrorOccurred(new EventHandler(versionsDeleter_Progress));
+                        versionsDeleter.EnqueueItems(connectionsToRemove[storage]);
 
-                        // DeleteFilesFromVersions returns while the work continues; this loop
+                        // EnqueueItems returns while the work continues; this loop
                         // polls every 500 ms and forwards a cancel request from the progress form
                         // until the operation stops.
-                        while (versionsDeleter.IsExecuting())
+                        while (versionsDeleter.IsRunning())
                         {
                             if (DeletionProgress.Cancelled)
                             {
-                                versionsDeleter.CancelDelete();
+                                versionsDeleter.FlushQueue();
                             }
                             System.Threading.Thread.Sleep(500);
                         }
 
-                        deletedCount += versionsDeleter.CountDeleted();
+                        deletedCount += versionsDeleter.CompletedCount();
                         // A later context's error replaces an earlier one, and once Result holds
                         // an error the deleted count is no longer reported.
-                        if (versionsDeleter.ErrorAmount != null)
-                            doWorkEventArgs.Result = versionsDeleter.ErrorAmount;
+                        if (versionsDeleter.LastException() != null)
+                            doWorkEventArgs.Result = versionsDeleter.LastException();
                     }
                 }
             }
@@ -711,13 +711,13 @@ public static class ConsoleActions
                 {
                     if (DeletionProgress.Cancelled)
                     {
-                        DeletionProgress.UpdateProgress(versionsDeleter.GetProgress(), Resources.strCancelling);
+                        DeletionProgress.UpdateProgress(versionsDeleter.PercentComplete(), Resources.strCancelling);
                     }
                     else
                     {
                         string message = string.Format(Resources.strDeletingFilesAndVersionsWithProgress,
-                                                        versionsDeleter.CountDeleted(), versionsDeleter.TotalToDelete());
-                        DeletionProgress.UpdateProgress(versionsDeleter.GetProgress(), message);
+                                                        versionsDeleter.CompletedCount(), versionsDeleter.TotalCount());
+                        DeletionProgress.UpdateProgress(versionsDeleter.PercentComplete(), message);
                     }
                 }
             }

@@ -15,7 +15,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 	{
 		this.databaseInstance = databaseInstance;
 		// Shares the root's database list view; every instance node writes into the same control.
-		listView = PlanHistoryRootNode.databaseBackupFiles;
+		listView = versionControl.databaseBackupFiles;
 
 		Text = databaseInstance.Name;
 		ImageIndex = 12;
@@ -23,19 +23,19 @@ internal class DatabaseInstanceNode : BackupTreeNode
 
 		// The connection is taken from the instance's context so restore plans target the server
 		// that holds this backup.
-		PlanConnection = databaseInstance.Context.Connection;
+		m_connection = databaseInstance.Context.Connection;
 	}
 
-	public override bool ApplyMenuState()
+	public override bool UpdateRefreshMenu()
 	{	 
 		// Without a root node there is no menu to update, and false tells the caller nothing was
 		// applied.
-		if (PlanHistoryRootNode == null) return false;
+		if (versionControl == null) return false;
 
-		PlanHistoryRootNode.mnuRestore.Visible = PlanHistoryRootNode.mnuRestore.Enabled = true;
-		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
+		versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
+		versionControl.toolStripSeparator1.Visible = true;
+		versionControl.mnuRefresh.Visible = true;
+		versionControl.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
@@ -61,7 +61,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 		return RestorePlanType.MSSQLPart;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		// After the first fetch the cached rows are shown directly; a null cache means nothing has
 		// been loaded yet.

@@ -10,17 +10,17 @@ internal class DatabaseInstancesNode : BackupTreeNode
 	public void Initialize(DatabaseInstanceSet instanceSet)
 	{
 		this.instanceSet = instanceSet;
-		listView = PlanHistoryRootNode.databaseBackupFiles;
+		listView = versionControl.databaseBackupFiles;
 
 		Text = instanceSet.Name;
 		ImageIndex = 11;
 		SelectedImageIndex = 11;
 		// A placeholder child gives the node an expand marker before instances are loaded.
-		Nodes.Add(NullTreeNode);
-		PlanConnection = instanceSet.Context.Connection;
+		Nodes.Add(CreateDumyNode());
+		m_connection = instanceSet.Context.Connection;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		if (cachedElements != null)
 		{
@@ -45,7 +45,7 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		foreach (DatabaseInstance instance in instanceSet.Databases)
 		{
 			node = new DatabaseInstanceNode();
-			node.PlanHistoryRootNode = PlanHistoryRootNode;
+			node.SetVersionControlPage(versionControl);
 			node.SetInstance(instance);
 			nodes.Add(node);
 		}
@@ -56,17 +56,17 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		return nodes.ToArray();
 	}
 
-	public override bool ApplyMenuState()
+	public override bool UpdateRefreshMenu()
 	{
-		if (PlanHistoryRootNode == null) return false;
+		if (versionControl == null) return false;
 
-		PlanHistoryRootNode.mnuRestore.Visible = true;
+		versionControl.mnuRestore.Visible = true;
 		// Restore is disabled during loading because the plan is built from the database list
 		// being refreshed.
-		PlanHistoryRootNode.mnuRestore.Enabled = !IsLoading;
-		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
+		versionControl.mnuRestore.Enabled = !IsLoading;
+		versionControl.toolStripSeparator1.Visible = true;
+		versionControl.mnuRefresh.Visible = true;
+		versionControl.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 

@@ -2,7 +2,6 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Wizard.Common;
 using TorbeRo.Backup.Console.Wizard.CreateBackupPlan;
-using TorbeRo.Backup.Console.Interfaces;
 using TorbeRo.Backup.Console.Wizard.CloudBackup;
 using TorbeRo.Backup.Console.Properties;
 

@@ -11,7 +11,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 	public void Initialize(CloudHistoryDatabase plan)
 	{
 		this.plan = plan;
-		listView = PlanHistoryRootNode.exchangeBackupControl;
+		listView = versionControl.exchangeBackupControl;
 		// A separate plan in Exchange mode is built only to locate the history info under the
 		// Exchange folder.
 		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(plan.Connection, plan.Tag, false);
@@ -21,15 +21,15 @@ public class ExchangeInstancesNode : BackupTreeNode
 		Text = Res.strExchangeServerInstances;
 		ImageIndex = 17;
 		SelectedImageIndex = 17;
-		Nodes.Add(NullTreeNode);
+		Nodes.Add(CreateDumyNode());
 
 		// Catalog info is looked up by connection and tag, and its IsLoaded flag decides whether
-		// LoadChildren fetches.
+		// HandleSelect fetches.
 		this.exchangeConnectionInfo = ExchangeInstanceSource.GetInfo(this.plan.Connection, this.plan.Tag);
-		PlanConnection = plan.Connection;
+		m_connection = plan.Connection;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		// Loaded state comes from the shared source info, not from the cache, so the cached rows
 		// are assumed to be set by then.
@@ -58,7 +58,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 		foreach (ExchangeServer serverInfo in infos)
 		{
 			node = new ExchangeServerNode();
-			node.PlanHistoryRootNode = PlanHistoryRootNode;
+			node.SetVersionControlPage(versionControl);
 			node.SetServer(serverInfo);
 			nodes.Add(node);
 		}

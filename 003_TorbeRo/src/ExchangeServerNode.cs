@@ -17,18 +17,18 @@ public class ExchangeServerNode : BackupTreeNode
 	{
 		this.exchangeServer = exchangeServer;
 		PlanHistoryInfo = exchangeServer.HistoryInfo;
-		listView = PlanHistoryRootNode.exchangeBackupControl;
+		listView = versionControl.exchangeBackupControl;
 
 		Text = exchangeServer.Name;
 		ImageIndex = 11;
 		SelectedImageIndex = 11;
 		// A placeholder child makes the node show an expand marker before its storage groups are
 		// fetched.
-		Nodes.Add(NullTreeNode);
-		PlanConnection = exchangeServer.Context.Connection;
+		Nodes.Add(CreateDumyNode());
+		m_connection = exchangeServer.Context.Connection;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		if (cachedElements != null)
 		{
@@ -53,7 +53,7 @@ public class ExchangeServerNode : BackupTreeNode
 		foreach (ExchangeStorageGroup storageGroup in exchangeServer.StorageGroups)
 		{
 			node = new ExchangeStorageGroupNode();
-			node.PlanHistoryRootNode = PlanHistoryRootNode;
+			node.SetVersionControlPage(versionControl);
 			node.SetStorageGroup(storageGroup);
 			nodes.Add(node);
 		}
@@ -67,14 +67,14 @@ public class ExchangeServerNode : BackupTreeNode
 		return nodes.ToArray();
 	}
 
-	public override bool ApplyMenuState()
+	public override bool UpdateRefreshMenu()
 	{	 
-		if (PlanHistoryRootNode == null) return false;
+		if (versionControl == null) return false;
 
-		PlanHistoryRootNode.mnuRestore.Visible = PlanHistoryRootNode.mnuRestore.Enabled = true;
-		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
+		versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
+		versionControl.toolStripSeparator1.Visible = true;
+		versionControl.mnuRefresh.Visible = true;
+		versionControl.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
@@ -86,7 +86,7 @@ public class ExchangeServerNode : BackupTreeNode
 	public override BaseRestorePlan CreateRestorePlan()
 	{
 		RestorePlan plan = new RestorePlan();
-		plan.ConnectionID = PlanConnection.ID;
+		plan.ConnectionID = m_connection.ID;
 
 		BackupTreeNode parentNode = (BackupTreeNode)Parent;
 		// The parent's history info supplies the archive root; without it the default Exchange

@@ -17,16 +17,16 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		this.storageGroup = storageGroup;
 		// History info is kept on the node so child restore plans can read its archive folder.
 		PlanHistoryInfo = storageGroup.HistoryInfo;
-		listView = PlanHistoryRootNode.exchangeBackupControl;
+		listView = versionControl.exchangeBackupControl;
 
 		Text = storageGroup.Name;
 		ImageIndex = 15;
 		SelectedImageIndex = 15;
 
-		PlanConnection = storageGroup.Context.Connection;
+		m_connection = storageGroup.Context.Connection;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		// A non-null cache means a fetch has already run; the stored rows are shown again without
 		// reloading.
@@ -62,14 +62,14 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		return new TreeNode[0];
 	}
 
-	public override bool ApplyMenuState()
+	public override bool UpdateRefreshMenu()
 	{	 
-		if (PlanHistoryRootNode == null) return false;
+		if (versionControl == null) return false;
 
-		PlanHistoryRootNode.mnuRestore.Visible = PlanHistoryRootNode.mnuRestore.Enabled = true;
-		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
+		versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
+		versionControl.toolStripSeparator1.Visible = true;
+		versionControl.mnuRefresh.Visible = true;
+		versionControl.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
@@ -81,7 +81,7 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 	public override BaseRestorePlan CreateRestorePlan()
 	{
 		RestorePlan plan = new RestorePlan();
-		plan.ConnectionID = PlanConnection.ID;
+		plan.ConnectionID = m_connection.ID;
 
 		// Assumes the tree nesting instances, then server, then storage group; the grandparent
 		// holds the archive root.

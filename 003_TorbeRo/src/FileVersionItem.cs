@@ -60,7 +60,7 @@ public class FileVersionItem : VirtualListItem
     /// </summary>
     public new void GetValue()
     {
-        var control = (FilesBackupControl)parentNode.GetOwnerControl();
+        var control = (FilesBackupControl)parentNode.GetContentView();
         if (m_versions != null)
         {
             control.SetVersions(m_versions);
@@ -107,7 +107,7 @@ public class FileVersionItem : VirtualListItem
     private void OnVersionsLoaded(object sender, RunWorkerCompletedEventArgs e)
     {
         m_loading = false;
-        var control = (FilesBackupControl)parentNode.GetOwnerControl();
+        var control = (FilesBackupControl)parentNode.GetContentView();
         // The versions are shown only if this item is still the single selected item, so a late
         // result cannot replace another file's versions.
         if (control.virtualListView.listView.SelectedIndices.Count == 1)

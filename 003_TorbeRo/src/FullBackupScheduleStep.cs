@@ -14,6 +14,8 @@ using TorbeRo.Backup.Console.Properties;
 public class FullBackupScheduleStep : WizardStep
 {
     private ScheduleSettings m_scheduleSettings = new ScheduleSettings();
+    // Indent of one summary line under its heading, as the other steps' summaries use.
+    private const string summaryText_Bullet = "\t";
 
     public FullBackupScheduleStep()
     {

@@ -22,14 +22,14 @@ internal class HistoryRootNode : BackupTreeNode
     /// <summary>
     /// Must run before selection or loading, since both use the loader created here.
     /// </summary>
-    public void BindRoot(CloudHistoryDatabase plan)
+    public void Initialize(CloudHistoryDatabase plan)
     {
         m_plan = plan;
 
         // With no main view yet, the right panel is left unset.
-        if (MainView != null)
+        if (versionControl != null)
         {
-            RightPanel = MainView.vmwareBackupControl;
+            listView = versionControl.vmwareBackupControl;
         }
 
         Text = Resources.strVMwareHosts;
@@ -37,7 +37,7 @@ internal class HistoryRootNode : BackupTreeNode
         SelectedImageIndex = 26;
 
         // The dummy child gives the node something beneath it before its real children are loaded.
-        Nodes.Add(GetDummyNode());
+        Nodes.Add(CreateDumyNode());
 
         m_loader = SqlInstanceLoader.Create(m_plan.GetId(), m_plan.GetAccount());
 
@@ -49,20 +49,20 @@ internal class HistoryRootNode : BackupTreeNode
     /// </summary>
     /// <param name="sender">Source.</param>
     /// <param name="e">Event args.</param>
-    public override void OnAfterSelect(object sender, TreeViewEventArgs e)
+    public override void HandleSelect(object sender, TreeViewEventArgs e)
     {
-        // Readiness comes from the loader's state, not from whether VirtualListNodes is null.
+        // Readiness comes from the loader's state, not from whether cachedElements is null.
         if (m_loader.IsLoaded())
         {
-            RightPanel.Elements = VirtualListNodes;
+            listView.Elements = cachedElements;
             return;
         }
 
         var list = new List<VirtualListItem>(1);
-        list.Add(RightPanel.VirtualListViewManager.CreatePlaceholderElement());
-        RightPanel.Elements = list;
+        list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+        listView.Elements = list;
 
-        BackToParentNode();
+        BeginLoading();
     }
 
     /// <summary>
@@ -70,7 +70,7 @@ internal class HistoryRootNode : BackupTreeNode
     /// </summary>
     /// <param name="force">True if need update node subnodes.</param>
     /// <returns>TreeNodes array.</returns>
-    public override TreeNode[] LoadChildNodes(bool force)
+    public override TreeNode[] FetchNodes(bool force)
     {
         if (force)
         {
@@ -86,13 +86,13 @@ internal class HistoryRootNode : BackupTreeNode
         {
             var node = new VMwareVCenterNode();
             // The main view must be set before binding, because BindVCenter reads it.
-            node.SetMainView(MainView);
+            node.SetVersionControlPage(versionControl);
             node.BindVCenter(info);
             nodes.Add(node);
         }
 
         // An empty list means this node shows no rows once loaded.
-        VirtualListNodes = new List<VirtualListItem>(0);
+        cachedElements = new List<VirtualListItem>(0);
 
         return nodes.ToArray();
     }
@@ -101,15 +101,15 @@ internal class HistoryRootNode : BackupTreeNode
     /// Configure main form context menu
     /// </summary>
     /// <returns>True if need update context menu.</returns>
-    public override Boolean ConfigureContextMenu()
+    public override Boolean UpdateRefreshMenu()
     {
-        if (MainView == null)
+        if (versionControl == null)
         {
             return false;
         }
 
-        MainView.mnuRefresh.Visible = true;
-        MainView.mnuRefresh.Enabled = !IsBusy;
+        versionControl.mnuRefresh.Visible = true;
+        versionControl.mnuRefresh.Enabled = !IsLoading;
 
         return true;
     }

@@ -37,8 +37,8 @@ public class LocalDiskStep : WizardStep
     {
         InitializeComponent();
 
-        Shown += BackupIntermediateStorageStep_Shown;
-        Applying += LoadDisks;
+        AddShowFromNextHandler(BackupIntermediateStorageStep_Shown);
+        AddCloseFromNextHandler(OnCancel);
     }
 
     /// <summary>

@@ -10,24 +10,24 @@ internal class MssqlInstancesNode : BackupTreeNode
 	public void Initialize(CloudHistoryDatabase plan)
 	{
 		this.plan = plan;
-		// Without a root node the list view stays unset, so LoadChildren would fail on it.
-		if (PlanHistoryRootNode != null)
+		// Without a root node the list view stays unset, so HandleSelect would fail on it.
+		if (versionControl != null)
 		{
-			listView = PlanHistoryRootNode.databaseBackupFiles;
+			listView = versionControl.databaseBackupFiles;
 		}
 
 		Text = Resources.strMSSQLServerInstances;
 		ImageIndex = 25;
 		SelectedImageIndex = 25;
-		Nodes.Add(NullTreeNode);
+		Nodes.Add(CreateDumyNode());
 
 		// Instance info is looked up by connection and tag; its IsLoaded flag decides whether
 		// children are fetched.
 		this.connectionInfo = MssqlInstanceSource.GetInfo(this.plan.Connection, this.plan.Tag);
-		PlanConnection = plan.Connection;
+		m_connection = plan.Connection;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		if (connectionInfo.IsLoaded)
 		{
@@ -54,7 +54,7 @@ internal class MssqlInstancesNode : BackupTreeNode
 		foreach (DatabaseInstanceSet instanceInfo in infos)
 		{
 			node = new DatabaseInstancesNode();
-			node.PlanHistoryRootNode = PlanHistoryRootNode;
+			node.SetVersionControlPage(versionControl);
 			node.Initialize(instanceInfo);
 			nodes.Add(node);
 		}
@@ -64,13 +64,13 @@ internal class MssqlInstancesNode : BackupTreeNode
 		return nodes.ToArray();
 	}
 
-	public override bool ApplyMenuState()
+	public override bool UpdateRefreshMenu()
 	{
-		if (PlanHistoryRootNode == null) return false;
+		if (versionControl == null) return false;
 
 		// Only refresh is offered here; restore starts from an instance set or a database below.
-		PlanHistoryRootNode.mnuRefresh.Visible = true;
-		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
+		versionControl.mnuRefresh.Visible = true;
+		versionControl.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 }

@@ -9,7 +9,7 @@ public class RestorePlanWizard : RestoreWizard
     /// constructor for editing restore plan
     /// </summary>
     /// <param name="plan">restore plan</param>
-    public RestorePlanWizard(BrowserContext context, BaseRestorePlan plan) : base(context, plan)
+    public RestorePlanWizard(DatabaseBase context, BaseRestorePlan plan) : base(context, plan)
         {
         
 // Editing mode is set first; the creating constructor chains here and then overrides name,
@@ -89,7 +89,7 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
     /// </summary>
     /// <param name="plan">restore plan</param>
     /// <param name="backupPlan">backup plan connected with this restore plan</param>
-    public RestorePlanWizard(BrowserContext context, BaseRestorePlan plan, BaseBackupPlan backupPlan) : this(context, plan)
+    public RestorePlanWizard(DatabaseBase context, BaseRestorePlan plan, BaseBackupPlan backupPlan) : this(context, plan)
         {
         
             // Runs after the editing constructor, so the generated name replaces the one copied

@@ -63,12 +63,12 @@ public class RestoreWizard : BackupPlanWizardBase
         DataTypeChoice.ShowStep = true;
     }
 
-    public RestoreWizard(BrowserContext owner)
+    public RestoreWizard(DatabaseBase owner)
         : this(owner, new RestorePlan())
     {
     }
 
-    public RestoreWizard(BrowserContext owner, BaseRestorePlan restorePlan)
+    public RestoreWizard(DatabaseBase owner, BaseRestorePlan restorePlan)
     {
         this.RestorePlan = restorePlan;
 
@@ -87,8 +87,8 @@ public class RestoreWizard : BackupPlanWizardBase
         BaseConnection account = null;
         if (owner != null)
         {
-            account = EngineSettings.Instance.GetAccountByID(owner.Account.ID);
-            SetConnection(owner.Account);
+            account = EngineSettings.Instance.GetAccountByID(owner.GetConnection().ID);
+            SetConnection(owner.GetConnection());
         }
 
         if (account == null)
@@ -124,7 +124,7 @@ public class RestoreWizard : BackupPlanWizardBase
         wizardForm.AddStep(DataTypeChoice);
 
         PointInTimeSelector = new RestoreTypeStep();
-        PointInTimeSelector.RestoreTypeChanged += restoreTypeStep_RestoreTypeChanged;
+        PointInTimeSelector.AddChangedHandler(restoreTypeStep_RestoreTypeChanged);
         PointInTimeSelector.AddShowFromNextHandler(restoreTypeStep_AfterStepChanged);
         wizardForm.AddStep(PointInTimeSelector);
 
@@ -189,7 +189,7 @@ public class RestoreWizard : BackupPlanWizardBase
         // restore visibility is set later, once a storage connection is chosen.
         if (optionsStep != null)
         {
-            SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
+            SmartRestorePage.ShowStep = optionsStep.GetConnection().IsRestoreLimitRequired;
         }
 
         SmartRestorePage.AddShowFromNextHandler(smartRestoreStep_AfterStepChanged);
@@ -234,7 +234,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
     private void SetConnection(BaseConnection account)
     {
-        optionsStep = new BackupPlan(account, true, false)
+        optionsStep = new CloudHistoryDatabase(account, true, false)
                        {
                            AllowFilter = false,
                            AllowLocal = FeatureFlags.IsBrowseLocalMachine(),
@@ -266,7 +266,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SystemImageCatalog catalog = SystemImageCatalog.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                SystemImageCatalog catalog = SystemImageCatalog.Get(optionsStep.GetConnection(), optionsStep.ConnectionOwner);
                 if (catalog != null && catalog.ItemList != null)
                 {
                     allowBareMetal = catalog.ItemList.Any(i => i.BackupKind == SystemImageBackupKinds.VolumeBasedSnapshot);
@@ -281,7 +281,7 @@ public class RestoreWizard : BackupPlanWizardBase
             allowMSSQL = true;
             if (optionsStep != null)
             {
-                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.GetConnection(), optionsStep.ConnectionOwner);
                 if (source != null && source.ItemList != null)
                 {
                     allowMSSQL = source.ItemList.Count > 0;
@@ -296,7 +296,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SqlInstanceLoader loader = SqlInstanceLoader.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                SqlInstanceLoader loader = SqlInstanceLoader.Get(optionsStep.GetConnection(), optionsStep.ConnectionOwner);
                 if (loader != null && loader.ItemList != null)
                 {
                     allowVMware = loader.ItemList.Any();
@@ -354,7 +354,7 @@ public class RestoreWizard : BackupPlanWizardBase
     {
         SetConnection(accountStep.Connection);
 
-        SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
+        SmartRestorePage.ShowStep = optionsStep.GetConnection().IsRestoreLimitRequired;
 
         // Skip select account page
         wizardForm.GoNext();
@@ -373,7 +373,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
         SetConnection(storageStep.Connection);
 
-        SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
+        SmartRestorePage.ShowStep = optionsStep.GetConnection().IsRestoreLimitRequired;
         
         UpdateAllowFlags();
     }
@@ -429,11 +429,11 @@ public class RestoreWizard : BackupPlanWizardBase
                                              DataTypeChoice.TypeOfData != RestorePlanType.VirtualMachinesEsxi);
 
         // Without a connection, the extra options and the dependent step visibility are left
-        // unchanged. restoreTypeStep_RestoreTypeChanged reads optionsStep.Account and needs a
+        // unchanged. restoreTypeStep_RestoreTypeChanged reads optionsStep.GetConnection() and needs a
         // non-null connection.
         if (optionsStep != null)
         {
-            PointInTimeSelector.SetExtraOptionsVisible(optionsStep.Account.CloudType == Localization.ResourceKeys.AmazonS3CloudType());
+            PointInTimeSelector.SetExtraOptionsVisible(optionsStep.GetConnection().CloudType == Localization.ResourceKeys.AmazonS3CloudType());
             restoreTypeStep_RestoreTypeChanged(PointInTimeSelector, EventArgs.Empty);
         }
     }
@@ -479,7 +479,7 @@ public class RestoreWizard : BackupPlanWizardBase
         // The smart restore page appears when old versions are removed or the storage is the
         // smart-restore cloud type. SkipGlacierFiles is only defaulted to true for new plans, so
         // an edited plan keeps its saved choice.
-        if (PointInTimeSelector.RemoveOldVersions || optionsStep.Account.CloudType == Localization.ResourceKeys.SmartRestoreCloudType())
+        if (PointInTimeSelector.RemoveOldVersions || optionsStep.GetConnection().CloudType == Localization.ResourceKeys.SmartRestoreCloudType())
         {
             SmartRestorePage.ShowStep = true;
             if (!IsEditingPlan)
@@ -660,7 +660,7 @@ public class RestoreWizard : BackupPlanWizardBase
     /// </summary>
     void smartRestoreStep_AfterStepChanged(object sender, EventArgs e)
     {
-        SmartRestorePage.SkipGlacierFilesRadiobuttonVisisble = optionsStep.Account.CloudType == Localization.ResourceKeys.AmazonS3CloudType();
+        SmartRestorePage.SkipGlacierFilesRadiobuttonVisisble = optionsStep.GetConnection().CloudType == Localization.ResourceKeys.AmazonS3CloudType();
     }
 
     /// <summary>
@@ -722,21 +722,21 @@ public class RestoreWizard : BackupPlanWizardBase
 
             // When the source step exposes an active browser, the plan binds to that browser's
             // account. Otherwise it falls back to the account chosen on the storage step.
-            BrowserContext browser = SourceSelector.GetActiveBrowser();
+            DatabaseBase browser = SourceSelector.GetActiveBrowser();
 
             if (browser == null)
             {
                 browser = optionsStep;
             }
 
-            RestorePlan.ConnectionID = browser.Account.ID;
+            RestorePlan.ConnectionID = browser.GetConnection().ID;
 
             // A browser that does not own its connection restores from another prefix, so that
             // prefix is stored. For the owning connection the prefix is cleared and not kept from
             // an edited plan.
             if (!browser.ConnectionOwner)
             {
-                RestorePlan.RestoreSourcePrefix = browser.Account.BackupPath;
+                RestorePlan.RestoreSourcePrefix = browser.GetConnection().BackupPath;
             }
             else
             {
@@ -869,7 +869,7 @@ public class RestoreWizard : BackupPlanWizardBase
             // type, the plan is always saved with LimitRestore on and a peak retrieval rate of
             // zero, whatever the smart restore page holds. This mirrors the visibility rule in
             // restoreTypeStep_RestoreTypeChanged, where that page is hidden in the same case.
-            if (!PointInTimeSelector.RemoveOldVersions && browser.Account.CloudType != Localization.ResourceKeys.SmartRestoreCloudType())
+            if (!PointInTimeSelector.RemoveOldVersions && browser.GetConnection().CloudType != Localization.ResourceKeys.SmartRestoreCloudType())
             {
                 RestorePlan.LimitRestore = true;
                 RestorePlan.PeakRetrievalRateLimit = 0L;

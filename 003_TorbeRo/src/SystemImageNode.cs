@@ -12,7 +12,7 @@ public class SystemImageNode : BackupTreeNode
 	public void Initialize(CloudHistoryDatabase plan)
 	{
 		this.plan = plan;
-		listView = PlanHistoryRootNode.systemImageRightPanelControl;
+		listView = versionControl.systemImageRightPanelControl;
 		// A separate plan with history files turned off is built only to resolve the system image
 		// history folder.
 		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(plan.Connection, plan.Tag, false);
@@ -24,10 +24,10 @@ public class SystemImageNode : BackupTreeNode
 		SelectedImageIndex = 18;
 
 		this.connectionInfo = SystemImageCatalog.GetInfo(this.plan.Connection, this.plan.Tag);
-		PlanConnection = plan.Connection;
+		m_connection = plan.Connection;
 	}
 
-	public override void LoadChildren(object s, TreeViewEventArgs ev)
+	public override void HandleSelect(object s, TreeViewEventArgs ev)
 	{
 		// The catalog's loaded flag gates reuse; cachedElements is assumed filled by an earlier
 		// fetch.

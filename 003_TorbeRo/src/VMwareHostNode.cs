@@ -29,12 +29,12 @@ internal class VMwareHostNode : BackupTreeNode
         {
             return m_host;
         }
-        // The value must not be null. MainView must already be set, because the right panel is
+        // The value must not be null. versionControl must already be set, because the right panel is
         // taken from it.
         set
         {
             m_host = value;
-            RightPanel = MainView.vmwareBackupControl;
+            listView = versionControl.vmwareBackupControl;
 
             Text = m_host.GetName();
 
@@ -53,21 +53,21 @@ internal class VMwareHostNode : BackupTreeNode
     /// Configures context menu
     /// </summary>
     /// <returns>True if need update context menu.</returns>
-    public override Boolean ConfigureContextMenu()
+    public override Boolean UpdateRefreshMenu()
     {
         // Without a main view there are no menus to configure, so false is returned.
-        if (MainView == null)
+        if (versionControl == null)
         {
             return false;
         }
 
-        MainView.mnuRestore.Visible = MainView.mnuRestore.Enabled = true;
+        versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
 
-        MainView.toolStripSeparator1.Visible = true;
+        versionControl.toolStripSeparator1.Visible = true;
 
-        MainView.mnuRefresh.Visible = true;
+        versionControl.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while the node is busy.
-        MainView.mnuRefresh.Enabled = !IsBusy;
+        versionControl.mnuRefresh.Enabled = !IsLoading;
 
         return true;
     }
@@ -109,21 +109,21 @@ internal class VMwareHostNode : BackupTreeNode
     /// </summary>
     /// <param name="sender">Source.</param>
     /// <param name="e">Event args.</param>
-    public override void OnAfterSelect(Object sender, TreeViewEventArgs e)
+    public override void HandleSelect(Object sender, TreeViewEventArgs e)
     {
         // A null list means the versions have not been loaded yet. Until then, only the
         // placeholder row is shown.
-        if (VirtualListNodes != null)
+        if (cachedElements != null)
         {
-            RightPanel.Elements = VirtualListNodes;
+            listView.Elements = cachedElements;
             return;
         }
 
         var list = new List<VirtualListItem>(1);
-        list.Add(RightPanel.VirtualListViewManager.CreatePlaceholderElement());
-        RightPanel.Elements = list;
+        list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+        listView.Elements = list;
 
-        BackToParentNode();
+        BeginLoading();
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ internal class VMwareHostNode : BackupTreeNode
     /// </summary>
     /// <param name="force">True if need update nodes.</param>
     /// <returns>TreeNodes array.</returns>
-    public override TreeNode[] LoadChildNodes(Boolean force)
+    public override TreeNode[] FetchNodes(Boolean force)
     {
         // Only a forced load refreshes the machine before its versions are read.
         if (force)
@@ -140,12 +140,12 @@ internal class VMwareHostNode : BackupTreeNode
         }
 
         // The list is rebuilt on every load, with one row per version.
-        VirtualListNodes = new List<VirtualListItem>();
+        cachedElements = new List<VirtualListItem>();
 
         foreach (VersionInfo2 version in m_host.GetVersions())
         {
             var item = new VersionListItem(version);
-            VirtualListNodes.Add(item);
+            cachedElements.Add(item);
         }
 
         // Returns no tree children, because the versions live in the list.

@@ -25,16 +25,16 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// <param name="vCenter">Server</param>
     public void BindVCenter(SqlInstance vCenter)
     {
-        // MainView must already be set, since it is read on the next line.
+        // versionControl must already be set, since it is read on the next line.
         m_vCenter = vCenter;
-        RightPanel = MainView.vmwareBackupControl;
+        listView = versionControl.vmwareBackupControl;
 
         Text = m_vCenter.GetName();
         ImageIndex = 11;
         SelectedImageIndex = 11;
 
-        // The dummy child gives the node something beneath it before LoadChildNodes runs.
-        Nodes.Add(GetDummyNode());
+        // The dummy child gives the node something beneath it before FetchNodes runs.
+        Nodes.Add(CreateDumyNode());
 
         this.ID = vCenter.GetKey().GetId();
     }
@@ -44,19 +44,19 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// </summary>
     /// <param name="sender">Source.</param>
     /// <param name="e">Event args.</param>
-    public override void OnAfterSelect(object sender, TreeViewEventArgs e)
+    public override void HandleSelect(object sender, TreeViewEventArgs e)
     {
-        if (VirtualListNodes != null)
+        if (cachedElements != null)
         {
-            RightPanel.Elements = VirtualListNodes;
+            listView.Elements = cachedElements;
             return;
         }
 
         var list = new List<VirtualListItem>(1);
-        list.Add(RightPanel.VirtualListViewManager.CreatePlaceholderElement());
-        RightPanel.Elements = list;
+        list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+        listView.Elements = list;
 
-        BackToParentNode();
+        BeginLoading();
     }
 
     /// <summary>
@@ -64,7 +64,7 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// </summary>
     /// <param name="force">True if need update node subnodes.</param>
     /// <returns>TreeNodes array.</returns>
-    public override TreeNode[] LoadChildNodes(bool force)
+    public override TreeNode[] FetchNodes(bool force)
     {
         if (force)
         {
@@ -76,7 +76,7 @@ internal class VMwareVCenterNode : BackupTreeNode
         foreach (RestorePoint host in m_vCenter.GetRestorePoints())
         {
             var node = new VMwareHostNode();
-            node.SetMainView(MainView);
+            node.SetVersionControlPage(versionControl);
             // The main view is set first because the Host setter reads it.
             node.Host = host;
             nodes.Add(node);
@@ -86,7 +86,7 @@ internal class VMwareVCenterNode : BackupTreeNode
         // Machines are sorted by ordinal sort key, which is case-sensitive: "B" comes before "a".
         nodes.Sort(CompareNodes);
         // Once children are loaded, an empty list replaces the placeholder on selection.
-        VirtualListNodes = new List<VirtualListItem>(0);
+        cachedElements = new List<VirtualListItem>(0);
         return nodes.ToArray();
     }
 
@@ -94,21 +94,21 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// Configure main form context menu
     /// </summary>
     /// <returns>True if need update context menu.</returns>
-    public override Boolean ConfigureContextMenu()
+    public override Boolean UpdateRefreshMenu()
     {
-        if (MainView == null)
+        if (versionControl == null)
         {
             return false;
         }
 
-        MainView.mnuRestore.Visible = true;
+        versionControl.mnuRestore.Visible = true;
         // Unlike a machine node, restore here is disabled while busy.
-        MainView.mnuRestore.Enabled = !IsBusy;
+        versionControl.mnuRestore.Enabled = !IsLoading;
 
-        MainView.toolStripSeparator1.Visible = true;
+        versionControl.toolStripSeparator1.Visible = true;
 
-        MainView.mnuRefresh.Visible = true;
-        MainView.mnuRefresh.Enabled = !IsBusy;
+        versionControl.mnuRefresh.Visible = true;
+        versionControl.mnuRefresh.Enabled = !IsLoading;
 
         return true;
     }

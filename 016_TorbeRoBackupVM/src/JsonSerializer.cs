@@ -23,10 +23,4 @@ public static class JsonSerializer<T>
             writer.Flush();
         }
     }
-
-    /// <summary>The VMware runner's name of Serialize.</summary>
-    public static void A(string path, T value, Type[] knownTypes, bool indent)
-    {
-        Serialize(path, value, knownTypes, indent);
-    }
 }

@@ -317,6 +317,12 @@ namespace TorbeRo.Backup.Engine
             return Accounts.FirstOrDefault(a => a is FileSystemConnection);
         }
 
+        /// <summary>The security-gateway account of a managed (MBS) build, or null when there is none.</summary>
+        public SGConnection GetMBSConnection()
+        {
+            return Accounts.OfType<SGConnection>().FirstOrDefault();
+        }
+
         /// <summary>Adds the account and saves the settings.</summary>
         public void AddBackupAccount(BaseConnection account)
         {

@@ -237,7 +237,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		private BaseConnection m_browserConnection;
 
 		private List<BackupItem> m_filesToDelete;
-		private CloudOperationManager _mCloudOperationManager;
+		private TransferQueue _mCloudOperationManager;
 
 		private ProgressForm m_progressForm;
 
@@ -274,19 +274,19 @@ namespace TorbeRo.Backup.Console.Dialogs
 			{
 				try
 				{
-					var manager = new CloudOperationManager(browser);
+					var manager = new TransferQueue(browser);
 					// The field lets OnDeleteInitialized read counters from another thread; the
 					// finally block nulls it so late callbacks return early.
 					_mCloudOperationManager = manager;
 					using (manager)
 					{
-						_mCloudOperationManager.Initialized += OnDeleteInitialized;
-						_mCloudOperationManager.DeleteVersions(((DatabaseBase)browser).GetConnection(), allVersions);
+						_mCloudOperationManager.ErrorOccurred(new EventHandler(OnDeleteInitialized));
+						_mCloudOperationManager.EnqueueItems(allVersions);
 						// Polls every half second, and passes a cancel from the progress form on
 						// to the manager until it stops running.
-						while (_mCloudOperationManager.IsRunning)
+						while (_mCloudOperationManager.IsRunning())
 						{
-							if (m_progressForm.Cancelled) _mCloudOperationManager.Cancel();
+							if (m_progressForm.Cancelled) _mCloudOperationManager.FlushQueue();
 							Thread.Sleep(500);
 						}
 					}
@@ -315,15 +315,15 @@ namespace TorbeRo.Backup.Console.Dialogs
 				{
 					if (_mCloudOperationManager == null) return;
 					if (m_progressForm.Cancelled)
-						m_progressForm.UpdateProgress(_mCloudOperationManager.ProcessedBytes, Resources.strCancelling);
+						m_progressForm.UpdateProgress(_mCloudOperationManager.PercentComplete(), Resources.strCancelling);
 					else
 					{
 						var msg =
 							string.Format(
 								Resources.strDeletingFilesAndVersionsWithProgress,
-								_mCloudOperationManager.ProcessedFiles,
-								_mCloudOperationManager.ProcessedFilesSize);
-						m_progressForm.UpdateProgress(_mCloudOperationManager.ProcessedBytes, msg);
+								_mCloudOperationManager.CompletedCount(),
+								_mCloudOperationManager.TotalCount());
+						m_progressForm.UpdateProgress(_mCloudOperationManager.PercentComplete(), msg);
 					}
 				}
 			}

@@ -646,6 +646,38 @@ public class DatabaseUtil : BackupDatabase
         }
     }
 
+    /// <summary>
+    /// Brings a VMware machine's backup up to date from this history: each of its files gets the
+    /// id and sizes of its stored version at the file's time (files not stored yet keep theirs),
+    /// and the backup's sizes become the sums over its files.
+    /// </summary>
+    public void NotifyBackupInMemory(TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData backup)
+    {
+        long compressedSize = 0;
+        long originalSize = 0;
+        foreach (TorbeRo.Backup.Engine.BackupBrowser.VM.VMFile vmFile in backup.Files)
+        {
+            File file = GetFile(vmFile.HistoryPath);
+            if (file != null && file.Versions != null)
+            {
+                foreach (FileVersion version in file.Versions)
+                {
+                    if (version.ModifyDateUTC == vmFile.DateModifiedUTC)
+                    {
+                        vmFile.FileVersionID = version.DBId;
+                        vmFile.Size = version.CompressedSize;
+                        vmFile.OriginalSize = version.OriginalSize.GetValueOrDefault();
+                        break;
+                    }
+                }
+            }
+            compressedSize += vmFile.Size;
+            originalSize += vmFile.OriginalSize;
+        }
+        backup.CompressedSize = compressedSize;
+        backup.OriginalSize = originalSize;
+    }
+
     #endregion
 
     #region Helpers

@@ -559,7 +559,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 				RestoreBackupPlan restoreDialog = new RestoreBackupPlan();
 				restoreDialog.BackupPlan = backupVersion;
-				restoreDialog.Connection = ((BackupFolderNode)navigateTree.SelectedNode).ConnectionId;
+				restoreDialog.Connection = ((BackupFolderNode)navigateTree.SelectedNode).GetConnection();
 				restoreDialog.ShowDialog(this);
 				
 				return;
@@ -568,7 +568,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			// Non-folder nodes build their restore plan from the node when the tree has focus, and
 			// from the visible right view otherwise.
 			Backup.Engine.Plan.BaseRestorePlan backupRestorePlan = navigateTree.Focused
-				? ((BackupTreeNode)navigateTree.SelectedNode).GetRestorePlan()
+				? ((BackupTreeNode)navigateTree.SelectedNode).CreateRestorePlan()
 				: CurViewItemsManager.GetRestorePlan();
 
 			ConsoleActions.RunRestorePlan(backupRestorePlan);
@@ -674,7 +674,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 					{
 						node = new BackupRootNode(connection);
 						node.SetVersionControlPage(this);
-						node.InitCacheManager((IVirtualListViewManager)filesBackupControl.VirtualListViewManager);
+						node.SetListViewManager((IVirtualListViewManager)filesBackupControl.VirtualListViewManager);
 						node.Text = connection.DisplayName;
 						node.ImageIndex = node.SelectedImageIndex = IconProvider.GetAccountIcon(connection);
 						// Each account root gets a placeholder child so it shows an expand button.

@@ -148,7 +148,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         public virtual BaseRestorePlan GetRestorePlan()
         {
             RestorePlan plan = new RestorePlan();
-            plan.ConnectionID = m_folderNode.Connection.ID; 
+            plan.ConnectionID = m_folderNode.GetConnection().ID; 
             foreach (BackupItem vFile in GetCheckedItems())
             {
                 plan.Items.Add(vFile.GetPath());
@@ -278,12 +278,12 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             // Restore folders get Update File Data unless the connection is Glacier. View
             // Differences is offered only for S3 or file-system connections outside a cloud
             // folder, and is enabled for exactly one selected item.
-            if (m_folderNode.VersionFile is RestoreFolderNode)
+            if (m_folderNode.GetFolder() is RestoreFolderNode)
             {
-                ConsoleActions.MainControlView().versionControlPage.mnuUpdateFileData.Visible = !(m_folderNode.Connection is GlacierConnection);
+                ConsoleActions.MainControlView().versionControlPage.mnuUpdateFileData.Visible = !(m_folderNode.GetConnection() is GlacierConnection);
                 
                 ConsoleActions.MainControlView().versionControlPage.mnuRestore.Enabled = true;
-                BaseConnection conn = m_folderNode.Connection;
+                BaseConnection conn = m_folderNode.GetConnection();
                 if (conn is S3Connection || conn is FileSystemConnection)
                 {
                     bool flag = true;

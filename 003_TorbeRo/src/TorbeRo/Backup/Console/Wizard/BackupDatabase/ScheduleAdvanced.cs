@@ -1,8 +1,6 @@
 using System;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Controls.Schedule;
-using TorbeRo.Backup.Engine.Utils.Progress;
-using TorbeRo.Client.Common.Messages;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using System.Reflection;
 using System.ComponentModel;

@@ -3,11 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using TorbeRo.Wizard;
-using TorbeRo.Backup.Common;
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Engine;
-using TorbeRo.Backup.Engine.Cloud.Connector;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Base;
 

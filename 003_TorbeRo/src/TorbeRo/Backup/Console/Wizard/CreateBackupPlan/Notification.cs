@@ -238,7 +238,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 m_skipMySMTPCheckedChanged = true;
                 // A clone is held so edits on the page do not alter the caller's object until the
                 // getter is read.
-                m_planNotificationSettings = value.Clone();
+                m_planNotificationSettings = value.CreateCopy();
                 cbxReceiveNotification.Checked = value.SendNotification;
                 checkGenerateDetailedReport.Checked = value.GenerateReport;
                 if(value.SendNotification)                
@@ -308,7 +308,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         }
         public void SaveDefaults()
         {
-            var nd = AppSettingsStore.GetSettings().NotificationDefaults;
+            var nd = SettingsManager.GetConsoleOptions().NotificationDefaults;
             nd.OnlyOnFailure = OnlyOnFailure;
             AppSettingsStore.Save();
         }
@@ -402,7 +402,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 
         private void LoadDefaults()
         {
-            var nd = AppSettingsStore.GetSettings().NotificationDefaults;
+            var nd = SettingsManager.GetConsoleOptions().NotificationDefaults;
             txtEmail.Text = EngineSettings.Instance.NotificationSettings.Email;
             txtName.Text = EngineSettings.Instance.NotificationSettings.UserName;
             OnlyOnFailure = nd.OnlyOnFailure;

@@ -337,7 +337,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 		    this.purgeOptions.NumberOfVersionsCheckBoxText = Properties.Resources.strPurgeStepResourceString;
 		    this.purgeOptions.RetentionDeleteLastVersion = false;
 		    this.purgeOptions.RetentionTime = System.TimeSpan.Parse(Properties.Resources.strPurgeStepTimeSpanParseString);
-		    this.purgeOptions.VersionChanged += this.PurgeOptions_VersionChanged;
+		    this.purgeOptions.AddPurgeOptionsChanged(this.PurgeOptions_VersionChanged);
 		    // 
 		    // rbUseDefaults
 		    // 

@@ -12,7 +12,6 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.Plan.VM;
-using TorbeRo.Base.Localization;
 
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {

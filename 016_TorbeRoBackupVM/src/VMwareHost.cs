@@ -1,0 +1,364 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TorbeRo.Backup.VM.ESXi.Config;
+using TorbeRo.Base.StreamImpl;
+
+// The VMware side of the worker's VMware backup (002 VmBackupJob): a connection factory and its
+// settings, the connection to a host (ESXi or vCenter), the host's machines, their snapshots and
+// the files of a snapshot. Every call is a request to the host (HostClient). The names are the
+// ones the worker calls.
+namespace TorbeRo.Backup.VM
+{
+    /// <summary>Creates connections to VMware hosts.</summary>
+    public interface uN
+    {
+        /// <summary>New, empty connection settings.</summary>
+        uI ha();
+
+        /// <summary>Opens a connection with the settings (the host answers the login).</summary>
+        uO hA(uI settings);
+    }
+
+    /// <summary>Settings of a connection to a VMware host.</summary>
+    public interface uI
+    {
+    }
+
+    /// <summary>A VMware host of a connection.</summary>
+    public interface uL
+    {
+        /// <summary>The virtual machines of the host.</summary>
+        List<uR> HY(ICancelable cancelable);
+    }
+
+    /// <summary>A virtual machine.</summary>
+    public interface uR
+    {
+        /// <summary>The machine's name.</summary>
+        string hD();
+
+        VMPowerStates he();
+
+        /// <summary>The machine's snapshot of that name, or null.</summary>
+        uM hg(string name);
+
+        /// <summary>Takes a snapshot of the machine under that name and returns it.</summary>
+        uM hF(string name, ICancelable cancelable);
+
+        /// <summary>Removes the snapshot (with its children when removeChildren is set).</summary>
+        void hG(uM snapshot, bool removeChildren, ICancelable cancelable);
+    }
+
+    /// <summary>A snapshot of a virtual machine.</summary>
+    public interface uM
+    {
+    }
+
+    /// <summary>A file of a snapshot.</summary>
+    public interface uK
+    {
+    }
+
+    /// <summary>The connection factory.</summary>
+    public class un : uN
+    {
+        public uI ha()
+        {
+            return new ui();
+        }
+
+        public uO hA(uI settings)
+        {
+            var s = (ui)settings;
+            var connection = new uO(new HostClient(s.Host, s.Login, s.Password), s.Host);
+            // The login is checked at once, so a wrong host or password fails here.
+            connection.a();
+            return connection;
+        }
+    }
+
+    /// <summary>Host, login and password of a connection.</summary>
+    public class ui : uI
+    {
+        internal string Host { get; private set; }
+        internal string Login { get; private set; }
+        internal string Password { get; private set; }
+
+        public void A(string host)
+        {
+            Host = host;
+        }
+
+        public void a(string login)
+        {
+            Login = login;
+        }
+
+        public void B(string password)
+        {
+            Password = password;
+        }
+    }
+
+    /// <summary>What a host says about itself: its name and its VMware version.</summary>
+    public class up
+    {
+        private readonly string name;
+        private readonly string version;
+
+        internal up(string name, string version)
+        {
+            this.name = name;
+            this.version = version;
+        }
+
+        /// <summary>The VMware version of the host.</summary>
+        public string A()
+        {
+            return version;
+        }
+
+        public override string ToString()
+        {
+            return name;
+        }
+    }
+
+    /// <summary>An open connection to a VMware host (ESXi, or vCenter with its ESXi hosts).</summary>
+    public class uO : IDisposable
+    {
+        private readonly HostClient client;
+        private readonly string server;
+
+        internal uO(HostClient client, string server)
+        {
+            this.client = client;
+            this.server = server;
+        }
+
+        /// <summary>About the host: its name and version.</summary>
+        public up a()
+        {
+            string[] fields = client.Read("GET", "about")[0];
+            return new up(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
+        }
+
+        /// <summary>The server this connection talks to.</summary>
+        public string A()
+        {
+            return server;
+        }
+
+        /// <summary>The ESXi host of that name behind this connection.</summary>
+        public uL A(string host, ICancelable cancelable)
+        {
+            HostClient.ThrowIfCancelled(cancelable);
+            return new ul(client, host);
+        }
+
+        /// <summary>
+        /// The snapshot name the host sets for backups, when it sets one: true and the name in
+        /// snapshotName; false when the host leaves the name to the caller.
+        /// </summary>
+        public bool hB(ref string snapshotName)
+        {
+            List<string[]> lines = client.Read("GET", "settings/snapshotname", true);
+            if (lines == null || lines.Count == 0)
+                return false;
+            snapshotName = lines[0][0];
+            return true;
+        }
+
+        /// <summary>Keeps the session of this connection alive before a long transfer.</summary>
+        public void hb()
+        {
+            client.Read("POST", "session");
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>An ESXi host.</summary>
+    public class ul : uL
+    {
+        private readonly HostClient client;
+        private readonly string host;
+
+        internal ul(HostClient client, string host)
+        {
+            this.client = client;
+            this.host = host;
+        }
+
+        public List<uR> HY(ICancelable cancelable)
+        {
+            HostClient.ThrowIfCancelled(cancelable);
+            return client.Read("GET", "vms" + HostClient.Query("host", host))
+                .Select(f => (uR)new ur(client, f[0], f[1], (VMPowerStates)Enum.Parse(typeof(VMPowerStates), f[2], true)))
+                .ToList();
+        }
+    }
+
+    /// <summary>A virtual machine of a host.</summary>
+    public class ur : uR
+    {
+        private readonly HostClient client;
+        private readonly string id;
+        private readonly string name;
+        private readonly VMPowerStates powerState;
+
+        internal ur(HostClient client, string id, string name, VMPowerStates powerState)
+        {
+            this.client = client;
+            this.id = id;
+            this.name = name;
+            this.powerState = powerState;
+        }
+
+        public string hD()
+        {
+            return name;
+        }
+
+        public VMPowerStates he()
+        {
+            return powerState;
+        }
+
+        /// <summary>The machine's id on the host, by which its snapshot disks are read.</summary>
+        public string b()
+        {
+            return id;
+        }
+
+        public uM hg(string snapshotName)
+        {
+            List<string[]> names = client.Read("GET", "vm/snapshots" + HostClient.Query("vm", id));
+            return names.Any(f => f[0] == snapshotName) ? new um(client, id, snapshotName) : null;
+        }
+
+        public uM hF(string snapshotName, ICancelable cancelable)
+        {
+            HostClient.ThrowIfCancelled(cancelable);
+            client.Read("POST", "vm/snapshot/create" + HostClient.Query("vm", id, "name", snapshotName));
+            HostClient.ReportDone(cancelable);
+            return new um(client, id, snapshotName);
+        }
+
+        public void hG(uM snapshot, bool removeChildren, ICancelable cancelable)
+        {
+            HostClient.ThrowIfCancelled(cancelable);
+            A(snapshot, removeChildren, cancelable);
+        }
+
+        /// <summary>
+        /// Removes the snapshot whatever the state of cancelable (the removal after a cancelled run).
+        /// </summary>
+        public void A(uM snapshot, bool removeChildren, ICancelable cancelable)
+        {
+            client.Read("POST", "vm/snapshot/remove" + HostClient.Query("vm", id, "name", ((um)snapshot).Name, "children", removeChildren ? "1" : "0"));
+            HostClient.ReportDone(cancelable);
+        }
+
+        public override string ToString()
+        {
+            return name;
+        }
+    }
+
+    /// <summary>A snapshot of a virtual machine.</summary>
+    public class um : uM
+    {
+        private readonly HostClient client;
+        private readonly string vmId;
+
+        internal um(HostClient client, string vmId, string name)
+        {
+            this.client = client;
+            this.vmId = vmId;
+            Name = name;
+        }
+
+        internal string Name { get; private set; }
+
+        /// <summary>The machine's configuration as it stands in the snapshot.</summary>
+        public VMConfigESXi C()
+        {
+            var config = new VMConfigESXi();
+            foreach (string[] f in client.Read("GET", "vm/snapshot/config" + HostClient.Query("vm", vmId, "name", Name)))
+            {
+                switch (f[0])
+                {
+                    case "name": config.Name = f[1]; break;
+                    case "guest": config.GuestId = f[1]; break;
+                    case "memory": config.MemoryMB = int.Parse(f[1]); break;
+                    case "cpu": config.NumCpu = int.Parse(f[1]); break;
+                    case "datastore": config.Datastore = f[1]; break;
+                    case "disk": config.Disks.Add(f[1]); break;
+                }
+            }
+            return config;
+        }
+
+        /// <summary>The disk files of the snapshot.</summary>
+        public IEnumerable<uK> b()
+        {
+            return client.Read("GET", "vm/snapshot/files" + HostClient.Query("vm", vmId, "name", Name))
+                .Select(f => (uK)new uj(f[0], f[1]))
+                .ToList();
+        }
+    }
+
+    /// <summary>A disk file of a snapshot: its file name and its path on the datastore.</summary>
+    public class uj : uK
+    {
+        private readonly string fileName;
+        private readonly string datastorePath;
+
+        internal uj(string fileName, string datastorePath)
+        {
+            this.fileName = fileName;
+            this.datastorePath = datastorePath;
+        }
+
+        /// <summary>The file name.</summary>
+        public string HX()
+        {
+            return fileName;
+        }
+
+        /// <summary>The path on the datastore ("[datastore] folder/file").</summary>
+        public string Hx()
+        {
+            return datastorePath;
+        }
+    }
+
+    /// <summary>A disk to back up: the name it is stored under and its path on the datastore.</summary>
+    public class uk
+    {
+        private readonly string localPath;
+        private readonly string remotePath;
+
+        public uk(string localPath, string remotePath)
+        {
+            this.localPath = localPath;
+            this.remotePath = remotePath;
+        }
+
+        /// <summary>The name the disk is stored under.</summary>
+        public string a()
+        {
+            return localPath;
+        }
+
+        /// <summary>The disk's path on the datastore.</summary>
+        public string A()
+        {
+            return remotePath;
+        }
+    }
+}
