@@ -12,7 +12,7 @@ using TorbeRo.Backup.Console.Properties;
 /// </summary>
 public class BackupFolderNode : BackupTreeNode
 {
-    private ConfigurationBrowser m_storedBackupPlansProvider;
+    private ConfigurationLoader m_storedBackupPlansProvider;
 
     public override void SetConnection(BaseConnection connection)
     {
@@ -20,7 +20,7 @@ public class BackupFolderNode : BackupTreeNode
         Text = Resources.strStoredBackupPlans;
         // Each new connection gets its own provider, so cached plans never carry over between
         // connections.
-        m_storedBackupPlansProvider = new ConfigurationBrowser(m_connection);
+        m_storedBackupPlansProvider = new ConfigurationLoader(m_connection);
     }
 
     public override BaseConnection GetConnection()
@@ -34,7 +34,7 @@ public class BackupFolderNode : BackupTreeNode
 
         // The built entries are reused only while the cache is valid and the plan count still
         // matches. Otherwise a single root placeholder is shown and the list is reloaded.
-        if (m_storedBackupPlansProvider.IsCacheValid && cachedElements != null && m_storedBackupPlansProvider.BackupPlans.Count == cachedElements.Count)
+        if (m_storedBackupPlansProvider.IsLoaded && cachedElements != null && m_storedBackupPlansProvider.GetProjectFiles().Count == cachedElements.Count)
         {
             ((FilesBackupControl)listView).virtualListView.Elements = cachedElements;
         }
@@ -52,10 +52,10 @@ public class BackupFolderNode : BackupTreeNode
     public override TreeNode[] FetchNodes(bool refresh)
     {
         if (refresh)
-            m_storedBackupPlansProvider.Refresh();
+            m_storedBackupPlansProvider.Invalidate();
 
 
-        var backupPlans = m_storedBackupPlansProvider.BackupPlans;
+        var backupPlans = m_storedBackupPlansProvider.GetProjectFiles();
         cachedElements = new List<VirtualListItem>(backupPlans.Count);
         foreach (var plan in backupPlans)
         {

@@ -250,6 +250,16 @@ public class RestoreWizard : BackupPlanWizardBase
     }
 
     /// <summary>
+    /// A browsing context owns its connection when it browses the registered storage account
+    /// itself; a context over a copy of the account (another backup prefix) does not.
+    /// </summary>
+    private static bool IsConnectionOwner(DatabaseBase context)
+    {
+        BaseConnection connection = context.GetConnection();
+        return connection != null && EngineSettings.Instance.GetAccountByID(connection.ID) == connection;
+    }
+
+    /// <summary>
     /// Works out which data kinds the data type step may offer. Each kind is allowed when its
     /// feature flag is on. If a storage connection is known and its catalog has loaded items, the
     /// kind is narrowed to what those items contain. A catalog that is null or has no item list
@@ -266,7 +276,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SystemImageCatalog catalog = SystemImageCatalog.Get(optionsStep.GetConnection(), optionsStep.ConnectionOwner);
+                SystemImageCatalog catalog = SystemImageCatalog.Get(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
                 if (catalog != null && catalog.ItemList != null)
                 {
                     allowBareMetal = catalog.ItemList.Any(i => i.BackupKind == SystemImageBackupKinds.VolumeBasedSnapshot);
@@ -281,7 +291,7 @@ public class RestoreWizard : BackupPlanWizardBase
             allowMSSQL = true;
             if (optionsStep != null)
             {
-                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.GetConnection(), optionsStep.ConnectionOwner);
+                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
                 if (source != null && source.ItemList != null)
                 {
                     allowMSSQL = source.ItemList.Count > 0;
@@ -296,7 +306,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SqlInstanceLoader loader = SqlInstanceLoader.Get(optionsStep.GetConnection(), optionsStep.ConnectionOwner);
+                SqlInstanceLoader loader = SqlInstanceLoader.Get(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
                 if (loader != null && loader.ItemList != null)
                 {
                     allowVMware = loader.ItemList.Any();
@@ -551,7 +561,7 @@ public class RestoreWizard : BackupPlanWizardBase
         // The connection is custom when the browser does not own it. In that case the history
         // paths are not checked and useOwnDestination stays false, unless the data type forces it
         // below.
-        bool custom = !optionsStep.ConnectionOwner;
+        bool custom = !IsConnectionOwner(optionsStep);
 
         // Any selected item or version whose history path is custom, Exchange, database or cloud
         // turns on useOwnDestination. The first match ends the scan.
@@ -734,7 +744,7 @@ public class RestoreWizard : BackupPlanWizardBase
             // A browser that does not own its connection restores from another prefix, so that
             // prefix is stored. For the owning connection the prefix is cleared and not kept from
             // an edited plan.
-            if (!browser.ConnectionOwner)
+            if (!IsConnectionOwner(browser))
             {
                 RestorePlan.RestoreSourcePrefix = browser.GetConnection().BackupPath;
             }

@@ -3,6 +3,7 @@
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Base;
+using TorbeRo.Backup.Console.Controls.FilesForRestore;
 using System;
 using System.Windows.Forms;
 
@@ -16,7 +17,7 @@ public class VersionListItem2 : ListViewItem
 {
 
 	private BackupVersion version = null;
-	private VersionListView owner = null;
+	private RestoreFileItem owner = null;
 
 	public BackupVersion Version
 	{
@@ -39,10 +40,10 @@ public class VersionListItem2 : ListViewItem
 
 	public VersionInfo CreateVersionInfo()
 	{
-		return new VersionInfo { Path = ((BackupItem)Owner.A()).A(), ModifyDate = this.version.ModifyDateUTC };
+		return new VersionInfo { Path = ((BackupItem)Owner.FileItem).A(), ModifyDate = this.version.ModifyDateUTC };
 	}
 
-	public VersionListView Owner
+	public RestoreFileItem Owner
 	{
 		get
 		{
@@ -56,6 +57,6 @@ public class VersionListItem2 : ListViewItem
 
 	public void AddToOwner()
 	{
-		this.owner.A(this);
+		this.owner.SelectVersion(this);
 	}
 }

@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Backup.Engine.Status;
+using TorbeRo.Backup.Engine.Utils.Report;
 
 /// <summary>
 /// Runs a VMware restore plan (RestoreVirtualMachinesESXiPlan): the stored files of each machine

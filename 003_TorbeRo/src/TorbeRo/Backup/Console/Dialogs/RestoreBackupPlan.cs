@@ -19,7 +19,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 	{
 		private BaseConnection m_connection;
 
-		private ConfigurationBrowser m_configurationBrowser;
+		private ConfigurationLoader m_configurationBrowser;
 
 		private BackupVersion m_backupPlan;
 
@@ -85,7 +85,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			set
 			{
 				m_connection = value;
-				m_configurationBrowser = new ConfigurationBrowser(m_connection);
+				m_configurationBrowser = new ConfigurationLoader(m_connection);
 			}
 		}
 
