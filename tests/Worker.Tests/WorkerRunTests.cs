@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class WorkerRunTests : IDisposable
 {
-    private const string Blocked = "002 Program/CommandLineRunner and the runners are still in the \"not built yet\" list, and the history database's SQL is hidden (engine AppStrings.StringTable), so BackupDatabase's constructor throws and no run can write history";
+    private const string Blocked = "the history database's SQL is hidden (engine AppStrings.StringTable), so BackupDatabase's constructor throws (SQLite error near \"DY\") and no run can write history";
 
     private readonly string root = Path.Combine(Path.GetTempPath(), "worker-tests-" + Guid.NewGuid().ToString("N"));
     private readonly string settingsFolder;
