@@ -166,8 +166,8 @@ public static class ConsoleActions
         dialog.TopLevel = true;
         if (dialog.ShowDialog(MainControlView()) == DialogResult.OK)
         {
-            eventArgs.SetAction(dialog.GetAction());
-            eventArgs.SetOldPassword(dialog.GetOldPassword());
+            eventArgs.SetAction(dialog.IsPasswordAccepted());
+            eventArgs.SetOldPassword(dialog.InitializeLayout());
         }
     }
 

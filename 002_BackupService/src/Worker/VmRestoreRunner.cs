@@ -1,21 +1,16 @@
-using System;
-using System.Collections.Generic;
 using TorbeRo.Backup.BackupService;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.VM;
-using TorbeRo.Backup.Engine.PlanHistory;
-using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Backup.Engine.Status;
-using TorbeRo.Backup.Engine.Utils.Report;
 
 /// <summary>
 /// Runs a VMware restore plan (RestoreVirtualMachinesESXiPlan): the stored files of each machine
-/// of the plan (the machine's folder under the host in the VM folder of the history) are restored,
-/// as they were at the plan's point in time, into the plan's destination folder, one folder per
-/// machine. Existing files are overwritten only when the plan says so. Putting the restored
-/// machine back on a host (upload to a datastore and registering it) is no part of this runner:
-/// TorbeRo.Backup.VM has no call for it.
+/// of the plan (its part of the VM folder of the history, as VmBackupJob names it with
+/// BackupPaths2) are restored, as they were at the plan's point in time, into the plan's
+/// destination folder. Existing files are overwritten only when the plan says so. Putting the
+/// restored machine back on a host (upload to a datastore and registering it) is no part of this
+/// runner: TorbeRo.Backup.VM has no call for it.
 /// </summary>
 internal class e : RestoreExecutionBase
 {
@@ -29,12 +24,6 @@ internal class e : RestoreExecutionBase
         Status4.SetEngineMode();
         SetStatus(Status4);
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Running);
-    }
-
-    /// <summary>The history folder of a machine's backups: VM folder, host, machine.</summary>
-    private static string GetMachineFolder(RestoredVirtualMachine machine)
-    {
-        return string.Join("\\", HistoryPathHelper.VMFolderName, machine.HostName, machine.VMName);
     }
 
     protected override void ExecuteBackup()
@@ -61,21 +50,14 @@ internal class e : RestoreExecutionBase
         try
         {
             Status();
-            var machines = new List<FolderNode>();
+            // A machine without backups on the storage is logged and left out; the others go on.
+            var machines = new RestoreSelection(BackupJob2);
             foreach (RestoredVirtualMachine machine in vmPlan.GetRestoredVirtualMachines())
             {
-                FolderNode folder = BackupJob2.FindFolderByPath(GetMachineFolder(machine));
-                // A machine without backups on the storage is reported and the others go on.
-                if (folder == null)
-                {
-                    HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)BackupJob2).GetConnection(), Resources.strErrorFileDoesNotExistOnStorage,
-                        OperationTypes.Restore, GetMachineFolder(machine), 0L, Plan.ID, DateTime.Now, 0));
-                    continue;
-                }
-                machines.Add(folder);
+                machines.a().Add(BackupPaths2.BuildFilePath(true, machine.HostName, machine.VMName));
             }
 
-            Session.AddEntries(machines);
+            Session.AddEntries(machines.Items());
             Session.DestinationPath = vmPlan.GetDestinationFolder();
             Session.UseOriginalPaths = false;
             Session.SkipExisting = !vmPlan.GetOverwriteExisting();

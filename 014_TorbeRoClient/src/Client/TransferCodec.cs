@@ -252,24 +252,30 @@ namespace TorbeRo.Client
         }
     }
 
-    /// <summary>Reads outer; disposes outer and the stream under it.</summary>
+    /// <summary>
+    /// Reads outer; disposes outer, then what it came from (the stream under it, or the response or
+    /// connection it is read over), so that stays open as long as the stream is read.
+    /// </summary>
     internal sealed class OwningStream : Stream
     {
         private readonly Stream outer;
-        private readonly Stream owned;
+        private readonly IDisposable owned;
+        private readonly long? length;
 
-        public OwningStream(Stream outer, Stream owned)
+        /// <param name="length">What Length says; null for the length of outer.</param>
+        public OwningStream(Stream outer, IDisposable owned, long? length = null)
         {
             this.outer = outer;
             this.owned = owned;
+            this.length = length;
         }
 
         public override int Read(byte[] buffer, int index, int count) { return outer.Read(buffer, index, count); }
         public override bool CanRead { get { return true; } }
         public override bool CanSeek { get { return false; } }
         public override bool CanWrite { get { return false; } }
-        public override long Length { get { throw new NotSupportedException(); } }
-        public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        public override long Length { get { return length ?? outer.Length; } }
+        public override long Position { get { return outer.Position; } set { throw new NotSupportedException(); } }
         public override void Flush() { }
         public override long Seek(long o, SeekOrigin origin) { throw new NotSupportedException(); }
         public override void SetLength(long value) { throw new NotSupportedException(); }

@@ -211,40 +211,6 @@ namespace TorbeRo.Client.FtpClient
             string remote = Remote(NormalizePath(path));
             Do(ftp => ftp.CreateDirectory(remote, true));
         }
-
-        /// <summary>Closes the stream, then the connection it came over.</summary>
-        private sealed class OwningStream : Stream
-        {
-            private readonly Stream inner;
-            private readonly IDisposable owner;
-
-            public OwningStream(Stream inner, IDisposable owner)
-            {
-                this.inner = inner;
-                this.owner = owner;
-            }
-
-            public override int Read(byte[] buffer, int offset, int count) { return inner.Read(buffer, offset, count); }
-            public override bool CanRead { get { return true; } }
-            public override bool CanSeek { get { return false; } }
-            public override bool CanWrite { get { return false; } }
-            public override long Length { get { return inner.Length; } }
-            public override long Position { get { return inner.Position; } set { throw new NotSupportedException(); } }
-            public override void Flush() { }
-            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
-            public override void SetLength(long value) { throw new NotSupportedException(); }
-            public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
-
-            protected override void Dispose(bool disposing)
-            {
-                if (disposing)
-                {
-                    inner.Dispose();
-                    owner.Dispose();
-                }
-                base.Dispose(disposing);
-            }
-        }
     }
 
     public class FtpCommandFactory : CommandFactory

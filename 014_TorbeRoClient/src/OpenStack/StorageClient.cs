@@ -460,7 +460,7 @@ namespace TorbeRo.Client.OpenStack
             string region, container, name;
             SplitPath(path, out region, out container, out name);
             HttpWebResponse response = Send("GET", region, Escape(container) + "/" + Escape(name));
-            return new ResponseStream(response);
+            return new OwningStream(response.GetResponseStream(), response, response.ContentLength);
         }
 
         protected internal override void WriteObject(string path, Stream content, long length, TransferContext context)
@@ -546,40 +546,6 @@ namespace TorbeRo.Client.OpenStack
         }
 
         #endregion
-
-        /// <summary>Keeps the response open as long as its stream is read.</summary>
-        private sealed class ResponseStream : Stream
-        {
-            private readonly HttpWebResponse response;
-            private readonly Stream inner;
-
-            public ResponseStream(HttpWebResponse response)
-            {
-                this.response = response;
-                inner = response.GetResponseStream();
-            }
-
-            public override bool CanRead { get { return true; } }
-            public override bool CanSeek { get { return false; } }
-            public override bool CanWrite { get { return false; } }
-            public override long Length { get { return response.ContentLength; } }
-            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-            public override void Flush() { }
-            public override int Read(byte[] buffer, int offset, int count) { return inner.Read(buffer, offset, count); }
-            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
-            public override void SetLength(long value) { throw new NotSupportedException(); }
-            public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
-
-            protected override void Dispose(bool disposing)
-            {
-                if (disposing)
-                {
-                    inner.Dispose();
-                    response.Close();
-                }
-                base.Dispose(disposing);
-            }
-        }
     }
 
     public class RackspaceServer : StorageClient

@@ -189,7 +189,7 @@ namespace TorbeRo.Client.S3
             string bucket, key;
             SplitPath(NormalizePath(path), out bucket, out key);
             GetObjectResponse response = client.GetObject(new GetObjectRequest { BucketName = bucket, Key = key });
-            return new ResponseStream(response);
+            return new OwningStream(response.ResponseStream, response, response.ContentLength);
         }
 
         /// <summary>Part size of a multipart upload: the configured chunk size within the account's limits.</summary>
@@ -415,40 +415,6 @@ namespace TorbeRo.Client.S3
                 request.ResponseHeaderOverrides.ContentDisposition = contentDisposition;
             }
             return client.GetPreSignedURL(request);
-        }
-
-        /// <summary>Keeps the response open as long as its stream is read.</summary>
-        private sealed class ResponseStream : Stream
-        {
-            private readonly GetObjectResponse response;
-            private readonly Stream inner;
-
-            public ResponseStream(GetObjectResponse response)
-            {
-                this.response = response;
-                inner = response.ResponseStream;
-            }
-
-            public override bool CanRead { get { return true; } }
-            public override bool CanSeek { get { return false; } }
-            public override bool CanWrite { get { return false; } }
-            public override long Length { get { return response.ContentLength; } }
-            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-            public override void Flush() { }
-            public override int Read(byte[] buffer, int offset, int count) { return inner.Read(buffer, offset, count); }
-            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
-            public override void SetLength(long value) { throw new NotSupportedException(); }
-            public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
-
-            protected override void Dispose(bool disposing)
-            {
-                if (disposing)
-                {
-                    inner.Dispose();
-                    response.Dispose();
-                }
-                base.Dispose(disposing);
-            }
         }
     }
 }
