@@ -14,9 +14,9 @@ public class ExchangeInstancesNode : BackupTreeNode
 		listView = versionControl.exchangeBackupControl;
 		// A separate plan in Exchange mode is built only to locate the history info under the
 		// Exchange folder.
-		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(plan.Connection, plan.Tag, false);
-		historyInfoFolder.SetExchangeMode(true);
-		PlanHistoryInfo = historyInfoFolder.PlanHistoryInfo(HistoryPathHelper.ExchangeFolderName);
+		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(((DatabaseBase)plan).GetConnection());
+		historyInfoFolder.IsExchangeFolderIncluded(true);
+		PlanHistoryInfo = historyInfoFolder.FindFolderByPath(HistoryPathHelper.ExchangeFolderName);
 
 		Text = Res.strExchangeServerInstances;
 		ImageIndex = 17;
@@ -25,8 +25,8 @@ public class ExchangeInstancesNode : BackupTreeNode
 
 		// Catalog info is looked up by connection and tag, and its IsLoaded flag decides whether
 		// HandleSelect fetches.
-		this.exchangeConnectionInfo = ExchangeInstanceSource.GetInfo(this.plan.Connection, this.plan.Tag);
-		m_connection = plan.Connection;
+		this.exchangeConnectionInfo = ExchangeInstanceSource.GetInfo(((DatabaseBase)this.plan).GetConnection());
+		m_connection = ((DatabaseBase)plan).GetConnection();
 	}
 
 	public override void HandleSelect(object s, TreeViewEventArgs ev)

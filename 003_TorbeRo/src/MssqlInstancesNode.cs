@@ -21,10 +21,10 @@ internal class MssqlInstancesNode : BackupTreeNode
 		SelectedImageIndex = 25;
 		Nodes.Add(CreateDumyNode());
 
-		// Instance info is looked up by connection and tag; its IsLoaded flag decides whether
+		// Instance info is read from the account's local history; its IsLoaded flag decides whether
 		// children are fetched.
-		this.connectionInfo = MssqlInstanceSource.GetInfo(this.plan.Connection, this.plan.Tag);
-		m_connection = plan.Connection;
+		this.connectionInfo = MssqlInstanceSource.GetInfo(((DatabaseBase)this.plan).GetConnection(), true);
+		m_connection = ((DatabaseBase)plan).GetConnection();
 	}
 
 	public override void HandleSelect(object s, TreeViewEventArgs ev)

@@ -1,12 +1,14 @@
+using TorbeRo.Backup.MSSQL.Server;
+
 /// <summary>
-/// Holds a server name and the login details for it; the credentials object is swapped when
-/// switching between Windows and password credentials.
+/// Holds a server name and the login details for it; the credentials object (the SQL Server
+/// client) is replaced when switching between Windows and password credentials.
 /// </summary>
 public class ServerConnection
 {
 	private bool _usesWindowsCredentials;
 	private string _serverName;
-    private ILoginCredentials _credentials;
+    private ISqlServer _credentials;
 
     public string GetServerName()
     {
@@ -56,15 +58,15 @@ public class ServerConnection
 		this.SetServerName(serverName);
 		this._usesWindowsCredentials = false;
 
-        this.SetCredentials(new PasswordCredentials(serverName));
+        this.SetCredentials(new SqlServerClient(serverName));
     }
 
-    public ILoginCredentials GetCredentials()
+    public ISqlServer GetCredentials()
     {
         return this._credentials;
     }
 
-    private void SetCredentials(ILoginCredentials value)
+    private void SetCredentials(ISqlServer value)
     {
         this._credentials = value;
     }
@@ -75,7 +77,7 @@ public class ServerConnection
 	}
 
 	/// <summary>
-	/// Replaces the credentials object with the other kind and copies over the authentication flag,
+	/// Replaces the credentials object with a new client and copies over the authentication flag,
 	/// login and password, so entered values survive the switch. Setting the current value again
 	/// does nothing.
 	/// </summary>
@@ -84,9 +86,9 @@ public class ServerConnection
 		if (value != this._usesWindowsCredentials)
 		{
             // The old object must be kept before replacement so its values can be copied.
-            ILoginCredentials temp = this.GetCredentials();
+            ISqlServer temp = this.GetCredentials();
 
-            this.SetCredentials(value ? new WindowsCredentials(this.GetServerName(), IdentityProvider.Instance.LocalServer) : (ILoginCredentials)new PasswordCredentials(this.GetServerName()));
+            this.SetCredentials(new SqlServerClient(this.GetServerName()));
 
             this.GetCredentials().IsWindowsAuthentication = temp.IsWindowsAuthentication;
             this.GetCredentials().Login = temp.Login;

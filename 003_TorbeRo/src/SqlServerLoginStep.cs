@@ -342,7 +342,7 @@ public partial class SqlServerLoginStep : WizardStep
 
     private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
-        Diagnostic.ShowDiagnostic(this);
+        Diagnostic.OpenFor(this);
     }
 
     private void getUserName()
@@ -364,8 +364,8 @@ public partial class SqlServerLoginStep : WizardStep
 
     private void getUserName_DoWork(object sender, DoWorkEventArgs e)
     {
-        RemoteCredentials credentials = ((IRemoteServer)IdentityProvider.GetInstance().GetRemoteServer()).GetRemoteCredentials();
-        e.Result = credentials.GetUserName();
+        GlobalCredentials credentials = ((IRemoteServer)IdentityProvider.GetInstance().GetRemoteServer()).GetRemoteCredentials();
+        e.Result = credentials.UserName;
 
         var tWorker = (BackgroundWorker) sender;
         if(tWorker.CancellationPending)
@@ -418,7 +418,7 @@ public partial class SqlServerLoginStep : WizardStep
 
             // Servers with a major version below 8 are rejected, so older ones never pass this
             // step.
-            if(m_sqlInstance.GetCredentials().GetServerVersion().Major < 8)
+            if(m_sqlInstance.GetCredentials().GetVersion().Major < 8)
             {
                 throw new Exception(Resources.strMSSQL2000AndHigherSupported);
             }

@@ -9,34 +9,35 @@ public class SystemImageChildNode : VirtualListItem
     /// <summary>
     ///     Backup information of this item
     /// </summary>
-    public new BackupItemInfo GetParentNode()
+    public new SystemImageBackupEntry GetParentNode()
     {
-        return (BackupItemInfo)itemValue;
+        return (SystemImageBackupEntry)itemValue;
     }
 
     public override string[] GetSubItems()
     {
         // Only the displayed date is converted to local time; the sorter compares the stored date.
-        DateTime date = GetParentNode().GetDate().ToLocalTime();
+        DateTime date = GetParentNode().CreateDateUTC.ToLocalTime();
         string dateText = date.ToShortDateString()
                           + Localization.ResourceKeys.DateTimeSeparator()
                           + date.ToShortTimeString();
 
         // The order of subitems must match the sorter's columns: 0 kind, 1 date, 2 size, 3
-        // compressed size, 4 total size. Columns 0, 3 and 4 are sorted by this text.
+        // compressed size, 4 total size (the entry records only its stored size, so 3 and 4 agree).
+        // Columns 0, 3 and 4 are sorted by this text.
         return new string[]
                    {
-                       GetParentNode().GetKind() == SystemImageBackupKinds.BareMetal
+                       GetParentNode().Kind == SystemImageBackupKinds.BareMetal
                            ? TorbeRo.Backup.Console.Properties.Resources.strSystemImageBackupTypeBareMetal
                            : TorbeRo.Backup.Console.Properties.Resources.strSystemImageBackupTypeSystemState,
                        dateText,
-                       SizeFormatter.Format(GetParentNode().GetSize()),
-                       SizeFormatter.Format(GetParentNode().GetCompressedSize()),
-                       SizeFormatter.Format(GetParentNode().GetTotalSize())
+                       SizeFormatter.Format(GetParentNode().OriginalSize),
+                       SizeFormatter.Format(GetParentNode().CompressedSize),
+                       SizeFormatter.Format(GetParentNode().CompressedSize)
                    };
     }
 
-    public SystemImageChildNode(BackupItemInfo info)
+    public SystemImageChildNode(SystemImageBackupEntry info)
         : base(info)
     {
         // All system image items use image 0.

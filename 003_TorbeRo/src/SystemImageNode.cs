@@ -7,7 +7,7 @@ using Res = TorbeRo.Backup.Console.Properties.Resources;
 public class SystemImageNode : BackupTreeNode
 {
 	CloudHistoryDatabase plan;
-	SystemImageCatalog connectionInfo;
+	SystemImageBackupCatalog connectionInfo;
 
 	public void Initialize(CloudHistoryDatabase plan)
 	{
@@ -15,16 +15,16 @@ public class SystemImageNode : BackupTreeNode
 		listView = versionControl.systemImageRightPanelControl;
 		// A separate plan with history files turned off is built only to resolve the system image
 		// history folder.
-		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(plan.Connection, plan.Tag, false);
-		historyInfoFolder.NoHistoryFiles(true);
-		PlanHistoryInfo = historyInfoFolder.PlanHistoryInfo(HistoryPathHelper.SystemImageFolderName);
+		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(((DatabaseBase)plan).GetConnection());
+		historyInfoFolder.IsSystemImageFolderIncluded(true);
+		PlanHistoryInfo = historyInfoFolder.FindFolderByPath(HistoryPathHelper.SystemImageFolderName);
 
 		Text = Res.strSystemImageBackupNode;
 		ImageIndex = 18;
 		SelectedImageIndex = 18;
 
-		this.connectionInfo = SystemImageCatalog.GetInfo(this.plan.Connection, this.plan.Tag);
-		m_connection = plan.Connection;
+		this.connectionInfo = SystemImageBackupCatalog.Create(((DatabaseBase)this.plan).GetConnection(), true);
+		m_connection = ((DatabaseBase)plan).GetConnection();
 	}
 
 	public override void HandleSelect(object s, TreeViewEventArgs ev)
@@ -47,15 +47,15 @@ public class SystemImageNode : BackupTreeNode
 	{
 		if (reload)
 		{
-			connectionInfo.ReloadProperties();
+			connectionInfo.Reset();
 		}
 
-		List<BackupItemInfo> instances = connectionInfo.VersionInfos;
+		List<SystemImageBackupEntry> instances = connectionInfo.GetConnection();
 		cachedElements = new List<VirtualListItem>(instances.Count);
 		
 		SystemImageChildNode listItem;
 
-		foreach (BackupItemInfo versionInfo in instances)
+		foreach (SystemImageBackupEntry versionInfo in instances)
 		{
 			listItem = new SystemImageChildNode(versionInfo);
 			cachedElements.Add(listItem);

@@ -19,8 +19,8 @@ public class VirtualListViewManager : ItemSorter
     public override int Compare(VirtualListItem x, VirtualListItem y)
     {
         // Every item must be a SystemImageChildNode; any other item throws InvalidCastException.
-        BackupItemInfo first = ((SystemImageChildNode)x).GetParentNode();
-        BackupItemInfo second = ((SystemImageChildNode)y).GetParentNode();
+        SystemImageBackupEntry first = ((SystemImageChildNode)x).GetParentNode();
+        SystemImageBackupEntry second = ((SystemImageChildNode)y).GetParentNode();
 
         if (x == y)
             return 0;
@@ -40,10 +40,10 @@ public class VirtualListViewManager : ItemSorter
             case 1:
                 // Date and size use the stored values rather than the displayed text, so they sort
                 // by value.
-                result = DateTime.Compare(first.GetDate(), second.GetDate());
+                result = DateTime.Compare(first.CreateDateUTC, second.CreateDateUTC);
                 break;
             case 2:
-                result = first.GetSize().CompareTo(second.GetSize());
+                result = first.OriginalSize.CompareTo(second.OriginalSize);
                 break;
             case 3:
                 result = CompareText(x.GetSubItems()[3], y.GetSubItems()[3]);

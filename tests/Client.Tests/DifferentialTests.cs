@@ -10,22 +10,16 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>The differential and stream commands the engine's BaseConnection makes, on a local folder storage.</summary>
-    public class DifferentialTests : IDisposable
+    public class DifferentialTests : TempRootTests
     {
         private const int Page = 131072;
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
         private readonly PhysicalFileClient local = new PhysicalFileClient(new PhysicalFileSettings());
         private readonly CommandFactory factory = CommandFactoryProvider.Instance;
 
-        public DifferentialTests()
-        {
-            Directory.CreateDirectory(root);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             AppConfiguration.Instance.Options.AdvancedOptions.UseCompression = false;
-            Directory.Delete(root, true);
+            base.Dispose();
         }
 
         private CloudFile Upload(byte[] data, string folder)

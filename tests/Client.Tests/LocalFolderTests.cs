@@ -10,20 +10,8 @@ using Xunit;
 
 namespace Client.Tests
 {
-    public class LocalFolderTests : IDisposable
+    public class LocalFolderTests : TempRootTests
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
-
-        public LocalFolderTests()
-        {
-            Directory.CreateDirectory(root);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
-        }
-
         /// <summary>A path in the engine's form: "\" between names.</summary>
         private string EnginePath(params string[] names)
         {

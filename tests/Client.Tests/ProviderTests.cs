@@ -12,21 +12,14 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>Storages reached through moto_server: Google (its S3-style XML API) and Glacier.</summary>
-    public class MotoProviderTests : IClassFixture<MotoServer>, IDisposable
+    public class MotoProviderTests : TempRootTests, IClassFixture<MotoServer>
     {
         private readonly MotoServer moto;
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
         private readonly string bucket = "bucket-" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
         public MotoProviderTests(MotoServer moto)
         {
             this.moto = moto;
-            Directory.CreateDirectory(root);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
         }
 
         [Fact]
@@ -61,20 +54,13 @@ namespace Client.Tests
         }
     }
 
-    public class AzureTests : IClassFixture<AzuriteServer>, IDisposable
+    public class AzureTests : TempRootTests, IClassFixture<AzuriteServer>
     {
         private readonly AzuriteServer azurite;
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
 
         public AzureTests(AzuriteServer azurite)
         {
             this.azurite = azurite;
-            Directory.CreateDirectory(root);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
         }
 
         [Fact]
@@ -93,21 +79,19 @@ namespace Client.Tests
         private const string AzureServerAccount = AzuriteServer.Account;
     }
 
-    public class OpenStackTests : IDisposable
+    public class OpenStackTests : TempRootTests
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
         private readonly SwiftServer swift;
 
         public OpenStackTests()
         {
-            Directory.CreateDirectory(root);
             swift = new SwiftServer(ServerProcess.FreePort(), Path.Combine(root, "swift"), "user", "key", "tenant", "RegionOne");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             swift.Dispose();
-            Directory.Delete(root, true);
+            base.Dispose();
         }
 
         [Fact]

@@ -13,21 +13,14 @@ using Xunit;
 
 namespace Client.Tests
 {
-    public class S3ServerTests : IClassFixture<MotoServer>, IDisposable
+    public class S3ServerTests : TempRootTests, IClassFixture<MotoServer>
     {
         private readonly MotoServer moto;
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
         private readonly string bucket = "bucket-" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
         public S3ServerTests(MotoServer moto)
         {
             this.moto = moto;
-            Directory.CreateDirectory(root);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
         }
 
         private S3Server CreateServer()

@@ -10,12 +10,24 @@ namespace Client.Tests
     /// <summary>A server program started on 127.0.0.1 and a free port, ready once the port answers.</summary>
     public class ServerProcess : IDisposable
     {
-        private readonly Process process;
+        private Process process;
+
+        /// <summary>Picks the port only; the subclass calls Start once it has what the program needs.</summary>
+        protected ServerProcess()
+        {
+            Port = FreePort();
+        }
 
         /// <param name="arguments">Arguments; "{port}" stands for the port.</param>
         protected ServerProcess(string file, string arguments, IDictionary<string, string> environment = null)
+            : this()
         {
-            Port = FreePort();
+            Start(file, arguments, environment);
+        }
+
+        /// <param name="arguments">Arguments; "{port}" stands for the port.</param>
+        protected void Start(string file, string arguments, IDictionary<string, string> environment = null)
+        {
             var start = new ProcessStartInfo(file, arguments.Replace("{port}", Port.ToString()))
             {
                 UseShellExecute = false,
@@ -62,6 +74,19 @@ namespace Client.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        /// <summary>Runs a program to its end; throws when it fails.</summary>
+        protected static void Run(string file, string arguments)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false }))
+            {
+                p.WaitForExit();
+                if (p.ExitCode != 0)
+                {
+                    throw new InvalidOperationException(file + " " + arguments + " failed");
+                }
+            }
         }
 
         public virtual void Dispose()

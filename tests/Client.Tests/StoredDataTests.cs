@@ -11,22 +11,16 @@ using Xunit;
 
 namespace Client.Tests
 {
-    public class StoredDataTests : IDisposable
+    public class StoredDataTests : TempRootTests
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
         private readonly AdvancedOptions options = AppConfiguration.Instance.Options.AdvancedOptions;
 
-        public StoredDataTests()
-        {
-            Directory.CreateDirectory(root);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             options.UseCompression = false;
             options.EncryptionSettings = null;
             options.DecryptionPassword = null;
-            Directory.Delete(root, true);
+            base.Dispose();
         }
 
         [Fact]

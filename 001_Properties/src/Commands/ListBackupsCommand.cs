@@ -1,4 +1,3 @@
-using System;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using M = Localization.Messages;
 
@@ -23,14 +22,7 @@ public class ListBackupsCommand : StorageCommand
         var showHelp = CreateHelpOption(M.ListBackupsHelpDescription());
         help.Add(showHelp);
 
-        help.Parse(args);
-        if (args.Length == 0 || showHelp.IsFound() || help.ErrorCount() > 0)
-        {
-            Console.Write(help.GetHelp());
-            return;
-        }
-
-        BaseConnection account = FindAccount(accountName);
+        BaseConnection account = ParseAccount(help, args, accountName, showHelp);
         if (account == null)
         {
             return;

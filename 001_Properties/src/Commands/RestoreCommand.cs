@@ -36,14 +36,7 @@ public class RestoreCommand : StorageCommand
         var showHelp = CreateHelpOption(M.RestoreHelpDescription());
         help.Add(showHelp);
 
-        help.Parse(args);
-        if (args.Length == 0 || showHelp.IsFound() || help.ErrorCount() > 0)
-        {
-            Console.Write(help.GetHelp());
-            return;
-        }
-
-        BaseConnection account = FindAccount(accountName);
+        BaseConnection account = ParseAccount(help, args, accountName, showHelp);
         if (account == null)
         {
             return;

@@ -23,6 +23,21 @@ public class StorageCommand : CommandBase
         return new CommandOption(M.PathOptionName(), M.StoragePathOptionDescription());
     }
 
+    /// <summary>
+    /// Parses args into help; the account the account option names, or null after printing the
+    /// help (no arguments, help asked for, or an error in them) or why there is no account.
+    /// </summary>
+    protected static BaseConnection ParseAccount(CommandSet help, string[] args, CommandOption accountName, CommandOption showHelp)
+    {
+        help.Parse(args);
+        if (args.Length == 0 || showHelp.IsFound() || help.ErrorCount() > 0)
+        {
+            Console.Write(help.GetHelp());
+            return null;
+        }
+        return FindAccount(accountName);
+    }
+
     protected static CloudHistoryDatabase OpenStorage(BaseConnection account)
     {
         return new CloudHistoryDatabase(account, false, false);

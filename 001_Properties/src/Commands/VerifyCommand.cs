@@ -1,4 +1,3 @@
-using System;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Client;
 using M = Localization.Messages;
@@ -25,14 +24,7 @@ public class VerifyCommand : StorageCommand
         var showHelp = CreateHelpOption(M.VerifyHelpDescription());
         help.Add(showHelp);
 
-        help.Parse(args);
-        if (args.Length == 0 || showHelp.IsFound() || help.ErrorCount() > 0)
-        {
-            Console.Write(help.GetHelp());
-            return;
-        }
-
-        BaseConnection account = FindAccount(accountName);
+        BaseConnection account = ParseAccount(help, args, accountName, showHelp);
         if (account == null)
         {
             return;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Text;
+using TorbeRo.Base;
 using TorbeRo.Base.Encryption;
 using TorbeRo.Client.Options;
 
@@ -154,10 +154,9 @@ namespace TorbeRo.Client
             if (options.UseCompression)
             {
                 var temp = new FileStream(Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 81920, FileOptions.DeleteOnClose);
-                using (var gzip = new GZipStream(temp, CompressionMode.Compress, true))
-                {
-                    source.CopyTo(gzip);
-                }
+                var gzip = new CompressionStream(temp);
+                source.CopyTo(gzip);
+                gzip.Finish();
                 temp.Position = 0;
                 data = temp;
             }
@@ -201,7 +200,7 @@ namespace TorbeRo.Client
             }
             if (header.Compressed)
             {
-                data = new GZipStream(data, CompressionMode.Decompress, false);
+                data = new DecompressingStream(data);
             }
             return data;
         }

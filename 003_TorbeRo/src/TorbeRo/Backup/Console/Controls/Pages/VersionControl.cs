@@ -7,6 +7,7 @@ using System.Xml;
 
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Controls.SQLServer;
+using TorbeRo.Backup.Console.Controls.SystemState;
 using TorbeRo.Backup.Console.Controls.VirtualList;
 using TorbeRo.Backup.Console.Controls.VMware.VersionControl;
 using TorbeRo.Backup.Console.Dialogs;

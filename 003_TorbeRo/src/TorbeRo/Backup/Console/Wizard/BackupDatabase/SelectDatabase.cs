@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Resources;
 using System.ComponentModel;
-using TorbeRo.Backup.Console.Core.Sql;
+using DatabaseInfo = TorbeRo.Backup.MSSQL.Server.Database;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Base;
@@ -204,9 +204,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupDatabase
 			var tWorker = (BackgroundWorker) sender;
 			var databasesItems = new List<ListViewItem>();
 
-			m_sqlInstanceWrapper.GetCredentials().fillSQLParameters();
-
-			foreach(DatabaseInfo tInfo in m_sqlInstanceWrapper.GetCredentials().fillDatabases())
+			foreach(DatabaseInfo tInfo in m_sqlInstanceWrapper.GetCredentials().GetDatabases())
 			{
 				var item = new ListViewItem(tInfo.GetName());
 				item.Tag = tInfo;

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Properties;
-using TorbeRo.Backup.MSSQL.Engine;
 using System.Drawing;
 using TorbeRo.Backup.Engine.Plan;
 

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
+using DatabaseInfo = TorbeRo.Backup.MSSQL.Server.Database;
 using Windows = TorbeRo.Backup.Console.Properties.Resources;
 
 #endregion
@@ -299,8 +300,6 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 var worker = (BackgroundWorker)sender;
                 var dbList = new List<string>();
 
-                // rescan 
-                m_sqlInstanceWrapper.GetCredentials().RefreshDatabases();
                 foreach (DatabaseInfo db in m_sqlInstanceWrapper.GetCredentials().GetDatabases())
                 {
                     dbList.Add(db.GetName());

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 
+// The remoting contract between the scheduler service (005, server) and the console (003, client):
+// both ends must use the same types, so they live in the engine that both reference.
 namespace TorbeRo.Backup.Engine.Remote
 {
     /// <summary>The account the service runs under, as the console asks it over remoting.</summary>
@@ -63,9 +65,17 @@ namespace TorbeRo.Backup.Engine.Remote
         {
             if (s_current == null)
             {
-                s_current = File.Exists(FileName)
-                    ? XmlSettings<RemotingSettings>.ReadSettings(EngineSettings.CommonSettingsFolder, new Type[0])
-                    : new RemotingSettings();
+                if (File.Exists(FileName))
+                {
+                    using (var stream = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        s_current = (RemotingSettings)new XmlSerializer(typeof(RemotingSettings)).Deserialize(stream);
+                    }
+                }
+                else
+                {
+                    s_current = new RemotingSettings();
+                }
             }
             return s_current;
         }
