@@ -12,7 +12,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 	{
 		this.plan = plan;
 		listView = versionControl.exchangeBackupControl;
-		// A separate plan in Exchange mode is built only to locate the history info under the
+		// A separate history with the Exchange folder included is built only to locate the history info under the
 		// Exchange folder.
 		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(((DatabaseBase)plan).GetConnection());
 		historyInfoFolder.IsExchangeFolderIncluded(true);
@@ -23,7 +23,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 		SelectedImageIndex = 17;
 		Nodes.Add(CreateDumyNode());
 
-		// Catalog info is looked up by connection and tag, and its IsLoaded flag decides whether
+		// Catalog info is looked up by connection, and its IsLoaded flag decides whether
 		// HandleSelect fetches.
 		this.exchangeConnectionInfo = ExchangeInstanceSource.GetInfo(((DatabaseBase)this.plan).GetConnection());
 		m_connection = ((DatabaseBase)plan).GetConnection();

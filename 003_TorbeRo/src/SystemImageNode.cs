@@ -13,7 +13,7 @@ public class SystemImageNode : BackupTreeNode
 	{
 		this.plan = plan;
 		listView = versionControl.systemImageRightPanelControl;
-		// A separate plan with history files turned off is built only to resolve the system image
+		// A separate history with the system image folder included is built only to resolve the system image
 		// history folder.
 		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(((DatabaseBase)plan).GetConnection());
 		historyInfoFolder.IsSystemImageFolderIncluded(true);
