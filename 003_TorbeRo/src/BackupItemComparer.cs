@@ -32,7 +32,7 @@ public class BackupItemComparer : ItemSorter
 		}
 
 		int result;
-		switch (GetSortColumn())
+		switch (SortColumn)
 		{
 		case 0:
 			result = CompareText(x.GetSubItems()[0], y.GetSubItems()[0]);
@@ -55,11 +55,11 @@ public class BackupItemComparer : ItemSorter
 			break;
 		}
 
-		if (GetSortOrder() == SortOrder.Ascending)
+		if (SortOrder == SortOrder.Ascending)
 		{
 			return result;
 		}
-		if (GetSortOrder() == SortOrder.Descending)
+		if (SortOrder == SortOrder.Descending)
 		{
 			return -result;
 		}

@@ -988,7 +988,7 @@ public static class ConsoleActions
             var eRestore = new RestoreDatabase();
             eRestore.DatabaseName = db;
             eRestore.InstanceName = plan.InstanceName;
-            ((IMssqlDatabaseSelection)bPlan).Databases.Add(eRestore);
+            bPlan.GetRestoreDatabases().Add(eRestore);
         }
 
         return new RestorePlanWizard(connection, bPlan, plan);
@@ -997,7 +997,7 @@ public static class ConsoleActions
     public static RestorePlanWizard CreateRestoreFromEsxi(BackupVirtualMachinesESXiPlan plan, CloudHistoryDatabase connection)
     {
         var bPlan = new RestoreVirtualMachinesESXiPlan();
-        ((IVirtualMachineSelection)bPlan).VirtualMachines.AddRange(plan.VirtualMachines.Select(m => new RestoredVirtualMachine(plan.Host, m)));
+        bPlan.GetRestoredVirtualMachines().AddRange(plan.VirtualMachines.Select(m => new RestoredVirtualMachine(plan.Host, m)));
 
         return new RestorePlanWizard(connection, bPlan, plan);
     }

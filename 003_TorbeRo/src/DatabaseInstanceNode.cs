@@ -45,7 +45,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 		// The plan names one database, identified by its own name and its parent instance's name.
 		plan.ConnectionID = GetConnection().ID;
 
-		((IMssqlDatabaseSelection)plan).Databases.Add(new RestoreDatabase(){
+		plan.GetRestoreDatabases().Add(new RestoreDatabase(){
 		               		DatabaseName = databaseInstance.Name,
 		               		InstanceName = databaseInstance.Instance.Name
 		               });

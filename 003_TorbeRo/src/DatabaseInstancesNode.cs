@@ -78,7 +78,7 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		// Every database in the set goes into one plan, all under this set's name as instance.
 		foreach (DatabaseInstance database in instanceSet.Databases)
 		{
-			((IMssqlDatabaseSelection)plan).Databases.Add(new RestoreDatabase(){
+			plan.GetRestoreDatabases().Add(new RestoreDatabase(){
 			               		DatabaseName = database.Name,
 			               		InstanceName = instanceSet.Name
 			               });

@@ -106,7 +106,7 @@ public class OverviewPlanPresenter : PlanPresenter
 		{
 			try
 			{
-				PlanStore.DeletePlan(plan);
+				PlanRepository.DeletePlan(plan);
 			}
 			catch (Exception ex)
 			{

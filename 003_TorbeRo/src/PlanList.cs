@@ -44,13 +44,13 @@ public class PlanList : List<PlanPresenter>
 
         // Only plans whose exact runtime type is listed are kept; subclasses of a listed type are
         // not matched.
-        foreach (BasePlan item in PlanStore.GetPlans()) {
+        foreach (BasePlan item in PlanRepository.GetPlans()) {
             if (!mPlanTypes.Contains(item.GetType())) {
                 continue;
             }
             Add(PlanPresenter.Create(item));
         }
-        PlanStore.AddPlanChanged(new EventHandler<PlanEventArgs>(SynchContent));
+        PlanRepository.AddPlanChanged(new EventHandler<PlanEventArgs>(SynchContent));
     }
 
     public PlanPresenter FindPlanItem(BasePlan plan)

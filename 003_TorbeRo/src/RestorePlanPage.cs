@@ -38,7 +38,7 @@ public class RestorePlanPage : PlanPresenter
 		}
 		try
 		{
-			PlanStore.DeletePlan(plan);
+			PlanRepository.DeletePlan(plan);
 		}
 		catch (Exception exception1)
 		{

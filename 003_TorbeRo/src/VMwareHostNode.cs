@@ -91,11 +91,11 @@ internal class VMwareHostNode : BackupTreeNode
         restorePlan.ConnectionID = GetConnection().ID;
         // The plan's host is this machine's parent, and the machine is added under that same host
         // name. GetParent() must not return null.
-        restorePlan.SetHostName(m_host.GetParent().GetName());
+        restorePlan.SetSourceHostName(m_host.GetParent().GetName());
         restorePlan.RestorePlanType = GetRestorePlanType();
         restorePlan.RestoreType = RestoreType.Full;
 
-        restorePlan.GetVirtualMachines().Add(new RestoredVirtualMachine
+        restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
         {
             HostName = m_host.GetParent().GetName(),
             VMName = m_host.GetName()

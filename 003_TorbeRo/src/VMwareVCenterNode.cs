@@ -132,13 +132,13 @@ internal class VMwareVCenterNode : BackupTreeNode
         restorePlan.ConnectionID = GetConnection().ID;
         // The plan's host is the server itself. Every restore point is added as a machine under
         // that name, and none are added if the server has no restore points.
-        restorePlan.SetHostName(m_vCenter.GetName());
+        restorePlan.SetSourceHostName(m_vCenter.GetName());
         restorePlan.RestorePlanType = GetRestorePlanType();
         restorePlan.RestoreType = RestoreType.Full;
 
         foreach (RestorePoint vm in m_vCenter.GetRestorePoints())
         {
-            restorePlan.GetVirtualMachines().Add(new RestoredVirtualMachine
+            restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
             {
                 HostName = m_vCenter.GetName(),
                 VMName = vm.GetName()

@@ -12,8 +12,8 @@ public class VirtualListViewManager : ItemSorter
     public VirtualListViewManager()
     {
         // Column 1 is the date column in the switch below, so the default order is newest first.
-        Column = 1;
-        SortDirection = SortOrder.Descending;
+        SortColumn = 1;
+        SortOrder = SortOrder.Descending;
     }
 
     public override int Compare(VirtualListItem x, VirtualListItem y)
@@ -32,7 +32,7 @@ public class VirtualListViewManager : ItemSorter
             return -1;
 
         int result;
-        switch (GetColumn())
+        switch (SortColumn)
         {
             case 0:
                 result = CompareText(x.GetSubItems()[0], y.GetSubItems()[0]);
@@ -56,9 +56,9 @@ public class VirtualListViewManager : ItemSorter
                 break;
         }
 
-        if (GetSortDirection() == SortOrder.Ascending)
+        if (SortOrder == SortOrder.Ascending)
             return result;
-        if (GetSortDirection() == SortOrder.Descending)
+        if (SortOrder == SortOrder.Descending)
             return -result;
         // With SortOrder.None, all items compare equal.
         return 0;

@@ -179,14 +179,14 @@ namespace TorbeRo.Backup.Console.Controls
             if (_currentPlan == null)
                 return;
 
-            if (_currentPlan.Plan() == null)
+            if (_currentPlan.Plan == null)
                 return;
 
             // The account may be missing; the label then shows a placeholder instead of failing,
             // and the storage label is still looked up with a null account.
-            var connection = EngineSettings.Instance.GetAccountByID(_currentPlan.Plan().ConnectionID);
+            var connection = EngineSettings.Instance.GetAccountByID(_currentPlan.Plan.ConnectionID);
 
-            string text = _currentPlan.Plan().Name;
+            string text = _currentPlan.Plan.Name;
 
             bool hasSchedule = false;
 
@@ -220,9 +220,9 @@ namespace TorbeRo.Backup.Console.Controls
             }
             // Returning when the text is unchanged avoids resizing and relaying the header on
             // every refresh.
-            if (BadgeLabel.Text == PlanPresenter.NextRunTimeText(_currentPlan.Plan()))
+            if (BadgeLabel.Text == PlanPresenter.NextRunTimeText(_currentPlan.Plan))
                 return;
-            BadgeLabel.Text = PlanPresenter.NextRunTimeText(_currentPlan.Plan());
+            BadgeLabel.Text = PlanPresenter.NextRunTimeText(_currentPlan.Plan);
             var hasSchedule = BadgePanel.Visible;
             BadgePanel.Visible = !String.IsNullOrEmpty(BadgeLabel.Text);
 
@@ -333,10 +333,10 @@ namespace TorbeRo.Backup.Console.Controls
                 if (_currentPlan == null)
                     return String.Empty;
 
-                if (_currentPlan.Plan() == null)
+                if (_currentPlan.Plan == null)
                     return String.Empty;
 
-                return _currentPlan.Plan().Name;
+                return _currentPlan.Plan.Name;
             }
         }
 
@@ -415,10 +415,10 @@ namespace TorbeRo.Backup.Console.Controls
                 if (_currentPlan == null)
                     return Guid.Empty;
 
-                if (_currentPlan.Plan() == null)
+                if (_currentPlan.Plan == null)
                     return Guid.Empty;
 
-                return _currentPlan.Plan().ID;
+                return _currentPlan.Plan.ID;
             }
         }
 
@@ -447,7 +447,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 // The message reads the plan ID, so this path assumes the plan was present when
                 // editing failed.
-                var message = String.Format(Localization.ResourceKeys.dh(), _currentPlan.Plan().ID);
+                var message = String.Format(Localization.ResourceKeys.dh(), _currentPlan.Plan.ID);
                 Log.ErrorWithException(message, ex);
                 ConsoleActions.ShowError(ex);
             }
@@ -462,21 +462,21 @@ namespace TorbeRo.Backup.Console.Controls
             if (_currentPlan == null)
                 return;
 
-            if (_currentPlan.Plan() == null)
+            if (_currentPlan.Plan == null)
                 return;
 
             try
             {
-                string newName = PlanStore.GetCopyName(_currentPlan.Plan());
+                string newName = PlanRepository.CreateCopyName(_currentPlan.Plan);
 
                 var dlg = new ClonePlanDialog();
-                dlg.Text = string.Format(dlg.Text, _currentPlan.Plan().Name);
+                dlg.Text = string.Format(dlg.Text, _currentPlan.Plan.Name);
                 dlg.PlanName = newName;
                 if (dlg.ShowDialog(_currentPlan.GetPlanControl(true)) == DialogResult.OK)
                 {
-                    var newPlan = _currentPlan.Plan().CreatePlanCopy();
+                    var newPlan = _currentPlan.Plan.CreatePlanCopy();
                     newPlan.Name = dlg.PlanName;
-                    PlanStore.AddPlan(newPlan);
+                    PlanRepository.SavePlan(newPlan);
                 }
             }
             catch (Exception ex)

@@ -208,7 +208,7 @@ namespace TorbeRo.Backup.Console.Controls
                     Status.Progress = 0;
                 }
 
-                progressControl.SetProgress(Status.Progress);
+                progressControl.SetProgressValue(Status.Progress);
                 Progress.Value = Status.Progress;
 
                 ////////////////////////////////
@@ -216,11 +216,11 @@ namespace TorbeRo.Backup.Console.Controls
 
                 if (Status.Mode == ExecutionStatus.Deleting || Status.Mode == ExecutionStatus.Suspending || Status.Mode == ExecutionStatus.Scanning)
                 {
-                    progressControl.SetProgressPercent(string.Empty);
+                    progressControl.SetProgressText(string.Empty);
                 }
                 else
                 {
-                    progressControl.SetProgressPercent(Status.Progress + "%");
+                    progressControl.SetProgressText(Status.Progress + "%");
                 }
 
                 progressControl.SetTime(string.Format(Resources.strElapsed, SizeFormatter.FormatTime(Status.ElapsedTime)));
@@ -240,7 +240,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     progressControl.SetTimeLeft(string.Format(Resources.strLeft, SizeFormatter.FormatTime(Status.TimeLeft)));
                 }
-                progressControl.SetSpeed(Status.Speed);
+                progressControl.SetSpeedAndRemaining(Status.Speed);
 
 
                 // The warning icon shows while the search for files is still running and the
@@ -271,14 +271,14 @@ namespace TorbeRo.Backup.Console.Controls
                 // applies.
                 RunButton.SetButtonTexts(Resources.strRunBackupNow2, Resources.run_button, Resources.run_button_over, Resources.run_button_pressed, Resources.run_button_disabled);
 
-                progressControl.SetProgress(0);
+                progressControl.SetProgressValue(0);
 
                 Progress.Value = 0;
-                progressControl.SetProgressPercent(string.Empty);
-                progressControl.SetSpentPercent(string.Empty);
+                progressControl.SetProgressText(string.Empty);
+                progressControl.SetAmountValue(string.Empty);
                 progressControl.SetTime(string.Format(Resources.strElapsed, string.Empty));
                 progressControl.SetTimeLeft(string.Format(Resources.strLeft, string.Empty));
-                progressControl.SetSpeed(-1);
+                progressControl.SetSpeedAndRemaining(-1);
                 planControlFiles.SetProgress(string.Empty);
                 planControlFiles.SetWarningIconVisible(false);
                 planControlFiles.SetFile(string.Empty);
@@ -287,7 +287,7 @@ namespace TorbeRo.Backup.Console.Controls
             // This maps each plan type to its own set of icons under six fixed keys. Every branch
             // must add all six keys, or the lookups below throw KeyNotFoundException.
             Dictionary<string, Bitmap> dt = new Dictionary<string, Bitmap>();
-            if (Plan.Plan() is BackupDatabasePlan)
+            if (Plan.Plan is BackupDatabasePlan)
             {
                 dt.Add("error", Resources.db_error);
                 dt.Add("pause", Resources.db_pause);
@@ -296,7 +296,7 @@ namespace TorbeRo.Backup.Console.Controls
                 dt.Add("warn", Resources.db_warn);
                 dt.Add("empty", Resources.db_empty);
             }
-            else if (Plan.Plan() is BackupExchangePlan)
+            else if (Plan.Plan is BackupExchangePlan)
             {
                 dt.Add("error", Resources.exchange_error);
                 dt.Add("pause", Resources.exchange_pause);
@@ -305,7 +305,7 @@ namespace TorbeRo.Backup.Console.Controls
                 dt.Add("warn", Resources.exchange_warn);
                 dt.Add("empty", Resources.exchange_empty);
             }
-            else if (Plan.Plan() is BackupSystemImagePlan)
+            else if (Plan.Plan is BackupSystemImagePlan)
             {
                 dt.Add("error", Resources.SystemImagePlanStatusFail);
                 // System image plans have no pause icon of their own and reuse the Exchange pause
@@ -316,7 +316,7 @@ namespace TorbeRo.Backup.Console.Controls
                 dt.Add("warn", Resources.SystemImagePlanStatusWarning);
                 dt.Add("empty", Resources.SystemImagePlanStatusUnknown);
             }
-            else if (Plan.Plan() is CloudBackupPlan || Plan.Plan() is Cloud2CloudBackupPlan)
+            else if (Plan.Plan is CloudBackupPlan || Plan.Plan is Cloud2CloudBackupPlan)
             {
                 dt.Add("error", Resources.cloudPlan_error);
                 dt.Add("pause", Resources.cloudPlan_pause);
@@ -326,7 +326,7 @@ namespace TorbeRo.Backup.Console.Controls
                 dt.Add("empty", Resources.cloudPlan_empty);
             }
 
-            else if (Plan.Plan() is BackupVirtualMachinesESXiPlan)
+            else if (Plan.Plan is BackupVirtualMachinesESXiPlan)
             {
                 dt.Add("error", Resources.vmware_error);
                 dt.Add("pause", Resources.vmware_pause);
@@ -398,8 +398,8 @@ namespace TorbeRo.Backup.Console.Controls
                 switch (Status.Mode)
                 {
                     case ExecutionStatus.Starting:
-                        progressControl.SetProgressMessage(Resources.strStartingPleaseWait);
-                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetStatusText(Resources.strStartingPleaseWait);
+                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.Scanning:
@@ -409,63 +409,63 @@ namespace TorbeRo.Backup.Console.Controls
                     case ExecutionStatus.Analyzing:
                         if (string.IsNullOrEmpty(Status.Description))
                         {
-                            progressControl.SetProgressMessage(Resources.strSearchingPleaseWait);
+                            progressControl.SetStatusText(Resources.strSearchingPleaseWait);
                         }
                         else
                         {
-                            progressControl.SetProgressMessage(Status.Description);
+                            progressControl.SetStatusText(Status.Description);
                         }
-                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.ProcessingPreBackupAction:
-                        progressControl.SetProgressMessage(Resources.strRunningPreBackupAction);
-                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetStatusText(Resources.strRunningPreBackupAction);
+                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.ProcessingPostBackupAction:
-                        progressControl.SetProgressMessage(Resources.strRunningPostBackupAction);
-                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetStatusText(Resources.strRunningPostBackupAction);
+                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         break;
 
                     // Post-processing can report real progress. The bar switches to continuous as
                     // soon as any progress above 0 appears.
                     case ExecutionStatus.Postprocessing:
-                        progressControl.SetProgressMessage(Status.Description);
+                        progressControl.SetStatusText(Status.Description);
 
                         // if there is progress  set continous style
                         if (Status.Progress > 0)
                         {
-                            progressControl.SetProgressStyle(ProgressBarStyle.Continuous);
+                            progressControl.SetProgressBarStyle(ProgressBarStyle.Continuous);
                         }
                         else
                         {
-                            progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                            progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         }
                         break;
 
                     case ExecutionStatus.Stopping:
-                        progressControl.SetProgressMessage(Resources.strStoppingPleaseWait);
-                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetStatusText(Resources.strStoppingPleaseWait);
+                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.Suspending:
-                        progressControl.SetProgressMessage(Resources.strStoppingPleaseWait);
-                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetStatusText(Resources.strStoppingPleaseWait);
+                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
                         break;
 
                     default:
                         if (!string.IsNullOrEmpty(Status.Description))
                         {
-                            progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
-                            progressControl.SetProgressMessage(Status.Description);
+                            progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                            progressControl.SetStatusText(Status.Description);
                         }
                         else
                         {
                             updateProgress = true;
 
                             // Continuous only if no description
-                            progressControl.SetProgressStyle(ProgressBarStyle.Continuous);
+                            progressControl.SetProgressBarStyle(ProgressBarStyle.Continuous);
                         }
                         break;
                 }
@@ -475,10 +475,10 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 // Status is non-null here, because updateProgress is only set inside the Status !=
                 // null branch.
-                progressControl.SetSpentPercent(SizeFormatter.FormatBytes(Status.DataSize));
+                progressControl.SetAmountValue(SizeFormatter.FormatBytes(Status.DataSize));
             }
 
-            progressControl.SetPreprocessing(updateProgress);
+            progressControl.ShowDataAmount(updateProgress);
 
             // The base class runs last, so it sees State and IsRunning as set above.
             base.SetStatus();
@@ -556,7 +556,7 @@ namespace TorbeRo.Backup.Console.Controls
         public override void SetPlanInfo()
         {
             // With no plan there is nothing to describe, so the labels keep their previous text.
-            if (Plan == null || Plan.Plan() == null)
+            if (Plan == null || Plan.Plan == null)
             {
                 return;
             }
@@ -567,18 +567,18 @@ namespace TorbeRo.Backup.Console.Controls
 
             StringBuilder files = new StringBuilder();
 
-            if (Plan.Plan() is BackupExchangePlan)
+            if (Plan.Plan is BackupExchangePlan)
             {
                 // Each name is followed by ", ", and the trailing separator is trimmed after the
                 // loop.
-                foreach (Database db in (Plan.Plan() as BackupExchangePlan).Databases)
+                foreach (Database db in (Plan.Plan as BackupExchangePlan).Databases)
                 {
                     files.Append(db.Name + ", ");
                 }
             }
-            else if (Plan.Plan() is BackupSystemImagePlan)
+            else if (Plan.Plan is BackupSystemImagePlan)
             {
-                switch ((Plan.Plan() as BackupSystemImagePlan).SystemImageBackupKind)
+                switch ((Plan.Plan as BackupSystemImagePlan).SystemImageBackupKind)
                 {
                     case WindowsServer.SystemImageBackupKinds.SystemState:
                         files.Append(Resources.strSystemImageBackupTypeSystemState);
@@ -588,9 +588,9 @@ namespace TorbeRo.Backup.Console.Controls
                         break;
                 }
             }
-            else if (Plan.Plan() is BackupDatabasePlan)
+            else if (Plan.Plan is BackupDatabasePlan)
             {
-                switch ((Plan.Plan() as BackupDatabasePlan).DatabaseSelectionType)
+                switch ((Plan.Plan as BackupDatabasePlan).DatabaseSelectionType)
                 {
                     case DatabaseSelectionType.AllDatabases:
                         files.Append(Resources.summaryAllDatabases);
@@ -604,13 +604,13 @@ namespace TorbeRo.Backup.Console.Controls
                         files.Append(Resources.summaryBackupDatabases);
                         files.Append(Environment.NewLine);
 
-                        files.Append(string.Join(", ", (Plan.Plan() as BackupDatabasePlan).Databases.ToArray()));
+                        files.Append(string.Join(", ", (Plan.Plan as BackupDatabasePlan).Databases.ToArray()));
                         break;
                 }
             }
-            else if (Plan.Plan() is BackupVirtualMachinesPlan)
+            else if (Plan.Plan is BackupVirtualMachinesPlan)
             {
-                switch ((Plan.Plan() as BackupVirtualMachinesPlan).VMBackupType)
+                switch ((Plan.Plan as BackupVirtualMachinesPlan).VMBackupType)
                 {
                     case VMBackupTypes.AllVMs:
                         files.Append(Resources.summaryAllVirtualMachines);
@@ -623,13 +623,13 @@ namespace TorbeRo.Backup.Console.Controls
                     case VMBackupTypes.SelectedVMs:
                         files.Append(Resources.summaryBackupVirtualMachines);
                         files.Append(Environment.NewLine);
-                        files.Append(string.Join(", ", (Plan.Plan() as BackupVirtualMachinesPlan).VirtualMachines.ToArray()));
+                        files.Append(string.Join(", ", (Plan.Plan as BackupVirtualMachinesPlan).VirtualMachines.ToArray()));
                         break;
                 }
             }
-            else if (Plan.Plan() is Engine.Plan.Plan)
+            else if (Plan.Plan is Engine.Plan.Plan)
             {
-                List<PlanItem> l = (Plan.Plan() as Engine.Plan.Plan).Items;
+                List<PlanItem> l = (Plan.Plan as Engine.Plan.Plan).Items;
                 foreach (PlanItem s in l)
                 {
                     // The source list is cut off once the text passes 500 characters and ends with
@@ -659,12 +659,12 @@ namespace TorbeRo.Backup.Console.Controls
                 lblSource.Text = Resources.strNoFilesWereFound;
             }
 
-            if (Plan.Plan() is BackupDatabasePlan)
+            if (Plan.Plan is BackupDatabasePlan)
             {
                 // Database plans list the full schedule, then any enabled differential and
                 // transaction-log schedules, one per line.
-                string schedule = string.Format(Resources.strSimpleSheduleFull, Plan.Plan().Schedule);
-                ScheduleSettings diffScheduleSettings = (Plan.Plan() as BackupDatabasePlan).ScheduleDiff;
+                string schedule = string.Format(Resources.strSimpleSheduleFull, Plan.Plan.Schedule);
+                ScheduleSettings diffScheduleSettings = (Plan.Plan as BackupDatabasePlan).ScheduleDiff;
                 if (diffScheduleSettings != null && diffScheduleSettings.Enabled)
                 {
                     if (schedule.Length > 0)
@@ -674,7 +674,7 @@ namespace TorbeRo.Backup.Console.Controls
                     schedule += string.Format(Resources.strSimpleSheduleDiff, diffScheduleSettings);
                 }
 
-                ScheduleSettings tlogScheduleSettings = (Plan.Plan() as BackupDatabasePlan).ScheduleTLog;
+                ScheduleSettings tlogScheduleSettings = (Plan.Plan as BackupDatabasePlan).ScheduleTLog;
                 if (tlogScheduleSettings != null && tlogScheduleSettings.Enabled)
                 {
                     if (schedule.Length > 0)
@@ -688,14 +688,14 @@ namespace TorbeRo.Backup.Console.Controls
             }
             else
             {
-                lblSchedule.Text = Plan.Plan().Schedule.ToString();
+                lblSchedule.Text = Plan.Plan.Schedule.ToString();
             }
 
             UpdateBadge();
 
             // The packing-slip link is shown only for file plans that have import settings, which
             // matches the check in printLink_LinkClicked.
-            if (Plan.Plan() is Engine.Plan.Plan && (Plan.Plan() as Engine.Plan.Plan).ImportSettings != null)
+            if (Plan.Plan is Engine.Plan.Plan && (Plan.Plan as Engine.Plan.Plan).ImportSettings != null)
             {
                 linkPrintPackingSlip.Visible = true;
             }
@@ -706,7 +706,7 @@ namespace TorbeRo.Backup.Console.Controls
 
             // Start Full Backup is offered only when the plan supports a full schedule and has it
             // turned on.
-            if (Plan.Plan() is IFullSchedule && ((IFullSchedule)Plan.Plan()).UseFullSchedule)
+            if (Plan.Plan is IFullSchedule && ((IFullSchedule)Plan.Plan).UseFullSchedule)
             {
                 this.linkStartFullBackup.Visible = true;
             }
@@ -752,21 +752,21 @@ namespace TorbeRo.Backup.Console.Controls
                 // What the error link does depends on the error type. A VSS error opens the
                 // redistributable download link. An import error can restart the import. Any other
                 // error refreshes the control.
-                if (Plan.Plan().Status.Error != null && Plan.Plan().Status.Error is VSSError)
+                if (Plan.Plan.Status.Error != null && Plan.Plan.Status.Error is VSSError)
                 {
-                    Process.Start((Plan.Plan().Status.Error as VSSError).RedistributableDownloadLink);
+                    Process.Start((Plan.Plan.Status.Error as VSSError).RedistributableDownloadLink);
                 }
-                else if (Plan.Plan().Status.Error != null && Plan.Plan().Status.Error is ImportError)
+                else if (Plan.Plan.Status.Error != null && Plan.Plan.Status.Error is ImportError)
                 {
                     // An import error is only handled for file plans, because only they carry
                     // ImportSettings.
-                    if (Plan.Plan() is Engine.Plan.Plan == false)
+                    if (Plan.Plan is Engine.Plan.Plan == false)
                     {
                         Log.Error2("Import error for the unexpected plan instance.");
                         return;
                     }
 
-                    if ((Plan.Plan() as Engine.Plan.Plan).ImportSettings == null)
+                    if ((Plan.Plan as Engine.Plan.Plan).ImportSettings == null)
                     {
                         MessageBox.Show(this.ParentForm, Resources.strAWSImportWasRemovedForPlan, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
@@ -775,7 +775,7 @@ namespace TorbeRo.Backup.Console.Controls
                     // The import status is reset to Started only after the user confirms with OK.
                     if (MessageBox.Show(this.ParentForm, Resources.strAWSImportNotAllFilesCopied, this.ParentForm.Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
                     {
-                        ConsoleActions.SetImportStatus(Plan.Plan() as Engine.Plan.Plan, ImportStatus.Started);
+                        ConsoleActions.SetImportStatus(Plan.Plan as Engine.Plan.Plan, ImportStatus.Started);
                     }
                 }
                 else
@@ -817,9 +817,9 @@ namespace TorbeRo.Backup.Console.Controls
             // backup, and anything other than Yes cancels the run.
             if (!this.IsRunning)
             {
-                if (Plan.Plan() is BackupDatabasePlan)
+                if (Plan.Plan is BackupDatabasePlan)
                 {
-                    if ((Plan.Plan() as BackupDatabasePlan).ScheduleDiff.Enabled || (Plan.Plan() as BackupDatabasePlan).ScheduleTLog.Enabled)
+                    if ((Plan.Plan as BackupDatabasePlan).ScheduleDiff.Enabled || (Plan.Plan as BackupDatabasePlan).ScheduleTLog.Enabled)
                     {
                         if (MessageBox.Show(this.ParentForm, Resources.PlanControl_FullDatabaseBackupWillBeCreated_Warning, ConsoleActions.ProductTitle(), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) != DialogResult.Yes)
                         {
@@ -847,7 +847,7 @@ namespace TorbeRo.Backup.Console.Controls
         {
             try
             {
-                Engine.Plan.Plan plan = Plan.Plan() as Engine.Plan.Plan;
+                Engine.Plan.Plan plan = Plan.Plan as Engine.Plan.Plan;
                 // The packing slip is only offered while the import job has not finished.
                 if (plan.ImportSettings != null)
                 {
@@ -858,7 +858,7 @@ namespace TorbeRo.Backup.Console.Controls
                             // The shipping address comes from the job status on the plan's S3
                             // connection. A failure here is logged and the dialog is skipped,
                             // without showing an error to the user.
-                            string shippingAddress = ((S3Connection)Plan.Plan().GetActualConnection()).GetImportJobStatus(plan.ImportSettings.JobID).AwsShippingAddress;
+                            string shippingAddress = ((S3Connection)Plan.Plan.GetActualConnection()).GetImportJobStatus(plan.ImportSettings.JobID).AwsShippingAddress;
 
                             PrintPackingSlip form = new PrintPackingSlip();
                             form.SetDeviceID(plan.ImportSettings.DeviceID);
@@ -1145,7 +1145,7 @@ namespace TorbeRo.Backup.Console.Controls
             resources.ApplyResources(this.progressControl, "progressControl");
             this.progressControl.FillColor = System.Drawing.Color.Transparent;
             this.progressControl.Name = "progressControl";
-            this.progressControl.SetProgressStyle(System.Windows.Forms.ProgressBarStyle.Continuous);
+            this.progressControl.SetProgressBarStyle(System.Windows.Forms.ProgressBarStyle.Continuous);
             this.progressControl.Radius = 0;
             // 
             // toolTip

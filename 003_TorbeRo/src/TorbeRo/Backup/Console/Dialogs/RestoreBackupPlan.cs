@@ -154,7 +154,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 					Guid result;
 					if (Guid.TryParse(text.Substring(0, text.IndexOf('.')), out result))
 					{
-						BasePlan basePlan = PlanStore.GetByGuid(result);
+						BasePlan basePlan = PlanRepository.FindPlanById(result);
 						if (basePlan != null)
 						{
 							text = basePlan.Name;
@@ -215,7 +215,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			m_downloadHelper.SetIsSilentRestore(false);
 			m_downloadHelper.AddUpdatedHandler(new EventHandler<StatusEventArgs<PlanStatus>>(restore_Updated));
 			// Plans are unlocked for the download and locked again in the completion handler.
-			PlanStore.SetPlansLockedEx(false);
+			PlanRepository.SetWatchingEnabled(false);
 			m_cancelled = false;
 			restorePlanWorker.RunWorkerAsync();
 			DialogResult = DialogResult.None;
@@ -272,8 +272,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 					list = EngineSettings.Instance.Accounts;
 				}
 				AppSettingsStore.IncreaseCounter();
-				PlanStore.SetPlansLockedEx(true);
-				PlanStore.LoadAllPlans();
+				PlanRepository.SetWatchingEnabled(true);
+				PlanRepository.ReloadPlans();
 				if (e.Error != null)
 				{
 					Log.ErrorWithException("Error on restoring plans", e.Error);
@@ -294,7 +294,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 						// error.
 						if (m_backupPlan.GetEntity().GetPlanFileName().Length >= 36 && BackupTypeNames.TryParseGuid(m_backupPlan.GetEntity().GetPlanFileName().Substring(0, 36), out result))
 						{
-							basePlan = PlanStore.GetByGuid(result);
+							basePlan = PlanRepository.FindPlanById(result);
 						}
 						if (basePlan == null)
 						{
@@ -308,9 +308,9 @@ namespace TorbeRo.Backup.Console.Dialogs
 							if (!string.IsNullOrEmpty(m_password))
 							{
 								basePlan.EncryptionPassword = m_password;
-								PlanStore.SavePlan(basePlan);
+								PlanRepository.SavePlan(basePlan);
 							}
-							PlanStore.SavePlan(basePlan);
+							PlanRepository.SavePlan(basePlan);
 							if (rdbRestorePlanAndSettings.Checked)
 							{
 								EngineSettings.Load();

@@ -63,7 +63,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             textServicePoint.Text = DunkelConnection.ServicePoint;
             textServicePoint.TextChanged += OnCredentialsChanged;
 
-            selectBucketAndPath.Init(DunkelConnection);
+            selectBucketAndPath.SetConnection(DunkelConnection);
         }
 
         #region Event handlers

@@ -121,10 +121,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
             txtDisplayName.Text = Connection.DisplayName;
 
             accountS3Settings.AccessKey = ((GoogleConnection) Connection).AccessKey;
-            accountS3Settings.SecretKey = ((GoogleConnection) Connection).SecretKey;
+            accountS3Settings.SecretKey = ((GoogleConnection) Connection).DecryptedSecretKey;
             // Bucket selection is connected only after the keys are loaded, since listing buckets
             // needs credentials.
-            selectBucketAndPath.Connect(Connection);
+            selectBucketAndPath.SetConnection(Connection);
         }
 
         protected override void Dispose(bool disposing)
@@ -145,7 +145,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         protected override void OnCredentialsChanged(object sender, EventArgs e)
         {
             ((GoogleConnection) Connection).AccessKey = accountS3Settings.AccessKey;
-            ((GoogleConnection) Connection).SecretKey = accountS3Settings.SecretKey;
+            ((GoogleConnection) Connection).DecryptedSecretKey = accountS3Settings.SecretKey;
             // Changing the credentials can change which buckets are visible, so the list is
             // reloaded.
             selectBucketAndPath.RefreshBuckets();
@@ -177,7 +177,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 {
                     // The bucket selector is reset before the imported connection replaces the
                     // current one. A result of any other type is ignored.
-                    selectBucketAndPath.Initialize();
+                    selectBucketAndPath.ResetBucketName();
 
                     if (importDialog.ImportedConnection is GoogleConnection)
                     {

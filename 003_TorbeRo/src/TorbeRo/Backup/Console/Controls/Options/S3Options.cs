@@ -164,7 +164,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             txtDisplayName.Text = S3Connection.DisplayName;
             accountS3Settings.AccessKey = S3Connection.Key;
             accountS3Settings.SecretKey = S3Connection.SecretKey;
-            selectBucketAndPath.Init(S3Connection);
+            selectBucketAndPath.SetConnection(S3Connection);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     accountS3Settings.FocusSecretKey();
                     break;
                 case "BucketName":
-                    selectBucketAndPath.FocusBucketName();
+                    selectBucketAndPath.FocusBucketList();
                     break;
             }
         }
@@ -262,7 +262,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 {
                     // Clears the old bucket selection before the imported connection is applied,
                     // so no stale bucket carries over.
-                    selectBucketAndPath.Clear();
+                    selectBucketAndPath.ResetBucketName();
                     try
                     {
                         // A failure here is logged as an import error; failures while opening the
@@ -362,7 +362,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             selectBucketAndPath.AllowEditBackupPath = true;
             resources.ApplyResources(selectBucketAndPath, "selectBucketAndPath");
             selectBucketAndPath.Name = "selectBucketAndPath";
-            selectBucketAndPath.SettingsChanged += S3BucketsControlChanged;
+            selectBucketAndPath.AddChanged(S3BucketsControlChanged);
             // txtDisplayName
             resources.ApplyResources(txtDisplayName, "txtDisplayName");
             txtDisplayName.Name = "txtDisplayName";

@@ -130,7 +130,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       var result = false;
       foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
       {
-        if (planPresenter.Plan().GetActualConnection() != null && planPresenter.Plan().GetActualConnection().ID == statusEventArgs.GetValue() && deletedInUpdatedList.Contains(planPresenter))
+        if (planPresenter.Plan.GetActualConnection() != null && planPresenter.Plan.GetActualConnection().ID == statusEventArgs.GetValue() && deletedInUpdatedList.Contains(planPresenter))
         {
           deletedInUpdatedList.Remove(planPresenter);
           result = true;
@@ -173,13 +173,13 @@ namespace TorbeRo.Backup.Console.Controls.Pages
           // estimated at most once per run until the list is cleared or an entry is removed.
           if (!deletedInUpdatedList.Contains(planPresenter))
           {
-            if (planPresenter.Plan() is TorbeRo.Backup.Engine.Plan.Plan)
+            if (planPresenter.Plan is TorbeRo.Backup.Engine.Plan.Plan)
             {
-              if (((TorbeRo.Backup.Engine.Plan.Plan) planPresenter.Plan()).DeleteCloudVersionIfDeletedLocally)
+              if (((TorbeRo.Backup.Engine.Plan.Plan) planPresenter.Plan).DeleteCloudVersionIfDeletedLocally)
               {
                 if (planConnectionId == Guid.Empty)
-                  planConnectionId = planPresenter.Plan().ConnectionID;
-                if (planConnectionId == planPresenter.Plan().ConnectionID)
+                  planConnectionId = planPresenter.Plan.ConnectionID;
+                if (planConnectionId == planPresenter.Plan.ConnectionID)
                   planPresenterList.Add(planPresenter);
               }
               else
@@ -210,8 +210,8 @@ namespace TorbeRo.Backup.Console.Controls.Pages
         foreach (OverviewPlanPresenter planPresenter in planPresenterList)
         {
           var estimateList2 = estimateList;
-          var estimate = new ConsoleActions.RetentionEstimate((TorbeRo.Backup.Engine.Plan.Plan) planPresenter.Plan());
-          estimate.SetTag(planPresenter);
+          var estimate = new ConsoleActions.RetentionEstimate((TorbeRo.Backup.Engine.Plan.Plan) planPresenter.Plan);
+          estimate.Tag = planPresenter;
           estimateList2.Add(estimate);
         }
         var guidFromPlan = planConnectionId;
@@ -775,6 +775,6 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     /// <summary>
     /// Runs for each estimate; the tag is always the presenter set in RefreshWorker_DoWork.
     /// </summary>
-    private static void UpdatePlanProgress(ConsoleActions.RetentionEstimate estimate) => ((OverviewPlanPresenter) estimate.Tag()).SetRecurrence(estimate.HasVersions(), estimate.CountWithinDay(), estimate.Shortest());
+    private static void UpdatePlanProgress(ConsoleActions.RetentionEstimate estimate) => ((OverviewPlanPresenter) estimate.Tag).SetRecurrence(estimate.HasVersions, estimate.CountWithinDay, estimate.Shortest);
   }
 }

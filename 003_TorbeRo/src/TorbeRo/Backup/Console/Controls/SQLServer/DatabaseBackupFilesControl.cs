@@ -59,7 +59,7 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
             {
                 // Only the database of the selected backup is added; with nothing selected the
                 // plan has the connection but no databases.
-                restorePlan.Databases.Add(new RestoreDatabase { DatabaseName = SelectedItem.GetItem().GetDatabase().Name, InstanceName = SelectedItem.GetItem().GetDatabase().Instance.Name });
+                restorePlan.GetRestoreDatabases().Add(new RestoreDatabase { DatabaseName = SelectedItem.GetItem().GetDatabase().Name, InstanceName = SelectedItem.GetItem().GetDatabase().Instance.Name });
             }
 
             restorePlan.RestorePlanType = GetDataType();

@@ -347,20 +347,20 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         private void versionsListView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
             VersionColumnSorter vLvC = (VersionColumnSorter)versionsListView.ListViewItemSorter;
-            if (e.Column == vLvC.Column)
+            if (e.Column == vLvC.GetColumn())
             {
                 // Clicking the current sort column reverses the order; clicking a new column sorts
                 // it ascending.
-                vLvC.Order = vLvC.Order == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
+                vLvC.SetSortDirection(vLvC.GetSortDirection() == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending);
             }
             else
             {
-                vLvC.Column = e.Column;
-                vLvC.Order = SortOrder.Ascending;
+                vLvC.SetColumn(e.Column);
+                vLvC.SetSortDirection(SortOrder.Ascending);
             }
             for (int i = 0; i < versionsListView.Columns.Count; i++)
             {
-                ColumnSortIndicator.SetHeaderSortState(versionsListView, i, i == vLvC.Column ? vLvC.Order : SortOrder.None);
+                ColumnSortIndicator.SetHeaderSortState(versionsListView, i, i == vLvC.GetColumn() ? vLvC.GetSortDirection() : SortOrder.None);
             }
             versionsListView.Sort();
         }

@@ -1,5 +1,6 @@
 using System;
 using TorbeRo.Base;
+using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Controls.Options;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
@@ -201,9 +202,9 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
                 if (conn is GlacierConnection)
                 {
                     var glacier = new CloudHistoryDatabase(conn, true, true);
-                    // The sync prompt is shown only when E() returns DateTime.MinValue; No is the
-                    // default button, and declining keeps the skip flag true.
-                    if (glacier.E() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                    // The sync prompt is shown only when HistoryTimestamp() returns DateTime.MinValue;
+                    // No is the default button, and declining keeps the skip flag true.
+                    if (glacier.HistoryTimestamp() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
                         skipGlacieSync = false;
                     }

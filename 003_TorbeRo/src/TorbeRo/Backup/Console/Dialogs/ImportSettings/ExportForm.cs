@@ -72,7 +72,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			InitializeComponent();
 			lbPlans.SmallImageList = new ImageList();
 			lbPlans.SmallImageList.Images.AddRange(ProviderRegistry.GetSmallIcons());
-			foreach (BasePlan backupPlan in PlanStore.GetPlans())
+			foreach (BasePlan backupPlan in PlanRepository.GetPlans())
 			{
 				BaseConnection connection = backupPlan.GetActualConnection();
 				// -1 means no icon, used when the plan has no actual connection.

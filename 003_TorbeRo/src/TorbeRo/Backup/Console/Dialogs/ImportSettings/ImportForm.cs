@@ -37,7 +37,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
                 Importer.ReadFile(dOpen.FileName, false);
                 Cursor = Cursors.Default;
                 List<BasePlan> plansList = new List<BasePlan>();
-                foreach (BasePlan plan in PlanStore.GetPlans())
+                foreach (BasePlan plan in PlanRepository.GetPlans())
                 {
                     // Encrypted plans with an empty password, such as plans exported without
                     // passwords, are collected so the user can set one.
@@ -63,7 +63,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
                         foreach (BasePlan backupPlan in plansList)
                         {
                             backupPlan.EncryptionPassword = frmPassword.GetPassword();
-                            PlanStore.AddPlan(backupPlan);
+                            PlanRepository.SavePlan(backupPlan);
                         }
                     }
                 }
@@ -103,7 +103,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
             {
                 // Runs even after a failure, because plans were already removed and listeners must
                 // see the changed store.
-                PlanStore.InvokeOnUpdated(true);
+                PlanRepository.ReloadPlans();
             }
         }
     }

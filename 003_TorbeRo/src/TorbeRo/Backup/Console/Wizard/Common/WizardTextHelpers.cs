@@ -24,6 +24,21 @@ public static class Constants
 
     /// <summary>The separator as people type it, with a space, normalised to EmailSeparator.</summary>
     public const string EmailSeparatorStr = ", ";
+
+    /// <summary>Names of controls that options pages keep as their "focus on invalid" marker; each is its own name.</summary>
+    public static class UIControlNamesNotTranslatable
+    {
+        public const string txtDisplayName = "txtDisplayName";
+        public const string selectBucketAndPath = "selectBucketAndPath";
+    }
+
+    /// <summary>Provider web pages that options pages open (hidden strings, not in the tree): each returns its own name.</summary>
+    public static class Product
+    {
+        public static string GoogleOptions_URL { get { return "GoogleOptions_URL"; } }
+        public static string HostEuropeOptions_URL { get { return "HostEuropeOptions_URL"; } }
+        public static string MezeoOptions_URL { get { return "MezeoOptions_URL"; } }
+    }
 }
 
 /// <summary>How PathFormatter.FormatString shortens a text that is wider than its control.</summary>

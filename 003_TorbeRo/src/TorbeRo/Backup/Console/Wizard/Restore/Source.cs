@@ -40,8 +40,8 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             Description = Properties.Resources.strRestoreSourceDescription;
 		}
 
-        private BackupBrowser m_browser;
-        public BackupBrowser Browser
+        private CloudHistoryDatabase m_browser;
+        public CloudHistoryDatabase Browser
         {
             set
             {
@@ -243,7 +243,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// The file tree may hold its own browser, so it is asked for its browser; the system-state
         /// view uses the browser assigned to this step.
         /// </summary>
-        public BackupBrowser GetActiveBrowser()
+        public CloudHistoryDatabase GetActiveBrowser()
         {
             if (m_currentControlType == ControlKind.Files)
             {
@@ -264,7 +264,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             // The control's browser is compared with the current one so that switching storage
             // forces a reload even when the step was already filled.
             var control = GetActiveControl();
-            if (control.Browser != null && !((BackupBrowser)control.Browser).a().IsEqual(m_browser.a()))
+            if (control.Browser != null && !((CloudHistoryDatabase)control.Browser).a().IsEqual(m_browser.a()))
             {
                 m_isFilled = false;
             }

@@ -105,7 +105,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
 
             if (SelectedItem != null)
             {
-                restorePlan.GetVirtualMachines().Add(new RestoredVirtualMachine
+                restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
                 {
                     HostName = SelectedItem.GetRestorePoint().GetParent().GetName(),
                     VMName = SelectedItem.GetRestorePoint().GetName()
