@@ -7,7 +7,7 @@ namespace TorbeRo.Base.StreamImpl
 {
     /// <summary>
     /// Turns a path that may hold short (8.3) names into its long form, so two spellings of one
-    /// file compare equal. Where the system has no short names the full path is returned.
+    /// file compare equal. Where the system has no short names the path is returned as it is.
     /// </summary>
     public static class LongPathResolver
     {
@@ -19,7 +19,7 @@ namespace TorbeRo.Base.StreamImpl
             if (string.IsNullOrEmpty(path))
                 return path;
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                return Path.GetFullPath(path);
+                return path;
             var buffer = new StringBuilder(1024);
             uint length = GetLongPathName(path, buffer, (uint)buffer.Capacity);
             if (length > buffer.Capacity)

@@ -119,11 +119,11 @@ namespace TorbeRo.Backup.Console.Controls.Overview
 
 				CloudHistoryDatabase stats = new CloudHistoryDatabase(m_connection, true, false);
 
-				// Progress from the size calculation arrives through this handler while TotalSize
+				// Progress from the size calculation arrives through this handler while GetTotalCompressedSize
 				// runs, so subscribing must come before that call.
 				SyncEventHub.Subscribe(new EventHandler<SyncStatus>(OnFreeSpaceDataReceived));
 
-				long size = stats.TotalSize();
+				long size = stats.GetTotalCompressedSize();
 				// DoWorkEventArgs.Cancel starts false and nothing in this method sets it, so this
 				// early return does not fire after CancelAsync.
 				if (e.Cancel)

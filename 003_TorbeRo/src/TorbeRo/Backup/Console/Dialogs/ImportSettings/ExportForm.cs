@@ -91,8 +91,8 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			// Defaults to the user's Documents folder and the exporter's default file name, so OK
 			// can be used without browsing.
 			string directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-			string filename = ResourceReleaser.GetDefaultFileName();
-			string fullPath = PathHelper2.Combine(directory, ResourceReleaser.GetDefaultFileName());
+			string filename = SettingsExporter.GetTimestamp();
+			string fullPath = PathHelper2.Combine(directory, SettingsExporter.GetTimestamp());
 			dlgOpen.FileName = filename;
 			dlgOpen.InitialDirectory = directory;
 			txtPath.Text = fullPath;
@@ -113,15 +113,16 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			try
 			{
 				Cursor = Cursors.WaitCursor;
-				ResourceReleaser exporter = new ResourceReleaser();
-				exporter.SetPasswordOption(chkIncludePasswrod.Checked);
+				SettingsExporter exporter = new SettingsExporter();
+				// The exporter blanks encryption passwords unless they are to be included.
+				exporter.SetSavedFlag(!chkIncludePasswrod.Checked);
 				// Only checked plans are exported; each Tag holds the BasePlan set in the
 				// constructor.
 				foreach (ListViewItem item in lbPlans.CheckedItems)
 				{
-					exporter.GetBackupPlans().Add((BasePlan) item.Tag);
+					exporter.Plans.Add((BasePlan) item.Tag);
 				}
-				exporter.WriteToFile(txtPath.Text);
+				exporter.Export(txtPath.Text);
 				// The cursor is reset before the message box so it doesn't show a wait cursor.
 				Cursor = Cursors.Default;
 				MessageBox.Show(this, String.Format(Resources.message_ExportForm_ConfigurationSuccessfullyExported, PathHelper2.GetFileName(dlgOpen.FileName)), Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

@@ -25,6 +25,14 @@ public static class Constants
     /// <summary>The separator as people type it, with a space, normalised to EmailSeparator.</summary>
     public const string EmailSeparatorStr = ", ";
 
+    /// <summary>Markers of the control the security-gateway options page focuses when invalid (hidden strings: own names).</summary>
+    public const string strActionFocusCBPassword = "strActionFocusCBPassword";
+    public const string strActionFocusEmail = "strActionFocusEmail";
+    public const string strActionFocusBackupPrefix = "strActionFocusBackupPrefix";
+
+    /// <summary>Log message of a failed security-gateway request (hidden string: its own name).</summary>
+    public const string strBRABEVIO_Exception = "strBRABEVIO_Exception";
+
     /// <summary>Names of controls that options pages keep as their "focus on invalid" marker; each is its own name.</summary>
     public static class UIControlNamesNotTranslatable
     {
