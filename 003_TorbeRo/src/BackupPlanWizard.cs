@@ -751,7 +751,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		if (this.storageStep.Connection is FileSystemConnection)
 		{
 			var connection = (FileSystemConnection)this.storageStep.Connection;
-			if (PathHelper.IsUncPath(connection.Path) || !string.IsNullOrEmpty(PathHelper.GetNetworkSharePath(connection.Path)))
+			if (DrivePathParser.IsUncPath(connection.Path) || !string.IsNullOrEmpty(PathHelper.GetNetworkSharePath(connection.Path)))
 			{
 				showPasswords = true;
 				this.uncPathPassword.GetShares().Add(((FileSystemConnection)this.storageStep.Connection).Path);

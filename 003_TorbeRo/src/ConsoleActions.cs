@@ -846,9 +846,9 @@ public static class ConsoleActions
 
             // Any restore point other than the latest restores the version current at that time.
             if (restorePoint == DateTime.MaxValue)
-                wizard.SetRestoreType(RestoreType.Download);
+                wizard.SetRestoreType(RestoreType.LatestVersion);
             else
-                wizard.SetRestoreType(RestoreType.RestoreCurrentVersion);
+                wizard.SetRestoreType(RestoreType.Specific);
 
             if (restorePlanType != RestorePlanType.Default)
                 wizard.SetPlanDataType(restorePlanType);

@@ -188,7 +188,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 				// A file system account pointing at a UNC path or a remote computer needs share
 				// credentials too.
-				if (PathHelper.IsUnc(account.Path) || !string.IsNullOrEmpty(PathHelper.GetUncComputer(account.Path)))
+				if (DrivePathParser.IsUncPath(account.Path) || !string.IsNullOrEmpty(PathHelper.GetUncComputer(account.Path)))
 					_networkShares.GetShares().Add(((FileSystemConnection)storageStep.Connection).Path);
 			}
 

@@ -93,7 +93,7 @@ internal class VMwareHostNode : BackupTreeNode
         // name. GetParent() must not return null.
         restorePlan.SetSourceHostName(m_host.GetParent().GetName());
         restorePlan.RestorePlanType = GetRestorePlanType();
-        restorePlan.RestoreType = RestoreType.Full;
+        restorePlan.RestoreType = RestoreType.LatestVersion;
 
         restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
         {

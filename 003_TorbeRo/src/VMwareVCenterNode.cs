@@ -134,7 +134,7 @@ internal class VMwareVCenterNode : BackupTreeNode
         // that name, and none are added if the server has no restore points.
         restorePlan.SetSourceHostName(m_vCenter.GetName());
         restorePlan.RestorePlanType = GetRestorePlanType();
-        restorePlan.RestoreType = RestoreType.Full;
+        restorePlan.RestoreType = RestoreType.LatestVersion;
 
         foreach (RestorePoint vm in m_vCenter.GetRestorePoints())
         {

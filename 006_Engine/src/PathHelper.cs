@@ -163,4 +163,39 @@ public static class PathHelper
     {
         return GetTempFilePath();
     }
+
+    /// <summary>The computer of a UNC path ("\\srv\share\a" gives "srv"), or empty for any other path (the console's share dialogs).</summary>
+    public static string GetUncComputer(string path)
+    {
+        if (!DrivePathParser.IsUncPath(path))
+            return string.Empty;
+        string[] parts = path.Substring(2).Split(Separators);
+        return parts[0];
+    }
+
+    public static string GetHostFromPath(string path)
+    {
+        return GetUncComputer(path);
+    }
+
+    /// <summary>The share a path lies on ("\\srv\share"): of a UNC path, or the share a network drive is mapped to; empty otherwise.</summary>
+    public static string GetNetworkSharePath(string path)
+    {
+        if (DrivePathParser.IsUncPath(path))
+        {
+            string[] parts = path.Substring(2).Split(Separators);
+            if (parts.Length < 2 || parts[1].Length == 0)
+                return string.Empty;
+            return @"\\" + parts[0] + @"\" + parts[1];
+        }
+        if (DrivePathParser.HasDriveLetter(path) && DrivePathResolver.IsNetworkDrive(path))
+            return DrivePathResolver.ResolveMappedPath(path.Substring(0, 2));
+        return string.Empty;
+    }
+
+    /// <summary>True for a non-empty path without characters a path may not hold.</summary>
+    public static bool IsValid(string path)
+    {
+        return !string.IsNullOrEmpty(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0;
+    }
 }

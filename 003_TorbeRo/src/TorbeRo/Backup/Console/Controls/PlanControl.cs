@@ -500,10 +500,10 @@ namespace TorbeRo.Backup.Console.Controls
             // progress.
             RunButton.SetButtonTexts(Resources.strRunBackupNow2, Resources.run_button, Resources.run_button_over, Resources.run_button_pressed, Resources.run_button_disabled);
 
-            // Both error widgets route their actions back to this control: ChangePlanClick goes to
-            // error navigation, and restore or diagnostic-log requests go to ShowFeedback.
-            this.planErrorControl.ChangePlanClick += this.ErrorNavigate;
-            this.planErrorControl.RestoreClick += this.ShowFeedback;
+            // Both error widgets route their actions back to this control: the error link (OpenLog) goes to
+            // error navigation, and diagnostic-log requests go to ShowFeedback.
+            this.planErrorControl.OpenLog += this.ErrorNavigate;
+            this.planErrorControl.SendDiagnosticLog += this.ShowFeedback;
             this.planUnexpected.AddSendDiagnosticLogHandler(this.ShowFeedback);
         }
 
@@ -580,10 +580,10 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 switch ((Plan.Plan as BackupSystemImagePlan).SystemImageBackupKind)
                 {
-                    case WindowsServer.SystemImageBackupKinds.SystemState:
+                    case TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupKinds.SystemState:
                         files.Append(Resources.strSystemImageBackupTypeSystemState);
                         break;
-                    case WindowsServer.SystemImageBackupKinds.BareMetallRecovery:
+                    case TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupKinds.BareMetallRecovery:
                         files.Append(Resources.strSystemImageBackupTypeBareMetal);
                         break;
                 }
@@ -612,15 +612,15 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 switch ((Plan.Plan as BackupVirtualMachinesPlan).VMBackupType)
                 {
-                    case VMBackupTypes.AllVMs:
+                    case VMBackupTypes.All:
                         files.Append(Resources.summaryAllVirtualMachines);
                         break;
 
-                    case VMBackupTypes.AllRunningVMs:
+                    case VMBackupTypes.PoweredOn:
                         files.Append(Resources.summaryAllRunningVirtualMachines);
                         break;
 
-                    case VMBackupTypes.SelectedVMs:
+                    case VMBackupTypes.Selected:
                         files.Append(Resources.summaryBackupVirtualMachines);
                         files.Append(Environment.NewLine);
                         files.Append(string.Join(", ", (Plan.Plan as BackupVirtualMachinesPlan).VirtualMachines.ToArray()));

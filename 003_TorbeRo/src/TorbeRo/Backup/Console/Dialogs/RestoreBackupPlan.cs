@@ -21,7 +21,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		private ConfigurationLoader m_configurationBrowser;
 
-		private BackupVersion m_backupPlan;
+		private StoredVersion m_backupPlan;
 
 		private RestoreDownloader m_downloadHelper;
 
@@ -31,7 +31,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		private readonly List<string> mutexes = new List<string>();
 
-		private List<BackupVersion> _versions = new List<BackupVersion>();
+		private List<StoredVersion> _versions = new List<StoredVersion>();
 
 		private IContainer components;
 
@@ -66,7 +66,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		[Browsable(false)]
 		[Localizable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public BackupVersion BackupPlan
+		public StoredVersion BackupPlan
 		{
 			set
 			{
@@ -143,10 +143,10 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// </summary>
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			FileInfo fileInfo = new FileInfo(Path.Combine(EngineSettings.DefaultSettingsFolder, m_backupPlan.GetEntity().GetPlanFileName()));
+			FileInfo fileInfo = new FileInfo(Path.Combine(EngineSettings.DefaultSettingsFolder, m_backupPlan.DisplayName().Label));
 			if (fileInfo.Exists)
 			{
-				string text = m_backupPlan.GetEntity().GetPlanFileName();
+				string text = m_backupPlan.DisplayName().Label;
 				// The file name is shown unless its part before the first dot parses as a GUID of
 				// a known plan, in which case the plan name is shown.
 				if (text.Contains("."))
@@ -174,7 +174,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			{
 				// Settings and history versions are matched by the plan's backup date plus 5
 				// seconds.
-				BackupVersion backupPlanVersion = m_configurationBrowser.GetPlanVersions().GetBackupPlan(m_backupPlan.GetBackupDate().AddSeconds(5.0));
+				StoredVersion backupPlanVersion = m_configurationBrowser.GetEngineSettings()?.FindVersionOnOrBefore(m_backupPlan.ModifyDateUTC.AddSeconds(5.0));
 				if (backupPlanVersion != null)
 				{
 					_versions.Add(backupPlanVersion);
@@ -185,7 +185,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 						flag = true;
 					}
 				}
-				BackupVersion backupPlanVersion2 = m_configurationBrowser.GetHistoryVersions().GetBackupPlan(m_backupPlan.GetBackupDate().AddSeconds(5.0));
+				StoredVersion backupPlanVersion2 = m_configurationBrowser.GetUiSettings()?.FindVersionOnOrBefore(m_backupPlan.ModifyDateUTC.AddSeconds(5.0));
 				if (backupPlanVersion2 != null)
 				{
 					_versions.Add(backupPlanVersion2);
@@ -231,9 +231,9 @@ namespace TorbeRo.Backup.Console.Dialogs
 			StartupInitializer.PrepareEnvironment();
 			ResourceReleaser.ReleaseAll();
 			mutexes.Clear();
-			foreach (BackupVersion _version in _versions)
+			foreach (StoredVersion _version in _versions)
 			{
-				string text = PathHelper2.GenerateMutexName(EngineSettings.DefaultSettingsFolder, _version.GetEntity().GetPlanFileName());
+				string text = PathHelper2.GenerateMutexName(EngineSettings.DefaultSettingsFolder, _version.DisplayName().Label);
 				mutexes.Add(text);
 				MutexLocker.AddMutex(text);
 			}
@@ -292,13 +292,13 @@ namespace TorbeRo.Backup.Console.Dialogs
 						// The plan GUID is taken from the first 36 characters of the plan file
 						// name. Names shorter than 36 characters lead to the "plan not found"
 						// error.
-						if (m_backupPlan.GetEntity().GetPlanFileName().Length >= 36 && BackupTypeNames.TryParseGuid(m_backupPlan.GetEntity().GetPlanFileName().Substring(0, 36), out result))
+						if (m_backupPlan.DisplayName().Label.Length >= 36 && BackupTypeNames.TryParseGuid(m_backupPlan.DisplayName().Label.Substring(0, 36), out result))
 						{
 							basePlan = PlanRepository.FindPlanById(result);
 						}
 						if (basePlan == null)
 						{
-							Log.ErrorFormat4("Plan is not found after restore. {0}", m_backupPlan.GetEntity().GetPlanFileName());
+							Log.ErrorFormat4("Plan is not found after restore. {0}", m_backupPlan.DisplayName().Label);
 							ConsoleActions.ShowErrorMessageFor(this, "Unknown error occurred on restore");
 						}
 						else

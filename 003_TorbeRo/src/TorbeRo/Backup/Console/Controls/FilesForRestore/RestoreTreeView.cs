@@ -211,7 +211,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     /// The collections start empty rather than null, so they can be passed by ref even if no setter
     /// has run.
     /// </summary>
-    private RestoreType m_restoreType = RestoreType.PreviousBackup;
+    private RestoreType m_restoreType = RestoreType.LatestVersion;
     private PlanItems m_planItems = new PlanItems();
     private PlanVersions m_planVersions = new PlanVersions();
     private List<RestoreDatabase> m_databases = new List<RestoreDatabase>();

@@ -172,7 +172,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             try
             {
                 var importDialog = new ImportGoogleSettings();
-                importDialog.CustomInitialization();
+                importDialog.ResetSelection();
                 if (importDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     // The bucket selector is reset before the imported connection replaces the

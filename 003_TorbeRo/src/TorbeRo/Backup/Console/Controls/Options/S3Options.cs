@@ -254,7 +254,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             try
             {
                 var importForm = new ImportSettings();
-                importForm.InitExternalParameters();
+                importForm.ResetSelection();
 
                 // Only an OK result replaces the connection; any other result leaves the panel as
                 // it was.

@@ -254,7 +254,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             {
                 var importDlg = new ImportSFTP();
 
-                importDlg.FillSettings();
+                importDlg.ResetSelection();
 
                 if (importDlg.ShowDialog(this) == DialogResult.OK)
                 {

@@ -79,7 +79,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       EngineSettings.SettingsChanged += new EventHandler<SettingsChangedEventArgs>(UpdateSettings);
       // Fill the settings labels now; later changes arrive through SettingsChanged.
       UpdateSettings((object) null, EventArgs.Empty);
-      ConsoleActions.BackupPlanFactory().PlanAction += new EventHandler<PlanEventArgs>(this.OnPlanAction);
+      ConsoleActions.BackupPlanFactory().AddPlanChanged(new EventHandler<PlanEventArgs>(this.OnPlanAction));
       ConsoleActions.AddSyncStateChanged(new EventHandler<StatusEventArgs<Guid>>(OnExecutionStateChanged));
       // Removes the designer placeholder tiles before adding one tile per configured account.
       this.flowLayoutPanelAccounts.Controls.Clear();
@@ -128,7 +128,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     private void OnExecutionStateChanged(object sender, StatusEventArgs<Guid> statusEventArgs)
     {
       var result = false;
-      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
+      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetSnapshot())
       {
         if (planPresenter.Plan.GetActualConnection() != null && planPresenter.Plan.GetActualConnection().ID == statusEventArgs.GetValue() && deletedInUpdatedList.Contains(planPresenter))
         {
@@ -167,7 +167,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       {
         var planPresenterList = new List<OverviewPlanPresenter>();
         var planConnectionId = Guid.Empty;
-        foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
+        foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetSnapshot())
         {
           // deletedInUpdatedList holds presenters already handled in this refresh, so a plan is
           // estimated at most once per run until the list is cleared or an entry is removed.
@@ -352,7 +352,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       else
       {
         var planPresenter = (OverviewPlanPresenter) sender;
-        if (eventArgs.GetAction() == EnumPlanAction.Add)
+        if (eventArgs.Action == EnumPlanAction.Add)
         {
           // The presenter keeps its control, so the same control added here is found again by the
           // Remove branch below.
@@ -361,7 +361,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
           this.plansPanel.Controls.Add((Control) planControlOverview);
           StartRefresh();
         }
-        else if (eventArgs.GetAction() == EnumPlanAction.Remove)
+        else if (eventArgs.Action == EnumPlanAction.Remove)
         {
           var control = (Control) planPresenter.GetPlanControl(false);
           this.plansPanel.Controls.Remove(control);
@@ -371,7 +371,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
         }
         else
         {
-          if (eventArgs.GetAction() != EnumPlanAction.Modify)
+          if (eventArgs.Action != EnumPlanAction.Modify)
             return;
           // A modified plan must be estimated again, so it is unmarked before the refresh.
           if (deletedInUpdatedList.Contains(planPresenter))
@@ -416,7 +416,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     public void Run()
     {
       deletedInUpdatedList.Clear();
-      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
+      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetSnapshot())
         planPresenter.SetRecurrence(false, 0, TimeSpan.Zero);
       StartRefresh();
     }

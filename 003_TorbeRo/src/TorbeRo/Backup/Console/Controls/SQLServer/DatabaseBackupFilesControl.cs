@@ -69,11 +69,11 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
             // and leaves PointInTime unset.
             if (pit == DateTime.MaxValue)
             {
-                restorePlan.RestoreType = RestoreType.Normal;
+                restorePlan.RestoreType = RestoreType.LatestVersion;
             }
             else
             {
-                restorePlan.RestoreType = RestoreType.PointInTime;
+                restorePlan.RestoreType = RestoreType.Specific;
                 restorePlan.PointInTime = pit;
             }
 

@@ -160,11 +160,11 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
 
             if( DateTime.MaxValue == pointInTime )
             {
-                plan.RestoreType = RestoreType.Latest;
+                plan.RestoreType = RestoreType.LatestVersion;
             }
             else
             {
-                plan.RestoreType = RestoreType.PointInTime;
+                plan.RestoreType = RestoreType.Specific;
                 plan.PointInTime = pointInTime;
             }
 

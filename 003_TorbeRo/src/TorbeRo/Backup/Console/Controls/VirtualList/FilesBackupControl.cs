@@ -157,11 +157,11 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             DateTime dateTime = GetPointInTime();
             if (dateTime == DateTime.MaxValue)
             {
-                plan.RestoreType = RestoreType.LastVersion;
+                plan.RestoreType = RestoreType.LatestVersion;
             }
             else
             {
-                plan.RestoreType = RestoreType.PointInTime;
+                plan.RestoreType = RestoreType.Specific;
                 plan.PointInTime = dateTime;
             }
             return plan;

@@ -486,7 +486,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             resources.ApplyResources(this.restoreTreeView, "restoreTreeView");
             this.restoreTreeView.Name = "restoreTreeView";
             this.restoreTreeView.A(System.Windows.Forms.BorderStyle.Fixed3D);
-            this.restoreTreeView.A(TorbeRo.Backup.Engine.Plan.RestoreType.DefaultLocation);
+            this.restoreTreeView.A(TorbeRo.Backup.Engine.Plan.RestoreType.LatestVersion);
             this.restoreTreeView.A(new System.EventHandler(this.restoreTreeView_Changed));
             // 
             // restoreListView

@@ -118,11 +118,11 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             // point-in-time restore at that moment.
             if (dt == DateTime.MaxValue)
             {
-                restorePlan.RestoreType = TorbeRo.Backup.Engine.Plan.RestoreType.Full;
+                restorePlan.RestoreType = TorbeRo.Backup.Engine.Plan.RestoreType.LatestVersion;
             }
             else
             {
-                restorePlan.RestoreType = TorbeRo.Backup.Engine.Plan.RestoreType.PointInTime;
+                restorePlan.RestoreType = TorbeRo.Backup.Engine.Plan.RestoreType.Specific;
                 restorePlan.PointInTime = dt;
             }
 
