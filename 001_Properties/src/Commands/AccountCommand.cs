@@ -133,9 +133,8 @@ public class AccountCommand : CommandBase
                 {
                     folder.Path = Path.Value();
                 }
-                if (isNew && !Path.IsFound())
+                if (Missing(isNew, Path, L.Path_is_not_specifed))
                 {
-                    Console.WriteLine(L.Path_is_not_specifed);
                     return false;
                 }
             }
@@ -154,19 +153,16 @@ public class AccountCommand : CommandBase
                 {
                     s3.ServicePoint = ServicePoint.Value();
                 }
-                if (isNew && !AccessKey.IsFound())
+                if (Missing(isNew, AccessKey, L.Access_key_is_not_specified))
                 {
-                    Console.WriteLine(L.Access_key_is_not_specified);
                     return false;
                 }
-                if (isNew && !SecretKey.IsFound())
+                if (Missing(isNew, SecretKey, L.Secret_key_is_not_specified))
                 {
-                    Console.WriteLine(L.Secret_key_is_not_specified);
                     return false;
                 }
-                if (isNew && !Bucket.IsFound())
+                if (Missing(isNew, Bucket, L.Bucket_name_is_not_specified))
                 {
-                    Console.WriteLine(L.Bucket_name_is_not_specified);
                     return false;
                 }
             }
@@ -181,23 +177,31 @@ public class AccountCommand : CommandBase
                 {
                     azure.SharedKey = SharedKey.Value();
                 }
-                if (isNew && !AccessKey.IsFound())
+                if (Missing(isNew, AccessKey, L.Access_key_is_not_specified))
                 {
-                    Console.WriteLine(L.Access_key_is_not_specified);
                     return false;
                 }
-                if (isNew && !SharedKey.IsFound())
+                if (Missing(isNew, SharedKey, L.Shared_key_is_not_specifed))
                 {
-                    Console.WriteLine(L.Shared_key_is_not_specifed);
                     return false;
                 }
-                if (isNew && !Bucket.IsFound())
+                if (Missing(isNew, Bucket, L.Container_name_is_not_specifed))
                 {
-                    Console.WriteLine(L.Container_name_is_not_specifed);
                     return false;
                 }
             }
             return true;
+        }
+
+        /// <summary>True, after saying so, when a new account lacks an option its storage kind needs.</summary>
+        private static bool Missing(bool isNew, CommandOption option, string message)
+        {
+            if (isNew && !option.IsFound())
+            {
+                Console.WriteLine(message);
+                return true;
+            }
+            return false;
         }
     }
 
