@@ -20,7 +20,9 @@ status=0
 rm -f "$out"/*.results.xml
 for dll in "$out"/*.Tests.dll; do
   name=$(basename "$dll" .dll)
-  xvfb-run -a mono "$out/runner/xunit.console.exe" "$dll" -parallel none -noshadow -xml "$out/$name.results.xml" || status=1
+  # no app domain: Mono can hang unloading one whose threads sit in native calls; a runner that hangs is stopped
+  timeout -k 10 900 xvfb-run -a mono "$out/runner/xunit.console.exe" "$dll" -parallel none -noshadow -noappdomain \
+    -xml "$out/$name.results.xml" || status=1
 done
 python3 - "$out"/*.results.xml <<'PY'
 import sys, xml.etree.ElementTree as ET

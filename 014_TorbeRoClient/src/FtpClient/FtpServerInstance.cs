@@ -75,7 +75,17 @@ namespace TorbeRo.Client.FtpClient
                 }
                 try
                 {
-                    return action(client);
+                    try
+                    {
+                        return action(client);
+                    }
+                    catch (Exception ex) when (ex is TimeoutException || ex is IOException)
+                    {
+                        // a kept control connection that stopped answering: once more on a new one
+                        client.Dispose();
+                        client = CreateClient();
+                        return action(client);
+                    }
                 }
                 catch (FtpCommandException ex)
                 {

@@ -305,6 +305,10 @@ namespace TorbeRo.Client.OpenStack
                 }
                 catch (WebException ex)
                 {
+                    if (ex.Response == null && attempt == 0 && (ex.Status == WebExceptionStatus.ReceiveFailure || ex.Status == WebExceptionStatus.ConnectionClosed || ex.Status == WebExceptionStatus.KeepAliveFailure || ex.Status == WebExceptionStatus.ServerProtocolViolation))
+                    {
+                        continue; // a pooled connection the server had closed: once more on a new one
+                    }
                     var response = ex.Response as HttpWebResponse;
                     if (response != null && response.StatusCode == HttpStatusCode.Unauthorized && attempt == 0)
                     {

@@ -245,7 +245,8 @@ namespace TorbeRo.Client.S3
                     Key = key,
                     InputStream = new MemoryStream(first),
                     StorageClass = GetStorageClass(bucket),
-                    AutoCloseStream = true
+                    AutoCloseStream = true,
+                    UseChunkEncoding = false // signed whole: S3-kind servers were seen to read an aws-chunked body short
                 };
                 if (UseSse(bucket))
                 {
@@ -282,7 +283,8 @@ namespace TorbeRo.Client.S3
                         UploadId = uploadId,
                         PartNumber = number,
                         PartSize = block.Length,
-                        InputStream = new MemoryStream(block)
+                        InputStream = new MemoryStream(block),
+                        UseChunkEncoding = false
                     });
                     parts.Add(new PartETag(number, part.ETag));
                     context.AddBytes(block.Length);
@@ -380,7 +382,7 @@ namespace TorbeRo.Client.S3
                 CreateBucket(bucket, null);
                 return;
             }
-            client.PutObject(new PutObjectRequest { BucketName = bucket, Key = key, InputStream = new MemoryStream(new byte[0]) });
+            client.PutObject(new PutObjectRequest { BucketName = bucket, Key = key, InputStream = new MemoryStream(new byte[0]), UseChunkEncoding = false });
         }
 
         public void CreateBucket(string name, string region)
