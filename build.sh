@@ -21,7 +21,7 @@ rm -f "$out"/*.results.xml
 for dll in "$out"/*.Tests.dll; do
   name=$(basename "$dll" .dll)
   # no app domain: Mono can hang unloading one whose threads sit in native calls; a runner that hangs is stopped
-  timeout -k 10 900 xvfb-run -a mono "$out/runner/xunit.console.exe" "$dll" -parallel none -noshadow -noappdomain \
+  timeout -k 10 300 xvfb-run -a mono "$out/runner/xunit.console.exe" "$dll" -parallel none -noshadow -noappdomain \
     -xml "$out/$name.results.xml" || status=1
 done
 python3 - "$out"/*.results.xml <<'PY'

@@ -97,6 +97,20 @@ public static class AppSettingsStore
         return LicenseData.FileName;
     }
 
+    /// <summary>The page of the vendor's site about the repository update, which UpdateRepository
+    /// shows as its link (a hidden text: it returns its own name).</summary>
+    public static string D()
+    {
+        return "D";
+    }
+
+    /// <summary>Deletes every plan (before an import of settings replaces them).</summary>
+    public static void RemoveAllPlans()
+    {
+        foreach (var plan in new System.Collections.Generic.List<TorbeRo.Backup.Engine.Plan.BasePlan>(PlanRepository.GetPlans()))
+            PlanRepository.DeletePlan(plan);
+    }
+
     /// <summary>The message of the last failed request to the licence service.</summary>
     public static string GetWebClientLastError()
     {

@@ -176,7 +176,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		// Both handlers show exactly one of the simple or advanced schedule pages, matching the
 		// option chosen.
-		ScheduleOptions.C(SetRecurringOption);
+		ScheduleOptions.AddChangedHandler(SetRecurringOption);
 		ScheduleOptions.AddShowFromNextHandler(CloudEnabledStep);
 
 		wizardForm.AddStep(ScheduleOptions);
@@ -281,7 +281,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 	{
 		// Refreshes the compression and encryption options for the connection currently in effect,
 		// because the storage choice may have changed.
-		CompressionAndEncryption.A(SelectedConnection, true, false, true, true, true);
+		CompressionAndEncryption.ApplyConnectionSettings(SelectedConnection, true, false, true, true, true);
 	}
 
 	private void CloudEnabledStep(object sender, EventArgs e)

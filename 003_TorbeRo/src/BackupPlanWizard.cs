@@ -981,7 +981,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 				this.selectDestinationVolume.GetServerSideEncryption(), this.filesForCompress.UseRRS,
 				out manifest);
 
-			BaseDatabaseUtil.UpdateAwsDeviceInfo(this.PendingImport);
+			BaseDatabaseUtil.RegisterImportJob(this.PendingImport);
 			this.importStatusStep.SetSourceVolumes(this.selectSourceVolume.GetDeviceID());
 			this.importStatusStep.SetJob(this.PendingImport.JobID);
 			this.importStatusStep.SetManifest(manifest);

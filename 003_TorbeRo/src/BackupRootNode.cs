@@ -46,7 +46,7 @@ internal class BackupRootNode : BackupTreeNode
         backupNode.SetListViewManager(manager);
         // Marked loaded because its right panel data is filled right here from the watch folders.
         backupNode.IsLoaded = true;
-        backupNode.FillRightPanelWithData(connectionNode.GetWatchFolders());
+        backupNode.FillRightPanelWithData(connectionNode.AllFolders());
         backupNode.Text = ((DatabaseBase)connectionNode).GetConnection().BackupPath;
         backupNode.ImageIndex = 8;
         backupNode.SelectedImageIndex = 8;
@@ -81,7 +81,7 @@ internal class BackupRootNode : BackupTreeNode
                     BackupVersionNode backupTreeNode = new BackupVersionNode(new CloudHistoryDatabase(connection, false, false));
                     backupTreeNode.SetVersionControlPage(ver);
                     backupTreeNode.SetListViewManager(manager);
-                    backupTreeNode.FillRightPanelWithData(conNode.GetWatchFolders());
+                    backupTreeNode.FillRightPanelWithData(conNode.AllFolders());
                     backupTreeNode.Text = backup;
                     backupTreeNode.ImageIndex = 9;
                     backupTreeNode.SelectedImageIndex = 9;
@@ -103,14 +103,14 @@ internal class BackupRootNode : BackupTreeNode
     }
 
     /// <summary>
-    /// A forced refresh resets the folder before the nodes are rebuilt, and cachedElements is always
+    /// A forced refresh resets the history before the nodes are rebuilt, and cachedElements is always
     /// replaced with one list item per returned node.
     /// </summary>
     public override TreeNode[] FetchNodes(bool forse)
     {
         if (forse)
         {
-            m_folder.Reset();
+            m_connectionNode.Reset();
         }
         List<TreeNode> nodeList = BuildBackupNodes(m_connectionNode, versionControl, m_virtualListViewManager);
 

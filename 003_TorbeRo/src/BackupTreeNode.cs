@@ -34,7 +34,7 @@ public class BackupTreeNode : TreeNode
 
     protected BaseConnection m_connection;
 
-    protected BackupFolder2 m_folder;
+    protected FolderNode m_folder;
 
     protected IVirtualListViewManager m_virtualListViewManager;
 
@@ -93,13 +93,13 @@ public class BackupTreeNode : TreeNode
         get { return GetConnection().ID; }
     }
 
-    public BackupFolder2 GetFolder()
+    public FolderNode GetFolder()
     {
         return m_folder;
     }
 
     /// <summary>Makes this a node of a backed-up folder.</summary>
-    public void SetEntity(BackupFolder2 folder)
+    public void SetEntity(FolderNode folder)
     {
         m_folder = folder;
         Text = folder.GetName();
@@ -163,6 +163,19 @@ public class BackupTreeNode : TreeNode
         BeginLoading();
     }
 
+    /// <summary>Fetches the children and rows on the calling thread (FetchNodes).</summary>
+    public TreeNode[] GetTreeNodes(bool reload)
+    {
+        return FetchNodes(reload);
+    }
+
+    /// <summary>Puts fetched children in place of the current ones, as a finished background fetch does.</summary>
+    public void RefreshContentState(TreeNode[] nodes)
+    {
+        Nodes.Clear();
+        Nodes.AddRange(nodes);
+    }
+
     public virtual void NavigateTree_AfterExpand(object sender, TreeViewEventArgs e)
     {
         if (Nodes.Count == 1 && Nodes[0] is DummyNode)
@@ -201,9 +214,9 @@ public class BackupTreeNode : TreeNode
         {
             if (reload)
             {
-                m_folder.Reset();
+                m_folder.Load();
             }
-            foreach (BackupFolder2 subFolder in m_folder.RecursiveSubItems)
+            foreach (FolderNode subFolder in m_folder.GetFolders())
             {
                 BackupTreeNode node = new BackupTreeNode();
                 node.SetVersionControlPage(versionControl);
@@ -213,7 +226,7 @@ public class BackupTreeNode : TreeNode
                 node.Nodes.Add(CreateDumyNode());
                 nodes.Add(node);
             }
-            foreach (BackupFile file in m_folder.PlainSubItems)
+            foreach (BackupVersionList file in m_folder.GetFiles())
             {
                 rows.Add(new FileVersionItem(this, file));
             }
@@ -260,5 +273,63 @@ public class BackupTreeNode : TreeNode
         plan.RestorePlanType = GetRestorePlanType();
         plan.RestoreType = RestoreType.LatestVersion;
         return plan;
+    }
+
+    /// <summary>
+    /// The node that shows item: the node of the folder itself, or of the folder that holds the
+    /// file or version, going down by history path. With recursive, children not fetched yet are
+    /// fetched on the way; without, only the nodes already there are searched.
+    /// </summary>
+    public BackupTreeNode FindNode(BackupItem item, bool recursive)
+    {
+        if (m_folder != null)
+        {
+            if (ReferenceEquals(m_folder, item) || string.Equals(m_folder.HistoryPath, item.HistoryPath, StringComparison.OrdinalIgnoreCase))
+                return this;
+            string folderPath = m_folder.HistoryPath.TrimEnd('\\', '/');
+            if (item.HistoryPath == null || item.HistoryPath.Length <= folderPath.Length
+                || !item.HistoryPath.StartsWith(folderPath, StringComparison.OrdinalIgnoreCase)
+                || (item.HistoryPath[folderPath.Length] != '\\' && item.HistoryPath[folderPath.Length] != '/'))
+                return null;
+        }
+
+        if (recursive && Nodes.Count == 1 && Nodes[0] is DummyNode)
+        {
+            Nodes.Clear();
+            Nodes.AddRange(FetchNodes(false));
+        }
+        foreach (TreeNode child in Nodes)
+        {
+            BackupTreeNode node = child as BackupTreeNode;
+            BackupTreeNode found = node == null ? null : node.FindNode(item, recursive);
+            if (found != null)
+                return found;
+        }
+        // A file or version below this folder and under no subfolder node is a row of this node.
+        return m_folder != null && !(item is FolderNode) ? this : null;
+    }
+
+    /// <summary>
+    /// Selects item's row in the node's file list (for a version, the row of its file), when the
+    /// rows are there.
+    /// </summary>
+    public void SelectBackupContent(BackupItem item)
+    {
+        FilesBackupControl control = GetContentView() as FilesBackupControl;
+        if (control == null || cachedElements == null)
+            return;
+
+        BackupItem target = item is StoredVersion ? ((StoredVersion)item).DisplayName() : item;
+        for (int i = 0; i < cachedElements.Count; i++)
+        {
+            BackupItem rowItem = cachedElements[i].GetValue() as BackupItem;
+            if (rowItem != null && string.Equals(rowItem.HistoryPath, target.HistoryPath, StringComparison.OrdinalIgnoreCase))
+            {
+                control.virtualListView.listView.SelectedIndices.Clear();
+                control.virtualListView.listView.SelectedIndices.Add(i);
+                control.virtualListView.listView.EnsureVisible(i);
+                return;
+            }
+        }
     }
 }

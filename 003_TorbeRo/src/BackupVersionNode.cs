@@ -17,7 +17,7 @@ internal class BackupVersionNode : BackupTreeNode
     public BackupVersionNode(CloudHistoryDatabase plan)
     {
         this.plan = plan;
-        m_connection = plan.GetConnection();
+        m_connection = ((DatabaseBase)plan).GetConnection();
     }
 
     public bool IsLoaded
@@ -44,16 +44,16 @@ internal class BackupVersionNode : BackupTreeNode
 
     public override string StoragePathString
     {
-        get { return plan.GetConnection().BackupPath; }
+        get { return ((DatabaseBase)plan).GetConnection().BackupPath; }
     }
 
     public BackupTreeNode[] BuildChildNodes()
     {
         // Capacity counts each folder plus one extra; the optional nodes can push the list past
         // it, which List handles by growing.
-        List<BackupTreeNode> nodes = new List<BackupTreeNode>(plan.GetFolders().Count + 1);
+        List<BackupTreeNode> nodes = new List<BackupTreeNode>(plan.AllFolders().Count + 1);
 
-        foreach (BackupFolder2 folder in plan.GetFolders())
+        foreach (FolderNode folder in plan.AllFolders())
         {
             // The cloud folder is skipped here because, when that feature is on, it is shown as
             // its own CloudFolderNode below.
@@ -132,10 +132,10 @@ internal class BackupVersionNode : BackupTreeNode
         // The backup-folder node is added only once IsLoaded has been set.
         if (IsLoaded)
         {
-            int imageIndex = IconProvider.GetConnectionIconIndex(plan.GetConnection());
+            int imageIndex = IconProvider.GetConnectionIconIndex(((DatabaseBase)plan).GetConnection());
             BackupFolderNode backupFolderNode = new BackupFolderNode();
             backupFolderNode.SetVersionControlPage(versionControl);
-            backupFolderNode.SetConnection(plan.GetConnection());
+            backupFolderNode.SetConnection(((DatabaseBase)plan).GetConnection());
             backupFolderNode.ImageIndex = imageIndex;
             backupFolderNode.SelectedImageIndex = imageIndex;
             nodes.Add(backupFolderNode);
@@ -152,7 +152,7 @@ internal class BackupVersionNode : BackupTreeNode
     {
         if (refresh)
         {
-            plan.Refresh();
+            plan.Reset();
         }
 
         BackupTreeNode[] nodes = BuildChildNodes();
@@ -165,6 +165,19 @@ internal class BackupVersionNode : BackupTreeNode
             cachedElements.Add(item);
         }
         return nodes;
+    }
+
+    /// <summary>
+    /// Shows the plan's backed-up folders as the right panel's rows before the node is expanded;
+    /// FetchNodes replaces them with rows of the child nodes.
+    /// </summary>
+    public void FillRightPanelWithData(IEnumerable<FolderNode> folders)
+    {
+        cachedElements = new List<VirtualListItem>();
+        foreach (FolderNode folder in folders)
+        {
+            cachedElements.Add(new VirtualListItem(new string[] { folder.GetName() }, 5));
+        }
     }
 
     public override void HandleSelect(object sender, TreeViewEventArgs e)

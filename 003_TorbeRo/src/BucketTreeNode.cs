@@ -1,3 +1,4 @@
+using TorbeRo.Client;
 using TorbeRo.Backup.Engine.Plan;
 using System.Diagnostics.CodeAnalysis;
 
@@ -15,7 +16,7 @@ class BucketTreeNode : StorageTreeNode
     {
         DataItem = value;
 
-        Bucket item = (Bucket)GetDataItem();
+        CloudFolder item = (CloudFolder)GetDataItem();
 
         Text = item.Name;
         Tag = item;

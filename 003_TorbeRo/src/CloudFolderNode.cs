@@ -17,7 +17,7 @@ internal class CloudFolderNode : BackupTreeNode
     public void Initialize(CloudHistoryDatabase plan)
     {
         m_plan = plan;
-        m_folder = plan.GetFolder(HistoryPathHelper.CloudFolderName);
+        m_folder = plan.FindFolderByPath(HistoryPathHelper.CloudFolderName);
         m_connection = ((DatabaseBase)plan).GetConnection();
     }
 
@@ -29,7 +29,7 @@ internal class CloudFolderNode : BackupTreeNode
     {
         if (forse && m_folder == null)
         {
-            m_folder = m_plan.GetFolder(HistoryPathHelper.CloudFolderName);
+            m_folder = m_plan.FindFolderByPath(HistoryPathHelper.CloudFolderName);
         }
         if (m_folder != null)
         {

@@ -46,7 +46,7 @@ public class ComputersBackupControl : BaseRightPanelControl<VirtualListItem>
         if( SelectedItem == null ) return null;
         if( SelectedItem.GetParentNode() == null ) return null;
 
-        return SelectedItem.GetParentNode().VirtualListElement();
+        return SelectedItem.GetParentNode().CreateRestorePlan();
     }
 
     protected override void ConfigureContextMenu()

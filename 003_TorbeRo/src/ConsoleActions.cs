@@ -56,9 +56,9 @@ public static class ConsoleActions
     {
         // The event can be raised off the UI thread; the call is re-posted synchronously so the
         // chosen action is set before the raiser continues.
-        if (ConsoleActions.MainControlView.InvokeRequired)
+        if (ConsoleActions.MainControlView().InvokeRequired)
         {
-            ConsoleActions.MainControlView.Invoke(new EventHandler<SslCertificateInvalidEventArgs>(GlobalsSslCertificateInvalidCallback), new Object[] {sender, @event});
+            ConsoleActions.MainControlView().Invoke(new EventHandler<SslCertificateInvalidEventArgs>(GlobalsSslCertificateInvalidCallback), new Object[] {sender, @event});
             return;
         }
 
@@ -514,9 +514,9 @@ public static class ConsoleActions
 
         // A single version with dependants pulls its dependants into the selection before the
         // prompt, so the count in the message equals the number of extra versions to be deleted.
-        if (selectedItems.Count == 1 && selectedItems[0] is BackupVersion && ((BackupVersion)selectedItems[0]).Dependants.Length > 0)
+        if (selectedItems.Count == 1 && selectedItems[0] is StoredVersion && ((StoredVersion)selectedItems[0]).Label().Length > 0)
         {
-            BackupVersion[] dependants = ((BackupVersion)selectedItems[0]).Dependants;
+            StoredVersion[] dependants = ((StoredVersion)selectedItems[0]).Label();
             selectedItems.AddRange(dependants);
 
             DialogResult result = MessageBox.Show(MainControlView().Owner,
@@ -538,7 +538,7 @@ public static class ConsoleActions
         {
             // The account of the first item names the storage in the summary, even when the
             // selection spans several contexts.
-            var conn = selectedItems[0].Context.Account;
+            var conn = selectedItems[0].Database.GetConnection();
             DeletionProgress = new TorbeRo.Backup.Console.Dialogs.ProgressForm();
             DeletionProgress.Text = ProductTitle();
             DeletionProgress.DoWork = delete_WorkerOnDoWork;
@@ -570,7 +570,7 @@ public static class ConsoleActions
             DeletionProgress = null;
         }
 
-        MainControlView().versionControlPage.Deleted();
+        MainControlView().versionControlPage.RefreshSelectedFolder();
     }
 
     public static void ShowDeletedFiles(Plan plan)
@@ -599,43 +599,43 @@ public static class ConsoleActions
         // version found is grouped under its browser context so each context is deleted in one
         // batch.
         Queue<BackupItem> needToSearch = new Queue<BackupItem>((List<BackupItem>)doWorkEventArgs.Argument);
-        Dictionary<DatabaseBase, List<BackupVersion>> connectionsToRemove = new Dictionary<DatabaseBase, List<BackupVersion>>();
+        Dictionary<DatabaseBase, List<StoredVersion>> connectionsToRemove = new Dictionary<DatabaseBase, List<StoredVersion>>();
 
         while (needToSearch.Count > 0)
         {
             BackupItem item = needToSearch.Dequeue();
-            if (!connectionsToRemove.ContainsKey(item.Context))
+            if (!connectionsToRemove.ContainsKey(item.Database))
             {
-                connectionsToRemove.Add(item.Context, new List<BackupVersion>());
+                connectionsToRemove.Add(item.Database, new List<StoredVersion>());
             }
 
             // Sub-items are only requested when filenames are not encrypted and were not already
             // requested; an encrypted-name folder contributes only what it has already loaded.
-            if ((item is BackupFolder2) && !item.Context.IsEncryptFilenames && !((BackupFolder2)item).IsSubItemsRequested)
+            if ((item is FolderNode) && !((CloudHistoryDatabase)item.Database).IsEncryptFilenames && !((FolderNode)item).CanLoad)
             {
-                ((BackupFolder2)item).RequestSubItems();
+                ((FolderNode)item).GetAllChildren();
             }
 
-            if (item is BackupVersion)
+            if (item is StoredVersion)
             {
-                connectionsToRemove[item.Context].Add((BackupVersion)item);
+                connectionsToRemove[item.Database].Add((StoredVersion)item);
             }
-            else if (item is BackupFile)
+            else if (item is BackupVersionList)
             {
                 // add versions to list of 
-                if (((BackupFile)item).SubVersions.Count > 0)
-                    connectionsToRemove[item.Context].AddRange(((BackupFile)item).SubVersions);
+                if (((BackupVersionList)item).GetVersions().Count > 0)
+                    connectionsToRemove[item.Database].AddRange(((BackupVersionList)item).GetVersions());
                 else
-                    Log.ErrorFormat4(Resources.strOperationWasCancelled, item.Path);
+                    Log.ErrorFormat4(Resources.strOperationWasCancelled, item.GetPath());
             }
-            else if (item is BackupFolder2)
+            else if (item is FolderNode)
             {
                 // add versions to list of 
-                foreach (BackupFile items in ((BackupFolder2)item).PlainSubItems)
-                    connectionsToRemove[item.Context].AddRange(items.SubVersions);
+                foreach (BackupVersionList items in ((FolderNode)item).GetFiles())
+                    connectionsToRemove[item.Database].AddRange(items.GetVersions());
 
                 // add sub items to scan and delete batch
-                foreach (BackupFolder2 newItem in ((BackupFolder2)item).RecursiveSubItems)
+                foreach (FolderNode newItem in ((FolderNode)item).GetFolders())
                     needToSearch.Enqueue(newItem);
             }
         }
@@ -654,7 +654,7 @@ public static class ConsoleActions
                     using (versionsDeleter = new TransferQueue(storage))
                     {
                         versionsDeleter.ErrorOccurred(new EventHandler(versionsDeleter_Progress));
-                        versionsDeleter.EnqueueItems(connectionsToRemove[storage]);
+                        versionsDeleter.EnqueueFiles(((DatabaseBase)storage).GetConnection(), connectionsToRemove[storage]);
 
                         // EnqueueItems returns while the work continues; this loop
                         // polls every 500 ms and forwards a cancel request from the progress form
@@ -817,7 +817,7 @@ public static class ConsoleActions
             // items.
             if (selectedItems != null && selectedItems.Count > 0)
             {
-                account = selectedItems[0].Context;
+                account = selectedItems[0].Database;
             }
 
             RestoreWizard wizard;
@@ -832,12 +832,12 @@ public static class ConsoleActions
                 RestorePlan plan = new RestorePlan();
                 foreach (BackupItem item in selectedItems)
                 {
-                    if (item is BackupVersion)
-                        plan.Versions.Add(new VersionInfo(item.Path, ((BackupVersion)item).ModifyDateUTC));
-                    else if (item is BackupFile)
-                        plan.Items.Add(item.Path);
-                    else if (item is BackupFolder2) 
-                        plan.Items.Add(item.Path);
+                    if (item is StoredVersion)
+                        plan.Versions.Add(new VersionInfo(item.GetPath(), ((StoredVersion)item).ModifyDateUTC));
+                    else if (item is BackupVersionList)
+                        plan.Items.AddPath(item.GetPath());
+                    else if (item is FolderNode) 
+                        plan.Items.AddPath(item.GetPath());
                 }
                 wizard = new RestorePlanWizard(account, plan, null);
             }
@@ -947,7 +947,7 @@ public static class ConsoleActions
         RestorePlan bPlan = new RestorePlan();
         // Trailing separators are stripped so the folder paths match the form the restore plan
         // expects.
-        bPlan.Items.AddRange(plan.Items.Select(i => i.Path.TrimEnd('\\', '/')));
+        bPlan.Items.AddPaths(plan.Items.Select(i => i.Path.TrimEnd('\\', '/')));
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
@@ -958,7 +958,7 @@ public static class ConsoleActions
 
         planExchange = new RestorePlan();
         planExchange.RestorePlanType = RestorePlanType.Default;
-        planExchange.Items.AddRange(eplan.Databases.Select(database => HistoryPathHelper.GetLocalPathFromHistory(FilePathHelperEx.GetNtPathFromStripByInstanceType(true, eplan.InstanceName, database.Name))));
+        planExchange.Items.AddPaths(eplan.Databases.Select(database => HistoryPathHelper.GetLocalPathFromHistory(BackupPaths.BuildNamedPath(true, eplan.InstanceName, database.Name))));
 
         return new RestorePlanWizard(connection, planExchange, eplan);
     }
@@ -1100,7 +1100,7 @@ public static class ConsoleActions
             return DateTime.MaxValue;
         }
 
-        return SqliteDatabaseAccessor.BaseDatabaseUtil.GetLastImportDate(plan.ImportSettings.JobID);
+        return SqliteDatabaseAccessor.BaseDatabaseUtil.GetImportEndTime(plan.ImportSettings.JobID);
     }
 
 
@@ -1112,7 +1112,7 @@ public static class ConsoleActions
             return;
         }
 
-        SqliteDatabaseAccessor.BaseDatabaseUtil.InsertImportStatus(plan.ImportSettings.JobID, state);
+        SqliteDatabaseAccessor.BaseDatabaseUtil.SetImportStatus(plan.ImportSettings.JobID, state);
 
         if (plan.Status != null && plan.Status.Error is ImportError)
         {
@@ -1147,15 +1147,15 @@ public static class ConsoleActions
             return;
         }
 
-        // Storage sizes are read once and every estimate gets the same list; files marked for
-        // deletion are skipped.
-        List<BackupFile> currentBucketCloudSizes = connection.GetAllSizes();
+        // The locally deleted files are read once and every estimate gets the same list; files kept
+        // from deletion (keep-all) are skipped.
+        List<BackupVersionList> currentBucketCloudSizes = connection.GetAllSizes();
 
         foreach (RetentionEstimate fileRule in needToFind)
         {
-            foreach (BackupFile size in currentBucketCloudSizes)
+            foreach (BackupVersionList size in currentBucketCloudSizes)
             {
-                if (size.MarkedForDeletion)
+                if (size.IsKeepAll)
                     continue;
 
                 fileRule.AddVersion(size);
@@ -1168,9 +1168,9 @@ public static class ConsoleActions
     /// <summary>
     /// assume that plan was not running
     /// </summary>
-    public static Dictionary<BackupFile, TimeSpan> GetVersionExpiry(Plan plan, bool twoDays)
+    public static Dictionary<BackupVersionList, TimeSpan> GetVersionExpiry(Plan plan, bool twoDays)
     {
-        Dictionary<BackupFile, TimeSpan> timeLeft = new Dictionary<BackupFile, TimeSpan>();
+        Dictionary<BackupVersionList, TimeSpan> timeLeft = new Dictionary<BackupVersionList, TimeSpan>();
 
         if (!plan.DeleteCloudVersionIfDeletedLocally) //check if version deletion is enabled for current plan
             return timeLeft;
@@ -1183,15 +1183,15 @@ public static class ConsoleActions
             return timeLeft;
         }
 
-        List<BackupFile> sizes = connection.GetAllSizes();
+        List<BackupVersionList> sizes = connection.GetAllSizes();
 
-        foreach (BackupFile size in sizes)
+        foreach (BackupVersionList size in sizes)
         {
             if (plan.IsPathBelongsToPlan(size.HistoryPath, true))
             {
-                DateTime lastModify = size.LastModifyDateUTC;
-                // Time left equals last modification plus the retention days minus now, e.g.
-                // modified 10 days ago with 30 days retention gives about 20 days; it turns
+                DateTime lastModify = size.ExpirationTime;
+                // Time left equals the local deletion date plus the retention days minus now, e.g.
+                // deleted 10 days ago with 30 days retention gives about 20 days; it turns
                 // negative once overdue.
                 TimeSpan lastModifyInterval = lastModify.AddDays(plan.DeleteIfDeletedLocallyAfter).Subtract(DateTime.Now);
 
@@ -1204,8 +1204,8 @@ public static class ConsoleActions
                 }
                 else
                 {
-                    // Files already marked for deletion are left out unless twoDays is true.
-                    if (!size.MarkedForDeletion || twoDays)
+                    // Files kept from deletion (keep-all) are left out unless twoDays is true.
+                    if (!size.IsKeepAll || twoDays)
                         timeLeft.Add(size, lastModifyInterval);
                 }
             }
@@ -1338,7 +1338,7 @@ public static class ConsoleActions
 
     public static void RefreshVersionControl()
     {
-        MainControlView().versionControlPage.PlanOrVersionsChanged();
+        MainControlView().versionControlPage.RefreshAll(null);
     }
 
     private static void CheckServiceInstalledAsync(object o)
@@ -1510,11 +1510,11 @@ public static class ConsoleActions
             counted = true;
         }
 
-        public void AddVersion(BackupFile item)
+        public void AddVersion(BackupVersionList item)
         {
             if (plan.IsPathBelongsToPlan(item.HistoryPath, true))
             {
-                DateTime lastModify = item.LastModifyDateUTC;
+                DateTime lastModify = item.ExpirationTime;
                 TimeSpan lastModify2 = lastModify.AddDays(plan.DeleteIfDeletedLocallyAfter).Subtract(DateTime.Now);
                 this.currentFileGroupItems.Add(lastModify2);
             }

@@ -11,7 +11,7 @@ internal class DirectoryVersionItem : FileVersionItem
         return 0;
     }
 
-    public DirectoryVersionItem(BackupTreeNode parent, BackupFile file)
+    public DirectoryVersionItem(BackupTreeNode parent, BackupVersionList file)
         : base(parent, file)
     {
     }

@@ -17,7 +17,7 @@ internal class EditCloudBackupPlanWizard : CreateCloudBackupPlanWizard
         welcomeStep.Title = Resources.strEditBackupWelcomeTitle;
         welcomeStep.Description = Resources.strEditBackupWelcomeDescription;
         // Load the plan's saved source and target accounts into their steps.
-        backupSourceStep.Connection = EngineSettings.Instance.GetAccountByID(backupPlan.SourceConnectionID);
+        backupSourceStep.CloudConnection = EngineSettings.Instance.GetAccountByID(backupPlan.SourceConnectionID);
         TargetStorageStep.Connection = EngineSettings.Instance.GetAccountByID(backupPlan.ConnectionID);
         finishStep.Title = Resources.strEditBackupFinishTitle;
     }

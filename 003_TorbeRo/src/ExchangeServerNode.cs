@@ -91,12 +91,12 @@ public class ExchangeServerNode : BackupTreeNode
 		BackupTreeNode parentNode = (BackupTreeNode)Parent;
 		// The parent's history info supplies the archive root; without it the default Exchange
 		// folder name is used.
-		string archiveFolder = parentNode.PlanHistoryInfo != null ? ((BackupItem)parentNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
+		string archiveFolder = parentNode.PlanHistoryInfo != null ? ((BackupItem)parentNode.PlanHistoryInfo).Label : HistoryPathHelper.ExchangeFolderName;
 
-		foreach (BackupItem item in GetBackupItems())
+		foreach (ExchangeServer item in GetBackupItems())
 		{
 			// The restore path joins the archive root with the server's own archive folder.
-			plan.Items.Add(string.Format(Localization.ResourceKeys.ExchangeServerFolderFormat(), archiveFolder, item.ArchiveFolder));
+			plan.Items.AddPath(string.Format(Localization.ResourceKeys.ExchangeServerFolderFormat(), archiveFolder, item.ArchiveFolder));
 		}
 		plan.RestorePlanType = GetRestorePlanType();
 		plan.RestoreType = RestoreType.ToPath;

@@ -87,13 +87,13 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		// holds the archive root.
 		BackupTreeNode rootNode = (BackupTreeNode)Parent.Parent;
 		// When the root has no history info the default Exchange folder name is used instead.
-		string archiveFolder = rootNode.PlanHistoryInfo != null ? ((BackupItem)rootNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
+		string archiveFolder = rootNode.PlanHistoryInfo != null ? ((BackupItem)rootNode.PlanHistoryInfo).Label : HistoryPathHelper.ExchangeFolderName;
 		string hostFolderName = ((ExchangeServerNode)Parent).GetServer().ArchiveFolder;
 
-		foreach (BackupItem item in GetBackupItems())
+		foreach (ExchangeStorageGroup item in GetBackupItems())
 		{
 			// Each item path is built from archive folder, server folder and storage group name.
-			plan.Items.Add(string.Format(Localization.ResourceKeys.ExchangeStorageGroupFolderFormat(), archiveFolder, hostFolderName, item.Name));
+			plan.Items.AddPath(string.Format(Localization.ResourceKeys.ExchangeStorageGroupFolderFormat(), archiveFolder, hostFolderName, item.Name));
 		}
 		plan.RestorePlanType = GetRestorePlanType();
 		plan.RestoreType = RestoreType.ToPath;

@@ -1,3 +1,4 @@
+using TorbeRo.Client;
 using TorbeRo.Backup.Engine.Plan;
 using System.Diagnostics.CodeAnalysis;
 using TorbeRo.Backup.Engine;
@@ -16,7 +17,7 @@ class FileTreeNode : StorageTreeNode
     {
         DataItem = value;
 
-        StorageFile item = (StorageFile)DataItem;
+        CloudFile2 item = (CloudFile2)DataItem;
 
         Text = item.Name;
         Tag = item;

@@ -19,9 +19,9 @@ public class FileVersionItem : VirtualListItem
     /// <summary>
     ///     Backed up file of this item
     /// </summary>
-    public new BackupFile GetParentNode()
+    public new BackupVersionList GetParentNode()
     {
-        return (BackupFile)base.GetValue();
+        return (BackupVersionList)base.GetValue();
     }
 
     public override int GetImageIndex()
@@ -36,12 +36,12 @@ public class FileVersionItem : VirtualListItem
         string compressedSize = string.Empty;
 
         // Without a last version, the date and both size columns stay blank.
-        if (GetParentNode().GetLastVersion() != null)
+        if (GetParentNode().LatestVersion != null)
         {
-            BackupVersion version = GetParentNode().GetLastVersion();
-            date = version.GetDate().ToShortDateString()
+            StoredVersion version = GetParentNode().LatestVersion;
+            date = version.Id().ToShortDateString()
                    + Localization.ResourceKeys.DateTimeSeparator()
-                   + version.GetDate().ToShortTimeString();
+                   + version.Id().ToShortTimeString();
             originalSize = SizeFormatter.Format(version.OriginalSize);
             compressedSize = SizeFormatter.Format(version.CompressedSize);
         }
@@ -49,7 +49,7 @@ public class FileVersionItem : VirtualListItem
         return new string[] { ((BackupItem)GetParentNode()).GetName(), date, originalSize, compressedSize };
     }
 
-    public FileVersionItem(BackupTreeNode parent, BackupFile file)
+    public FileVersionItem(BackupTreeNode parent, BackupVersionList file)
         : base(file)
     {
         parentNode = parent;
@@ -126,7 +126,7 @@ public class FileVersionItem : VirtualListItem
         // The list is built on the worker thread and published to m_versions for OnVersionsLoaded
         // to show.
         m_versions = new List<FileVersionListItem>(GetParentNode().GetVersions().Count);
-        foreach (BackupVersion version in GetParentNode().GetVersions())
+        foreach (StoredVersion version in GetParentNode().GetVersions())
         {
             var item = new FileVersionListItem();
             item.SetVersion(version);

@@ -8,10 +8,10 @@ using TorbeRo.Backup.Console.Properties;
 /// </summary>
 public class FileVersionListItem : ListViewItem
 {
-  private BackupVersion m_cloudFileVersion;
+  private StoredVersion m_cloudFileVersion;
   private FileVersionItem m_versionInfo;
 
-  public BackupVersion GetVersion()
+  public StoredVersion GetVersion()
   {
     return m_cloudFileVersion;
   }
@@ -19,12 +19,12 @@ public class FileVersionListItem : ListViewItem
   /// <summary>
   /// Each call appends five more subitems, so call it only once per row. value must not be null.
   /// </summary>
-  public void SetVersion(BackupVersion value)
+  public void SetVersion(StoredVersion value)
   {
     m_cloudFileVersion = value;
     // The name column shows only the file name taken from the cloud path.
-    this.Text = ((BackupItem)m_cloudFileVersion.CloudFilePath).FileName;
-    this.SubItems.Add(m_cloudFileVersion.ModificationDate.ToShortDateString() + Resources.CommonPhraseAt + m_cloudFileVersion.ModificationDate.ToShortTimeString());
+    this.Text = PathHelper.GetFileName(m_cloudFileVersion.CloudPath);
+    this.SubItems.Add(m_cloudFileVersion.Id().ToShortDateString() + Resources.CommonPhraseAt + m_cloudFileVersion.Id().ToShortTimeString());
     this.SubItems.Add(SizeFormatter.FormatSizeToString(m_cloudFileVersion.OriginalSize));
     this.SubItems.Add(SizeFormatter.FormatSizeToString(m_cloudFileVersion.CompressedSize));
     this.SubItems.Add(SizeFormatter.FormatBoolToString(m_cloudFileVersion.IsEncrypted));

@@ -13,7 +13,7 @@ internal class HistoryRootNode : BackupTreeNode
     #region Private Fields
 
     private CloudHistoryDatabase m_plan;
-    private SqlInstanceLoader m_loader;
+    private BackupRoot2 m_loader;
 
     #endregion // Private Fields
 
@@ -39,9 +39,10 @@ internal class HistoryRootNode : BackupTreeNode
         // The dummy child gives the node something beneath it before its real children are loaded.
         Nodes.Add(CreateDumyNode());
 
-        m_loader = SqlInstanceLoader.Create(m_plan.GetId(), m_plan.GetAccount());
+        m_loader = BackupRoot2.Create(((DatabaseBase)m_plan).GetConnection(), true);
 
-        this.ID = plan.GetId();
+        m_connection = ((DatabaseBase)plan).GetConnection();
+        this.ID = m_connection.ID;
     }
 
     /// <summary>
@@ -52,7 +53,7 @@ internal class HistoryRootNode : BackupTreeNode
     public override void HandleSelect(object sender, TreeViewEventArgs e)
     {
         // Readiness comes from the loader's state, not from whether cachedElements is null.
-        if (m_loader.IsLoaded())
+        if (m_loader.IsInitialized)
         {
             listView.Elements = cachedElements;
             return;
@@ -74,11 +75,11 @@ internal class HistoryRootNode : BackupTreeNode
     {
         if (force)
         {
-            m_loader.Reload();
+            m_loader.Reset();
         }
 
         // The instances are read into a list once, so its count can size the node list.
-        var infos = m_loader.GetInstances().ToList();
+        var infos = m_loader.Folders.ToList();
 
         var nodes = new List<VMwareVCenterNode>(infos.Count);
 

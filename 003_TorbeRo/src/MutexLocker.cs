@@ -41,4 +41,29 @@ public static class MutexLocker
         mutex.ReleaseMutex();
         mutex.Close();
     }
+
+    /// <summary>
+    /// Lets go of every lock still held, e.g. from an earlier restore, before new ones are taken;
+    /// a lock another thread holds can only be closed here.
+    /// </summary>
+    public static void ReleaseAll()
+    {
+        List<Mutex> held;
+        lock (Held)
+        {
+            held = new List<Mutex>(Held.Values);
+            Held.Clear();
+        }
+        foreach (Mutex mutex in held)
+        {
+            try
+            {
+                mutex.ReleaseMutex();
+            }
+            catch (ApplicationException)
+            {
+            }
+            mutex.Close();
+        }
+    }
 }

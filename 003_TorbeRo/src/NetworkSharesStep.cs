@@ -250,7 +250,7 @@ public class NetworkSharesStep : WizardStep
         // forms appear in the display text.
         if (!pathForCheck.StartsWith(Localization.ResourceKeys.DS()))
         {
-            pathForCheck = PathMigrationHelper.c(path);
+            pathForCheck = DrivePathResolver.ResolveMappedPath(path);
             displayPath = string.Format(Localization.ResourceKeys.Pn(), path, pathForCheck);
         }
 
@@ -402,7 +402,7 @@ public class NetworkSharesStep : WizardStep
             if (vshares.Contains(curShare))
                 isShareForCheck = false;
 
-            string errorMessage = ConnectionTester.A(curShare, string.Empty, string.Empty,
+            string errorMessage = ConnectionTester.TestNetworkConnection(curShare, string.Empty, string.Empty,
                 isShareForCheck, EngineSettings.FileName);
 
             ShareCheckProgress notifyResult = new ShareCheckProgress {

@@ -142,7 +142,7 @@ public class OverviewPlanPresenter : PlanPresenter
 		var pPlanForm = (BackupPlanWizardBase)Activator.CreateInstance(pPlanFormType, plan);
 		DialogResult dResult = pPlanForm.ShowWizard(owner);
 		// The plan is started only after OK and only when the wizard asks for an immediate run.
-		if (dResult == DialogResult.OK && pPlanForm.RunBackupNow())
+		if (dResult == DialogResult.OK && pPlanForm.RunBackupNow)
 		{
 			StartPlan(owner);
 		}

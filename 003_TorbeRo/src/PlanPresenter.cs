@@ -32,8 +32,8 @@ public class PlanPresenter
 		this.plan = plan;
 		// The plan holds these handlers until Detach removes them, so the plan keeps this
 		// presenter alive while subscribed.
-		this.plan.PlanChanged += new EventHandler<PlanEventArgs>(OnPlanChanged);
-		this.plan.StatusChanged += new EventHandler<PlanStatusChangedEventArgs>(OnStatusChanged);
+		this.plan.Changed += new EventHandler<PlanEventArgs>(OnPlanChanged);
+		this.plan.StatusChanged += new EventHandler<PlanCopyEventArgs>(OnStatusChanged);
 	}
 
 	public static string NextRunTimeText(BasePlan basePlan)
@@ -148,7 +148,7 @@ public class PlanPresenter
 		}
 	}
 
-	protected void OnStatusChanged(object sender, PlanStatusChangedEventArgs args)
+	protected void OnStatusChanged(object sender, PlanCopyEventArgs args)
 	{
 		if (!EngineSettings.IsUIInitialized())
 		{
@@ -222,8 +222,8 @@ public class PlanPresenter
 
 	protected void Detach(object obj, EventArgs args)
 	{
-		plan.PlanChanged -= new EventHandler<PlanEventArgs>(OnPlanChanged);
-		plan.StatusChanged -= new EventHandler<PlanStatusChangedEventArgs>(OnStatusChanged);
+		plan.Changed -= new EventHandler<PlanEventArgs>(OnPlanChanged);
+		plan.StatusChanged -= new EventHandler<PlanCopyEventArgs>(OnStatusChanged);
 	}
 
 	protected void ShowSettings(object obj, EventArgs args)

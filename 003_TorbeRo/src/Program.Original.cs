@@ -27,11 +27,8 @@ DataTypeChoice.TypeOfData = plan.RestorePlanType;
 DataTypeChoice.ShowStep = false;
 PointInTimeSelector.SetRestoreType(RestoreWizard.GetRestoreType(RestorePlan));
 PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
-            // Restore now is on when the restore is not limited, or when a nonzero peak retrieval
-            // rate is set; a limited plan with rate 0 turns it off.
-            bool isRestoreNow = !RestorePlan.LimitRestore || RestorePlan.PeakRetrievalRateLimit != 0;
-            PointInTimeSelector.SetRestoreNow(isRestoreNow);
-            PointInTimeSelector.IsRestoreNow = isRestoreNow;
+            // The restore limit (LimitRestore, PeakRetrievalRateLimit) is shown by RestoreWizard's
+            // SmartRestorePage, which its constructor fills from the plan.
             // Each case casts the plan to the class matching its RestorePlanType, so a plan whose
             // type and class disagree throws InvalidCastException here.
             switch (RestorePlan.RestorePlanType)
@@ -43,8 +40,8 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
                     connection.SetIsWindowsAuthentication(((RestoreDatabasePlan)RestorePlan).WindowsAuthentication);
                     connection.SetLogin(((RestoreDatabasePlan)RestorePlan).UserName);
                     connection.SetPassword(((RestoreDatabasePlan)RestorePlan).Password);
-                    SqlInstanceSelector.SQLInstance = connection;
-                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabasePlan)RestorePlan).GetCheckedDatabases();
+                    SqlInstanceSelector.SelectedInstance = connection;
+                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabasePlan)RestorePlan).Data;
                     DatabaseSelector.Overwrite = ((RestoreDatabasePlan)RestorePlan).Overwrite;
                     DatabaseOptions.DataFilePath = ((RestoreDatabasePlan)RestorePlan).DataPath;
                     DatabaseOptions.LogFilePath = ((RestoreDatabasePlan)RestorePlan).LogPath;
@@ -52,20 +49,20 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
                     DatabaseOptions.CloseExistingConnections = ((RestoreDatabasePlan)RestorePlan).CloseConnection;
                     break;
                 case RestorePlanType.DatabaseFiles:
-                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabaseFilesPlan)RestorePlan).GetCheckedDatabases();
+                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabaseFilesPlan)RestorePlan).Data;
                     DatabaseFileOptions.BackupFolder = ((RestoreDatabaseFilesPlan)RestorePlan).Destination;
                     DatabaseFileOptions.CreateFolderForDatabase = ((RestoreDatabaseFilesPlan)RestorePlan).CreateFolderForEachDatabase;
                     DatabaseFileOptions.BackupFileTemplate = ((RestoreDatabaseFilesPlan)RestorePlan).FileNameTemplate;
                     break;
                 case RestorePlanType.VirtualMachine:
-                    VMwareHostSelector.Server = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetServer();
-                    VMwareHostSelector.Login = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetLogin();
-                    VMwareHostSelector.Password = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetPassword();
-                    SourceSelector.CheckedVirtualMachines = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetCheckedVirtualMachines();
-                    VirtualMachineSelector.Overwrite = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetOverwrite();
+                    VMwareHostSelector.Server = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).Host;
+                    VMwareHostSelector.Login = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).UserName;
+                    VMwareHostSelector.Password = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).Password;
+                    SourceSelector.CheckedVirtualMachines = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).VirtualMachines;
+                    VirtualMachineSelector.Overwrite = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).Overwrite;
                     VMwareOptions.Datastore = ((RestoreVirtualMachinesESXiPlan)RestorePlan).Datastore;
-                    VMwareOptions.VMRestoreBehavior = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetRestoreBehavior();
-                    VMwareOptions.PowerOnAfterRestore = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetPowerOnAfterRestore();
+                    VMwareOptions.VMRestoreBehavior = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).RestoreBehavior;
+                    VMwareOptions.PowerOnAfterRestore = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).PowerOnAfterRestore;
                     break;
                 // Every type not listed above is treated as a file restore plan and must be an
                 // TorbeRo.Backup.Engine.Plan.RestorePlan.

@@ -17,12 +17,12 @@ public class RestorePlanPage : PlanPresenter
 		{
 			planControl = new TorbeRo.Backup.Console.Controls.RestorePlanControl();
 
-			planControl.PlanDataChanged(this);
-			planControl.StatusChanged(plan.Status);
+			planControl.Plan = this;
+			planControl.Status = plan.Status;
 			
-			planControl.AddHistoryHandler(new EventHandler(this.ShowHistory));
+			planControl.PlanChanged += new EventHandler(this.ShowHistory);
 
-            planControl.AddSettingsHandler(new EventHandler(this.ShowSettings));
+            planControl.Refreshed += new EventHandler(this.ShowSettings);
 			// Detach runs when the control is disposed, so the presenter lets go of a dead
 			// control.
 			planControl.Disposed += new EventHandler(this.Detach);
@@ -62,7 +62,7 @@ public class RestorePlanPage : PlanPresenter
             RestorePlanWizard newWizard = new RestorePlanWizard(serviceProvider, (BaseRestorePlan)plan);
             DialogResult dialogResult = ((BackupPlanWizardBase)newWizard).ShowWizard(iWin32Window);
             // The plan is started only when the wizard closes with OK and asks to run at once.
-            if (dialogResult == DialogResult.OK && newWizard.RunBackupNow())
+            if (dialogResult == DialogResult.OK && newWizard.RunBackupNow)
             {
                 this.StartPlan(iWin32Window, false, false);
             }

@@ -240,7 +240,7 @@ public class RestorePlanTreeNode : TreeNode
         }
 
         // In version mode a fully ticked subtree still shows as partial, state 2.
-        int selectionMode = restoreTreeView.SelectionMode != RestoreType.Manual ? 1 : 2;
+        int selectionMode = restoreTreeView.GetRestoreType() != RestoreType.Manual ? 1 : 2;
 
         // With no selectable children both flags stay true, so the node takes the selection mode
         // value.

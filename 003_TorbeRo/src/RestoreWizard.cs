@@ -276,11 +276,11 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SystemImageCatalog catalog = SystemImageCatalog.Get(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
-                if (catalog != null && catalog.ItemList != null)
+                SystemImageBackupCatalog catalog = SystemImageBackupCatalog.Create(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
+                if (catalog != null && catalog.GetConnection() != null)
                 {
-                    allowBareMetal = catalog.ItemList.Any(i => i.BackupKind == SystemImageBackupKinds.VolumeBasedSnapshot);
-                    allowSystemState = catalog.ItemList.Any(i => i.BackupKind == SystemImageBackupKinds.ImageBasedSnapshot);
+                    allowBareMetal = catalog.GetConnection().Any(i => i.Kind == SystemImageBackupKinds.VolumeBasedSnapshot);
+                    allowSystemState = catalog.GetConnection().Any(i => i.Kind == SystemImageBackupKinds.ImageBasedSnapshot);
                 }
             }
         }
@@ -291,10 +291,10 @@ public class RestoreWizard : BackupPlanWizardBase
             allowMSSQL = true;
             if (optionsStep != null)
             {
-                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
-                if (source != null && source.ItemList != null)
+                MssqlInstanceSource source = MssqlInstanceSource.GetInfo(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
+                if (source != null && source.Instances != null)
                 {
-                    allowMSSQL = source.ItemList.Count > 0;
+                    allowMSSQL = source.Instances.Count > 0;
                 }
             }
         }
@@ -306,10 +306,10 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SqlInstanceLoader loader = SqlInstanceLoader.Get(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
-                if (loader != null && loader.ItemList != null)
+                BackupRoot2 loader = BackupRoot2.Create(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
+                if (loader != null && loader.Folders != null)
                 {
-                    allowVMware = loader.ItemList.Any();
+                    allowVMware = loader.Folders.Any();
                 }
             }
         }
@@ -527,7 +527,7 @@ public class RestoreWizard : BackupPlanWizardBase
                 break;
         }
 
-        SourceSelector.Browser = optionsStep;
+        SourceSelector.Browser = (CloudHistoryDatabase)optionsStep;
 
         // When editing, the previous selection is loaded by the plan's stored type. The cast has
         // to match the plan object's class.
@@ -777,10 +777,10 @@ public class RestoreWizard : BackupPlanWizardBase
                     {
                         var dbPlan = (RestoreDatabasePlan)RestorePlan;
 
-                        dbPlan.DestinationInstanceName = SqlInstanceSelector.SelectedInstance.InstanceName;
-                        dbPlan.WindowsAuthentication = SqlInstanceSelector.SelectedInstance.WindowsAuthentication;
-                        dbPlan.UserName = SqlInstanceSelector.SelectedInstance.UserName;
-                        dbPlan.Password = SqlInstanceSelector.SelectedInstance.Password;
+                        dbPlan.DestinationInstanceName = SqlInstanceSelector.SelectedInstance.GetServerName();
+                        dbPlan.WindowsAuthentication = SqlInstanceSelector.SelectedInstance.GetIsWindowsAuthentication();
+                        dbPlan.UserName = SqlInstanceSelector.SelectedInstance.GetLogin();
+                        dbPlan.Password = SqlInstanceSelector.SelectedInstance.GetPassword();
 
                         break;
                     }

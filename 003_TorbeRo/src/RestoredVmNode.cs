@@ -9,7 +9,7 @@ using TorbeRo.Backup.Engine.Plan.VM;
 /// </summary>
 internal class RestoredVmNode : PlanTreeNode
 {
-    private RestorePoint m_item;
+    private BackupFileNode m_item;
     private string m_newVmName;
 
     public override BackupItem Item
@@ -19,8 +19,8 @@ internal class RestoredVmNode : PlanTreeNode
 
     public override void SetItem(BackupItem item)
     {
-        m_item = (RestorePoint)item;
-        Text = m_item.GetDisplayName();
+        m_item = (BackupFileNode)item;
+        Text = m_item.DisplayName;
         ImageIndex = 24;
         SelectedImageIndex = 24;
     }
@@ -33,14 +33,14 @@ internal class RestoredVmNode : PlanTreeNode
     /// Only the first matching VM is claimed and removed; the loop breaks at once because changing
     /// the list while iterating over it would throw.
     /// </summary>
-    public override void FilterVms(ref List<RestoredVirtualMachine> vms)
+    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms)
     {
         foreach (RestoredVirtualMachine vm in vms)
         {
             if (vm != null && vm.VMName != null && vm.VMName.Equals(m_item.GetName(), StringComparison.OrdinalIgnoreCase))
             {
                 m_newVmName = vm.NewVMName;
-                SetState(1);
+                State = 1;
                 vms.Remove(vm);
                 break;
             }
@@ -55,7 +55,7 @@ internal class RestoredVmNode : PlanTreeNode
     {
     }
 
-    public override List<RestoredVirtualMachine> GetRestoredVms()
+    public override List<RestoredVirtualMachine> GetSelectedRestoredVirtualMachines()
     {
         List<RestoredVirtualMachine> result = new List<RestoredVirtualMachine>();
         if (Item == null)
@@ -64,11 +64,11 @@ internal class RestoredVmNode : PlanTreeNode
         }
         // State 0 means unselected and state 1 means the whole point is selected; any other state
         // falls through to the child nodes.
-        if (GetState() == 0)
+        if (State == 0)
         {
             return result;
         }
-        if (GetState() == 1)
+        if (State == 1)
         {
             RestoredVirtualMachine vm = new RestoredVirtualMachine();
             // The path is split at the last separator, so the VM name follows it and the host name
@@ -83,7 +83,7 @@ internal class RestoredVmNode : PlanTreeNode
         }
         // When the first child has no node info, the children are not loaded yet, and the VMs held
         // from filtering are returned as they are.
-        if (Nodes.Count > 0 && ((RestorePlanTreeNode)Nodes[0]).GetNodeInfo() == null)
+        if (Nodes.Count > 0 && ((RestorePlanTreeNode)Nodes[0]).NodeInfo == null)
         {
             return restoredVirtualMachines;
         }

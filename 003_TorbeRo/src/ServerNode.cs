@@ -8,12 +8,12 @@ using TorbeRo.Backup.Engine.Plan.VM;
 /// </summary>
 internal class ServerNode : PlanTreeNode
 {
-    private SqlInstance m_instance;
+    private BackupFolder3 m_instance;
 
-    public void Bind(SqlInstance instance)
+    public void Bind(BackupFolder3 instance)
     {
         m_instance = instance;
-        Text = m_instance.GetDisplayName();
+        Text = m_instance.DisplayName;
         ImageIndex = 11;
         SelectedImageIndex = 11;
         Nodes.Add(PlanTreeNode.CreateEmptyNode());
@@ -30,12 +30,12 @@ internal class ServerNode : PlanTreeNode
     protected override void LoadInstances(RunWorkerCompletedEventArgs e)
     {
         List<RestoredVmNode> nodes = new List<RestoredVmNode>();
-        foreach (RestorePoint point in m_instance.GetRestorePoints())
+        foreach (BackupFileNode point in m_instance.Files)
         {
             RestoredVmNode node = new RestoredVmNode();
             node.SetItem(point);
             node.SetStateRecursive(0);
-            node.FilterVms(ref restoredVirtualMachines);
+            node.FillRestoredVirtualMachines(ref restoredVirtualMachines);
             nodes.Add(node);
         }
         nodes.Sort(CompareByName);
@@ -47,7 +47,7 @@ internal class ServerNode : PlanTreeNode
     /// into this node's list. Removal is done after the loop because the list cannot change while
     /// it is being enumerated.
     /// </summary>
-    public override void FilterVms(ref List<RestoredVirtualMachine> vms)
+    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms)
     {
         List<RestoredVirtualMachine> matched = new List<RestoredVirtualMachine>();
         restoredVirtualMachines = new List<RestoredVirtualMachine>();
@@ -69,7 +69,7 @@ internal class ServerNode : PlanTreeNode
     /// True while VMs that no child has claimed are still held, or when any child has a checked
     /// state.
     /// </summary>
-    public override bool HasVms
+    public override bool HasCheckedState
     {
         get
         {

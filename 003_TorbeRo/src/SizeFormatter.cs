@@ -38,6 +38,17 @@ public static class SizeFormatter
         return FormatSize(bytes);
     }
 
+    /// <summary>A size not read yet (null) shows as unknown.</summary>
+    public static string FormatSizeToString(long? bytes)
+    {
+        return bytes.HasValue ? FormatSize(bytes.Value) : Resources.strUnknown;
+    }
+
+    public static string Format(long? bytes)
+    {
+        return FormatSizeToString(bytes);
+    }
+
     public static string FormatBytes(long bytes)
     {
         return FormatSize(bytes);
@@ -93,6 +104,12 @@ public static class SizeFormatter
     public static string FormatBoolToString(bool value)
     {
         return LocalizeBoolean(value);
+    }
+
+    /// <summary>A flag not read yet (null) shows as unknown.</summary>
+    public static string FormatBoolToString(bool? value)
+    {
+        return value.HasValue ? LocalizeBoolean(value.Value) : Resources.strUnknown;
     }
 
     public static string A(LoggingLevel level)
@@ -191,6 +208,12 @@ public static class BackupTypeNames
     public static string GetName(BackupType backupType)
     {
         return backupType.ToString();
+    }
+
+    /// <summary>Bytes per second as the progress panel shows them under the speed.</summary>
+    public static string a(long bytesPerSecond)
+    {
+        return SizeFormatter.ByteTransferSpeed(bytesPerSecond);
     }
 
     public static bool TryParseGuid(string text, out Guid guid)

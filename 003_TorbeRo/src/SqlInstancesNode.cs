@@ -10,7 +10,7 @@ using TorbeRo.Backup.Engine.Plan.VM;
 /// </summary>
 internal class SqlInstancesNode : PlanTreeNode
 {
-    private SqlInstanceLoader m_loader;
+    private BackupRoot2 m_loader;
 
     public void Bind(CloudHistoryDatabase plan)
     {
@@ -19,9 +19,9 @@ internal class SqlInstancesNode : PlanTreeNode
         ImageIndex = 26;
         SelectedImageIndex = 26;
         Nodes.Add(PlanTreeNode.CreateEmptyNode());
-        // The loader is created at bind time from the plan's connection and plan, before any
-        // expansion.
-        m_loader = SqlInstanceLoader.Create(restoreContext.GetConnection(), restoreContext.GetPlan());
+        // The loader is created at bind time from the plan's connection, before any expansion; it
+        // reads the account's local history.
+        m_loader = BackupRoot2.Create(restoreContext.GetConnection(), true);
     }
 
     protected override void OnDoWork(DoWorkEventArgs e)
@@ -32,12 +32,12 @@ internal class SqlInstancesNode : PlanTreeNode
     {
         // Each server takes its VMs from this node's list in the order the loader returns the
         // instances, so a VM is claimed by the first instance whose name matches.
-        List<SqlInstance> instances = m_loader.GetInstances().ToList();
-        foreach (SqlInstance instance in instances)
+        List<BackupFolder3> instances = m_loader.Folders.ToList();
+        foreach (BackupFolder3 instance in instances)
         {
             ServerNode node = new ServerNode();
             node.Bind(instance);
-            node.FilterVms(ref restoredVirtualMachines);
+            node.FillRestoredVirtualMachines(ref restoredVirtualMachines);
             node.Expand();
             Nodes.Add(node);
         }
@@ -46,13 +46,13 @@ internal class SqlInstancesNode : PlanTreeNode
     /// <summary>
     /// The whole list is copied and the caller's list is cleared, so this node owns every VM.
     /// </summary>
-    public override void FilterVms(ref List<RestoredVirtualMachine> vms)
+    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms)
     {
         restoredVirtualMachines = new List<RestoredVirtualMachine>(vms);
         vms.Clear();
     }
 
-    public override bool HasVms
+    public override bool HasCheckedState
     {
         get
         {

@@ -77,7 +77,7 @@ class StorageTreeNode : TreeNode
                 index = 1;
                 break;
             case ObjectType.Blob:
-                index = ((CloudFolder)objectInfo).IsModified ? 7 : 6;
+                index = objectInfo.IsModified ? 7 : 6;
                 break;
         }
         return index + CloudBackupSource.CountOfTreeImages;
@@ -216,7 +216,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == (int)CheckState.Unchecked)
         {
             if (addExcluded)
-                currentExcluded.Add(GetPath());
+                currentExcluded.AddPath(GetPath());
 
             return currentSelected;
         }
@@ -224,7 +224,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == (int)CheckState.Checked)
         {
             if (addSelected)
-                currentSelected.Add(GetPath());
+                currentSelected.AddPath(GetPath());
 
             return currentSelected;
         }
@@ -232,7 +232,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == 2)
         {
             if (addExcluded)
-                currentExcluded.Add(GetPath());
+                currentExcluded.AddPath(GetPath());
 
             // Children not yet loaded: return the stored items instead of walking the placeholder.
             if (Nodes.Count > 0 && ((StorageTreeNode)Nodes[0]).GetDataItem() == null)
@@ -274,7 +274,7 @@ class StorageTreeNode : TreeNode
             else
             {
                 if (addSelected)
-                    currentSelected.Add(GetPath());
+                    currentSelected.AddPath(GetPath());
 
                 // Children of a state 3 node report only their exclusions, because this node's own
                 // path already covers what stays selected.

@@ -14,7 +14,7 @@ internal class VMwareHostNode : BackupTreeNode
 {
     #region Private Fields
 
-    private RestorePoint m_host;
+    private BackupFileNode m_host;
 
     #endregion // Private Fields
 
@@ -23,7 +23,7 @@ internal class VMwareHostNode : BackupTreeNode
     /// <summary>
     /// Host shown by this node
     /// </summary>
-    public RestorePoint Host
+    public BackupFileNode Host
     {
         get
         {
@@ -36,12 +36,13 @@ internal class VMwareHostNode : BackupTreeNode
             m_host = value;
             listView = versionControl.vmwareBackupControl;
 
-            Text = m_host.GetName();
+            Text = m_host.Name;
 
             ImageIndex = 24;
             SelectedImageIndex = 24;
 
-            this.ID = m_host.GetKey().GetId();
+            m_connection = m_host.Database.GetConnection();
+            this.ID = m_host.Id;
         }
     }
 
@@ -91,14 +92,14 @@ internal class VMwareHostNode : BackupTreeNode
         restorePlan.ConnectionID = GetConnection().ID;
         // The plan's host is this machine's parent, and the machine is added under that same host
         // name. GetParent() must not return null.
-        restorePlan.SetSourceHostName(m_host.GetParent().GetName());
+        restorePlan.SetSourceHostName(m_host.Folder.Label);
         restorePlan.RestorePlanType = GetRestorePlanType();
         restorePlan.RestoreType = RestoreType.LatestVersion;
 
         restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
         {
-            HostName = m_host.GetParent().GetName(),
-            VMName = m_host.GetName()
+            HostName = m_host.Folder.Label,
+            VMName = m_host.Name
         });
 
         return restorePlan;
@@ -136,13 +137,13 @@ internal class VMwareHostNode : BackupTreeNode
         // Only a forced load refreshes the machine before its versions are read.
         if (force)
         {
-            m_host.Refresh();
+            m_host.Load();
         }
 
         // The list is rebuilt on every load, with one row per version.
         cachedElements = new List<VirtualListItem>();
 
-        foreach (VersionInfo2 version in m_host.GetVersions())
+        foreach (BackupFileVersion version in m_host.Versions)
         {
             var item = new VersionListItem(version);
             cachedElements.Add(item);

@@ -13,7 +13,7 @@ internal class VMwareVCenterNode : BackupTreeNode
 {
     #region Private Fields
 
-    private SqlInstance m_vCenter;
+    private BackupFolder3 m_vCenter;
 
     #endregion // Private Fields
 
@@ -23,20 +23,21 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// Sets the server shown by this node.
     /// </summary>
     /// <param name="vCenter">Server</param>
-    public void BindVCenter(SqlInstance vCenter)
+    public void BindVCenter(BackupFolder3 vCenter)
     {
         // versionControl must already be set, since it is read on the next line.
         m_vCenter = vCenter;
         listView = versionControl.vmwareBackupControl;
 
-        Text = m_vCenter.GetName();
+        Text = m_vCenter.Label;
         ImageIndex = 11;
         SelectedImageIndex = 11;
 
         // The dummy child gives the node something beneath it before FetchNodes runs.
         Nodes.Add(CreateDumyNode());
 
-        this.ID = vCenter.GetKey().GetId();
+        m_connection = vCenter.Database.GetConnection();
+        this.ID = vCenter.Id;
     }
 
     /// <summary>
@@ -69,11 +70,11 @@ internal class VMwareVCenterNode : BackupTreeNode
         if (force)
         {
             // Only a forced load refreshes the server before its restore points are read.
-            m_vCenter.Refresh();
+            m_vCenter.Load();
         }
 
         List<VMwareHostNode> nodes = new List<VMwareHostNode>();
-        foreach (RestorePoint host in m_vCenter.GetRestorePoints())
+        foreach (BackupFileNode host in m_vCenter.Files)
         {
             var node = new VMwareHostNode();
             node.SetVersionControlPage(versionControl);
@@ -132,16 +133,16 @@ internal class VMwareVCenterNode : BackupTreeNode
         restorePlan.ConnectionID = GetConnection().ID;
         // The plan's host is the server itself. Every restore point is added as a machine under
         // that name, and none are added if the server has no restore points.
-        restorePlan.SetSourceHostName(m_vCenter.GetName());
+        restorePlan.SetSourceHostName(m_vCenter.Label);
         restorePlan.RestorePlanType = GetRestorePlanType();
         restorePlan.RestoreType = RestoreType.LatestVersion;
 
-        foreach (RestorePoint vm in m_vCenter.GetRestorePoints())
+        foreach (BackupFileNode vm in m_vCenter.Files)
         {
             restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
             {
-                HostName = m_vCenter.GetName(),
-                VMName = vm.GetName()
+                HostName = m_vCenter.Label,
+                VMName = vm.Name
             });
         }
 
@@ -161,7 +162,7 @@ internal class VMwareVCenterNode : BackupTreeNode
     private static Int32 CompareNodes(VMwareHostNode one, VMwareHostNode two)
     {
         // Ordinal comparison of sort keys. A null key sorts before any other value.
-        return String.CompareOrdinal(one.Host.GetSortKey(), two.Host.GetSortKey());
+        return String.CompareOrdinal(one.Host.Name, two.Host.Name);
     }
 
     #endregion // Private Methods

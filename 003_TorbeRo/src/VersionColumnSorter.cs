@@ -47,8 +47,8 @@ internal class VersionColumnSorter : IComparer
     public int Compare(object x, object y)
     {
         // Both arguments must be FileVersionListItem, otherwise the cast throws.
-        BackupVersion first = ((FileVersionListItem)x).GetVersion();
-        BackupVersion second = ((FileVersionListItem)y).GetVersion();
+        StoredVersion first = ((FileVersionListItem)x).GetVersion();
+        StoredVersion second = ((FileVersionListItem)y).GetVersion();
         int result = 0;
 
         if (first == second)
@@ -58,12 +58,12 @@ internal class VersionColumnSorter : IComparer
         switch (GetColumn())
         {
             case 0:
-                result = string.Compare(((BackupItem)first.GetItem()).GetName(),
-                                        ((BackupItem)second.GetItem()).GetName(),
+                result = string.Compare(((BackupItem)first.DisplayName()).GetName(),
+                                        ((BackupItem)second.DisplayName()).GetName(),
                                         StringComparison.InvariantCultureIgnoreCase);
                 break;
             case 1:
-                result = DateTime.Compare(first.GetDate(), second.GetDate());
+                result = DateTime.Compare(first.Id(), second.Id());
                 break;
             case 2:
                 // An unknown original size sorts before any known size, and two unknown sizes are

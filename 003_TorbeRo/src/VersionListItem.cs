@@ -6,7 +6,7 @@ using System;
 /// </summary>
 public class VersionListItem : VirtualListItem
 {
-    public VersionListItem(VersionInfo2 version)
+    public VersionListItem(BackupFileVersion version)
         : base(version)
     {
         imageIndex = 0;
@@ -15,25 +15,26 @@ public class VersionListItem : VirtualListItem
     /// <summary>
     /// This hides the base GetParentNode and returns the stored version rather than a tree node.
     /// </summary>
-    public new VersionInfo2 GetParentNode()
+    public new BackupFileVersion GetParentNode()
     {
-        return (VersionInfo2)itemValue;
+        return (BackupFileVersion)itemValue;
     }
 
     public override string[] GetSubItems()
     {
-        VersionInfo2 version = GetParentNode();
+        BackupFileVersion version = GetParentNode();
         // Stored times are converted to local time before display, for example a date and time
         // joined by the localized separator.
-        DateTime modified = version.GetDateModified().ToLocalTime();
+        DateTime modified = version.CreateDateUTC.ToLocalTime();
         string date = modified.ToShortDateString() + Localization.ResourceKeys.DateTimeSeparator() + modified.ToShortTimeString();
         return new string[]
         {
-            version.GetDisplayName(),
+            version.Label,
             date,
-            SizeFormatter.Format(version.GetSize()),
-            SizeFormatter.Format(version.GetCompressedSize()),
-            SizeFormatter.Format(version.GetStoredSize())
+            // The history keeps one size per version (its stored size), so all three columns show it.
+            SizeFormatter.Format(version.Size),
+            SizeFormatter.Format(version.Size),
+            SizeFormatter.Format(version.Size)
         };
     }
 }

@@ -16,10 +16,10 @@ using System.Windows.Forms;
 public class VersionListItem2 : ListViewItem
 {
 
-	private BackupVersion version = null;
+	private StoredVersion version = null;
 	private RestoreFileItem owner = null;
 
-	public BackupVersion Version
+	public StoredVersion Version
 	{
 		get
 		{
@@ -32,15 +32,15 @@ public class VersionListItem2 : ListViewItem
 			StateImageIndex = 0;
 			// Sub-items are added, not replaced, so assigning Version twice to the same row adds a
 			// second set of columns.
-			SubItems.Add(this.version.A().ToShortDateString() + ' ' + this.version.A().ToShortTimeString());
-			SubItems.Add(SizeFormatter.A(this.version.OriginalSize));
+			SubItems.Add(this.version.Id().ToShortDateString() + ' ' + this.version.Id().ToShortTimeString());
+			SubItems.Add(SizeFormatter.Format(this.version.OriginalSize));
 			SubItems.Add(Localization.ResourceKeys.CO());
 		}
 	}
 
 	public VersionInfo CreateVersionInfo()
 	{
-		return new VersionInfo { Path = ((BackupItem)Owner.FileItem).A(), ModifyDate = this.version.ModifyDateUTC };
+		return new VersionInfo { Path = ((BackupItem)Owner.FileItem).GetPath(), ModifyDate = this.version.ModifyDateUTC };
 	}
 
 	public RestoreFileItem Owner

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 
 using TorbeRo.Backup.Engine.PlanHistory;
+using TorbeRo.Client;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.Options;
 
 public class BackupFileVersion : BackupItem
 {
@@ -37,7 +40,7 @@ public class BackupFileVersion : BackupItem
 
         string filePath = BackupPaths2.BuildDefaultFilePath(true, FileNode.Folder.Label, FileNode.Label);
         var history = new CloudHistoryDatabase(Database.GetConnection(), true, false);
-        history.IsVmFolderIncluded = true;
+        history.IsVmFolderIncluded(true);
         BackupVersionList versions = history.FindFileByPath(filePath);
         if (versions == null)
         {
@@ -45,7 +48,7 @@ public class BackupFileVersion : BackupItem
         }
 
         // The version found for CreateDateUTC is cast to FileVersionNode.
-        FileVersion fileVersion = ((FileVersionNode)versions.FindVersionAt(CreateDateUTC)).FileVersion;
+        FileVersion fileVersion = ((FileVersionNode)versions.FindVersionAt(CreateDateUTC)).Id();
         if (fileVersion == null)
         {
             return null;

@@ -101,6 +101,22 @@ public abstract class BackupItem
 		return Label;
 	}
 
+	/// <summary>
+	/// The name the console shows for the item: its Label.
+	/// </summary>
+	public string GetName()
+	{
+		return Label;
+	}
+
+	/// <summary>
+	/// The history path the console selects and restores the item by.
+	/// </summary>
+	public string GetPath()
+	{
+		return HistoryPath;
+	}
+
 	public virtual CloudFile GetRootNode()
 	{
 		throw new NotSupportedException();

@@ -35,14 +35,11 @@ public static class BackupPaths2
         return string.Empty;
     }
 
-#if ANOTHER_VERSION
-    // Only the browse tree "B" of another version (BackupFileVersion) calls it; BackupFileNode is out of the build.
     static public string BuildVersionPath(BackupFileNode file, DateTime date)
     {
         var history_path = string.Format(StringTable.VersionPathFormat(), file.Folder.Label, file.Label, BackupConvert.FormatDateTime(date));
         return history_path;
     }
-#endif
 
     static public string BuildFolderPath(bool searchInDTFolder, string descBackupPath)
     {

@@ -13,17 +13,17 @@ internal abstract class BackupSourceBase
     public abstract void Close();
 
     /// <summary>
-    /// Top-level folders are the children of the exchange folder. If that folder is absent, the
-    /// sequence is empty rather than null.
+    /// Top-level folders are the children of the VM folder (the hosts). If that folder is absent,
+    /// the sequence is empty rather than null.
     /// </summary>
     public virtual IEnumerable<BackupFolder3> EnumerateRootFolders()
     {
-        var file = Session.FindFolderByPath(HistoryPathHelper.ExchangeFolderName);
+        var file = Session.FindFolderByPath(HistoryPathHelper.VMFolderName);
         if (file != null)
         {
             foreach (var cmFile in file.GetFolders())
             {
-                yield return new BackupFolder3(this, cmFile.Label, null) { CloudItem =  cmFile } ;
+                yield return new BackupFolder3(this, ((BackupItem)cmFile).Label, null) { CloudItem =  cmFile } ;
             }
         }
     }
@@ -38,10 +38,10 @@ internal abstract class BackupSourceBase
         {
             foreach (var file in cmFile.GetFolders())
             {
-                var backup = new BackupFileNode(a, file.Label, (BackupRoot2)a.Database);
+                var backup = new BackupFileNode(a, ((BackupItem)file).Label, (BackupRoot2)a.Database);
                 // CloudItem is null when no history folder matches the built path.
                 // EnumerateEntries then yields nothing for this node.
-                backup.CloudItem = Session.FindFolderByPath(BackupPaths2.BuildFilePath(true, backup.Id.Label, backup.Label, null));
+                backup.CloudItem = Session.FindFolderByPath(BackupPaths2.BuildFilePath(true, backup.Folder.Label, backup.Label, null));
 
                 yield return backup;
             }
@@ -53,9 +53,9 @@ internal abstract class BackupSourceBase
         BackupVersionList containerFile = null;
         // The first child whose label differs from the backup root name is taken as the version
         // container. Later matches are ignored.
-        if (a.DisplayName != null)
+        if (a.CloudItem != null)
         {
-            var children = a.DisplayName.GetFiles();
+            var children = a.CloudItem.GetFiles();
             foreach (var file in children)
             {
                 // Ordinal comparison, so case and culture do not affect which child is skipped.
@@ -71,9 +71,9 @@ internal abstract class BackupSourceBase
             foreach (var fileInfo in containerFile.GetVersions())
             {
                 BackupFileVersion backupFileItem = null;
-                backupFileItem = new BackupFileVersion(a, fileInfo.ModifyDateUTC, (BackupRoot2)a.Id.Database);
-                backupFileItem.IsEncrypted = fileInfo.IsCompressed;
-                backupFileItem.IsCompressed = fileInfo.IsEncrypted;
+                backupFileItem = new BackupFileVersion(a, fileInfo.ModifyDateUTC, (BackupRoot2)a.Database);
+                backupFileItem.IsEncrypted = fileInfo.IsEncrypted;
+                backupFileItem.IsCompressed = fileInfo.IsCompressed;
                 // Size reports the stored, compressed byte count rather than the original length.
                 long compressedSize = fileInfo.CompressedSize;
                 backupFileItem.Size = compressedSize;

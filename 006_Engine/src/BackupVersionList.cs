@@ -107,6 +107,15 @@ public abstract class BackupVersionList : BackupItem
 		keepAll = value;
 	}
 
+	/// <summary>
+	/// False: the versions are those of one file (the console's lists ask, since their rows can
+	/// also be folders).
+	/// </summary>
+	public virtual bool IsDirectory()
+	{
+		return false;
+	}
+
 	public virtual StoredVersion LatestVersion
 	{
 		get

@@ -16,7 +16,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     {
         connection = a;
         Session = new CloudHistoryDatabase(connection, true, true);
-        Session.IsVmFolderIncluded = true;
+        Session.IsVmFolderIncluded(true);
         databaseUtil = SqliteDatabaseAccessor.GetDatabaseUtil(connection, true);
     }
 
@@ -24,7 +24,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     {
         // The session is reset before the database utility is closed.
         Session.Reset();
-        databaseUtil.co();
+        databaseUtil.SetKeepConnectionOpen(false);
     }
 
     /// <summary>
@@ -32,7 +32,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     /// </summary>
     public override IEnumerable<BackupFolder3> EnumerateRootFolders()
     {
-        var schemesFromDb = databaseUtil.h();
+        var schemesFromDb = databaseUtil.GetVMHosts();
         foreach (var raw in schemesFromDb)
         {
             yield return new BackupFolder3(this, raw, null);
@@ -41,7 +41,7 @@ internal class DatabaseBackupSource : BackupSourceBase
 
     public override IEnumerable<BackupFileNode> EnumerateFiles(BackupFolder3 a)
     {
-        var externalMachines = databaseUtil.D(a.Label);
+        var externalMachines = databaseUtil.GetVirtualMachines(a.Label);
         foreach (var raw in externalMachines)
         {
             yield return new BackupFileNode(a, raw, (BackupRoot2)a.Database);
@@ -51,14 +51,14 @@ internal class DatabaseBackupSource : BackupSourceBase
     public override IEnumerable<BackupFileVersion> EnumerateEntries(BackupFileNode a)
     {
         // Versions are looked up by root folder label and machine label together.
-        var fileDatum = databaseUtil.a(a.Id.Label, a.Label);
+        var fileDatum = databaseUtil.GetVMBackups(a.Folder.Label, a.Label);
         foreach (var datum in fileDatum)
         {
             BackupFileVersion file = null;
-            file = new BackupFileVersion(a, datum.CreateDateUTC, (BackupRoot2)a.Id.Database);
+            file = new BackupFileVersion(a, datum.CreateDateUTC, (BackupRoot2)a.Database);
             file.Size = datum.CompressedSize;
-            file.IsEncrypted = datum.Compressed;
-            file.IsCompressed = datum.Encrypted;
+            file.IsEncrypted = datum.Encrypted;
+            file.IsCompressed = datum.Compressed;
             yield return file;
         }
     }

@@ -231,6 +231,21 @@ public static class LicenseManager
         return activationClient.ActivateKey(email, activateKey, out errorMessage);
     }
 
+    /// <summary>Registers the product with its serial number (the console's registration
+    /// dialog): the licence service activates the key for the e-mail address.</summary>
+    public static bool Register(string userName, string email, string serialNumber)
+    {
+        string errorMessage;
+        return TryActivate(email, serialNumber, out errorMessage);
+    }
+
+    /// <summary>The data a registered key is requested for: product, version, e-mail, user name
+    /// and machine.</summary>
+    public static string RegisteredKeyRequest(string userName, string email)
+    {
+        return LicenseKeyGenerator.CreateLicenseKey(EngineSettings.ProductID, EngineSettings.GetEngineVersion(), email, userName, GetMachineId());
+    }
+
     public static LicenseErrorFlags ReleaseLicense()
     {
         return activationClient.ReleaseKey();

@@ -8,7 +8,7 @@ internal class LocalBackupSource : BackupSourceBase
     public LocalBackupSource(TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection a)
     {
         Session = new CloudHistoryDatabase(a, false, false);
-        Session.IsVmFolderIncluded = true;
+        Session.IsVmFolderIncluded(true);
     }
 
     /// <summary>

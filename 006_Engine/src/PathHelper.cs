@@ -164,6 +164,12 @@ public static class PathHelper
         return GetTempFilePath();
     }
 
+    /// <summary>The disk folders this computer shares (see LocalShare).</summary>
+    public static System.Collections.Generic.List<LocalShare> a()
+    {
+        return LocalShare.GetAll();
+    }
+
     /// <summary>The computer of a UNC path ("\\srv\share\a" gives "srv"), or empty for any other path (the console's share dialogs).</summary>
     public static string GetUncComputer(string path)
     {

@@ -94,6 +94,20 @@ public class CloudHistoryDatabase : DatabaseBase
     this.databaseFolderIncluded = value;
   }
 
+  /// <summary>
+  /// What a console view over this history may offer (the restore wizard sets them): a filter,
+  /// the local machine and its mapped drives, other storage, a context menu.
+  /// </summary>
+  public bool AllowFilter { get; set; }
+
+  public bool AllowLocal { get; set; }
+
+  public bool AllowLocalMapDrive { get; set; }
+
+  public bool AllowCloud { get; set; }
+
+  public bool ContextMenuActivated { get; set; }
+
   public bool IsSystemImageFolderIncluded()
   {
     return this.systemImageFolderIncluded;
@@ -283,6 +297,31 @@ public class CloudHistoryDatabase : DatabaseBase
       return files;
     }
     return new List<BackupVersionList>();
+  }
+
+  /// <summary>
+  /// The files of the history that are gone from their sources (a deleted date is recorded), with
+  /// their versions: the ones a plan purges once its delay for locally deleted files has passed.
+  /// Without an enabled database the list is empty.
+  /// </summary>
+  public List<BackupVersionList> GetAllSizes()
+  {
+    List<BackupVersionList> files = new List<BackupVersionList>();
+    foreach (BackupVersionList file in this.GetHistoryFiles())
+    {
+      if (file.ExpirationTime != DateTime.MinValue)
+        files.Add(file);
+    }
+    return files;
+  }
+
+  /// <summary>
+  /// Whether the history holds only encrypted names, so a folder's sub-items cannot be listed by
+  /// name. The history keeps names in plain (only storage names carry a name IV), so never.
+  /// </summary>
+  public bool IsEncryptFilenames
+  {
+    get { return false; }
   }
 
   public override void Reset()

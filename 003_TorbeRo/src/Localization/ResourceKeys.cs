@@ -466,6 +466,8 @@ namespace Localization
         public static string Qa() { return "Qa"; }
         public static string QB() { return "QB"; }
         public static string Qb() { return "Qb"; }
+        public static string qF() { return "::"; }  // 006 HistoryPathHelper.IsCustomPath: custom history paths start with "::"
+        public static string qf() { return "qf"; }
         public static string RemoveFilesButtonName { get { return "RemoveFilesButtonName"; } }
         public static string ReportIssueFailed() { return "ReportIssueFailed"; }
         public static string RestorePlanSaveError() { return "RestorePlanSaveError"; }

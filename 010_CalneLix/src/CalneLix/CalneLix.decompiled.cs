@@ -54,16 +54,43 @@ namespace CalneLix
 		public SettingsControl()
 		{
 			InitializeComponent();
+			ApplyPlainLayout();
 			// Must run after InitializeComponent, which sets a different banner that this
 			// replaces.
 			topPanel.BackgroundImage = TorbeRo.Backup.Product.Resources.WhsBanner;
 			// updateLicenses overwrites this text right after it, according to the licence state.
-			lnkActivation.Text = Resources.menuActivationText;
+			lnkActivation.LinkText = Resources.menuActivationText;
 			updateLicenses();
 			// Evaluated only once, at construction.
-			lnkSendFeedback.Visible = FeatureGate.IsFeedbackEnabled();
+			lnkSendFeedback.Visible = ProductFeatures.IsNotCustomOrDisabled();
 			// Hidden regardless of the designer layout. Its click handler stays wired.
 			lblFileSystem.Visible = false;
+		}
+
+		/// <summary>
+		/// The layout of the missing SettingsControl.resx: every name ApplyResources is called with
+		/// is a hidden string, so no resource entry can name a control, and the plainest layout is set
+		/// here: the banner on top, the links one under another, the help link at the bottom, each
+		/// text its own name.
+		/// </summary>
+		private void ApplyPlainLayout()
+		{
+			topPanel.Dock = DockStyle.Top;
+			topPanel.Height = 60;
+			linkHelp.Dock = DockStyle.Bottom;
+			linkHelp.Height = 20;
+			linkHelp.Text = linkHelp.Name;
+			pctHelp.Dock = DockStyle.Bottom;
+			pctHelp.Height = 20;
+			pctHelp.SizeMode = PictureBoxSizeMode.Zoom;
+			panel1.Dock = DockStyle.Fill;
+			panel1.AutoScroll = true;
+			panel1.BringToFront();
+			foreach (WHSSettingsLinkControl link in panel1.Controls)
+			{
+				link.Dock = DockStyle.Top;
+				link.LinkText = link.Name;
+			}
 		}
 
 		/// <summary>
@@ -77,7 +104,7 @@ namespace CalneLix
 			bool success;
 			try
 			{
-				result = LicenseChecker.IsLicensed();
+				result = EditionInfo.IsLicensed();
 				success = true;
 			}
 			catch (WebException ex)
@@ -96,12 +123,12 @@ namespace CalneLix
 			}
 			if (!result)
 			{
-				lnkActivation.Text = Resources.menuActivationText;
+				lnkActivation.LinkText = Resources.menuActivationText;
 				lnkActivation.Visible = true;
 			}
 			else
 			{
-				lnkActivation.Text = Resources.menuReleaseLicenseText;
+				lnkActivation.LinkText = Resources.menuReleaseLicenseText;
 				lnkActivation.Visible = true;
 			}
 			return success;
@@ -151,8 +178,8 @@ namespace CalneLix
 
 		private void lnkCheckForUpdates_Click(object sender, EventArgs e)
 		{
-			NewVersion newVersion = new NewVersion(this);
-			newVersion.CheckForNewVersion(captionState: false);
+			TorbeRo.Backup.Console.NewVersion newVersion = new TorbeRo.Backup.Console.NewVersion(this);
+			newVersion.CheckForUpdates(false);
 		}
 
 		private void lnkActivation_Click(object sender, EventArgs e)
@@ -164,14 +191,14 @@ namespace CalneLix
 			{
 				return;
 			}
-			if (!FeatureGate.CanActivate())
+			if (!ProductFeatures.IsNotLicensed())
 			{
 				return;
 			}
 			// Licensed means the link shows the release text, so this branch is the release path.
 			// Afterwards the wizard is refreshed with requestUpdate false; after a new activation
 			// below it is true.
-			if (LicenseChecker.IsLicensed())
+			if (EditionInfo.IsLicensed())
 			{
 				if (AccountManager.CheckForActivation(this, null))
 				{
@@ -279,44 +306,44 @@ namespace CalneLix
 			panel1.Name = Strings.MainPanelName();
 			componentResourceManager.ApplyResources(lnkActivation, Strings.ActivationLinkName());
 			lnkActivation.BackColor = Color.White;
-			lnkActivation.Image = Resources.activation;
+			lnkActivation.BannerImage = Resources.activation;
 			lnkActivation.Name = Strings.ActivationLinkName();
-			lnkActivation.LinkClicked += lnkActivation_Click;
+			lnkActivation.AddClicked(lnkActivation_Click);
 			componentResourceManager.ApplyResources(lnkCheckForUpdates, Strings.UpdateLinkName());
 			lnkCheckForUpdates.BackColor = Color.White;
-			lnkCheckForUpdates.Image = Resources.check_for_update;
+			lnkCheckForUpdates.BannerImage = Resources.check_for_update;
 			lnkCheckForUpdates.Name = Strings.UpdateLinkName();
-			lnkCheckForUpdates.LinkClicked += lnkCheckForUpdates_Click;
+			lnkCheckForUpdates.AddClicked(lnkCheckForUpdates_Click);
 			componentResourceManager.ApplyResources(lnkSendFeedback, Strings.FeedbackLinkName());
 			lnkSendFeedback.BackColor = Color.White;
-			lnkSendFeedback.Image = Resources.send_feedback;
+			lnkSendFeedback.BannerImage = Resources.send_feedback;
 			lnkSendFeedback.Name = Strings.FeedbackLinkName();
-			lnkSendFeedback.LinkClicked += lnkSendFeedback_Click;
+			lnkSendFeedback.AddClicked(lnkSendFeedback_Click);
 			componentResourceManager.ApplyResources(lnkDiagnostic, Strings.DiagnosticLinkName());
 			lnkDiagnostic.BackColor = Color.White;
-			lnkDiagnostic.Image = Resources.config;
+			lnkDiagnostic.BannerImage = Resources.config;
 			lnkDiagnostic.Name = Strings.DiagnosticLinkName();
-			lnkDiagnostic.LinkClicked += lnkDiagnostic_Click;
+			lnkDiagnostic.AddClicked(lnkDiagnostic_Click);
 			componentResourceManager.ApplyResources(lnkNetworkCredentials, Strings.CredentialsLinkName());
 			lnkNetworkCredentials.BackColor = Color.White;
-			lnkNetworkCredentials.Image = Resources.user_32;
+			lnkNetworkCredentials.BannerImage = Resources.user_32;
 			lnkNetworkCredentials.Name = Strings.CredentialsLinkName();
-			lnkNetworkCredentials.LinkClicked += lnkNetworkCredentials_Click;
+			lnkNetworkCredentials.AddClicked(lnkNetworkCredentials_Click);
 			componentResourceManager.ApplyResources(lnkOptions, Strings.OptionsLinkName());
 			lnkOptions.BackColor = Color.White;
-			lnkOptions.Image = Resources.options;
+			lnkOptions.BannerImage = Resources.options;
 			lnkOptions.Name = Strings.OptionsLinkName();
-			lnkOptions.LinkClicked += lnkOptions_Click;
+			lnkOptions.AddClicked(lnkOptions_Click);
 			componentResourceManager.ApplyResources(lblFileSystem, Strings.FileSystemLinkName());
 			lblFileSystem.BackColor = Color.White;
-			lblFileSystem.Image = Resources.disk_net32;
+			lblFileSystem.BannerImage = Resources.disk_net32;
 			lblFileSystem.Name = Strings.FileSystemLinkName();
-			lblFileSystem.LinkClicked += lblFileSystem_Click;
+			lblFileSystem.AddClicked(lblFileSystem_Click);
 			lnkSetAmazonAccount.BackColor = Color.White;
 			componentResourceManager.ApplyResources(lnkSetAmazonAccount, Strings.AmazonLinkName());
-			lnkSetAmazonAccount.Image = Resources.amazon;
+			lnkSetAmazonAccount.BannerImage = Resources.amazon;
 			lnkSetAmazonAccount.Name = Strings.AmazonLinkName();
-			lnkSetAmazonAccount.LinkClicked += lnkSetAmazonAccount_Click;
+			lnkSetAmazonAccount.AddClicked(lnkSetAmazonAccount_Click);
 			componentResourceManager.ApplyResources(linkHelp, Strings.HelpLinkName());
 			linkHelp.LinkBehavior = LinkBehavior.NeverUnderline;
 			linkHelp.LinkColor = Color.FromArgb(0, 88, 194);

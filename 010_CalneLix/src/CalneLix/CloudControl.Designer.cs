@@ -47,7 +47,7 @@ namespace CalneLix
 
             btnPlans = new ConsoleToolBarButton(Properties.Resources.strBackupPlans);
             btnPlans.Image = Properties.Resources.plan;
-            btnPlans.Tag = MainControlTab.Backups;
+            btnPlans.Tag = MainControlTab.BackupPlans;
             btnPlans.Click += GoTo_Click;
             topBar.Items.Add(btnPlans);
 
@@ -79,16 +79,16 @@ namespace CalneLix
             topBar.Dock = DockStyle.Top;
 
             AccountManager.SetMainControl(mainControl);
-            mainControl.StateChanged += mainControl_StateChanged;
+            mainControl.AddSelectedTabChangedHandler(mainControl_StateChanged);
             mainControl.AddOnlineLinkClicked(mainControl_OnlineLinkClicked);
         }
 
         public void ReloadContent()
         {
-            mainControl.Init();
+            mainControl.RefreshCurrentPage();
         }
 
-        void mainControl_StateChanged(object sender, ControlEventArgs e)
+        void mainControl_StateChanged(object sender, SelectedTabChangedEventArgs e)
         {
         }
 
@@ -135,7 +135,7 @@ namespace CalneLix
 
         void btnRefresh_Click(object sender, EventArgs e)
         {
-            mainControl.RefreshPage();
+            mainControl.RefreshCurrentPage();
         }
 
         /// <summary> 

@@ -18,7 +18,7 @@ namespace CalneLix
         /// </summary>
         public HomeServerSettingsExtender()
         {
-            Initializer.Initialize();
+            StartupInitializer.Initialize();
             StartupLog.LogMessage(Strings.Text2());
 
             var tabControl = new SettingsControl();

@@ -64,6 +64,30 @@ namespace TorbeRo.Client
             }
         }
 
+        /// <summary>Kind of the object as a local file tree shows it: a drive root, a network share,
+        /// a server of shares, else ObjectType.</summary>
+        public virtual TorbeRo.Client.IO.ObjectType b()
+        {
+            string path = Path.TrimEnd('\\', '/');
+            if (IsFolder && path.Length == 2 && path[1] == ':')
+            {
+                return TorbeRo.Client.IO.ObjectType.Drive;
+            }
+            if (IsFolder && path.StartsWith("\\\\", StringComparison.Ordinal))
+            {
+                int parts = path.Substring(2).Split('\\').Length;
+                if (parts == 1)
+                {
+                    return TorbeRo.Client.IO.ObjectType.ShareGroup;
+                }
+                if (parts == 2)
+                {
+                    return TorbeRo.Client.IO.ObjectType.Share;
+                }
+            }
+            return ObjectType;
+        }
+
         /// <summary>Marked as changed by the user (e.g. selected in a tree).</summary>
         public bool IsModified { get; set; }
 

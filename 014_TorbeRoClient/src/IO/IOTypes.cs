@@ -38,7 +38,13 @@ namespace TorbeRo.Client.IO
         BucketDoesNotExists,
         BucketNotExistsInNtfs,
         /// <summary>A bucket of another account that it shares with this one.</summary>
-        ExternalBucket
+        ExternalBucket,
+        /// <summary>The root of a drive of this computer ("C:\").</summary>
+        Drive,
+        /// <summary>A network share ("\\server\share").</summary>
+        Share,
+        /// <summary>A server that holds shares ("\\server").</summary>
+        ShareGroup
     }
 
     public static class BucketLocationNames

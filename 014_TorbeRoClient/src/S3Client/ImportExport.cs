@@ -177,6 +177,7 @@ namespace TorbeRo.S3Client.ImportExport.Data
         public string WarningMessage { get; set; }
         public string SignatureFileContents { get; set; }
         public string CurrentManifest { get; set; }
+        public string AwsShippingAddress { get; set; }
     }
 
     /// <summary>The manifest of an import job, in the service's "name: value" text form.</summary>

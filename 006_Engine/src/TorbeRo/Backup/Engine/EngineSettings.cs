@@ -63,6 +63,8 @@ namespace TorbeRo.Backup.Engine
         public static event EventHandler AccountAdded;
         public static event EventHandler AccountChanged;
         public static event EventHandler AccountRemoved;
+        /// <summary>Raised after Save() wrote the settings.</summary>
+        public static event EventHandler SettingsChanged;
 
         /// <summary>The machine-wide application data folder.</summary>
         public static string CommonAppDataPath
@@ -265,6 +267,9 @@ namespace TorbeRo.Backup.Engine
                     File.Delete(FileName);
                 File.Move(temp, FileName);
             }
+            var handler = SettingsChanged;
+            if (handler != null)
+                handler(null, EventArgs.Empty);
         }
 
         public static bool IsUIInitialized()

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using CalneLix;
 using TorbeRo.Backup.Console;
 using TorbeRo.Backup.Console.Dialogs;
+using TorbeRo.Backup.Engine;
 using Microsoft.HomeServer.Extensibility;
 using Resources=TorbeRo.Backup.Product.Resources;
 
@@ -15,7 +16,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
 
         public HomeServerTabExtender()
         {
-            Initializer.Initialize();
+            StartupInitializer.Initialize();
             StartupLog.LogMessage("tabextender");
 
             var tabControl = new CloudControl();
@@ -104,7 +105,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
 
                     CalneLix.Logger.Info3("HomeServerTab: first refresh");
 
-                    if(!LicenseChecker.IsRegistered())
+                    if(!EditionInfo.IsRegistered())
                     {
                         var frmSelectWizard = new UnregisteredForm();
                         if (frmSelectWizard.ShowDialog() != DialogResult.OK)
@@ -115,7 +116,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
 
                         // Even when the dialog returns OK, an unregistered trial whose state is
                         // not Valid keeps the tab disabled.
-                        if (LicenseChecker.IsTrial() && LicenseChecker.GetState() != LicenseState.Valid && !LicenseChecker.IsRegistered())
+                        if (EditionInfo.IsTrial() && LicenseManager.GetLicenseState() != LicenseState.Valid && !EditionInfo.IsRegistered())
                         {
                             tab.Enabled = false;
                             return;
@@ -125,8 +126,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
                     m_first = false;
 
                     tab.Enabled = true;
-                    var nv = new NewVersion(TabControl);
-                    nv.AutoCheck(true);
+                    var nv = new TorbeRo.Backup.Console.NewVersion(TabControl);
+                    nv.CheckForUpdates(true);
                 }
             }
             catch (Exception ex)

@@ -68,6 +68,15 @@ namespace TorbeRo.Backup.Console.Controls
         }
 
         /// <summary>
+        /// Focuses the access key box and selects its text.
+        /// </summary>
+        public void FocusAccessKey()
+        {
+            txtAccessKey.Focus();
+            txtAccessKey.SelectAll();
+        }
+
+        /// <summary>
         /// Focuses the secret key box and selects its text, so typing replaces the current value.
         /// </summary>
         public void FocusSecretKey()

@@ -30,7 +30,13 @@ namespace TorbeRo.Backup.Console.Controls
         readonly List<TreeNode> NetworkShareAndMappedNodes = new List<TreeNode>();
         readonly List<TreeNode> NodesNotSupportingVSS = new List<TreeNode>();
 
-        readonly string m_retievingData = Properties.Resources.strRetrievingData;
+        string m_retievingData = Properties.Resources.strRetrievingData;
+
+        // Set by Fill: the tree then browses one storage folder to pick a single folder (BrowseFolder),
+        // with no check boxes.
+        bool m_singleFolderMode;
+        CloudFolder m_selectedFolder;
+        string m_selectedPath = String.Empty;
 
         public BrowserTree()
         {
@@ -189,9 +195,9 @@ namespace TorbeRo.Backup.Console.Controls
                     if (node.StateImageIndex == 0) //not selected
                         continue;
 
-                    // A node counts only if PathHelper.b yields a share for its path. The set is
+                    // A node counts only if PathHelper.GetNetworkSharePath yields a share for its path. The set is
                     // keyed on FullPath, so duplicate nodes count once.
-                    var share = PathHelper.b(node.FullPath);
+                    var share = PathHelper.GetNetworkSharePath(node.FullPath);
                     Log.Info2(string.Format(Localization.ResourceKeys.gI(), node.StateImageIndex, share, node.FullPath));
 
                     if (!string.IsNullOrEmpty(share))
@@ -221,7 +227,7 @@ namespace TorbeRo.Backup.Console.Controls
                 if (node.StateImageIndex == 0) //not selected
                     continue;
 
-                var share = PathHelper.b(node.FullPath);
+                var share = PathHelper.GetNetworkSharePath(node.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -233,7 +239,7 @@ namespace TorbeRo.Backup.Console.Controls
             // click before the state changes.
             if (selectedNode != null)
             {
-                var share = PathHelper.b(selectedNode.FullPath);
+                var share = PathHelper.GetNetworkSharePath(selectedNode.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -518,7 +524,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         if (String.Compare(childFolder.fc(), drive.Name, true) == 0)
                         {
-                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, gJ.A(drive)));
+                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.IsSupportedDrive(drive)));
                             break;
                         }
                     }
@@ -568,10 +574,10 @@ namespace TorbeRo.Backup.Console.Controls
                 // because the Dictionary.Add calls below throw on a repeated key.
                 foreach (PlanItem path in m_reserved)
                 {
-                    if (PathHelper.a(path.Path))
+                    if (DrivePathParser.IsUncPath(path.Path))
                     {
-                        string hostName = PathHelper.C(path.Path);
-                        string shareName = PathHelper.c(path.Path);
+                        string hostName = PathHelper.GetUncComputer(path.Path);
+                        string shareName = PathHelper.GetFileName(PathHelper.GetNetworkSharePath(path.Path));
                         if (!string.IsNullOrEmpty(shareName)) 
                         {
                             // Only the first path segment is kept as the share name; the rest of
@@ -638,11 +644,11 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         // Reparse points are skipped only below the root, because root entries are
                         // drives and shares, not directories. Whether a reparse point is shown
-                        // depends on info.F().
+                        // depends on info.IsMountPoint.
                         if (folder.fc() != null)
                         {
-                            IFileMetadata info = new DatabaseFile(childFolders[i].fc());
-                            if ((info.a() & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.F())
+                            DatabaseFile info = new DatabaseFile(childFolders[i].fc());
+                            if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
                                 continue;
                         }
 
@@ -924,14 +930,14 @@ namespace TorbeRo.Backup.Console.Controls
                     var mDrive = node.Tag as CloudFile;
                     if (mDrive != null)
                     {
-                        m_excludedItems.A(mDrive.CR());
+                        m_excludedItems.AddPath(mDrive.CR());
                     }
                 }
                 else if (node.StateImageIndex == 1
                          && addChildIfChecked)
                 {
                     var mDrive = node.Tag as CloudFile;
-                    if (mDrive != null) foldersToBackup.A(mDrive.CR());
+                    if (mDrive != null) foldersToBackup.AddPath(mDrive.CR());
                 }
                 else if (node.StateImageIndex == 2)
                 {
@@ -940,7 +946,7 @@ namespace TorbeRo.Backup.Console.Controls
                         var mDrive = node.Tag as CloudFile;
                         if (mDrive != null)
                         {
-                            m_excludedItems.A(mDrive.CR());
+                            m_excludedItems.AddPath(mDrive.CR());
                         }
                     }
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
@@ -951,7 +957,7 @@ namespace TorbeRo.Backup.Console.Controls
                         {
                             if (plannedPath.Path.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                foldersToBackup.A(plannedPath.Path);
+                                foldersToBackup.AddPath(plannedPath.Path);
                             }
                         }
 
@@ -963,7 +969,7 @@ namespace TorbeRo.Backup.Console.Controls
                                 // only in m_reserved and m_reservedExcluded. Any reserved path
                                 // under this node's path goes back into the result, otherwise the
                                 // choices under a folder the user never expanded would be lost.
-                                m_excludedItems.A(excludedPath.Path);
+                                m_excludedItems.AddPath(excludedPath.Path);
                             }
                         }
                         continue;//this child was not loaded
@@ -981,7 +987,7 @@ namespace TorbeRo.Backup.Console.Controls
                         {
                             if (plannedPath.Path.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                foldersToBackup.A(plannedPath.Path);
+                                foldersToBackup.AddPath(plannedPath.Path);
                             }
                         }
 
@@ -992,19 +998,19 @@ namespace TorbeRo.Backup.Console.Controls
                                 // A checked node whose children were never loaded adds its own
                                 // path below, and its reserved exclusions are added here, so the
                                 // exclusions are not dropped.
-                                m_excludedItems.A(excludedPath.Path);
+                                m_excludedItems.AddPath(excludedPath.Path);
                             }
                         }
 
                         var mDrive = node.Tag as CloudFile;
-                        if (mDrive != null) foldersToBackup.A(mDrive.CR());
+                        if (mDrive != null) foldersToBackup.AddPath(mDrive.CR());
                     }
                     else
                     {
                         if (addChildIfChecked)
                         {
                             var mDrive = node.Tag as CloudFile;
-                            if (mDrive != null) foldersToBackup.A(mDrive.CR()); 
+                            if (mDrive != null) foldersToBackup.AddPath(mDrive.CR()); 
                         }
                         // Below a state 3 node the ancestor path already covers the children, so
                         // checked children are not added again and only unchecked ones are
@@ -1046,6 +1052,11 @@ namespace TorbeRo.Backup.Console.Controls
         /// </summary>
         private void NodeAfterExpand(object sender, TreeViewEventArgs e)
         {
+            if (m_singleFolderMode)
+            {
+                LoadSubFolders(e.Node);
+                return;
+            }
             if (e.Node.Nodes.Count > 0 && e.Node.Nodes[0].Tag == null)
             {
                 e.Node.Nodes[0].Tag = new object();
@@ -1059,6 +1070,7 @@ namespace TorbeRo.Backup.Console.Controls
 
         private void NavigateTreeNodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
+            if (m_singleFolderMode) return;
             TreeViewHitTestInfo ht = navigateTree.HitTest(e.Location);
 
             if (ht.Location == TreeViewHitTestLocations.StateImage && e.Node.Tag != null)
@@ -1067,7 +1079,7 @@ namespace TorbeRo.Backup.Console.Controls
 
         private void NavigateTreeKeyDown(object sender, KeyEventArgs e)
         {
-            if (navigateTree.SelectedNode != null && e.KeyCode == Keys.Space)
+            if (!m_singleFolderMode && navigateTree.SelectedNode != null && e.KeyCode == Keys.Space)
             {
                 SelectItem(navigateTree.SelectedNode);
             }
@@ -1221,6 +1233,135 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 supendcheckShowDrives = false;
             }            
+        }
+
+        public void AddSelectedItemsChanged(EventHandler handler)
+        {
+            SelectedItemsChanged += handler;
+        }
+
+        /// <summary>
+        /// A new list holding the tree's node images, so callers can append their own images after
+        /// them without changing the tree's list.
+        /// </summary>
+        public static ImageList GetTreeImages()
+        {
+            ImageList source = IconProvider.a();
+            var list = new ImageList { ColorDepth = source.ColorDepth, ImageSize = source.ImageSize };
+            foreach (Image image in source.Images)
+                list.Images.Add(image);
+            return list;
+        }
+
+        /// <summary>Text of the placeholder node shown while a folder is read.</summary>
+        public string StrRetrievingData
+        {
+            get { return m_retievingData; }
+            set { m_retievingData = value; }
+        }
+
+        /// <summary>Caption of the error boxes.</summary>
+        public string StrProductName { get; set; }
+
+        /// <summary>Occurs when another folder is selected in Fill's single-folder mode.</summary>
+        public event EventHandler SelectedPathChanged;
+
+        /// <summary>The folder selected after Fill; null while none is.</summary>
+        public CloudFolder SelectedFolder
+        {
+            get { return m_selectedFolder; }
+            set { m_selectedFolder = value; }
+        }
+
+        /// <summary>Full storage path of the selected folder (the bucket first).</summary>
+        public string SelectedPath
+        {
+            get { return m_selectedPath; }
+            set { m_selectedPath = value ?? String.Empty; }
+        }
+
+        /// <summary>True while a folder is selected.</summary>
+        public bool Valid
+        {
+            get { return m_selectedFolder != null; }
+        }
+
+        /// <summary>
+        /// Shows root and the folders below it, opens the folders of path (relative to root,
+        /// either separator) and selects the deepest one found.
+        /// </summary>
+        public void Fill(CloudFolder root, string path)
+        {
+            if (!m_singleFolderMode)
+            {
+                m_singleFolderMode = true;
+                navigateTree.AfterSelect += NavigateTreeAfterSelect;
+            }
+            navigateTree.StateImageList = null;
+            chkShowDrives.Visible = false;
+            lnkAddNetworkShare.Visible = false;
+            lnkShowLegend.Visible = false;
+            m_rootFolder = root;
+
+            navigateTree.BeginUpdate();
+            navigateTree.Nodes.Clear();
+            var rootNode = new TreeNode(root.Cq(), 6, 6) { Tag = root };
+            rootNode.Nodes.Add(new TreeNode(m_retievingData, 3, 3));
+            navigateTree.Nodes.Add(rootNode);
+            navigateTree.EndUpdate();
+
+            TreeNode current = rootNode;
+            foreach (string name in path.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                current.Expand();
+                TreeNode next = null;
+                foreach (TreeNode child in current.Nodes)
+                {
+                    if (child.Tag is CloudFolder && String.Equals(((CloudFolder)child.Tag).Cq().TrimEnd('\\', '/'), name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null) break;
+                current = next;
+            }
+            navigateTree.SelectedNode = current;
+        }
+
+        /// <summary>Replaces a folder node's placeholder by its subfolders (Fill's mode).</summary>
+        private void LoadSubFolders(TreeNode node)
+        {
+            if (node.Nodes.Count != 1 || node.Nodes[0].Tag != null) return;
+            try
+            {
+                var subFolders = new List<CloudFolder>(((CloudFolder)node.Tag).Folders);
+                subFolders.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                navigateTree.BeginUpdate();
+                node.Nodes.Clear();
+                foreach (CloudFolder sub in subFolders)
+                {
+                    var tn = new TreeNode(sub.Cq(), 0, 0) { Tag = sub };
+                    tn.Nodes.Add(new TreeNode(m_retievingData, 3, 3));
+                    node.Nodes.Add(tn);
+                }
+                navigateTree.EndUpdate();
+            }
+            catch (Exception ex)
+            {
+                navigateTree.EndUpdate();
+                node.Nodes.Clear();
+                Log.ErrorWithException("Failed to read folder " + ((CloudFolder)node.Tag).fc(), ex);
+                MessageBox.Show(this, ex.Message, StrProductName ?? EngineSettings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        private void NavigateTreeAfterSelect(object sender, TreeViewEventArgs e)
+        {
+            m_selectedFolder = e.Node == null ? null : e.Node.Tag as CloudFolder;
+            m_selectedPath = m_selectedFolder == null ? String.Empty : m_selectedFolder.fc();
+            if (SelectedPathChanged != null)
+                SelectedPathChanged(this, EventArgs.Empty);
         }
 
         private void OnSelectedItemsChanged()

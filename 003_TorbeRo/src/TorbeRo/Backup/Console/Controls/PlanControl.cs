@@ -851,7 +851,7 @@ namespace TorbeRo.Backup.Console.Controls
                 // The packing slip is only offered while the import job has not finished.
                 if (plan.ImportSettings != null)
                 {
-                    if (TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor.BaseDatabaseUtil.B(plan.ImportSettings.JobID) != ImportStatus.Finished)
+                    if (TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor.BaseDatabaseUtil.GetImportStatus(plan.ImportSettings.JobID) != ImportStatus.Finished)
                     {
                         try
                         {

@@ -51,6 +51,8 @@ namespace TorbeRo.Backup.Console.Controls
         public void SetProgressText(string value) { lblProgressPercent.Text = value; }
         public void SetPercentText(string value) { lblPercent.Text = value; }
         public void SetStatusText(string value) { lblName.Text = value; }
+        public void SetTime(string value) { lblPercent.Text = value; }
+        public void SetTimeLeft(string value) { lblSeparator.Text = value; }
 
         public void SetSpeedAndRemaining(long value)
         {

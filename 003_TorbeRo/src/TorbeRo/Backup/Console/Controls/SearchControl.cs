@@ -62,17 +62,33 @@ namespace TorbeRo.Backup.Console.Controls
                 e.Item.SubItems.Add(string.Empty);
                 return;
             }
-            BackupItem path = results[e.ItemIndex];
+            e.Item = CreateResultItem(results[e.ItemIndex]);
+        }
+
+        /// <summary>The row of one found item: its name and the account it was found on (also the
+        /// search dialog's rows).</summary>
+        internal static ListViewItem CreateResultItem(BackupItem path)
+        {
             var item = new ListViewItem(path.GetName());
-            item.SubItems.Add(path.GetConnection().GetSettings().DisplayName);
-            e.Item = item;
+            item.SubItems.Add(path.Database.GetConnection().GetSettings().DisplayName);
+            return item;
         }
 
         private void backgroundSearch_DoWork(object sender, DoWorkEventArgs e)
         {
-            var bw = (BackgroundWorker)sender;
+            Search((BackgroundWorker)sender, e, m_searchResult, m_cancelSearch);
+        }
+
+        /// <summary>
+        /// Finds the file names that match e.Argument in the history of every account and adds
+        /// them to results (also the search dialog's search). The worker's cancellation is checked
+        /// before and after opening each account and after each found item; cancel also stops a
+        /// running search.
+        /// </summary>
+        internal static void Search(BackgroundWorker bw, DoWorkEventArgs e, List<BackupItem> results, NeverCancelable cancel)
+        {
             var searchString = (string)e.Argument;
-            m_searchResult.Clear();
+            results.Clear();
             foreach (BaseConnection baseConnection in EngineSettings.Instance.Accounts)
             {
                 if (bw.CancellationPending)
@@ -81,9 +97,14 @@ namespace TorbeRo.Backup.Console.Controls
                     return;
                 }
                 var connection = new CloudHistoryDatabase(baseConnection, true, true);
-                foreach (BackupItem path in connection.Find(string.Empty, searchString, m_cancelSearch))
+                if (bw.CancellationPending)
                 {
-                    m_searchResult.Add(path);
+                    e.Cancel = true;
+                    return;
+                }
+                foreach (BackupItem path in connection.EnumerateMatchingFolders(string.Empty, searchString, cancel))
+                {
+                    results.Add(path);
                     if (bw.CancellationPending)
                     {
                         e.Cancel = true;

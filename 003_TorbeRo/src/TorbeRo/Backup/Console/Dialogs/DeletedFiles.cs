@@ -17,8 +17,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 	{
 		public class DeletedFileRow
 		{
-			private readonly BackupFile m_backupFile;
-			public BackupFile BackupFile
+			private readonly BackupVersionList m_backupFile;
+			public BackupVersionList BackupFile
 			{
 				get { return m_backupFile; }
 			}
@@ -37,19 +37,19 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 			public Image StatusImage
 			{
-				get { return m_backupFile.IsInBin ? Resources.SSL : Resources.schedule; }
+				get { return m_backupFile.IsKeepAll ? Resources.SSL : Resources.schedule; }
 			}
 
 			public string FileName
 			{
-				get { return m_backupFile.Name; }
+				get { return m_backupFile.GetName(); }
 			}
 			public string LocalPath
 			{
 				// Cuts the remote path at the last occurrence of the file name, so
 				// "/a/b/report.txt" with name "report.txt" gives "/a/b/". LastIndexOf returns -1
 				// if the name is not in the path, and Remove then throws.
-				get { return m_backupFile.RemoteFullPath.Remove(m_backupFile.RemoteFullPath.LastIndexOf(m_backupFile.Name)); }
+				get { return m_backupFile.HistoryPath.Remove(m_backupFile.HistoryPath.LastIndexOf(m_backupFile.GetName())); }
 			}
 			public string Size
 			{
@@ -65,7 +65,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				get
 				{
 					// Files already in the bin show the infinity text instead of a day count.
-					if (m_backupFile.IsInBin)
+					if (m_backupFile.IsKeepAll)
 						return Localization.ResourceKeys.ud_infinity;
 					// Adding 12 hours rounds the span to the nearest whole day before Days
 					// truncates, so 2 days 13 hours shows 3 and 2 days 11 hours shows 2. A span
@@ -77,7 +77,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				}
 			}
 
-			public DeletedFileRow(BackupFile fileVersion, TimeSpan timeSpan)
+			public DeletedFileRow(BackupVersionList fileVersion, TimeSpan timeSpan)
 			{
 				m_backupFile = fileVersion;
 				m_timeSpan = timeSpan;
@@ -131,7 +131,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			}
 			// Rows are ordered by deletion time, oldest first. The comparer never returns 0, so
 			// equal times compare as unequal both ways.
-			m_dataSource.Sort((d1, d2) => d1.BackupFile.DeletedOn < d2.BackupFile.DeletedOn ? -1 : 1);
+			m_dataSource.Sort((d1, d2) => d1.BackupFile.ExpirationTime < d2.BackupFile.ExpirationTime ? -1 : 1);
 		}
 
 		private void Select(bool value)
@@ -144,20 +144,20 @@ namespace TorbeRo.Backup.Console.Dialogs
 		}
 
 		/// <summary>
-		/// With recover true, checked files get IsInBin false; with false, they are put in the bin.
-		/// The checks are then cleared, and one UndeleteFiles call sends the whole batch. Errors
+		/// With recover true, checked files lose their keep-all mark; with false, they are kept.
+		/// The checks are then cleared, and one SaveFiles call sends the whole batch. Errors
 		/// are logged, not shown.
 		/// </summary>
 		void FinallyRemoveFiles(bool recover)
 		{
 			try
 			{
-				var filesToOperate = new List<BackupFile>();
+				var filesToOperate = new List<BackupVersionList>();
 				foreach (DeletedFileRow dr in m_dataSource)
 				{
 					if (dr.IsChecked)
 					{
-						dr.BackupFile.IsInBin = !recover;
+						dr.BackupFile.SetKeepAll(!recover);
 						dr.IsChecked = false;
 						filesToOperate.Add(dr.BackupFile);
 					}
@@ -166,7 +166,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				if (filesToOperate.Count > 0)
 				{
 					SomeActionHappened = true;
-					browser.UndeleteFiles(filesToOperate);
+					browser.SaveFiles(filesToOperate);
 					dataGridView.Invalidate();
 				}
 			}
@@ -250,24 +250,24 @@ namespace TorbeRo.Backup.Console.Dialogs
 		{
 			StartupInitializer.Initialize();
 			var orginalQ = new Queue<BackupItem>(m_filesToDelete);
-			var allVersions = new List<BackupVersion>();
+			var allVersions = new List<StoredVersion>();
 			while (orginalQ.Count > 0)
 			{
 				var ob = orginalQ.Dequeue();
-				if (ob is BackupVersion)
-					allVersions.Add((BackupVersion)ob);
-				else if (ob is BackupFile)
+				if (ob is StoredVersion)
+					allVersions.Add((StoredVersion)ob);
+				else if (ob is BackupVersionList)
 				{
-					var file = (BackupFile)ob;
-					if (file.Versions.Count > 0)
-						allVersions.AddRange(file.Versions);
+					var file = (BackupVersionList)ob;
+					if (file.GetVersions().Count > 0)
+						allVersions.AddRange(file.GetVersions());
 					else
 						Log.ErrorFormat4(Localization.ResourceKeys.strFileHasNoVersions, ob.HistoryPath);
 				}
-				else if (ob is BackupFolder2)
+				else if (ob is FolderNode)
 				{
-					foreach (var fileInFolder in (ob as BackupFolder2).RemoteFiles) allVersions.AddRange(fileInFolder.Versions);
-					foreach (var nested in (ob as BackupFolder2).FoldersInRemoteFolder) orginalQ.Enqueue(nested);
+					foreach (var fileInFolder in (ob as FolderNode).GetFiles()) allVersions.AddRange(fileInFolder.GetVersions());
+					foreach (var nested in (ob as FolderNode).GetFolders()) orginalQ.Enqueue(nested);
 				}
 			}
 			if (allVersions.Count > 0)
@@ -281,7 +281,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 					using (manager)
 					{
 						_mCloudOperationManager.ErrorOccurred(new EventHandler(OnDeleteInitialized));
-						_mCloudOperationManager.EnqueueItems(allVersions);
+						_mCloudOperationManager.EnqueueFiles(m_browserConnection, allVersions);
 						// Polls every half second, and passes a cancel from the progress form on
 						// to the manager until it stops running.
 						while (_mCloudOperationManager.IsRunning())

@@ -93,6 +93,15 @@ namespace TorbeRo.Backup.Console.Dialogs
         }
       }
     }
+
+    /// <summary>
+    /// Opens on the repository tab, the settings of the local copy of the storage's listing
+    /// (the home-server tab's "Options" link); the other tabs stay.
+    /// </summary>
+    public void OpenOnDiskCache()
+    {
+      tabControl.SelectedTab = tabRepository;
+    }
     #endregion
 
 

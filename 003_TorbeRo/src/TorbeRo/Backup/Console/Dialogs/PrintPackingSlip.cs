@@ -32,19 +32,19 @@ namespace TorbeRo.Backup.Console.Dialogs
         private Label m_dContactEmail;
         #endregion
 
-        public void SetFooterLeftText(string text)
+        public void SetDeviceID(string text)
         {
             // m_dKey and m_dContactPhone are read-only, so only these setters fill them. Null
             // becomes empty text.
             m_dKey.Text = text ?? string.Empty;
         }
 
-        public void SetFooterRightText(string text)
+        public void SetJobID(string text)
         {
             m_dContactPhone.Text = text ?? string.Empty;
         }
 
-        public void SetBodyText(string text)
+        public void SetAddress(string text)
         {
             m_dContactEmail.Text = text;
         }

@@ -229,7 +229,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		{
 			Log.Info2("Restored stored backup plans");
 			StartupInitializer.PrepareEnvironment();
-			ResourceReleaser.ReleaseAll();
+			MutexLocker.ReleaseAll();
 			mutexes.Clear();
 			foreach (StoredVersion _version in _versions)
 			{
@@ -271,7 +271,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 				{
 					list = EngineSettings.Instance.Accounts;
 				}
-				AppSettingsStore.IncreaseCounter();
+				// The console's cached settings are dropped, so a restored settings file is read anew.
+				SettingsManager.ClearSerializerCache();
 				PlanRepository.SetWatchingEnabled(true);
 				PlanRepository.ReloadPlans();
 				if (e.Error != null)

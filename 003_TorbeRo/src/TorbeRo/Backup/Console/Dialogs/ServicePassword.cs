@@ -63,7 +63,7 @@ namespace TorbeRo.Backup.Console.Dialogs
        
 
                 bool? isLocalSystemNeeded;
-                accountName = AccountPrivileges.GetExchangeServiceAccountName(out isLocalSystemNeeded);
+                accountName = ServiceAccountManager.GetServiceLogonAccount(out isLocalSystemNeeded);
                 // A null answer about local system is treated as no, so the named account is
                 // shown.
                 txtAccount.Text = isLocalSystemNeeded == true ? StringLiterals.LocalSystemAccountDisplayed : accountName;
@@ -71,7 +71,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             }
             else
             {
-                accountName = AccountPrivileges.GetUserName();
+                accountName = ServiceAccountManager.GetCurrentUserName();
 
                 txtAccount.Text = accountName;
                 ApplyLocalSystemState(false);

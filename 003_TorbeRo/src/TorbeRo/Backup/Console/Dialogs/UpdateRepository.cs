@@ -102,7 +102,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void btnUpdate_Click(object sender, EventArgs e) {
       try {
-        fT.A(false);
+        ConsoleDatabases.SuppressBackupRepositoryRefresh(false);
         m_syncHelper = new SyncEventHub(selectStorageAccount.SelectedAccount, null);
 
         BackgroundWorker backgroundWorker = new BackgroundWorker();

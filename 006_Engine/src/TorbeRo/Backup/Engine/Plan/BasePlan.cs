@@ -344,10 +344,13 @@ namespace TorbeRo.Backup.Engine.Plan
 
         /// <summary>
         /// Asks the scheduler to start a run (a console's start): the run starts in the scheduler's
-        /// worker, under the scheduler's account.
+        /// worker, under the scheduler's account. Without the plan's account it throws
+        /// CredentionalsNotSetException.
         /// </summary>
         public void Start(bool forceFull, bool restartFailed)
         {
+            if (GetActualConnection() == null)
+                throw new CredentionalsNotSetException();
             var flag = new PlanFlag(ID)
             {
                 Start = true,

@@ -15,7 +15,10 @@ namespace TorbeRo.Backup.Engine.Plan
 		// the console's restore wizard: versions as of a chosen date (PointInTime), or picked by hand
 		Specific,
 
-		Manual
+		Manual,
+
+		// the console's SQL Server and Exchange nodes: the checked backup files restored into a folder
+		ToPath
 	}
 
 	[Serializable]

@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Client.Options;
 
-public abstract class RestoreDatabasesBasePlan : BaseRestorePlan
+public abstract class RestoreDatabasesBasePlan : BaseRestorePlan, IMssqlDatabaseSelection
 {
 
 	private List<RestoreDatabase> m_restoreDatabases;
@@ -19,6 +19,12 @@ public abstract class RestoreDatabasesBasePlan : BaseRestorePlan
 	public void SetRestoreDatabases(List<RestoreDatabase> value)
 	{
 		m_restoreDatabases = value;
+	}
+
+	List<RestoreDatabase> IMssqlDatabaseSelection.Data
+	{
+		get { return GetRestoreDatabases(); }
+		set { SetRestoreDatabases(value); }
 	}
 
 	protected RestoreDatabasesBasePlan()

@@ -680,6 +680,51 @@ public class DatabaseUtil : BackupDatabase
 
     #endregion
 
+    #region VMware backups
+
+    /// <summary>The hosts with VMware backups: the folders right under the VM folder of the history.</summary>
+    public List<string> GetVMHosts()
+    {
+        string prefix = HistoryPathHelper.VMFolderName + "\\";
+        return ReadStrings("SELECT name FROM hist_folders WHERE account = ? AND path LIKE ? AND path NOT LIKE ? ORDER BY name", _account, prefix + "%", prefix + "%\\%");
+    }
+
+    /// <summary>The machines of a host: the folders right under the host's folder.</summary>
+    public List<string> GetVirtualMachines(string host)
+    {
+        string prefix = HistoryPathHelper.VMFolderName + "\\" + host + "\\";
+        return ReadStrings("SELECT name FROM hist_folders WHERE account = ? AND path LIKE ? AND path NOT LIKE ? ORDER BY name", _account, prefix + "%", prefix + "%\\%");
+    }
+
+    /// <summary>
+    /// The backups of a machine: one per time its files were stored, oldest first, with the sizes
+    /// summed over the files stored at that time.
+    /// </summary>
+    public List<TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData> GetVMBackups(string host, string machine)
+    {
+        string folderPath = HistoryPathHelper.VMFolderName + "\\" + host + "\\" + machine;
+        var backups = new Dictionary<DateTime, TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData>();
+        foreach (File file in ReadFiles("SELECT " + FileColumns + " FROM hist_files WHERE account = ? AND history_path LIKE ?", _account, folderPath + "\\%"))
+        {
+            foreach (FileVersion version in file.Versions)
+            {
+                TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData backup;
+                if (!backups.TryGetValue(version.ModifyDateUTC, out backup))
+                {
+                    backup = new TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData(machine, version.ModifyDateUTC) { HostName = host, Compressed = version.IsCompressed == true, Encrypted = version.IsEncrypted == true };
+                    backups.Add(version.ModifyDateUTC, backup);
+                }
+                backup.CompressedSize += version.CompressedSize;
+                backup.OriginalSize += version.OriginalSize.GetValueOrDefault();
+            }
+        }
+        var result = new List<TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData>(backups.Values);
+        result.Sort();
+        return result;
+    }
+
+    #endregion
+
     #region Helpers
 
     private static File FirstOrNull(List<File> files)

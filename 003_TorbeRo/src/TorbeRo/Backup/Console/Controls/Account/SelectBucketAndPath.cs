@@ -260,8 +260,8 @@ namespace TorbeRo.Backup.Console.Controls.Account
             RefreshBuckets();
 
             BucketName = String.IsNullOrEmpty(backupConnection.Bucket) ? m_specifyBucketString : backupConnection.Bucket;
-            if(backupConnection is dl)
-                BucketRegion = ((dl)backupConnection).Region;
+            if(backupConnection is TorbeRo.Client.IRegionalEndpoint)
+                BucketRegion = ((TorbeRo.Client.IRegionalEndpoint)backupConnection).Region;
 
             // Only S3 lets the user type a bucket name. Other connections keep the DropDownList
             // style.
@@ -466,7 +466,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
             try
             {
-                foreach (Bucket bucket in m_backupConnection.GetServer().a().C())
+                foreach (TorbeRo.Client.CloudFolder bucket in m_backupConnection.GetServer().GetRootFolder().C())
                 {
                     buckets.Add(new BucketItem(bucket));
                 }
@@ -519,8 +519,8 @@ namespace TorbeRo.Backup.Console.Controls.Account
         {
             // change server setting for bucket
             m_backupConnection.Bucket = BucketName;
-            if (m_backupConnection is dl)
-                ((dl)m_backupConnection).Region = BucketRegion;
+            if (m_backupConnection is TorbeRo.Client.IRegionalEndpoint)
+                ((TorbeRo.Client.IRegionalEndpoint)m_backupConnection).Region = BucketRegion;
             m_advancedSettingsDialog.RefreshSettings();
         }
 

@@ -10,11 +10,11 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
   /// </summary>
   public class RestoreFileItem : ListViewItem
   {
-    private BackupFile m_fileItem;
+    private BackupVersionList m_fileItem;
     private List<VersionListItem2> m_listItems;
     private VersionListItem2 m_checkedItem;
 
-    public BackupFile FileItem
+    public BackupVersionList FileItem
     {
       get
       {
@@ -23,16 +23,16 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       set
       {
         m_fileItem = value;
-        Text = ((BackupItem)m_fileItem).a();
+        Text = ((BackupItem)m_fileItem).GetName();
         StateImageIndex = 0;
         SubItems.Add(Localization.ResourceKeys.CO());
         SubItems.Add(Localization.ResourceKeys.CO());
-        SubItems.Add(((BackupItem)m_fileItem).A());
-        m_listItems = new List<VersionListItem2>(m_fileItem.ba().Count);
+        SubItems.Add(((BackupItem)m_fileItem).GetPath());
+        m_listItems = new List<VersionListItem2>(m_fileItem.GetVersions().Count);
         // Versions are numbered down from the count. With 3 versions, the first in the list is
         // labelled 3 and the last is labelled 1.
-        int num = m_fileItem.ba().Count;
-        foreach (BackupVersion v in m_fileItem.ba())
+        int num = m_fileItem.GetVersions().Count;
+        foreach (StoredVersion v in m_fileItem.GetVersions())
           {
             VersionListItem2 vi = new VersionListItem2();
             vi.Text = string.Format(TorbeRo.Backup.Console.Properties.Resources.strVersion, num--);

@@ -134,21 +134,21 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     /// Depth-first: a folder's own files come before the contents of its subfolders. Recursion
     /// depth equals the folder nesting depth.
     /// </summary>
-    private static List<ListViewItem> CollectItems(BackupFolder2 b)
+    private static List<ListViewItem> CollectItems(FolderNode b)
     {
       List<ListViewItem> lvis = new List<ListViewItem>();
-      if (b.bd().Length > 0)
+      if (b.GetFiles().Length > 0)
         {
-          foreach (BackupFile v in b.bd())
+          foreach (BackupVersionList v in b.GetFiles())
             {
               RestoreFileItem vi = new RestoreFileItem();
               vi.FileItem = v;
               lvis.AddRange(vi.GetListItems());
             }
         }
-      if (b.bD().Length > 0)
+      if (b.GetFolders().Length > 0)
         {
-          foreach (BackupFolder2 dir in b.bD())
+          foreach (FolderNode dir in b.GetFolders())
             lvis.AddRange(CollectItems(dir));
         }
       return lvis;
@@ -163,11 +163,11 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
           // A failing entity is logged and skipped so the rest still load. Types that are neither
           // folder nor file are logged and left out.
           try {
-            if(i is BackupFolder2) {
-              lvis.AddRange(CollectItems((BackupFolder2) i));
-            } else if(i is BackupFile) {
+            if(i is FolderNode) {
+              lvis.AddRange(CollectItems((FolderNode) i));
+            } else if(i is BackupVersionList) {
               RestoreFileItem lvi = new RestoreFileItem();
-              lvi.FileItem = (BackupFile) i;
+              lvi.FileItem = (BackupVersionList) i;
               lvis.AddRange(lvi.GetListItems());
             } else {
               Log.WarnFormat5(Localization.ResourceKeys.IZ(), i.HistoryPath);
@@ -203,7 +203,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
           foreach (ListViewItem lvi in lvis)
             {
               if (lvi is RestoreFileItem)
-                lvi.ImageIndex = IconProvider.a(((BackupItem)((RestoreFileItem)lvi).FileItem).a());
+                lvi.ImageIndex = IconProvider.a(((BackupItem)((RestoreFileItem)lvi).FileItem).GetName());
               else if (lvi is VersionListItem2)
                 lvi.ImageIndex = 0;
               listView.Items.Add(lvi);

@@ -16,7 +16,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
   /// single top-level node. The Checked* getters read the tree, while their setters only seed the
   /// preselection for the next load.
   /// </summary>
-  public class RestoreTreeView : UserControl, IPlanSelection
+  public class RestoreTreeView : UserControl, IPlanSelection, IPlanControl
   {
     private RestorePlanType m_restorePlanType;
     private BackgroundWorker m_worker;
@@ -75,6 +75,13 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       }
     }
 
+    /// <summary>The restore wizard's Source step hands the tree its browser as the Source.</summary>
+    object IPlanControl.Browser
+    {
+      get { return m_source; }
+      set { m_source = (CloudHistoryDatabase)value; }
+    }
+
     public void SetRestorePlanType(RestorePlanType bv)
     {
       m_restorePlanType = bv;
@@ -109,7 +116,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       {
         foreach (TreeNode tn in treeView.Nodes)
           {
-            if (((RestorePlanTreeNode)tn).HasCheckedState())
+            if (((RestorePlanTreeNode)tn).HasCheckedState)
               return true;
           }
         return false;
@@ -232,8 +239,8 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     {
       foreach (TreeNode tn in treeView.Nodes)
         {
-          if (((PlanTreeNode)tn).HasCheckedState())
-            return ((RestorePlanTreeNode)tn).GetRestoreContext();
+          if (((RestorePlanTreeNode)tn).HasCheckedState)
+            return ((RestorePlanTreeNode)tn).RestoreContext;
         }
 
       return null;
@@ -254,7 +261,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       if (m_worker != null && m_worker.IsBusy)
         return;
       treeView.Nodes.Clear();
-      if (m_source == null || ((DatabaseBase)m_source).a() == null || !((DatabaseBase)m_source).a().IsValid())
+      if (m_source == null || ((DatabaseBase)m_source).GetConnection() == null || !((DatabaseBase)m_source).GetConnection().IsValid())
         {
           treeView.Nodes.Add(new RestorePlanTreeNode(TorbeRo.Backup.Console.Properties.Resources.strAccountNotSetted, 4, 4));
         }
@@ -345,7 +352,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       PlanTreeNode n = b as PlanTreeNode;
       if (n == null)
         return;
-      if (((RestorePlanTreeNode)n).GetState() == 0)
+      if (((RestorePlanTreeNode)n).State == 0)
         return;
       foreach (RestorePlanTreeNode tn in treeView.Nodes)
         {
@@ -374,9 +381,9 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               if (m_restorePlanType == RestorePlanType.MsSqlLogBackup || m_restorePlanType == RestorePlanType.MsSqlDifferentialBackup)
                 {
                   RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
-                  databaseNode.A(m_source);
+                  databaseNode.Bind(m_source);
                   databaseNode.FillRestoreDatabases(ref m_databases);
-                  databaseNode.Text = ((DatabaseBase)m_source).a().BackupPath;
+                  databaseNode.Text = ((DatabaseBase)m_source).GetConnection().BackupPath;
                   databaseNode.ImageIndex = 8;
                   databaseNode.SelectedImageIndex = 8;
                   databaseNode.Expand();
@@ -387,7 +394,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   SqlInstancesNode vmNode = new SqlInstancesNode();
                   vmNode.Bind(m_source);
                   vmNode.FillRestoredVirtualMachines(ref m_virtualMachines);
-                  vmNode.Text = ((DatabaseBase)m_source).a().BackupPath;
+                  vmNode.Text = ((DatabaseBase)m_source).GetConnection().BackupPath;
                   vmNode.ImageIndex = 8;
                   vmNode.SelectedImageIndex = 8;
                   vmNode.Expand();
@@ -396,16 +403,16 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else
                 {
                   PlanSourceNode sourceNode = new PlanSourceNode(m_source);
-                  ((PlanTreeNode)sourceNode).A(m_source.g());
-                  sourceNode.Text = ((DatabaseBase)m_source).a().BackupPath;
+                  ((PlanTreeNode)sourceNode).SetItem(m_source.RootFolder());
+                  sourceNode.Text = ((DatabaseBase)m_source).GetConnection().BackupPath;
                   sourceNode.ImageIndex = 8;
                   sourceNode.SelectedImageIndex = 8;
-                  sourceNode.SetRestoreTreeView(this);
-                  sourceNode.SetState(0);
-                  sourceNode.AddStateChanged(new EventHandler(this.OnNodeStateChanged));
-                  ApplySelection(sourceNode, ((DatabaseBase)m_source).a().BackupPath);
-                  if (m_source.h().Count > 0)
-                    sourceNode.Nodes.Add(PlanTreeNode.A());
+                  sourceNode.RestoreTreeView = this;
+                  sourceNode.State = 0;
+                  sourceNode.StateChanged += new EventHandler(this.OnNodeStateChanged);
+                  ApplySelection(sourceNode, ((DatabaseBase)m_source).GetConnection().BackupPath);
+                  if (m_source.AllFolders().Count > 0)
+                    sourceNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                   ns.Add(sourceNode);
                 }
 
@@ -418,29 +425,29 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                 {
                   // Each other backup path in the same bucket becomes its own top-level node. The
                   // current path is skipped because the first node already covers it.
-                  string[] backupPaths = ((DatabaseBase) m_source).a().GetAllBackupPaths(((DatabaseBase) m_source).a().Bucket);
+                  string[] backupPaths = ((DatabaseBase) m_source).GetConnection().GetAllBackupPaths(((DatabaseBase) m_source).GetConnection().Bucket);
                   foreach (string path in backupPaths)
                   {
                     // String.Compare here is culture-sensitive and case-sensitive.
-                    if (String.Compare(path, ((DatabaseBase) m_source).a().BackupPath) != 0)
+                    if (String.Compare(path, ((DatabaseBase) m_source).GetConnection().BackupPath) != 0)
                     {
-                      BaseConnection conn = ((DatabaseBase) m_source).a().Clone();
+                      BaseConnection conn = ((DatabaseBase) m_source).GetConnection().Clone();
                       conn.BackupPath = path;
                       CloudHistoryDatabase br = new CloudHistoryDatabase(conn, false, false);
-                      br.D(FeatureFlags.n());
-                      br.c(FeatureFlags.M());
-                      br.C(FeatureFlags.s());
-                      br.d(FeatureFlags.R());
+                      br.IsDatabaseFolderIncluded(FeatureFlags.n());
+                      br.IsExchangeFolderIncluded(FeatureFlags.M());
+                      br.IsVmFolderIncluded(FeatureFlags.s());
+                      br.IsSystemImageFolderIncluded(FeatureFlags.R());
                       PlanSourceNode pathNode = new PlanSourceNode(br);
-                      ((PlanTreeNode)pathNode).A(br.g());
+                      ((PlanTreeNode)pathNode).SetItem(br.RootFolder());
                       pathNode.Text = path;
                       pathNode.ImageIndex = 9;
                       pathNode.SelectedImageIndex = 9;
-                      pathNode.SetRestoreTreeView(this);
-                      pathNode.SetState(0);
-                      pathNode.AddStateChanged(this.OnNodeStateChanged);
-                      ApplySelection(pathNode, ((DatabaseBase) br).a().BackupPath);
-                      pathNode.Nodes.Add(PlanTreeNode.A());
+                      pathNode.RestoreTreeView = this;
+                      pathNode.State = 0;
+                      pathNode.StateChanged += this.OnNodeStateChanged;
+                      ApplySelection(pathNode, ((DatabaseBase) br).GetConnection().BackupPath);
+                      pathNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                       ns.Add(pathNode);
                     }
                   }
@@ -453,23 +460,24 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else {
                 // Without the flag, a file backup gets one top-level node per backed-up folder.
                 // The stored preselection is applied to each of them with no path filter.
-                List<BackupFolder2> folders = m_source.h();
+                List<FolderNode> folders = m_source.AllFolders();
                 if (m_restorePlanType == RestorePlanType.FileBackup) {
-                  foreach(BackupFolder2 folder in folders) {
+                  foreach(FolderNode folder in folders) {
                     PlanTreeNode folderNode = new PlanTreeNode();
-                    folderNode.SetRestoreTreeView(this);
-                    folderNode.A(folder);
-                    folderNode.SetState(0);
+                    folderNode.RestoreTreeView = this;
+                    folderNode.SetItem(folder);
+                    folderNode.Text = folder.GetName();
+                    folderNode.State = 0;
                     folderNode.FilterPlanItems(ref m_planItems);
                     folderNode.FilterPlanVersions(ref m_planVersions);
-                    folderNode.Nodes.Add(PlanTreeNode.A());
+                    folderNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                     ns.Add(folderNode);
                   }
                 }
                 else if (m_restorePlanType == RestorePlanType.MsSqlLogBackup || m_restorePlanType == RestorePlanType.MsSqlDifferentialBackup)
                   {
                     RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
-                    databaseNode.A(m_source);
+                    databaseNode.Bind(m_source);
                     databaseNode.FillRestoreDatabases(ref m_databases);
                     databaseNode.Expand();
                     ns.Add(databaseNode);
@@ -477,7 +485,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   else if (m_restorePlanType == RestorePlanType.ExchangeDatabase) {
                   SqlInstancesNode vmNode = new SqlInstancesNode();
                   vmNode.Bind(m_source);
-                  vmNode.FilterVms(ref m_virtualMachines);
+                  vmNode.FillRestoredVirtualMachines(ref m_virtualMachines);
                   vmNode.Expand();
                   ns.Add(vmNode);
                 }

@@ -172,7 +172,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void UnsubscribeEvents()
         {
-            accountS3Settings.AccountSettingsChanged -= OnCredentialsChanged;
+            accountS3Settings.RemoveChanged(OnCredentialsChanged);
             txtDisplayName.TextChanged -= TxtDisplayNameTextChanged;
         }
 
@@ -181,7 +181,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void SubscribeEvents()
         {
-            accountS3Settings.AccountSettingsChanged += OnCredentialsChanged;
+            accountS3Settings.AddChanged(OnCredentialsChanged);
             txtDisplayName.TextChanged += TxtDisplayNameTextChanged;
         }
 
@@ -347,7 +347,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             prompt.BackColor = System.Drawing.Color.FromArgb(234, 255, 204);
             prompt.BorderStyle = BorderStyle.FixedSingle;
             prompt.Name = "prompt";
-            prompt.ShortInstructionHelpWordLinkLinkClicked += OnHelpLinkClicked;
+            prompt.AddLinkClickedHandler(OnHelpLinkClicked);
             // lblAccount
             resources.ApplyResources(lblAccount, "lblAccount");
             lblAccount.Name = "lblAccount";

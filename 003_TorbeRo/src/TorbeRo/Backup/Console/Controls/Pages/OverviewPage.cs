@@ -76,11 +76,11 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       lblWelcome.Text = string.Format(lblWelcome.Text, EngineSettings.ProductName.Replace(Localization.ResourceKeys.ProductNameToken(), Localization.ResourceKeys.ProductNameReplacement()));
       flowLayoutPanelAccounts.BringToFront();
       plansPanel.BringToFront();
-      EngineSettings.SettingsChanged += new EventHandler<SettingsChangedEventArgs>(UpdateSettings);
+      EngineSettings.SettingsChanged += new EventHandler(UpdateSettings);
       // Fill the settings labels now; later changes arrive through SettingsChanged.
       UpdateSettings((object) null, EventArgs.Empty);
       ConsoleActions.BackupPlanFactory().AddPlanChanged(new EventHandler<PlanEventArgs>(this.OnPlanAction));
-      ConsoleActions.AddSyncStateChanged(new EventHandler<StatusEventArgs<Guid>>(OnExecutionStateChanged));
+      ConsoleActions.DeletedFilesChanged += new EventHandler<StatusEventArgs<Guid>>(OnExecutionStateChanged);
       // Removes the designer placeholder tiles before adding one tile per configured account.
       this.flowLayoutPanelAccounts.Controls.Clear();
       if (EngineSettings.Instance.Accounts.Count > 0)
@@ -93,7 +93,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       EngineSettings.AccountChanged += new EventHandler(this.SpaceUsed_AccountChanged);
       m_bworker = new BackgroundWorker();
       m_bworker.DoWork += new DoWorkEventHandler(this.RefreshWorker_DoWork);
-      ConsoleActions.AddSyncStateChanged(new EventHandler(OverviewPage_ServiceStatusChanged));
+      ConsoleActions.SyncStateChanged += new EventHandler(OverviewPage_ServiceStatusChanged);
       // Show the current service state right away instead of the designer's started icon.
       OverviewPage_ServiceStatusChanged((object) null, EventArgs.Empty);
       ButtonStyler.SetWhiteBringPanel(this.menuStartService);

@@ -106,7 +106,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				if (navigateTree.SelectedNode == null)
 					return arrSelectedContent;
 
-				BackupFolder2 curContent = ((BackupTreeNode)navigateTree.SelectedNode).GetFolder();
+				FolderNode curContent = ((BackupTreeNode)navigateTree.SelectedNode).GetFolder();
 				if (curContent == null)
 					return arrSelectedContent;
 
@@ -384,7 +384,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			if (computersBackupControl.SelectedItem == null)
 				return;
 
-			BackupTreeNode node = computersBackupControl.SelectedItem.StorageNode;
+			BackupTreeNode node = computersBackupControl.SelectedItem.GetParentNode();
 			if (node == null)
 				return;
 
@@ -445,7 +445,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			{
 				foreach (BackupRootNode node in navigateTree.Nodes)
 				{
-					if (node.ConnectionId.Equals(e.ContentHolder.Account.Id))
+					if (node.ConnectionId.Equals(e.ContentHolder.Database.GetConnection().ID))
 					{
 						foundNode = node.FindNode(e.ContentHolder, false);
 						break;
@@ -466,7 +466,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 			// A folder is shown by selecting its node. Other items must also be selected inside
 			// the node's content view.
-			if (e.ContentHolder is BackupFolder2)
+			if (e.ContentHolder is FolderNode)
 				return;
 
 			foundNode.SelectBackupContent(e.ContentHolder);
@@ -484,7 +484,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 		/// <param name="e"></param>
 		private void mnuUpdateFileData_Click(object sender, EventArgs e)
 		{
-			List<BackupVersion> arrVersions = new List<BackupVersion>();
+			List<StoredVersion> arrVersions = new List<StoredVersion>();
 			// Walks the selection breadth-first: folders enqueue their files and subfolders, files
 			// add all their versions, versions are added as they are.
 			Queue<BackupItem> qWorkFolderStack = new Queue<BackupItem>();
@@ -495,19 +495,19 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			{
 				BackupItem curContentHolder = qWorkFolderStack.Dequeue();
 
-				if (curContentHolder is BackupFile)
+				if (curContentHolder is BackupVersionList)
 				{
-					arrVersions.AddRange(((BackupFile)curContentHolder).GetVersions());
+					arrVersions.AddRange(((BackupVersionList)curContentHolder).GetVersions());
 				}
-				else if (curContentHolder is BackupVersion)
+				else if (curContentHolder is StoredVersion)
 				{
-					arrVersions.Add((BackupVersion)curContentHolder);
+					arrVersions.Add((StoredVersion)curContentHolder);
 				}
-				else if (curContentHolder is BackupFolder2)
+				else if (curContentHolder is FolderNode)
 				{
-					foreach (BackupFile curSubContentHolder in ((BackupFolder2)curContentHolder).GetFiles())
+					foreach (BackupVersionList curSubContentHolder in ((FolderNode)curContentHolder).GetFiles())
 						qWorkFolderStack.Enqueue(curSubContentHolder);
-					foreach (BackupFolder2 curSubContentHolder in ((BackupFolder2)curContentHolder).GetFolders())
+					foreach (FolderNode curSubContentHolder in ((FolderNode)curContentHolder).GetFolders())
 						qWorkFolderStack.Enqueue(curSubContentHolder);
 				}
 			}
@@ -543,7 +543,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				if (!filesBackupControl.IsAnyItemSelected)
 					return;
 
-				BackupVersion backupVersion = null;
+				StoredVersion backupVersion = null;
 
 				// A focused versions list with a selection takes priority. Otherwise the first
 				// selected row of the file list is used; IsAnyItemSelected is checked above so
@@ -555,7 +555,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				else
 				{
 					FileVersionItem fileVersion = (FileVersionItem)filesBackupControl.virtualListView.GetElementAt(filesBackupControl.virtualListView.listView.SelectedIndices[0]);
-					backupVersion = fileVersion.GetChosenItem().GetVersion();
+					backupVersion = fileVersion.GetParentNode().LatestVersion;
 				}
 
 				RestoreBackupPlan restoreDialog = new RestoreBackupPlan();
@@ -608,11 +608,11 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 					enterPasswordForm.Text = mnuViewConfiguration.Text;
 					if (enterPasswordForm.ShowDialog(this) != DialogResult.OK)
 						return;
-					strConfiguration = vmwareBackupControl.SelectedItem.GetEncryptedConfiguration(enterPasswordForm.GetPassword());
+					strConfiguration = vmwareBackupControl.SelectedItem.ReadContent(enterPasswordForm.GetPassword());
 				}
 				else
 				{
-					strConfiguration = vmwareBackupControl.SelectedItem.Configuration;
+					strConfiguration = vmwareBackupControl.SelectedItem.ReadContent();
 
 				}
 				XmlDocument xmldoc = new XmlDocument();
@@ -735,7 +735,8 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 						{
 							// Children are loaded before Expand, so the next level can be searched
 							// in this same pass.
-							curNode.RefreshContentState(curNode.GetTreeNodes(false));
+							curNode.Nodes.Clear();
+							curNode.Nodes.AddRange(curNode.FetchNodes(false));
 							tnode.Expand();
 							nodes = tnode.Nodes;
 							foundNode = true;
@@ -846,15 +847,16 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				// finishes. An exception ends the loop and is logged, and the remaining versions
 				// are skipped.
 				int i = 0;
-				List<BackupVersion> backupVersions = (List<BackupVersion>)e.Argument;
-				foreach (BackupVersion version in backupVersions)
+				List<StoredVersion> backupVersions = (List<StoredVersion>)e.Argument;
+				foreach (StoredVersion version in backupVersions)
 				{
 					if (m_progressForm.Cancelled)
 					{
 						Log.Info2(Localization.ResourceKeys.UserAbortedOperation());
 						break;
 					}
-					version.UpdateData();
+					// The menu is offered for history folders, whose versions read their data with Verify.
+					((FileVersionNode)version).Verify();
 					ReportProgress(++i, backupVersions.Count);
 				}
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using TorbeRo.Backup.Console.Controls.FilesForRestore;
 using TorbeRo.Backup.Console.Controls.VirtualList;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Plan;
@@ -12,7 +13,7 @@ namespace TorbeRo.Backup.Console.Controls.SystemState
     /// sorted by VirtualListViewManager). In the restore wizard it shows check boxes and one
     /// backup at a time can be checked: CheckedBackupItem, with Changed raised on each change.
     /// </summary>
-    public class SystemStateBackupControl : BaseRightPanelControl<SystemImageBackupEntry>
+    public class SystemStateBackupControl : BaseRightPanelControl<SystemImageBackupEntry>, IPlanControl
     {
         private bool m_isShowCheckboxes;
 
@@ -58,6 +59,26 @@ namespace TorbeRo.Backup.Console.Controls.SystemState
                 }
                 return null;
             }
+        }
+
+        /// <summary>The browser of the storage listed, as the restore wizard's Source step sets it.</summary>
+        public object Browser { get; set; }
+
+        /// <summary>A system image restore takes the checked backup (its time), never plan items.</summary>
+        public PlanItems CheckedPlanItems
+        {
+            get { return new PlanItems(); }
+            set { }
+        }
+
+        public PlanVersions CheckedPlanVersions
+        {
+            get { return new PlanVersions(); }
+        }
+
+        public bool IsAnyChecked
+        {
+            get { return CheckedBackupItem != null; }
         }
 
         public override RestorePlanType GetDataType()

@@ -149,10 +149,10 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         public virtual BaseRestorePlan GetRestorePlan()
         {
             var plan = new RestorePlan();
-            plan.ConnectionID = GetCheckedItems()[0].Connection.Connection.ID;
+            plan.ConnectionID = GetCheckedItems()[0].Database.GetConnection().ID;
 
             foreach( var item in GetCheckedItems() )
-                plan.Items.Add( item.Item );
+                plan.Items.AddPath( item.GetPath() );
 
             plan.RestorePlanType = GetDataType();
 

@@ -139,7 +139,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
                 foreach (int index in virtualListView.listView.SelectedIndices)
                 {
                     FileVersionItem node = (FileVersionItem)virtualListView.GetElementAt(index);
-                    itemsList.Add(node.VersionFile);
+                    itemsList.Add(node.GetParentNode());
                 }
             }
             return itemsList;
@@ -151,7 +151,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             plan.ConnectionID = m_folderNode.GetConnection().ID; 
             foreach (BackupItem vFile in GetCheckedItems())
             {
-                plan.Items.Add(vFile.GetPath());
+                plan.Items.AddPath(vFile.GetPath());
             }
             plan.RestorePlanType = GetDataType();
             DateTime dateTime = GetPointInTime();
@@ -197,7 +197,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
                 VirtualListItem baseItem = virtualListView.GetElementAt(virtualListView.listView.SelectedIndices[0]);
                 if (baseItem is FileVersionItem)
                 {
-                    ((FileVersionItem)baseItem).FillSubBlocksList();
+                    ((FileVersionItem)baseItem).GetValue();
                 }
                 else
                 {
@@ -231,7 +231,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             versionsListView.ListViewItemSorter = new VersionColumnSorter(1, SortOrder.Descending);
             for (int i = 0; i < versionsListView.Columns.Count; i++)
             {
-                ColumnSortIndicator.SetHeaderSortState(versionsListView, i, i == 1 ? SortOrder.Descending : SortOrder.None);
+                ColumnSortIndicator.SetColumnSortOrder(versionsListView, i, i == 1 ? SortOrder.Descending : SortOrder.None);
             }
 
             FillVersionsList();
@@ -278,7 +278,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             // Restore folders get Update File Data unless the connection is Glacier. View
             // Differences is offered only for S3 or file-system connections outside a cloud
             // folder, and is enabled for exactly one selected item.
-            if (m_folderNode.GetFolder() is RestoreFolderNode)
+            if (m_folderNode.GetFolder() is HistoryFolderNode)
             {
                 ConsoleActions.MainControlView().versionControlPage.mnuUpdateFileData.Visible = !(m_folderNode.GetConnection() is GlacierConnection);
                 
@@ -360,7 +360,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             }
             for (int i = 0; i < versionsListView.Columns.Count; i++)
             {
-                ColumnSortIndicator.SetHeaderSortState(versionsListView, i, i == vLvC.GetColumn() ? vLvC.GetSortDirection() : SortOrder.None);
+                ColumnSortIndicator.SetColumnSortOrder(versionsListView, i, i == vLvC.GetColumn() ? vLvC.GetSortDirection() : SortOrder.None);
             }
             versionsListView.Sort();
         }

@@ -51,7 +51,9 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
                 {
                     listView.Columns.Clear();
                     listView.Columns.AddRange(manager.GetColumnHeaders());
-                    listView.View = manager.GetView();
+                    // a virtual list has no tile view: the placeholder model's tiles show as large icons
+                    View view = manager.GetView();
+                    listView.View = view == View.Tile ? View.LargeIcon : view;
                     listView.HeaderStyle = manager.ShowColumnHeaders() ? ColumnHeaderStyle.Clickable : ColumnHeaderStyle.None;
                     listView.Enabled = manager.AllowsSelection();
                 }

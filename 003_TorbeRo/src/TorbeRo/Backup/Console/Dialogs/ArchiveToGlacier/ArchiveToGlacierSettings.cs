@@ -39,7 +39,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 			selectStorageAccount.CloudTypes = new List<string> { "S3" };
 			selectStorageAccount.Initialize();
 
-			var imageList = BrowserTree.GetTreeImages();
+			var imageList = TorbeRo.Backup.Console.Controls.BrowserTree.GetTreeImages();
 			// The count of the browser tree's own images is kept so the icon images appended after
 			// them can be indexed from this offset.
 			CountOfBrowserTreeImages = imageList.Images.Count;
@@ -179,7 +179,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 			backupPlan.ConcatDeleteMarkersRules = chkShowCustomPath.Checked;
 			// ConcatDeleteMarkersRules must be set before the rules are read, so the checkbox
 			// state affects how they are grouped.
-			backupPlan.FillFromLifecycleConfig(ref m_currentConfiguration.Rules);
+			backupPlan.FillFromLifecycleConfig(m_currentConfiguration.Rules);
 
 			treeView.Nodes.Clear();
 			treeView.Nodes.Add(backupPlan);

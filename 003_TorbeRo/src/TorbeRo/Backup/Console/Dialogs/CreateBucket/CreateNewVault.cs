@@ -1,5 +1,8 @@
 using System;
 using System.Windows.Forms;
+using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Client.Glacier;
+using TorbeRo.Client.Options;
 
 namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
 {
@@ -8,6 +11,23 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
   /// </summary>
   public class CreateNewVault : CreateRootFolder
   {
+    /// <summary>
+    /// Initializes the dialog for a Glacier account: the region list holds Glacier's regions,
+    /// with the account's own region selected.
+    /// </summary>
+    public CreateNewVault(GlacierConnection connection)
+    {
+      InitializeComponent();
+      m_connection = connection;
+      m_storageItemName = Properties.Resources.strVault;
+      foreach (GlacierRegion region in Enum.GetValues(typeof(GlacierRegion)))
+      {
+        m_ComboRegion.Items.Add(new LocationItem(region.ToString(), region.ToString()));
+        if (region == connection.GlacierRegion)
+          m_ComboRegion.SelectedIndex = m_ComboRegion.Items.Count - 1;
+      }
+    }
+
     /// <summary>
     /// Gets the bucket region.
     /// </summary>
@@ -71,10 +91,8 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
     /// </summary>
     protected override void CreateRoot()
     {
-      ((qE) m_connection.GetServer().a()).A(
-        Qd.A(BucketRegion),
-        BucketName,
-        null);
+      // A vault's path is its region and its name.
+      m_connection.GetServer().GetRootFolder().CreateFolder(GlacierRegionConverter.FromString(BucketRegion) + "/" + BucketName);
     }
 
     #region UI handlers

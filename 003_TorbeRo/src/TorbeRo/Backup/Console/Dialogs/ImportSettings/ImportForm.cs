@@ -34,7 +34,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
                 // Import replaces rather than merges: all current plans are removed before the
                 // file is read.
                 AppSettingsStore.RemoveAllPlans();
-                Importer.ReadFile(dOpen.FileName, false);
+                SettingsImporter.RestoreFromArchive(dOpen.FileName, false);
                 Cursor = Cursors.Default;
                 List<BasePlan> plansList = new List<BasePlan>();
                 foreach (BasePlan plan in PlanRepository.GetPlans())

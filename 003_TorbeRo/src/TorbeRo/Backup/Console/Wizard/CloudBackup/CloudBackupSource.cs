@@ -198,7 +198,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
             StartupInitializer.Initialize();
 
             var server = m_cloudConnection.GetServer();
-            e.Result = server.GetRootBuckets().GetItems();
+            e.Result = server.GetHome().Root;
         }
 
         private void backgroundLoadBuckets_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -223,7 +223,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
             PlanItems currentExcluded = (PlanItems)m_excludedItems.Clone();
 
             // Buckets are listed by name, ignoring case.
-            foreach (Bucket blob in from my in (Bucket[])e.Result orderby my.Name.ToLower() select my)
+            foreach (TorbeRo.Client.CloudFolder blob in from my in (TorbeRo.Client.CloudFolder[])e.Result orderby my.Name.ToLower() select my)
             {
                 BucketTreeNode node = new BucketTreeNode();
                 node.SetDataItem(blob);
@@ -256,7 +256,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
         private void lnkRefresh_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var server = m_cloudConnection.GetServer();
-            server.GetRootBuckets().RefreshNode();
+            server.GetHome().RefreshAll();
 
             m_isTreeViewFilled = false;
 

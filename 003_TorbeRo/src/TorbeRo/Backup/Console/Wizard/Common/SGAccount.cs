@@ -46,7 +46,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             InitializeComponent();
 
             // In the designer, Init and the settings reads are skipped.
-            if( LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime ) {
+            if( System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime ) {
                 return;
             }
 
@@ -575,7 +575,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             this.prompt.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             resources.ApplyResources(this.prompt, "prompt");
             this.prompt.Name = "prompt";
-            this.prompt.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.prompt_LinkClicked);
+            this.prompt.AddLinkClickedHandler(new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.prompt_LinkClicked));
             // 
             // warningVirtualDisk
             // 

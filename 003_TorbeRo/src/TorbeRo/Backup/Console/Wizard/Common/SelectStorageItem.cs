@@ -116,7 +116,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common
             if (!acSelectAccount.Visible)
                 return;
 
-            acSelectAccount.LoadFromPersistent();
+            acSelectAccount.LoadAccounts();
         }
 
         private void OnAccountSelected()

@@ -19,6 +19,9 @@ public static class Constants
     /// <summary>Indent of one line of a step's summary under its heading.</summary>
     public const string SummaryPadding = "\t";
 
+    /// <summary>Separator of the folders of a file-system path.</summary>
+    public const string PathSeparator = "\\";
+
     /// <summary>A list of e-mail addresses is kept with this separator.</summary>
     public const string EmailSeparator = ",";
 

@@ -141,7 +141,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         {
             // The tree is filled on Load, not in the constructor, so the folder structure is read
             // only when the page is shown.
-            CloudInstance source = new SettingsTreeSource(new TorbeRo.Client.Options.PhysicalFileSettings());
+            TorbeRo.Client.CloudClient source = new TorbeRo.Client.PhysicalFileClient(new TorbeRo.Client.Options.PhysicalFileSettings());
             // The change handler is attached to the tree before the root is set.
             browserTree.AddSelectedItemsChanged(new EventHandler(treeNodeChecked_Click));
             browserTree.SetRootFolder(source.GetRootFolder());

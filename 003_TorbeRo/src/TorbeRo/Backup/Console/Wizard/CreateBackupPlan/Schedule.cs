@@ -172,7 +172,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             {
                 if (m_isShareFolderUsed || m_isNetworkOrMappedShareUsed)
                 {
-                    if (!AccountPrivileges.C())
+                    if (!ServiceAccountManager.IsServiceAccountCurrentUser())
                     {
                         warningNonAdminAccount.Visible = true;
                     }

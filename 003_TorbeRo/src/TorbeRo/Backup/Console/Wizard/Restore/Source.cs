@@ -76,7 +76,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                     return;
                 }
                 m_typeOfData = value;
-                restoreTreeView.A(value);
+                restoreTreeView.SetRestorePlanType(value);
                 m_isFilled = false;
             }
         }
@@ -89,11 +89,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 // The value is always stored for the background loader even when the tree already
                 // has it; only a change clears the filled flag.
                 m_restoreType = value;
-                if (restoreTreeView.A() == value)
+                if (restoreTreeView.GetRestoreType() == value)
                 {
                     return;
                 }
-                restoreTreeView.A(value);
+                restoreTreeView.SetRestoreType(value);
                 m_isFilled = false;
             }
         }
@@ -102,7 +102,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             set
             {
-                restoreTreeView.A(value);
+                restoreTreeView.SetPathFilter(value);
             }
         }
 
@@ -130,7 +130,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
             set
             {
-                restoreTreeView.bnp = value;
+                restoreTreeView.CheckedPlanVersions = value;
             }
         }
 
@@ -139,11 +139,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             get
             {
-                return restoreTreeView.bnQ;
+                return restoreTreeView.CheckedDatabases;
             }
             set
             {
-                restoreTreeView.bnQ = value;
+                restoreTreeView.CheckedDatabases = value;
             }
         }
 
@@ -152,11 +152,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             get
             {
-                return restoreTreeView.bnq;
+                return restoreTreeView.CheckedVirtualMachines;
             }
             set
             {
-                restoreTreeView.bnq = value;
+                restoreTreeView.CheckedVirtualMachines = value;
             }
         }
 
@@ -178,7 +178,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             {
                 if (systemStateBackupControl.CheckedBackupItem != null)
                 {
-                    m_pointInTime = systemStateBackupControl.CheckedBackupItem.a();
+                    m_pointInTime = systemStateBackupControl.CheckedBackupItem.CreateDateUTC;
                 }
                 return m_pointInTime;
             }
@@ -202,7 +202,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 {
                     // Assumes a backup item is checked, which IsValid requires before the summary
                     // is shown.
-                    str2 = string.Format(Properties.Resources.strRestoreFromSummary, (m_typeOfData == RestorePlanType.BareMetalRecovery) ? Properties.Resources.strBareMetalBackup : Properties.Resources.strSystemImageState, systemStateBackupControl.CheckedBackupItem.a().ToShortDateString(), systemStateBackupControl.CheckedBackupItem.a().ToShortTimeString());
+                    str2 = string.Format(Properties.Resources.strRestoreFromSummary, (m_typeOfData == RestorePlanType.BareMetalRecovery) ? Properties.Resources.strBareMetalBackup : Properties.Resources.strSystemImageState, systemStateBackupControl.CheckedBackupItem.CreateDateUTC.ToShortDateString(), systemStateBackupControl.CheckedBackupItem.CreateDateUTC.ToShortTimeString());
                     return str2;
                 }
                 if (m_typeOfData == RestorePlanType.MSSQL)
@@ -215,12 +215,12 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 {
                     // The internal custom-path marker is replaced with its display name so the
                     // summary shows readable paths.
-                    str3 = str3 + "\t" + item.Path.Replace(ResourceNames.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + Environment.NewLine;
+                    str3 = str3 + "\t" + item.Path.Replace(Localization.ResourceKeys.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + Environment.NewLine;
                 }
                 foreach (VersionInfo info in CheckedPlanVersions)
                 {
                     string str = str4;
-                    str4 = str + "\t" + info.Path.Replace(ResourceNames.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + " " + info.ModifyDate.ToShortDateString() + " " + info.ModifyDate.ToShortTimeString() + Environment.NewLine;
+                    str4 = str + "\t" + info.Path.Replace(Localization.ResourceKeys.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + " " + info.ModifyDate.ToShortDateString() + " " + info.ModifyDate.ToShortTimeString() + Environment.NewLine;
                 }
                 str2 = string.Empty;
                 if (!string.IsNullOrEmpty(str3))
@@ -247,7 +247,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             if (m_currentControlType == ControlKind.Files)
             {
-                return restoreTreeView.C();
+                return restoreTreeView.Source;
             }
             return m_browser;
         }
@@ -258,13 +258,13 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             // than failing.
             if (m_browser == null)
             {
-                Logger.b(ResourceNames.qf());
+                Log.Warn2(Localization.ResourceKeys.qf());
                 return;
             }
             // The control's browser is compared with the current one so that switching storage
             // forces a reload even when the step was already filled.
             var control = GetActiveControl();
-            if (control.Browser != null && !((CloudHistoryDatabase)control.Browser).a().IsEqual(m_browser.a()))
+            if (control.Browser != null && !((DatabaseBase)control.Browser).GetConnection().IsEqual(((DatabaseBase)m_browser).GetConnection()))
             {
                 m_isFilled = false;
             }
@@ -276,7 +276,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             switch (m_currentControlType)
             {
                 case ControlKind.Files:
-                    restoreTreeView.D();
+                    restoreTreeView.ReloadTree();
                     break;
 
                 case ControlKind.SystemState:
@@ -322,11 +322,12 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             try
             {
-                // The storage listing is refreshed and the filled flag cleared before LoadItems,
-                // otherwise LoadItems would return early and show the old listing.
-                BrowserService.A(m_browser.a());
+                // The storage listing is refreshed (the update repository dialog) and the filled
+                // flag cleared before LoadItems, otherwise LoadItems would return early and show
+                // the old listing.
+                ConsoleActions.ShowUpdateRepository(((DatabaseBase)m_browser).GetConnection());
                 m_isFilled = false;
-                m_browser.bR();
+                m_browser.Reset();
                 LoadItems();
             }
             catch (Exception ex)
@@ -368,7 +369,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 
             if (m_currentControlType == ControlKind.Files)
             {
-                restoreTreeView.c();
+                restoreTreeView.ResetChecks();
             }
             ResumeLayout();
         }
@@ -380,24 +381,24 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// </summary>
         private void systemStateDataLoader_DoWork(object sender, DoWorkEventArgs e)
         {
-            ThreadContext.A();
+            StartupInitializer.A();
 
             try
             {
-                BackupCatalog syncManager = BackupCatalog.A(m_browser.a(), m_browser.A());
+                SystemImageBackupCatalog syncManager = SystemImageBackupCatalog.Create(((DatabaseBase)m_browser).GetConnection(), ((DatabaseBase)m_browser).GetEnabled());
 
-                var allBackups = syncManager.a();
+                var allBackups = syncManager.GetConnection();
 
                 var windowsImageBackups = allBackups.Where(MatchesDataType);
 
-                BackupItem checkedBackup = null;
-                if (m_restoreType == RestoreType.NewServer)
+                SystemImageBackupEntry checkedBackup = null;
+                if (m_restoreType == RestoreType.LatestVersion)
                 {
-                    checkedBackup = syncManager.A(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage);
+                    checkedBackup = syncManager.FindLatestOfKind(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage);
                 }
-                else if (m_restoreType == RestoreType.PointInTime)
+                else if (m_restoreType == RestoreType.Specific)
                 {
-                    checkedBackup = syncManager.A(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage, m_pointInTime);
+                    checkedBackup = syncManager.FindLatestOfKindBefore(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage, m_pointInTime);
                 }
 
                 
@@ -416,7 +417,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// </summary>
         private void systemStateDataLoader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            systemStateBackupControl.Elements = new List<ListElement>();
+            systemStateBackupControl.Elements = new List<VirtualListItem>();
 
             if(e.Result is Exception)
             {
@@ -424,18 +425,18 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
             else
             {
-                var result = (IEnumerable<BackupItem>)((object[])e.Result)[0];
-                var checkedBackup = (BackupItem)((object[])e.Result)[1];
+                var result = (IEnumerable<SystemImageBackupEntry>)((object[])e.Result)[0];
+                var checkedBackup = (SystemImageBackupEntry)((object[])e.Result)[1];
 
-                List<ListElement> converted = new List<ListElement>();
+                List<VirtualListItem> converted = new List<VirtualListItem>();
 
                 foreach (var item in result)
                 {
-                    var wiBackup = new BackupItemElement(item);
+                    var wiBackup = new SystemImageChildNode(item);
                     // A backup is marked checked only when it equals the one the catalog picked;
-                    // when no pick was made (neither NewServer nor PointInTime), every item gets
-                    // 0.
-                    wiBackup.A(item.Equals(checkedBackup)?1:0);
+                    // when no pick was made (neither LatestVersion nor Specific), every item stays
+                    // unchecked.
+                    wiBackup.SetChecked(item.Equals(checkedBackup));
                     converted.Add(wiBackup);
                 }
                 systemStateBackupControl.Elements = converted;
@@ -448,9 +449,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// Keeps BMR backups for bare-metal recovery and every non-BMR backup for any other data
         /// type, by comparing the two conditions for equality.
         /// </summary>
-        private bool MatchesDataType(BackupItem systemStateBackup)
+        private bool MatchesDataType(SystemImageBackupEntry systemStateBackup)
         {
-            return (systemStateBackup.A() == SystemImageBackupKinds.BMR) == (this.m_typeOfData == RestorePlanType.BareMetalRecovery);
+            return (systemStateBackup.Kind == SystemImageBackupKinds.BMR) == (this.m_typeOfData == RestorePlanType.BareMetalRecovery);
         }
 
         private void systemStateBackupControl_Changed(object sender, EventArgs e)
@@ -485,15 +486,15 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             // 
             resources.ApplyResources(this.restoreTreeView, "restoreTreeView");
             this.restoreTreeView.Name = "restoreTreeView";
-            this.restoreTreeView.A(System.Windows.Forms.BorderStyle.Fixed3D);
-            this.restoreTreeView.A(TorbeRo.Backup.Engine.Plan.RestoreType.LatestVersion);
-            this.restoreTreeView.A(new System.EventHandler(this.restoreTreeView_Changed));
+            this.restoreTreeView.SetBorderStyle(System.Windows.Forms.BorderStyle.Fixed3D);
+            this.restoreTreeView.SetRestoreType(TorbeRo.Backup.Engine.Plan.RestoreType.LatestVersion);
+            this.restoreTreeView.AddChangedHandler(new System.EventHandler(this.restoreTreeView_Changed));
             // 
             // restoreListView
             // 
             resources.ApplyResources(this.restoreListView, "restoreListView");
             this.restoreListView.Name = "restoreListView";
-            this.restoreListView.A(new System.EventHandler(this.restoreListView_Changed));
+            this.restoreListView.AddChangedHandler(new System.EventHandler(this.restoreListView_Changed));
             // 
             // bottomPanel
             // 

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Reflection;
 using TorbeRo.Backup.Engine.Plan.VM;
+using TorbeRo.Base.StreamImpl;
 using Windows = TorbeRo.Backup.Console.Properties.Resources;
 
 #endregion

@@ -394,15 +394,15 @@ public class AzureConnection : BaseContainerConnection {
         /// Creates a container
         /// </summary>
         /// <param name="containerName">Container name</param>
-        public void CreateContainer(string containerName, SyncMode accessType) {
-            // Maps the sync mode onto the container's public access level: Incremental gives
-            // Container, Full gives Blob, and any other mode keeps the container Private.
+        public void CreateContainer(string containerName, ContainerAccess accessType) {
+            // Maps the access choice onto the container's public access level: Container gives
+            // Container, Blob gives Blob, and Off keeps the container Private.
             TorbeRo.AzureClient.Security.ContainerPublicAccessType publicAccessType;
             switch(accessType) {
-                case SyncMode.Incremental:
+                case ContainerAccess.Container:
                     publicAccessType = TorbeRo.AzureClient.Security.ContainerPublicAccessType.Container;
                     break;
-                case SyncMode.Full:
+                case ContainerAccess.Blob:
                     publicAccessType = TorbeRo.AzureClient.Security.ContainerPublicAccessType.Blob;
                     break;
                 default:

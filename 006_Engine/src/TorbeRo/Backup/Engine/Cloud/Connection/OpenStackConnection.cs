@@ -242,6 +242,17 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             return base.IsEqual(con);
         }
 
+        /// <summary>
+        /// Creates a container; region names the region it is created in (null where the account
+        /// has no regions).
+        /// </summary>
+        public void CreateContainer(string name, string region)
+        {
+            StorageClient os = (StorageClient)GetServer();
+            string prefix = String.IsNullOrEmpty(region) ? String.Empty : region + os.OpenStackSettings.RegionSeparator;
+            os.GetRootFolder().CreateFolder(prefix + name);
+        }
+
         public IEnumerable<Tuple<string, string>> GetAvailableRegions()
         {
             if (IsKeyStone)

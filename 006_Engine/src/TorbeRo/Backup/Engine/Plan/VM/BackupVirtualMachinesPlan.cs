@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Serialization;
+using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Client.Options;
 
 namespace TorbeRo.Backup.Engine.Plan.VM
@@ -26,12 +27,27 @@ namespace TorbeRo.Backup.Engine.Plan.VM
     /// </summary>
     [Serializable]
     [Obfuscation]
-    public abstract class BackupVirtualMachinesPlan : BaseBackupPlan
+    public abstract class BackupVirtualMachinesPlan : BaseBackupPlan, IFullSchedule
     {
+        /// <summary>
+        /// As for the other plans with a full-backup schedule: monthly on the first Sunday, disabled,
+        /// with a 50 percent diff-size threshold that is not applied.
+        /// </summary>
         protected BackupVirtualMachinesPlan()
         {
             VirtualMachines = new List<string>();
             VMBackupType = VMBackupTypes.All;
+            ForceFullDiffSizeCondition = 50;
+            ForceFullApplyDiffSizeCondition = false;
+
+            ForceFullSchedule = new ScheduleSettings();
+            ForceFullSchedule.RecurType = RecurType.Monthly;
+            ForceFullSchedule.DailyRecurrence = false;
+            ForceFullSchedule.WeekDays.Clear();
+            ForceFullSchedule.WeekDays.Add(DayOfWeek.Sunday);
+            ForceFullSchedule.DayOfWeek = DayOfWeek.Sunday;
+            ForceFullSchedule.WeekNumber = WeekNumber.First;
+            ForceFullSchedule.Enabled = false;
         }
 
         /// <summary>Host name, with ":port" when it is not the default.</summary>
@@ -55,6 +71,25 @@ namespace TorbeRo.Backup.Engine.Plan.VM
 
         /// <summary>Names of the machines of a Selected plan.</summary>
         public List<string> VirtualMachines { get; set; }
+
+        /// <summary>False when there is no actual connection or it lacks advanced differential support.</summary>
+        public bool UseFullSchedule
+        {
+            get
+            {
+                var conn = this.GetActualConnection();
+                return conn != null && conn.IsSupportAdvancedDifferential;
+            }
+        }
+
+        /// <summary>Force make Full backup on schedule</summary>
+        public ScheduleSettings ForceFullSchedule { get; set; }
+
+        /// <summary>Skip Full Backup if diff size less then N%</summary>
+        public bool ForceFullApplyDiffSizeCondition { get; set; }
+
+        /// <summary>Skip Full Backup if diff size less then N%</summary>
+        public int ForceFullDiffSizeCondition { get; set; }
 
         /// <summary>The host without its port.</summary>
         [XmlIgnore]
@@ -81,6 +116,8 @@ namespace TorbeRo.Backup.Engine.Plan.VM
             p.PasswordEncrypted = PasswordEncrypted;
             p.VMBackupType = VMBackupType;
             p.VirtualMachines = new List<string>(VirtualMachines);
+            p.ForceFullApplyDiffSizeCondition = ForceFullApplyDiffSizeCondition;
+            p.ForceFullDiffSizeCondition = ForceFullDiffSizeCondition;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace TorbeRo.Backup.Engine.Plan.VM
 {
     [Serializable]
 	[Obfuscation(ApplyToMembers = true)]
-	public class RestoreVirtualMachinesESXiPlan : RestoreVirtualMachinesBasePlan
+	public class RestoreVirtualMachinesESXiPlan : RestoreVirtualMachinesBasePlan, IVirtualMachineSelection
 	{
 		public RestoreVirtualMachinesESXiPlan()
 		{
@@ -17,6 +17,34 @@ namespace TorbeRo.Backup.Engine.Plan.VM
 		public string VCenter { get; set; }
 
 		public string Datastore { get; set; }
+
+		public string UserName { get; set; }
+
+		public bool PowerOnAfterRestore { get; set; }
+
+		List<RestoredVirtualMachine> IVirtualMachineSelection.VirtualMachines
+		{
+			get { return GetRestoredVirtualMachines(); }
+			set { SetRestoredVirtualMachines(value); }
+		}
+
+		string IVirtualMachineSelection.Host
+		{
+			get { return VCenter; }
+			set { VCenter = value; }
+		}
+
+		bool IVirtualMachineSelection.Overwrite
+		{
+			get { return GetOverwriteExisting(); }
+			set { SetOverwriteExisting(value); }
+		}
+
+		VMRestoreBehavior IVirtualMachineSelection.RestoreBehavior
+		{
+			get { return GetRestoreBehavior(); }
+			set { SetRestoreBehavior(value); }
+		}
 
 		public override RestorePlanType RestorePlanType
 		{

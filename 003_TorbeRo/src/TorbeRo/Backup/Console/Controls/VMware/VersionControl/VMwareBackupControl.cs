@@ -15,7 +15,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
     /// from the single selected version.
     /// </summary>
     [Obfuscation]
-    public class VMwareBackupControl : BaseRightPanelControl<VersionInfo2>
+    public class VMwareBackupControl : BaseRightPanelControl<BackupFileVersion>
     {
         #region Private Fields
 
@@ -28,7 +28,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
         /// <summary>
         /// Selected item in list
         /// </summary>
-        public override VersionInfo2 SelectedItem
+        public override BackupFileVersion SelectedItem
         {
             // The selection is re-read from the list on every access. Only the first selected row
             // counts, and the result is null when no row is selected.
@@ -72,7 +72,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
                 return base.GetPointInTime();
             }
 
-            DateTime dt = SelectedItem.GetDate();
+            DateTime dt = SelectedItem.CreateDateUTC;
             return dt.AddSeconds(1).ToLocalTime();
         }
 
@@ -107,8 +107,8 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             {
                 restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
                 {
-                    HostName = SelectedItem.GetRestorePoint().GetParent().GetName(),
-                    VMName = SelectedItem.GetRestorePoint().GetName()
+                    HostName = SelectedItem.FileNode.Folder.Label,
+                    VMName = SelectedItem.FileNode.Name
                 });
             }
 
