@@ -145,9 +145,13 @@ namespace TorbeRo.Backup.Console.Controls.Options
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Image LeftBannerImage { get; set; }
 
-        /// <summary>Loads the page's values before the dialog is shown.</summary>
+        /// <summary>Loads the page's values before the dialog is shown: fills the controls from the
+        /// connection, then follows their edits.</summary>
         public virtual void PreInit()
         {
+            UnsubscribeEvents();
+            InitNewConnection();
+            SubscribeEvents();
         }
 
         /// <summary>Checks the input once more before saving (may ask the user or a server).</summary>
@@ -173,7 +177,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         {
         }
 
-        /// <summary>Creates the connection a new account starts with.</summary>
+        /// <summary>Fills the page's controls from the connection (PreInit).</summary>
         protected virtual void InitNewConnection()
         {
         }

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using TorbeRo.Backup.Console;
+using TorbeRo.Backup.Console.Controls.TabControl;
+using TorbeRo.Backup.Console.Dialogs;
+using TorbeRo.Backup.Console.Dialogs.Account;
+using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Plan;
+using Xunit;
+
+public class ConsoleStartTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "console-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string previousFolder = EngineSettings.DefaultSettingsFolder;
+    private static readonly Type Launcher = typeof(ConsoleForm).Assembly.GetType("Launcher", true);
+
+    public ConsoleStartTests()
+    {
+        Directory.CreateDirectory(folder);
+        EngineSettings.DefaultSettingsFolder = folder;
+    }
+
+    public void Dispose()
+    {
+        EngineSettings.DefaultSettingsFolder = previousFolder;
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    // Runs the program's own code on an STA thread while a watcher waits for the first open form,
+    // hands it to inspect on the form's thread, then closes every form until the code returns.
+    private static T RunUi<T>(Func<object> start, Func<Form, T> inspect, out object result)
+    {
+        object returned = null;
+        Exception failure = null;
+        var ui = new Thread(() => { try { returned = start(); } catch (Exception ex) { failure = ex; } });
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.IsBackground = true;
+        ui.Start();
+        T seen = default(T);
+        bool inspected = false;
+        DateTime end = DateTime.Now.AddSeconds(15);
+        while (ui.IsAlive && DateTime.Now < end)
+        {
+            Thread.Sleep(200);
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.IsHandleCreated && f.Visible);
+            if (form == null)
+                continue;
+            if (!inspected)
+            {
+                Thread.Sleep(500);
+                seen = (T)form.Invoke(new Func<T>(() => inspect(form)));
+                inspected = true;
+            }
+            form.Invoke(new MethodInvoker(form.Close));
+        }
+        Assert.False(ui.IsAlive, "the program's thread did not end");
+        if (failure != null)
+            throw new TargetInvocationException(failure);
+        result = returned;
+        return seen;
+    }
+
+    // The console's start stops at the licence gate: with no licence it shows the licence form and
+    // returns 0 when that form is closed without OK.
+    [Fact]
+    public void StartStopsAtTheLicenceGate()
+    {
+        MethodInfo main = Launcher.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+
+        object exitCode;
+        Type shown = RunUi(() => main.Invoke(null, new object[] { new string[0] }), f => f.GetType(), out exitCode);
+
+        Assert.Equal(TorbeRo.Backup.Product.Resources.VLicensing ? typeof(SpecifyLicenseFileDialog) : typeof(UnregisteredForm), shown);
+        Assert.Equal(0, exitCode);
+    }
+
+    // Behind the gate: the main window opens and its backup plans page shows a tile for the plan
+    // saved in the settings folder, with the plan's name.
+    [Fact]
+    public void MainWindowListsTheSavedBackupPlan()
+    {
+        PlanRepository.SavePlan(new Plan { ID = Guid.NewGuid(), Name = "Documents of Ada", ConnectionID = Guid.NewGuid() });
+        MethodInfo runMainForm = Launcher.GetMethod("RunMainForm", BindingFlags.Static | BindingFlags.NonPublic);
+
+        object ignored;
+        List<string> texts = RunUi(() => runMainForm.Invoke(null, null), form =>
+        {
+            Assert.IsType<ConsoleForm>(form);
+            ConsoleActions.MainControlView().SelectTab(MainControlTab.BackupPlans);
+            Application.DoEvents();
+            return Texts(ConsoleActions.MainControlView().backupPlansPage).ToList();
+        }, out ignored);
+
+        Assert.Contains(texts, t => t.StartsWith("Documents of Ada"));
+    }
+
+    // A local folder account entered in the console's account editor (as the storage accounts
+    // dialog opens it for "add") is saved to the engine's accounts when OK is clicked.
+    [Fact]
+    public void AccountEditorSavesANewFolderAccount()
+    {
+        string storage = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName;
+
+        object result;
+        RunUi(() => EditStorageAccount.CreateForProvider(typeof(FileSystemConnection)).ShowDialog(), form =>
+        {
+            var page = ((EditStorageAccount)form).GeneralOptions;
+            Field<TextBox>(page, "txtDisplayName").Text = "Ada's disk";
+            Field<TextBox>(page, "txtPath").Text = storage;
+            form.BeginInvoke(new MethodInvoker(Field<Button>(form, "btnOK").PerformClick));
+            return 0;
+        }, out result);
+
+        Assert.Equal(DialogResult.OK, result);
+        var account = Assert.IsType<FileSystemConnection>(EngineSettings.Instance.GetAccountByDisplayName("Ada's disk"));
+        Assert.Equal(storage, account.Path);
+    }
+
+    private static T Field<T>(object owner, string name)
+    {
+        for (Type type = owner.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            if (field != null)
+                return (T)field.GetValue(owner);
+        }
+        throw new MissingFieldException(owner.GetType().Name, name);
+    }
+
+    private static IEnumerable<string> Texts(Control control)
+    {
+        foreach (Control child in control.Controls)
+        {
+            yield return child.Text;
+            foreach (string text in Texts(child))
+                yield return text;
+        }
+    }
+}
