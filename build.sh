@@ -12,7 +12,6 @@ if [ ${#need[@]} -gt 0 ]; then
 fi
 # the Azure storage stand-in that the client tests start on 127.0.0.1
 command -v azurite-blob >/dev/null || npm install -g --no-fund --no-audit azurite@3.37.0
-export MONO_IOMAP=all
 dotnet build TorbeRo.slnx -nologo -v:q -clp:ErrorsOnly
 out=.build/tests
 # one runner process per test assembly: Mono aborts when WinForms assemblies share one runner
