@@ -61,7 +61,8 @@ namespace TorbeRo.Client.FtpClient
             return ftp;
         }
 
-        private T Do<T>(Func<FluentFTP.FtpClient, T> action)
+        /// <param name="retry">False where the action reads a stream that a failed try has consumed.</param>
+        private T Do<T>(Func<FluentFTP.FtpClient, T> action, bool retry = true)
         {
             lock (sync)
             {
@@ -79,7 +80,7 @@ namespace TorbeRo.Client.FtpClient
                     {
                         return action(client);
                     }
-                    catch (Exception ex) when (ex is TimeoutException || ex is IOException)
+                    catch (Exception ex) when (retry && (ex is TimeoutException || ex is IOException))
                     {
                         // a kept control connection that stopped answering: once more on a new one
                         client.Dispose();
@@ -183,7 +184,7 @@ namespace TorbeRo.Client.FtpClient
                 {
                     context.AddBytes(added);
                 }
-            }));
+            }), false);
             if (status == FtpStatus.Failed)
             {
                 throw new FtpLightWebException("Upload of " + path + " failed");
