@@ -37,10 +37,10 @@ namespace TorbeRo.Backup.Console.Controls
                 e.Graphics.DrawString(Nodes[0].Text, this.Font,
                     new SolidBrush(textColor), new PointF(Nodes[0].Bounds.Left + 20, Nodes[0].Bounds.Top + 3));
             }
-            else
+            else if (GetStyle(ControlStyles.UserPaint))
             {
                 // Once the tree holds other content, user painting is turned off and a repaint is
-                // forced so the standard drawing takes over.
+                // forced so the standard drawing takes over (once: Mono calls OnPaint regardless).
                 this.SetStyle(ControlStyles.UserPaint, false);
                 this.Refresh();
             }

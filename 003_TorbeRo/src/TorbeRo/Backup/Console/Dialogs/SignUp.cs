@@ -69,6 +69,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
         public SignUp()
         {
+            InitializeComponent();
         }
 
         private void LinkLabel1LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
