@@ -86,16 +86,32 @@ public class ConsoleStartTests : IDisposable
     public void MainWindowListsTheSavedBackupPlan()
     {
         PlanRepository.SavePlan(new Plan { ID = Guid.NewGuid(), Name = "Documents of Ada", ConnectionID = Guid.NewGuid() });
+        // as the start loads the plans before the main window (and no window of an earlier test gets their events)
+        ConsoleActions.SetMainControlView(null);
+        PlanRepository.ReloadPlans();
         MethodInfo runMainForm = Launcher.GetMethod("RunMainForm", BindingFlags.Static | BindingFlags.NonPublic);
 
-        object ignored;
-        List<string> texts = RunUi(() => runMainForm.Invoke(null, null), form =>
+        // The window stays on its thread, hidden, for the rest of the run: its pages keep handlers on
+        // the engine's static events, which Invoke onto that thread (as in the console's one process).
+        var ui = new Thread(() => runMainForm.Invoke(null, null)) { IsBackground = true };
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.Start();
+        Form form = null;
+        for (int i = 0; i < 75 && form == null; i++)
         {
-            Assert.IsType<ConsoleForm>(form);
+            Thread.Sleep(200);
+            form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is ConsoleForm && f.IsHandleCreated && f.Visible);
+        }
+        Assert.NotNull(form);
+        Thread.Sleep(500);
+        List<string> texts = (List<string>)form.Invoke(new Func<List<string>>(() =>
+        {
             ConsoleActions.MainControlView().SelectTab(MainControlTab.BackupPlans);
             Application.DoEvents();
-            return Texts(ConsoleActions.MainControlView().backupPlansPage).ToList();
-        }, out ignored);
+            List<string> shown = Texts(ConsoleActions.MainControlView().backupPlansPage).ToList();
+            form.Hide();
+            return shown;
+        }));
 
         Assert.Contains(texts, t => t.StartsWith("Documents of Ada"));
     }
@@ -122,7 +138,7 @@ public class ConsoleStartTests : IDisposable
         Assert.Equal(storage, account.Path);
     }
 
-    private static T Field<T>(object owner, string name)
+    internal static T Field<T>(object owner, string name)
     {
         for (Type type = owner.GetType(); type != null; type = type.BaseType)
         {

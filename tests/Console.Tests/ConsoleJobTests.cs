@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using TorbeRo.Backup.Console;
+using TorbeRo.Backup.Console.Controls;
+using TorbeRo.Backup.Console.Controls.TabControl;
+using TorbeRo.Backup.Console.Dialogs;
+using TorbeRo.Backup.Console.Dialogs.ImportSettings;
+using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Backup.Engine.Plan;
+using Xunit;
+
+public class ConsoleJobTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "console-jobs-" + Guid.NewGuid().ToString("N"));
+    private readonly string previousFolder = EngineSettings.DefaultSettingsFolder;
+
+    public ConsoleJobTests()
+    {
+        Directory.CreateDirectory(folder);
+        // A main window left by an earlier test is closed; plan events must not go to it.
+        ConsoleActions.SetMainControlView(null);
+        UseSettingsFolder(Path.Combine(folder, "settings"));
+    }
+
+    public void Dispose()
+    {
+        EngineSettings.DefaultSettingsFolder = previousFolder;
+        PlanRepository.ReloadPlans();
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    private static void UseSettingsFolder(string settings)
+    {
+        Directory.CreateDirectory(settings);
+        EngineSettings.DefaultSettingsFolder = settings;
+        PlanRepository.ReloadPlans();
+    }
+
+    // Runs the program's code on an STA thread. Each step is offered the topmost open form on that
+    // form's thread and returns true once it has acted on it; after the last step every form is
+    // closed until the code returns.
+    private static object Drive(Func<object> start, params Func<Form, bool>[] steps)
+    {
+        object returned = null;
+        Exception failure = null;
+        var ui = new Thread(() => { try { returned = start(); } catch (Exception ex) { failure = ex; } });
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.IsBackground = true;
+        ui.Start();
+        int done = 0;
+        DateTime end = DateTime.Now.AddSeconds(20);
+        while (ui.IsAlive && DateTime.Now < end)
+        {
+            Thread.Sleep(300);
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.IsHandleCreated && f.Visible);
+            if (form == null)
+                continue;
+            try
+            {
+                if (done < steps.Length)
+                {
+                    if ((bool)form.Invoke(new Func<bool>(() => steps[done](form))))
+                        done++;
+                    continue;
+                }
+                form.Invoke(new MethodInvoker(form.Close));
+            }
+            catch (InvalidOperationException)
+            {
+                // The form closed between finding it and calling it; the next round finds the next one.
+            }
+        }
+        Assert.False(ui.IsAlive, "the program's thread did not end");
+        if (failure != null)
+            throw new TargetInvocationException(failure);
+        Assert.Equal(steps.Length, done);
+        return returned;
+    }
+
+    private static void Click(Form form, string button)
+    {
+        form.BeginInvoke(new MethodInvoker(ConsoleStartTests.Field<Button>(form, button).PerformClick));
+    }
+
+    // The settings export writes the plan file and the settings holding the plan's account to the
+    // archive. (Reading it back through the import dialog brings nothing back: the importer keeps
+    // only entries named by two hidden strings, which here are their own names.)
+    [Fact]
+    public void ExportWritesThePlanAndItsAccountToTheArchive()
+    {
+        var account = new FileSystemConnection { DisplayName = "Ada's disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+        EngineSettings.Instance.AddBackupAccount(account);
+        var plan = new Plan { ID = Guid.NewGuid(), Name = "Documents of Ada", ConnectionID = account.ID };
+        PlanRepository.SavePlan(plan);
+        PlanRepository.ReloadPlans();
+        string archive = Path.Combine(folder, "export.zip");
+
+        Drive(() => new ExportForm().ShowDialog(), form =>
+        {
+            if (!(form is ExportForm))
+                return false;
+            ConsoleStartTests.Field<TextBox>(form, "txtPath").Text = archive;
+            Click(form, "btnOK");
+            return true;
+        });
+
+        using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(archive))
+        {
+            Assert.NotNull(zip.GetEntry(Path.GetFileName(PlanRepository.GetPlanFilePath(plan))));
+            var settings = zip.GetEntry(Path.GetFileName(EngineSettings.FileName));
+            using (var reader = new StreamReader(zip.GetInputStream(settings)))
+                Assert.Contains(account.ID.ToString(), reader.ReadToEnd());
+        }
+    }
+}
