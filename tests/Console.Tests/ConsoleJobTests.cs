@@ -1,13 +1,7 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console;
-using TorbeRo.Backup.Console.Controls;
-using TorbeRo.Backup.Console.Controls.TabControl;
-using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Dialogs.ImportSettings;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
@@ -41,47 +35,6 @@ public class ConsoleJobTests : IDisposable
         PlanRepository.ReloadPlans();
     }
 
-    // Runs the program's code on an STA thread. Each step is offered the topmost open form on that
-    // form's thread and returns true once it has acted on it; after the last step every form is
-    // closed until the code returns.
-    private static object Drive(Func<object> start, params Func<Form, bool>[] steps)
-    {
-        object returned = null;
-        Exception failure = null;
-        var ui = new Thread(() => { try { returned = start(); } catch (Exception ex) { failure = ex; } });
-        ui.SetApartmentState(ApartmentState.STA);
-        ui.IsBackground = true;
-        ui.Start();
-        int done = 0;
-        DateTime end = DateTime.Now.AddSeconds(20);
-        while (ui.IsAlive && DateTime.Now < end)
-        {
-            Thread.Sleep(300);
-            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.IsHandleCreated && f.Visible);
-            if (form == null)
-                continue;
-            try
-            {
-                if (done < steps.Length)
-                {
-                    if ((bool)form.Invoke(new Func<bool>(() => steps[done](form))))
-                        done++;
-                    continue;
-                }
-                form.Invoke(new MethodInvoker(form.Close));
-            }
-            catch (InvalidOperationException)
-            {
-                // The form closed between finding it and calling it; the next round finds the next one.
-            }
-        }
-        Assert.False(ui.IsAlive, "the program's thread did not end");
-        if (failure != null)
-            throw new TargetInvocationException(failure);
-        Assert.Equal(steps.Length, done);
-        return returned;
-    }
-
     private static void Click(Form form, string button)
     {
         form.BeginInvoke(new MethodInvoker(ConsoleStartTests.Field<Button>(form, button).PerformClick));
@@ -100,14 +53,14 @@ public class ConsoleJobTests : IDisposable
         PlanRepository.ReloadPlans();
         string archive = Path.Combine(folder, "export.zip");
 
-        Drive(() => new ExportForm().ShowDialog(), form =>
+        object ignored;
+        ConsoleStartTests.RunUi(() => new ExportForm().ShowDialog(), form =>
         {
-            if (!(form is ExportForm))
-                return false;
+            Assert.IsType<ExportForm>(form);
             ConsoleStartTests.Field<TextBox>(form, "txtPath").Text = archive;
             Click(form, "btnOK");
             return true;
-        });
+        }, out ignored);
 
         using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(archive))
         {

@@ -34,7 +34,7 @@ public class ConsoleStartTests : IDisposable
 
     // Runs the program's own code on an STA thread while a watcher waits for the first open form,
     // hands it to inspect on the form's thread, then closes every form until the code returns.
-    private static T RunUi<T>(Func<object> start, Func<Form, T> inspect, out object result)
+    internal static T RunUi<T>(Func<object> start, Func<Form, T> inspect, out object result)
     {
         object returned = null;
         Exception failure = null;
