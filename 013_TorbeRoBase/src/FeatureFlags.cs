@@ -3,9 +3,10 @@ using System;
 /// <summary>
 /// Build-flavour and edition switches of the console (and one of the Walrus client). Global, as
 /// 33 of its 44 caller files import no TorbeRo.Base namespace.
-/// Each switch is fixed for a build. This build is the plain product: no OEM, MSP, NAS, MBS,
-/// partner or single-provider flavour, no simple mode and no beta; every feature the console
-/// offers is available. Account sign-up follows the product resources (SignUpEnabled).
+/// Each switch is fixed for a build. This build is the plain product, unpaid: no OEM, MSP, NAS,
+/// MBS, partner or single-provider flavour, no simple mode, no beta and no premium edition; every
+/// other feature the console offers is available. Account sign-up follows the product resources
+/// (SignUpEnabled).
 /// What the callers show of the one-letter members: O = the single-storage (MBS) flavour,
 /// q = the local-storage flavour (file system and network shares only), o/P = shared folders
 /// shown instead of drives, p = no non-admin warning for them, K = the server-share limit
@@ -13,7 +14,8 @@ using System;
 /// installation's settings), L = settings of the Exchange, SQL or system-image product are taken
 /// over, n/M/R/s = the standard-edition flavours, Q = a second storage-name prefix, J = the
 /// pre/post actions step, c = navigation links in wizards, a = a default Content-Type on storage
-/// requests. All are off except J (the actions step is a feature, so it is there); K has no limit.
+/// requests. All are off except J (the actions step is a feature, so it is there); K is the
+/// product's share count.
 /// </summary>
 public static class FeatureFlags
 {
@@ -101,10 +103,14 @@ public static class FeatureFlags
 
     public static bool a() { return false; }
 
-    /// <summary>The most server shares a plan may use; Int32.MaxValue means no limit.</summary>
-    public static int K() { return Int32.MaxValue; }
+    /// <summary>
+    /// The most server shares a plan may use; Int32.MaxValue means no limit. It is the product's
+    /// ShareCount (1 unless the product resources say otherwise), as the engine's
+    /// ProductFeatures.GetShareCountLimit gives it for a product of no named edition.
+    /// </summary>
+    public static int K() { return TorbeRo.Backup.Product.Resources.ShareCount; }
 
-    // ---- features: all available ----
+    // ---- features: all available, the premium edition aside ----
 
     public static bool IsAccountSignupEnabled() { return TorbeRo.Backup.Product.Resources.SignUpEnabled; }
 
@@ -114,7 +120,8 @@ public static class FeatureFlags
 
     public static bool IsAwsImportExportFeatureEnable { get { return true; } }
 
-    public static bool IsPremium() { return true; }
+    /// <summary>The premium edition is a purchase: this product is not it.</summary>
+    public static bool IsPremium() { return false; }
 
     public static bool IsAwsSignature4() { return true; }
 
