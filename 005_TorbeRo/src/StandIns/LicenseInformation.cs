@@ -1,7 +1,7 @@
 // The licence gate of the scheduler. IsLicenseValid is the engine's check (LicenseManager.CheckLicense),
 // which stays in force: without an activated key it refuses. The time-interception part belongs to
-// an outside licence integration library that this machine does not have (stand-in): no
-// interception, no disable reason.
+// an outside licence integration library that this machine does not have (stand-in): it answers as
+// for an unlicensed product, interception disabled with the reason TrialPeriodExpired.
 using System;
 using Microsoft.Win32;
 
@@ -40,12 +40,12 @@ internal static class LicenseInformation
 
     public static bool HasTimeInterceptionDisabledReason
     {
-        get { return false; }
+        get { return true; }
     }
 
     public static TimeInterceptionDisabledReason TimeInterceptionDisabledReason
     {
-        get { return TimeInterceptionDisabledReason.None; }
+        get { return TimeInterceptionDisabledReason.TrialPeriodExpired; }
     }
 
     public static DateTime TimeHookExpiration
