@@ -39,7 +39,7 @@ namespace TorbeRo.Backup.Console
             Icon = ConsoleActions.AppIcon();
             ClientSize = new Size(900, 620);
             StartPosition = FormStartPosition.CenterScreen;
-            isRegistered = LicenseData.Instance != null && !string.IsNullOrEmpty(LicenseData.Instance.UserEmail);
+            isRegistered = EditionInfo.IsRegistered();
 
             mainControl = new MainControl();
             mainControl.Name = "mainControl";
