@@ -80,6 +80,27 @@ public class ConsoleStartTests : IDisposable
         Assert.Equal(0, exitCode);
     }
 
+    // The licence form's own buttons decide: Enter and the OK button it inherits from its base
+    // dialog do not pass the gate, and closing the form then ends the start without the main window.
+    [Fact]
+    public void LicenceFormEnterOrInheritedOkDoesNotOpenTheMainWindow()
+    {
+        MethodInfo main = Launcher.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+        MethodInfo processDialogKey = typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic);
+        ConsoleActions.SetMainControlView(null);
+
+        object exitCode;
+        RunUi(() => main.Invoke(null, new object[] { new string[0] }), form =>
+        {
+            form.BeginInvoke(new MethodInvoker(Field<Button>(form, "btnOK").PerformClick));
+            form.BeginInvoke(new MethodInvoker(() => processDialogKey.Invoke(form, new object[] { Keys.Enter })));
+            return 0;
+        }, out exitCode);
+
+        Assert.Equal(0, exitCode);
+        Assert.Null(ConsoleActions.MainControlView());
+    }
+
     // Behind the gate: the main window opens and its backup plans page shows a tile for the plan
     // saved in the settings folder, with the plan's name.
     [Fact]

@@ -381,6 +381,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
             // 
             // UnregisteredForm
             // 
+            this.AcceptButton = this.btnTrial;
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.lnkReportIssue);
