@@ -40,6 +40,26 @@ public class ConsoleJobTests : IDisposable
         form.BeginInvoke(new MethodInvoker(ConsoleStartTests.Field<Button>(form, button).PerformClick));
     }
 
+    // Import removes every plan before it reads the archive, so OK (or Enter) does nothing until a
+    // file has been chosen: a saved plan outlives OK on the fresh dialog.
+    [Fact]
+    public void ImportDoesNothingBeforeAFileIsChosen()
+    {
+        var plan = new Plan { ID = Guid.NewGuid(), Name = "Documents of Ada", ConnectionID = Guid.NewGuid() };
+        PlanRepository.SavePlan(plan);
+        PlanRepository.ReloadPlans();
+
+        object result;
+        ConsoleStartTests.RunUi(() => new ImportForm().ShowDialog(), form =>
+        {
+            Click(form, "btnOK");
+            return true;
+        }, out result);
+
+        Assert.NotEqual(DialogResult.OK, result);
+        Assert.True(File.Exists(PlanRepository.GetPlanFilePath(plan)));
+    }
+
     // The settings export writes the plan file and the settings holding the plan's account to the
     // archive. (Reading it back through the import dialog brings nothing back: the importer keeps
     // only entries named by two hidden strings, which here are their own names.)
