@@ -486,7 +486,7 @@ internal static class Launcher
 		{
 			// Runs on every exit path, including the early returns, so request counters are logged
 			// and cleanup always happens.
-			if (EngineSettings.Instance.LogRequestCountersOnExit == bool.TrueString)
+			if (EngineSettings.Instance.LogRequestCountersOnExit == true)
 			{
 				Dictionary<string, RequestCounter> rcDict = RequestCounterRegistry.A().b();
 				foreach (KeyValuePair<string, RequestCounter> entry in rcDict)

@@ -509,8 +509,8 @@ namespace TorbeRo.Backup.Engine
 
         public int LogInMemoryEventListSize { get; set; }
 
-        /// <summary>"True" to log the request counters when a worker exits.</summary>
-        public string LogRequestCountersOnExit { get; set; }
+        /// <summary>"True" to log the request counters when a worker or the console exits.</summary>
+        public SettingSwitch LogRequestCountersOnExit { get; set; }
 
         [XmlIgnore]
         public ProcessPriorityClass Priority { get; set; }
@@ -690,5 +690,30 @@ namespace TorbeRo.Backup.Engine
         public Bandwidth CurrentBandwidth { get; private set; }
 
         #endregion
+    }
+
+    /// <summary>
+    /// An on/off setting kept as its text ("True" or "False") in the settings file: compared with
+    /// a string it is that text, compared with a bool it is on when the text is "True".
+    /// </summary>
+    public struct SettingSwitch
+    {
+        [XmlText]
+        public string Value;
+
+        public static implicit operator SettingSwitch(string value)
+        {
+            return new SettingSwitch { Value = value };
+        }
+
+        public static implicit operator string(SettingSwitch setting)
+        {
+            return setting.Value;
+        }
+
+        public static implicit operator bool(SettingSwitch setting)
+        {
+            return string.Equals(setting.Value, bool.TrueString, StringComparison.OrdinalIgnoreCase);
+        }
     }
 }
