@@ -31,6 +31,16 @@ namespace TorbeRo.Backup.Console.Dialogs
     private TorbeRo.Backup.Console.Controls.Options.RepositoryOptions repositoryOptions;
     public bool ShowLinkToLog { set { diagnosticOptions.ShowLinkToLog = value; } }
 
+    /// <summary>
+    /// Asks the general options control to show its product key part before the form is used.
+    /// </summary>
+    public void InitTabPageControls() { generalOptions.ShowProductKeyTab(); }
+
+    /// <summary>
+    /// Only the product key on the general page is checked here.
+    /// </summary>
+    public void SaveChangedPages() { generalOptions.ValidateProductKey(); }
+
     #region ctor
 
     /// <summary>

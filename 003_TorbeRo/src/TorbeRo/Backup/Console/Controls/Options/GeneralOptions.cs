@@ -165,6 +165,27 @@ namespace TorbeRo.Backup.Console.Controls.Options
         }
 
         /// <summary>
+        /// Brings this page's tab to the front of its dialog: the product key belongs to the general
+        /// settings.
+        /// </summary>
+        public void ShowProductKeyTab()
+        {
+            if (CustomTabControl != null && TabPage != null)
+            {
+                CustomTabControl.SelectedTab = TabPage;
+            }
+        }
+
+        /// <summary>
+        /// A product key stored for this machine (the licence key entered at registration) counts as
+        /// valid only while the licence it was entered for is in force; no key, nothing to check.
+        /// </summary>
+        public bool ValidateProductKey()
+        {
+            return string.IsNullOrEmpty(LicenseData.Instance.ActivateKey) || EditionInfo.IsLicensed();
+        }
+
+        /// <summary>
         /// Set false through InitializeComponent before PreInit, so both the language selection and
         /// the language save are skipped.
         /// </summary>
