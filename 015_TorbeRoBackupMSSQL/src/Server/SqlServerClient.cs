@@ -22,6 +22,7 @@ namespace TorbeRo.Backup.MSSQL.Server
 
         private static readonly Regex PercentMessage = new Regex(@"^\s*(\d+)\s+percent", RegexOptions.IgnoreCase);
         private readonly string instanceName;
+        private List<Database> scannedDatabases;
 
         public SqlServerClient(string instanceName)
         {
@@ -78,7 +79,19 @@ namespace TorbeRo.Backup.MSSQL.Server
             }
         }
 
+        /// <summary>The databases of the last rescan (RefreshDatabases); before any rescan, the server's list read now.</summary>
         public List<Database> GetDatabases()
+        {
+            return scannedDatabases ?? ReadDatabases();
+        }
+
+        /// <summary>Rescans the server's databases; GetDatabases answers from this scan until the next one.</summary>
+        public void RefreshDatabases()
+        {
+            scannedDatabases = ReadDatabases();
+        }
+
+        private List<Database> ReadDatabases()
         {
             var result = new List<Database>();
             using (SqlConnection connection = Open(null))

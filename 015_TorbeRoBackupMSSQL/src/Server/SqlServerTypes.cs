@@ -41,6 +41,8 @@ namespace TorbeRo.Backup.MSSQL.Server
 
         List<Database> GetDatabases();
 
+        void RefreshDatabases();
+
         bool SupportsCompression();
 
         List<LogicalFile> GetLogicalNames(string backupFilePath, ICancelable cancelable);

@@ -300,6 +300,8 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 var worker = (BackgroundWorker)sender;
                 var dbList = new List<string>();
 
+                // rescan 
+                m_sqlInstanceWrapper.GetCredentials().RefreshDatabases();
                 foreach (DatabaseInfo db in m_sqlInstanceWrapper.GetCredentials().GetDatabases())
                 {
                     dbList.Add(db.GetName());
