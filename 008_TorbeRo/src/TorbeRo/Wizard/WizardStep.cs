@@ -273,6 +273,16 @@ namespace TorbeRo.Wizard
         {
         }
 
+        /// <summary>
+        /// Makes this step the wizard's current one, so that a step with an e-mail box can then put
+        /// the focus there.
+        /// </summary>
+        public virtual void FocusEmail()
+        {
+            if (m_wizardForm != null && m_wizardForm.CurrentStep != this)
+                m_wizardForm.GoToStep( this );
+        }
+
         protected virtual void OnChanged()
         {
             if (Changed != null)

@@ -395,8 +395,9 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 
 
 
-        public virtual void FocusEmail()
+        public override void FocusEmail()
         {
+            base.FocusEmail();
             txtEmail.Focus();
         }        
 
