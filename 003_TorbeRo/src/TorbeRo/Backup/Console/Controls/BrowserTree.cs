@@ -30,7 +30,7 @@ namespace TorbeRo.Backup.Console.Controls
         readonly List<TreeNode> NetworkShareAndMappedNodes = new List<TreeNode>();
         readonly List<TreeNode> NodesNotSupportingVSS = new List<TreeNode>();
 
-        string m_retievingData = Properties.Resources.strRetrievingData;
+        readonly string m_retievingData = Properties.Resources.strRetrievingData;
 
         // Set by Fill: the tree then browses one storage folder to pick a single folder (BrowseFolder),
         // with no check boxes.
@@ -195,7 +195,7 @@ namespace TorbeRo.Backup.Console.Controls
                     if (node.StateImageIndex == 0) //not selected
                         continue;
 
-                    // A node counts only if PathHelper.GetNetworkSharePath yields a share for its path. The set is
+                    // A node counts only if PathHelper.b yields a share for its path. The set is
                     // keyed on FullPath, so duplicate nodes count once.
                     var share = PathHelper.GetNetworkSharePath(node.FullPath);
                     Log.Info2(string.Format(Localization.ResourceKeys.gI(), node.StateImageIndex, share, node.FullPath));
@@ -644,7 +644,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         // Reparse points are skipped only below the root, because root entries are
                         // drives and shares, not directories. Whether a reparse point is shown
-                        // depends on info.IsMountPoint.
+                        // depends on info.F().
                         if (folder.fc() != null)
                         {
                             DatabaseFile info = new DatabaseFile(childFolders[i].fc());
@@ -1253,12 +1253,8 @@ namespace TorbeRo.Backup.Console.Controls
             return list;
         }
 
-        /// <summary>Text of the placeholder node shown while a folder is read.</summary>
-        public string StrRetrievingData
-        {
-            get { return m_retievingData; }
-            set { m_retievingData = value; }
-        }
+        /// <summary>Text of the placeholder node shown while a folder is read in Fill's mode.</summary>
+        public string StrRetrievingData { get; set; }
 
         /// <summary>Caption of the error boxes.</summary>
         public string StrProductName { get; set; }
@@ -1306,7 +1302,7 @@ namespace TorbeRo.Backup.Console.Controls
             navigateTree.BeginUpdate();
             navigateTree.Nodes.Clear();
             var rootNode = new TreeNode(root.Cq(), 6, 6) { Tag = root };
-            rootNode.Nodes.Add(new TreeNode(m_retievingData, 3, 3));
+            rootNode.Nodes.Add(new TreeNode(StrRetrievingData ?? m_retievingData, 3, 3));
             navigateTree.Nodes.Add(rootNode);
             navigateTree.EndUpdate();
 
@@ -1342,7 +1338,7 @@ namespace TorbeRo.Backup.Console.Controls
                 foreach (CloudFolder sub in subFolders)
                 {
                     var tn = new TreeNode(sub.Cq(), 0, 0) { Tag = sub };
-                    tn.Nodes.Add(new TreeNode(m_retievingData, 3, 3));
+                    tn.Nodes.Add(new TreeNode(StrRetrievingData ?? m_retievingData, 3, 3));
                     node.Nodes.Add(tn);
                 }
                 navigateTree.EndUpdate();
