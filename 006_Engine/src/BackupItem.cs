@@ -96,6 +96,12 @@ public abstract class BackupItem
 		}
 	}
 
+	/// <summary>The storage account of the history this item was found in.</summary>
+	public TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection GetConnection()
+	{
+		return Database.GetConnection();
+	}
+
 	public override string ToString()
 	{
 		return Label;

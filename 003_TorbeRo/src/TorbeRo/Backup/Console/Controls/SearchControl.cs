@@ -65,8 +65,7 @@ namespace TorbeRo.Backup.Console.Controls
             e.Item = CreateResultItem(results[e.ItemIndex]);
         }
 
-        /// <summary>The row of one found item: its name and the account it was found on (also the
-        /// search dialog's rows).</summary>
+        /// <summary>The row of one found item: its name and the account it was found on.</summary>
         internal static ListViewItem CreateResultItem(BackupItem path)
         {
             var item = new ListViewItem(path.GetName());
@@ -81,7 +80,7 @@ namespace TorbeRo.Backup.Console.Controls
 
         /// <summary>
         /// Finds the file names that match e.Argument in the history of every account and adds
-        /// them to results (also the search dialog's search). The worker's cancellation is checked
+        /// them to results, as the search dialog does. The worker's cancellation is checked
         /// before and after opening each account and after each found item; cancel also stops a
         /// running search.
         /// </summary>

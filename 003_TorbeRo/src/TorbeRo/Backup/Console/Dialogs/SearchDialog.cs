@@ -51,7 +51,10 @@ namespace TorbeRo.Backup.Console.Dialogs
             if (e.ItemIndex >= localSerachResults.Count)
                 return;
 
-            e.Item = TorbeRo.Backup.Console.Controls.SearchControl.CreateResultItem(localSerachResults[e.ItemIndex]);
+            BackupItem path = localSerachResults[e.ItemIndex];
+            var item = new ListViewItem(path.GetName());
+            item.SubItems.Add(path.GetConnection().GetSettings().DisplayName);
+            e.Item = item;
         }
 
         /// <summary>
@@ -59,8 +62,40 @@ namespace TorbeRo.Backup.Console.Dialogs
         /// </summary>
         private void backgroundSearch_DoWork(object sender, DoWorkEventArgs e)
         {
-            // The search of the storage browser's search pane, on this dialog's results.
-            TorbeRo.Backup.Console.Controls.SearchControl.Search((BackgroundWorker) sender, e, m_searchResult, m_cancelSearch);
+            var bw = (BackgroundWorker) sender;
+            var searchString = (string) e.Argument;
+            // Results are cleared here as well as in btnFind_Click, so each run starts with an
+            // empty list.
+            m_searchResult.Clear();
+            foreach (BaseConnection baseConnection in EngineSettings.Instance.Accounts)
+            {
+                // Cancellation is checked before and after creating the plan for each account, and
+                // after each found entity.
+                if (bw.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
+                var connection = new CloudHistoryDatabase(baseConnection, true, true);
+
+                if (bw.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
+
+                // m_cancelSearch is also passed to Find, so Stop can interrupt a single Find call
+                // and not only the loop between results.
+                foreach (BackupItem path in connection.EnumerateMatchingFolders(string.Empty, searchString, m_cancelSearch))
+                {
+                    m_searchResult.Add(path);
+                    if (bw.CancellationPending)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
+                }
+            }
         }
 
         /// <summary>
