@@ -44,6 +44,14 @@ public class SettingsExporter
     }
 
     /// <summary>
+    ///     Sets whether encryption passwords are kept in exported plans (the saved flag's opposite).
+    /// </summary>
+    public void SetPasswordOption(bool includePasswords)
+    {
+        SetSavedFlag(!includePasswords);
+    }
+
+    /// <summary>
     /// Gets the settings prefix in storage.
     /// </summary>
     public static string GetSettingsPrefix()

@@ -114,8 +114,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			{
 				Cursor = Cursors.WaitCursor;
 				SettingsExporter exporter = new SettingsExporter();
-				// The exporter blanks encryption passwords unless they are to be included.
-				exporter.SetSavedFlag(!chkIncludePasswrod.Checked);
+				exporter.SetPasswordOption(chkIncludePasswrod.Checked);
 				// Only checked plans are exported; each Tag holds the BasePlan set in the
 				// constructor.
 				foreach (ListViewItem item in lbPlans.CheckedItems)
