@@ -536,7 +536,7 @@ internal static class Launcher
 	#endregion
 
 	/// <summary>
-	/// The background check and the PlanRepository.ReloadPlans call run only when AppSettingsStore.B() is false,
+	/// The background check and the PlanStore.C call run only when AppSettingsStore.B() is false,
 	/// before the console form is built.
 	/// </summary>
 	static void RunMainForm()
