@@ -486,7 +486,7 @@ internal static class Launcher
 		{
 			// Runs on every exit path, including the early returns, so request counters are logged
 			// and cleanup always happens.
-			if (EngineSettings.Instance.LogRequestCountersOnExit == bool.TrueString)
+			if (EngineSettings.Instance.LogRequestCountersOnExit == true)
 			{
 				Dictionary<string, RequestCounter> rcDict = RequestCounterRegistry.A().b();
 				foreach (KeyValuePair<string, RequestCounter> entry in rcDict)
@@ -536,7 +536,7 @@ internal static class Launcher
 	#endregion
 
 	/// <summary>
-	/// The background check and the PlanRepository.ReloadPlans call run only when AppSettingsStore.B() is false,
+	/// The background check and the PlanStore.C call run only when AppSettingsStore.B() is false,
 	/// before the console form is built.
 	/// </summary>
 	static void RunMainForm()
