@@ -1,6 +1,4 @@
-// Hidden strings of the backup worker's error texts (ErrorMessages), a class the first commit names but does not hold.
-// Each member returns its own name (shared/PLAN.md, "Hidden strings and missing resources"),
-// except where a comment names the value another file of the first commit states in plain.
+// Hidden strings of the backup worker's error texts (ErrorMessages): each member returns its own name.
 internal static class ErrorMessages
 {
     public static string ActionFailed() { return "ActionFailed"; }

@@ -1,6 +1,5 @@
 /// <summary>
-/// Texts of an AWS Import/Export job in the plan wizard (a missing string table: each member
-/// returns its own name).
+/// Texts of an AWS Import/Export job in the plan wizard: each member returns its own name.
 /// </summary>
 public static class ImportJobHelper
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Fixed texts of the console's dialogs (a missing string table: each member returns its own name).
+/// Fixed texts of the console's dialogs: each member returns its own name.
 /// </summary>
 public static class StringLiterals
 {

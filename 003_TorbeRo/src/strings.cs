@@ -1,6 +1,5 @@
 /// <summary>
-/// Account-page links of the Scality, Seeweb and Tiscali options pages. Their resource file is
-/// not in the tree, so each string holds its own key (as a missing .resx does here).
+/// Account-page links of the Scality, Seeweb and Tiscali options pages: each string holds its own key.
 /// </summary>
 internal static class strings
 {

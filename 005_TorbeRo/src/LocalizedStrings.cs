@@ -1,6 +1,5 @@
-// Hidden strings of the scheduler (LocalizedStrings), a class the first commit names but does not hold.
-// Each member returns its own name (shared/PLAN.md, "Hidden strings and missing resources"),
-// except where a comment names the value another file of the first commit states in plain.
+// Hidden strings of the scheduler (LocalizedStrings): each member returns its own name, except
+// FileMask, whose comment names the file and line that state its value.
 internal static class LocalizedStrings
 {
     public static string Application { get { return "Application"; } }
@@ -16,7 +15,7 @@ internal static class LocalizedStrings
     public static string ExceptionMessage { get { return "ExceptionMessage"; } }
     public static string ExceptionStackTrace { get { return "ExceptionStackTrace"; } }
     public static string FacadeCallbackChannel { get { return "FacadeCallbackChannel"; } }
-    public static string FileMask { get { return "*{0}"; } }  // SchedulerService finds the plan files with "*{0}" and ProjectFileExtension
+    public static string FileMask { get { return "*{0}"; } }  // the plan-file mask, as 005_TorbeRo/src/SchedulerService.cs:832 states it with ProjectFileExtension
     public static string FolderMonitor_OnFileObserved { get { return "FolderMonitor_OnFileObserved"; } }
     public static string intBackupTaskCleanup { get { return "intBackupTaskCleanup"; } }
     public static string intBackupTaskInc { get { return "intBackupTaskInc"; } }

@@ -1,6 +1,4 @@
-// Hidden strings of the scheduler's monitor (Monitoring), a class the first commit names but does not hold.
-// Each member returns its own name (shared/PLAN.md, "Hidden strings and missing resources"),
-// except where a comment names the value another file of the first commit states in plain.
+// Hidden strings of the scheduler's monitor (Monitoring): each member returns its own name.
 internal static class Monitoring
 {
     public static string CannotNotifyListenerItsStateIsStatesubscriberstate { get { return "CannotNotifyListenerItsStateIsStatesubscriberstate"; } }

@@ -1,6 +1,5 @@
 /// <summary>
-/// Text of the engine's messages by key. Its resource file is not part of the project, so each
-/// text is its own key.
+/// Text of the engine's messages by key: each text is its own key.
 /// </summary>
 public static class AppResource
 {

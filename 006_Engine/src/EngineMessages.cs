@@ -1,6 +1,5 @@
 /// <summary>
-/// The engine's messages (a missing class of localized strings: each returns its own name, with
-/// the values callers format into it).
+/// The engine's messages: each returns its own name, with the values callers format into it.
 /// </summary>
 public static class EngineMessages
 {

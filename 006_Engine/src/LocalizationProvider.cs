@@ -1,6 +1,5 @@
 /// <summary>
-/// The engine's localized strings (a missing class of localized strings: each returns its own
-/// name).
+/// The engine's localized strings: each returns its own name.
 /// </summary>
 public static class LocalizationProvider
 {

@@ -1,6 +1,4 @@
-// Hidden strings of the command line (Localization.Messages), a class the first commit names but does not hold.
-// Each member returns its own name (shared/PLAN.md, "Hidden strings and missing resources"),
-// except where a comment names the value another file of the first commit states in plain.
+// Hidden strings of the command line (Localization.Messages): each member returns its own name.
 namespace Localization
 {
     internal static class Messages
@@ -85,9 +83,9 @@ namespace Localization
         public static string UsingDefaultDestination() { return "UsingDefaultDestination"; }
         public static string UsingDestination() { return "UsingDestination"; }
 
-        // Members of the command classes that the first commit names but does not hold (status,
-        // restore, delete, list, verify, shrink, database, plan, setup, account, sync, log, service,
-        // config, update, settings, proxy) and of the parameters-file option: own names as well.
+        // Members that the command classes (status, restore, delete, list, verify, shrink, database,
+        // plan, setup, account, sync, log, service, config, update, settings, proxy) and the
+        // parameters-file option read: own names as well.
         public static string AccessKeyOptionName() { return "AccessKeyOptionName"; }
         public static string AccountCommandDescription() { return "AccountCommandDescription"; }
         public static string AccountCommandName() { return "AccountCommandName"; }

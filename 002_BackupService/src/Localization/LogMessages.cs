@@ -1,6 +1,6 @@
-// Hidden strings of the backup worker (Localization.LogMessages), a class the first commit names but does not hold.
-// Each member returns its own name (shared/PLAN.md, "Hidden strings and missing resources"),
-// except where a comment names the value another file of the first commit states in plain.
+// Hidden strings of the backup worker (Localization.LogMessages): each member returns its own name,
+// except the markers that the notifier's protocol shares with another part, whose comment names the
+// file and line that state their value.
 namespace Localization
 {
     internal static class LogMessages
@@ -110,10 +110,10 @@ namespace Localization
         public static string cp() { return "cp"; }
         public static string CreatingSignatureFile() { return "CreatingSignatureFile"; }
         public static string CurrentMachineNotFoundInTarget() { return "CurrentMachineNotFoundInTarget"; }
-        public static string CylenoCommandMarker() { return "Cyleno.Backup.Notifier.exe"; }  // 006 CylenoReportFormatter.NotifierExecutableName
-        public static string CylenoInputEnd() { return "(stop)"; }  // 012 JobParser ends on the line "(stop)"
+        public static string CylenoCommandMarker() { return "Cyleno.Backup.Notifier.exe"; }  // the notifier's exe, as 006_Engine/src/CylenoReportFormatter.cs:10 (NotifierExecutableName) states it
+        public static string CylenoInputEnd() { return "(stop)"; }  // 012_CylenoBackupNotifier/src/Consts.cs:36 (StopAction); JobParser ends on this line
         public static string CylenoNotAvailable() { return "CylenoNotAvailable"; }
-        public static string CylenoReportTerminator() { return "(exec)"; }  // 012 JobParser runs the job on the line "(exec)"
+        public static string CylenoReportTerminator() { return "(exec)"; }  // 012_CylenoBackupNotifier/src/Consts.cs:41 (ExecAction); JobParser runs the job on this line
         public static string CylenoResult() { return "CylenoResult"; }
         public static string DatabaseBackupErrorFormat() { return "DatabaseBackupErrorFormat"; }
         public static string DatabaseNameVariable() { return "DatabaseNameVariable"; }

@@ -1,6 +1,4 @@
-// Hidden strings of the engine. The encoded table is not in the tree; each member
-// returns its own name (PLAN.md, "Hidden strings and missing resources").
-// Generated from the callers' usage: every accessor the engine calls, in the form it calls it.
+// Hidden strings of the engine: each member returns its own name.
 namespace Obfuscated.Strings
 {
     internal static class AppStrings

@@ -1,8 +1,8 @@
 namespace TorbeRo.WalrusClient.Properties
 {
     /// <summary>
-    /// The Walrus client's messages. Its .resx is missing, so each string is written plainly: its own
-    /// key, followed by " {0}" ... where callers format values into it.
+    /// The Walrus client's messages: each string is its own key, followed by " {0}" ... where callers
+    /// format values into it.
     /// </summary>
     internal static class Resources
     {

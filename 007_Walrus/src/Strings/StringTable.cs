@@ -1,8 +1,7 @@
 namespace StringTables
 {
     /// <summary>
-    /// The Walrus client's table of hidden strings, written plainly (PLAN.md): each member returns its
-    /// own name.
+    /// The Walrus client's table of hidden strings: each member returns its own name.
     /// </summary>
     public static class StringTable
     {

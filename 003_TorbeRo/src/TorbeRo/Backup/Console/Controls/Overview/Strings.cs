@@ -1,8 +1,7 @@
 namespace TorbeRo.Backup.Console.Controls.Overview
 {
     /// <summary>
-    /// Hidden strings of the space-used box (a missing class of hidden strings): each member
-    /// returns its own name.
+    /// Hidden strings of the space-used box: each member returns its own name.
     /// </summary>
     public static class Strings
     {

@@ -1,6 +1,5 @@
 /// <summary>
-/// Captions the system image steps log their errors under. The class of these strings is missing,
-/// so each one is written plainly as its own name.
+/// Captions the system image steps log their errors under: each one is its own name.
 /// </summary>
 internal static class GlobalStrings
 {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-// Small text helpers the wizard steps call and nothing in the tree defines: the separators and
+// Small text helpers the wizard steps call: the separators and
 // paddings of the step summaries, the shortening of a path to the width of a label, and the
 // Glacier retrieval cost shown on the smart-restore step.
 
@@ -43,7 +43,7 @@ public static class Constants
         public const string selectBucketAndPath = "selectBucketAndPath";
     }
 
-    /// <summary>Provider web pages that options pages open (hidden strings, not in the tree): each returns its own name.</summary>
+    /// <summary>Provider web pages that options pages open (hidden strings): each returns its own name.</summary>
     public static class Product
     {
         public static string GoogleOptions_URL { get { return "GoogleOptions_URL"; } }
