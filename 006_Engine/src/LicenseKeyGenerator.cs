@@ -4,8 +4,7 @@ using System.Text;
 
 /// <summary>
 /// The key data that licence and trial checks send or compare. The keys themselves are signed by
-/// the vendor's licence service, whose key is not part of this project: ValidateKey accepts no
-/// key, so the licence stays in force (no key, no bypass).
+/// the vendor's licence service: ValidateKey accepts no key.
 /// </summary>
 public static class LicenseKeyGenerator
 {
@@ -53,8 +52,7 @@ public static class LicenseKeyGenerator
     }
 
     /// <summary>
-    /// Whether the key is the vendor's signature of the data. The vendor's key is not part of this
-    /// project, so no key is accepted.
+    /// Whether the key is the vendor's signature of the data: no key is accepted.
     /// </summary>
     public static bool ValidateKey(string data, string key)
     {

@@ -8,9 +8,9 @@ using System.Threading;
 /// start) and the pause lock that the console and the worker share (LogMessages.LockFilePrefix +
 /// plan ID). On Windows a named mutex is seen by every process; Mono's named mutexes are only
 /// seen inside one process, so each lock is also a lock file in the temporary folder whose first
-/// byte is locked (FileStream.Lock) while held: the smallest change that makes the locks work
-/// between processes under Mono, whose FileShare.None is not seen by other processes either. The
-/// named mutex is kept for the threads of this process (GetMutex).
+/// byte is locked (FileStream.Lock) while held, which other processes see under Mono too (its
+/// FileShare.None is not seen by other processes). The named mutex serves the threads of this
+/// process (GetMutex).
 /// </summary>
 internal static class InstanceLock
 {

@@ -6,9 +6,8 @@ using TorbeRo.Client.Options;
 namespace TorbeRo.Client
 {
     /// <summary>
-    /// Base for a storage kind whose client is not written yet (every storage kind has its client
-    /// now): the object model is there, every request to the server fails with
-    /// NotSupportedException naming the kind.
+    /// Base for a storage kind without a client: the object model is there, every request to the
+    /// server fails with NotSupportedException naming the kind.
     /// </summary>
     public abstract class PendingClient : CloudClient
     {

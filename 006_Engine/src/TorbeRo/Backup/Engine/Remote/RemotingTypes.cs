@@ -30,8 +30,7 @@ namespace TorbeRo.Backup.Engine.Remote
     }
 
     /// <summary>
-    /// Stand-in: a SQL Server instance reached through the service. SQL Server is a later issue's
-    /// stand-in; this one only holds the instance name.
+    /// Stand-in: a SQL Server instance reached through the service; it holds only the instance name.
     /// </summary>
     public class SQLInstanceRemote : MarshalByRefObject, ISQLInstanceBase
     {
