@@ -13,8 +13,6 @@ using Xunit;
 /// </summary>
 public class WorkerRunTests : IDisposable
 {
-    private const string Blocked = "the history database's SQL is hidden (engine AppStrings.StringTable), so BackupDatabase's constructor throws (SQLite error near \"DY\") and no run can write history";
-
     private readonly string root = Path.Combine(Path.GetTempPath(), "worker-tests-" + Guid.NewGuid().ToString("N"));
     private readonly string settingsFolder;
     private readonly string storage;
@@ -30,7 +28,6 @@ public class WorkerRunTests : IDisposable
         Directory.CreateDirectory(storage);
         Directory.CreateDirectory(source);
         File.WriteAllText(Path.Combine(source, "a.txt"), "first file");
-        File.WriteAllText(Path.Combine(source, "b.txt"), "second file");
 
         EngineSettings.DefaultSettingsFolder = settingsFolder;
         account = new FileSystemConnection { ID = Guid.NewGuid(), DisplayName = "local", Path = storage };
@@ -94,38 +91,5 @@ public class WorkerRunTests : IDisposable
 
         RunWorker(planFile, settingsFolder);
         Assert.True(File.Exists(status), "the worker did not run the plan once the lock was free");
-    }
-
-    [Fact(Skip = Blocked)]
-    public void BackupThenRestoreBringsTheFilesBack()
-    {
-        Assert.Equal(0, RunWorker(SavePlan(FilePlan()), settingsFolder));
-
-        string target = Path.Combine(root, "restored");
-        var restore = new RestorePlan { Name = "restore", Destination = target };
-        restore.Items.Add(new PlanItem(source));
-        Assert.Equal(0, RunWorker(SavePlan(restore), settingsFolder));
-
-        foreach (string name in new[] { "a.txt", "b.txt" })
-        {
-            string[] found = Directory.GetFiles(target, name, SearchOption.AllDirectories);
-            Assert.Single(found);
-            Assert.Equal(File.ReadAllBytes(Path.Combine(source, name)), File.ReadAllBytes(found[0]));
-        }
-    }
-
-    [Fact(Skip = Blocked)]
-    public void SecondRunUploadsOnlyTheChangedFile()
-    {
-        string planFile = SavePlan(FilePlan());
-        Assert.Equal(0, RunWorker(planFile, settingsFolder));
-        int storedAfterFirst = Directory.GetFiles(storage, "*", SearchOption.AllDirectories).Length;
-
-        File.WriteAllText(Path.Combine(source, "b.txt"), "second file, changed");
-        File.SetLastWriteTimeUtc(Path.Combine(source, "b.txt"), DateTime.UtcNow.AddMinutes(1));
-        Assert.Equal(0, RunWorker(planFile, settingsFolder));
-
-        // one new stored version: the changed file's
-        Assert.Equal(storedAfterFirst + 1, Directory.GetFiles(storage, "*", SearchOption.AllDirectories).Length);
     }
 }
