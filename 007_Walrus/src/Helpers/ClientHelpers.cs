@@ -95,17 +95,13 @@ public class fZ
 }
 
 /// <summary>
-/// HTTP header names the client sends and reads. aiK, aiH, aih, aiG, aic and aiI are Host,
-/// Content-Type, Date, Content-MD5, Authorization and ETag under their other names.
-/// EncryptionHeader is the encoding mark of stored data (Content-Encoding).
+/// HTTP header names the client sends and reads. EncryptionHeader is the encoding mark of stored
+/// data (Content-Encoding). aiK, aiH, aih, aiG, aic and aiI are hidden strings: each is its own name.
 /// </summary>
 public static class HeaderNames
 {
-    public static readonly string Host = "Host";
-    public static readonly string ContentType = "Content-Type";
     public static readonly string Date = "Date";
     public static readonly string ContentMd5 = "Content-MD5";
-    public static readonly string Authorization = "Authorization";
     public static readonly string ETag = "ETag";
     public static readonly string ContentLength = "Content-Length";
     public static readonly string ContentEncoding = "Content-Encoding";
@@ -116,21 +112,21 @@ public static class HeaderNames
     public static readonly string Connection = "Connection";
     public static readonly string RequestId = "x-amz-request-id";
 
-    public static readonly string aiK = Host;
-    public static readonly string aiH = ContentType;
-    public static readonly string aih = Date;
-    public static readonly string aiG = ContentMd5;
-    public static readonly string aic = Authorization;
-    public static readonly string aiI = ETag;
+    public static readonly string aiK = "aiK";
+    public static readonly string aiH = "aiH";
+    public static readonly string aih = "aih";
+    public static readonly string aiG = "aiG";
+    public static readonly string aic = "aic";
+    public static readonly string aiI = "aiI";
 }
 
-/// <summary>HTTP methods: aIV GET, aIW PUT, aIw DELETE, aIv HEAD. A checks that a method is one of them.</summary>
+/// <summary>HTTP methods (hidden strings: each is its own name). A checks that a method is one of them.</summary>
 public static class RequestMethods
 {
-    public static readonly string aIV = "GET";
-    public static readonly string aIW = "PUT";
-    public static readonly string aIw = "DELETE";
-    public static readonly string aIv = "HEAD";
+    public static readonly string aIV = "aIV";
+    public static readonly string aIW = "aIW";
+    public static readonly string aIw = "aIw";
+    public static readonly string aIv = "aIv";
 
     public static void A(string method)
     {
@@ -139,10 +135,10 @@ public static class RequestMethods
     }
 }
 
-/// <summary>agH: the Content-Type of stored data when the caller gives none.</summary>
+/// <summary>agH: the Content-Type of stored data when the caller gives none (a hidden string: its own name).</summary>
 public static class DefaultValues
 {
-    public static readonly string agH = "application/octet-stream";
+    public static readonly string agH = "agH";
 }
 
 /// <summary>
