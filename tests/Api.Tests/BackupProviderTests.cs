@@ -26,7 +26,7 @@ public class BackupProviderTests : IDisposable
     }
 
     [Fact]
-    public void PlansAndAccountsOfTheProfileAreListed()
+    public void PlansAndAccountsOfTheProfileAreListedWithTheLastRunResult()
     {
         Provider.SetProfilePath(profile);
         PlanRepository.ResetPlanCache();
@@ -35,6 +35,8 @@ public class BackupProviderTests : IDisposable
         var plan = new Plan { ID = Guid.NewGuid(), Name = "Documents", ConnectionID = account.ID, UseEncryption = true };
         plan.Items.Add(new PlanItem("/data/documents"));
         PlanRepository.SavePlan(plan);
+        // The worker ends a failed run by saving ExecutionStatus.Failed to the plan's status file.
+        new TorbeRo.Backup.Engine.Status.XmlStatus(plan.ID).Save(TorbeRo.Backup.Engine.Status.ExecutionStatus.Failed);
 
         var backupPlan = Assert.Single(Provider.GetBackupPlans());
         var listed = Assert.Single(Provider.GetAccounts());
@@ -43,6 +45,7 @@ public class BackupProviderTests : IDisposable
         Assert.Equal("/data/documents", backupPlan.PlanItems.Single());
         Assert.True(backupPlan.UseEncryption);
         Assert.Equal(EnumCurrentStatus.NotStarted, backupPlan.Status.CurrentStatus);
+        Assert.Equal(EnumLastRunResult.Failed, backupPlan.Status.LastRunResult);
         Assert.Equal("Local storage", listed.Name);
         Assert.Equal(account.ID, listed.ID);
     }

@@ -115,20 +115,14 @@ namespace TorbeRo.Backup.Engine.Status
                 case ExecutionStatus.Disabled:
                 case ExecutionStatus.Paused:
                 case ExecutionStatus.Success:
-                case ExecutionStatus.Successfull:
-                case ExecutionStatus.Succeeded:
                 case ExecutionStatus.Ok:
                 case ExecutionStatus.Warning:
-                case ExecutionStatus.Warnings:
                 case ExecutionStatus.FinishWithError:
                 case ExecutionStatus.Failed:
-                case ExecutionStatus.Fail:
-                case ExecutionStatus.Error:
                 case ExecutionStatus.BackupError:
                 case ExecutionStatus.Failed_REST_ERROR:
                 case ExecutionStatus.ErrorInterrupted:
                 case ExecutionStatus.Interrupted:
-                case ExecutionStatus.InterruptedManually:
                 case ExecutionStatus.InterruptedBySchedule:
                 case ExecutionStatus.Aborted:
                 case ExecutionStatus.NotExistOnTheStorage:

@@ -3,9 +3,9 @@ using System;
 namespace TorbeRo.Backup.Engine.Status
 {
     /// <summary>
-    /// State of a plan run as recorded in its status. The parts of the program name the same
-    /// states under the names of their own versions, so this holds the union of those names; each
-    /// name keeps its own value, because several of them stand side by side in one switch.
+    /// State of a plan run as recorded in its status. The parts of the program name some states
+    /// under the names of their own versions; each state has one value, and its other names (at
+    /// the end) stand for that value, so a state written under one name is read under any other.
     /// </summary>
     public enum ExecutionStatus
     {
@@ -14,30 +14,23 @@ namespace TorbeRo.Backup.Engine.Status
         Disabled,
 
         // Starting and preparing
-        Started,
         Starting,
         Initializing,
-        Initialized,
-        Initialization,
         Creation,
         Preparing,
         Preprocessing,
-        PreActionStarted,
         ProcessingPreBackupAction,
-        PreBackup,
         CreatingVSSSnapshot,
         Waiting,
         WaitingForRestart,
 
         // Working
         Running,
-        InProgress,
         InProcessWithErrors,
         Processing,
         Scanning,
         Counting,
         Analyzing,
-        Analyze,
         UpdatedFileSearch,
         CalculatingMD5,
         Backuping,
@@ -46,13 +39,9 @@ namespace TorbeRo.Backup.Engine.Status
         Downloading,
         Restoring,
         Deleting,
-        DeletingInProgress,
-        Purging,
         Purged,
         Postprocessing,
-        PostActionStarted,
         ProcessingPostBackupAction,
-        PostBackup,
         Finishing,
         Continue,
 
@@ -61,26 +50,43 @@ namespace TorbeRo.Backup.Engine.Status
         Paused,
         Suspending,
         Stopping,
-        Interrupting,
 
         // Results
         Success,
-        Successfull,
-        Succeeded,
-        Ok,
         Warning,
-        Warnings,
         FinishWithError,
         Failed,
-        Fail,
-        Error,
         BackupError,
         Failed_REST_ERROR,
         ErrorInterrupted,
         Interrupted,
-        InterruptedManually,
         InterruptedBySchedule,
         Aborted,
-        NotExistOnTheStorage
+        NotExistOnTheStorage,
+        /// <summary>
+        /// A success too, but with a value of its own: no part writes it, and the console's icon
+        /// switch lists it beside Succeeded, where two equal values cannot stand.
+        /// </summary>
+        Ok,
+
+        // The same states under other names
+        Started = Starting,
+        Initialization = Initializing,
+        Initialized = Initializing,
+        PreActionStarted = ProcessingPreBackupAction,
+        PreBackup = ProcessingPreBackupAction,
+        InProgress = Running,
+        Analyze = Analyzing,
+        DeletingInProgress = Deleting,
+        Purging = Deleting,
+        PostActionStarted = ProcessingPostBackupAction,
+        PostBackup = ProcessingPostBackupAction,
+        Interrupting = Stopping,
+        Successfull = Success,
+        Succeeded = Success,
+        Warnings = Warning,
+        Fail = Failed,
+        Error = Failed,
+        InterruptedManually = Interrupted
     }
 }
