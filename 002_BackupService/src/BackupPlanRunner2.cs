@@ -16,6 +16,9 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using EngineInterruptedReason = TorbeRo.Backup.BackupService.EngineInterruptedReason;
+using BackupNotification = NotificationReporter;
+using ReportService = HistoryQueue;
+using SyncRunner = DatabaseSync;
 
 internal abstract class BackupPlanRunner2 : IDisposable
 {
@@ -78,6 +81,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         SetLastNotificationTime(DateTime.Now);
         Plan = plan;
         Connection = plan.GetActualConnection();
+        EngineSettings.Instance.SslCertificateSubscribe();
         LicenseNotifier.Instance().Subscribe(OnLicenseEvent);
     }
 
@@ -271,7 +275,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             Log2.LogError(Localization.LogMessages.CantSetProcessPriority(), ex);
         }
-        HistoryQueue.StartFlushTimer();
+        ReportService.AppendAbortedRetryCodes();
+        Log2.LogNotice(Localization.LogMessages.AppendAbortedRetryCodes());
+        ReportService.SetRetryDelay();
         if (EngineSettings.Instance.PreventSleepMode)
         {
             try
@@ -595,7 +601,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         return string.Empty;
     }
 
-    protected NotificationReporter BuildNotification(string message, bool failureNotification)
+    protected BackupNotification BuildNotification(string message, bool failureNotification)
     {
         var computerName = Environment.MachineName;
         // When the backup path differs from the machine name, both go into the displayed computer
@@ -606,19 +612,30 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Plan.GetActualConnection().BackupPath);
         }
         
-        var notification = new NotificationReporter();
-        // The engine's report carries the message, plan, computer, version, product, subject and
-        // result; the bucket, duration, commands, cost lines and run time have no place in it.
-        notification.ErrorDetails = message;
-        notification.ReportTitle = Plan.Name;
+        var notification = new BackupNotification();
+        notification.Alias = message;
+        notification.PlanName = Plan.Name;
         notification.ComputerName = computerName;
-        notification.ProductVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-        notification.CompanyName = EngineSettings.ProductAlias;
+        notification.BucketName = Plan.GetActualConnection().Bucket;
+        notification.Duration = BackupConvert.FormatDuration(Status.ElapsedTime);
+        notification.BuildNumber = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        notification.ProductAlias = EngineSettings.ProductAlias;
+        notification.PreBackupCommand = GetPreCommand() == null ? string.Empty : GetPreCommand().Command;
+        notification.PreBackupCommandResult = GetPreCommand() == null ? string.Empty : GetPreCommand().Result.ToString();
+        notification.PreBackupCommandError = GetPreCommand() == null ? string.Empty : GetPreCommand().ErrorMessage;
+        notification.PostBackupCommand = GetPostCommand() == null ? string.Empty : GetPostCommand().Command;
+        notification.PostBackupCommandResult = GetPostCommand() == null ? string.Empty : GetPostCommand().Result.ToString();
+        notification.PostBackupCommandError = GetPostCommand() == null ? string.Empty : GetPostCommand().ErrorMessage;
+        notification.CostEstimatesMessage = GetCostThresholdText();
+        notification.CostEstimatesError = GetCostWarning();
+        notification.ProductPurchaseID = EngineSettings.ProductID;
+        notification.RunOn = Status.LastRunTime.ToString(CultureInfo.CurrentCulture);
         // True only for Success, so a Warning run, which maps to Failed, is reported as
         // unsuccessful.
-        notification.Succeeded = GetBackupStatus() == BackupStatuses.Success;
+        notification.BackupStatus = GetBackupStatus() == BackupStatuses.Success;
         notification.ResultLabel = GetBackupStatus().ToString();
-        notification.MessageTemplate = Plan.Notification.Subject;
+        notification.PlanSubject = Plan.Notification.Subject;
+        notification.IsFailure = failureNotification;
         return notification;
     }
 
@@ -684,13 +701,13 @@ internal abstract class BackupPlanRunner2 : IDisposable
     protected void InitializeBackup(bool cleanUp)
     {
         Log2.LogNotice(Localization.LogMessages.GetFileSystem());
-        DatabaseSync.Progress += OnSyncProgress;
+        SyncRunner.AddProgressHandler(OnSyncProgress);
 
         if (InterruptReason == EngineInterruptedReason.None && Plan.SyncBeforeRun)
         {
             Log2.LogNotice(Localization.LogMessages.FileSystemSync());
-            var syncronizer = new DatabaseSync(Plan.GetActualConnection(), null);
-            syncronizer.DownloadDB();
+            var syncronizer = new SyncRunner(Plan.GetActualConnection(), null);
+            syncronizer.Synchronize();
         }
         if (InterruptReason == EngineInterruptedReason.None)
         {
@@ -780,7 +797,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             try
             {
-                _fileOperation.FlushQueue();
+                _fileOperation.Stop();
                 Log2.LogMessage(Localization.LogMessages.FileOperationStopped());
             }
             catch (Exception ex)
@@ -971,7 +988,8 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             networkCredentialsSettings.Disconnect();
         }
-        HistoryQueue.StopFlushTimer();
+        BackupDatabase.CloseAllConnections();
+        ReportService.UnloadReportSourceSwitchHandler();
         if (SleepBlocker != null)
         {
             try
@@ -993,6 +1011,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Log2.LogNotice(Localization.LogMessages.StatRequestLine(), item.Key, item.Value.avE, item.Value.ave);
             }
         }
+        SettingsExporter.CleanupTempFiles();
     }
 
     protected void OnFatalError(object sender, FailureEventArgs e)
@@ -1269,7 +1288,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             if (InterruptReason != EngineInterruptedReason.None)
             {
-                _fileOperation.FlushQueue();
+                _fileOperation.Stop();
             }
             Thread.Sleep(500);
         }
@@ -1304,7 +1323,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         }            
     }
     
-    private void OnSyncProgress(int progress, int totalProgress, LogLevel level, string description)
+    private void OnSyncProgress(object sender, ProgressEventArgs e)
     {
         // The Counting mode is saved once, on the first progress event, and not on every event.
         if (Status.Mode != ExecutionStatus.Counting)
@@ -1312,8 +1331,14 @@ internal abstract class BackupPlanRunner2 : IDisposable
             Log2.LogNotice(Localization.LogMessages.ProgressChanged());
             Status.Save(ExecutionStatus.Counting);
         }
-        Status.Description = description;
-        Status.Progress = progress;
+        Status.Description = e.GetDescription();
+        Status.Progress = e.GetProgress();
         Status.Save();
+        // Cancellation is passed back through the event args so the sync stops at its next
+        // progress point.
+        if (IsInterrupted())
+        {
+            e.SetCancel(true);
+        }
     }
 }

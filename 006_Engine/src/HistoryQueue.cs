@@ -19,6 +19,11 @@ public static class HistoryQueue
     private static List<BackupHistoryEntry> cache = new List<BackupHistoryEntry>();
     private static object cacheSync = new object();
 
+    // SQLite result codes on which a history write is tried again (busy, locked), and the wait
+    // between the tries.
+    private static readonly List<int> retryCodes = new List<int> { 5, 6 };
+    private static TimeSpan retryDelay = TimeSpan.Zero;
+
     static BackupDatabase HistoryDatabase
     {
         get
@@ -51,7 +56,7 @@ public static class HistoryQueue
             {
                 if (cache.Count > 0)
                 {
-                    HistoryDatabase.SaveExecutions(cache);
+                    WriteWithRetry(() => HistoryDatabase.SaveExecutions(cache));
                     cache.Clear();
                 }
             }
@@ -115,7 +120,69 @@ public static class HistoryQueue
                 return;
             }
         }
-        HistoryDatabase.SaveExecution(history);
+        WriteWithRetry(() => HistoryDatabase.SaveExecution(history));
+    }
+
+    /// <summary>
+    /// A history write that SQLite aborts (result code 4, e.g. when another process rolls back
+    /// its transaction) is tried again too.
+    /// </summary>
+    public static void AppendAbortedRetryCodes()
+    {
+        lock (retryCodes)
+        {
+            if (!retryCodes.Contains(4))
+            {
+                retryCodes.Add(4);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Waits the engine's retry interval (seconds) between the tries of a history write.
+    /// </summary>
+    public static void SetRetryDelay()
+    {
+        retryDelay = TimeSpan.FromSeconds(Math.Max(0, EngineSettings.Instance.RetryInterval));
+    }
+
+    /// <summary>
+    /// Ends the use of the database that SetConnection switched to: pending records are saved to
+    /// it, and later ones go to the default history database.
+    /// </summary>
+    public static void UnloadReportSourceSwitchHandler()
+    {
+        StopFlushTimer();
+        historyDatabase = null;
+    }
+
+    /// <summary>
+    /// Runs a history write, trying it again up to the engine's retry attempts while SQLite
+    /// answers with one of the retry codes.
+    /// </summary>
+    private static void WriteWithRetry(Action write)
+    {
+        for (int attempt = 1; ; attempt++)
+        {
+            try
+            {
+                write();
+                return;
+            }
+            catch (System.Data.SQLite.SQLiteException ex)
+            {
+                bool retry;
+                lock (retryCodes)
+                {
+                    retry = retryCodes.Contains(ex.ErrorCode);
+                }
+                if (!retry || attempt >= EngineSettings.Instance.RetryAttempts)
+                {
+                    throw;
+                }
+                Thread.Sleep(retryDelay);
+            }
+        }
     }
 
     /// <summary>

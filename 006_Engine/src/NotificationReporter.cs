@@ -30,6 +30,28 @@ public class NotificationReporter
     public string MessageTemplate { get; set; }
     public bool TrialMode { get; set; }
 
+    // The plan run's notification (the worker's BuildNotification) under its own names: the
+    // message, plan, build number, result and subject are the fields above of the same meaning.
+    public string Alias { get { return ErrorDetails; } set { ErrorDetails = value; } }
+    public string PlanName { get { return ReportTitle; } set { ReportTitle = value; } }
+    public string BuildNumber { get { return ProductVersion; } set { ProductVersion = value; } }
+    public bool BackupStatus { get { return Succeeded; } set { Succeeded = value; } }
+    public string PlanSubject { get { return MessageTemplate; } set { MessageTemplate = value; } }
+    public string BucketName { get; set; }
+    public string Duration { get; set; }
+    public string ProductAlias { get; set; }
+    public string PreBackupCommand { get; set; }
+    public string PreBackupCommandResult { get; set; }
+    public string PreBackupCommandError { get; set; }
+    public string PostBackupCommand { get; set; }
+    public string PostBackupCommandResult { get; set; }
+    public string PostBackupCommandError { get; set; }
+    public string CostEstimatesMessage { get; set; }
+    public string CostEstimatesError { get; set; }
+    public string ProductPurchaseID { get; set; }
+    public string RunOn { get; set; }
+    public bool IsFailure { get; set; }
+
     /// <summary>
     /// Sends a fixed test subject and body through SendMail, so it exercises only the SMTP
     /// settings, not the XML or XSLT path.
@@ -324,6 +346,21 @@ public class NotificationReporter
         // The result label is lower-cased here but compared upper-cased above, so templates see
         // one fixed case.
         WriteElement(writer, StringTable.os(), ResultLabel.ToLower(), true);
+        // The details of the plan run, each element named after its field; empty ones are left out.
+        WriteElement(writer, nameof(BucketName), BucketName, true);
+        WriteElement(writer, nameof(Duration), Duration, true);
+        WriteElement(writer, nameof(RunOn), RunOn, true);
+        WriteElement(writer, nameof(ProductAlias), ProductAlias, true);
+        WriteElement(writer, nameof(ProductPurchaseID), ProductPurchaseID, true);
+        WriteElement(writer, nameof(PreBackupCommand), PreBackupCommand, true);
+        WriteElement(writer, nameof(PreBackupCommandResult), PreBackupCommandResult, true);
+        WriteElement(writer, nameof(PreBackupCommandError), PreBackupCommandError, true);
+        WriteElement(writer, nameof(PostBackupCommand), PostBackupCommand, true);
+        WriteElement(writer, nameof(PostBackupCommandResult), PostBackupCommandResult, true);
+        WriteElement(writer, nameof(PostBackupCommandError), PostBackupCommandError, true);
+        WriteElement(writer, nameof(CostEstimatesMessage), CostEstimatesMessage, true);
+        WriteElement(writer, nameof(CostEstimatesError), CostEstimatesError, true);
+        WriteElement(writer, nameof(IsFailure), IsFailure.ToString(), true);
     }
     /// <summary>
     /// Closes the root element left open by WriteHeader. Close also closes the underlying

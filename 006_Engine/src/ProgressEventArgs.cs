@@ -44,4 +44,28 @@ public class ProgressEventArgs : EventArgs
 	{
 		Path = filePath; PercentComplete = percent; ItemIndex = index; ChunkSize = chunk; TotalBytes = total;
 	}
+
+	bool cancel;
+
+	/// <summary>What the progress is about: the file, or the message of the work.</summary>
+	public string GetDescription()
+	{
+		return Path;
+	}
+
+	public int GetProgress()
+	{
+		return (int)PercentComplete;
+	}
+
+	/// <summary>A listener asks the work that raised the event to stop at its next step.</summary>
+	public void SetCancel(bool value)
+	{
+		cancel = value;
+	}
+
+	public bool GetCancel()
+	{
+		return cancel;
+	}
 }

@@ -339,6 +339,12 @@ public class TransferQueue : IDisposable
 		queue.Cancel();
 	}
 
+	/// <summary>Stops the operation: the queue is cancelled, as by FlushQueue.</summary>
+	public void Stop()
+	{
+		queue.Cancel();
+	}
+
 	private void OnFileCompleted(object sender, ResultEventArgs args)
 	{
 		try

@@ -666,6 +666,16 @@ namespace TorbeRo.Backup.Engine
                 LogFileName = Path.Combine(DefaultSettingsFolder, ProductInfo.GetLogFileName());
         }
 
+        /// <summary>
+        /// Makes every HTTPS connection of the process check the server's certificate through
+        /// SslCertificateInvalidSingleton: an invalid one goes to its subscriber, and is refused
+        /// when there is none.
+        /// </summary>
+        public void SslCertificateSubscribe()
+        {
+            SslCertificateInvalidSingleton.getInstance().Install();
+        }
+
         /// <summary>Applies the bandwidth limit of the schedule window in force.</summary>
         public void EnableBandwidthWatcher()
         {

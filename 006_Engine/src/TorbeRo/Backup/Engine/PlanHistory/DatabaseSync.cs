@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using TorbeRo.Backup.Engine.PlanHistory;
 
 /// <summary>Severity of a database progress message.</summary>
 public enum LogLevel
@@ -14,7 +15,8 @@ public enum LogLevel
 /// <summary>
 /// Brings an account's history database up to date. The static lock serializes the syncs of all
 /// threads (SqliteDatabaseAccessor.GetDatabaseUtil takes it around the check and the download);
-/// progress of long database work is logged and raised to listeners.
+/// progress of long database work is logged and raised to listeners, and a listener of
+/// AddProgressHandler can cancel a sync.
 /// </summary>
 public class DatabaseSync
 {
@@ -25,6 +27,14 @@ public class DatabaseSync
 
     /// <summary>Raised with the percent done and a message of long database work.</summary>
     public static event Action<int, int, LogLevel, string> Progress;
+
+    private static EventHandler<ProgressEventArgs> progressHandlers;
+
+    /// <summary>Raised like Progress; a handler that sets Cancel stops the running sync.</summary>
+    public static void AddProgressHandler(EventHandler<ProgressEventArgs> handler)
+    {
+        progressHandlers += handler;
+    }
 
     public DatabaseSync(BaseConnection connection, string dbPath)
     {
@@ -42,7 +52,8 @@ public class DatabaseSync
         SyncLock.ReleaseMutex();
     }
 
-    public static void ReportProgress(int percent, int totalPercent, LogLevel level, string message)
+    /// <summary>Returns true when a listener asked to cancel.</summary>
+    public static bool ReportProgress(int percent, int totalPercent, LogLevel level, string message)
     {
         Log2.InfoFormat3("{0}% {1}", percent, message);
         var handler = Progress;
@@ -50,6 +61,28 @@ public class DatabaseSync
         {
             handler(percent, totalPercent, level, message);
         }
+        var handlers = progressHandlers;
+        if (handlers == null)
+        {
+            return false;
+        }
+        var args = new ProgressEventArgs(message, percent, 0, 0, 0);
+        handlers(null, args);
+        return args.GetCancel();
+    }
+
+    /// <summary>
+    /// Brings the account's history database up to date before a run: it is made when the account
+    /// has none yet (DownloadDB). A listener that cancels at the first progress point stops it.
+    /// </summary>
+    public void Synchronize()
+    {
+        if (ReportProgress(0, 0, LogLevel.Info, _connection.DisplayName))
+        {
+            return;
+        }
+        SqliteDatabaseAccessor.GetDatabaseUtil(_connection, _dbPath ?? string.Empty, true);
+        ReportProgress(100, 100, LogLevel.Info, _connection.DisplayName);
     }
 
     /// <summary>
