@@ -19,8 +19,9 @@ using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Base;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client;
-using TorbeRo.Client.Options;
 using LogMessages = Localization.LogMessages;
+using EngineSettingsProvider = TorbeRo.Client.Options.AppConfiguration;
+using FileFilters = TorbeRo.Backup.Engine.Utils.FilesFilter;
 
 /// <summary>
 /// Runs a system-image plan in three stages: it writes the image to the plan's target folder,
@@ -169,9 +170,8 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
             ((BackupPlanRunner2)this).Status.Description = string.Empty;
             ((BackupPlanRunner2)this).Status.Save();
-            // This changes the engine-wide configuration object, not only this plan's options: files
-            // are transferred one after another, not in parallel.
-            AppConfiguration.Instance.Settings.AdvancedOptions.UseParallelUpload = false;
+            // This changes the engine-wide configuration object, not only this plan's options.
+            EngineSettingsProvider.GetInstance().GetConfiguration().AdvancedOptions.UseSynchronousTransferForFiles = true;
 
             systemImageData.Kind = backupPlan.SystemImageBackupKind;
             systemImageData.Compressed = backupPlan.UseCompression;
@@ -195,8 +195,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                 Connection.SetBackupOptions(true, settings);
 
                 ArchiveWriter = new FileListCollector(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
-                // A locked image file is not retried through a volume snapshot.
-                ArchiveWriter.IsWaiting = false;
+                ArchiveWriter.SetupTarget(false);
 
                 ArchiveWriter.AddFileUploaded(OnBackupFileProcessed);
 
@@ -256,13 +255,11 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                 foreach (var backupDate in FileSystemHelper2.GetDirectories(backupFolder))
                 {
                     // The info folder uploads only the image-information files. Every other dated
-                    // folder uploads whole, under the history path of its local path.
+                    // folder uploads whole, under its own history name.
                     if (string.CompareOrdinal(backupDate, backupFolderName) == 0)
                     {
-                        foreach (var infoFile in FileSystemHelper2.GetFiles(backupFolderName, LogMessages.ImageInformation()))
-                        {
-                            _uploadStorage.AddFileEntry(infoFile, infoFile, DateTime.MinValue, false);
-                        }
+                        _uploadStorage.AddDirectory(backupFolderName, backupFolderName,
+                            FileFilters.Create(true, LogMessages.ImageInformation()), false);
                     }
                     else
                     {
@@ -289,8 +286,8 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     }
                 }
             }
-            // The writer is ended on every path, including after an interrupt, and only the wait
-            // for the upload is skipped.
+            // The writer is ended on every path, including after an interrupt, and only the upload
+            // is skipped.
             ArchiveWriter.Start();
             if (InterruptReason == EngineInterruptedReason.None)
             {

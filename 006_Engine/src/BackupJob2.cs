@@ -140,6 +140,15 @@ public partial class BackupJob2 : IDisposable
 		set { isWaiting = value; }
 	}
 
+	/// <summary>
+	/// Sets whether a file that is locked where it lies is read again through a snapshot of its
+	/// volume (IsWaiting); false reads the target's files only as they are.
+	/// </summary>
+	public void SetupTarget(bool useSnapshot)
+	{
+		IsWaiting = useSnapshot;
+	}
+
 	private AutoResetEvent ResumeEvent
 	{
 		get { return resumeEvent; }

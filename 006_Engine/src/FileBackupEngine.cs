@@ -164,6 +164,18 @@ public class FileBackupEngine : BackupJob
     }
 
     /// <summary>
+    /// Adds the files directly in folder (which lies in baseFolder) that the filter takes, each
+    /// under the history path of its local path.
+    /// </summary>
+    public void AddDirectory(string baseFolder, string folder, TorbeRo.Backup.Engine.Utils.FilesFilter filter, bool isExactMatch)
+    {
+        foreach (string file in filter.GetFilteredFiles(folder))
+        {
+            AddFileEntry(file, file, DateTime.MinValue, isExactMatch);
+        }
+    }
+
+    /// <summary>
     /// Full-scan entry point for one path. With includeFilter, a path outside the plan is scanned
     /// only in Remove mode, and only when excluded items lie beneath it. Otherwise it is skipped.
     /// </summary>

@@ -48,6 +48,12 @@ namespace TorbeRo.Client.Options
         {
             return options;
         }
+
+        /// <summary>The same options as Options.</summary>
+        public ClientOptions GetConfiguration()
+        {
+            return options;
+        }
     }
 
     public class ClientOptions
@@ -172,6 +178,9 @@ namespace TorbeRo.Client.Options
         public bool UseParallelUpload { get; set; }
 
         public bool UseParallelDownload { get; set; }
+
+        /// <summary>Files are transferred one after another: one command runs at a time.</summary>
+        public bool UseSynchronousTransferForFiles { get; set; }
 
         public int RequestThrottlerNumRequests { get; set; }
 

@@ -56,10 +56,17 @@ namespace TorbeRo.Client.Command.CommandQueue
             return count;
         }
 
-        /// <summary>Commands that run at the same time in one engine (AdvancedOptions.ThreadCount, at least 1).</summary>
+        /// <summary>
+        /// Commands that run at the same time in one engine (AdvancedOptions.ThreadCount, at least 1;
+        /// 1 with UseSynchronousTransferForFiles).
+        /// </summary>
         internal static int ThreadCount
         {
-            get { return Math.Max(1, AppConfiguration.Instance.Options.AdvancedOptions.ThreadCount); }
+            get
+            {
+                AdvancedOptions advanced = AppConfiguration.Instance.Options.AdvancedOptions;
+                return advanced.UseSynchronousTransferForFiles ? 1 : Math.Max(1, advanced.ThreadCount);
+            }
         }
     }
 }
