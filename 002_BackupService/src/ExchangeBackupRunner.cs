@@ -8,6 +8,7 @@ using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Base.StreamImpl;
+using ExchangeFilesCleanup = ExchangeDatabaseSource;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -370,11 +371,10 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // Closing flushes what was queued while the completed handler is still attached, so
         // EndVssBackup runs for the collected databases. The writer is reopened only when the run
         // goes on. The handler is detached so later closes do not end VSS again.
-        ArchiveWriter.Start();
-        ArchiveWriter.WaitForResume();
+        ArchiveWriter.Close();
         if (!IsInterrupted)
         {
-            ArchiveWriter.ClearRunning();
+            ArchiveWriter.Open();
         }
         ArchiveWriter.Finishing -= EndVssBackup;
         #endregion
@@ -399,9 +399,8 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             // finish before history is saved below.
             if (needUpdateBackup)
             {
-                ArchiveWriter.Start();
-                ArchiveWriter.WaitForResume();
-                ArchiveWriter.ClearRunning();
+                ArchiveWriter.Close();
+                ArchiveWriter.Open();
             }
 
             foreach (ExchangeBackupData backupObj in m_exchangeDatas)
@@ -420,9 +419,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                     //save result in history DB 
                     this.Snapshot.NotifyBackupInMemory(backupObj, true);
 
-                    // The record is the versions of the backup's files in the history; the backup
-                    // set that holds them is archived.
-                    this.Snapshot.Archive(Plan.ID);
+                    this.Snapshot.SaveBackupData(backupObj);
                 }
             }
 
@@ -455,11 +452,11 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
             List<FileVersionItem> filesListToDelete = new List<FileVersionItem>();
 
-            HistoryScanner filesDeletion = new HistoryScanner((IPlanPathSettings)m_plan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
-            filesDeletion.Cancelable = CancelToken;
+            ExchangeFilesCleanup filesDeletion = new ExchangeFilesCleanup(m_plan.InstanceName, m_plan.Databases, m_plan, this.Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+            filesDeletion.CleanDirectories(CancelToken);
             // Directories are cleaned first. Orphaned files are then gathered, and their count is
             // stored before any are deleted.
-            filesListToDelete.AddRange(filesDeletion.GetVersions());
+            filesListToDelete.AddRange(filesDeletion.DeleteOrphanedFiles());
 
             m_backupPlanStatus.FilesToDeleteCount = filesListToDelete.Count;
             ((BackupPlanRunner2)this).Status.Progress = 85;

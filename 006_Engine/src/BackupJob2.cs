@@ -305,6 +305,22 @@ public partial class BackupJob2 : IDisposable
 		isRunning = false;
 	}
 
+	/// <summary>
+	/// Ends the adding of items: the run finishes once the queue has done what was added
+	/// (Finishing is raised), and the call returns then.
+	/// </summary>
+	public void Close()
+	{
+		Start();
+		WaitForResume();
+	}
+
+	/// <summary>Takes items again after Close.</summary>
+	public void Open()
+	{
+		ClearRunning();
+	}
+
 	public virtual void ProcessItem(BackupItem2 item)
 	{
 		PlanStatus status = planStatus;

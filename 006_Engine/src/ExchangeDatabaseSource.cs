@@ -22,6 +22,24 @@ public class ExchangeDatabaseSource : VersionProviderBase
 		_browser = browser;
 	}
 
+	/// <summary>
+	/// Ties the cleaning of the databases' history folders to the run's cancellation; the
+	/// cleaning itself runs as DeleteOrphanedFiles is enumerated.
+	/// </summary>
+	public void CleanDirectories(TorbeRo.Base.StreamImpl.ICancelable cancel)
+	{
+		Cancelable = cancel;
+	}
+
+	/// <summary>
+	/// The versions to delete: those of the backups out of retention, and those of the files in
+	/// the databases' history folders that no kept backup holds.
+	/// </summary>
+	public IEnumerable<FileVersionItem> DeleteOrphanedFiles()
+	{
+		return GetVersions();
+	}
+
 	public override IEnumerable<FileVersionItem> GetVersions()
 	{
 		// A set, because two databases can map to the same folder and each folder should be read

@@ -310,6 +310,26 @@ public abstract partial class VersionProviderBase
         }
     }
 
+    /// <summary>
+    /// The versions of a file that no kept backup holds: all but the ids given, and but a version
+    /// that a kept differential version is based on.
+    /// </summary>
+    protected IEnumerable<FileVersionItem> GetFileVersionsFiltered(TorbeRo.Backup.Engine.PlanHistory.File file, HashSet<int> keptVersionIds)
+    {
+        var versions = new List<FileVersion>();
+        foreach (FileVersion version in file.Versions)
+        {
+            if (!keptVersionIds.Contains(version.DBId))
+                versions.Add(version);
+        }
+        foreach (FileVersion version in file.Versions)
+        {
+            if (keptVersionIds.Contains(version.DBId) && version.IsDifferential && version.DifferentialParent is FileVersion)
+                versions.Remove((FileVersion)version.DifferentialParent);
+        }
+        return WrapVersions(versions);
+    }
+
     private FileVersionItem CreateEntry(FileVersion version)
     {
         return CreateEntry(version, connection);
@@ -392,12 +412,6 @@ public abstract partial class VersionProviderBase
     }
 }
 
-// Another version, nothing calls it: PathVersionSource reads VM backup data through DatabaseUtil
-// members (FindFileDataAndCloudFilesDataByListCached, DeleteBackupData, GetIdFromHistoryCached,
-// FindFilesDataByFileId, FindFilesById) and VersionProviderBase.GetFileVersionsFiltered, which this
-// version's history database does not have; it stays out of the build like the other-version files.
-// The VMware runner (002 VmBackupJob) calls it: this version's PathVersionSource follows after #else.
-#if ANOTHER_VERSION
 public class PathVersionSource : VersionProviderBase
 {
     private IEnumerable<string> Files;
@@ -483,77 +497,4 @@ public class PathVersionSource : VersionProviderBase
 
 
 }
-#else
-/// <summary>
-/// The old versions of the VMware machines named in files on the host planName, by the plan's
-/// retention: for each file stored under a machine's history path (its disks, configuration and
-/// backup record), the versions beyond the number to keep, and those older than the retention time
-/// (the newest one only when the last version may be deleted). Runs lazily; cancellation stops it.
-/// </summary>
-public class PathVersionSource : VersionProviderBase
-{
-    private IEnumerable<string> Files;
-    private DatabaseUtil database;
-    private string planName;
-
-    public PathVersionSource(string planName, IEnumerable<string> files, IRetentionSettings retentionSettings, DatabaseUtil database, CloudHistoryDatabase g, Mutex mutex)
-        : base(retentionSettings, g, mutex)
-    {
-        this.planName = planName;
-        this.Files = files;
-        this.database = database;
-    }
-
-    public override IEnumerable<FileVersionItem> GetVersions()
-    {
-        var historyPaths = new HashSet<string>();
-        foreach (string file in Files)
-        {
-            if (Cancelable.Cancelled)
-            {
-                yield break;
-            }
-            string machinePath = BackupPaths2.BuildFilePath(true, planName, file, null);
-            historyPaths.Add(machinePath);
-            foreach (string path in database.FindFilePaths(machinePath, "*", Cancelable))
-            {
-                historyPaths.Add(path);
-            }
-        }
-
-        foreach (string history in historyPaths)
-        {
-            if (Cancelable.Cancelled)
-            {
-                yield break;
-            }
-            TorbeRo.Backup.Engine.PlanHistory.File historyFile = database.GetFile(history);
-            if (historyFile == null || historyFile.Versions == null)
-                continue;
-            var versions = new List<FileVersion>(historyFile.Versions);
-            versions.Sort((a, b) => a.ModifyDateUTC.CompareTo(b.ModifyDateUTC));
-            var expired = new List<FileVersion>();
-            for (int j = 0; j < versions.Count; j++)
-            {
-                if (GetMaxVersions != int.MaxValue && GetMaxVersions != 0 && GetMaxVersions < versions.Count - j)
-                {
-                    expired.Add(versions[j]);
-                    continue;
-                }
-                if (GetRetentionTime != TimeSpan.Zero && GetRetentionTime != TimeSpan.MaxValue && DateTime.UtcNow.Subtract(versions[j].ModifyDateUTC) > GetRetentionTime)
-                    if (!(j == versions.Count - 1 && !ShouldDeleteLastVersion))
-                        expired.Add(versions[j]);
-            }
-            foreach (FileVersionItem item in WrapVersions(expired))
-            {
-                if (Cancelable.Cancelled)
-                {
-                    yield break;
-                }
-                yield return item;
-            }
-        }
-    }
-}
-#endif
 #endregion

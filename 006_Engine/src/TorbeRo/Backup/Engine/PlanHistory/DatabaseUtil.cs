@@ -647,6 +647,22 @@ public class DatabaseUtil : BackupDatabase
     }
 
     /// <summary>
+    /// Saves an Exchange backup in this history: each of its files that has a stored version at
+    /// its time is recorded with that version in the running backup set, so the set holds the
+    /// whole backup.
+    /// </summary>
+    public void SaveBackupData(ExchangeBackupData backup)
+    {
+        foreach (ExchangeFile exchangeFile in backup.Files)
+        {
+            File file = GetFile(exchangeFile.HistoryPath);
+            FileVersion version = file == null || file.Versions == null ? null : file.Versions.Find(v => v.ModifyDateUTC == exchangeFile.DateModifiedUTC);
+            if (version != null)
+                ShadowFile(exchangeFile.HistoryPath, version.ModifyDateUTC, version.isSimple, version.IsDifferential);
+        }
+    }
+
+    /// <summary>
     /// Brings a VMware machine's backup up to date from this history: each of its files gets the
     /// id and sizes of its stored version at the file's time (files not stored yet keep theirs),
     /// and the backup's sizes become the sums over its files.
@@ -721,6 +737,119 @@ public class DatabaseUtil : BackupDatabase
         var result = new List<TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData>(backups.Values);
         result.Sort();
         return result;
+    }
+
+    #endregion
+
+    #region Backups out of retention
+
+    // Ids of the versions whose backups were let go (LoadHistoryFiles, DeleteBackupData): no kept
+    // backup holds them any more.
+    private readonly HashSet<int> _releasedVersions = new HashSet<int>();
+
+    /// <summary>The Exchange backups of a database (GetVersions).</summary>
+    public IEnumerable<TorbeRo.Backup.Engine.BackupBrowser.BaseBackupData> GetFullBackupHistory(string host, string storageGroup, string database)
+    {
+        return GetVersions(host, storageGroup, database).ConvertAll(backup => (TorbeRo.Backup.Engine.BackupBrowser.BaseBackupData)backup);
+    }
+
+    /// <summary>
+    /// Loads an Exchange backup out of retention with the versions of its files, and lets them go:
+    /// from now on no kept backup holds them.
+    /// </summary>
+    public void LoadHistoryFiles(ExchangeBackupData backup)
+    {
+        NotifyBackupInMemory(backup, false);
+        lock (_releasedVersions)
+        {
+            _releasedVersions.Add(backup.DataFileID);
+            foreach (ExchangeFile file in backup.Files)
+            {
+                _releasedVersions.Add(file.FileVersionID);
+            }
+        }
+    }
+
+    /// <summary>The VMware backups of a machine of a host (GetVMBackups).</summary>
+    public IEnumerable<TorbeRo.Backup.Engine.BackupBrowser.BaseBackupData> FindFileDataAndCloudFilesDataByListCached(string host, string machine)
+    {
+        return GetVMBackups(host, machine).ConvertAll(backup => (TorbeRo.Backup.Engine.BackupBrowser.BaseBackupData)backup);
+    }
+
+    /// <summary>
+    /// Deletes a VMware backup out of retention: the versions its machine's files have at the
+    /// backup's time are held by no kept backup any more.
+    /// </summary>
+    public void DeleteBackupData(TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData backup)
+    {
+        string folderPath = HistoryPathHelper.VMFolderName + "\\" + backup.HostName + "\\" + backup.MachineName;
+        foreach (File file in ReadFiles("SELECT " + FileColumns + " FROM hist_files WHERE account = ? AND history_path LIKE ?", _account, folderPath + "\\%"))
+        {
+            foreach (FileVersion version in file.Versions)
+            {
+                if (version.ModifyDateUTC == backup.CreateDateUTC)
+                {
+                    lock (_releasedVersions)
+                    {
+                        _releasedVersions.Add(version.DBId);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>The id of the history folder of a path, 0 when there is none.</summary>
+    public int GetNodeId(string folderPath)
+    {
+        List<string> ids = ReadStrings("SELECT id FROM hist_folders WHERE account = ? AND path = ?", _account, folderPath);
+        return ids.Count == 0 ? 0 : int.Parse(ids[0]);
+    }
+
+    public int GetIdFromHistoryCached(string folderPath)
+    {
+        return GetNodeId(folderPath);
+    }
+
+    /// <summary>The files anywhere under a history folder, with their versions.</summary>
+    public List<File> GetFileHistory(int folderId)
+    {
+        List<string> paths = ReadStrings("SELECT path FROM hist_folders WHERE account = ? AND id = ?", _account, folderId);
+        if (paths.Count == 0)
+            return new List<File>();
+        return ReadFiles("SELECT " + FileColumns + " FROM hist_files WHERE account = ? AND history_path LIKE ?", _account, paths[0] + "\\%");
+    }
+
+    public List<File> FindFilesById(int folderId)
+    {
+        return GetFileHistory(folderId);
+    }
+
+    /// <summary>
+    /// For each file under a history folder (by its id), the ids of its versions that kept backups
+    /// still hold: all but the ones let go.
+    /// </summary>
+    public Dictionary<int, HashSet<int>> GetNodeHistory(int folderId)
+    {
+        var result = new Dictionary<int, HashSet<int>>();
+        foreach (File file in GetFileHistory(folderId))
+        {
+            var kept = new HashSet<int>();
+            foreach (FileVersion version in file.Versions)
+            {
+                lock (_releasedVersions)
+                {
+                    if (!_releasedVersions.Contains(version.DBId))
+                        kept.Add(version.DBId);
+                }
+            }
+            result[file.DBId] = kept;
+        }
+        return result;
+    }
+
+    public Dictionary<int, HashSet<int>> FindFilesDataByFileId(int folderId)
+    {
+        return GetNodeHistory(folderId);
     }
 
     #endregion
