@@ -181,7 +181,7 @@ public class BackupCommand : CommandBase {
 
             if (forceCopy.IsFound()) {
                 task.SkipExisting = false;
-                task.CompareByDate = false;
+                task.SetForceCopy(true);
                 Print(M.ForceCopyEnabled());
             }
 

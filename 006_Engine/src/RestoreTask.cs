@@ -83,6 +83,15 @@ public class RestoreTask : IDisposable
 
     public bool CompareByDate { get; set; }
 
+    /// <summary>
+    /// With force copy an existing file is overwritten whatever its date: the dates are not
+    /// compared (CompareByDate is off).
+    /// </summary>
+    public void SetForceCopy(bool value)
+    {
+        CompareByDate = !value;
+    }
+
     public string DestinationPath { get; set; }
 
     public string RestoreRootName { get; set; }
