@@ -162,6 +162,18 @@ public static class ProductFeatures
 		return true;
 	}
 
+	/// <summary>Licence activation is offered: as IsNotLicensed.</summary>
+	public static bool CanActivate()
+	{
+		return IsNotLicensed();
+	}
+
+	/// <summary>Sending feedback is offered: as IsNotCustomOrDisabled.</summary>
+	public static bool IsFeedbackEnabled()
+	{
+		return IsNotCustomOrDisabled();
+	}
+
 	public static bool IsRestrictedEdition()
 	{
 		if( IsLicensedVersion() )

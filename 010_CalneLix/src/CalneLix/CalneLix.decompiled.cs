@@ -12,6 +12,7 @@ using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Base;
 using LocalStrings;
+using FeatureGate = ProductFeatures;
 
 namespace CalneLix
 {
@@ -62,7 +63,7 @@ namespace CalneLix
 			lnkActivation.LinkText = Resources.menuActivationText;
 			updateLicenses();
 			// Evaluated only once, at construction.
-			lnkSendFeedback.Visible = ProductFeatures.IsNotCustomOrDisabled();
+			lnkSendFeedback.Visible = FeatureGate.IsFeedbackEnabled();
 			// Hidden regardless of the designer layout. Its click handler stays wired.
 			lblFileSystem.Visible = false;
 		}
@@ -191,7 +192,7 @@ namespace CalneLix
 			{
 				return;
 			}
-			if (!ProductFeatures.IsNotLicensed())
+			if (!FeatureGate.CanActivate())
 			{
 				return;
 			}
