@@ -82,13 +82,13 @@ public partial class BackupJob2 : IDisposable
 		queue = ConnectionFactory.CreateWithFlag(true);
 		FailedFileCount = 0;
 		CanRestart = true;
-		queue.TemporaryBackupSetChanged += new EventHandler<InfoEventArgs>(OnInfoChanged);
-		queue.CurrentItemChanged += new EventHandler(UpdateProgress);
-		queue.CloseConnectionRequested += new EventHandler<ItemEventArgs>(OnFileUploaded);
-		queue.ConnectionRequested += new EventHandler<RecordEventArgs>(OnItemSkipped);
-		queue.ConnectionRefused += new EventHandler<FailureEventArgs>(OnItemFailed);
-		queue.TempFolderReady += new EventHandler<EventArgs>(OnQueueCompleted);
-		queue.OperationRequested += new EventHandler<TransferEventArgs>(HandleContinueUpload);
+		queue.AddCurrentItemChanged(new EventHandler<InfoEventArgs>(OnInfoChanged));
+		queue.AddCurrentItemChanged(new EventHandler(UpdateProgress));
+		queue.AddCurrentItemChanged(new EventHandler<ItemEventArgs>(OnFileUploaded));
+		queue.AddCurrentItemChanged(new EventHandler<RecordEventArgs>(OnItemSkipped));
+		queue.AddCurrentItemChanged(new EventHandler<FailureEventArgs>(OnItemFailed));
+		queue.AddCurrentItemChanged(new EventHandler<EventArgs>(OnQueueCompleted));
+		queue.AddCurrentItemChanged(new EventHandler<TransferEventArgs>(HandleContinueUpload));
 		RestartsLeft = EngineSettings.Instance.MaximumRestartCount;
 		IsWaiting = true;
 		OnInfoChanged(this, new InfoEventArgs());
@@ -157,32 +157,32 @@ public partial class BackupJob2 : IDisposable
 
 	protected int CompletedCount
 	{
-		get { return queue.PercentComplete; }
+		get { return queue.GetPercentComplete(); }
 	}
 
 	public int ActiveCount
 	{
-		get { return queue.ActiveCount; }
+		get { return queue.GetActiveCount(); }
 	}
 
 	public int QueuedCount
 	{
-		get { return queue.SkippedCount; }
+		get { return queue.GetSkippedCount(); }
 	}
 
 	public int SkippedCount
 	{
-		get { return queue.QueueLength; }
+		get { return queue.GetQueueLength(); }
 	}
 
 	public long QueuedBytes
 	{
-		get { return queue.BytesTransferred; }
+		get { return queue.GetBytesTransferred(); }
 	}
 
 	public long ActiveBytes
 	{
-		get { return queue.BytesTotal; }
+		get { return queue.GetBytesTotal(); }
 	}
 
 	protected BackupFile2 ToFileItem(IItemReference reference)
@@ -411,10 +411,10 @@ public partial class BackupJob2 : IDisposable
 	public virtual void Start()
 	{
 		isRunning = true;
-		startCompletedCount = queue.PercentComplete;
+		startCompletedCount = queue.GetPercentComplete();
 		lock (startLock)
 		{
-			if (!queue.IsPaused)
+			if (!queue.GetIsPaused())
 			{
 				Log2.Info3(StringTable.B());
 				FinishRun();
@@ -452,7 +452,7 @@ public partial class BackupJob2 : IDisposable
 
 	public void OnRestartTimer(object state)
 	{
-		if (queue.IsPaused)
+		if (queue.GetIsPaused())
 		{
 			Log2.Info3(StringTable.c());
 			FinishRun();
@@ -627,7 +627,7 @@ public partial class BackupJob2 : IDisposable
 		{
 			// A paused queue reporting completion is not the end of the run; FinishRun is left to
 			// Start or the restart timer.
-			if (!isStopping && queue.IsPaused)
+			if (!isStopping && queue.GetIsPaused())
 			{
 				Log2.Info3(StringTable.G());
 				return;
@@ -658,7 +658,7 @@ public partial class BackupJob2 : IDisposable
 				if (CanRestart && RestartsLeft <= 0)
 				{
 					Log2.FatalFormat3(StringTable.H(), new object[0]);
-					FailedFileCount = FailedFileCount + queue.ErrorCount;
+					FailedFileCount = FailedFileCount + queue.GetErrorCount();
 				}
 				if (isRunning || isStopping)
 				{
@@ -692,7 +692,7 @@ public partial class BackupJob2 : IDisposable
 		{
 			// Retries an IOException from a file read through a volume snapshot, only for those
 			// two HRESULTs on a supported volume while the job is waiting and not cancelled.
-			if (IsWaiting && e.Context != null && e.Error != null && e.Error is IOException && (Marshal.GetHRForException(e.Error) == -2147024864 || Marshal.GetHRForException(e.Error) == -2147024863) && VssSnapshotManager.IsVolumeSupported(e.Context.RemotePath) && e.Context is BackupFile2 && !queue.IsCancelled)
+			if (IsWaiting && e.Context != null && e.Error != null && e.Error is IOException && (Marshal.GetHRForException(e.Error) == -2147024864 || Marshal.GetHRForException(e.Error) == -2147024863) && VssSnapshotManager.IsVolumeSupported(e.Context.RemotePath) && e.Context is BackupFile2 && !queue.GetIsCancelled())
 			{
 				Log2.Info2(string.Format(StringTable.I(), e.Message), e.Error);
 				BackupFile2 file = (BackupFile2)e.Context;
@@ -727,7 +727,7 @@ public partial class BackupJob2 : IDisposable
 			}
 			// Fatal errors are checked before transient ones, so an error matching both is
 			// reported as fatal and does not count toward a restart.
-			if (e.Context != null && e.Error != null && BackupQueue.IsFatalError(e.Error) && !queue.IsCancelled)
+			if (e.Context != null && e.Error != null && BackupQueue.IsFatalError(e.Error) && !queue.GetIsCancelled())
 			{
 				HistoryQueue.AddRecord(new BackupHistoryEntry(e.Context, e.Error.Message));
 				ReportItemError(e.Error, e.Context, true);
@@ -752,7 +752,7 @@ public partial class BackupJob2 : IDisposable
 					HistoryQueue.AddRecord(new BackupHistoryEntry(e.Context, e.Error.Message));
 				}
 				// After cancellation, failures are neither counted nor removed from the queue.
-				if (!queue.IsCancelled)
+				if (!queue.GetIsCancelled())
 				{
 					FailedFileCount = FailedFileCount + 1;
 					queue.RemoveItem(e.Message);

@@ -462,6 +462,33 @@ public class BackupQueue : IDisposable {
         return next.HasValue;
     }
 
+    public bool GetNextStatusCheck(out DateTime time) { return TryGetNextTime(out time); }
+
+    // The same counters and flags read as methods.
+    public long GetBytesTransferred() { return BytesTransferred; }
+    public int GetPercentComplete() { return PercentComplete; }
+    public int GetQueueLength() { return QueueLength; }
+    public long GetBytesTotal() { return BytesTotal; }
+    public int GetErrorCount() { return ErrorCount; }
+    public int GetActiveCount() { return ActiveCount; }
+    public int GetSkippedCount() { return SkippedCount; }
+    public int GetInitialItemCount() { return InitialItemCount; }
+    public int GetRetryCount() { return RetryCount; }
+    public int GetThreadLimit() { return ThreadLimit; }
+    public bool GetIsPaused() { return IsPaused; }
+    public bool GetIsCancelled() { return IsCancelled; }
+
+    // Each listener goes to the event of its arguments' type.
+    public void AddCurrentItemChanged(EventHandler<StateEventArgs> handler) { BackupSetAdded += handler; }
+    public void AddCurrentItemChanged(EventHandler<ResultEventArgs> handler) { BackupSetsCompleted += handler; }
+    public void AddCurrentItemChanged(EventHandler<ItemEventArgs> handler) { CloseConnectionRequested += handler; }
+    public void AddCurrentItemChanged(EventHandler<RecordEventArgs> handler) { ConnectionRequested += handler; }
+    public void AddCurrentItemChanged(EventHandler<FailureEventArgs> handler) { ConnectionRefused += handler; }
+    public void AddCurrentItemChanged(EventHandler<TransferEventArgs> handler) { OperationRequested += handler; }
+    public void AddCurrentItemChanged(EventHandler handler) { CurrentItemChanged += handler; }
+    public void AddCurrentItemChanged(EventHandler<EventArgs> handler) { TempFolderReady += handler; }
+    public void AddCurrentItemChanged(EventHandler<InfoEventArgs> handler) { TemporaryBackupSetChanged += handler; }
+
     /// <summary>
     /// Errors that retrying can't mend: the storage refuses the account, its credentials, its
     /// bucket or the clock, or the encryption key is wrong.

@@ -235,7 +235,7 @@ public class RestoreTask : IDisposable
             if (_nextStatusCheck < DateTime.MaxValue || PlanStatus.Speed == 0)
             {
 
-                if (_transferer.TryGetNextTime(out _nextStatusCheck))
+                if (_transferer.GetNextStatusCheck(out _nextStatusCheck))
                 {
 
                     PlanStatus.Description = String.Format(Resources.strNextRestoreStatusCheck);
@@ -264,11 +264,11 @@ public class RestoreTask : IDisposable
         RenameExisting = false;
         PointInTime = DateTime.MaxValue;
         _transferer = ConnectionFactory.CreateWithFlag(false);
-        _transferer.TemporaryBackupSetChanged += new EventHandler<InfoEventArgs>(UploadStatusHandler);
-        _transferer.ConnectionRefused += new EventHandler<FailureEventArgs>(TransfererExceptionHandler);
-        _transferer.CloseConnectionRequested += new EventHandler<ItemEventArgs>(DownloadStatusHanlder);
-        _transferer.CurrentItemChanged += new EventHandler(ProgressChangedHandler);
-        _transferer.TempFolderReady += new EventHandler<EventArgs>(OperationStatusHandler);
+        _transferer.AddCurrentItemChanged(new EventHandler<InfoEventArgs>(UploadStatusHandler));
+        _transferer.AddCurrentItemChanged(new EventHandler<FailureEventArgs>(TransfererExceptionHandler));
+        _transferer.AddCurrentItemChanged(new EventHandler<ItemEventArgs>(DownloadStatusHanlder));
+        _transferer.AddCurrentItemChanged(new EventHandler(ProgressChangedHandler));
+        _transferer.AddCurrentItemChanged(new EventHandler<EventArgs>(OperationStatusHandler));
     }
 
     private void UploadStatusHandler(object sender, InfoEventArgs e)
@@ -291,23 +291,23 @@ public class RestoreTask : IDisposable
             _completed.Set();
             return;
         }
-        Log2.WarnFormat2(StringTable.jv(), new object[] { _waitingForCompletion, _transferer.QueueLength, _transferer.ActiveCount, _transferer.ThreadLimit });
+        Log2.WarnFormat2(StringTable.jv(), new object[] { _waitingForCompletion, _transferer.GetQueueLength(), _transferer.GetActiveCount(), _transferer.GetThreadLimit() });
     }
 
     private void ProgressChangedHandler(object sender, EventArgs e)
     {
-        int percent = _transferer.PercentComplete;
+        int percent = _transferer.GetPercentComplete();
         // Maps the queue's 0..100 percent onto the ProgressStart..ProgressEnd slice of the overall
         // bar, e.g. start 20, end 80 and 50 percent give 20 + 50*60/100 = 50. The multiply comes
         // before the divide so integer division does not truncate the span to zero.
         PlanStatus.Progress = ProgressStart + percent * (ProgressEnd - ProgressStart) / 100;
-        PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
+        PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
         PlanStatus.Save();
     }
 
     void DownloadStatusHanlder(object sender, ItemEventArgs e)
     {
-        PlanStatus.FilesInProgress = _transferer.ActiveCount;
+        PlanStatus.FilesInProgress = _transferer.GetActiveCount();
         ((BackupItem2)e.Item).Error = null;
         try
         {
@@ -348,7 +348,7 @@ public class RestoreTask : IDisposable
             {
                 _failedFiles.Add((BackupVersion3)e.Context);
             }
-            PlanStatus.FailedFileCount = _transferer.ErrorCount;
+            PlanStatus.FailedFileCount = _transferer.GetErrorCount();
             PlanStatus.Save();
             if (FileError != null)
             {
@@ -552,7 +552,7 @@ public class RestoreTask : IDisposable
         if (_cancelled)
         {
             _cancelled = false;
-            PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
+            PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
             PlanStatus.Save(ExecutionStatus.Interrupted);
             return;
         }
@@ -561,7 +561,7 @@ public class RestoreTask : IDisposable
         _waitingForCompletion = true;
         // Run blocks on _completed only in this branch; otherwise it returns at once and the final
         // status is written while downloads may still be running.
-        if (_transferer.IsPaused)
+        if (_transferer.GetIsPaused())
         {
             if (_cancelled)
             {
@@ -581,7 +581,7 @@ public class RestoreTask : IDisposable
         _cancelled = false;
         PlanStatus.Progress = ProgressEnd;
         PlanStatus.LastFile = string.Empty;
-        PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
+        PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
         AppConfiguration.Instance.Settings.AdvancedOptions.DecryptionPassword = null;
         Log2.Info3(StringTable.KE());
         Log2.InfoFormat2(StringTable.Ke(), PlanStatus.UploadedFileCount, BackupConvert.FormatByteSize(PlanStatus.UploadedFileSize), DownloadedFiles.Count);
@@ -606,7 +606,7 @@ public class RestoreTask : IDisposable
         Log2.WarnFormat2(StringTable.KF(), new object[0]);
         _completed.Reset();
         _transferer.RetryFailed(DecryptionPassword);
-        if (_transferer.QueueLength > 0 || _transferer.ActiveCount > 0 || _transferer.ThreadLimit > 0)
+        if (_transferer.GetQueueLength() > 0 || _transferer.GetActiveCount() > 0 || _transferer.GetThreadLimit() > 0)
         {
             Log2.Info3(StringTable.Kf());
             _completed.WaitOne();
@@ -618,7 +618,7 @@ public class RestoreTask : IDisposable
         _cancelled = false;
         PlanStatus.Progress = ProgressEnd;
         PlanStatus.LastFile = string.Empty;
-        PlanStatus.UploadedFileCount = _transferer.InitialItemCount;
+        PlanStatus.UploadedFileCount = _transferer.GetInitialItemCount();
         PlanStatus.Save(ExecutionStatus.Preparing);
         AppConfiguration.Instance.Settings.AdvancedOptions.DecryptionPassword = null;
         Log2.Info3(StringTable.Kg());

@@ -41,16 +41,16 @@ public class TransferQueue : IDisposable
 	{
 		database = storageHistory;
 		queue = ConnectionFactory.CreateWithFlag(true);
-		queue.TemporaryBackupSetChanged += new EventHandler<InfoEventArgs>(OnItemInfo);
-		queue.TempFolderReady += new EventHandler<EventArgs>(OnQueueCompleted);
-		queue.ConnectionRefused += new EventHandler<FailureEventArgs>(OnItemFailed);
-		queue.CurrentItemChanged += new EventHandler(OnQueueChanged);
+		queue.AddCurrentItemChanged(new EventHandler<InfoEventArgs>(OnItemInfo));
+		queue.AddCurrentItemChanged(new EventHandler<EventArgs>(OnQueueCompleted));
+		queue.AddCurrentItemChanged(new EventHandler<FailureEventArgs>(OnItemFailed));
+		queue.AddCurrentItemChanged(new EventHandler(OnQueueChanged));
 		// History handlers are attached only with a database, so those handlers may assume it is
 		// non-null.
 		if (database != null)
 		{
-			queue.BackupSetsCompleted += new EventHandler<ResultEventArgs>(OnFileCompleted);
-			queue.BackupSetAdded += new EventHandler<StateEventArgs>(OnVersionCompleted);
+			queue.AddCurrentItemChanged(new EventHandler<ResultEventArgs>(OnFileCompleted));
+			queue.AddCurrentItemChanged(new EventHandler<StateEventArgs>(OnVersionCompleted));
 		}
 	}
 
@@ -226,32 +226,32 @@ public class TransferQueue : IDisposable
 	/// </summary>
 	public bool IsRunning()
 	{
-		return queue.IsPaused;
+		return queue.GetIsPaused();
 	}
 
 	public int CompletedCount()
 	{
-		return queue.InitialItemCount;
+		return queue.GetInitialItemCount();
 	}
 
 	public int TotalCount()
 	{
-		return queue.RetryCount;
+		return queue.GetRetryCount();
 	}
 
 	public int ErrorCount()
 	{
-		return queue.QueueLength;
+		return queue.GetQueueLength();
 	}
 
 	public int RemainingCount()
 	{
-		return queue.ActiveCount;
+		return queue.GetActiveCount();
 	}
 
 	public int PendingCount()
 	{
-		return queue.ErrorCount;
+		return queue.GetErrorCount();
 	}
 
 	public Exception LastException()
@@ -285,7 +285,7 @@ public class TransferQueue : IDisposable
 	{
 		// Blocks only while the queue reports activity. The reset afterwards drops any stale
 		// completion signal before the next wait.
-		if (queue.IsPaused)
+		if (queue.GetIsPaused())
 		{
 			completedEvent.WaitOne();
 		}
