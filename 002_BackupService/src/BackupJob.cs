@@ -24,6 +24,7 @@ using TorbeRo.S3Client.ImportExport;
 using TorbeRo.S3Client.ImportExport.Data;
 
 using LogMessages = Localization.LogMessages;
+using CylenoJobResult = ShareAccess;
 
 /// <summary>
 /// Runs a file backup plan: scanning, uploading, deleting outdated files and notifications
@@ -441,7 +442,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             // upload summary record, so the result can only be Failed.
             if (!Environment.Is64BitOperatingSystem) {
                 var record = new CylenoLogRecord();
-                record.SetStatus(ShareAccess.ReadWrite);
+                record.SetStatus(CylenoJobResult.Failed);
                 record.Message = LogMessages.CylenoNotAvailable();
                 currentReport.Command.Records.Add(record);
                 success = true;
@@ -455,11 +456,11 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                     if (DateTime.Now.AddDays(LicenseExpiry.GetWarningDays()) > expirationDate) {
                         var record = new CylenoLogRecord();
                         if (DateTime.Now < expirationDate) {
-                            record.SetStatus(ShareAccess.Write);
+                            record.SetStatus(CylenoJobResult.Warning);
                             record.Message = string.Format(LogMessages.LicenseExpiresInDays(), (int)expirationDate.Subtract(DateTime.Now).TotalDays);
                         }
                         else {
-                            record.SetStatus(ShareAccess.ReadWrite);
+                            record.SetStatus(CylenoJobResult.Failed);
                             record.Message = LogMessages.CylenoNotAvailable();
                         }
 
@@ -473,10 +474,10 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             if (error != null) {
                 var record = new CylenoLogRecord();
                 if (executionStatus == ExecutionStatus.Fail) {
-                    record.SetStatus(ShareAccess.ReadWrite);
+                    record.SetStatus(CylenoJobResult.Failed);
                 }
                 else {
-                    record.SetStatus(ShareAccess.Write);
+                    record.SetStatus(CylenoJobResult.Warning);
                 }
                 record.Message = error.Message;
                 currentReport.Command.Records.Add(record);
@@ -488,13 +489,13 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                 if (filesFailed == 0 || planStatus.TotalUploadedFileCount > 0) {
                     CylenoLogRecord record = new CylenoLogRecord();
                     if (filesFailed == 0 && planStatus.TotalUploadedFileCount >= 0) {
-                        record.SetStatus(ShareAccess.Read);
+                        record.SetStatus(CylenoJobResult.Success);
                     }
                     else if (filesFailed > 0 && planStatus.TotalUploadedFileCount > 0) {
-                        record.SetStatus(ShareAccess.Write);
+                        record.SetStatus(CylenoJobResult.Warning);
                     }
                     else if (filesFailed > 0 && planStatus.TotalUploadedFileCount == 0) {
-                        record.SetStatus(ShareAccess.ReadWrite);
+                        record.SetStatus(CylenoJobResult.Failed);
                     }
                     record.Message = string.Format(
                         LogMessages.UploadedFilesCountForCyleno(),
@@ -512,10 +513,10 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                 // Deletion counts as successful only when every file that was found to delete was
                 // actually deleted.
                 if (planStatus.TotalFilesToDeleteCount == planStatus.TotalDeletedFileCount) {
-                    record.SetStatus(ShareAccess.Read);
+                    record.SetStatus(CylenoJobResult.Success);
                 }
                 else {
-                    record.SetStatus(ShareAccess.ReadWrite);
+                    record.SetStatus(CylenoJobResult.Failed);
                 }
                 record.Message = string.Format(LogMessages.DeletedFilesCountForCyleno(), planStatus.TotalDeletedFileCount, planStatus.TotalFilesToDeleteCount);
 
@@ -524,13 +525,13 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
             // The overall result is the worst of all records: Failed outranks Warning, which
             // outranks Success. With no records the result is Success.
-            ShareAccess result = ShareAccess.Read;
+            CylenoJobResult result = CylenoJobResult.Success;
             foreach (CylenoLogRecord logRecord in currentReport.Command.Records) {
-                if (logRecord.StatusEnum == ShareAccess.ReadWrite) {
-                    result = ShareAccess.ReadWrite;
+                if (logRecord.StatusEnum == CylenoJobResult.Failed) {
+                    result = CylenoJobResult.Failed;
                 }
-                else if (logRecord.StatusEnum == ShareAccess.Write && result != ShareAccess.ReadWrite) {
-                    result = ShareAccess.Write;
+                else if (logRecord.StatusEnum == CylenoJobResult.Warning && result != CylenoJobResult.Failed) {
+                    result = CylenoJobResult.Warning;
                 }
             }
 

@@ -72,7 +72,12 @@ public enum ShareAccess
     None = 0,
     Read = 1,
     Write = 2,
-    ReadWrite = Read | Write
+    ReadWrite = Read | Write,
+
+    // The same results as the worker names a Cyleno job's (CylenoJobResult).
+    Success = Read,
+    Warning = Write,
+    Failed = ReadWrite
 }
 
 /// <summary>
