@@ -368,9 +368,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             {
                 if (backupSuccessful)
                 {
-                    // The image's record is the description uploaded above; the backup set that
-                    // holds it is archived in the plan's history.
-                    Snapshot.Archive(Plan.ID);
+                    Snapshot.Commit(systemImageData);
                 }
             }
 

@@ -655,11 +655,25 @@ public class DatabaseUtil : BackupDatabase
     {
         foreach (ExchangeFile exchangeFile in backup.Files)
         {
-            File file = GetFile(exchangeFile.HistoryPath);
-            FileVersion version = file == null || file.Versions == null ? null : file.Versions.Find(v => v.ModifyDateUTC == exchangeFile.DateModifiedUTC);
-            if (version != null)
-                ShadowFile(exchangeFile.HistoryPath, version.ModifyDateUTC, version.isSimple, version.IsDifferential);
+            ShadowStoredVersion(exchangeFile.HistoryPath, exchangeFile.DateModifiedUTC);
         }
+    }
+
+    /// <summary>Commits a system image backup to this history as SaveBackupData does an Exchange one.</summary>
+    public void Commit(TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupData backup)
+    {
+        foreach (TorbeRo.Backup.Engine.WindowsServer.SystemImageFile imageFile in backup.Files)
+        {
+            ShadowStoredVersion(imageFile.HistoryPath, imageFile.DateModifiedUTC);
+        }
+    }
+
+    private void ShadowStoredVersion(string historyPath, DateTime modifyDate)
+    {
+        File file = GetFile(historyPath);
+        FileVersion version = file == null || file.Versions == null ? null : file.Versions.Find(v => v.ModifyDateUTC == modifyDate);
+        if (version != null)
+            ShadowFile(historyPath, version.ModifyDateUTC, version.isSimple, version.IsDifferential);
     }
 
     /// <summary>
