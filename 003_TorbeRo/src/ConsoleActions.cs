@@ -47,7 +47,7 @@ public static class ConsoleActions
         if (FeatureFlags.IsProductKeyPresent() && EngineSettings.Instance.GetMBSConnection() == null)
             EngineSettings.AccountAdded += EngineSettings_AccountAdded;
 
-        SslCertificateInvalidSingleton.getInstance().Install();
+        EngineSettings.Instance.SslCertificateSubscribe();
         
         SslCertificateInvalidSingleton.getInstance().subscribe(GlobalsSslCertificateInvalidCallback);
     }
