@@ -6,7 +6,8 @@ using TorbeRo.Base.StreamImpl;
 
 // The VMware side of the worker's VMware backup (002 VmBackupJob): a connection factory and its
 // settings, the connection to a host (ESXi or vCenter), the host's machines, their snapshots and
-// the files of a snapshot. Every call is a request to the host (HostClient). The names are the
+// the files of a snapshot; for the scheduler's VMware session (005 VmInstance) also the hosts, their
+// datastores and sockets. Every call is a request to the host (HostClient). The names are the
 // ones the worker calls.
 namespace TorbeRo.Backup.VM
 {
@@ -30,6 +31,12 @@ namespace TorbeRo.Backup.VM
     {
         /// <summary>The virtual machines of the host.</summary>
         List<uR> HY(ICancelable cancelable);
+
+        /// <summary>The names of the host's datastores.</summary>
+        List<string> GetDatastores();
+
+        /// <summary>The number of processor sockets of the host.</summary>
+        int GetSocketCount();
     }
 
     /// <summary>A virtual machine.</summary>
@@ -144,6 +151,19 @@ namespace TorbeRo.Backup.VM
             return new up(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
         }
 
+        /// <summary>True when the server is a vCenter (its about names the API type VirtualCenter).</summary>
+        public bool IsVCenter()
+        {
+            string[] fields = client.Read("GET", "about")[0];
+            return fields.Length > 2 && fields[2] == "VirtualCenter";
+        }
+
+        /// <summary>The names of the ESXi hosts behind this connection (an ESXi host names itself).</summary>
+        public List<string> GetHosts()
+        {
+            return client.Read("GET", "hosts").Select(f => f[0]).ToList();
+        }
+
         /// <summary>The server this connection talks to.</summary>
         public string A()
         {
@@ -199,6 +219,16 @@ namespace TorbeRo.Backup.VM
             return client.Read("GET", "vms" + HostClient.Query("host", host))
                 .Select(f => (uR)new ur(client, f[0], f[1], (VMPowerStates)Enum.Parse(typeof(VMPowerStates), f[2], true)))
                 .ToList();
+        }
+
+        public List<string> GetDatastores()
+        {
+            return client.Read("GET", "datastores" + HostClient.Query("host", host)).Select(f => f[0]).ToList();
+        }
+
+        public int GetSocketCount()
+        {
+            return int.Parse(client.Read("GET", "sockets" + HostClient.Query("host", host))[0][0]);
         }
     }
 

@@ -1,10 +1,11 @@
 // Stand-in for a VMware host (ESXi or vCenter) that TorbeRo.Backup.VM talks to (the VMware backup
-// plans of the worker 002). It is no VMware: a small HTTP server on 127.0.0.1 whose host name,
-// version, login, datastores, machines and disks come from a data file (VmHost.xml beside this
-// program, or the path given as first argument). It answers the requests of TorbeRo.Backup.VM's
-// HostClient on the web port (second argument, default 8443) and on the disk port (third argument,
-// default 8902): the plan's host is "127.0.0.1:8443" and its port 8902. Snapshots are kept in memory
-// while it runs; a disk's content is generated from its file name and size.
+// plans of the worker 002, the scheduler's VMware session). It is no VMware: a small HTTP server on
+// 127.0.0.1 whose host name, version, API type, sockets, login, datastores, machines and disks come
+// from a data file (VmHost.xml beside this program, or the path given as first argument). It answers
+// the requests of TorbeRo.Backup.VM's HostClient on the web port (second argument, default 8443) and
+// on the disk port (third argument, default 8902): the plan's host is "127.0.0.1:8443" and its port
+// 8902. Snapshots are kept in memory while it runs; a disk's content is generated from its file name
+// and size.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,7 +74,16 @@ internal static class Program
         switch (path)
         {
             case "about":
-                Reply(context, 200, (string)host.Attribute("name") + "\t" + (string)host.Attribute("version"));
+                Reply(context, 200, (string)host.Attribute("name") + "\t" + (string)host.Attribute("version") + "\t" + (string)host.Attribute("api"));
+                return;
+            case "hosts":
+                Reply(context, 200, (string)host.Attribute("name"));
+                return;
+            case "datastores":
+                Reply(context, 200, string.Join("\n", host.Elements("datastore").Select(e => (string)e.Attribute("name"))));
+                return;
+            case "sockets":
+                Reply(context, 200, (string)host.Attribute("sockets"));
                 return;
             case "session":
                 Reply(context, 200, string.Empty);

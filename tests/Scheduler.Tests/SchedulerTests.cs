@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
 using System.Runtime.Remoting.Channels;
 using System.Threading;
@@ -68,6 +69,50 @@ public class SchedulerTests : IClassFixture<RunningScheduler>
         }
         Assert.NotNull(status);
         Assert.Equal(service.PlanId, status.PlanID);
+    }
+
+    [Fact]
+    public void VMwareSessionListsTheHostsMachinesAndRefusesAWrongPassword()
+    {
+        // The console's VMware host and machine steps, through the service: the stand-in VMware host
+        // (stubs/VM) on free ports.
+        int webPort = FreePort(), diskPort = FreePort();
+        string bin = Path.Combine(Path.GetDirectoryName(typeof(SchedulerTests).Assembly.Location), "..", "bin");
+        var host = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" {2} {3}",
+            Path.Combine(bin, "VMware.StandIn.exe"), Path.Combine(bin, "VmHost.xml"), webPort, diskPort)) { UseShellExecute = false, RedirectStandardOutput = true });
+        var factory = new DuplexChannelFactory<IPlanStatusMonitor>(new Subscriber(), NamedPipeConfig.GetServiceBinding(), new EndpointAddress(NamedPipeConfig.GetServiceAddress()));
+        try
+        {
+            host.StandardOutput.ReadLine();
+            IPlanStatusMonitor monitor = factory.CreateChannel();
+            string server = "127.0.0.1:" + webPort;
+
+            int id = monitor.CreateVMInstance(server, "root", "vmware");
+            Assert.False(monitor.IsVCenter(id));
+            string esxi = Assert.Single(monitor.GetHosts(id)).Label;
+            Assert.Equal(new[] { "web01", "db01" }, monitor.GetVirtualMachines(id, esxi).Select(m => m.Tag));
+            Assert.Equal("datastore1", Assert.Single(monitor.GetDatastores(id, esxi)).Text);
+            monitor.DestroyVMInstance(id);
+
+            // Mono's duplex client does not hand a fault back to its call (the call times out), so the
+            // refusal is asked of the service object itself.
+            Assert.Contains("incorrect user name or password", Assert.Throws<FaultException<ErrorInfo>>(() => PlanStatusHost.GetMonitor().CreateVMInstance(server, "root", "wrong")).Detail.Message);
+        }
+        finally
+        {
+            factory.Abort();
+            host.Kill();
+            host.Dispose();
+        }
+    }
+
+    static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     class Subscriber : IPlanStatusMonitorCallback

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TorbeRo.Backup.VM;
+
+namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
+{
+    /// <summary>
+    /// The scheduler's session on a VMware host or vCenter for the console's VMware steps: one
+    /// connection of TorbeRo.Backup.VM, opened with the login (a wrong login fails in Create).
+    /// Hosts, machines and datastores travel as the engine's LabelHolder, TagHolder and TextHolder
+    /// (the contract's names for them).
+    /// </summary>
+    internal class VmInstance : IDisposable
+    {
+        private readonly uO _connection;
+
+        private VmInstance(uO connection)
+        {
+            _connection = connection;
+        }
+
+        public static VmInstance Create(string host, string login, string password)
+        {
+            uN factory = new un();
+            ui settings = (ui)factory.ha();
+            settings.A(host);
+            settings.a(login);
+            settings.B(password);
+            return new VmInstance(factory.hA(settings));
+        }
+
+        public List<LabelHolder> GetHosts()
+        {
+            return _connection.GetHosts().Select(h => new LabelHolder(h)).ToList();
+        }
+
+        public List<TagHolder> GetVirtualMachines(string host)
+        {
+            return _connection.A(host, null).HY(null).Select(m => new TagHolder(m.hD())).ToList();
+        }
+
+        public int GetSocketCount(string host)
+        {
+            return _connection.A(host, null).GetSocketCount();
+        }
+
+        public List<TextHolder> GetDatastores(string host)
+        {
+            return _connection.A(host, null).GetDatastores().Select(d => new TextHolder(d)).ToList();
+        }
+
+        public bool IsVcenter()
+        {
+            return _connection.IsVCenter();
+        }
+
+        public void Dispose()
+        {
+            _connection.Dispose();
+        }
+    }
+}
