@@ -1,6 +1,7 @@
 // Stand-in for the security gateway (an outside signing service of the Walrus client's path-style
-// requests). It signs here, with the key pair of its settings (AccessKeyId, SecretAccessKey), and
-// refuses (SecurityGateway403Exception) while none is set.
+// requests and of the security gateway accounts' storage client, 014 SGServer). It signs here, with
+// the key pair of its settings (AccessKeyId, SecretAccessKey), and refuses
+// (SecurityGateway403Exception) while none is set; nothing but a test sets one.
 using System;
 using System.Security.Cryptography;
 using System.Text;

@@ -96,6 +96,12 @@ namespace TorbeRo.Client.Options
     [Serializable] public class DunkelSettings : S3SettingsBase { }
     [Serializable] public class EasyStorageSettings : S3SettingsBase { }
 
+    /// <summary>
+    /// The storage behind a security gateway account: AWSKey and AWSSecret are the account's login
+    /// and password; the gateway signs the requests (SGServer).
+    /// </summary>
+    [Serializable] public class SGSettings : S3SettingsBase { }
+
     /// <summary>Walrus (Eucalyptus) S3-style storage.</summary>
     [Serializable]
     public class WalrusSettings : S3SettingsBase

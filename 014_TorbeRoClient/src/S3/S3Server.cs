@@ -28,6 +28,12 @@ namespace TorbeRo.Client.S3
 
         /// <summary>An account of another kind (settings) reached through the S3 protocol with s3.</summary>
         protected S3Server(Settings settings, S3SettingsBase s3)
+            : this(settings, s3, (credentials, config) => new AmazonS3Client(credentials, config))
+        {
+        }
+
+        /// <summary>As above, with the SDK client made by createClient (one that signs its own way).</summary>
+        protected S3Server(Settings settings, S3SettingsBase s3, Func<AWSCredentials, AmazonS3Config, AmazonS3Client> createClient)
             : base(settings)
         {
             if (s3 == null)
@@ -43,7 +49,7 @@ namespace TorbeRo.Client.S3
                 MaxErrorRetry = Math.Max(0, AppConfiguration.Instance.Options.GeneralOptions.RetryAttempts),
                 UseHttp = !s3.UseSSL
             };
-            client = new AmazonS3Client(new BasicAWSCredentials(s3.AWSKey ?? string.Empty, s3.AWSSecret ?? string.Empty), config);
+            client = createClient(new BasicAWSCredentials(s3.AWSKey ?? string.Empty, s3.AWSSecret ?? string.Empty), config);
         }
 
         public S3SettingsBase S3Settings

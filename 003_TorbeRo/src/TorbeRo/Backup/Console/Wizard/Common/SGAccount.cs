@@ -264,6 +264,17 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
         }
 
         private void m_worker_DoWork( object sender, DoWorkEventArgs e ) {
+            // The account is saved only once the gateway has handed out its folder and the storage
+            // answers; any failure goes to the completion handler as the result.
+            SGConnection connection = (SGConnection)e.Argument;
+            try {
+                connection.GetBackupPathInfo();
+                e.Result = connection;
+            } catch (Exception ex) {
+                e.Result = ex;
+            }
+            if (((BackgroundWorker)sender).CancellationPending)
+                e.Cancel = true;
         }
         private string m_prevBackupPrefix = string.Empty;
 
@@ -413,6 +424,14 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
         }
 
         private void worker_DoWorkPath( object sender, DoWorkEventArgs e ) {
+            // The backup prefixes already in the account's bucket.
+            SGConnection connection = (SGConnection)((object[])e.Argument)[2];
+            try {
+                connection.GetBackupPathInfo();
+                e.Result = connection.GetAllBackupPaths(connection.Bucket);
+            } catch (Exception ex) {
+                e.Result = ex;
+            }
         }
         public void Cancel() {
             // Only asks the worker to stop. The completion handler then sees Cancelled.

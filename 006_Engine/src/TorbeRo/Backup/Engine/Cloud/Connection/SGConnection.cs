@@ -1,16 +1,18 @@
 using System;
+using System.Configuration;
 using System.Xml.Serialization;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
+using TorbeRo.Client.S3;
 
 namespace TorbeRo.Backup.Engine.Cloud.Connection
 {
     /// <summary>
-    /// An account on the vendor's security gateway: the gateway logs the user in (SGLogin,
-    /// SGPassword) and hands out the storage behind it (SGCloudTypeValue, SGFolderPath), which the
-    /// engine then reaches as an S3, Azure, FTP or SFTP storage. The gateway is a vendor service
-    /// that is not available here, so the storage behind it cannot be reached: GetSettings and
-    /// CreateCloudInstance say so.
+    /// An account on the vendor's security gateway: the gateway hands out the storage behind it
+    /// (SGCloudTypeValue, SGFolderPath) and signs each request to it for the account's login
+    /// (SGLogin, SGPassword). The storage is reached as S3-style storage in path style (SGServer).
+    /// Its address is a setting: the environment variable TORBERO_SG_STORAGE, else the application
+    /// setting SecurityGatewayStorage, as host[:port]/bucket[/folder].
     /// </summary>
     [Serializable]
     [System.Reflection.Obfuscation]
@@ -49,14 +51,38 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             get { return SGLogin; }
         }
 
+        public const string StorageSetting = "SecurityGatewayStorage";
+
+        private static string GetStorage()
+        {
+            string storage = Environment.GetEnvironmentVariable("TORBERO_SG_STORAGE");
+            if (String.IsNullOrEmpty(storage))
+                storage = ConfigurationManager.AppSettings[StorageSetting];
+            if (String.IsNullOrEmpty(storage) || storage.IndexOf('/') < 1)
+                throw new InvalidOperationException("The security gateway's storage is not set (" + StorageSetting + ").");
+            return storage;
+        }
+
         public override Settings GetSettings()
         {
-            throw new NotSupportedException("The security gateway service is not available.");
+            return new SGSettings { ServicePoint = GetStorage().Split('/')[0], UseSSL = UseSSL, AWSKey = SGLogin, AWSSecretEncrypted = SGPasswordProtected };
         }
 
         public override CloudClient CreateCloudInstance()
         {
-            throw new NotSupportedException("The security gateway service is not available.");
+            return new SGServer(GetSettings());
+        }
+
+        /// <summary>
+        /// Takes the folder and bucket that the gateway hands to this account (SGFolderPath, Bucket)
+        /// and lists that folder, so a refusal of the gateway or the storage shows here.
+        /// </summary>
+        public void GetBackupPathInfo()
+        {
+            string storage = GetStorage();
+            SGFolderPath = storage.Substring(storage.IndexOf('/') + 1).Trim('/') + "/";
+            Bucket = SGFolderPath.Split('/')[0];
+            GetServer().GetFullPath(SGFolderPath, true).Load();
         }
 
         public override bool IsCloudAccountValid()
