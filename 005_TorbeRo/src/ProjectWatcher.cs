@@ -13,8 +13,9 @@ internal class ProjectWatcher
 
 	public ProjectWatcher(string folder)
 	{
-		// Lower-cased so that events carry the same folder string whatever case the caller passed.
-		FolderPath = folder.ToLower();
+		// Lower-cased where the file system ignores case, so that events carry the same folder
+		// string whatever case the caller passed.
+		FolderPath = PathHelper.ToFileSystemCase(folder);
 		LogFacade.LogDebugFormat(LocalizedStrings.ProjectWatcherCreated, FolderPath);
 
 		_pool = new SingleLaunchingThreadPool(FolderPath, string.Format(LocalizedStrings.FileMask, EngineSettings.ProjectFileExtension), SingleLaunchingThreadPool.ChangeKinds.All);

@@ -818,11 +818,12 @@ internal class SchedulerService
     /// <summary>
     /// Loads every plan file under a settings folder, re-attaches running plan processes, builds
     /// tasks, and when autoStart is set replays at most one missed run per plan. Paths are
-    /// lower-cased and stripped of a trailing backslash so trackers and tasks match across calls.
+    /// lower-cased where the file system ignores case and stripped of a trailing backslash so
+    /// trackers and tasks match across calls.
     /// </summary>
     void refreshPlans(string folderPath, bool autoStart)
     {
-        folderPath = folderPath.TrimEnd('\\').ToLower();
+        folderPath = PathHelper.ToFileSystemCase(folderPath.TrimEnd('\\'));
 
         LogFacade.LogInfoFormat("checking folder {0}", folderPath);
 

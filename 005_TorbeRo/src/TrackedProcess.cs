@@ -18,7 +18,7 @@ public class TrackedProcess : IEquatable<TrackedProcess>
     public TrackedProcess(Guid id, string name)
     {
         Id = id;
-        Path = name.ToLower().TrimEnd('\\');
+        Path = PathHelper.ToFileSystemCase(name).TrimEnd('\\');
     }
 
     /// <summary>

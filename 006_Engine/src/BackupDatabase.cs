@@ -86,9 +86,9 @@ public class BackupDatabase {
         {
             if (string.IsNullOrEmpty(_dbFilePath))
             {
-                // Trimmed and lowercased like the constructor argument, so both forms give the
+                // Trimmed and case-folded like the constructor argument, so both forms give the
                 // same DatabaseInfos and OpenedFiles key.
-                return EngineSettings.CurrentDatabaseFilePath.Trim().ToLower();
+                return PathHelper.ToFileSystemCase(EngineSettings.CurrentDatabaseFilePath.Trim());
             }
             return _dbFilePath;
         }
@@ -2477,7 +2477,7 @@ public class BackupDatabase {
     {
         if (!string.IsNullOrEmpty(dbFilePath))
         {
-            _dbFilePath = dbFilePath.Trim().ToLower();
+            _dbFilePath = PathHelper.ToFileSystemCase(dbFilePath.Trim());
         }
 
         // Create-or-upgrade runs once per database file per process. Later instances on the same

@@ -129,8 +129,9 @@ public class FileChangeWatcher
     /// <returns>True for further propagation of event</returns>
     private bool HandleFileAttributeChange(FileSystemEventArgs args)
     {
-        // Paths are lower-cased so that case variants of one file share a single entry.
-        string fullFilePath = args.FullPath.ToLower();
+        // Paths are lower-cased where the file system ignores case, so that case variants of one
+        // file share a single entry.
+        string fullFilePath = PathHelper.ToFileSystemCase(args.FullPath);
 
         // Deletions always pass through and clear the entry, so a file recreated later counts as
         // new.

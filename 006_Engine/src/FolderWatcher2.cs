@@ -137,9 +137,9 @@ public class FolderWatcher2
     /// <param name="folder">Base folder</param>
     private void WatchFolder(string folder)
     {
-        // Lower-casing the path has no effect on matching on case-insensitive file systems and
-        // only changes what is logged.
-        folder = folder.ToLower();
+        // Lower-casing the path (only where the file system ignores case) has no effect on
+        // matching and only changes what is logged.
+        folder = PathHelper.ToFileSystemCase(folder);
         Log2.DebugFormat5(StringTable.ke(), folder);
 
         this.watcher = new FileSystemWatcher(

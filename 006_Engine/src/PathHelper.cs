@@ -92,6 +92,15 @@ public static class PathHelper
         return GetDirectoryName(path);
     }
 
+    /// <summary>
+    /// A path in the case its file system compares names in: lower case where names ignore case
+    /// (Windows), as given where they don't, so the path still names the same folder or file.
+    /// </summary>
+    public static string ToFileSystemCase(string path)
+    {
+        return Path.DirectorySeparatorChar == '\\' ? path.ToLower() : path;
+    }
+
     public static string GetModuleDirectory(string moduleLocation)
     {
         return Path.GetDirectoryName(moduleLocation);
