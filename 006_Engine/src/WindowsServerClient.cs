@@ -28,6 +28,15 @@ public class WindowsServerClient : PlanMonitorBase
         // by itself after the service restarts or the channel is reset.
         configurationSubscriberTimer = new Timer(configurationSubscriber_Timer);
         configurationSubscriberTimer.Change(0, 30000);
+        // The client is done when its process (or its domain) ends: it unsubscribes there, once,
+        // while its channel is still open, so the process ends at once with its exit code.
+        EventHandler done = delegate
+        {
+            configurationSubscriberTimer.Dispose();
+            configurationSubscriber.Unsubscribe();
+        };
+        AppDomain.CurrentDomain.ProcessExit += done;
+        AppDomain.CurrentDomain.DomainUnload += done;
     }
 
     private void configurationSubscriber_Timer(object state)
@@ -311,6 +320,30 @@ public class WindowsServerClient : PlanMonitorBase
                 if (m_remoteMonitor != null)
                 {
                     m_remoteMonitor.Unsubscribe();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unsubscribes and drops the proxy, so the finalizer finds nothing left to unsubscribe. A
+        /// service that cannot be reached is not told. The channel is aborted, not closed: the
+        /// subscription is gone, and closing waits for the service to end the session.
+        /// </summary>
+        public void Unsubscribe()
+        {
+            lock (sync)
+            {
+                if (m_remoteMonitor != null)
+                {
+                    try
+                    {
+                        m_remoteMonitor.Unsubscribe();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    ((IChannel)m_remoteMonitor).Abort();
+                    m_remoteMonitor = null;
                 }
             }
         }

@@ -309,7 +309,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (m_subscribers)
                 {
                     LogFacade.LogInfoFormat("Adding subscriber [{0}]", subscriberName);
-                    if (!m_subscribers.Exists(s => (ReferenceEquals(s.Callback, subscriberCallback))))
+                    if (!m_subscribers.Exists(s => (IsSameChannel(s.Callback, subscriberCallback))))
                     {
                         m_subscribers.Add(new CallbackSubscriber(subscriberCallback, subscriberName));
                     }
@@ -324,6 +324,16 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             
         }
 
+        /// <summary>
+        /// The same callback channel: the same reference, or, where a new callback proxy is built
+        /// for every call (Mono), a proxy of the same session.
+        /// </summary>
+        private static bool IsSameChannel(IPlanStatusMonitorCallback first, IPlanStatusMonitorCallback second)
+        {
+            string session = ((IContextChannel)first).SessionId;
+            return ReferenceEquals(first, second) || (session != null && session == ((IContextChannel)second).SessionId);
+        }
+
         public bool Unsubscribe()
         {
             try
@@ -333,7 +343,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 {
                     // Only the entry for the calling channel is removed. An unknown channel still
                     // returns true.
-                    CallbackSubscriber p = m_subscribers.Find(s => (ReferenceEquals(s.Callback, subscriberCallback)));
+                    CallbackSubscriber p = m_subscribers.Find(s => (IsSameChannel(s.Callback, subscriberCallback)));
                     if (p != null)
                     {
                         LogFacade.LogInfoFormat("Removing subscriber [{0}]", p.SubscriberName);
