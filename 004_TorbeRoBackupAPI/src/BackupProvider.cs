@@ -76,12 +76,13 @@ namespace TorbeRo.Backup.API {
         static bool initialized = false;
 
         /// <summary>
-        /// Loads plans once; initialized is set only after the load succeeds, so a throwing load
-        /// is retried on the next call. The engine's plan repository logs through the engine's one
-        /// logger, so there is no logger of its own to set here.
+        /// Loads plans once, then attaches the scheduler's client, named for the scheduler's log,
+        /// through which plans start, stop and pause and their statuses come; initialized is set
+        /// only after both calls succeed, so a throwing load is retried on the next call.
         /// </summary>
         static void init() {
             PlanRepository.ReloadPlans();
+            PlanRepository.Initialize(new WindowsServerClient("Backup Provider"));
             initialized = true;
         }
 
@@ -95,7 +96,7 @@ namespace TorbeRo.Backup.API {
 
             // Wrappers are only ever added here; stale entries leave the cache through
             // PlanRemoved.
-            foreach (Plan plan in PlanRepository.GetPlans()) {
+            foreach (Plan plan in PlanRepository.AllPlans) {
                 if (!plans.ContainsKey(plan)) {
                     plans.Add(plan, new BackupPlan(plan));
                 }

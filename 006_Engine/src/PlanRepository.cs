@@ -444,6 +444,24 @@ public static class PlanRepository
     }
 
     /// <summary>
+    /// The backup plans (of type Plan) among the loaded plans, without restore and other plans;
+    /// a copy.
+    /// </summary>
+    public static IList<Plan> AllPlans
+    {
+        get
+        {
+            var backupPlans = new List<Plan>();
+            foreach (BasePlan plan in GetPlans())
+            {
+                if (plan is Plan)
+                    backupPlans.Add((Plan)plan);
+            }
+            return backupPlans;
+        }
+    }
+
+    /// <summary>
     /// ContainsPlan
     /// </summary>
     public static bool ContainsPlan(Guid planId)
