@@ -35,6 +35,8 @@ public class BackupProviderTests : IDisposable
         var plan = new Plan { ID = Guid.NewGuid(), Name = "Documents", ConnectionID = account.ID, UseEncryption = true };
         plan.Items.Add(new PlanItem("/data/documents"));
         PlanRepository.SavePlan(plan);
+        // A restore plan is no backup plan: it is not listed.
+        PlanRepository.SavePlan(new RestorePlan { ID = Guid.NewGuid(), Name = "Restore", ConnectionID = account.ID });
 
         var backupPlan = Assert.Single(Provider.GetBackupPlans());
         var listed = Assert.Single(Provider.GetAccounts());

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Runtime.Remoting.Channels;
 using System.Threading;
 using TorbeRo.Backup.Engine;
+using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Monitoring;
@@ -23,7 +27,12 @@ public class RunningScheduler : IDisposable
 
     public RunningScheduler()
     {
-        Environment.SetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS", "net.tcp://127.0.0.1:8738/");
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        // Inherited by the clients the tests start (the command line, the API's domain).
+        Environment.SetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS", "net.tcp://127.0.0.1:" + port + "/");
         Directory.CreateDirectory(Folder);
         EngineSettings.DefaultSettingsFolder = Folder;
         // A restore plan on a once-only schedule: the one kind the licence gate lets run unlicensed.
@@ -99,11 +108,102 @@ public class SchedulerTests : IClassFixture<RunningScheduler>
             Assert.True(worker.Flag.Paused);
             Assert.True(monitor.GetPlanFlag(id, service.Folder).Paused);
             Assert.Null(monitor.GetPlanFlag(id, service.Folder + "other"));
-            monitor.Unsubscribe();
+
+            // Unsubscribed, the client is called back no more.
+            worker.FlagReceived.Reset();
+            Assert.True(monitor.Unsubscribe());
+            monitor.UpdatePlanFlag(new PlanFlag(id) { PlanFolder = service.Folder, Paused = false });
+            Assert.False(worker.FlagReceived.WaitOne(2000));
         }
         finally
         {
             factory.Close();
         }
+    }
+
+    [Fact]
+    public void CommandLineEndsPromptlyWithItsExitCode()
+    {
+        // The command line has no settings folder option: it works on the machine's common one,
+        // where the test puts a plan of its own for the time of the run.
+        string folder = EngineSettings.CommonSettingsFolder;
+        bool created = !Directory.Exists(folder);
+        Directory.CreateDirectory(folder);
+        var plan = new Plan { ID = Guid.NewGuid(), Name = "cli-" + Guid.NewGuid().ToString("N") };
+        string planFile = Path.Combine(folder, plan.ID + "." + EngineSettings.ProjectFileExtension);
+        plan.ToXml(planFile);
+        try
+        {
+            // Stopping the plan sends its flag to the scheduler, so the command line subscribes.
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(SchedulerTests).Assembly.Location), "TorbeRo.Backup.CommandLine.exe");
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" PlanCommandName StopOptionName PlanOptionName " + plan.Name)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            var watch = Stopwatch.StartNew();
+            using (Process commandLine = Process.Start(start))
+            {
+                string output = commandLine.StandardOutput.ReadToEnd();
+                Assert.True(commandLine.WaitForExit(60000));
+                Assert.Contains("PlanStopRequested", output);
+                Assert.Equal(0, commandLine.ExitCode);
+            }
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "took " + watch.Elapsed);
+        }
+        finally
+        {
+            if (created)
+                Directory.Delete(folder, true);
+            else
+                File.Delete(planFile);
+        }
+    }
+
+    [Fact]
+    public void ApiStartsAPlanThroughTheSchedulerAndSeesItsStatusChange()
+    {
+        AppDomain domain = AppDomain.CreateDomain("api", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(ApiProgram).Assembly.Location) });
+        try
+        {
+            var api = (ApiProgram)domain.CreateInstanceAndUnwrap(typeof(ApiProgram).Assembly.FullName, typeof(ApiProgram).FullName);
+            string[] seen = api.StartPlan(service.Folder);
+
+            // No status before the start; the scheduler's status of the run after it.
+            Assert.Equal("Unknown", seen[0]);
+            Assert.Equal("True", seen[1]);
+            Assert.NotEqual("Unknown", seen[2]);
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+}
+
+/// <summary>
+/// A program that uses the API, in a domain of its own as in a process of its own: its plan
+/// repository and its link to the scheduler are apart from the scheduler's.
+/// </summary>
+public class ApiProgram : MarshalByRefObject
+{
+    /// <summary>Starts the folder's backup plan; the status before, whether StatusChanged came,
+    /// the status after.</summary>
+    public string[] StartPlan(string folder)
+    {
+        EngineSettings.DefaultSettingsFolder = folder;
+        var account = new FileSystemConnection { ID = Guid.NewGuid(), DisplayName = "local", Path = folder };
+        EngineSettings.Instance.Accounts.Add(account);
+        EngineSettings.Save();
+        var plan = new Plan { ID = Guid.NewGuid(), Name = "files", ConnectionID = account.ID };
+        plan.ToXml(Path.Combine(folder, plan.ID + "." + EngineSettings.ProjectFileExtension));
+
+        TorbeRo.Backup.API.BackupPlan backupPlan = TorbeRo.Backup.API.BackupProvider.GetBackupPlans()[0];
+        string before = backupPlan.Status.LastRunResult.ToString();
+        var changed = new ManualResetEvent(false);
+        backupPlan.StatusChanged += delegate { changed.Set(); };
+        backupPlan.Start();
+        bool seen = changed.WaitOne(30000);
+        return new[] { before, seen.ToString(), backupPlan.Status.LastRunResult.ToString() };
     }
 }
