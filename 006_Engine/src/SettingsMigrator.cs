@@ -160,6 +160,10 @@ public class SettingsMigrator
                 continue;
 
             string targetFilePath = PathHelper.Combine(destinationFolderPath, fileName);
+            // A file already in the destination folder stays as it is: copying it onto itself
+            // would empty it, and the switch would then delete it as a moved source.
+            if (string.Equals(Path.GetFullPath(targetFilePath), Path.GetFullPath(sourcePath), StringComparison.OrdinalIgnoreCase))
+                continue;
             try
             {
                 // Read-only is lifted on both ends so an existing target can be overwritten; the
@@ -204,8 +208,8 @@ public class SettingsMigrator
             else
                 FileSystemHelper2.CreateDirectory(path);
         }
-        // force common dir permissions
-        else if (commonUserMode)
+        // force common dir permissions (Windows only: Mono has no access control lists)
+        else if (commonUserMode && Environment.OSVersion.Platform == PlatformID.Win32NT)
         {
             SecurityIdentifier usersSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
             DirectorySecurity ds = new DirectoryInfo(path).GetAccessControl();
