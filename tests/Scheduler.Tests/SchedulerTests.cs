@@ -53,6 +53,7 @@ public class RunningScheduler : IDisposable
         scheduler.StopService();
         foreach (var channel in ChannelServices.RegisteredChannels)
             ChannelServices.UnregisterChannel(channel);
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
     }
 }
 
