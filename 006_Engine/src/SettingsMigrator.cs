@@ -162,7 +162,7 @@ public class SettingsMigrator
             string targetFilePath = PathHelper.Combine(destinationFolderPath, fileName);
             // A file already in the destination folder stays as it is: copying it onto itself
             // would empty it, and the switch would then delete it as a moved source.
-            if (string.Equals(Path.GetFullPath(targetFilePath), Path.GetFullPath(sourcePath), StringComparison.OrdinalIgnoreCase))
+            if (PathHelper.ToFileSystemCase(Path.GetFullPath(targetFilePath)) == PathHelper.ToFileSystemCase(Path.GetFullPath(sourcePath)))
                 continue;
             try
             {
