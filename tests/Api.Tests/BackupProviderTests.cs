@@ -37,6 +37,8 @@ public class BackupProviderTests : IDisposable
         PlanRepository.SavePlan(plan);
         // The worker ends a failed run by saving ExecutionStatus.Failed to the plan's status file.
         new TorbeRo.Backup.Engine.Status.XmlStatus(plan.ID).Save(TorbeRo.Backup.Engine.Status.ExecutionStatus.Failed);
+        // A restore plan is no backup plan: it is not listed.
+        PlanRepository.SavePlan(new RestorePlan { ID = Guid.NewGuid(), Name = "Restore", ConnectionID = account.ID });
 
         var backupPlan = Assert.Single(Provider.GetBackupPlans());
         var listed = Assert.Single(Provider.GetAccounts());
