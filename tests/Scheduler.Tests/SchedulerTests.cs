@@ -28,10 +28,7 @@ public class RunningScheduler : IDisposable
 
     public RunningScheduler()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = SchedulerTests.FreePort();
         // Inherited by the clients the tests start (the command line, the API's domain).
         Environment.SetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS", "net.tcp://127.0.0.1:" + port + "/");
         Directory.CreateDirectory(Folder);
@@ -116,11 +113,11 @@ public class SchedulerTests : IClassFixture<RunningScheduler>
         }
     }
 
-    static int FreePort()
+    internal static int FreePort()
     {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         return port;
     }
