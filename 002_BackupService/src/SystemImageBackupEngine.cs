@@ -21,7 +21,10 @@ using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client;
 using LogMessages = Localization.LogMessages;
 using EngineSettingsProvider = TorbeRo.Client.Options.AppConfiguration;
-using FileFilters = TorbeRo.Backup.Engine.Utils.FilesFilter;
+using FileFilters = SystemImagePaths;
+using RemoveHistoryFilesHelper = HistoryScanner;
+using HistoryPlan = IPlanPathSettings;
+using IFileVersionInformation = FileVersionItem;
 
 /// <summary>
 /// Runs a system-image plan in three stages: it writes the image to the plan's target folder,
@@ -248,7 +251,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                 }
 
                 backupFolderName = computerBackupFolders[0];
-                systemImageData.BackupFolderName = HistoryPathHelper.GetHistoryFolderNameFromHistoryPath(backupFolderName);
+                systemImageData.BackupFolderName = PathBuilder.GetHistoryFolderName(backupFolderName);
             }
             if (InterruptReason == EngineInterruptedReason.None)
             {
@@ -263,13 +266,14 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     }
                     else
                     {
-                        _uploadStorage.AddFileEntry(backupDate, backupDate, DateTime.MinValue, false);
+                        _uploadStorage.AddDirectory(backupFolder, backupDate,
+                            FileFilters.Create(true, PathBuilder.GetHistoryFolderName(backupDate)), false);
                     }
                 }
 
                 foreach (var backupFile in FileSystemHelper2.GetFiles(backupFolder))
                 {
-                    _uploadStorage.AddFileEntry(backupFile, backupFile, DateTime.MinValue, false);
+                    _uploadStorage.AddFile(backupFolder, backupFile, FileFilters.Create(true, PathBuilder.GetHistoryFolderName(backupFile)), false);
                 }
 
                 //configs backup
@@ -288,10 +292,10 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             }
             // The writer is ended on every path, including after an interrupt, and only the upload
             // is skipped.
-            ArchiveWriter.Start();
+            ArchiveWriter.EndWork();
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                ArchiveWriter.WaitForResume();
+                ArchiveWriter.UploadAll();
             }
 
             //backup internal image data
@@ -328,10 +332,9 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     settings.UseEncryption = false;
                     Connection.SetBackupOptions(true, settings);
 
-                    _uploadStorage.AddConfigFolder(tempFileName, tempFileName);
+                    _uploadStorage.AddFile(tempFileName, tempFileName, FileFilters.Create(true, FileFilters.CreateConfigurationSettings()), false);
 
-                    ArchiveWriter.Start();
-                    ArchiveWriter.WaitForResume();
+                    ArchiveWriter.UploadAll();
 
                     //cleanup
                     try
@@ -381,11 +384,11 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                 // upload was not successful.
                 BackupJob2.Reset();
 
-                var historyToDelete = new List<FileVersionItem>();
+                var historyToDelete = new List<IFileVersionInformation>();
 
-                var removeFilesProcessor = new HistoryScanner((IPlanPathSettings)backupPlan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
-                removeFilesProcessor.Cancelable = CancelToken;
-                historyToDelete.AddRange(removeFilesProcessor.GetVersions());
+                var removeFilesProcessor = new RemoveHistoryFilesHelper((HistoryPlan)backupPlan, Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+                removeFilesProcessor.SetCancelToken(CancelToken);
+                historyToDelete.AddRange(removeFilesProcessor.GetFilesToRemove());
 
                 _planStatus.FilesToDeleteCount = historyToDelete.Count;
 
@@ -395,7 +398,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                 using (var fileOperation = CreateFileOperation(Snapshot, true))
                 {
-                    fileOperation.EnqueueItems(historyToDelete);
+                    fileOperation.RemoveHistory(historyToDelete);
                     WaitForFileOperation();
                 }
                 Log2.Info(LogMessages.HistoryUploadCompleted());

@@ -315,6 +315,24 @@ public partial class BackupJob2 : IDisposable
 		WaitForResume();
 	}
 
+	/// <summary>
+	/// Ends the work of adding items: the run finishes once the queue has done what was added
+	/// (Start), without waiting for it.
+	/// </summary>
+	public void EndWork()
+	{
+		Start();
+	}
+
+	/// <summary>
+	/// Uploads everything added so far, also what was added after the run last finished, and
+	/// returns once it is done (Close).
+	/// </summary>
+	public void UploadAll()
+	{
+		Close();
+	}
+
 	/// <summary>Takes items again after Close.</summary>
 	public void Open()
 	{

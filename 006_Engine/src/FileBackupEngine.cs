@@ -164,15 +164,25 @@ public class FileBackupEngine : BackupJob
     }
 
     /// <summary>
-    /// Adds the files directly in folder (which lies in baseFolder) that the filter takes, each
-    /// under the history path of its local path.
+    /// Uploads a local folder (which lies in baseFolder) whole under a history folder: each file
+    /// below it at historyPath followed by its path inside the folder.
     /// </summary>
-    public void AddDirectory(string baseFolder, string folder, TorbeRo.Backup.Engine.Utils.FilesFilter filter, bool isExactMatch)
+    public void AddDirectory(string baseFolder, string folder, string historyPath, bool checkFilter)
     {
-        foreach (string file in filter.GetFilteredFiles(folder))
+        string root = folder.TrimEnd('\\', '/');
+        foreach (string file in Directory.GetFiles(root, "*", SearchOption.AllDirectories))
         {
-            AddFileEntry(file, file, DateTime.MinValue, isExactMatch);
+            AddFile(baseFolder, file, historyPath + "\\" + file.Substring(root.Length + 1).ReplaceSlashToBackSlash(), checkFilter);
         }
+    }
+
+    /// <summary>
+    /// Uploads a local file (which lies in baseFolder) under the given history path, dated with the
+    /// file's own time.
+    /// </summary>
+    public void AddFile(string baseFolder, string file, string historyPath, bool checkFilter)
+    {
+        AddFileWithTime(file, file, historyPath, GetContext().FindFileByPath(historyPath), DateTime.MinValue, TransferDirection.Both, checkFilter);
     }
 
     /// <summary>

@@ -18,6 +18,23 @@ public class HistoryScanner : VersionProviderBase
         settings = plan;
     }
 
+    /// <summary>history is the run's history, the one that progress reads.</summary>
+    public HistoryScanner(IPlanPathSettings plan, DatabaseUtil history, CloudHistoryDatabase progress, Mutex backupMutex)
+        : this(plan, progress, backupMutex)
+    {
+    }
+
+    public void SetCancelToken(TorbeRo.Base.StreamImpl.ICancelable cancelToken)
+    {
+        Cancelable = cancelToken;
+    }
+
+    /// <summary>The versions that the plan's retention removes (GetVersions).</summary>
+    public IEnumerable<FileVersionItem> GetFilesToRemove()
+    {
+        return GetVersions();
+    }
+
     /// <summary>
     /// Yields every version of a file that is due for deletion because the file was deleted
     /// locally. It may instead lower Limit() to the number of days left before the versions become

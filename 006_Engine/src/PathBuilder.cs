@@ -119,6 +119,14 @@ public static class PathBuilder
         return string.Format(AppStrings.StringTable.Bo(), ((BackupItem)database.Id).Label, ((BackupItem)database).Label, BackupConvert.FormatDateTime(date));
     }
 
+    /// <summary>
+    /// The name a local folder or file is kept under in history: the last part of its path.
+    /// </summary>
+    public static string GetHistoryFolderName(string localPath)
+    {
+        return PathHelper.GetFileName(localPath);
+    }
+
     public static string FormatPair(string first, string second)
     {
         return string.Format(AppStrings.StringTable.n(), first, second);

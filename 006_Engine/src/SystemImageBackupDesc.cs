@@ -85,4 +85,19 @@ public static class SystemImagePaths
 
         return path.ToString();
     }
+
+    /// <summary>The history path of a part of a system image: BuildPath under another name.</summary>
+    static public string Create(bool searchInDTFolder, string descBackupPath)
+    {
+        return BuildPath(searchInDTFolder, descBackupPath);
+    }
+
+    /// <summary>
+    /// The marker file whose versions hold the images' descriptions (GetRootPath under another
+    /// name).
+    /// </summary>
+    static public string CreateConfigurationSettings()
+    {
+        return GetRootPath();
+    }
 }

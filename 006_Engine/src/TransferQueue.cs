@@ -104,6 +104,12 @@ public class TransferQueue : IDisposable
 		}
 	}
 
+	/// <summary>Deletes the given versions from storage and history (EnqueueItems).</summary>
+	public void RemoveHistory(IEnumerable<FileVersionItem> fileJobs)
+	{
+		EnqueueItems(fileJobs);
+	}
+
 	public void EnqueueItems(IEnumerable<BackupVersion> dirJobs)
 	{
 		foreach (BackupVersion dirJob in dirJobs)

@@ -15,7 +15,7 @@ namespace TorbeRo.Backup.Engine.Plan
 {
     [Serializable]
     [Obfuscation]
-    public class BackupSystemImagePlan : BaseBackupPlan
+    public class BackupSystemImagePlan : BaseBackupPlan, IPlanPathSettings
     {
         public BackupSystemImagePlan()
         {
@@ -65,6 +65,19 @@ namespace TorbeRo.Backup.Engine.Plan
         public string TargetPath { get; set; }
 
         public bool RemoveFilesFromTarget { get; set; }
+
+        /// <summary>The plan's files in history are those under the system image folder.</summary>
+        public bool IsPathBelongsToPlan(string historyPath, bool skipHiddenCheck = true)
+        {
+            return historyPath.StartsWith(SystemImagePaths.BuildPath(true), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The image's files are not scanned where they lie, so none counts as deleted there.</summary>
+        [XmlIgnore]
+        public bool DeleteCloudVersionIfDeletedLocally { get; set; }
+
+        [XmlIgnore]
+        public int DeleteIfDeletedLocallyAfter { get; set; }
 
         #region Overrides
 

@@ -43,19 +43,6 @@ namespace TorbeRo.Backup.Engine.Utils
         }
 
         /// <summary>
-        /// A filter of one mask: it takes the files whose names match the mask when include is
-        /// true, and the others when it is false.
-        /// </summary>
-        public static FilesFilter Create(bool include, string mask)
-        {
-            return new FilesFilter
-            {
-                FilterType = include ? FilterTypes.UseIncludeMask : FilterTypes.UseExcludeMask,
-                Filters = new List<string> { mask }
-            };
-        }
-
-        /// <summary>
         /// Check is file marked with System or Hidden attributes 
         /// </summary>
         /// <param name="path">File to check</param>
