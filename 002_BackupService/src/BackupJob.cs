@@ -25,6 +25,8 @@ using TorbeRo.S3Client.ImportExport.Data;
 
 using LogMessages = Localization.LogMessages;
 using CylenoJobResult = ShareAccess;
+using HistoryCleanupScanner = HistoryScanner;
+using FileToDelete = FileVersionItem;
 
 /// <summary>
 /// Runs a file backup plan: scanning, uploading, deleting outdated files and notifications
@@ -147,10 +149,10 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     /// versions of the three configuration files are yielded. The remaining-days count is read only
     /// after the enumeration runs to its end.
     /// </summary>
-    private IEnumerable<FileVersionItem> GetFilesToDelete() {
-        HistoryScanner fileScanner = new HistoryScanner(operationPlan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
-        fileScanner.Cancelable = CancelToken;
-        foreach (FileVersionItem currentItem in fileScanner.GetVersions()) {
+    private IEnumerable<FileToDelete> GetFilesToDelete() {
+        HistoryCleanupScanner fileScanner = new HistoryCleanupScanner(operationPlan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+        fileScanner.SetCancelToken(CancelToken);
+        foreach (FileToDelete currentItem in fileScanner.GetLocalFiles()) {
             // Stopping the enumeration here also skips the configuration files and leaves
             // daysLeftToDelete unchanged.
             if (IsInterrupted()) {
@@ -166,7 +168,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                 if (historyFile == null) {
                     continue;
                 }
-                foreach (FileVersionItem cloudItem in fileScanner.GetVersions(historyFile, true)) {
+                foreach (FileToDelete cloudItem in fileScanner.GetFileVersions(historyFile, true)) {
                     yield return cloudItem;
                 }
             }
@@ -174,7 +176,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
         // This assignment runs only when the enumerator is fully consumed. An early yield break,
         // or a caller that stops early, leaves the previous value in place.
-        daysLeftToDelete = fileScanner.Limit;
+        daysLeftToDelete = fileScanner.DaysLeftToDelete();
     }
 
     protected override void OnCompleted() {
@@ -195,7 +197,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         if (ArchiveWriter != null) {
             // The queue items are cleared after CollectErrorSummary has read them. Clearing them
             // earlier would empty the error list.
-            ArchiveWriter.PendingItems.Clear();
+            ArchiveWriter.Items().Clear();
         }
 
         FailureException = null;
@@ -570,7 +572,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             base.Interrupt(reason);
             if (transferJob != null) {
                 try {
-                    transferJob.FinishBackup();
+                    transferJob.Stop();
                     Log2.Warning(LogMessages.BackupStopped());
                 } catch (Exception ex) {
                     Log2.Error(LogMessages.BackupStopFailed(), ex);
@@ -606,7 +608,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             return ExecutionStatus.Fail;
         }
 
-        if (transferJob != null && transferJob.GetAccessDeniedCount() > 0) {
+        if (transferJob != null && transferJob.ScanErrorCount() > 0) {
             if (log) {
                 Log2.Warning(LogMessages.FoundScanningErrors());
             }
@@ -614,7 +616,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             return ExecutionStatus.Warning;
         }
 
-        if (transferJob != null && transferJob.GetMissingFileCount() > 0) {
+        if (transferJob != null && transferJob.MaskErrorCount() > 0) {
             if (log) {
                 Log2.Warning(LogMessages.FoundErrorsInSmartMasks());
             }
@@ -725,11 +727,11 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
             // CompleteAdding must follow the last AddFile. Otherwise WaitForCompletion would wait
             // for items that are never added.
-            ArchiveWriter.Start();
+            ArchiveWriter.CompleteAdding();
 
             if (InterruptReason == EngineInterruptedReason.Undefined) {
                 Log2.Message(LogMessages.WaitingForUploadCompletion());
-                ArchiveWriter.WaitForResume();
+                ArchiveWriter.WaitForCompletion();
                 // There is a fixed one-second pause after the queue drains and before the deletion
                 // stage.
                 Thread.Sleep(1000);
@@ -840,7 +842,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         // this point.
         if (BackupQueue.IsFatalError(e.Error)) {
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Fail);
-            transferJob.FinishBackup();
+            transferJob.Stop();
             InterruptReason = EngineInterruptedReason.FatalError;
             return;
         }
@@ -890,7 +892,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
     private void OnItemFound(object sender, PayloadEventArgs<BackupItem2> e) {
         try {
-            ArchiveWriter.ProcessItem(e.Value);
+            ArchiveWriter.Enqueue(e.Value);
             BalanceUploadQueue();
         } catch (Exception) {
             throw;
@@ -913,8 +915,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                 Dictionary<string, int> errorsInfo = new Dictionary<string, int>();
                 // The items are locked while being read because upload handlers can change the
                 // collection at the same time.
-                lock (ArchiveWriter.PendingItems) {
-                    foreach (BackupItem2 item in ArchiveWriter.PendingItems) {
+                lock (ArchiveWriter.Items()) {
+                    foreach (BackupItem2 item in ArchiveWriter.Items()) {
                         if (item.GetState() != EventKind.Completed) {
                             string failure = string.Empty;
                             // Failed items caused by a missing file or denied access are left out
@@ -970,8 +972,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         var result = planStatus.TotalFailedFileCount;
 
         if (transferJob != null) {
-            result += transferJob.GetMissingFileCount();
-            result += transferJob.GetAccessDeniedCount();
+            result += transferJob.MaskErrorCount();
+            result += transferJob.ScanErrorCount();
         }
 
         return result;
@@ -979,11 +981,11 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
     private void OnResumed(object sender, EventArgs e) {
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Continue);
-        ArchiveWriter.ResumeUploads();
+        ArchiveWriter.Resume();
     }
 
     private void OnPaused(object sender, EventArgs e) {
-        ArchiveWriter.PauseUploads();
+        ArchiveWriter.Pause();
     }
 
     #region report
@@ -1015,18 +1017,18 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                             backup.AddTaskFinished((object s, PayloadEventArgs<BackupItem2> a) => {
                                 capturedFile = a.Value;
                             });
-                            backup.AddReportFolder(tempFileName, Plan.ID);
+                            backup.BackupFile(tempFileName, Plan.ID);
                         }
 
                         if (capturedFile != null) {
                             // The report uses its own queue with an empty plan id and a new
                             // status, so the plan's counters are not changed.
                             using (BackupJob2 notification = new FileListCollector(Guid.Empty, Snapshot, new PlanStatus())) {
-                                notification.Cancelable = CancelToken;
+                                notification.SetCancelToken(CancelToken);
                                 notification.AddFileUploaded((s, a) => ((BackupItem2)a.Item).SetKind(EventKind.Completed));
-                                notification.ProcessItem(capturedFile);
-                                notification.Start();
-                                notification.WaitForResume();
+                                notification.Enqueue(capturedFile);
+                                notification.CompleteAdding();
+                                notification.WaitForCompletion();
                             }
 
                             // On success, the report URL is kept and its size is added to the
@@ -1038,7 +1040,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                                 ((CopyStatus)status).UploadedFileSize = ((CopyStatus)status).UploadedFileSize + capturedFile.CompressedSize;
                             }
                             else {
-                                ArchiveWriter.PendingItems.Add(capturedFile);
+                                ArchiveWriter.Items().Add(capturedFile);
                             }
                         }
 

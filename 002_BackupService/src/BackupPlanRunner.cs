@@ -61,7 +61,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
         // The file is still handed to the writer when over quota; it goes marked with the
         // FileSizeExceeded kind rather than being dropped here.
-        ArchiveWriter.ProcessItem(fileInfo);
+        ArchiveWriter.AddFile(fileInfo);
     }
 
     /// <summary>
@@ -128,7 +128,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
                 {
                     // Abort failures are logged and swallowed so the interrupt itself still
                     // completes.
-                    ArchiveWriter.ScheduleRestart();
+                    ArchiveWriter.Abort();
                     Log2.Write(Localization.LogMessages.CopyAborted());
                 }
                 catch (Exception e)
@@ -187,7 +187,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
             {
                 if (ArchiveWriter != null)
                 {
-                    foreach (BackupItem2 fileInfo in ArchiveWriter.PendingItems)
+                    foreach (BackupItem2 fileInfo in ArchiveWriter.GetErrors())
                     {
                         collector.RecordError(fileInfo, InterruptReason);
                     }
@@ -208,16 +208,16 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     protected override ExecutionStatus ComputeExecutionStatus(bool shouldLog, out BaseError error)
     {
         // Check if cloud has an error
-        if (ArchiveWriter != null && ArchiveWriter.LastException != null)
+        if (ArchiveWriter != null && ArchiveWriter.GetError() != null)
         {
             if (shouldLog)
-                Log2.WriteError(Localization.LogMessages.GeneralErrorOccured(), ArchiveWriter.LastException);
+                Log2.WriteError(Localization.LogMessages.GeneralErrorOccured(), ArchiveWriter.GetError());
             // A missing container or invalid bucket name is reported as a distinct error type
             // rather than a general copy failure.
-            if (ArchiveWriter.LastException is ContainerDoesNotExistException || ArchiveWriter.LastException is InvalidBucketNameException)
-                error = new NoBucketError(ArchiveWriter.LastException.Message);
+            if (ArchiveWriter.GetError() is ContainerDoesNotExistException || ArchiveWriter.GetError() is InvalidBucketNameException)
+                error = new NoBucketError(ArchiveWriter.GetError().Message);
             else
-                error = new GeneralError(string.Format(ErrorMessages.WarningErrorCopyingFile(), ArchiveWriter.LastException.Message));
+                error = new GeneralError(string.Format(ErrorMessages.WarningErrorCopyingFile(), ArchiveWriter.GetError().Message));
             return ExecutionStatus.Failed;
         }
 
@@ -231,7 +231,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check file backup scan error
-        if (FileBackup != null && FileBackup.GetMissingFileCount() > 0)
+        if (FileBackup != null && FileBackup.GetScanErrorCount() > 0)
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ServerFilesListGetFailed());
@@ -241,7 +241,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check file backup error
-        if (FileBackup != null && FileBackup.GetAccessDeniedCount() > 0)
+        if (FileBackup != null && FileBackup.GetErrorCount() > 0)
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ErrorOccured());

@@ -9,6 +9,7 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Base.StreamImpl;
 using ExchangeFilesCleanup = ExchangeDatabaseSource;
+using BackupArchiveWriter = FileListCollector;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -146,9 +147,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
         Connection.SetBackupOptions(true, settings);
 
-        ArchiveWriter = new FileListCollector(m_plan.ID, this.Snapshot,
+        ArchiveWriter = new BackupArchiveWriter(m_plan.ID, this.Snapshot,
                                          (PlanStatus)((BackupPlanRunner2)this).Status);
-        ArchiveWriter.Finishing += EndVssBackup;
+        ((BackupArchiveWriter)ArchiveWriter).AddCompletedHandler(EndVssBackup);
 
         if (!IsInterrupted)
         {
@@ -376,7 +377,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         {
             ArchiveWriter.Open();
         }
-        ArchiveWriter.Finishing -= EndVssBackup;
+        ((BackupArchiveWriter)ArchiveWriter).RemoveCompletedHandler(EndVssBackup);
         #endregion
 
         #region Backup collected files.
@@ -388,7 +389,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             Connection.SetBackupOptions(true, settings);
 
             bool needUpdateBackup = false;
-            ArchiveWriter.PendingItems.Clear();
+            ArchiveWriter.Clear();
 
             foreach (ExchangeBackupData data in m_exchangeDatas)
             {

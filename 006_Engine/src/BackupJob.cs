@@ -185,6 +185,29 @@ public abstract class BackupJob : IDisposable
         _accessDeniedCount = count;
     }
 
+    /// <summary>The files that failed scanning: access was denied, or reading them failed.</summary>
+    public int ScanErrorCount()
+    {
+        return GetAccessDeniedCount();
+    }
+
+    public int GetScanErrorCount()
+    {
+        return ScanErrorCount();
+    }
+
+    /// <summary>The plan's paths and masks that matched nothing, and files that were gone.</summary>
+    public int MaskErrorCount()
+    {
+        return GetMissingFileCount();
+    }
+
+    /// <summary>Every file the scan failed on: scan errors and missing files.</summary>
+    public int GetErrorCount()
+    {
+        return ScanErrorCount() + MaskErrorCount();
+    }
+
     /// <summary>
     /// Returns backup cancelation instance
     /// </summary>
@@ -396,6 +419,12 @@ public abstract class BackupJob : IDisposable
         return null;
     }
 
+    /// <summary>Stops the backup (FinishBackup).</summary>
+    public void Stop()
+    {
+        FinishBackup();
+    }
+
     public virtual void FinishBackup()
     {
         // The pause event is set first so a worker blocked in UploadFile wakes up and can reach
@@ -441,6 +470,12 @@ public abstract class BackupJob : IDisposable
             Status.Description = fixStatus;
             Status.Save(status);
         }
+    }
+
+    /// <summary>Backs up a file of a plan's run (its report) under the plan's report folder.</summary>
+    public void BackupFile(string path, Guid planId)
+    {
+        AddReportFolder(path, planId);
     }
 
     public void AddReportFolder(string path, Guid listBackupId)

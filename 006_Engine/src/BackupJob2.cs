@@ -112,6 +112,23 @@ public partial class BackupJob2 : IDisposable
 		private set { pendingItems = value; }
 	}
 
+	/// <summary>The items that did not complete: those that failed, and those not done when the run ended.</summary>
+	public List<BackupItem2> GetErrors()
+	{
+		return PendingItems;
+	}
+
+	public List<BackupItem2> Items()
+	{
+		return PendingItems;
+	}
+
+	/// <summary>The error that stopped the uploads, or null.</summary>
+	public Exception GetError()
+	{
+		return LastException;
+	}
+
 	public bool CanRestart
 	{
 		get { return canRestart; }
@@ -132,6 +149,11 @@ public partial class BackupJob2 : IDisposable
 			cancelable = value;
 			cancelable.WasCancelled += OnCancelled;
 		}
+	}
+
+	public void SetCancelToken(ICancelable cancelToken)
+	{
+		Cancelable = cancelToken;
 	}
 
 	public bool IsWaiting
@@ -339,6 +361,40 @@ public partial class BackupJob2 : IDisposable
 		ClearRunning();
 	}
 
+	public void AddFile(BackupItem2 item)
+	{
+		ProcessItem(item);
+	}
+
+	public void Enqueue(BackupItem2 item)
+	{
+		ProcessItem(item);
+	}
+
+	/// <summary>No more items are added: the run finishes once the queue has done them (Start).</summary>
+	public void CompleteAdding()
+	{
+		Start();
+	}
+
+	/// <summary>Waits until the run has finished (WaitForResume).</summary>
+	public void WaitForCompletion()
+	{
+		WaitForResume();
+	}
+
+	/// <summary>
+	/// Forgets the items still pending (failed, or not done when the run last finished), so that
+	/// only those added from now on are counted.
+	/// </summary>
+	public void Clear()
+	{
+		lock (pendingLock)
+		{
+			PendingItems.Clear();
+		}
+	}
+
 	public virtual void ProcessItem(BackupItem2 item)
 	{
 		PlanStatus status = planStatus;
@@ -453,6 +509,22 @@ public partial class BackupJob2 : IDisposable
 	public void ResumeUploads()
 	{
 		queue.Resume();
+	}
+
+	public void Pause()
+	{
+		PauseUploads();
+	}
+
+	public void Resume()
+	{
+		ResumeUploads();
+	}
+
+	/// <summary>Stops the uploads: the queue is cancelled and the run finishes (ScheduleRestart).</summary>
+	public void Abort()
+	{
+		ScheduleRestart();
 	}
 
 	private void OnCancelled(object sender, EventArgs e)
@@ -691,6 +763,16 @@ public partial class BackupJob2 : IDisposable
 
 	/// <summary>Raised when the run finishes, before its volume snapshots are released.</summary>
 	public event EventHandler Finishing;
+
+	public void AddCompletedHandler(EventHandler handler)
+	{
+		Finishing += handler;
+	}
+
+	public void RemoveCompletedHandler(EventHandler handler)
+	{
+		Finishing -= handler;
+	}
 
 	protected virtual void FinishRun()
 	{

@@ -35,6 +35,25 @@ public class HistoryScanner : VersionProviderBase
         return GetVersions();
     }
 
+    public IEnumerable<FileVersionItem> GetLocalFiles()
+    {
+        return GetVersions();
+    }
+
+    public IEnumerable<FileVersionItem> GetFileVersions(PlanHistory.File currentFile, bool includeAll)
+    {
+        return GetVersions(currentFile, includeAll);
+    }
+
+    /// <summary>
+    /// The days left before the first versions of files deleted locally are due (Limit), read
+    /// once GetVersions was enumerated.
+    /// </summary>
+    public int DaysLeftToDelete()
+    {
+        return Limit;
+    }
+
     /// <summary>
     /// Yields every version of a file that is due for deletion because the file was deleted
     /// locally. It may instead lower Limit() to the number of days left before the versions become
