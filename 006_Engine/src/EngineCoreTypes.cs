@@ -88,7 +88,8 @@ public interface IRetentionSettings
     /// <summary>Take the limits from the engine settings instead of the plan.</summary>
     bool RetentionUseDefaultSettings { get; set; }
     int RetentionNumberOfVersions { get; set; }
-    TimeSpan RetentionTime { get; set; }
+    /// <summary>How long versions are kept; MaxValue to keep them.</summary>
+    TimeSpan RetentionAge { get; }
     bool RetentionDeleteLastVersion { get; set; }
 }
 

@@ -126,7 +126,7 @@ public class RetentionManager
         get
         {
             if (!_settings.RetentionUseDefaultSettings)
-                return _settings.RetentionTime;
+                return _settings.RetentionAge;
             return EngineSettings.Instance.DefaultRetentionTime;
         }
     }

@@ -288,7 +288,7 @@ public abstract partial class VersionProviderBase
             {
                 return EngineSettings.Instance.DefaultRetentionTime;
             }
-            return retentionSettings.RetentionTime;
+            return retentionSettings.RetentionAge;
         }
     }
 

@@ -114,6 +114,13 @@ namespace TorbeRo.Backup.Engine.Plan
 
         public bool RetentionDeleteLastVersion { get; set; }
 
+        /// <summary>RetentionTime, as the purge reads it.</summary>
+        [XmlIgnore]
+        public TimeSpan RetentionAge
+        {
+            get { return RetentionTime; }
+        }
+
         /// <summary>The retention time in force: the plan's own or the engine's default.</summary>
         [XmlIgnore]
         public TimeSpan CurrentRetentionTime
