@@ -13,6 +13,8 @@ using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Base;
 using LocalStrings;
 using FeatureGate = ProductFeatures;
+using LicenseChecker = EditionInfo;
+using NewVersion = TorbeRo.Backup.Console.NewVersion;
 
 namespace CalneLix
 {
@@ -60,7 +62,7 @@ namespace CalneLix
 			// replaces.
 			topPanel.BackgroundImage = TorbeRo.Backup.Product.Resources.WhsBanner;
 			// updateLicenses overwrites this text right after it, according to the licence state.
-			lnkActivation.LinkText = Resources.menuActivationText;
+			lnkActivation.Text = Resources.menuActivationText;
 			updateLicenses();
 			// Evaluated only once, at construction.
 			lnkSendFeedback.Visible = FeatureGate.IsFeedbackEnabled();
@@ -105,7 +107,7 @@ namespace CalneLix
 			bool success;
 			try
 			{
-				result = EditionInfo.IsLicensed();
+				result = LicenseChecker.IsLicensed();
 				success = true;
 			}
 			catch (WebException ex)
@@ -124,12 +126,12 @@ namespace CalneLix
 			}
 			if (!result)
 			{
-				lnkActivation.LinkText = Resources.menuActivationText;
+				lnkActivation.Text = Resources.menuActivationText;
 				lnkActivation.Visible = true;
 			}
 			else
 			{
-				lnkActivation.LinkText = Resources.menuReleaseLicenseText;
+				lnkActivation.Text = Resources.menuReleaseLicenseText;
 				lnkActivation.Visible = true;
 			}
 			return success;
@@ -179,8 +181,8 @@ namespace CalneLix
 
 		private void lnkCheckForUpdates_Click(object sender, EventArgs e)
 		{
-			TorbeRo.Backup.Console.NewVersion newVersion = new TorbeRo.Backup.Console.NewVersion(this);
-			newVersion.CheckForUpdates(false);
+			NewVersion newVersion = new NewVersion(this);
+			newVersion.CheckForNewVersion(captionState: false);
 		}
 
 		private void lnkActivation_Click(object sender, EventArgs e)
@@ -199,7 +201,7 @@ namespace CalneLix
 			// Licensed means the link shows the release text, so this branch is the release path.
 			// Afterwards the wizard is refreshed with requestUpdate false; after a new activation
 			// below it is true.
-			if (EditionInfo.IsLicensed())
+			if (LicenseChecker.IsLicensed())
 			{
 				if (AccountManager.CheckForActivation(this, null))
 				{
@@ -307,44 +309,44 @@ namespace CalneLix
 			panel1.Name = Strings.MainPanelName();
 			componentResourceManager.ApplyResources(lnkActivation, Strings.ActivationLinkName());
 			lnkActivation.BackColor = Color.White;
-			lnkActivation.BannerImage = Resources.activation;
+			lnkActivation.Image = Resources.activation;
 			lnkActivation.Name = Strings.ActivationLinkName();
-			lnkActivation.AddClicked(lnkActivation_Click);
+			lnkActivation.LinkClicked += lnkActivation_Click;
 			componentResourceManager.ApplyResources(lnkCheckForUpdates, Strings.UpdateLinkName());
 			lnkCheckForUpdates.BackColor = Color.White;
-			lnkCheckForUpdates.BannerImage = Resources.check_for_update;
+			lnkCheckForUpdates.Image = Resources.check_for_update;
 			lnkCheckForUpdates.Name = Strings.UpdateLinkName();
-			lnkCheckForUpdates.AddClicked(lnkCheckForUpdates_Click);
+			lnkCheckForUpdates.LinkClicked += lnkCheckForUpdates_Click;
 			componentResourceManager.ApplyResources(lnkSendFeedback, Strings.FeedbackLinkName());
 			lnkSendFeedback.BackColor = Color.White;
-			lnkSendFeedback.BannerImage = Resources.send_feedback;
+			lnkSendFeedback.Image = Resources.send_feedback;
 			lnkSendFeedback.Name = Strings.FeedbackLinkName();
-			lnkSendFeedback.AddClicked(lnkSendFeedback_Click);
+			lnkSendFeedback.LinkClicked += lnkSendFeedback_Click;
 			componentResourceManager.ApplyResources(lnkDiagnostic, Strings.DiagnosticLinkName());
 			lnkDiagnostic.BackColor = Color.White;
-			lnkDiagnostic.BannerImage = Resources.config;
+			lnkDiagnostic.Image = Resources.config;
 			lnkDiagnostic.Name = Strings.DiagnosticLinkName();
-			lnkDiagnostic.AddClicked(lnkDiagnostic_Click);
+			lnkDiagnostic.LinkClicked += lnkDiagnostic_Click;
 			componentResourceManager.ApplyResources(lnkNetworkCredentials, Strings.CredentialsLinkName());
 			lnkNetworkCredentials.BackColor = Color.White;
-			lnkNetworkCredentials.BannerImage = Resources.user_32;
+			lnkNetworkCredentials.Image = Resources.user_32;
 			lnkNetworkCredentials.Name = Strings.CredentialsLinkName();
-			lnkNetworkCredentials.AddClicked(lnkNetworkCredentials_Click);
+			lnkNetworkCredentials.LinkClicked += lnkNetworkCredentials_Click;
 			componentResourceManager.ApplyResources(lnkOptions, Strings.OptionsLinkName());
 			lnkOptions.BackColor = Color.White;
-			lnkOptions.BannerImage = Resources.options;
+			lnkOptions.Image = Resources.options;
 			lnkOptions.Name = Strings.OptionsLinkName();
-			lnkOptions.AddClicked(lnkOptions_Click);
+			lnkOptions.LinkClicked += lnkOptions_Click;
 			componentResourceManager.ApplyResources(lblFileSystem, Strings.FileSystemLinkName());
 			lblFileSystem.BackColor = Color.White;
-			lblFileSystem.BannerImage = Resources.disk_net32;
+			lblFileSystem.Image = Resources.disk_net32;
 			lblFileSystem.Name = Strings.FileSystemLinkName();
-			lblFileSystem.AddClicked(lblFileSystem_Click);
+			lblFileSystem.LinkClicked += lblFileSystem_Click;
 			lnkSetAmazonAccount.BackColor = Color.White;
 			componentResourceManager.ApplyResources(lnkSetAmazonAccount, Strings.AmazonLinkName());
-			lnkSetAmazonAccount.BannerImage = Resources.amazon;
+			lnkSetAmazonAccount.Image = Resources.amazon;
 			lnkSetAmazonAccount.Name = Strings.AmazonLinkName();
-			lnkSetAmazonAccount.AddClicked(lnkSetAmazonAccount_Click);
+			lnkSetAmazonAccount.LinkClicked += lnkSetAmazonAccount_Click;
 			componentResourceManager.ApplyResources(linkHelp, Strings.HelpLinkName());
 			linkHelp.LinkBehavior = LinkBehavior.NeverUnderline;
 			linkHelp.LinkColor = Color.FromArgb(0, 88, 194);

@@ -79,6 +79,12 @@ namespace TorbeRo.Backup.Console
             }
         }
         
+        /// <summary>CheckForUpdates; captionState is its silent mode.</summary>
+        public void CheckForNewVersion(bool captionState)
+        {
+            CheckForUpdates(captionState);
+        }
+
         private void GetPremiumViaWeb ()
         {
             try {

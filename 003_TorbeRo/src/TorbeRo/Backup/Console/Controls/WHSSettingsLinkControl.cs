@@ -60,6 +60,27 @@ namespace TorbeRo.Backup.Console.Controls
             }
         }
 
+        /// <summary>The link's text (LinkText).</summary>
+        public override string Text
+        {
+            get { return LinkText ?? string.Empty; }
+            set { LinkText = value; }
+        }
+
+        /// <summary>The picture beside the link (BannerImage).</summary>
+        public Image Image
+        {
+            get { return BannerImage; }
+            set { BannerImage = value; }
+        }
+
+        /// <summary>Raised when the link or its picture is clicked (AddClicked, RemoveClicked).</summary>
+        public event EventHandler LinkClicked
+        {
+            add { AddClicked(value); }
+            remove { RemoveClicked(value); }
+        }
+
         public void AddClicked(EventHandler Handler)
         {
             // Lock-free add: the combined list is published only if the field still holds the
