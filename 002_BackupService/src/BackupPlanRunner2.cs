@@ -718,7 +718,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
             BackupJob2.IsDatabaseFolderIncluded(true);
             BackupJob2.IsSystemImageFolderIncluded(true);
             BackupJob2.IsDataFolderIncluded(true);
-            Snapshot = ((DatabaseBase)BackupJob2).GetDatabase();
+            Snapshot = BackupJob2.GetFileList();
 
             // The cost budget is computed only when both the threshold and the estimation display
             // are on. Otherwise it stays at long.MaxValue.

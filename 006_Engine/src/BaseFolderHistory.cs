@@ -50,6 +50,12 @@ public class DatabaseBase
         return null;
     }
 
+    /// <summary>The history database of the stored files (GetDatabase).</summary>
+    public DatabaseUtil GetFileList()
+    {
+        return GetDatabase();
+    }
+
     public virtual void Reset()
     {
     }
