@@ -207,6 +207,12 @@ namespace TorbeRo.Backup.Engine
             }
         }
 
+        /// <summary>The configuration of the program: these settings (Instance).</summary>
+        public static EngineSettings GetConfiguration()
+        {
+            return Instance;
+        }
+
         private static XmlSerializer Serializer
         {
             get
@@ -494,6 +500,20 @@ namespace TorbeRo.Backup.Engine
         public GlobalNotificationSettings NotificationSettings { get; set; }
 
         public Proxer Proxer { get; set; }
+
+        /// <summary>The engine's part of the configuration: these settings.</summary>
+        [XmlIgnore]
+        public EngineSettings Engine
+        {
+            get { return this; }
+        }
+
+        /// <summary>The proxy of the engine's requests (Proxer).</summary>
+        [XmlIgnore]
+        public Proxer Proxy
+        {
+            get { return Proxer; }
+        }
 
         public Bandwidth Bandwidth { get; set; }
 

@@ -1,4 +1,6 @@
 using System.Xml.Serialization;
+using AppConfiguration = TorbeRo.Backup.Engine.EngineSettings;
+using ProxySettings = TorbeRo.Backup.Engine.Utils.Options.Proxer;
 
 namespace TorbeRo.Backup.Engine.Utils.Options
 {
@@ -119,7 +121,7 @@ namespace TorbeRo.Backup.Engine.Utils.Options
 
         public void ApplySystemProxy()
         {
-            Proxer ProxyConfiguration = EngineSettings.Instance.Proxer;
+            ProxySettings ProxyConfiguration = AppConfiguration.GetConfiguration().Engine.Proxy;
             ProxyConfiguration.UseProxy = UseProxy;
             ProxyConfiguration.UseDefault = UseDefault;
             ProxyConfiguration.Address = Address;
