@@ -10,6 +10,9 @@ using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Base.StreamImpl;
 using ExchangeFilesCleanup = ExchangeDatabaseSource;
 using BackupArchiveWriter = FileListCollector;
+using BackupEngine = CloudHistoryDatabase;
+using FileOperation = TransferQueue;
+using StorageOperation = FileVersionItem;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -449,9 +452,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.DeletingInProgress);
             ((BackupPlanRunner2)this).Status.Progress = 85;
 
-            BackupJob2.Reset();
+            ((BackupEngine)BackupJob2).BeginUpdate();
 
-            List<FileVersionItem> filesListToDelete = new List<FileVersionItem>();
+            List<StorageOperation> filesListToDelete = new List<StorageOperation>();
 
             ExchangeFilesCleanup filesDeletion = new ExchangeFilesCleanup(m_plan.InstanceName, m_plan.Databases, m_plan, this.Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
             filesDeletion.CleanDirectories(CancelToken);
@@ -464,11 +467,11 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
             Log2.InfoFormat(Localization.LogMessages.FilesToDeleteFormat(), filesListToDelete.Count);
 
-            TransferQueue operationCursor = this.CreateFileOperation(this.Snapshot, true);
+            FileOperation operationCursor = this.CreateFileOperation(this.Snapshot, true);
 
             try
             {
-                operationCursor.EnqueueItems(filesListToDelete);
+                operationCursor.Execute(filesListToDelete);
                 this.WaitForFileOperation();
             }
             finally

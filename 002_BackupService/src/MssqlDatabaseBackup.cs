@@ -1,5 +1,8 @@
 using System;
 using LogMessages = Localization.LogMessages;
+using BackupEngine = CloudHistoryDatabase;
+using FileOperation = TransferQueue;
+using StoredFile = BackupVersion;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -592,10 +595,8 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-        // History is always flushed (the queue completes and is waited for), but it is committed
-        // (the history database written) only when the run was not interrupted.
-        ArchiveWriter.Start();
-        ArchiveWriter.WaitForResume();
+        // History is always flushed, but it is committed only when the run was not interrupted.
+        ArchiveWriter.Flush();
 
         if (InterruptReason == EngineInterruptedReason.None)
         {
@@ -608,13 +609,13 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
-            BackupJob2.Reset();
+            ((BackupEngine)BackupJob2).BeginCleanup();
 
             // Retention cleanup runs only when there is history for the instance, and only for the
             // databases picked in this run.
             if (instanceBackups != null)
             {
-                List<BackupVersion> filesToDelete = new List<BackupVersion>();
+                List<StoredFile> filesToDelete = new List<StoredFile>();
 
                 RetentionManager cleaner = new RetentionManager(databasePlan, Connection);
                 // The cleaner only collects files. The deletes happen together in one file
@@ -636,9 +637,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                 Log2.Info(LogMessages.FilesToDeleteFormat(), filesToDelete.Count);
 
-                using (TransferQueue operation = CreateFileOperation(Snapshot, true))
+                using (FileOperation operation = CreateFileOperation(Snapshot, true))
                 {
-                    operation.EnqueueItems(filesToDelete);
+                    operation.DeleteFiles(filesToDelete);
                     WaitForFileOperation();
                 }
 

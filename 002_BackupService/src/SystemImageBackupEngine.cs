@@ -382,7 +382,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                 // History pruning runs after every run that was not interrupted, even when the
                 // upload was not successful.
-                BackupJob2.Reset();
+                BackupJob2.Prepare();
 
                 var historyToDelete = new List<IFileVersionInformation>();
 

@@ -355,6 +355,12 @@ public partial class BackupJob2 : IDisposable
 		Close();
 	}
 
+	/// <summary>Uploads what was added and returns once the run has finished (Close).</summary>
+	public void Flush()
+	{
+		Close();
+	}
+
 	/// <summary>Takes items again after Close.</summary>
 	public void Open()
 	{

@@ -324,6 +324,22 @@ public class CloudHistoryDatabase : DatabaseBase
     get { return false; }
   }
 
+  /// <summary>Reloads the history before a purge (Reset).</summary>
+  public void Prepare()
+  {
+    Reset();
+  }
+
+  public void BeginUpdate()
+  {
+    Reset();
+  }
+
+  public void BeginCleanup()
+  {
+    Reset();
+  }
+
   public override void Reset()
   {
     if (this.rootFolder != null)

@@ -110,6 +110,17 @@ public class TransferQueue : IDisposable
 		EnqueueItems(fileJobs);
 	}
 
+	public void Execute(IEnumerable<FileVersionItem> fileJobs)
+	{
+		EnqueueItems(fileJobs);
+	}
+
+	/// <summary>Deletes the given backups from storage and history (EnqueueItems).</summary>
+	public void DeleteFiles(IEnumerable<BackupVersion> dirJobs)
+	{
+		EnqueueItems(dirJobs);
+	}
+
 	public void EnqueueItems(IEnumerable<BackupVersion> dirJobs)
 	{
 		foreach (BackupVersion dirJob in dirJobs)
