@@ -9,6 +9,10 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Base.StreamImpl;
 using ExchangeFilesCleanup = ExchangeDatabaseSource;
+using BackupArchiveWriter = FileListCollector;
+using BackupEngine = CloudHistoryDatabase;
+using FileOperation = TransferQueue;
+using StorageOperation = FileVersionItem;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -146,9 +150,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
         Connection.SetBackupOptions(true, settings);
 
-        ArchiveWriter = new FileListCollector(m_plan.ID, this.Snapshot,
+        ArchiveWriter = new BackupArchiveWriter(m_plan.ID, this.Snapshot,
                                          (PlanStatus)((BackupPlanRunner2)this).Status);
-        ArchiveWriter.Finishing += EndVssBackup;
+        ((BackupArchiveWriter)ArchiveWriter).AddCompletedHandler(EndVssBackup);
 
         if (!IsInterrupted)
         {
@@ -376,7 +380,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         {
             ArchiveWriter.Open();
         }
-        ArchiveWriter.Finishing -= EndVssBackup;
+        ((BackupArchiveWriter)ArchiveWriter).RemoveCompletedHandler(EndVssBackup);
         #endregion
 
         #region Backup collected files.
@@ -388,7 +392,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             Connection.SetBackupOptions(true, settings);
 
             bool needUpdateBackup = false;
-            ArchiveWriter.PendingItems.Clear();
+            ArchiveWriter.Clear();
 
             foreach (ExchangeBackupData data in m_exchangeDatas)
             {
@@ -448,9 +452,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.DeletingInProgress);
             ((BackupPlanRunner2)this).Status.Progress = 85;
 
-            BackupJob2.Reset();
+            ((BackupEngine)BackupJob2).BeginUpdate();
 
-            List<FileVersionItem> filesListToDelete = new List<FileVersionItem>();
+            List<StorageOperation> filesListToDelete = new List<StorageOperation>();
 
             ExchangeFilesCleanup filesDeletion = new ExchangeFilesCleanup(m_plan.InstanceName, m_plan.Databases, m_plan, this.Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
             filesDeletion.CleanDirectories(CancelToken);
@@ -463,11 +467,11 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
             Log2.InfoFormat(Localization.LogMessages.FilesToDeleteFormat(), filesListToDelete.Count);
 
-            TransferQueue operationCursor = this.CreateFileOperation(this.Snapshot, true);
+            FileOperation operationCursor = this.CreateFileOperation(this.Snapshot, true);
 
             try
             {
-                operationCursor.EnqueueItems(filesListToDelete);
+                operationCursor.Execute(filesListToDelete);
                 this.WaitForFileOperation();
             }
             finally

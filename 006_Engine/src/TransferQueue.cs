@@ -104,6 +104,23 @@ public class TransferQueue : IDisposable
 		}
 	}
 
+	/// <summary>Deletes the given versions from storage and history (EnqueueItems).</summary>
+	public void RemoveHistory(IEnumerable<FileVersionItem> fileJobs)
+	{
+		EnqueueItems(fileJobs);
+	}
+
+	public void Execute(IEnumerable<FileVersionItem> fileJobs)
+	{
+		EnqueueItems(fileJobs);
+	}
+
+	/// <summary>Deletes the given backups from storage and history (EnqueueItems).</summary>
+	public void DeleteFiles(IEnumerable<BackupVersion> dirJobs)
+	{
+		EnqueueItems(dirJobs);
+	}
+
 	public void EnqueueItems(IEnumerable<BackupVersion> dirJobs)
 	{
 		foreach (BackupVersion dirJob in dirJobs)
