@@ -101,6 +101,55 @@ public class ConsoleStartTests : IDisposable
         Assert.Null(ConsoleActions.MainControlView());
     }
 
+    // A stored master password is asked for before the licence gate: a wrong one shows a message and
+    // the prompt stays for another try; the right one leads on to the licence form.
+    [Fact]
+    public void WrongMasterPasswordKeepsThePromptAndTheRightOneLeadsToTheLicenceGate()
+    {
+        MethodInfo main = Launcher.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+        AppSettingsStore.Instance.MasterPassword = TorbeRo.Client.Options.Settings.Encrypt(Guid.NewGuid().ToString(), "secret");
+        try
+        {
+            object exitCode = null;
+            var ui = new Thread(() => exitCode = main.Invoke(null, new object[] { new string[0] }));
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            var typed = new List<string>();
+            var seen = new List<Type>();
+            for (DateTime end = DateTime.Now.AddSeconds(20); ui.IsAlive && DateTime.Now < end; Thread.Sleep(300))
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.IsHandleCreated && f.Visible);
+                if (form == null)
+                    continue;
+                Thread.Sleep(300);
+                seen.Add(form.GetType());
+                form.Invoke(new MethodInvoker(() =>
+                {
+                    if (form is AskMasterPassword && typed.Count < 2)
+                    {
+                        typed.Add(typed.Count == 0 ? "wrong" : "secret");
+                        Field<TextBox>(form, "txtMasterPassword").Text = typed.Last();
+                        form.BeginInvoke(new MethodInvoker(Field<Button>(form, "btnOK").PerformClick));
+                    }
+                    else
+                    {
+                        form.Close();
+                    }
+                }));
+            }
+
+            Assert.False(ui.IsAlive, "the start did not end");
+            Assert.Equal(new[] { "wrong", "secret" }, typed);
+            Assert.Contains(typeof(UnregisteredForm), seen);
+            Assert.Equal(0, exitCode);
+        }
+        finally
+        {
+            AppSettingsStore.Instance.MasterPassword = null;
+        }
+    }
+
     // Behind the gate: the main window opens and its backup plans page shows a tile for the plan
     // saved in the settings folder, with the plan's name.
     [Fact]

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace TorbeRo.Backup.Console.Dialogs
@@ -24,6 +25,11 @@ namespace TorbeRo.Backup.Console.Dialogs
             {
                 Icon = ConsoleActions.AppIcon();
             }
+            // Subscribed before the derived dialog's own OK handler (see MonoDialogResult).
+            if (MonoDialogResult != null)
+            {
+                btnOK.Click += delegate { if (monoAcceptResult != DialogResult.None) MonoDialogResult.SetValue(this, monoAcceptResult); };
+            }
         }
 
         #endregion
@@ -45,6 +51,28 @@ namespace TorbeRo.Backup.Console.Dialogs
             base.Dispose(disposing);
         }
 
+
+        /// <summary>
+        ///     Mono's form field behind DialogResult (null elsewhere). Mono closes a modal form as soon as an OK
+        ///     button sets its DialogResult, before the button's Click handlers run, so a handler that sets
+        ///     DialogResult.None to keep the dialog open cannot. Under Mono the OK button's result is therefore
+        ///     given to the form quietly before the dialog's own handlers, and the form closes after them
+        ///     unless one of them set DialogResult.None.
+        /// </summary>
+        private static readonly FieldInfo MonoDialogResult = typeof(Form).GetField("dialog_result", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        private DialogResult monoAcceptResult = DialogResult.None;
+
+        protected override void OnLoad(System.EventArgs e)
+        {
+            if (MonoDialogResult != null && btnOK.DialogResult != DialogResult.None)
+            {
+                monoAcceptResult = btnOK.DialogResult;
+                btnOK.DialogResult = DialogResult.None;
+                btnOK.Click += delegate { if (DialogResult != DialogResult.None) DialogResult = DialogResult; };
+            }
+            base.OnLoad(e);
+        }
 
         #endregion
 
