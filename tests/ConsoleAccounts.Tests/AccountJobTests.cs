@@ -14,6 +14,7 @@ using TorbeRo.Backup.Console.Dialogs.Account;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Base;
+using TorbeRo.Base.HttpUtil;
 using Xunit;
 
 // Storage account jobs of the console: edit, delete and add through the storage accounts dialog,
@@ -42,7 +43,7 @@ public class AccountJobTests : IDisposable
     {
         FileSystemConnection saved = SaveFolderAccount("Ada disk");
 
-        List<string> unexpected = Drive(
+        List<string> unexpected = Drive(() => new StorageAccounts(),
             Step<StorageAccounts>(dialog => Click(SelectAccount(dialog, saved, CloudType.FILE_SYSTEM), "btnEdit")),
             Step<EditStorageAccount>(editor => Ui(editor, () =>
             {
@@ -65,7 +66,7 @@ public class AccountJobTests : IDisposable
     {
         FileSystemConnection saved = SaveFolderAccount("Ada disk");
 
-        List<string> unexpected = Drive(
+        List<string> unexpected = Drive(() => new StorageAccounts(),
             Step<StorageAccounts>(dialog => Click(SelectAccount(dialog, saved, CloudType.FILE_SYSTEM), "btnDelete")),
             new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f.GetType().Name == "MessageBoxForm", Answer(DialogResult.Yes)));
 
@@ -90,7 +91,7 @@ public class AccountJobTests : IDisposable
             Control select = null;
             List<string> listed = null;
 
-            List<string> unexpected = Drive(
+            List<string> unexpected = Drive(() => new StorageAccounts(),
                 Step<StorageAccounts>(dialog => Click(SelectAccount(dialog, null, CloudType.EUCALYPTUS_WALRUS), "btnAdd")),
                 Step<EditStorageAccount>(form => Ui(editor = form, () =>
                 {
@@ -136,6 +137,54 @@ public class AccountJobTests : IDisposable
         }
         finally
         {
+            moto.Kill();
+            moto.WaitForExit(10000);
+            moto.Dispose();
+        }
+    }
+
+    // Add, security gateway: the account dialog (as the console opens it for that storage kind) filled in
+    // and confirmed with OK against moto_server; the gateway signs (its key pair set by the test), the
+    // storage lists the bucket and the account is saved with it.
+    [Fact]
+    public void SecurityGatewayDialogSavesTheAccountOnOk()
+    {
+        int port = FreePort();
+        Process moto = StartMoto(port);
+        try
+        {
+            string endpoint = "127.0.0.1:" + port;
+            new WalrusConnection { ServicePoint = endpoint, Key = "testing", SecretKey = "testing", UseSSL = false }.CreateBucket("ada-bucket");
+            Environment.SetEnvironmentVariable("TORBERO_SG_STORAGE", endpoint + "/ada-bucket");
+            SecurityGateway.AccessKeyId = SecurityGateway.SecretAccessKey = "testing";
+
+            List<string> unexpected = Drive(() => new SecurityGatewayAccount(),
+                Step<SecurityGatewayAccount>(dialog =>
+                {
+                    Ui(dialog, () =>
+                    {
+                        Control page = Field<Control>(dialog, "sgAccount");
+                        Field<TextBox>(page, "tbEmail").Text = "ada@example.com";
+                        Field<TextBox>(page, "tbPassword").Text = "secret";
+                        Field<CheckBox>(page, "chkUseSSL").Checked = false;
+                        Button ok = Field<Button>(dialog, "btnOK");
+                        Assert.True(ok.Enabled, "btnOK is disabled");
+                        SynchronizationContext.SetSynchronizationContext(new PostTo(dialog));
+                        ok.PerformClick();
+                    });
+                    for (DateTime end = DateTime.Now.AddSeconds(15); !dialog.IsDisposed && Ui(dialog, () => dialog.Visible) && DateTime.Now < end; )
+                        Thread.Sleep(200);
+                }));
+
+            Assert.Empty(unexpected);
+            EngineSettings.Load();
+            var account = Assert.IsType<SGConnection>(EngineSettings.Instance.GetAccountByDisplayName("ada@example.com"));
+            Assert.Equal("ada-bucket", account.Bucket);
+        }
+        finally
+        {
+            SecurityGateway.AccessKeyId = SecurityGateway.SecretAccessKey = null;
+            Environment.SetEnvironmentVariable("TORBERO_SG_STORAGE", null);
             moto.Kill();
             moto.WaitForExit(10000);
             moto.Dispose();
@@ -251,15 +300,15 @@ public class AccountJobTests : IDisposable
         return new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is TForm, f => act((TForm)f));
     }
 
-    // Opens the storage accounts dialog on an STA thread as the console's File menu does; a
+    // Opens the dialog (the storage accounts dialog, as the console's File menu does) on an STA thread; a
     // watcher hands each newly shown form to the next step (which uses Ui for the form's thread), closes forms
     // no step expects and lists them, and closes what is left once the steps are done.
-    private static List<string> Drive(params KeyValuePair<Func<Form, bool>, Action<Form>>[] steps)
+    private static List<string> Drive(Func<Form> open, params KeyValuePair<Func<Form, bool>, Action<Form>>[] steps)
     {
         Exception failure = null;
         var ui = new Thread(() =>
         {
-            try { using (var dlg = new StorageAccounts()) dlg.ShowDialog(); }
+            try { using (Form dlg = open()) dlg.ShowDialog(); }
             catch (Exception ex) { failure = ex; }
         });
         ui.SetApartmentState(ApartmentState.STA);
