@@ -359,6 +359,12 @@ namespace TorbeRo.Backup.Console.Properties {
             }
         }
         
+        internal static string strPurgeStepTimeSpanParseString {
+            get {
+                return ResourceManager.GetString("strPurgeStepTimeSpanParseString", resourceCulture);
+            }
+        }
+        
         internal static string strShellExtensionLicenseErrorWhileGetExpirationDate {
             get {
                 return ResourceManager.GetString("strShellExtensionLicenseErrorWhileGetExpirationDate", resourceCulture);

@@ -336,7 +336,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 		    this.purgeOptions.NumberOfVersions = 2147483647;
 		    this.purgeOptions.NumberOfVersionsCheckBoxText = Properties.Resources.strPurgeStepResourceString;
 		    this.purgeOptions.RetentionDeleteLastVersion = false;
-		    this.purgeOptions.RetentionTime = System.TimeSpan.MaxValue;
+		    this.purgeOptions.RetentionTime = System.TimeSpan.Parse(Properties.Resources.strPurgeStepTimeSpanParseString);
 		    this.purgeOptions.AddPurgeOptionsChanged(this.PurgeOptions_VersionChanged);
 		    // 
 		    // rbUseDefaults
