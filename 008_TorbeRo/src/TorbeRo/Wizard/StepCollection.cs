@@ -78,6 +78,9 @@ namespace TorbeRo.Wizard
 
         private void OnStepChanged( object sender, EventArgs e )
         {
+            // A change of the shown step sets Next from its IsValid, as showing it does.
+            if (sender == m_wizardForm.CurrentStep)
+                m_wizardForm.ButtonNextEnabled = m_wizardForm.CurrentStep.IsValid;
             if (StepChanged != null)
                 StepChanged( sender, e );
         }
