@@ -131,10 +131,10 @@ namespace TorbeRo.Client
             progress -= handler;
         }
 
-        /// <summary>Path of the folder.</summary>
+        /// <summary>Path of the folder; null for the top (the console's tree lists the drives there).</summary>
         public string fc()
         {
-            return Path;
+            return string.IsNullOrEmpty(Path) ? null : Path;
         }
 
         /// <summary>Subfolders of the folder at path.</summary>

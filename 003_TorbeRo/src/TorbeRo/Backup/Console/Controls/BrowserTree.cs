@@ -522,7 +522,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     foreach (CloudFolder childFolder in childFolders)
                     {
-                        if (String.Compare(childFolder.fc(), drive.Name, true) == 0)
+                        if (String.Compare(childFolder.fc(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
                         {
                             treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.IsSupportedDrive(drive)));
                             break;
@@ -647,7 +647,7 @@ namespace TorbeRo.Backup.Console.Controls
                         // depends on info.IsMountPoint.
                         if (folder.fc() != null)
                         {
-                            DatabaseFile info = new DatabaseFile(childFolders[i].fc());
+                            DatabaseFile info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
                             if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
                                 continue;
                         }

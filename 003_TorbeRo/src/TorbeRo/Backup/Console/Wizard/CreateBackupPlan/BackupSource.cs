@@ -65,7 +65,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         /// </summary>
         public PlanItems SelectedItems
         {
-            get { return browserTree.SelectedItems; }
+            get { return LocalPaths(browserTree.SelectedItems, LocalFiles.ToSystemPath); }
             set 
             {
                 // A null value is ignored, so the tree keeps its current selection rather than
@@ -73,7 +73,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 if (value == null)
                     return;
 
-                browserTree.SelectedItems = value;
+                browserTree.SelectedItems = LocalPaths(value, LocalFiles.NormalizePath);
             }
         }
 
@@ -82,17 +82,33 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         /// </summary>
         public PlanItems ExcludedItems
         {
-            get { return browserTree.ExcludedItems; }
+            get { return LocalPaths(browserTree.ExcludedItems, LocalFiles.ToSystemPath); }
             set
             {
                 // As with the selected items, null leaves the current exclusions in place.
                 if (value == null)
                     return;
 
-                browserTree.ExcludedItems = value;
+                browserTree.ExcludedItems = LocalPaths(value, LocalFiles.NormalizePath);
             }
         }
         #endregion
+
+        private static readonly TorbeRo.Client.PhysicalFileClient LocalFiles = new TorbeRo.Client.PhysicalFileClient(null);
+
+        /// <summary>
+        /// The tree names a local folder as the file client does, "\tmp\x\" for /tmp/x where the
+        /// system's separator is "/"; the plan keeps the system's path.
+        /// </summary>
+        private static PlanItems LocalPaths(PlanItems items, Converter<string, string> convert)
+        {
+            if (System.IO.Path.DirectorySeparatorChar != '/')
+                return items;
+            PlanItems result = new PlanItems();
+            foreach (PlanItem item in items)
+                result.AddPath(convert(item.Path));
+            return result;
+        }
 
         /// <summary>
         /// List of shares which cannot be selected
