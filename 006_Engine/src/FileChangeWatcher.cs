@@ -146,12 +146,13 @@ public class FileChangeWatcher
         if (FileHelper.Exists(fullFilePath))
         {
             // Repeat notifications with an unchanged write time are suppressed. For example, two
-            // Changed events for one save that carry the same timestamp raise only one event.
+            // Changed events for one save that carry the same timestamp raise only one event. A
+            // Created event always passes: Mono may raise it after the Changed event of the same write.
             DateTime currentTime = FileHelper.GetLastWriteTime(fullFilePath);
 
             if (m_ChangedFiles.ContainsKey(fullFilePath))
             {
-                if (m_ChangedFiles[fullFilePath] == currentTime)
+                if (m_ChangedFiles[fullFilePath] == currentTime && args.ChangeType != WatcherChangeTypes.Created)
                     return false;
 
                 m_ChangedFiles[fullFilePath] = currentTime;

@@ -16,16 +16,17 @@ using TorbeRo.Base;
 namespace TorbeRo.Backup.Engine.Plan
 {
     /// <summary>
-    /// Change of the plan list reported by PlanRepository.
+    /// Change of the plan list reported by PlanRepository. The console names the same actions Add,
+    /// Remove and Change.
     /// </summary>
     public enum EnumPlanAction
     {
         Added,
         Removed,
         Changed,
-        Add,
-        Remove,
-        Change,
+        Add = Added,
+        Remove = Removed,
+        Change = Changed,
         Modify
     }
 
@@ -247,10 +248,20 @@ namespace TorbeRo.Backup.Engine.Plan
 
         public void ToXml(string fileName)
         {
-            var settings = new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) };
-            using (var writer = XmlWriter.Create(fileName, settings))
+            // The file is held while it is written; the settings folder's watcher waits for it
+            // before it reads the plan.
+            FileLockHelper.WaitForFile(fileName);
+            try
             {
-                Serializer.Serialize(writer, this);
+                var settings = new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) };
+                using (var writer = XmlWriter.Create(fileName, settings))
+                {
+                    Serializer.Serialize(writer, this);
+                }
+            }
+            finally
+            {
+                FileLockHelper.UnlockWaitForFile(fileName);
             }
         }
 
