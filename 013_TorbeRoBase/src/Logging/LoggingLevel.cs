@@ -4,7 +4,9 @@ namespace TorbeRo.Base
     /// Level of the program's log file, ordered from quietest to most verbose, so settings can be
     /// compared with &lt; and &gt; (the engine logs a pre/post action's output only above Min).
     /// Warn/Warning, Normal/Information and Full/ReadOnlyOperations are older and newer names of
-    /// the same file threshold; they keep distinct values so a saved setting reads back as written.
+    /// the same file threshold. Normal is Information (the console's logging page finds the
+    /// engine's default level among its items); the others keep distinct values so a saved setting
+    /// reads back as written.
     /// </summary>
     public enum LoggingLevel
     {
@@ -13,7 +15,7 @@ namespace TorbeRo.Base
         Min = 2,
         Warn = 3,
         Warning = 4,
-        Normal = 5,
+        Normal = Information,
         Information = 6,
         ReadOnlyOperations = 7,
         Full = 8,

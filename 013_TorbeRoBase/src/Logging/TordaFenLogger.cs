@@ -202,7 +202,6 @@ namespace TorbeRo.Base
                 case LoggingLevel.Min:
                 case LoggingLevel.Warn:
                 case LoggingLevel.Warning: return Level.Warn;
-                case LoggingLevel.Normal:
                 case LoggingLevel.Information:
                 case LoggingLevel.ReadOnlyOperations:
                 case LoggingLevel.Full: return Level.Info;

@@ -459,7 +459,7 @@ namespace TorbeRo.Backup.Engine
             Language = Languages.English;
             Priority = ProcessPriorityClass.Normal;
             RetryAttempts = 5;
-            RetryInterval = 30;
+            RetryInterval = 100;
             MaximumSimultaneousTransfers = 5;
             MaximumRestartCount = 3;
             ChunkSizeKB = 10 * 1024;
@@ -526,7 +526,7 @@ namespace TorbeRo.Backup.Engine
 
         public int RetryAttempts { get; set; }
 
-        /// <summary>Seconds between two attempts.</summary>
+        /// <summary>Time between two attempts; the console's options page takes 100 to 10000, in steps of 100.</summary>
         public int RetryInterval { get; set; }
 
         public int MaximumSimultaneousTransfers { get; set; }

@@ -67,7 +67,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             m_changed = false;
         }
 
-        public override bool Save()
+        public override bool Validate()
         {
             EngineSettings settings = EngineSettings.Instance;
             if (cmbPriority.SelectedIndex >= 0)
@@ -76,7 +76,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             settings.MaximumSimultaneousTransfers = (int)nudThreads.Value;
             settings.ChunkSizeKB = (long)nudChunkSizeKB.Value;
             settings.MemoryManagerTemporaryFolder = txtTempFolder.Text.Trim();
-            return base.Save();
+            return base.Validate();
         }
 
         private void btnBrowseTemp_Click(object sender, EventArgs e)

@@ -37,13 +37,13 @@ namespace TorbeRo.Backup.Console.Controls.Options
             historyPurgeOptions.LoadSettings();
         }
 
-        public override bool Save()
+        public override bool Validate()
         {
             EngineSettings.Instance.DefaultRetentionNumberOfVersions = purgeOptions.NumberOfVersions;
             EngineSettings.Instance.DefaultRetentionTime = purgeOptions.RetentionTime;
             EngineSettings.Instance.DefaultRetentionDeleteLastVersion = purgeOptions.RetentionDeleteLastVersion;
             historyPurgeOptions.SaveSettings();
-            return base.Save();
+            return base.Validate();
         }
     }
 }
