@@ -12,23 +12,53 @@ using TorbeRo.Wizard;
 using Xunit;
 
 // The backup plan wizards as the main window offers them, driven step by step on the window's thread.
-public class BackupPlanWizardTests : IDisposable
+public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWindow>, IDisposable
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "console-wizards-" + Guid.NewGuid().ToString("N"));
-    private readonly string previousFolder = EngineSettings.DefaultSettingsFolder;
+    private readonly string folder;
+    private readonly Form main;
 
-    public BackupPlanWizardTests()
+    // One main window for the class, on a thread of its own as the console's start opens it behind
+    // the licence gate, over one settings folder; it stays hidden when done (its pages keep handlers
+    // on the engine's static events).
+    public sealed class MainWindow : IDisposable
     {
-        EngineSettings.DefaultSettingsFolder = Directory.CreateDirectory(Path.Combine(folder, "settings")).FullName + "/";
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "console-wizards-" + Guid.NewGuid().ToString("N"));
+        public readonly Form Form;
+        private readonly string previousFolder = EngineSettings.DefaultSettingsFolder;
+
+        public MainWindow()
+        {
+            EngineSettings.DefaultSettingsFolder = Directory.CreateDirectory(Path.Combine(Folder, "settings")).FullName + "/";
+            MethodInfo run = typeof(ConsoleForm).Assembly.GetType("Launcher", true).GetMethod("RunMainForm", BindingFlags.Static | BindingFlags.NonPublic);
+            var ui = new Thread(() =>
+            {
+                ConsoleActions.SetMainControlView(null);
+                PlanRepository.ReloadPlans();
+                run.Invoke(null, null);
+            }) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Form = WaitFor<ConsoleForm>();
+        }
+
+        public void Dispose()
+        {
+            Form.Invoke(new MethodInvoker(Form.Hide));
+            EngineSettings.DefaultSettingsFolder = previousFolder;
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+    }
+
+    public BackupPlanWizardTests(MainWindow window)
+    {
+        folder = Directory.CreateDirectory(Path.Combine(window.Folder, Guid.NewGuid().ToString("N"))).FullName;
+        main = window.Form;
     }
 
     public void Dispose()
     {
-        // The main window stays on its thread, hidden: its pages keep handlers on the engine's static events.
-        foreach (Form form in Application.OpenForms.OfType<ConsoleForm>().ToArray())
-            form.Invoke(new MethodInvoker(form.Hide));
-        EngineSettings.DefaultSettingsFolder = previousFolder;
-        try { Directory.Delete(folder, true); } catch (IOException) { }
+        foreach (BaseWizardForm wizard in Application.OpenForms.OfType<BaseWizardForm>().ToArray())
+            wizard.Invoke(new MethodInvoker(() => { wizard.ShowExitMessage = false; wizard.Close(); }));
     }
 
     // The overview's "backup plan" link: a local folder account, a plan name, a source folder ticked
@@ -39,8 +69,8 @@ public class BackupPlanWizardTests : IDisposable
         string source = Directory.CreateDirectory(Path.Combine(folder, "source")).FullName;
         File.WriteAllText(Path.Combine(source, "notes.txt"), "Ada");
         var account = new FileSystemConnection { DisplayName = "Ada disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
-        EngineSettings.Instance.AddBackupAccount(account);
-        Form main = OpenMainWindow();
+        // on the window's thread, as the account dialog adds it: the pages follow the settings
+        Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
         Control overview = Ui(main, () => Controls(main).First(c => c.GetType().Name == "OverviewPage"));
         main.BeginInvoke(new MethodInvoker(() => Handler(overview, "lnkBackupPlan_LinkClicked")));
 
@@ -82,25 +112,43 @@ public class BackupPlanWizardTests : IDisposable
         Ui(wizard, () => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
         Next(wizard, null);
 
-        string file = Assert.Single(Directory.GetFiles(EngineSettings.DefaultSettingsFolder, "*.plan"));
-        var plan = Assert.IsType<Plan>(PlanRepository.LoadPlan(file));
-        Assert.Equal("Ada documents", plan.Name);
+        var plan = Assert.IsType<Plan>(Directory.GetFiles(EngineSettings.DefaultSettingsFolder, "*.plan").Select(PlanRepository.LoadPlan).Single(p => p.Name == "Ada documents"));
         Assert.Equal(account.ID, plan.ConnectionID);
         Assert.Equal(source, Assert.Single(plan.Items).Path);
         Assert.Equal(runAt, plan.Schedule.OnceDate);
         Assert.True(plan.Notification.SendNotification);
     }
 
-    // The main window on a thread of its own, as the console's start opens it behind the licence gate.
-    private static Form OpenMainWindow()
+    // A files plan saved while the main window is open reaches the plans page; its Edit link opens the
+    // edit wizard on the plan's account, name and source folder.
+    [Fact]
+    public void EditReopensAFilesPlanWithItsValues()
     {
-        ConsoleActions.SetMainControlView(null);
-        PlanRepository.ReloadPlans();
-        MethodInfo run = typeof(ConsoleForm).Assembly.GetType("Launcher", true).GetMethod("RunMainForm", BindingFlags.Static | BindingFlags.NonPublic);
-        var ui = new Thread(() => run.Invoke(null, null)) { IsBackground = true };
-        ui.SetApartmentState(ApartmentState.STA);
-        ui.Start();
-        return WaitFor<ConsoleForm>();
+        string source = Directory.CreateDirectory(Path.Combine(folder, "source")).FullName;
+        var account = new FileSystemConnection { DisplayName = "Ada photo disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+        Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
+        Ui(main, () => ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.BackupPlans));
+        var plan = new Plan { Name = "Ada photos", ConnectionID = account.ID };
+        plan.Items.Add(new PlanItem(source));
+        PlanRepository.SavePlan(plan);
+
+        Control tile = null;
+        for (DateTime end = DateTime.Now.AddSeconds(10); tile == null && DateTime.Now < end; Thread.Sleep(200))
+            tile = Ui(main, () => Controls(ConsoleActions.MainControlView().backupPlansPage).OfType<TorbeRo.Backup.Console.Controls.BasePlanControl>().FirstOrDefault(c => c.PlanName == plan.Name));
+        Assert.True(tile != null, "the plans page does not list the saved plan");
+        main.BeginInvoke(new MethodInvoker(() => Handler(tile, "OpenPlanFromLink")));
+
+        BaseWizardForm wizard = Next(Next(null, "Welcome"), "SelectStorage");
+        Assert.Equal(account.ID, Ui(wizard, () => ((TorbeRo.Backup.Console.Wizard.Common.SelectStorage)wizard.CurrentStep).Connection.ID));
+        Next(wizard, "PlanNameStep");
+        Assert.Equal(plan.Name, Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtPlanName").Text));
+        Next(wizard, "BackupModeFolderBrowser");
+        Next(wizard, "BackupSource");
+        var step = (TorbeRo.Backup.Console.Wizard.CreateBackupPlan.BackupSource)Ui(wizard, () => wizard.CurrentStep);
+        string selected = null;
+        for (DateTime end = DateTime.Now.AddSeconds(10); selected != source && DateTime.Now < end; Thread.Sleep(200))
+            selected = Ui(wizard, () => string.Join(";", step.SelectedItems.Select(i => i.Path)));
+        Assert.Equal(source, selected);
     }
 
     // Presses Next (unless wizard is null) and waits for the named step, or for the wizard to close.
