@@ -139,11 +139,11 @@ public static class HistoryQueue
     }
 
     /// <summary>
-    /// Waits the engine's retry interval (seconds) between the tries of a history write.
+    /// Waits the engine's retry interval (milliseconds) between the tries of a history write.
     /// </summary>
     public static void SetRetryDelay()
     {
-        retryDelay = TimeSpan.FromSeconds(Math.Max(0, EngineSettings.Instance.RetryInterval));
+        retryDelay = TimeSpan.FromMilliseconds(Math.Max(0, EngineSettings.Instance.RetryInterval));
     }
 
     /// <summary>

@@ -92,7 +92,7 @@ namespace TorbeRo.Base.HttpUtil
     }
 
     /// <summary>
-    /// A request may be tried again up to retryAttempts times, waiting retryInterval seconds
+    /// A request may be tried again up to retryAttempts times, waiting retryInterval milliseconds
     /// before each new try.
     /// </summary>
     public class DefaultStorageOptions : IStorageOptions
@@ -116,7 +116,7 @@ namespace TorbeRo.Base.HttpUtil
         {
             retries++;
             if (retryInterval > 0)
-                Thread.Sleep(TimeSpan.FromSeconds(retryInterval));
+                Thread.Sleep(retryInterval);
         }
     }
 

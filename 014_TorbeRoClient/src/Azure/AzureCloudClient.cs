@@ -56,7 +56,7 @@ namespace TorbeRo.Client
             }
             client = account.CreateCloudBlobClient();
             client.DefaultRequestOptions.RetryPolicy = new Microsoft.Azure.Storage.RetryPolicies.LinearRetry(
-                TimeSpan.FromSeconds(Math.Max(0, AppConfiguration.Instance.Options.GeneralOptions.RetryInterval)),
+                TimeSpan.FromMilliseconds(Math.Max(0, AppConfiguration.Instance.Options.GeneralOptions.RetryInterval)),
                 Math.Max(0, AppConfiguration.Instance.Options.GeneralOptions.RetryAttempts));
         }
 

@@ -79,14 +79,14 @@ namespace TorbeRo.Client.Options
         public GeneralOptions()
         {
             RetryAttempts = 3;
-            RetryInterval = 5;
+            RetryInterval = 100;
             TransferBufferSize = 81920;
         }
 
         /// <summary>Tries of a failed request.</summary>
         public int RetryAttempts { get; set; }
 
-        /// <summary>Seconds between tries.</summary>
+        /// <summary>Milliseconds between tries (the console's connection options set it in steps of 100).</summary>
         public int RetryInterval { get; set; }
 
         public bool TransferBufferUseCustomSize { get; private set; }

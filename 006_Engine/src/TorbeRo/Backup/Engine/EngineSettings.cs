@@ -546,7 +546,7 @@ namespace TorbeRo.Backup.Engine
 
         public int RetryAttempts { get; set; }
 
-        /// <summary>Time between two attempts; the console's options page takes 100 to 10000, in steps of 100.</summary>
+        /// <summary>Milliseconds between two attempts; the console's options page takes 100 to 10000, in steps of 100.</summary>
         public int RetryInterval { get; set; }
 
         public int MaximumSimultaneousTransfers { get; set; }
