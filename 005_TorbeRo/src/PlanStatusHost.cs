@@ -59,6 +59,8 @@ public static class PlanStatusHost
                     NamedPipeConfig.GetServiceBinding(),
                     NamedPipeConfig.GetPipeServiceName()
                 );
+                if (NamedPipeConfig.GetTcpBaseAddress() != null)
+                    s_host.Description.Behaviors.Add(new NamedPipeConfig.RequestActionFaults());
 
                 s_host.Open();
                 LogFacade.LogInfoFormat("Service is listening on {0}", NamedPipeConfig.GetPipeServiceName());

@@ -108,6 +108,9 @@ public class FileChangeWatcher
             FileLockHelper.ReleaseMutex(m);
         }
 
+        // Mono raises the events of one write on several threads at once; they are handled one
+        // at a time, as the record of write times is no concurrent collection.
+        lock (m_ChangedFiles)
         try
         {
             // Handler exceptions are caught and logged so they never reach the FileSystemWatcher

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using Obfuscated.Strings;
 
 public static class NamedPipeConfig
@@ -51,7 +55,8 @@ public static class NamedPipeConfig
     {
         if (GetTcpBaseAddress() == null)
             return GetPipeBinding();
-        var binding = new NetTcpBinding(SecurityMode.None);
+        // Text, not binary: Mono's binary reader cannot read a fault's unqualified code ("Sender").
+        var binding = new CustomBinding(new TextMessageEncodingBindingElement(), new TcpTransportBindingElement());
         binding.ReceiveTimeout = new System.TimeSpan(1, 0, 0, 0);
         return binding;
     }
@@ -69,5 +74,39 @@ public static class NamedPipeConfig
         if (tcp != null)
             return tcp + GetPipeServiceName();
         return GetPipeAddress() + AppStrings.StringTable.bA() + GetPipeServiceName();
+    }
+
+    /// <summary>
+    /// Added to the service host with the NetTcp setting. Mono's duplex client takes an answer only
+    /// under the action of one of the contract's messages; a declared fault went under its fault
+    /// action, so the call that waited for it timed out. Each fault goes under the request's action.
+    /// </summary>
+    public class RequestActionFaults : IServiceBehavior, IErrorHandler
+    {
+        public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+        {
+            var faultException = error as FaultException;
+            if (faultException != null && OperationContext.Current != null)
+                fault = Message.CreateMessage(version, faultException.CreateMessageFault(), OperationContext.Current.IncomingMessageHeaders.Action);
+        }
+
+        public bool HandleError(Exception error)
+        {
+            return false;
+        }
+
+        public void ApplyDispatchBehavior(ServiceDescription description, ServiceHostBase host)
+        {
+            foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
+                dispatcher.ErrorHandlers.Add(this);
+        }
+
+        public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters)
+        {
+        }
+
+        public void Validate(ServiceDescription description, ServiceHostBase host)
+        {
+        }
     }
 }

@@ -254,16 +254,22 @@ public class WindowsServerClient : PlanMonitorBase
         public void BackupFeatureInstallationFinished(string error)
         {
             Log2.DebugFormat5("Recieved event: BackupFeatureInstallationFinished {0} ", error);
-            // Exceptions from app handlers are logged and swallowed, so they never flow back over
-            // the callback channel to the service.
-            try
+            // The handlers run on a pool thread: Mono's duplex client runs a callback on the thread
+            // that receives the replies to this client's calls, and the console's installer waits for
+            // this notice holding a lock that its call starting the installation still holds.
+            ThreadPool.QueueUserWorkItem(delegate
             {
-                m_client.OnMessage(error);
-            }
-            catch (Exception exp)
-            {
-                Log2.Error2("BackupFeatureInstallationFinished failed", exp);
-            }
+                // Exceptions from app handlers are logged and swallowed, so they never flow back over
+                // the callback channel to the service.
+                try
+                {
+                    m_client.OnMessage(error);
+                }
+                catch (Exception exp)
+                {
+                    Log2.Error2("BackupFeatureInstallationFinished failed", exp);
+                }
+            });
         }
 
         public void GetVolumesValidForBackupSubjectsFinished(List<BackupSubjectItem> result, string error)

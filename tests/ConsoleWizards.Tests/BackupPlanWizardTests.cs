@@ -151,6 +151,165 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         Assert.Equal(source, selected);
     }
 
+    // The plans page's Edit on a system image plan: the scheduler installs the backup feature, then
+    // the subjects, a network share as target, a purge rule, a date and an e-mail; Finish saves them.
+    [Fact]
+    public void SystemImageWizardSavesThePlanThroughTheScheduler()
+    {
+        Assert.True(scheduler.Value);
+        var account = new FileSystemConnection { DisplayName = "Ada image disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+        var plan = new BackupSystemImagePlan { Name = "Ada image", SystemImageBackupKind = TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupKinds.BareMetal };
+        BaseWizardForm wizard = EditFromPlansPage(account, plan);
+        Next(wizard, "PlanNameStep");
+        Next(wizard, "InstallBackupFeatureStep");
+        Ui(wizard, () => Controls(wizard.CurrentStep).OfType<CheckBox>().Single().Checked = true);
+        Next(wizard, "SubjectsStep");
+        Ui(wizard, () => Field<RadioButton>(wizard.CurrentStep, "radioButton_systemState").Checked = true);
+        Next(wizard, "LocalDiskStep");
+        string share = Directory.CreateDirectory(Path.Combine(folder, "share")).FullName;
+        Ui(wizard, () =>
+        {
+            Field<RadioButton>(wizard.CurrentStep, "radioButton_share").Checked = true;
+            Field<TextBox>(wizard.CurrentStep, "textBox_path").Text = share;
+        });
+        Next(wizard, "NetworkSharesStep");
+        Next(wizard, "CompressionEncryptionStep");
+        Next(wizard, "PurgeOptionsStep");
+        Ui(wizard, () =>
+        {
+            Field<RadioButton>(wizard.CurrentStep, "rbCustom").Checked = true;
+            Control purge = Field<Control>(wizard.CurrentStep, "purgeOptions");
+            Field<CheckBox>(purge, "cbxNumberOfVersions").Checked = true;
+            Field<NumericUpDown>(purge, "udNumberOfVersions").Value = 3;
+        });
+        DateTime runAt = ScheduleAndNotify(Next(wizard, "Schedule"), "PrePostActions");
+
+        var saved = (BackupSystemImagePlan)PlanRepository.LoadPlan(Path.Combine(EngineSettings.DefaultSettingsFolder, plan.ID + ".plan"));
+        Assert.Equal(TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupKinds.SystemState, saved.SystemImageBackupKind);
+        Assert.Equal(share, saved.TargetPath);
+        Assert.Equal(3, saved.RetentionNumberOfVersions);
+        Assert.Equal(runAt, saved.Schedule.OnceDate);
+        Assert.True(saved.Notification.SendNotification);
+    }
+
+    // The plans page's Edit on a VMware plan: the scheduler opens the host (the VMware stand-in,
+    // stubs/VM, on free ports) and lists its machines; the one ticked is saved with the plan.
+    [Fact]
+    public void VMwareWizardSavesTheTickedMachineThroughTheScheduler()
+    {
+        Assert.True(scheduler.Value);
+        int webPort = FreePort(), diskPort = FreePort();
+        string bin = Path.Combine(Path.GetDirectoryName(typeof(BackupPlanWizardTests).Assembly.Location), "..", "bin");
+        using (var host = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" {2} {3}",
+            Path.Combine(bin, "VMware.StandIn.exe"), Path.Combine(bin, "VmHost.xml"), webPort, diskPort)) { UseShellExecute = false, RedirectStandardOutput = true }))
+        {
+            try
+            {
+                host.StandardOutput.ReadLine();
+                var account = new FileSystemConnection { DisplayName = "Ada machines disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+                var plan = new TorbeRo.Backup.Engine.Plan.VM.BackupVirtualMachinesESXiPlan { Name = "Ada machines", Host = "127.0.0.1:" + webPort, Login = "root", Password = "vmware" };
+                BaseWizardForm wizard = EditFromPlansPage(account, plan);
+                Next(wizard, "PlanNameStep");
+                Next(wizard, "SelectHost");
+                Next(wizard, "SelectVirtualMachine");
+                ListView machines = Ui(wizard, () => Field<ListView>(wizard.CurrentStep, "lstMachines"));
+                for (DateTime end = DateTime.Now.AddSeconds(10); Ui(machines, () => machines.Items.Count) < 2 && DateTime.Now < end; )
+                    Thread.Sleep(100);
+                Ui(wizard, () =>
+                {
+                    Field<RadioButton>(wizard.CurrentStep, "rdbSelected").Checked = true;
+                    foreach (ListViewItem item in machines.Items)
+                        item.Checked = item.Text == "db01";
+                });
+                Next(wizard, "CompressionAndEncryption");
+                Next(wizard, "Purge");
+                DateTime runAt = ScheduleAndNotify(Next(wizard, "Schedule"), "FullBackupScheduleStep", "PrePostActions");
+
+                var saved = (TorbeRo.Backup.Engine.Plan.VM.BackupVirtualMachinesESXiPlan)PlanRepository.LoadPlan(Path.Combine(EngineSettings.DefaultSettingsFolder, plan.ID + ".plan"));
+                Assert.Equal(plan.Host, saved.Host);
+                Assert.Equal(new[] { "db01" }, saved.VirtualMachines);
+                Assert.Equal(runAt, saved.Schedule.OnceDate);
+            }
+            finally
+            {
+                host.Kill();
+            }
+        }
+    }
+
+    // Saves the plan on the account while the main window is open and presses Edit on its tile on
+    // the plans page; gives the wizard on its storage step.
+    private BaseWizardForm EditFromPlansPage(FileSystemConnection account, BasePlan plan)
+    {
+        Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
+        Ui(main, () => ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.BackupPlans));
+        plan.ConnectionID = account.ID;
+        PlanRepository.SavePlan(plan);
+        Control tile = null;
+        for (DateTime end = DateTime.Now.AddSeconds(10); tile == null && DateTime.Now < end; Thread.Sleep(200))
+            tile = Ui(main, () => Controls(ConsoleActions.MainControlView().backupPlansPage).OfType<TorbeRo.Backup.Console.Controls.BasePlanControl>().FirstOrDefault(c => c.PlanName == plan.Name));
+        Assert.True(tile != null, "the plans page does not list the saved plan");
+        main.BeginInvoke(new MethodInvoker(() => Handler(tile, "OpenPlanFromLink")));
+        return Next(Next(null, "Welcome"), "SelectStorage");
+    }
+
+    // On the schedule step: a date to run; through the named steps to the notification step, an
+    // e-mail; then the summary and Finish. Gives the date.
+    private static DateTime ScheduleAndNotify(BaseWizardForm wizard, params string[] between)
+    {
+        DateTime runAt = DateTime.Today.AddDays(1).AddHours(21);
+        Ui(wizard, () =>
+        {
+            Control schedule = Field<Control>(wizard.CurrentStep, "scheduleControl");
+            Field<RadioButton>(schedule, "rbSpecificDate").Checked = true;
+            Field<DateTimePicker>(schedule, "dtpDate").Value = runAt;
+            Field<DateTimePicker>(schedule, "dtpSpecificTime").Value = runAt;
+        });
+        foreach (string step in between)
+            Next(wizard, step);
+        Next(wizard, "Notification");
+        Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtEmail").Text = "ada@example.org");
+        Next(wizard, "Summary");
+        Next(wizard, "Finish");
+        Ui(wizard, () => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
+        Next(wizard, null);
+        return runAt;
+    }
+
+    // The scheduler service as the README starts it, on a free port, from the first test that needs it
+    // to the end of the run (after the console's client has unsubscribed as the process ends).
+    private static readonly Lazy<bool> scheduler = new Lazy<bool>(() =>
+    {
+        int port = FreePort();
+        Environment.SetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS", "net.tcp://127.0.0.1:" + port + "/");
+        string bin = Path.Combine(Path.GetDirectoryName(typeof(BackupPlanWizardTests).Assembly.Location), "..", "bin");
+        string lockFile = Path.Combine(Path.GetTempPath(), "scheduler-" + Guid.NewGuid().ToString("N") + ".lock");
+        var service = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono-service",
+            string.Format("--no-daemon \"-l:{0}\" \"-d:{1}\" TorbeRo.Backup.Scheduler.exe", lockFile, bin)) { UseShellExecute = false });
+        AppDomain.CurrentDomain.ProcessExit += delegate { service.Kill(); File.Delete(lockFile); };
+        for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end; Thread.Sleep(200))
+        {
+            try
+            {
+                using (new System.Net.Sockets.TcpClient("127.0.0.1", port))
+                    return true;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+            }
+        }
+        throw new TimeoutException("the scheduler does not listen");
+    });
+
+    private static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
     // Presses Next (unless wizard is null) and waits for the named step, or for the wizard to close.
     private static BaseWizardForm Next(BaseWizardForm wizard, string step)
     {

@@ -101,9 +101,9 @@ public class SchedulerTests : IClassFixture<RunningScheduler>
             Assert.Equal("datastore1", Assert.Single(monitor.GetDatastores(id, esxi)).Text);
             monitor.DestroyVMInstance(id);
 
-            // Mono's duplex client does not hand a fault back to its call (the call times out), so the
-            // refusal is asked of the service object itself.
-            Assert.Contains("incorrect user name or password", Assert.Throws<FaultException<ErrorInfo>>(() => PlanStatusHost.GetMonitor().CreateVMInstance(server, "root", "wrong")).Detail.Message);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Assert.Contains("incorrect user name or password", Assert.Throws<FaultException<ErrorInfo>>(() => monitor.CreateVMInstance(server, "root", "wrong")).Detail.Message);
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "took " + watch.Elapsed);
         }
         finally
         {

@@ -1,8 +1,9 @@
 // Stand-in: the scheduler's session on Windows Server Backup (wbadmin over PowerShell), which this
-// machine does not have. It answers as a machine without the backup feature: the feature check and
-// its installation fail with WindowsServerBackupFeatureNotInstalledException; volumes are the
-// machine's fixed drives. Declared in the namespace every caller imports (its subjects are the
-// engine's BackupSubjectBase, so it cannot sit in TorbeRo.Base).
+// machine does not have. It answers as a machine without the backup feature until it is installed:
+// the feature check fails with WindowsServerBackupFeatureNotInstalledException, and the installation
+// marks it installed for as long as the scheduler runs; volumes are the machine's fixed drives.
+// Declared in the namespace every caller imports (its subjects are the engine's BackupSubjectBase, so
+// it cannot sit in TorbeRo.Base).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,14 +50,17 @@ namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
             return new WindowsServerInstance();
         }
 
+        private static bool s_featureInstalled;
+
         public void CheckForBackupFeature()
         {
-            throw new TorbeRo.Backup.Engine.WindowsServer.PowerShell.WindowsServerBackupFeatureNotInstalledException("Windows Server Backup is not installed");
+            if (!s_featureInstalled)
+                throw new TorbeRo.Backup.Engine.WindowsServer.PowerShell.WindowsServerBackupFeatureNotInstalledException("Windows Server Backup is not installed");
         }
 
         public void StartInstall(object state)
         {
-            throw new TorbeRo.Backup.Engine.WindowsServer.PowerShell.WindowsServerBackupFeatureNotInstalledException("Windows Server Backup cannot be installed on this machine");
+            s_featureInstalled = true;
         }
 
         public IEnumerable<IVolume> GetVolumesValidForBackupSubjects(List<BackupSubjectBase> subjects)

@@ -108,10 +108,13 @@ namespace TorbeRo.Backup.Console.Wizard.VMWareBackup
 			get { return m_vCenter; }
 		}
 
-		/// <summary>The host whose machines are backed up or restored.</summary>
+		/// <summary>
+		/// The host whose machines are backed up or restored: the server itself when it is an ESXi
+		/// host (a plan reaches it at that address), else the host chosen from the vCenter's list.
+		/// </summary>
 		public string Host
 		{
-			get { return comboBox_hosts.SelectedItem == null ? Server : comboBox_hosts.SelectedItem.ToString(); }
+			get { return comboBox_hosts.SelectedItem == null || string.IsNullOrEmpty(m_vCenter) ? Server : comboBox_hosts.SelectedItem.ToString(); }
 		}
 
 		/// <summary>The open connection (after the page was left forward).</summary>

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
 {
@@ -6,6 +7,7 @@ namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
     /// Abstract marker for bare-metal subjects; adds nothing to the base.
     /// </summary>
     [Obfuscation]
+    [DataContract]
     public abstract class BackupSubjectBareMetal : BackupSubjectBase
     {
     }

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
 {
@@ -6,6 +7,7 @@ namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
     /// Abstract marker; BackupSystemImagePlan tests for it to report SystemState kind.
     /// </summary>
     [Obfuscation]
+    [DataContract]
     public abstract class BackupSubjectSystemState : BackupSubjectBase
     {
     }

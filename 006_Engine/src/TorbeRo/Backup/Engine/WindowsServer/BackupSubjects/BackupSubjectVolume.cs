@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
 {
@@ -6,6 +7,7 @@ namespace TorbeRo.Backup.Engine.WindowsServer.BackupSubjects
     /// Volume subjects add only MountPath to the common base.
     /// </summary>
     [Obfuscation]
+    [DataContract]
     public abstract class BackupSubjectVolume : BackupSubjectBase
     {
         public string MountPath { get; set; }
