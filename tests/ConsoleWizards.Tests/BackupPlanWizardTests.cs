@@ -95,22 +95,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         Next(wizard, "FilesForBackup");
         Next(wizard, "FilesForCompress");
         Next(wizard, "Purge");
-        Next(wizard, "Schedule");
-        DateTime runAt = DateTime.Today.AddDays(1).AddHours(21);
-        Ui(wizard, () =>
-        {
-            Control schedule = Field<Control>(wizard.CurrentStep, "scheduleControl");
-            Field<RadioButton>(schedule, "rbSpecificDate").Checked = true;
-            Field<DateTimePicker>(schedule, "dtpDate").Value = runAt;
-            Field<DateTimePicker>(schedule, "dtpSpecificTime").Value = runAt;
-        });
-        Next(wizard, "PrePostActions");
-        Next(wizard, "Notification");
-        Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtEmail").Text = "ada@example.org");
-        Next(wizard, "Summary");
-        Next(wizard, "Finish");
-        Ui(wizard, () => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
-        Next(wizard, null);
+        DateTime runAt = ScheduleAndNotify(Next(wizard, "Schedule"), "PrePostActions");
 
         var plan = Assert.IsType<Plan>(Directory.GetFiles(EngineSettings.DefaultSettingsFolder, "*.plan").Select(PlanRepository.LoadPlan).Single(p => p.Name == "Ada documents"));
         Assert.Equal(account.ID, plan.ConnectionID);
@@ -126,19 +111,9 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
     {
         string source = Directory.CreateDirectory(Path.Combine(folder, "source")).FullName;
         var account = new FileSystemConnection { DisplayName = "Ada photo disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
-        Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
-        Ui(main, () => ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.BackupPlans));
-        var plan = new Plan { Name = "Ada photos", ConnectionID = account.ID };
+        var plan = new Plan { Name = "Ada photos" };
         plan.Items.Add(new PlanItem(source));
-        PlanRepository.SavePlan(plan);
-
-        Control tile = null;
-        for (DateTime end = DateTime.Now.AddSeconds(10); tile == null && DateTime.Now < end; Thread.Sleep(200))
-            tile = Ui(main, () => Controls(ConsoleActions.MainControlView().backupPlansPage).OfType<TorbeRo.Backup.Console.Controls.BasePlanControl>().FirstOrDefault(c => c.PlanName == plan.Name));
-        Assert.True(tile != null, "the plans page does not list the saved plan");
-        main.BeginInvoke(new MethodInvoker(() => Handler(tile, "OpenPlanFromLink")));
-
-        BaseWizardForm wizard = Next(Next(null, "Welcome"), "SelectStorage");
+        BaseWizardForm wizard = EditFromPlansPage(account, plan);
         Assert.Equal(account.ID, Ui(wizard, () => ((TorbeRo.Backup.Console.Wizard.Common.SelectStorage)wizard.CurrentStep).Connection.ID));
         Next(wizard, "PlanNameStep");
         Assert.Equal(plan.Name, Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtPlanName").Text));
