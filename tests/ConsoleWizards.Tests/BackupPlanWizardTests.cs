@@ -24,6 +24,9 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "console-wizards-" + Guid.NewGuid().ToString("N"));
         public readonly Form Form;
+        // The window thread's own marshalling: a control's Invoke runs the call on the caller's
+        // thread while the control has no handle (Mono), and a page made there never gets its calls.
+        public static SynchronizationContext Context;
         private readonly string previousFolder = EngineSettings.DefaultSettingsFolder;
 
         public MainWindow()
@@ -32,6 +35,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
             MethodInfo run = typeof(ConsoleForm).Assembly.GetType("Launcher", true).GetMethod("RunMainForm", BindingFlags.Static | BindingFlags.NonPublic);
             var ui = new Thread(() =>
             {
+                Context = new WindowsFormsSynchronizationContext();
                 ConsoleActions.SetMainControlView(null);
                 PlanRepository.ReloadPlans();
                 run.Invoke(null, null);
@@ -72,7 +76,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         // on the window's thread, as the account dialog adds it: the pages follow the settings
         Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
         Control overview = Ui(main, () => Controls(main).First(c => c.GetType().Name == "OverviewPage"));
-        main.BeginInvoke(new MethodInvoker(() => Handler(overview, "lnkBackupPlan_LinkClicked")));
+        MainWindow.Context.Post(_ => Handler(overview, "lnkBackupPlan_LinkClicked"), null);
 
         BaseWizardForm wizard = Next(Next(null, "Welcome"), "SelectStorage");
         Ui(wizard, () => Controls(Controls(wizard.CurrentStep).First(c => c.Name == "FS")).OfType<RadioButton>().Single().PerformClick());
@@ -224,7 +228,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         for (DateTime end = DateTime.Now.AddSeconds(10); tile == null && DateTime.Now < end; Thread.Sleep(200))
             tile = Ui(main, () => Controls(ConsoleActions.MainControlView().backupPlansPage).OfType<TorbeRo.Backup.Console.Controls.BasePlanControl>().FirstOrDefault(c => c.PlanName == plan.Name));
         Assert.True(tile != null, "the plans page does not list the saved plan");
-        main.BeginInvoke(new MethodInvoker(() => Handler(tile, "OpenPlanFromLink")));
+        MainWindow.Context.Post(_ => Handler(tile, "OpenPlanFromLink"), null);
         return Next(Next(null, "Welcome"), "SelectStorage");
     }
 
@@ -316,14 +320,17 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         throw new TimeoutException("no " + typeof(T).Name);
     }
 
+    // Runs the call on the window's thread, where the control lives.
     private static T Ui<T>(Control control, Func<T> act)
     {
-        return (T)control.Invoke(act);
+        T result = default(T);
+        MainWindow.Context.Send(_ => result = act(), null);
+        return result;
     }
 
     private static void Ui(Control control, Action act)
     {
-        control.Invoke(act);
+        MainWindow.Context.Send(_ => act(), null);
     }
 
     // Runs a private event handler of the control, as its event would.
