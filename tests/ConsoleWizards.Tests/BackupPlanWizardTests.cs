@@ -74,28 +74,28 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         File.WriteAllText(Path.Combine(source, "notes.txt"), "Ada");
         var account = new FileSystemConnection { DisplayName = "Ada disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
         // on the window's thread, as the account dialog adds it: the pages follow the settings
-        Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
-        Control overview = Ui(main, () => Controls(main).First(c => c.GetType().Name == "OverviewPage"));
+        Ui(() => EngineSettings.Instance.AddBackupAccount(account));
+        Control overview = Ui(() => Controls(main).First(c => c.GetType().Name == "OverviewPage"));
         MainWindow.Context.Post(_ => Handler(overview, "lnkBackupPlan_LinkClicked"), null);
 
         BaseWizardForm wizard = Next(Next(null, "Welcome"), "SelectStorage");
-        Ui(wizard, () => Controls(Controls(wizard.CurrentStep).First(c => c.Name == "FS")).OfType<RadioButton>().Single().PerformClick());
+        Ui(() => Controls(Controls(wizard.CurrentStep).First(c => c.Name == "FS")).OfType<RadioButton>().Single().PerformClick());
         Next(wizard, "PlanNameStep");
-        Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtPlanName").Text = "Ada documents");
+        Ui(() => Field<TextBox>(wizard.CurrentStep, "txtPlanName").Text = "Ada documents");
         Next(wizard, "BackupModeFolderBrowser");
         Next(wizard, "BackupSource");
-        TreeView tree = Ui(wizard, () => Controls(wizard.CurrentStep).OfType<TreeView>().Single());
+        TreeView tree = Ui(() => Controls(wizard.CurrentStep).OfType<TreeView>().Single());
         TreeNode node = null;
         foreach (string name in new[] { "" }.Concat(source.Split('/').Skip(1)))
         {
             TreeNodeCollection nodes = node == null ? tree.Nodes : node.Nodes;
-            for (DateTime end = DateTime.Now.AddSeconds(10); Ui(tree, () => (node = nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name)) == null) && DateTime.Now < end; )
+            for (DateTime end = DateTime.Now.AddSeconds(10); Ui(() => (node = nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name)) == null) && DateTime.Now < end; )
                 Thread.Sleep(100);
             Assert.True(node != null, "no folder " + name + " in the tree");
-            Ui(tree, node.Expand);
+            Ui(node.Expand);
         }
         // the space bar ticks the selected folder, as the tree's key handler does
-        Ui(tree, () => { tree.SelectedNode = node; Handler(tree.Parent, "NavigateTreeKeyDown", tree, new KeyEventArgs(Keys.Space)); });
+        Ui(() => { tree.SelectedNode = node; Handler(tree.Parent, "NavigateTreeKeyDown", tree, new KeyEventArgs(Keys.Space)); });
         Next(wizard, "FilesForBackup");
         Next(wizard, "FilesForCompress");
         Next(wizard, "Purge");
@@ -118,15 +118,15 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         var plan = new Plan { Name = "Ada photos" };
         plan.Items.Add(new PlanItem(source));
         BaseWizardForm wizard = EditFromPlansPage(account, plan);
-        Assert.Equal(account.ID, Ui(wizard, () => ((TorbeRo.Backup.Console.Wizard.Common.SelectStorage)wizard.CurrentStep).Connection.ID));
+        Assert.Equal(account.ID, Ui(() => ((TorbeRo.Backup.Console.Wizard.Common.SelectStorage)wizard.CurrentStep).Connection.ID));
         Next(wizard, "PlanNameStep");
-        Assert.Equal(plan.Name, Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtPlanName").Text));
+        Assert.Equal(plan.Name, Ui(() => Field<TextBox>(wizard.CurrentStep, "txtPlanName").Text));
         Next(wizard, "BackupModeFolderBrowser");
         Next(wizard, "BackupSource");
-        var step = (TorbeRo.Backup.Console.Wizard.CreateBackupPlan.BackupSource)Ui(wizard, () => wizard.CurrentStep);
+        var step = (TorbeRo.Backup.Console.Wizard.CreateBackupPlan.BackupSource)Ui(() => wizard.CurrentStep);
         string selected = null;
         for (DateTime end = DateTime.Now.AddSeconds(10); selected != source && DateTime.Now < end; Thread.Sleep(200))
-            selected = Ui(wizard, () => string.Join(";", step.SelectedItems.Select(i => i.Path)));
+            selected = Ui(() => string.Join(";", step.SelectedItems.Select(i => i.Path)));
         Assert.Equal(source, selected);
     }
 
@@ -141,12 +141,12 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         BaseWizardForm wizard = EditFromPlansPage(account, plan);
         Next(wizard, "PlanNameStep");
         Next(wizard, "InstallBackupFeatureStep");
-        Ui(wizard, () => Controls(wizard.CurrentStep).OfType<CheckBox>().Single().Checked = true);
+        Ui(() => Controls(wizard.CurrentStep).OfType<CheckBox>().Single().Checked = true);
         Next(wizard, "SubjectsStep");
-        Ui(wizard, () => Field<RadioButton>(wizard.CurrentStep, "radioButton_systemState").Checked = true);
+        Ui(() => Field<RadioButton>(wizard.CurrentStep, "radioButton_systemState").Checked = true);
         Next(wizard, "LocalDiskStep");
         string share = Directory.CreateDirectory(Path.Combine(folder, "share")).FullName;
-        Ui(wizard, () =>
+        Ui(() =>
         {
             Field<RadioButton>(wizard.CurrentStep, "radioButton_share").Checked = true;
             Field<TextBox>(wizard.CurrentStep, "textBox_path").Text = share;
@@ -154,7 +154,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         Next(wizard, "NetworkSharesStep");
         Next(wizard, "CompressionEncryptionStep");
         Next(wizard, "PurgeOptionsStep");
-        Ui(wizard, () =>
+        Ui(() =>
         {
             Field<RadioButton>(wizard.CurrentStep, "rbCustom").Checked = true;
             Control purge = Field<Control>(wizard.CurrentStep, "purgeOptions");
@@ -191,10 +191,10 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
                 Next(wizard, "PlanNameStep");
                 Next(wizard, "SelectHost");
                 Next(wizard, "SelectVirtualMachine");
-                ListView machines = Ui(wizard, () => Field<ListView>(wizard.CurrentStep, "lstMachines"));
-                for (DateTime end = DateTime.Now.AddSeconds(10); Ui(machines, () => machines.Items.Count) < 2 && DateTime.Now < end; )
+                ListView machines = Ui(() => Field<ListView>(wizard.CurrentStep, "lstMachines"));
+                for (DateTime end = DateTime.Now.AddSeconds(10); Ui(() => machines.Items.Count) < 2 && DateTime.Now < end; )
                     Thread.Sleep(100);
-                Ui(wizard, () =>
+                Ui(() =>
                 {
                     Field<RadioButton>(wizard.CurrentStep, "rdbSelected").Checked = true;
                     foreach (ListViewItem item in machines.Items)
@@ -220,13 +220,13 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
     // the plans page; gives the wizard on its storage step.
     private BaseWizardForm EditFromPlansPage(FileSystemConnection account, BasePlan plan)
     {
-        Ui(main, () => EngineSettings.Instance.AddBackupAccount(account));
-        Ui(main, () => ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.BackupPlans));
+        Ui(() => EngineSettings.Instance.AddBackupAccount(account));
+        Ui(() => ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.BackupPlans));
         plan.ConnectionID = account.ID;
         PlanRepository.SavePlan(plan);
         Control tile = null;
         for (DateTime end = DateTime.Now.AddSeconds(10); tile == null && DateTime.Now < end; Thread.Sleep(200))
-            tile = Ui(main, () => Controls(ConsoleActions.MainControlView().backupPlansPage).OfType<TorbeRo.Backup.Console.Controls.BasePlanControl>().FirstOrDefault(c => c.PlanName == plan.Name));
+            tile = Ui(() => Controls(ConsoleActions.MainControlView().backupPlansPage).OfType<TorbeRo.Backup.Console.Controls.BasePlanControl>().FirstOrDefault(c => c.PlanName == plan.Name));
         Assert.True(tile != null, "the plans page does not list the saved plan");
         MainWindow.Context.Post(_ => Handler(tile, "OpenPlanFromLink"), null);
         return Next(Next(null, "Welcome"), "SelectStorage");
@@ -237,7 +237,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
     private static DateTime ScheduleAndNotify(BaseWizardForm wizard, params string[] between)
     {
         DateTime runAt = DateTime.Today.AddDays(1).AddHours(21);
-        Ui(wizard, () =>
+        Ui(() =>
         {
             Control schedule = Field<Control>(wizard.CurrentStep, "scheduleControl");
             Field<RadioButton>(schedule, "rbSpecificDate").Checked = true;
@@ -247,10 +247,10 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         foreach (string step in between)
             Next(wizard, step);
         Next(wizard, "Notification");
-        Ui(wizard, () => Field<TextBox>(wizard.CurrentStep, "txtEmail").Text = "ada@example.org");
+        Ui(() => Field<TextBox>(wizard.CurrentStep, "txtEmail").Text = "ada@example.org");
         Next(wizard, "Summary");
         Next(wizard, "Finish");
-        Ui(wizard, () => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
+        Ui(() => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
         Next(wizard, null);
         return runAt;
     }
@@ -294,7 +294,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
     {
         if (wizard != null)
         {
-            Assert.True(Ui(wizard, () => wizard.btnNext.Enabled), "Next is disabled on " + Ui(wizard, () => wizard.CurrentStep.GetType().Name));
+            Assert.True(Ui(() => wizard.btnNext.Enabled), "Next is disabled on " + Ui(() => wizard.CurrentStep.GetType().Name));
             wizard.BeginInvoke(new MethodInvoker(wizard.btnNext.PerformClick));
         }
         for (DateTime end = DateTime.Now.AddSeconds(15); DateTime.Now < end; Thread.Sleep(100))
@@ -303,7 +303,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
             if (step == null && !(top is BaseWizardForm))
                 return null;
             var shown = top as BaseWizardForm;
-            if (shown != null && Ui(shown, () => shown.CurrentStep.GetType().Name) == step)
+            if (shown != null && Ui(() => shown.CurrentStep.GetType().Name) == step)
                 return shown;
         }
         throw new TimeoutException("the wizard did not reach " + (step ?? "its end"));
@@ -320,15 +320,15 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         throw new TimeoutException("no " + typeof(T).Name);
     }
 
-    // Runs the call on the window's thread, where the control lives.
-    private static T Ui<T>(Control control, Func<T> act)
+    // Runs the call on the window's thread, where the console's controls live.
+    private static T Ui<T>(Func<T> act)
     {
         T result = default(T);
         MainWindow.Context.Send(_ => result = act(), null);
         return result;
     }
 
-    private static void Ui(Control control, Action act)
+    private static void Ui(Action act)
     {
         MainWindow.Context.Send(_ => act(), null);
     }
