@@ -44,14 +44,15 @@ namespace TorbeRo.Backup.Engine.Remote
 
     /// <summary>
     /// How the service offers its remoting server: the channel ("tcp", otherwise IPC) and the TCP
-    /// port it got. Kept in the common settings folder, where the console reads it.
+    /// port it got. Kept in the common settings folder, where the console reads it. Off Windows the
+    /// channel is "tcp" by default: Mono's IPC channel cannot be secured (it has no IsSecured).
     /// </summary>
     [Serializable]
     public class RemotingSettings
     {
         private static RemotingSettings s_current;
 
-        public string Channel { get; set; }
+        public string Channel { get; set; } = Environment.OSVersion.Platform == PlatformID.Win32NT ? null : "tcp";
 
         public int Port { get; set; }
 
