@@ -263,6 +263,9 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         Environment.SetEnvironmentVariable("TORBERO_SCHEDULER_ADDRESS", "net.tcp://127.0.0.1:" + port + "/");
         string bin = Path.Combine(Path.GetDirectoryName(typeof(BackupPlanWizardTests).Assembly.Location), "..", "bin");
         string lockFile = Path.Combine(Path.GetTempPath(), "scheduler-" + Guid.NewGuid().ToString("N") + ".lock");
+        // No remoting setting left from an earlier run: the scheduler takes its own default channel.
+        if (File.Exists(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName))
+            File.Delete(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName);
         var service = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono-service",
             string.Format("--no-daemon \"-l:{0}\" \"-d:{1}\" TorbeRo.Backup.Scheduler.exe", lockFile, bin)) { UseShellExecute = false });
         AppDomain.CurrentDomain.ProcessExit += delegate { service.Kill(); File.Delete(lockFile); };

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.Remoting.Channels;
 using TorbeRo.Backup.Engine.Remote;
 using TorbeRo.Backup.Scheduler;
@@ -17,8 +18,9 @@ public class SqlLoginStepTests : IDisposable
     [Fact]
     public void LoginStepGetsTheServiceAccountFromTheScheduler()
     {
-        // Mono has no secured IPC remoting channel: the remoting setting picks TCP.
-        RemotingSettings.GetCurrent().Channel = "tcp";
+        // No remoting setting left from an earlier run: the server takes its own default channel.
+        if (File.Exists(RemotingSettings.FileName))
+            File.Delete(RemotingSettings.FileName);
         new RemoteServer().StartServer();
 
         var server = (IRemoteServer)IdentityProvider.GetInstance().GetRemoteServer();

@@ -38,8 +38,9 @@ public class RunningScheduler : IDisposable
         plan.Schedule = new ScheduleSettings { RecurType = RecurType.Once, OnceDate = DateTime.Now.AddSeconds(4) };
         plan.ToXml(Path.Combine(Folder, PlanId + ".plan"));
         scheduler = new SchedulerService();
-        // Mono has no secured IPC remoting channel: the remoting setting picks TCP, as the README says.
-        TorbeRo.Backup.Engine.Remote.RemotingSettings.GetCurrent().Channel = "tcp";
+        // No remoting setting left from an earlier run: the scheduler takes its own default channel.
+        if (File.Exists(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName))
+            File.Delete(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName);
         scheduler.StartService();
         // The boot thread opens the WCF host.
         for (int i = 0; i < 100 && PlanStatusHost.GetMonitor() == null; i++)
