@@ -12,7 +12,7 @@ using TorbeRo.Wizard;
 using Xunit;
 
 // The backup plan wizards as the main window offers them, driven step by step on the window's thread.
-public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWindow>, IDisposable
+public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWindow>, IDisposable
 {
     private readonly string folder;
     private readonly Form main;

@@ -195,11 +195,15 @@ namespace TorbeRo.Backup.MSSQL.Server
                 if (progress != null)
                 {
                     connection.FireInfoMessageEventOnUserErrors = false;
+                    // the client passes the messages of a statement together, at its end
                     connection.InfoMessage += (sender, e) =>
                     {
-                        Match match = PercentMessage.Match(e.Message);
-                        if (match.Success)
-                            progress.ReportProgress(int.Parse(match.Groups[1].Value), 100);
+                        foreach (SqlError message in e.Errors)
+                        {
+                            Match match = PercentMessage.Match(message.Message);
+                            if (match.Success)
+                                progress.ReportProgress(int.Parse(match.Groups[1].Value), 100);
+                        }
                     };
                 }
                 using (CancelOn(command, cancelable))
