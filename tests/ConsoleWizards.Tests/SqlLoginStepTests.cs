@@ -55,6 +55,7 @@ public partial class BackupPlanWizardTests
         {
             var account = new FileSystemConnection { DisplayName = "Ada SQL disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
             Ui(() => EngineSettings.Instance.AddBackupAccount(account));
+            Ui(() => ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.Welcome));
             Control overview = Ui(() => Controls(main).First(c => c.GetType().Name == "OverviewPage"));
             MainWindow.Context.Post(_ => Handler(overview, "lnkBackupMSSQLServer_LinkClicked"), null);
             BaseWizardForm wizard = Next(Next(null, "Welcome"), "SelectStorage");
