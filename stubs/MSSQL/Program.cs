@@ -85,13 +85,9 @@ internal static class Program
             if (!Read(stream, out type, out message) || type != 0x10)
                 return;
             var answer = new Tokens();
-            if (!Login(message, answer))
-            {
-                Send(stream, session, answer);
-                return;
-            }
+            bool accepted = Login(message, answer);
             Send(stream, session, answer);
-            while (Read(stream, out type, out message))
+            while (accepted && Read(stream, out type, out message))
             {
                 answer = new Tokens();
                 if (type == 0x01)
