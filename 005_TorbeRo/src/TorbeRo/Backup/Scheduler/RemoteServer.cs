@@ -135,7 +135,7 @@ namespace TorbeRo.Backup.Scheduler
 
         public ISQLInstanceBase CreateMSSQLInstance(string name)
         {
-            if (ProductFeatures.IsProductTypeF())
+            if (EditionInfo.IsAppropriateVersionForSQL())
             {
                 return SqlInstanceFactory.Create(name);
             }

@@ -26,9 +26,9 @@ public enum JobStatus
 }
 
 /// <summary>
-/// The console's view of the licence: every answer comes from the engine's LicenseManager
-/// (its licence provider and LicenseData); nothing here grants a licence. The console's files
-/// call these checks under several names.
+/// The console's and the scheduler's view of the licence: every answer comes from the engine's
+/// LicenseManager (its licence provider and LicenseData) or ProductFeatures; nothing here grants a
+/// licence. The console's files call these checks under several names.
 /// </summary>
 public static class EditionInfo
 {
@@ -82,7 +82,7 @@ public static class EditionInfo
         }
         catch (Exception ex)
         {
-            Log.ErrorWithException("GetLicenseState", ex);
+            Log2.Error2("GetLicenseState", ex);
             Remember(ex);
             return LicenseStatus.ServerError;
         }
@@ -255,5 +255,11 @@ public static class EditionInfo
     {
         long limit = LicenseManager.GetMaxLicenseLimit;
         return limit > int.MaxValue ? 0 : (int)limit;
+    }
+
+    /// <summary>Whether this product's edition takes SQL Server plans (the scheduler's SQL instances).</summary>
+    public static bool IsAppropriateVersionForSQL()
+    {
+        return ProductFeatures.IsProductTypeF();
     }
 }
