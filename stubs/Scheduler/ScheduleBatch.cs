@@ -4,9 +4,10 @@
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Utils.Options;
+using TorbeRo.Base;
 
 /// <summary>One mapped-drive account with what the keeper needs to reach it.</summary>
-internal class PlanRunState
+public class PlanRunState
 {
     public Proxer ProxyServer { get; private set; }
     public BaseConnection Connection { get; private set; }
@@ -17,15 +18,16 @@ internal class PlanRunState
     public void SetDatabaseFilePath(string path) { DatabaseFilePath = path; }
 }
 
-internal class ScheduleBatch
+public class ScheduleBatch
 {
+    private static readonly TordaFenLogger logger = TordaFenLogger.GetLogger(typeof(ScheduleBatch).Assembly.GetName().Name);
     private List<PlanRunState> _drives;
 
     public ScheduleBatch(List<PlanRunState> drives)
     {
         _drives = drives;
         foreach (var drive in drives)
-            LogFacade.LogInfoFormat("Mapped drive {0}:\\ of {1} is kept", drive.Connection.MappedDriveLetter, drive.Connection.DisplayName);
+            logger.InfoFormat("Mapped drive {0}:\\ of {1} is kept", drive.Connection.MappedDriveLetter, drive.Connection.DisplayName);
     }
 
     public void Stop()

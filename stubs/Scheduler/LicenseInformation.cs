@@ -1,22 +1,21 @@
-// The licence gate of the scheduler. IsLicenseValid is the engine's check (LicenseManager.CheckLicense),
-// which stays in force: without an activated key it refuses. The time-interception part belongs to
-// an outside licence integration library that this machine does not have (stand-in): it answers as
-// for an unlicensed product, interception disabled with the reason TrialPeriodExpired.
+// Stand-in: the time guard of an outside licence integration library that this machine does not
+// have. It answers as for an unlicensed product, interception disabled with the reason
+// TrialPeriodExpired. The scheduler's LicenseInformation (005) extends it with the licence gate,
+// the engine's check.
 using System;
 using Microsoft.Win32;
 
-internal enum TimeInterceptionDisabledReason
+public enum TimeInterceptionDisabledReason
 {
     None,
     TrialPeriodExpired,
     NtpSyncFailed
 }
 
-internal static class LicenseInformation
+public class LicenseIntegration
 {
-    public static bool IsLicenseValid(out string reason, out bool trial)
+    protected LicenseIntegration()
     {
-        return LicenseManager.CheckLicense(out reason, out trial);
     }
 
     /// <summary>HKLM key of the product; the machine's UId lies under its Computer subkey.</summary>
