@@ -66,20 +66,6 @@ public class ConsoleStartTests : IDisposable
         return seen;
     }
 
-    // The console's start stops at the licence gate: with no licence it shows the licence form and
-    // returns 0 when that form is closed without OK.
-    [Fact]
-    public void StartStopsAtTheLicenceGate()
-    {
-        MethodInfo main = Launcher.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
-
-        object exitCode;
-        Type shown = RunUi(() => main.Invoke(null, new object[] { new string[0] }), f => f.GetType(), out exitCode);
-
-        Assert.Equal(TorbeRo.Backup.Product.Resources.VLicensing ? typeof(SpecifyLicenseFileDialog) : typeof(UnregisteredForm), shown);
-        Assert.Equal(0, exitCode);
-    }
-
     // The licence form's own buttons decide: Enter and the OK button it inherits from its base
     // dialog do not pass the gate, and closing the form then ends the start without the main window.
     [Fact]

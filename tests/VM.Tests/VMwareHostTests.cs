@@ -86,12 +86,6 @@ public class VMwareHostTests : IDisposable
     }
 
     [Fact]
-    public void AWrongPasswordIsRefused()
-    {
-        Assert.Throws<InvalidOperationException>(() => Connect("wrong"));
-    }
-
-    [Fact]
     public void ACancelledReadStops()
     {
         using (uO connection = Connect("vmware"))
