@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console;
+using TorbeRo.Backup.Console.Controls.Options;
 using TorbeRo.Backup.Console.Dialogs.ImportSettings;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
@@ -89,5 +90,21 @@ public class ConsoleJobTests : IDisposable
             using (var reader = new StreamReader(zip.GetInputStream(settings)))
                 Assert.Contains(account.ID.ToString(), reader.ReadToEnd());
         }
+    }
+
+    // /installdiskdriver without /mainwindow gives the install an owner wrapping no window: the driver
+    // stand-in refuses, and the refusal shows in a message box of no owner before the install fails.
+    [Fact]
+    public void DiskDriverRefusalShowsWithoutAnOwner()
+    {
+        var owner = new OwnerWindow();
+        owner.A(IntPtr.Zero);
+
+        object installed;
+        string shown = ConsoleStartTests.RunUi(() => new VirtualDiskOptions().TryInstallDriver(owner),
+            form => form.Owner == null ? form.GetType().Name : null, out installed);
+
+        Assert.Equal("MessageBoxForm", shown);
+        Assert.Equal(false, installed);
     }
 }

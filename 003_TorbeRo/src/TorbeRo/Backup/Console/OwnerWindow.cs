@@ -17,9 +17,13 @@ namespace TorbeRo.Backup.Console
             handle = hwnd;
         }
 
+        /// <summary>
+        /// The owner's handle. Mono's MessageBox looks its owner up as a control and throws where none
+        /// has the handle, so under Mono "no owner" is a parentless control, which belongs to no form.
+        /// </summary>
         public IntPtr Handle
         {
-            get { return handle; }
+            get { return handle == IntPtr.Zero && Type.GetType("Mono.Runtime") != null ? new Control().Handle : handle; }
         }
     }
 }
