@@ -6,9 +6,9 @@ using System.Xml.Serialization;
 namespace TorbeRo.Backup.Engine.Utils.Schedule
 {
     /// <summary>
-    /// Kind of a schedule. The parts name the kinds in two spellings (Daily and RecurDaily, ...);
-    /// every name keeps its own value because both spellings stand side by side in some switches,
-    /// and ScheduleSettings treats the two spellings of a kind alike.
+    /// Kind of a schedule. The parts name some kinds in several spellings (Daily and RecurDaily, ...;
+    /// the continuous kind RealTime, InstantBackup, Instantly and StartBackupTracker); each spelling
+    /// is the same value, so a kind written under one name is found under the others.
     /// </summary>
     public enum RecurType
     {
@@ -23,21 +23,21 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
         Periodically,
         /// <summary>Continuous backup: the worker runs and watches the files itself.</summary>
         RealTime,
-        InstantBackup,
-        Instantly,
-        StartBackupTracker,
+        InstantBackup = RealTime,
+        Instantly = RealTime,
+        StartBackupTracker = RealTime,
         /// <summary>Started by the scheduler when it starts and after each run.</summary>
         Forward,
         Cumulative,
         /// <summary>Only started by hand.</summary>
         Manually,
-        RecurOnce,
-        RecurHourly,
-        RecurDaily,
-        RecurWeekly,
-        RecurMonthlyByDay,
-        RecurMonthlyByDOW,
-        Day
+        RecurOnce = Once,
+        RecurHourly = Periodically,
+        RecurDaily = Daily,
+        RecurWeekly = Weekly,
+        RecurMonthlyByDay = DayOfMonth,
+        RecurMonthlyByDOW = Monthly,
+        Day = DayOfMonth
     }
 
     /// <summary>
@@ -155,30 +155,23 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
             switch (RecurType)
             {
                 case RecurType.Once:
-                case RecurType.RecurOnce:
                     return OnceDate > after ? OnceDate : DateTime.MinValue;
 
                 case RecurType.Periodically:
-                case RecurType.RecurHourly:
                     return NextPeriodical(after);
 
                 case RecurType.Daily:
-                case RecurType.RecurDaily:
                     return NextOnDays(after, d => true);
 
                 case RecurType.Weekly:
-                case RecurType.RecurWeekly:
                     if (WeekDays.Count == 0)
                         return DateTime.MinValue;
                     return NextOnDays(after, d => WeekDays.Contains(d.DayOfWeek));
 
                 case RecurType.Monthly:
-                case RecurType.RecurMonthlyByDOW:
                     return NextOnDays(after, IsWeekdayOfMonth);
 
                 case RecurType.DayOfMonth:
-                case RecurType.RecurMonthlyByDay:
-                case RecurType.Day:
                     return NextOnDays(after, IsDayOfMonth);
 
                 default:
@@ -275,10 +268,8 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
             switch (RecurType)
             {
                 case RecurType.Once:
-                case RecurType.RecurOnce:
                     return string.Format("{0} {1}", RecurType, OnceDate);
                 case RecurType.Weekly:
-                case RecurType.RecurWeekly:
                     return string.Format("{0} {1} {2:00}:{3:00}:{4:00}", RecurType, string.Join(",", WeekDays), Hour, Minutes, Seconds);
                 case RecurType.Periodically:
                     return string.Format("{0} {1} every {2} min", RecurType, OnceDate, Minutes);
