@@ -364,7 +364,7 @@ namespace TorbeRo.Backup.Engine
             else
                 Accounts.Add(account);
             Save();
-            Raise(AccountChanged, account);
+            Raise(index >= 0 ? AccountChanged : AccountAdded, account);
         }
 
         private static void Raise(EventHandler handler, object sender)
