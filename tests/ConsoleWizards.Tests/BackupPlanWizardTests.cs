@@ -8,6 +8,7 @@ using TorbeRo.Backup.Console;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
+using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Wizard;
 using Xunit;
 
@@ -216,6 +217,90 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         }
     }
 
+    // The schedule step's Recurring opens the recurrence dialog: it lists each kind with its text; Weekly
+    // with no day ticked warns and stays open, then with Monday and Wednesday ticked OK saves Weekly.
+    [Fact]
+    public void RecurrenceDialogSavesWeeklyAfterTheNoDayWarning()
+    {
+        BaseWizardForm wizard = FilesPlanToSchedule("Ada weekly");
+        Control schedule = Ui(() => Field<Control>(wizard.CurrentStep, "scheduleControl"));
+        MainWindow.Context.Post(_ => Field<RadioButton>(schedule, "rbRecurring").Checked = true, null);
+        var dialog = WaitFor<TorbeRo.Backup.Console.Dialogs.ScheduleRecuringOptions>();
+        ComboBox kinds = Ui(() => Field<ComboBox>(dialog, "cmbRecurrence"));
+        Assert.Equal(new[] { RecurType.Daily, RecurType.Weekly, RecurType.Monthly, RecurType.DayOfMonth }.Select(OverviewPlanPresenter.RecurTypeText),
+            Ui(() => kinds.Items.Cast<object>().Select(kinds.GetItemText).ToArray()));
+        Control weekly = Ui(() => Field<Control>(dialog, "ucWeekly"));
+        Ui(() =>
+        {
+            kinds.SelectedIndex = 1;
+            foreach (CheckBox day in Controls(weekly).OfType<CheckBox>())
+                day.Checked = false;
+        });
+        MainWindow.Context.Post(_ => Field<Button>(dialog, "btnOK").PerformClick(), null);
+        Form warning = WaitFor<Form>(f => f.GetType().Name == "MessageBoxForm");
+        Ui(() => Controls(warning).OfType<Button>().Single().PerformClick());
+        Closed(warning);
+        Ui(() =>
+        {
+            Assert.True(dialog.Visible, "the dialog closed on the warning");
+            Field<CheckBox>(weekly, "cbMonday").Checked = Field<CheckBox>(weekly, "cbWe").Checked = true;
+        });
+        MainWindow.Context.Post(_ => Field<Button>(dialog, "btnOK").PerformClick(), null);
+        Closed(dialog);
+        // neither form is disposed by its opener; Mono's finalizer would lay out their owners after fonts are gone
+        Ui(() => { warning.Dispose(); dialog.Dispose(); });
+        Notify(wizard, "PrePostActions");
+
+        BasePlan saved = Directory.GetFiles(EngineSettings.DefaultSettingsFolder, "*.plan").Select(PlanRepository.LoadPlan).Single(p => p.Name == "Ada weekly");
+        Assert.Equal(RecurType.Weekly, saved.Schedule.RecurType);
+        Assert.Equal("Monday,Wednesday", string.Join(",", saved.Schedule.WeekDays));
+    }
+
+    // Instant backup on the schedule step saves a plan that the worker runs as real-time (002
+    // BackupJob: Schedule.RecurType == RecurType.RealTime).
+    [Fact]
+    public void InstantBackupSavesAPlanTheWorkerRunsAsRealTime()
+    {
+        BaseWizardForm wizard = FilesPlanToSchedule("Ada instant");
+        Ui(() => Field<RadioButton>(Field<Control>(wizard.CurrentStep, "scheduleControl"), "rbInstantBackup").Checked = true);
+        Notify(wizard, "PrePostActions");
+
+        BasePlan saved = Directory.GetFiles(EngineSettings.DefaultSettingsFolder, "*.plan").Select(PlanRepository.LoadPlan).Single(p => p.Name == "Ada instant");
+        Assert.Equal(RecurType.RealTime, saved.Schedule.RecurType);
+    }
+
+    // A folder account added through File > Storage accounts while the main window shows its welcome
+    // page (as it starts with no account) brings up the overview.
+    [Fact]
+    public void AccountAddedThroughTheDialogBringsUpTheOverview()
+    {
+        Ui(() =>
+        {
+            ConsoleActions.MainControlView().SelectTab(TorbeRo.Backup.Console.Controls.TabControl.MainControlTab.Welcome);
+            Handler(Field<Control>(ConsoleActions.MainControlView(), "welcomePage"), "Switch", true);
+        });
+        ToolStripItem item = Ui(() => main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "mnuStorageAccounts"));
+        MainWindow.Context.Post(_ => item.PerformClick(), null);
+        var accounts = WaitFor<TorbeRo.Backup.Console.Dialogs.Account.StorageAccounts>();
+        MainWindow.Context.Post(_ =>
+        {
+            TabControl tabs = Field<TabControl>(accounts, "TabProviders");
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => (TorbeRo.Base.CloudType)p.Tag == TorbeRo.Base.CloudType.FILE_SYSTEM);
+            Field<Button>(tabs.SelectedTab.Controls[0], "btnAdd").PerformClick();
+        }, null);
+        var editor = WaitFor<TorbeRo.Backup.Console.Dialogs.Account.EditStorageAccount>();
+        Ui(() =>
+        {
+            Field<TextBox>(editor.GeneralOptions, "txtDisplayName").Text = "Ada new disk";
+            Field<TextBox>(editor.GeneralOptions, "txtPath").Text = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName;
+        });
+        MainWindow.Context.Post(_ => Field<Button>(editor, "btnOK").PerformClick(), null);
+        Closed(editor);
+        Ui(accounts.Close);
+
+        Assert.Contains(Ui(() => Controls(main).ToArray()), c => c.GetType().Name == "OverviewPage");
+    }
+
     // Saves the plan on the account while the main window is open and presses Edit on its tile on
     // the plans page; gives the wizard on its storage step.
     private BaseWizardForm EditFromPlansPage(FileSystemConnection account, BasePlan plan)
@@ -232,8 +317,7 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         return Next(Next(null, "Welcome"), "SelectStorage");
     }
 
-    // On the schedule step: a date to run; through the named steps to the notification step, an
-    // e-mail; then the summary and Finish. Gives the date.
+    // On the schedule step: a date to run, then Notify. Gives the date.
     private static DateTime ScheduleAndNotify(BaseWizardForm wizard, params string[] between)
     {
         DateTime runAt = DateTime.Today.AddDays(1).AddHours(21);
@@ -244,6 +328,28 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
             Field<DateTimePicker>(schedule, "dtpDate").Value = runAt;
             Field<DateTimePicker>(schedule, "dtpSpecificTime").Value = runAt;
         });
+        Notify(wizard, between);
+        return runAt;
+    }
+
+    // A files plan on a folder account, opened with Edit on the plans page, taken to its schedule step.
+    private BaseWizardForm FilesPlanToSchedule(string name)
+    {
+        var account = new FileSystemConnection { DisplayName = name + " disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+        var plan = new Plan { Name = name };
+        plan.Items.Add(new PlanItem(Directory.CreateDirectory(Path.Combine(folder, "source")).FullName));
+        BaseWizardForm wizard = Next(Next(EditFromPlansPage(account, plan), "PlanNameStep"), "BackupModeFolderBrowser");
+        Next(wizard, "BackupSource");
+        for (DateTime end = DateTime.Now.AddSeconds(10); !Ui(() => wizard.btnNext.Enabled) && DateTime.Now < end; )
+            Thread.Sleep(200);
+        foreach (string step in new[] { "FilesForBackup", "FilesForCompress", "Purge", "Schedule" })
+            Next(wizard, step);
+        return wizard;
+    }
+
+    // Through the named steps to the notification step, an e-mail; then the summary and Finish.
+    private static void Notify(BaseWizardForm wizard, params string[] between)
+    {
         foreach (string step in between)
             Next(wizard, step);
         Next(wizard, "Notification");
@@ -252,7 +358,6 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         Next(wizard, "Finish");
         Ui(() => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
         Next(wizard, null);
-        return runAt;
     }
 
     // The scheduler service as the README starts it, on a free port, from the first test that needs it
@@ -309,11 +414,19 @@ public class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests.MainWin
         throw new TimeoutException("the wizard did not reach " + (step ?? "its end"));
     }
 
-    private static T WaitFor<T>() where T : Form
+    // Waits for a modal form to leave its loop: Mono ends it at the next window message (as after a
+    // user's click), and a call queued before that runs inside it, under the handler that opened it.
+    private static void Closed(Form form)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(10); form.Visible && DateTime.Now < end; )
+            Thread.Sleep(100);
+    }
+
+    private static T WaitFor<T>(Func<T, bool> which = null) where T : Form
     {
         for (DateTime end = DateTime.Now.AddSeconds(15); DateTime.Now < end; Thread.Sleep(200))
         {
-            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.IsHandleCreated && f.Visible && (which == null || which(f)));
             if (form != null)
                 return form;
         }
