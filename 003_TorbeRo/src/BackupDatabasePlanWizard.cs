@@ -12,6 +12,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Wizard;
+using PlanStore = PlanRepository;
 
 /// <summary>
 /// Wizard that fills a BackupDatabasePlan. The plan object passed in is edited in place and saved
@@ -58,15 +59,15 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		welcomeStep.Description = Resources.strBackupDatabaseWizardDescription;
 		welcomeStep.Picture = Resources.BackupSqlWelcome;
 
-		wizardForm.AddStep(welcomeStep);
+		wizardForm.A(welcomeStep);
 
 		//Force to add account when none exists
 		if (FeatureFlags.O() && EngineSettings.Instance.Accounts.Count == 0)
 		{
 			accountStep = new SGAccount();
 			accountStep.OnCompleted += ForceRegistration;
-			accountStep.AddCloseFromNextHandler(new StepEventHandler(ForceRegistration));
-			wizardForm.AddStep(accountStep);
+			accountStep.B(new StepEventHandler(ForceRegistration));
+			wizardForm.A(accountStep);
 		}
 
 		//Step "SelectStorage"
@@ -76,8 +77,8 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
 
 		storageStep.AddStorageChanged(UpdateSummary);
-		storageStep.AddCloseFromNextHandler(new StepEventHandler(UpdateSummary));
-		wizardForm.AddStep(storageStep);
+		storageStep.B(new StepEventHandler(UpdateSummary));
+		wizardForm.A(storageStep);
 
 		// Step "PlanNameStep"
 		PlanNameStep = new PlanNameStep();
@@ -90,7 +91,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 			PlanNameStep.PlanName = _backupDatabasePlan.Name;
 		}
 		
-		wizardForm.AddStep(PlanNameStep);
+		wizardForm.A(PlanNameStep);
 
 		// Step "DatabaseConnection"
 		DatabaseConnection = new SqlServerLoginStep();
@@ -111,8 +112,8 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		// Passes the chosen SQL instance on to the database step, so the database list follows the
 		// server picked on the page before it.
-		DatabaseConnection.AddCloseFromNextHandler(CloadSqlDatabases);
-		wizardForm.AddStep(DatabaseConnection);
+		DatabaseConnection.B(CloadSqlDatabases);
+		wizardForm.A(DatabaseConnection);
 
 		// Step "SelectDatabase"
 		SelectDatabase = new SelectDatabase();
@@ -123,7 +124,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 			SelectDatabase.Databases = backupDatabasePlan.Databases;
 		}
 
-		wizardForm.AddStep(SelectDatabase);
+		wizardForm.A(SelectDatabase);
 
 		// Step "CompressionAndEncryption"
 		CompressionAndEncryption = new CompressionAndEncryption();
@@ -141,8 +142,8 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		CompressionAndEncryption.UseRRS = _backupDatabasePlan.UseRRS;
 		CompressionAndEncryption.UseSSE = _backupDatabasePlan.UseServerSideEncryption;
-		CompressionAndEncryption.AddShowFromNextHandler(DisplayAwsRetentionControls);
-		wizardForm.AddStep(CompressionAndEncryption);
+		CompressionAndEncryption.B(DisplayAwsRetentionControls);
+		wizardForm.A(CompressionAndEncryption);
 
 		// Step "PurgeOptionsStep"
 		PurgeOptionsStep = new PurgeOptionsStep();
@@ -151,7 +152,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		PurgeOptionsStep.NumberOfVersions = _backupDatabasePlan.RetentionNumberOfVersions;
 		PurgeOptionsStep.RetentionTime = _backupDatabasePlan.RetentionTime;
 		PurgeOptionsStep.RetentionDeleteLastVersion = _backupDatabasePlan.RetentionDeleteLastVersion;
-		wizardForm.AddStep(PurgeOptionsStep);
+		wizardForm.A(PurgeOptionsStep);
 
 		// Step "ScheduleOptions"
 		ScheduleOptions = new ScheduleOptions();
@@ -176,10 +177,10 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		// Both handlers show exactly one of the simple or advanced schedule pages, matching the
 		// option chosen.
-		ScheduleOptions.AddChangedHandler(SetRecurringOption);
-		ScheduleOptions.AddShowFromNextHandler(CloudEnabledStep);
+		ScheduleOptions.C(SetRecurringOption);
+		ScheduleOptions.B(CloudEnabledStep);
 
-		wizardForm.AddStep(ScheduleOptions);
+		wizardForm.A(ScheduleOptions);
 
 		ScheduleSimple = new ScheduleSimple();
 		ScheduleSimple.DefaultStartTime = afterTwoHours;
@@ -190,7 +191,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 				_backupDatabasePlan.Schedule, _backupDatabasePlan.ScheduleDiff, _backupDatabasePlan.ScheduleTLog);
 		}
 
-		wizardForm.AddStep(ScheduleSimple);
+		wizardForm.A(ScheduleSimple);
 
 		ScheduleAdvanced = new ScheduleAdvanced();
 
@@ -200,12 +201,12 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 				_backupDatabasePlan.Schedule, _backupDatabasePlan.ScheduleDiff, _backupDatabasePlan.ScheduleTLog);
 		}
 
-		wizardForm.AddStep(ScheduleAdvanced);
+		wizardForm.A(ScheduleAdvanced);
 
 		// Step "PrePostActions"
 		PrePostActions = new PrePostActions();
 		PrePostActions.Actions = _backupDatabasePlan.Actions;
-		wizardForm.AddStep(PrePostActions);
+		wizardForm.A(PrePostActions);
 
 		// Step "NotificationStep"
 		notificationStep = new DatabaseBackupNotificationStep();
@@ -214,20 +215,20 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		notificationStep.NotificationSettings = (GlobalNotificationSettings)EngineSettings.Instance.NotificationSettings.Clone();
 		notificationStep.NotificationObject = _backupDatabasePlan.Notification;
 		notificationStep.WindowsEventLogNotificationSettings = _backupDatabasePlan.WindowsEventLogNotification;
-		wizardForm.AddStep(notificationStep);
+		wizardForm.A(notificationStep);
 
 		// Step "Summary"
 		Summary = new Summary();
-		Summary.AddShowFromNextHandler(CreateSummaryText);
-		Summary.AddCloseFromNextHandler(beforeCommit);
-		wizardForm.AddStep(Summary);
+		Summary.B(CreateSummaryText);
+		Summary.B(beforeCommit);
+		wizardForm.A(Summary);
 
 		// Step "Finish"
 		finishStep.Title = Resources.strBackupFinishTitle;
 		finishStep.Description = string.Empty;
 		finishStep.CheckBoxText = Resources.strRunBackupNow;
-		finishStep.AddCloseFromNextHandler(OnWizardFinished);
-		wizardForm.AddStep(finishStep);
+		finishStep.B(OnWizardFinished);
+		wizardForm.A(finishStep);
 	}
 
 	#endregion
@@ -281,7 +282,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 	{
 		// Refreshes the compression and encryption options for the connection currently in effect,
 		// because the storage choice may have changed.
-		CompressionAndEncryption.ApplyConnectionSettings(SelectedConnection, true, false, true, true, true);
+		CompressionAndEncryption.A(SelectedConnection, true, false, true, true, true);
 	}
 
 	private void CloudEnabledStep(object sender, EventArgs e)
@@ -427,7 +428,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 
 		// The plan is stored first and the SQL login settings afterwards, so failing to save the
 		// login does not lose the plan.
-		PlanRepository.SavePlan(_backupDatabasePlan);
+		PlanStore.B(_backupDatabasePlan);
 
 		DatabaseConnection.SaveSettings();
 	}

@@ -12,6 +12,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
+using PlanStore = PlanRepository;
+using ExchangeDatabaseEntry = ExchangeEntry;
+using MailboxDatabaseEntry = ExchangeSummary;
+using IExchangeLogDatabase = ExchangeEntry;
 
 /// <summary>
 /// Wizard that creates a mail server backup plan. It seeds each step from the plan and writes the
@@ -54,20 +58,20 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		welcomeStep.Title = Resources.strBackupExchangeWizardTitle;
 		welcomeStep.Description = Resources.strBackupExchangeWizardDescription;
 		welcomeStep.Picture = Resources.backupExchangeWelcome;
-		wizardForm.AddStep(welcomeStep);
+		wizardForm.A(welcomeStep);
 		// An account step is inserted only under FeatureFlags.O() when no accounts exist yet.
 		if (FeatureFlags.O() && EngineSettings.Instance.Accounts.Count == 0)
 		{
 			accountStep = new SGAccount();
 			accountStep.OnCompleted += OnAccountCompleted;
-			accountStep.AddCloseFromNextHandler(OnAccountStepLeaving);
-			wizardForm.AddStep(accountStep);
+			accountStep.B(OnAccountStepLeaving);
+			wizardForm.A(accountStep);
 		}
 		storageStep = new SelectStorage();
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
 		storageStep.AddStorageChanged(OnStorageChanged);
-		storageStep.AddCloseFromNextHandler(OnStorageStepLeaving);
-		wizardForm.AddStep(storageStep);
+		storageStep.B(OnStorageStepLeaving);
+		wizardForm.A(storageStep);
 		planNameStep = new PlanNameStep();
 		planNameStep.PlanNameFormatString = Resources.strBackupExchangePlanName;
 		planNameStep.AllowAwsImportExport = false;
@@ -76,16 +80,16 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		{
 			planNameStep.PlanName = backupPlan.Name;
 		}
-		wizardForm.AddStep(planNameStep);
+		wizardForm.A(planNameStep);
 		selectDatabasesStep = new SelectExchangeDatabases();
-		selectDatabasesStep.AddShowFromNextHandler(OnSelectDatabasesShown);
+		selectDatabasesStep.B(OnSelectDatabasesShown);
 		// Exactly one of the two database steps is shown, depending on ExchangeManualMode.
 		selectDatabasesStep.ShowStep = !EngineSettings.Instance.ExchangeManualMode;
-		wizardForm.AddStep(selectDatabasesStep);
+		wizardForm.A(selectDatabasesStep);
 		selectDatabasesManuallyStep = new SelectExchangeDatabasesManually();
-		selectDatabasesManuallyStep.AddShowFromNextHandler(OnSelectDatabasesManuallyShown);
+		selectDatabasesManuallyStep.B(OnSelectDatabasesManuallyShown);
 		selectDatabasesManuallyStep.ShowStep = EngineSettings.Instance.ExchangeManualMode;
-		wizardForm.AddStep(selectDatabasesManuallyStep);
+		wizardForm.A(selectDatabasesManuallyStep);
 		compressionStep = new CompressionAndEncryption();
 		compressionStep.CompressionIsEnabled = backupPlan.UseCompression;
 		compressionStep.EncryptionIsEnabled = backupPlan.UseEncryption;
@@ -99,42 +103,42 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		}
 		compressionStep.UseRRS = backupPlan.UseRRS;
 		compressionStep.UseSSE = backupPlan.UseServerSideEncryption;
-		compressionStep.AddShowFromNextHandler(OnCompressionStepShown);
-		wizardForm.AddStep(compressionStep);
+		compressionStep.B(OnCompressionStepShown);
+		wizardForm.A(compressionStep);
 		purgeStep = new PurgeOptionsStep();
 		purgeStep.ShowDeleteFilesOption = false;
 		purgeStep.UseDefaults = backupPlan.RetentionUseDefaultSettings;
 		purgeStep.NumberOfVersions = backupPlan.RetentionNumberOfVersions;
 		purgeStep.RetentionTime = backupPlan.RetentionTime;
 		purgeStep.RetentionDeleteLastVersion = backupPlan.RetentionDeleteLastVersion;
-		wizardForm.AddStep(purgeStep);
+		wizardForm.A(purgeStep);
 		scheduleStep = new Schedule();
 		scheduleStep.ScheduleObject = backupPlan.Schedule;
 		scheduleStep.ForceMissed = backupPlan.ForceMissedSchedule;
 		scheduleStep.InstantBackupVisible = false;
-		wizardForm.AddStep(scheduleStep);
+		wizardForm.A(scheduleStep);
 		fullBackupScheduleStep = new FullBackupScheduleStep();
 		fullBackupScheduleStep.SetSchedule(backupPlan.ForceFullSchedule);
 		fullBackupScheduleStep.SetDifferentialEnabled(backupPlan.ForceFullApplyDiffSizeCondition);
 		fullBackupScheduleStep.SetDifferentialSize(backupPlan.ForceFullDiffSizeCondition);
-		wizardForm.AddStep(fullBackupScheduleStep);
+		wizardForm.A(fullBackupScheduleStep);
 		prePostActionsStep = new PrePostActions();
 		prePostActionsStep.Actions = backupPlan.Actions;
-		wizardForm.AddStep(prePostActionsStep);
+		wizardForm.A(prePostActionsStep);
 		notificationStep = new DatabaseBackupNotificationStep();
 		notificationStep.NotificationSettings = (GlobalNotificationSettings)EngineSettings.Instance.NotificationSettings.Clone();
 		notificationStep.NotificationObject = backupPlan.Notification;
 		notificationStep.WindowsEventLogNotificationSettings = backupPlan.WindowsEventLogNotification;
-		wizardForm.AddStep(notificationStep);
+		wizardForm.A(notificationStep);
 		summaryStep = new Summary();
-		summaryStep.AddShowFromNextHandler(OnSummaryShown);
-		summaryStep.AddCloseFromNextHandler(OnSummaryLeaving);
-		wizardForm.AddStep(summaryStep);
+		summaryStep.B(OnSummaryShown);
+		summaryStep.B(OnSummaryLeaving);
+		wizardForm.A(summaryStep);
 		finishStep.Title = Resources.strBackupFinishTitle;
 		finishStep.Description = string.Empty;
 		finishStep.CheckBoxText = Resources.strRunBackupNow;
-		finishStep.AddCloseFromNextHandler(OnWizardFinished);
-		wizardForm.AddStep(finishStep);
+		finishStep.B(OnWizardFinished);
+		wizardForm.A(finishStep);
 	}
 
 	protected override BasePlan GetPlan()
@@ -152,7 +156,7 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 
 	private void OnAccountCompleted(object sender, EventArgs e)
 	{
-		wizardForm.GoNext();
+		wizardForm.a();
 	}
 
 	private void OnStorageStepLeaving(CancelEventArgs e)
@@ -235,27 +239,27 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		if (selectDatabasesStep.ShowStep)
 		{
 			backupPlan.ExchangeVersion = selectDatabasesStep.ExchangeVersion.ToString();
-			foreach (ExchangeEntry selectedDatabase in selectDatabasesStep.SelectedDatabases)
+			foreach (ExchangeDatabaseEntry selectedDatabase in selectDatabasesStep.SelectedDatabases)
 			{
 				// Any entry that is not a mailbox database is stored as a public folder database.
-				DatabaseTypes databaseTypes = ((!(selectedDatabase is ExchangeSummary)) ? DatabaseTypes.PublicFolder : DatabaseTypes.Mailbox);
-				Database database = new Database(selectedDatabase.Name, databaseTypes);
-				database.DataFilePath = selectedDatabase.Context;
-				ExchangeEntry logDatabase = selectedDatabase;
+				DatabaseTypes databaseTypes = ((!(selectedDatabase is MailboxDatabaseEntry)) ? DatabaseTypes.PublicFolder : DatabaseTypes.Mailbox);
+				Database database = new Database(selectedDatabase.A(), databaseTypes);
+				database.DataFilePath = selectedDatabase.Hv();
+				IExchangeLogDatabase logDatabase = selectedDatabase as IExchangeLogDatabase;
 				if (logDatabase != null)
 				{
-					database.LogFolderPath = logDatabase.SecondValue;
+					database.LogFolderPath = logDatabase.Hw();
 				}
 				IExchangeStorageGroupItem storageGroupItem = selectedDatabase as IExchangeStorageGroupItem;
 				if (storageGroupItem != null)
 				{
-					StorageGroupInfo storageGroupInfo = storageGroupItem.GetExName(null);
-					database.StorageGroupName = storageGroupInfo.Name;
+					StorageGroupInfo storageGroupInfo = storageGroupItem.HT(null);
+					database.StorageGroupName = storageGroupInfo.A();
 					// Several databases can share a storage group; the dictionary keeps one
 					// StorageGroup per group name.
-					if (!dictionary.ContainsKey(storageGroupInfo.Name))
+					if (!dictionary.ContainsKey(storageGroupInfo.A()))
 					{
-						dictionary[storageGroupInfo.Name] = new StorageGroup(storageGroupInfo.Name, storageGroupInfo.LogPath);
+						dictionary[storageGroupInfo.A()] = new StorageGroup(storageGroupInfo.A(), storageGroupInfo.a());
 					}
 				}
 				backupPlan.Databases.Add(database);
@@ -313,6 +317,6 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 		backupPlan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
 		// The plan is saved only here; cancelling earlier leaves the stored plan unchanged, though
 		// the step handlers above may already have changed the in-memory object.
-		PlanRepository.SavePlan(backupPlan);
+		PlanStore.B(backupPlan);
 	}
 }

@@ -13,6 +13,7 @@ using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Wizard;
 using CreateBackupPlan = TorbeRo.Backup.Console.Wizard.CreateBackupPlan;
+using PlanStore = PlanRepository;
 
 /// <summary>
 /// Create backup plan wizard.
@@ -312,12 +313,12 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		}
 
 		this.wizardForm.Text = Resources.strCreateBackupPlanWizard;
-		this.wizardForm.Cancelling += this.OnWizard;
+		this.wizardForm.Wizard += this.OnWizard;
 
 		welcomeStep.Title = Resources.strBackupWelcomeTitle;
 		welcomeStep.Description = Resources.strBackupWelcomeDescription;
 		welcomeStep.Picture = Resources.BackupWelcome;
-		welcomeStep.AddShowFromNextHandler(this.OnWelcomeStepEntered);
+		welcomeStep.EnterStep += this.OnWelcomeStepEntered;
 		this.wizardForm.AddStep(welcomeStep);
 		// The account step is added only in simple mode, and only when no account exists yet, so
 		// the user can create one before picking storage.
@@ -327,7 +328,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			{
 				accountStep = new SGAccount();
 				accountStep.OnCompleted += this.OnSGAccountCompleted;
-				accountStep.AddCloseFromNextHandler(this.OnSGAccountStepEvent);
+				accountStep.StepEvent += this.OnSGAccountStepEvent;
 				this.wizardForm.AddStep(accountStep);
 			}
 		}
@@ -335,7 +336,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		storageStep = new SelectStorage();
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.DefaultStorageAccount);
 		storageStep.AddStorageChanged(this.OnStorageChanged);
-		storageStep.AddCloseFromNextHandler(this.OnSelectConnectionStepEvent);
+		storageStep.StepEvent += this.OnSelectConnectionStepEvent;
 		this.wizardForm.AddStep(storageStep);
 
 		this.planNameStep = new PlanNameStep();
@@ -387,8 +388,8 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			}
 		}
 
-		this.planNameStep.AddShowFromNextHandler(this.OnPlanNameStepEntered);
-		this.planNameStep.AddCloseFromNextHandler(e => this.UpdateImportSteps(this.planNameStep, e));
+		this.planNameStep.EnterStep += this.OnPlanNameStepEntered;
+		this.planNameStep.ExitToStep += this.UpdateImportSteps;
 		this.wizardForm.AddStep(this.planNameStep);
 		if (!FeatureFlags.IsSimpleMode)
 		{
@@ -417,7 +418,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			cloudBlockLevel = new BlockLevelOptions();
 			cloudBlockLevel.UseDifferential = plan.UseDifferentialUpload;
 			cloudBlockLevel.ForceUseVss = plan.AlwaysUseVSS;
-			cloudBlockLevel.AddShowFromNextHandler(this.OnBlockLevelOptionStepEvent);
+			cloudBlockLevel.EnterStep += this.OnBlockLevelOptionStepEvent;
 			this.wizardForm.AddStep(cloudBlockLevel);
 		}
 
@@ -425,7 +426,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		// backup plans. The source step can then flag those shares.
 		List<string> usedShares = new List<string>();
 
-		foreach (BasePlan bplan in PlanRepository.GetPlans())
+		foreach (BasePlan bplan in PlanStore.GetPlans())
 		{
 			var otherPlan = bplan as Plan;
 			if (otherPlan != null && !(otherPlan is BaseCloudBackupPlan) && otherPlan != this.plan)
@@ -447,8 +448,8 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.cloudBackupSource = new BackupSource();
 		this.cloudBackupSource.SelectedItems = this.plan.Items;
 		this.cloudBackupSource.ExcludedItems = this.plan.ExcludedItems;
-		this.cloudBackupSource.AddShowFromNextHandler(this.OnBackupSourceEntered);
-		this.cloudBackupSource.AddCloseFromNextHandler(this.OnBackupSourceLeave);
+		this.cloudBackupSource.EnterStep += this.OnBackupSourceEntered;
+		this.cloudBackupSource.StepEvent += this.OnBackupSourceLeave;
 		this.cloudBackupSource.UsedShares = usedShares;
 		this.wizardForm.AddStep(this.cloudBackupSource);
 
@@ -481,7 +482,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.filesForCompress.Password = this.plan.EncryptionPassword;
 		this.filesForCompress.UseSSE = this.plan.UseServerSideEncryption;
 		this.filesForCompress.UseFileNameEncryption = this.plan.UseFileNameEncryption;
-		this.filesForCompress.AddShowFromNextHandler(this.OnFilesForCompressEntered);
+		this.filesForCompress.EnterStep += this.OnFilesForCompressEntered;
 		this.filesForCompress.UseRRS = this.plan.UseRRS;
 		this.wizardForm.AddStep(this.filesForCompress);
 
@@ -492,14 +493,14 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.purge.RetentionDeleteLastVersion = this.plan.RetentionDeleteLastVersion;
 		this.purge.DeleteFiles = this.plan.DeleteCloudVersionIfDeletedLocally;
 		this.purge.DeleteFilesAfter = this.plan.DeleteIfDeletedLocallyAfter;
-		this.purge.AddShowFromNextHandler(this.OnPurgeEntered);
+		this.purge.EnterStep += this.OnPurgeEntered;
 		this.wizardForm.AddStep(this.purge);
 
 		this.schedule = new CreateBackupPlan.Schedule();
 		this.schedule.ScheduleObject = this.plan.Schedule;
 		this.schedule.ForceMissed = this.plan.ForceMissedSchedule;
 		this.schedule.AddExcludeMappedDriveLinkClicked(this.OnExcludeMappedDriveLinkClicked);
-		this.schedule.AddShowFromNextHandler(this.OnScheduleEntered);
+		this.schedule.EnterStep += this.OnScheduleEntered;
 		this.wizardForm.AddStep(this.schedule);
 
 		this.forceFullSchedule = new FullBackupScheduleStep();
@@ -514,7 +515,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.wizardForm.AddStep(this.forceFullSchedule);
 
 		this.preActions = new CreateBackupPlan.PrePostActions();
-		this.preActions.AddShowFromNextHandler(this.OnPreActionsEntered);
+		this.preActions.EnterStep += this.OnPreActionsEntered;
 		// The pre/post actions step is always created, because OnPreActionsEntered and the summary
 		// use it. It is added to the wizard only when the feature flag allows it.
 		if (FeatureFlags.AllowExecActionsBeforeAfter)
@@ -528,7 +529,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		this.notificationStep.NotificationSettings = (GlobalNotificationSettings)EngineSettings.Instance.NotificationSettings.Clone();
 		this.notificationStep.NotificationObject = this.plan.Notification;
 		this.notificationStep.WindowsEventLogNotificationSettings = this.plan.WindowsEventLogNotification;
-		this.notificationStep.AddShowFromNextHandler(this.OnNotificationEntered);
+		this.notificationStep.EnterStep += this.OnNotificationEntered;
 		this.wizardForm.AddStep(this.notificationStep);
 		// The three import steps start hidden. UpdateImportSteps shows them only when a new S3
 		// import job is being set up.
@@ -538,27 +539,27 @@ public class BackupPlanWizard : BackupPlanWizardBase
 
 		this.selectDestinationVolume = new ImportOptionsStep();
 		this.selectDestinationVolume.ShowStep = false;
-		this.selectDestinationVolume.AddCloseFromNextHandler(this.OnImportOptionsLeave);
+		this.selectDestinationVolume.StepEvent += this.OnImportOptionsLeave;
 		this.wizardForm.AddStep(this.selectDestinationVolume);
 
 		this.importStatusStep = new ImportStatusStep();
 		this.importStatusStep.ShowStep = false;
 		// The Back button is disabled both on entry and when returning to this step. Once a job
 		// has been created, the user cannot step back and change device options.
-		this.importStatusStep.AddShowFromBackHandler(this.OnImportStatusEntered);
-		this.importStatusStep.AddShowFromNextHandler(this.OnImportStatusEntered);
+		this.importStatusStep.Back += this.OnImportStatusEntered;
+		this.importStatusStep.EnterStep += this.OnImportStatusEntered;
 		this.wizardForm.AddStep(this.importStatusStep);
 
 		this.jobResultSumary = new Summary();
-		this.jobResultSumary.AddShowFromNextHandler(this.OnSummaryEntered);
-		this.jobResultSumary.AddCloseFromNextHandler(this.OnSummaryLeave);
+		this.jobResultSumary.EnterStep += this.OnSummaryEntered;
+		this.jobResultSumary.StepEvent += this.OnSummaryLeave;
 		this.wizardForm.AddStep(this.jobResultSumary);
 
 		this.finishStep.Title = Resources.strBackupFinishTitle;
 		this.finishStep.Description = string.Empty;
 		this.finishStep.CheckBoxText = Resources.strRunBackupNow;
-		this.finishStep.AddShowFromNextHandler(this.OnCompleteStepEntered);
-		this.finishStep.AddCloseFromNextHandler(this.OnWizardFinished);
+		this.finishStep.EnterStep += this.OnCompleteStepEntered;
+		this.finishStep.StepEvent += this.OnWizardFinished;
 		this.wizardForm.AddStep(this.finishStep);
 	}
 
@@ -665,7 +666,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	{
 		if (this.isLocalBackupRequested)
 		{
-			this.wizardForm.GoNext();
+			this.wizardForm.BackupNow();
 		}
 
 		// This is cleared after the first entry, so coming back to the welcome step does not
@@ -711,7 +712,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 	private void OnSGAccountCompleted(object sender, EventArgs e)
 	{
-		this.wizardForm.GoNext();
+		this.wizardForm.MoveToNextStep();
 	}
 
 	/// <summary>
@@ -751,7 +752,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 		if (this.storageStep.Connection is FileSystemConnection)
 		{
 			var connection = (FileSystemConnection)this.storageStep.Connection;
-			if (DrivePathParser.IsUncPath(connection.Path) || !string.IsNullOrEmpty(PathHelper.GetNetworkSharePath(connection.Path)))
+			if (PathHelper.IsUncPath(connection.Path) || !string.IsNullOrEmpty(PathHelper.GetNetworkSharePath(connection.Path)))
 			{
 				showPasswords = true;
 				this.uncPathPassword.GetShares().Add(((FileSystemConnection)this.storageStep.Connection).Path);
@@ -768,7 +769,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 	private void OnUNCPasswordCompleted(object sender, EventArgs e)
 	{
-		this.wizardForm.GoNext();
+		this.wizardForm.MoveToNextStep();
 	}
 
 	/// <summary>
@@ -930,7 +931,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 
 				this.plan.ImportSettings = null;
 
-				PlanRepository.SavePlan(this.plan);
+				PlanStore.UpdatePlan(this.plan);
 			}
 			else
 			{
@@ -981,14 +982,14 @@ public class BackupPlanWizard : BackupPlanWizardBase
 				this.selectDestinationVolume.GetServerSideEncryption(), this.filesForCompress.UseRRS,
 				out manifest);
 
-			BaseDatabaseUtil.RegisterImportJob(this.PendingImport);
+			BaseDatabaseUtil.UpdateAwsDeviceInfo(this.PendingImport);
 			this.importStatusStep.SetSourceVolumes(this.selectSourceVolume.GetDeviceID());
 			this.importStatusStep.SetJob(this.PendingImport.JobID);
 			this.importStatusStep.SetManifest(manifest);
 
 			// Once the job exists, cancelling the wizard deletes it, so no orphaned job is left
 			// with the service.
-			this.wizardForm.Cancel += this.OnCancelJobCreated;
+			this.wizardForm.AddOnCancel(this.OnCancelJobCreated);
 		}
 		catch (Exception exception)
 		{
@@ -1184,7 +1185,7 @@ public class BackupPlanWizard : BackupPlanWizardBase
 			this.plan.ImportSettings = (this.ChosenAwsImportExport ? this.PendingImport : null);
 		}
 
-		PlanRepository.SavePlan(this.plan);
+		PlanStore.UpdatePlan(this.plan);
 	}
 
 	/// <summary>

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
+using BackupPlan = CloudHistoryDatabase;
 
 /// <summary>
 /// Base for the backup plan wizards. It owns the form and the welcome and finish steps, and
@@ -20,7 +21,7 @@ public class BackupPlanWizardBase
 	protected TorbeRo.Backup.Console.Wizard.Common.SelectStorage storageStep;
 	protected TorbeRo.Backup.Console.Wizard.Common.SGAccount accountStep;
 	protected TorbeRo.Backup.Console.Wizard.CreateBackupPlan.Notification notificationStep;
-	protected DatabaseBase optionsStep;
+	protected BackupPlan optionsStep;
 
 	#endregion
 
@@ -78,7 +79,7 @@ public class BackupPlanWizardBase
 
 	public DialogResult ShowWizard(IWin32Window owner)
 	{
-		return wizardForm.ShowWizard(owner);
+		return wizardForm.A(owner);
 	}
 
 	protected virtual BasePlan GetPlan()

@@ -40,7 +40,7 @@ internal class CloudToCloudBackupPlanWizard : CreateCloudBackupPlanWizard
     this.welcomeStep.Title = Resources.strBackupWelcomeTitle;
     this.welcomeStep.Description = Resources.strBackupWelcomeDescription;
     this.welcomeStep.Picture = Resources.cloud2cloudBackupWelcome;
-    this.wizardForm.AddStep(this.welcomeStep);
+    this.wizardForm.A(this.welcomeStep);
   }
 
   protected override void CreateStorageStep()
@@ -50,8 +50,8 @@ internal class CloudToCloudBackupPlanWizard : CreateCloudBackupPlanWizard
     this.TargetStorageStep.ShowCheckBoxUseAsDefault = false;
     this.TargetStorageStep.HideLocalBackupItem();
     this.TargetStorageStep.AddStorageChanged(new EventHandler(this.OnTargetStorageChanged));
-    this.TargetStorageStep.AddCloseFromNextHandler(new StepEventHandler(this.OnTargetStorageLeaving));
-    this.wizardForm.AddStep((WizardStep) this.TargetStorageStep);
+    this.TargetStorageStep.B(new StepEventHandler(this.OnTargetStorageLeaving));
+    this.wizardForm.A((WizardStep) this.TargetStorageStep);
   }
 
   protected override void CreateBackupModeStep()
@@ -64,8 +64,8 @@ internal class CloudToCloudBackupPlanWizard : CreateCloudBackupPlanWizard
     this.backupModeStep.IsCloudBackup = true;
     this.backupModeStep.IsSimpleMode = ((Plan) this.BackupPlan).IsSimple;
     this.backupModeStep.CustomPath = ((Plan) this.BackupPlan).CustomPath;
-    this.backupModeStep.AddShowFromNextHandler(new EventHandler(this.SyncSelectedConnection));
-    this.wizardForm.AddStep((WizardStep) this.backupModeStep);
+    this.backupModeStep.B(new EventHandler(this.SyncSelectedConnection));
+    this.wizardForm.A((WizardStep) this.backupModeStep);
   }
 
   private void UpdateTargetStorage()

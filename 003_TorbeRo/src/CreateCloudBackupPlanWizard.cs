@@ -11,16 +11,17 @@ using TorbeRo.Backup.Console.Wizard.CloudBackup;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Console.Properties;
+using PlanStore = PlanRepository;
 
 /// <summary>
 /// Builds the wizard for a cloud backup plan: source account, target storage, items, mode, filters,
 /// compression and encryption, retention, schedule, actions, notifications and summary, then saves
-/// the plan through PlanRepository.
+/// the plan through PlanStore.
 /// </summary>
 internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
 {
   protected SelectStorage TargetStorageStep;
-  protected TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource backupSourceStep;
+  private TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource backupSourceStep;
   private PlanNameStep planNameStep;
   protected BackupMode backupModeStep;
   protected FilesForBackup filesForBackupStep;
@@ -74,7 +75,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.welcomeStep.Title = Resources.strBackupWelcomeTitle;
     this.welcomeStep.Description = Resources.strBackupWelcomeDescription;
     this.welcomeStep.Picture = Resources.cloudBackupWelcome;
-    this.wizardForm.AddStep(this.welcomeStep);
+    this.wizardForm.A(this.welcomeStep);
   }
 
   protected virtual void CreateStorageStep()
@@ -84,7 +85,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.TargetStorageStep.Description = Resources.strSelectLocalStorageStepDescription;
     this.TargetStorageStep.ShowCheckBoxUseAsDefault = false;
     this.TargetStorageStep.ShowLocalBackupItem();
-    this.wizardForm.AddStep((WizardStep) this.TargetStorageStep);
+    this.wizardForm.A((WizardStep) this.TargetStorageStep);
   }
 
   protected virtual void CreateBackupModeStep()
@@ -93,8 +94,8 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.backupModeStep.IsCloudBackup = true;
     this.backupModeStep.IsSimpleMode = ((Plan) this.BackupPlan).IsSimple;
     this.backupModeStep.CustomPath = ((Plan) this.BackupPlan).CustomPath;
-    this.backupModeStep.AddShowFromNextHandler(new EventHandler(this.SyncSelectedConnection));
-    this.wizardForm.AddStep((WizardStep) this.backupModeStep);
+    this.backupModeStep.B(new EventHandler(this.SyncSelectedConnection));
+    this.wizardForm.A((WizardStep) this.backupModeStep);
   }
 
   /// <summary>
@@ -114,8 +115,8 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     {
       this.accountStep = new SGAccount();
       this.accountStep.OnCompleted += new EventHandler(this.OnAccountCompleted);
-      this.accountStep.AddCloseFromNextHandler(new StepEventHandler(this.SaveAccount));
-      this.wizardForm.AddStep((WizardStep) this.accountStep);
+      this.accountStep.B(new StepEventHandler(this.SaveAccount));
+      this.wizardForm.A((WizardStep) this.accountStep);
     }
     this.storageStep = new SelectStorage();
     this.storageStep.Description = Resources.strSelectCloudStorageStepDescription;
@@ -125,14 +126,14 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
     this.storageStep.HideLocalBackupItem();
     this.storageStep.HideOptionalStorageItem();
-    this.wizardForm.AddStep((WizardStep) this.storageStep);
+    this.wizardForm.A((WizardStep) this.storageStep);
     this.backupSourceStep = new TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource();
     this.backupSourceStep.SelectedItems = ((Plan) this.BackupPlan).Items;
     this.backupSourceStep.ExcludedItems = ((Plan) this.BackupPlan).ExcludedItems;
     // The source list depends on the chosen source connection, so it is filled by this handler
     // rather than here.
-    this.backupSourceStep.AddShowFromNextHandler(new EventHandler(this.FillBackupSource));
-    this.wizardForm.AddStep((WizardStep) this.backupSourceStep);
+    this.backupSourceStep.B(new EventHandler(this.FillBackupSource));
+    this.wizardForm.A((WizardStep) this.backupSourceStep);
     // Virtual: the target storage step must come after the source step and before the plan name
     // step.
     this.CreateStorageStep();
@@ -141,7 +142,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     if (!string.IsNullOrEmpty(this.BackupPlan.Name))
       this.planNameStep.PlanName = this.BackupPlan.Name;
     this.planNameStep.SavePlanInCloud = this.BackupPlan.SavePlanInCloud;
-    this.wizardForm.AddStep((WizardStep) this.planNameStep);
+    this.wizardForm.A((WizardStep) this.planNameStep);
     this.CreateBackupModeStep();
     this.filesForBackupStep = new FilesForBackup();
     this.filesForBackupStep.ShowDontBackupSystemAndHidden = false;
@@ -151,7 +152,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.filesForBackupStep.BackupOnlyAfterUTC = ((Plan) this.BackupPlan).BackupOnlyAfterUTC;
     this.filesForBackupStep.BackupAfterDays = ((Plan) this.BackupPlan).BackupOnlyModifiedDaysAgo;
     this.filesForBackupStep.MaxFileSize = ((Plan) this.BackupPlan).MaxFileSize;
-    this.wizardForm.AddStep((WizardStep) this.filesForBackupStep);
+    this.wizardForm.A((WizardStep) this.filesForBackupStep);
     this.CompressionStep = new FilesForCompress();
     this.CompressionStep.CompressionIsEnabled = this.BackupPlan.UseCompression;
     // The stored compression filter is loaded only for plans that already use compression.
@@ -165,9 +166,9 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.CompressionStep.UseFileNameEncryption = ((Plan) this.BackupPlan).UseFileNameEncryption;
     // Settings that depend on the target connection and the backup mode are applied later by this
     // handler, because both can change on earlier steps.
-    this.CompressionStep.AddShowFromNextHandler(new EventHandler(this.UpdateCompressionStep));
+    this.CompressionStep.B(new EventHandler(this.UpdateCompressionStep));
     this.CompressionStep.UseRRS = this.BackupPlan.UseRRS;
-    this.wizardForm.AddStep((WizardStep) this.CompressionStep);
+    this.wizardForm.A((WizardStep) this.CompressionStep);
     this.PurgeStep = new Purge();
     this.PurgeStep.UseDefaults = this.BackupPlan.RetentionUseDefaultSettings;
     this.PurgeStep.NumberOfVersions = this.BackupPlan.RetentionNumberOfVersions;
@@ -175,37 +176,37 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.PurgeStep.RetentionDeleteLastVersion = this.BackupPlan.RetentionDeleteLastVersion;
     this.PurgeStep.DeleteFiles = ((Plan) this.BackupPlan).DeleteCloudVersionIfDeletedLocally;
     this.PurgeStep.DeleteFilesAfter = ((Plan) this.BackupPlan).DeleteIfDeletedLocallyAfter;
-    this.PurgeStep.AddShowFromNextHandler(new EventHandler(this.UpdatePurgeStep));
-    this.wizardForm.AddStep((WizardStep) this.PurgeStep);
+    this.PurgeStep.B(new EventHandler(this.UpdatePurgeStep));
+    this.wizardForm.A((WizardStep) this.PurgeStep);
     this.scheduleStep = new Schedule();
     this.scheduleStep.ScheduleObject = this.BackupPlan.Schedule;
     this.scheduleStep.ForceMissed = this.BackupPlan.ForceMissedSchedule;
     this.scheduleStep.InstantBackupVisible = false;
-    this.scheduleStep.AddShowFromNextHandler(new EventHandler(this.UpdateScheduleStep));
-    this.wizardForm.AddStep((WizardStep) this.scheduleStep);
+    this.scheduleStep.B(new EventHandler(this.UpdateScheduleStep));
+    this.wizardForm.A((WizardStep) this.scheduleStep);
     this.prePostActionsStep = new PrePostActions();
-    this.prePostActionsStep.AddShowFromNextHandler(new EventHandler(this.UpdatePrePostActionsStep));
+    this.prePostActionsStep.B(new EventHandler(this.UpdatePrePostActionsStep));
     // The actions step is always created, but it is added only when the flag is on; BuildSummary
     // and SavePlan check ShowStep before using it.
     if (FeatureFlags.J())
-      this.wizardForm.AddStep((WizardStep) this.prePostActionsStep);
+      this.wizardForm.A((WizardStep) this.prePostActionsStep);
     this.notificationStep = new TorbeRo.Backup.Console.Wizard.CreateBackupPlan.Notification();
     // Works on a clone, so edits made in this step do not change the global notification settings.
     this.notificationStep.NotificationSettings = (GlobalNotificationSettings) EngineSettings.Instance.NotificationSettings.Clone();
     this.notificationStep.NotificationObject = this.BackupPlan.Notification;
     this.notificationStep.WindowsEventLogNotificationSettings = this.BackupPlan.WindowsEventLogNotification;
-    this.notificationStep.AddShowFromNextHandler(new EventHandler(this.UpdateNotificationStep));
-    this.wizardForm.AddStep((WizardStep) this.notificationStep);
+    this.notificationStep.B(new EventHandler(this.UpdateNotificationStep));
+    this.wizardForm.A((WizardStep) this.notificationStep);
     this.summaryStep = new Summary();
-    this.summaryStep.AddShowFromNextHandler(new EventHandler(this.BuildSummary));
-    this.summaryStep.AddCloseFromNextHandler(new StepEventHandler(this.SavePlan));
-    this.wizardForm.AddStep((WizardStep) this.summaryStep);
+    this.summaryStep.B(new EventHandler(this.BuildSummary));
+    this.summaryStep.B(new StepEventHandler(this.SavePlan));
+    this.wizardForm.A((WizardStep) this.summaryStep);
     this.finishStep.Title = Resources.strBackupFinishTitle;
     this.finishStep.Description = string.Empty;
     this.finishStep.CheckBoxText = Resources.strRunBackupNow;
-    ((WizardStep) this.finishStep).AddShowFromNextHandler(new EventHandler(this.UpdateFinishStep));
-    ((WizardStep) this.finishStep).AddCloseFromNextHandler(new StepEventHandler(this.OnWizardFinished));
-    this.wizardForm.AddStep((WizardStep) this.finishStep);
+    ((WizardStep) this.finishStep).B(new EventHandler(this.UpdateFinishStep));
+    ((WizardStep) this.finishStep).B(new StepEventHandler(this.OnWizardFinished));
+    this.wizardForm.A((WizardStep) this.finishStep);
   }
 
   /// <summary>
@@ -220,7 +221,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
 
   private void OnAccountCompleted(object e, EventArgs f)
   {
-    this.wizardForm.GoNext();
+    this.wizardForm.a();
   }
 
   private void FillBackupSource(object e, EventArgs f)
@@ -363,7 +364,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.BackupPlan.DeleteIfDeletedLocallyAfter = this.PurgeStep.DeleteFilesAfter;
     this.BackupPlan.Schedule = this.scheduleStep.ScheduleObject;
     this.BackupPlan.ForceMissedSchedule = this.scheduleStep.ForceMissed;
-    PlanRepository.SavePlan((BasePlan) this.BackupPlan);
+    PlanStore.B((BasePlan) this.BackupPlan);
   }
 
   private void UpdateFinishStep(object e, EventArgs f)
@@ -372,4 +373,10 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     // real-time.
     this.finishStep.Checked = this.planWasRunning || this.BackupPlan.Schedule.RecurType == TorbeRo.Backup.Engine.Utils.Schedule.RecurType.RealTime;
   }
+
+  // The edit wizard's names for the form and steps above.
+  protected TorbeRo.Backup.Console.Wizard.Base.WizardForm WizardForm { get { return this.wizardForm; } }
+  protected Welcome _welcomeStep { get { return this.welcomeStep; } }
+  protected TorbeRo.Backup.Console.Wizard.CloudBackup.CloudBackupSource _backupSourceStep { get { return this.backupSourceStep; } }
+  protected Finish _finishStep { get { return this.finishStep; } }
 }

@@ -10,6 +10,7 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.PowerShell;
 using Properties = TorbeRo.Backup.Console.Properties;
+using PlanStore = PlanRepository;
 
 /// <summary>
 /// Wizard that builds or edits a system image backup plan; steps are added in display order, and
@@ -41,7 +42,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 			wizardForm.Text = Properties.Resources.strCreateBackupSystemImagePlan;
 
-			wizardForm.Cancelling += OnWizardCancel;
+			wizardForm.AddCancel(OnWizardCancel);
 
 			// welcome step
 			welcomeStep.Title = Properties.Resources.strBackupSystemImageWizardTitle;
@@ -56,7 +57,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 				// account exists yet.
 				accountStep = new SGAccount();
 				accountStep.OnCompleted += OnAccountCompleted;
-				accountStep.AddCloseFromNextHandler(OnAccountNext);
+				accountStep.AddNext(OnAccountNext);
 				wizardForm.AddStep(accountStep);
 			}
 
@@ -76,7 +77,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 			            };
 			// Plan name Next checks that the Windows Server Backup feature is installed, so the
 			// install step after it is shown only when needed.
-			_planName.AddCloseFromNextHandler(OnPlanNameNext);
+			_planName.AddNext(OnPlanNameNext);
 
 			// previously entered plan name - plan is being edited
 			if (!string.IsNullOrEmpty(_plan.Name))
@@ -92,13 +93,13 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 			// Subjects step
 			_subjects = new SubjectsStep();
-			_subjects.AddShowFromNextHandler(OnSubjectsShown);
-			_subjects.AddCloseFromNextHandler(OnSubjectsNext);
+			_subjects.AddShown(OnSubjectsShown);
+			_subjects.AddNext(OnSubjectsNext);
 			wizardForm.AddStep(_subjects);
 
 			// target step
 			_target = new LocalDiskStep();
-			_target.AddCloseFromNextHandler(OnTargetNext);
+			_target.AddNext(OnTargetNext);
 			wizardForm.AddStep(_target);
 
 			// network shares step
@@ -124,7 +125,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 			_compressionEncryption.UseRRS = _plan.UseRRS;
 			_compressionEncryption.UseSSE = _plan.UseServerSideEncryption;
 
-			_compressionEncryption.AddShowFromNextHandler(OnCompressionEncryptionShown);
+			_compressionEncryption.AddShown(OnCompressionEncryptionShown);
 			wizardForm.AddStep(_compressionEncryption);
 
 			// purge options step
@@ -159,15 +160,15 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 			// summary step
 			_summary = new Summary();
-			_summary.AddShowFromNextHandler(OnSummaryShown);
-			_summary.AddCloseFromNextHandler(OnSummaryNext);
+			_summary.AddShown(OnSummaryShown);
+			_summary.AddNext(OnSummaryNext);
 			wizardForm.AddStep(_summary);
 
 			// finish step
 			finishStep.Title = Properties.Resources.strBackupFinishTitle;
 			finishStep.Description = string.Empty;
 			finishStep.CheckBoxText = Properties.Resources.strRunBackupNow;
-			finishStep.AddCloseFromNextHandler(OnWizardFinished);
+			finishStep.AddNext(OnWizardFinished);
 			wizardForm.AddStep(finishStep);
 		}
 
@@ -188,7 +189,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 				// A file system account pointing at a UNC path or a remote computer needs share
 				// credentials too.
-				if (DrivePathParser.IsUncPath(account.Path) || !string.IsNullOrEmpty(PathHelper.GetUncComputer(account.Path)))
+				if (PathHelper.IsUnc(account.Path) || !string.IsNullOrEmpty(PathHelper.GetUncComputer(account.Path)))
 					_networkShares.GetShares().Add(((FileSystemConnection)storageStep.Connection).Path);
 			}
 
@@ -238,7 +239,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 
 		void OnAccountCompleted(object sender, EventArgs e)
 		{
-			wizardForm.GoNext();
+			wizardForm.MoveNext();
 		}
 
 		/// <summary>
@@ -268,7 +269,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 		void OnNetworkSharesCompleted(object sender, EventArgs e)
 		{
 			// After the share step completes, the wizard advances on its own.
-			wizardForm.GoNext();
+			wizardForm.MoveNext();
 		}
 
 		void OnCompressionEncryptionShown(object sender, EventArgs e)
@@ -359,7 +360,7 @@ class CreateSystemImagePlanWizard : BackupPlanWizardBase
 			_plan.Notification = notificationStep.NotificationObject;
 			_plan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
 
-			PlanRepository.SavePlan(_plan);
+			PlanStore.AddPlan(_plan);
 		}
 
 		/// <summary>

@@ -10,6 +10,7 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Wizard;
+using PlanStore = PlanRepository;
 
 /// <summary>
 /// Wizard that builds or edits a VMware ESXi backup plan. Step order sets the page order, and the
@@ -50,7 +51,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 		{
 			accountStep = new SGAccount();
 			accountStep.OnCompleted += new EventHandler(OnSGAccountCompleted);
-			accountStep.AddCloseFromNextHandler(new StepEventHandler(OnSGAccountCommitPage));
+			accountStep.AddCommitPage(new StepEventHandler(OnSGAccountCommitPage));
 			wizardForm.AddStep(accountStep);
 		}
 
@@ -58,7 +59,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 		// New plans start from the default account; the edit wizard replaces this with the plan's
 		// own account.
 		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.GetSettings().DefaultStorageAccount);
-		storageStep.AddCloseFromNextHandler(new StepEventHandler(OnSelectStorageCommitPage));
+		storageStep.AddCommitPage(new StepEventHandler(OnSelectStorageCommitPage));
 		wizardForm.AddStep(storageStep);
 
 		m_planNameStep = new PlanNameStep
@@ -83,7 +84,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			m_selectHost.Login = newPlan.Login;
 			m_selectHost.Password = newPlan.Password;
 		}
-		m_selectHost.AddShowFromNextHandler(m_selectHost_CommitPage);
+		m_selectHost.AddPageCommitted(m_selectHost_CommitPage);
 		wizardForm.AddStep(m_selectHost);
 
 		m_selectVM = new SelectVirtualMachine();
@@ -92,7 +93,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			m_selectVM.VMSelectionType = newPlan.VMBackupType;
 			m_selectVM.Databases = newPlan.VirtualMachines;
 		}
-		m_selectVM.AddShowFromNextHandler(SelectVMCommitPage);
+		m_selectVM.AddPageCommitted(SelectVMCommitPage);
 		wizardForm.AddStep(m_selectVM);
 
 		m_compressionAndEncriptionStep = new CompressionAndEncryption
@@ -110,7 +111,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 		}
 		m_compressionAndEncriptionStep.UseRRS = newPlan.UseRRS;
 		m_compressionAndEncriptionStep.UseSSE = newPlan.UseServerSideEncryption;
-		m_compressionAndEncriptionStep.AddShowFromNextHandler(CompressionAndEncriptionCommitPage);
+		m_compressionAndEncriptionStep.AddPageCommitted(CompressionAndEncriptionCommitPage);
 		wizardForm.AddStep(m_compressionAndEncriptionStep);
 
 		m_purgeStep = new Purge {ShowDeleteFilesOption = false};
@@ -141,13 +142,13 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			};
 		wizardForm.AddStep(notificationStep);
 		m_summaryStep = new Summary();
-		m_summaryStep.AddShowFromNextHandler(SummaryCommitPage);
-		m_summaryStep.AddCloseFromNextHandler(new StepEventHandler(OnPlanNameStepCommitPage));
+		m_summaryStep.AddPageCommitted(SummaryCommitPage);
+		m_summaryStep.AddCommitPage(new StepEventHandler(OnPlanNameStepCommitPage));
 		wizardForm.AddStep(m_summaryStep);
 		finishStep.Title = Resources.strBackupFinishTitle;
 		finishStep.Description = String.Empty;
 		finishStep.CheckBoxText = Resources.strRunBackupNow;
-		finishStep.AddCloseFromNextHandler(new StepEventHandler(OnWizardFinished));
+		finishStep.AddCommitPage(new StepEventHandler(OnWizardFinished));
 		wizardForm.AddStep(finishStep);
 	}
 
@@ -175,7 +176,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 
 	private void OnSGAccountCompleted(object sender, EventArgs e)
 	{
-		wizardForm.GoNext();
+		wizardForm.Next();
 	}
 
 	private void m_selectHost_CommitPage(object sender, EventArgs e)
@@ -301,7 +302,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			plan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
 		}
 
-		PlanRepository.SavePlan(plan);
+		PlanStore.AddPlan(plan);
 		// The password is remembered only after the plan is added, so an exception in AddPlan
 		// skips it.
 		m_selectHost.RememberPassword();

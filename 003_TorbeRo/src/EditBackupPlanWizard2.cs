@@ -4,22 +4,22 @@ using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 
-internal class EditCloudBackupPlanWizard : CreateCloudBackupPlanWizard
+internal class EditBackupPlanWizard2 : CreateCloudBackupPlanWizard
 {
     #region --  Constructors  --
 
-    public EditCloudBackupPlanWizard(CloudBackupPlan backupPlan)
+    public EditBackupPlanWizard2(CloudBackupPlan backupPlan)
         : base(backupPlan)
     {
         // Replace the create-wizard titles set by the base constructor.
-        wizardForm.Text = Resources.strEditBackupPlanWizard;
+        WizardForm.Text = Resources.strEditBackupPlanWizard;
 
-        welcomeStep.Title = Resources.strEditBackupWelcomeTitle;
-        welcomeStep.Description = Resources.strEditBackupWelcomeDescription;
+        _welcomeStep.Title = Resources.strEditBackupWelcomeTitle;
+        _welcomeStep.Description = Resources.strEditBackupWelcomeDescription;
         // Load the plan's saved source and target accounts into their steps.
-        backupSourceStep.CloudConnection = EngineSettings.Instance.GetAccountByID(backupPlan.SourceConnectionID);
+        _backupSourceStep.Connection = EngineSettings.Instance.GetAccountByID(backupPlan.SourceConnectionID);
         TargetStorageStep.Connection = EngineSettings.Instance.GetAccountByID(backupPlan.ConnectionID);
-        finishStep.Title = Resources.strEditBackupFinishTitle;
+        _finishStep.Title = Resources.strEditBackupFinishTitle;
     }
 
     #endregion

@@ -145,7 +145,7 @@ public class ExchangeStorageGroup : BackupItem
 {
     private readonly ExchangeServer m_server;
     private readonly string m_name;
-    private readonly List<ExchangeDatabaseEntry> m_databases = new List<ExchangeDatabaseEntry>();
+    private readonly List<ExchangeDatabaseItem> m_databases = new List<ExchangeDatabaseItem>();
 
     internal ExchangeStorageGroup(ExchangeServer server, string name)
         : base(server.HistoryPath + "\\" + name, server.Context.History)
@@ -158,7 +158,7 @@ public class ExchangeStorageGroup : BackupItem
 
     internal void AddDatabase(string name)
     {
-        m_databases.Add(new ExchangeDatabaseEntry(this, name));
+        m_databases.Add(new ExchangeDatabaseItem(this, name));
     }
 
     public string Name
@@ -188,7 +188,7 @@ public class ExchangeStorageGroup : BackupItem
         get
         {
             var backups = new List<ExchangeBackupInfo>();
-            foreach (ExchangeDatabaseEntry database in m_databases)
+            foreach (ExchangeDatabaseItem database in m_databases)
             {
                 foreach (ExchangeBackupData data in Context.Database.GetVersions(m_server.Name, m_name, database.Label))
                     backups.Add(new ExchangeBackupInfo(database, data));
@@ -199,9 +199,9 @@ public class ExchangeStorageGroup : BackupItem
 }
 
 /// <summary>One database of a storage group, as the entity of its backup rows.</summary>
-public class ExchangeDatabaseEntry : BackupItem
+public class ExchangeDatabaseItem : BackupItem
 {
-    internal ExchangeDatabaseEntry(ExchangeStorageGroup group, string name)
+    internal ExchangeDatabaseItem(ExchangeStorageGroup group, string name)
         : base(group.HistoryPath + "\\" + name, group.Context.History)
     {
         Label = name;
@@ -212,10 +212,10 @@ public class ExchangeDatabaseEntry : BackupItem
 /// <summary>One backup version of an Exchange database.</summary>
 public class ExchangeBackupInfo
 {
-    private readonly ExchangeDatabaseEntry m_entity;
+    private readonly ExchangeDatabaseItem m_entity;
     private readonly ExchangeBackupData m_data;
 
-    internal ExchangeBackupInfo(ExchangeDatabaseEntry entity, ExchangeBackupData data)
+    internal ExchangeBackupInfo(ExchangeDatabaseItem entity, ExchangeBackupData data)
     {
         m_entity = entity;
         m_data = data;

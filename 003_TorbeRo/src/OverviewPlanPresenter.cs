@@ -11,6 +11,7 @@ using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
+using EditCloudBackupPlanWizard = EditBackupPlanWizard2;
 
 /// <summary>
 /// Presenter for backup plans with an overview control that shows the recurrence settings.

@@ -3774,4 +3774,9 @@ public class BackupDatabase {
 
     public delegate void CancelRequestHandler(int progress, out bool cancel);
     #endregion
+
+    // The console's names for the import-job members above.
+    public int UpdateAwsDeviceInfo(ImportSettings settings) { return RegisterImportJob(settings); }
+    public DateTime GetLastImportDate(string dbKey) { return GetImportEndTime(dbKey); }
+    public void InsertImportStatus(string dbKey, ImportStatus status) { SetImportStatus(dbKey, status); }
 }

@@ -213,4 +213,7 @@ public static class PathHelper
     {
         return !string.IsNullOrEmpty(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0;
     }
+
+    public static bool IsUncPath(string path) { return DrivePathParser.IsUncPath(path); }
+    public static bool IsUnc(string path) { return DrivePathParser.IsUncPath(path); }
 }

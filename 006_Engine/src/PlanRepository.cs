@@ -819,4 +819,12 @@ public static class PlanRepository
         // Ordinal, case-sensitive comparison under the current culture rules of String.Compare.
         return String.Compare(o1.Name, o2.Name);
     }
+
+    // The console's names for the members above.
+    public static void A(PlanMonitorBase monitor) { Initialize(monitor); }
+    public static void B(BasePlan plan) { SavePlan(plan); }
+    public static void C() { ReloadPlans(); }
+    public static void AddPlan(BasePlan plan) { SavePlan(plan); }
+    public static void UpdatePlan(BasePlan plan) { SavePlan(plan); }
+    public static void Save(BasePlan plan) { SavePlan(plan); }
 }

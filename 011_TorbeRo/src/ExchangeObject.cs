@@ -203,6 +203,11 @@ public abstract class ExchangeEntry : ExchangeObject
 	{
 		return Name;
 	}
+
+	// The console's names for Name, Context and SecondValue.
+	public string A() { return Name; }
+	public string Hv() { return Context; }
+	public string Hw() { return SecondValue; }
 }
 
 /// <summary>

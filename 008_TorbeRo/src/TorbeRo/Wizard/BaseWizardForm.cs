@@ -813,5 +813,19 @@ namespace TorbeRo.Wizard
         }
 
         #endregion
+
+        // The console's names for the members above.
+        public void A(WizardStep step) { AddStep(step); }
+        public DialogResult A(IWin32Window owner) { return ShowWizard(owner); }
+        public void a() { GoNext(); }
+        public void Next() { GoNext(); }
+        public void MoveNext() { GoNext(); }
+        public void MoveToNextStep() { GoNext(); }
+        public void SkipToNextStep() { GoNext(); }
+        public void BackupNow() { GoNext(); }
+        public void SkipToStep(WizardStep step) { GoToStep(step); }
+        public void AddOnCancel(EventHandler handler) { Cancel += handler; }
+        public void AddCancel(CancelEventHandler handler) { Cancelling += handler; }
+        public event CancelEventHandler Wizard { add { Cancelling += value; } remove { Cancelling -= value; } }
     }
 }

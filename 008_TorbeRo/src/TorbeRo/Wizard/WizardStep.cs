@@ -234,6 +234,7 @@ namespace TorbeRo.Wizard
         /// </summary>
         public virtual void OnShowFromBack( BaseWizardForm e )
         {
+            OnShowFromPrevious( e );
             if (ShowFromBack != null)
                 ShowFromBack( e, EventArgs.Empty );
         }
@@ -271,6 +272,8 @@ namespace TorbeRo.Wizard
         /// </summary>
         public virtual void OnShow()
         {
+            OnPageEntered();
+            OnActivated();
         }
 
         /// <summary>
@@ -323,5 +326,41 @@ namespace TorbeRo.Wizard
             this.ResumeLayout( false );
 
         }
+
+        // The console's names for the handlers and notifications above.
+        public void B( StepEventHandler handler ) { AddCloseFromNextHandler( handler ); }
+        public void B( EventHandler handler ) { AddShowFromNextHandler( handler ); }
+        public void C( EventHandler handler ) { AddChangedHandler( handler ); }
+        public void AddNext( StepEventHandler handler ) { AddCloseFromNextHandler( handler ); }
+        public void AddCommitPage( StepEventHandler handler ) { AddCloseFromNextHandler( handler ); }
+        public void AddShown( EventHandler handler ) { AddShowFromNextHandler( handler ); }
+        public void AddPageCommitted( EventHandler handler ) { AddShowFromNextHandler( handler ); }
+        public event StepEventHandler StepEvent { add { AddCloseFromNextHandler( value ); } remove { RemoveCloseFromNextHandler( value ); } }
+        public event StepEventHandler BeforeStepChange { add { AddCloseFromNextHandler( value ); } remove { RemoveCloseFromNextHandler( value ); } }
+        public event StepEventHandler ChangedInternal { add { AddCloseFromNextHandler( value ); } remove { RemoveCloseFromNextHandler( value ); } }
+        public event EventHandler EnterStep { add { AddShowFromNextHandler( value ); } remove { RemoveShowFromNextHandler( value ); } }
+        public event EventHandler AfterStepChanged { add { AddShowFromNextHandler( value ); } remove { RemoveShowFromNextHandler( value ); } }
+        public event EventHandler Shown { add { AddShowFromNextHandler( value ); } remove { RemoveShowFromNextHandler( value ); } }
+        public event EventHandler Back { add { AddShowFromBackHandler( value ); } remove { RemoveShowFromBackHandler( value ); } }
+        public event EventHandler ShowStepChanged { add { AddVisibilityChangedHandler( value ); } remove { RemoveVisibilityChangedHandler( value ); } }
+
+        /// <summary>Raised with this step as sender when the step is left by Next.</summary>
+        public event EventHandler ExitToStep
+        {
+            add { if (exitToStep == null) AddCloseFromNextHandler( RaiseExitToStep ); exitToStep += value; }
+            remove { exitToStep -= value; }
+        }
+
+        private EventHandler exitToStep;
+
+        private void RaiseExitToStep( CancelEventArgs e )
+        {
+            if (exitToStep != null)
+                exitToStep( this, e );
+        }
+
+        public virtual void OnShowFromPrevious( BaseWizardForm e ) { }
+        public virtual void OnPageEntered() { }
+        public virtual void OnActivated() { }
     }
 }

@@ -169,5 +169,11 @@ namespace TorbeRo.Backup.Console.Wizard.BackupDatabase
 			this.PerformLayout();
 
 		}
+
+		/// <summary>The database wizard's name for ApplyConnectionSettings.</summary>
+		public void A(TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection connection, bool enableEncryptionCheckBox, bool enableFileEncryption, bool enableCompression, bool visibleUseRRS, bool visibleSSE)
+		{
+			ApplyConnectionSettings(connection, enableEncryptionCheckBox, enableFileEncryption, enableCompression, visibleUseRRS, visibleSSE);
+		}
 	}
 }

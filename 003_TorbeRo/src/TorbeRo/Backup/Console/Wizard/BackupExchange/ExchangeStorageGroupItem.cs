@@ -20,4 +20,14 @@ public class StorageGroupInfo
     public string Name { get; private set; }
 
     public string LogPath { get; private set; }
+
+    // The Exchange wizard's names for Name and LogPath.
+    public string A() { return Name; }
+    public string a() { return LogPath; }
+}
+
+public static class ExchangeStorageGroupItemExtensions
+{
+    /// <summary>The Exchange wizard's name for GetExName.</summary>
+    public static StorageGroupInfo HT(this IExchangeStorageGroupItem item, QueryOptions options) { return item.GetExName(options); }
 }

@@ -329,5 +329,8 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
             bottomPanel.PerformLayout();
             ResumeLayout(false);
         }
+
+        /// <summary>The edit wizard's name for CloudConnection.</summary>
+        public BaseConnection Connection { set { CloudConnection = value; } }
     }
 }
