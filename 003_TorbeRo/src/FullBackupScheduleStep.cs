@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Utils.Schedule;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;

@@ -15,7 +15,7 @@ public class InstallBackupFeatureStep : WizardStep
     public InstallBackupFeatureStep()
     {
         InitializeComponent();
-        AddCloseFromNextHandler(new StepEventHandler(BackupSystemImage_ChangedInternal));
+        ChangedInternal += new StepEventHandler(BackupSystemImage_ChangedInternal);
     }
 
     public FeatureInstaller GetInstaller()

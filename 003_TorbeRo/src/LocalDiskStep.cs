@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
@@ -37,7 +38,7 @@ public class LocalDiskStep : WizardStep
     {
         InitializeComponent();
 
-        AddShowFromNextHandler(BackupIntermediateStorageStep_Shown);
+        Shown += BackupIntermediateStorageStep_Shown;
         AddCloseFromNextHandler(OnCancel);
     }
 

@@ -61,6 +61,10 @@ public class MssqlInstanceSource
             return m_instances;
         }
     }
+
+    // The restore wizard's names for GetInfo and Instances.
+    public static MssqlInstanceSource Get(BaseConnection connection, bool useSqlite) { return GetInfo(connection, useSqlite); }
+    public List<DatabaseInstanceSet> ItemList { get { return Instances; } }
 }
 
 /// <summary>One SQL Server instance in the history.</summary>

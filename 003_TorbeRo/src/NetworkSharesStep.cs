@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Client.Options;
 using TorbeRo.Wizard;
@@ -109,10 +110,10 @@ public class NetworkSharesStep : WizardStep
         base.OnShowFromNext(wizardForm);
     }
 
-    public override void OnShowFromBack(BaseWizardForm wizardForm)
+    public override void OnShowFromPrevious(BaseWizardForm wizardForm)
     {
         isShareCheckingNeeded = true;
-        base.OnShowFromBack(wizardForm);
+        base.OnShowFromPrevious(wizardForm);
     }
 
     public override void MovedForward(CancelEventArgs e)
@@ -250,7 +251,7 @@ public class NetworkSharesStep : WizardStep
         // forms appear in the display text.
         if (!pathForCheck.StartsWith(Localization.ResourceKeys.DS()))
         {
-            pathForCheck = DrivePathResolver.ResolveMappedPath(path);
+            pathForCheck = PathMigrationHelper.c(path);
             displayPath = string.Format(Localization.ResourceKeys.Pn(), path, pathForCheck);
         }
 
@@ -402,7 +403,7 @@ public class NetworkSharesStep : WizardStep
             if (vshares.Contains(curShare))
                 isShareForCheck = false;
 
-            string errorMessage = ConnectionTester.TestNetworkConnection(curShare, string.Empty, string.Empty,
+            string errorMessage = ConnectionTester.A(curShare, string.Empty, string.Empty,
                 isShareForCheck, EngineSettings.FileName);
 
             ShareCheckProgress notifyResult = new ShareCheckProgress {

@@ -2,6 +2,7 @@ using System;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.VM;
+using BrowserContext = DatabaseBase;
 
 public class RestorePlanWizard : RestoreWizard
 {
@@ -9,7 +10,7 @@ public class RestorePlanWizard : RestoreWizard
     /// constructor for editing restore plan
     /// </summary>
     /// <param name="plan">restore plan</param>
-    public RestorePlanWizard(DatabaseBase context, BaseRestorePlan plan) : base(context, plan)
+    public RestorePlanWizard(BrowserContext context, BaseRestorePlan plan) : base(context, plan)
         {
         
 // Editing mode is set first; the creating constructor chains here and then overrides name,
@@ -27,8 +28,11 @@ DataTypeChoice.TypeOfData = plan.RestorePlanType;
 DataTypeChoice.ShowStep = false;
 PointInTimeSelector.SetRestoreType(RestoreWizard.GetRestoreType(RestorePlan));
 PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
-            // The restore limit (LimitRestore, PeakRetrievalRateLimit) is shown by RestoreWizard's
-            // SmartRestorePage, which its constructor fills from the plan.
+            // Restore now is on when the restore is not limited, or when a nonzero peak retrieval
+            // rate is set; a limited plan with rate 0 turns it off.
+            bool isRestoreNow = !RestorePlan.LimitRestore || RestorePlan.PeakRetrievalRateLimit != 0;
+            PointInTimeSelector.SetRestoreNow(isRestoreNow);
+            PointInTimeSelector.IsRestoreNow = isRestoreNow;
             // Each case casts the plan to the class matching its RestorePlanType, so a plan whose
             // type and class disagree throws InvalidCastException here.
             switch (RestorePlan.RestorePlanType)
@@ -40,8 +44,8 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
                     connection.SetIsWindowsAuthentication(((RestoreDatabasePlan)RestorePlan).WindowsAuthentication);
                     connection.SetLogin(((RestoreDatabasePlan)RestorePlan).UserName);
                     connection.SetPassword(((RestoreDatabasePlan)RestorePlan).Password);
-                    SqlInstanceSelector.SelectedInstance = connection;
-                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabasePlan)RestorePlan).Data;
+                    SqlInstanceSelector.SQLInstance = connection;
+                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabasePlan)RestorePlan).GetCheckedDatabases();
                     DatabaseSelector.Overwrite = ((RestoreDatabasePlan)RestorePlan).Overwrite;
                     DatabaseOptions.DataFilePath = ((RestoreDatabasePlan)RestorePlan).DataPath;
                     DatabaseOptions.LogFilePath = ((RestoreDatabasePlan)RestorePlan).LogPath;
@@ -49,20 +53,20 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
                     DatabaseOptions.CloseExistingConnections = ((RestoreDatabasePlan)RestorePlan).CloseConnection;
                     break;
                 case RestorePlanType.DatabaseFiles:
-                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabaseFilesPlan)RestorePlan).Data;
+                    SourceSelector.CheckedMSSQLDatabases = ((IMssqlDatabaseSelection)(RestoreDatabaseFilesPlan)RestorePlan).GetCheckedDatabases();
                     DatabaseFileOptions.BackupFolder = ((RestoreDatabaseFilesPlan)RestorePlan).Destination;
                     DatabaseFileOptions.CreateFolderForDatabase = ((RestoreDatabaseFilesPlan)RestorePlan).CreateFolderForEachDatabase;
                     DatabaseFileOptions.BackupFileTemplate = ((RestoreDatabaseFilesPlan)RestorePlan).FileNameTemplate;
                     break;
                 case RestorePlanType.VirtualMachine:
-                    VMwareHostSelector.Server = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).Host;
-                    VMwareHostSelector.Login = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).UserName;
-                    VMwareHostSelector.Password = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).Password;
-                    SourceSelector.CheckedVirtualMachines = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).VirtualMachines;
-                    VirtualMachineSelector.Overwrite = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).Overwrite;
+                    VMwareHostSelector.Server = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetServer();
+                    VMwareHostSelector.Login = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetLogin();
+                    VMwareHostSelector.Password = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetPassword();
+                    SourceSelector.CheckedVirtualMachines = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetCheckedVirtualMachines();
+                    VirtualMachineSelector.Overwrite = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetOverwrite();
                     VMwareOptions.Datastore = ((RestoreVirtualMachinesESXiPlan)RestorePlan).Datastore;
-                    VMwareOptions.VMRestoreBehavior = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).RestoreBehavior;
-                    VMwareOptions.PowerOnAfterRestore = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).PowerOnAfterRestore;
+                    VMwareOptions.VMRestoreBehavior = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetRestoreBehavior();
+                    VMwareOptions.PowerOnAfterRestore = ((IVirtualMachineSelection)(RestoreVirtualMachinesESXiPlan)RestorePlan).GetPowerOnAfterRestore();
                     break;
                 // Every type not listed above is treated as a file restore plan and must be an
                 // TorbeRo.Backup.Engine.Plan.RestorePlan.
@@ -86,7 +90,7 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
     /// </summary>
     /// <param name="plan">restore plan</param>
     /// <param name="backupPlan">backup plan connected with this restore plan</param>
-    public RestorePlanWizard(DatabaseBase context, BaseRestorePlan plan, BaseBackupPlan backupPlan) : this(context, plan)
+    public RestorePlanWizard(BrowserContext context, BaseRestorePlan plan, BaseBackupPlan backupPlan) : this(context, plan)
         {
         
             // Runs after the editing constructor, so the generated name replaces the one copied

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
 
@@ -156,8 +157,8 @@ public partial class RestoreTypeStep : WizardStep
         }
     }
 
-    public override void OnShow() {
-        base.OnShow();
+    public override void OnPageEntered() {
+        base.OnPageEntered();
         // Raising a change on entry lets the wizard re-check this page's current state.
         OnChanged();
     }
@@ -171,5 +172,16 @@ public partial class RestoreTypeStep : WizardStep
     private void checkBoxShowAllVersions_CheckedChanged(object sender, EventArgs e)
     {
         OnChanged();
+    }
+
+    /// <summary>Raised when the chosen restore type or its options change (the step's Changed).</summary>
+    public event EventHandler RestoreTypeChanged { add { AddChangedHandler(value); } remove { RemoveChangedHandler(value); } }
+
+    /// <summary>Whether the restore runs at once, without the restore limit; set from the edited plan.</summary>
+    public bool IsRestoreNow { get; set; }
+
+    public void SetRestoreNow(bool value)
+    {
+        IsRestoreNow = value;
     }
 }

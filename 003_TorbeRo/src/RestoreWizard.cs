@@ -14,6 +14,11 @@ using TorbeRo.Backup.Console.Wizard.VMWareBackup;
 using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.WindowsServer;
+using PlanStore = PlanRepository;
+using BackupPlan = CloudHistoryDatabase;
+using BrowserContext = DatabaseBase;
+using SystemImageCatalog = SystemImageBackupCatalog;
+using SqlInstanceLoader = BackupRoot2;
 
 public class RestoreWizard : BackupPlanWizardBase
 {
@@ -63,12 +68,12 @@ public class RestoreWizard : BackupPlanWizardBase
         DataTypeChoice.ShowStep = true;
     }
 
-    public RestoreWizard(DatabaseBase owner)
+    public RestoreWizard(BrowserContext owner)
         : this(owner, new RestorePlan())
     {
     }
 
-    public RestoreWizard(DatabaseBase owner, BaseRestorePlan restorePlan)
+    public RestoreWizard(BrowserContext owner, BaseRestorePlan restorePlan)
     {
         this.RestorePlan = restorePlan;
 
@@ -79,7 +84,7 @@ public class RestoreWizard : BackupPlanWizardBase
         welcomeStep.Title = Resources.strRestoreWelcomeTitle;
         welcomeStep.Description = Resources.strRestoreWelcomeDescription;
         welcomeStep.Picture = Resources.BackupWelcome;
-        welcomeStep.AddShowFromNextHandler(welcomeStep_AfterStepChanged);
+        welcomeStep.AfterStepChanged += welcomeStep_AfterStepChanged;
         wizardForm.AddStep(welcomeStep);
 
         // An account from the owner is used when it is still registered in the settings. Otherwise
@@ -87,8 +92,8 @@ public class RestoreWizard : BackupPlanWizardBase
         BaseConnection account = null;
         if (owner != null)
         {
-            account = EngineSettings.Instance.GetAccountByID(owner.GetConnection().ID);
-            SetConnection(owner.GetConnection());
+            account = EngineSettings.Instance.GetAccountByID(owner.Account.ID);
+            SetConnection(owner.Account);
         }
 
         if (account == null)
@@ -104,7 +109,7 @@ public class RestoreWizard : BackupPlanWizardBase
             accountStep = new SGAccount();
             accountStep.Description = Resources.strRestoreSelectStorageDescription;
             accountStep.OnCompleted += OnWAWSAccountCompleted;
-            accountStep.AddCloseFromNextHandler(SaveWAWSAccount);
+            accountStep.BeforeStepChange += SaveWAWSAccount;
             wizardForm.AddStep(accountStep);
         }
 
@@ -112,20 +117,20 @@ public class RestoreWizard : BackupPlanWizardBase
         storageStep.Description = Resources.strRestoreSelectStorageDescription;
         storageStep.Connection = account;
         storageStep.AddStorageChanged(storageStep_StorageChanged);
-        storageStep.AddCloseFromNextHandler(storageStep_BeforeStepChange);
+        storageStep.BeforeStepChange += storageStep_BeforeStepChange;
         wizardForm.AddStep(storageStep);
 
         PlanNameStep = new RestorePlanName();
-        PlanNameStep.AddCloseFromNextHandler(planNameStep_BeforeStepChange);
+        PlanNameStep.BeforeStepChange += planNameStep_BeforeStepChange;
         wizardForm.AddStep(PlanNameStep);
 
         DataTypeChoice = new DataTypeStep();
-        DataTypeChoice.AddVisibilityChangedHandler(dataTypeStep_ShowStepChanged);
+        DataTypeChoice.ShowStepChanged += dataTypeStep_ShowStepChanged;
         wizardForm.AddStep(DataTypeChoice);
 
         PointInTimeSelector = new RestoreTypeStep();
-        PointInTimeSelector.AddChangedHandler(restoreTypeStep_RestoreTypeChanged);
-        PointInTimeSelector.AddShowFromNextHandler(restoreTypeStep_AfterStepChanged);
+        PointInTimeSelector.RestoreTypeChanged += restoreTypeStep_RestoreTypeChanged;
+        PointInTimeSelector.AfterStepChanged += restoreTypeStep_AfterStepChanged;
         wizardForm.AddStep(PointInTimeSelector);
 
         SqlInstanceSelector = new SqlServerLoginStep();
@@ -138,36 +143,36 @@ public class RestoreWizard : BackupPlanWizardBase
         wizardForm.AddStep(VMwareHostSelector);
 
         SourceSelector = new Source();
-        SourceSelector.AddShowFromNextHandler(sourceStep_AfterStepChanged);
+        SourceSelector.AfterStepChanged += sourceStep_AfterStepChanged;
         wizardForm.AddStep(SourceSelector);
 
         DestinationSelector = new Destination();
-        DestinationSelector.AddShowFromNextHandler(destinationStep_AfterStepChanged);
-        DestinationSelector.AddCloseFromNextHandler(destinationStep_BeforeStepChange);
+        DestinationSelector.AfterStepChanged += destinationStep_AfterStepChanged;
+        DestinationSelector.BeforeStepChange += destinationStep_BeforeStepChange;
         wizardForm.AddStep(DestinationSelector);
 
         DatabaseSelector = new DatabasesToRestore();
-        DatabaseSelector.AddShowFromNextHandler(databaseRestoreStep_AfterStepChanged);
+        DatabaseSelector.AfterStepChanged += databaseRestoreStep_AfterStepChanged;
         DatabaseSelector.ShowStep = false;
         wizardForm.AddStep(DatabaseSelector);
 
         VirtualMachineSelector = new VirtualMachinesToRestore();
-        VirtualMachineSelector.AddShowFromNextHandler(virtualMachinesRestoreStep_AfterStepChanged);
+        VirtualMachineSelector.AfterStepChanged += virtualMachinesRestoreStep_AfterStepChanged;
         VirtualMachineSelector.ShowStep = false;
         wizardForm.AddStep(VirtualMachineSelector);
 
         DatabaseOptions = new DatabaseRestoreOptions();
-        DatabaseOptions.AddShowFromNextHandler(databaseRestoreOptionsStep_AfterStepChanged);
+        DatabaseOptions.AfterStepChanged += databaseRestoreOptionsStep_AfterStepChanged;
         DatabaseOptions.ShowStep = false;
         wizardForm.AddStep(DatabaseOptions);
 
         VMwareOptions = new RestoreVMwareOptions();
-        VMwareOptions.AddShowFromNextHandler(restoreVMwareOptionsStep_AfterStepChanged);
+        VMwareOptions.AfterStepChanged += restoreVMwareOptionsStep_AfterStepChanged;
         VMwareOptions.ShowStep = false;
         wizardForm.AddStep(VMwareOptions);
 
         DatabaseFileOptions = new DatabaseFilesRestoreOptions();
-        DatabaseFileOptions.AddShowFromNextHandler(databaseFilesRestoreOptionStep_AfterStepChanged);
+        DatabaseFileOptions.AfterStepChanged += databaseFilesRestoreOptionStep_AfterStepChanged;
         DatabaseFileOptions.ShowStep = false;
         wizardForm.AddStep(DatabaseFileOptions);
 
@@ -189,10 +194,10 @@ public class RestoreWizard : BackupPlanWizardBase
         // restore visibility is set later, once a storage connection is chosen.
         if (optionsStep != null)
         {
-            SmartRestorePage.ShowStep = optionsStep.GetConnection().IsRestoreLimitRequired;
+            SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
         }
 
-        SmartRestorePage.AddShowFromNextHandler(smartRestoreStep_AfterStepChanged);
+        SmartRestorePage.AfterStepChanged += smartRestoreStep_AfterStepChanged;
 
         wizardForm.AddStep(SmartRestorePage);
 
@@ -210,15 +215,15 @@ public class RestoreWizard : BackupPlanWizardBase
         wizardForm.AddStep(notificationStep);
 
         ProgressPage = new Progress();
-        ProgressPage.AddShowFromNextHandler(progressStep_AfterStepChanged);
-        ProgressPage.AddCloseFromNextHandler(progressStep_BeforeStepChange);
+        ProgressPage.AfterStepChanged += progressStep_AfterStepChanged;
+        ProgressPage.BeforeStepChange += progressStep_BeforeStepChange;
         wizardForm.AddStep(ProgressPage);
 
         finishStep.Title = Resources.strRestorePlanCreated;
         finishStep.Description = String.Empty;
         finishStep.Checked = false;
         finishStep.CheckBoxText = Resources.strRunRestoreNow;
-        finishStep.AddCloseFromNextHandler(OnWizardFinished);
+        finishStep.BeforeStepChange += OnWizardFinished;
         wizardForm.AddStep(finishStep);
 
         UpdateAllowFlags();
@@ -234,7 +239,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
     private void SetConnection(BaseConnection account)
     {
-        optionsStep = new CloudHistoryDatabase(account, true, false)
+        optionsStep = new BackupPlan(account, true, false)
                        {
                            AllowFilter = false,
                            AllowLocal = FeatureFlags.IsBrowseLocalMachine(),
@@ -247,16 +252,6 @@ public class RestoreWizard : BackupPlanWizardBase
     protected static RestoreType GetRestoreType(BaseRestorePlan plan)
     {
         return plan.RestoreType;
-    }
-
-    /// <summary>
-    /// A browsing context owns its connection when it browses the registered storage account
-    /// itself; a context over a copy of the account (another backup prefix) does not.
-    /// </summary>
-    private static bool IsConnectionOwner(DatabaseBase context)
-    {
-        BaseConnection connection = context.GetConnection();
-        return connection != null && EngineSettings.Instance.GetAccountByID(connection.ID) == connection;
     }
 
     /// <summary>
@@ -276,11 +271,11 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                SystemImageBackupCatalog catalog = SystemImageBackupCatalog.Create(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
-                if (catalog != null && catalog.GetConnection() != null)
+                SystemImageCatalog catalog = SystemImageCatalog.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                if (catalog != null && catalog.ItemList != null)
                 {
-                    allowBareMetal = catalog.GetConnection().Any(i => i.Kind == SystemImageBackupKinds.VolumeBasedSnapshot);
-                    allowSystemState = catalog.GetConnection().Any(i => i.Kind == SystemImageBackupKinds.ImageBasedSnapshot);
+                    allowBareMetal = catalog.ItemList.Any(i => i.BackupKind == SystemImageBackupKinds.VolumeBasedSnapshot);
+                    allowSystemState = catalog.ItemList.Any(i => i.BackupKind == SystemImageBackupKinds.ImageBasedSnapshot);
                 }
             }
         }
@@ -291,10 +286,10 @@ public class RestoreWizard : BackupPlanWizardBase
             allowMSSQL = true;
             if (optionsStep != null)
             {
-                MssqlInstanceSource source = MssqlInstanceSource.GetInfo(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
-                if (source != null && source.Instances != null)
+                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                if (source != null && source.ItemList != null)
                 {
-                    allowMSSQL = source.Instances.Count > 0;
+                    allowMSSQL = source.ItemList.Count > 0;
                 }
             }
         }
@@ -306,10 +301,10 @@ public class RestoreWizard : BackupPlanWizardBase
 
             if (optionsStep != null)
             {
-                BackupRoot2 loader = BackupRoot2.Create(optionsStep.GetConnection(), IsConnectionOwner(optionsStep));
-                if (loader != null && loader.Folders != null)
+                SqlInstanceLoader loader = SqlInstanceLoader.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                if (loader != null && loader.ItemList != null)
                 {
-                    allowVMware = loader.Folders.Any();
+                    allowVMware = loader.ItemList.Any();
                 }
             }
         }
@@ -340,7 +335,7 @@ public class RestoreWizard : BackupPlanWizardBase
     {
         if (IsPlanNameStepPending)
         {
-            wizardForm.GoToStep(PlanNameStep);
+            wizardForm.SkipToStep(PlanNameStep);
         }
 
         IsPlanNameStepPending = false;
@@ -364,10 +359,10 @@ public class RestoreWizard : BackupPlanWizardBase
     {
         SetConnection(accountStep.Connection);
 
-        SmartRestorePage.ShowStep = optionsStep.GetConnection().IsRestoreLimitRequired;
+        SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
 
         // Skip select account page
-        wizardForm.GoNext();
+        wizardForm.SkipToNextStep();
     }
 
     /// <summary>
@@ -383,7 +378,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
         SetConnection(storageStep.Connection);
 
-        SmartRestorePage.ShowStep = optionsStep.GetConnection().IsRestoreLimitRequired;
+        SmartRestorePage.ShowStep = optionsStep.Account.IsRestoreLimitRequired;
         
         UpdateAllowFlags();
     }
@@ -439,11 +434,11 @@ public class RestoreWizard : BackupPlanWizardBase
                                              DataTypeChoice.TypeOfData != RestorePlanType.VirtualMachinesEsxi);
 
         // Without a connection, the extra options and the dependent step visibility are left
-        // unchanged. restoreTypeStep_RestoreTypeChanged reads optionsStep.GetConnection() and needs a
+        // unchanged. restoreTypeStep_RestoreTypeChanged reads optionsStep.Account and needs a
         // non-null connection.
         if (optionsStep != null)
         {
-            PointInTimeSelector.SetExtraOptionsVisible(optionsStep.GetConnection().CloudType == Localization.ResourceKeys.AmazonS3CloudType());
+            PointInTimeSelector.SetExtraOptionsVisible(optionsStep.Account.CloudType == Localization.ResourceKeys.AmazonS3CloudType());
             restoreTypeStep_RestoreTypeChanged(PointInTimeSelector, EventArgs.Empty);
         }
     }
@@ -489,7 +484,7 @@ public class RestoreWizard : BackupPlanWizardBase
         // The smart restore page appears when old versions are removed or the storage is the
         // smart-restore cloud type. SkipGlacierFiles is only defaulted to true for new plans, so
         // an edited plan keeps its saved choice.
-        if (PointInTimeSelector.RemoveOldVersions || optionsStep.GetConnection().CloudType == Localization.ResourceKeys.SmartRestoreCloudType())
+        if (PointInTimeSelector.RemoveOldVersions || optionsStep.Account.CloudType == Localization.ResourceKeys.SmartRestoreCloudType())
         {
             SmartRestorePage.ShowStep = true;
             if (!IsEditingPlan)
@@ -527,7 +522,7 @@ public class RestoreWizard : BackupPlanWizardBase
                 break;
         }
 
-        SourceSelector.Browser = (CloudHistoryDatabase)optionsStep;
+        SourceSelector.Browser = optionsStep;
 
         // When editing, the previous selection is loaded by the plan's stored type. The cast has
         // to match the plan object's class.
@@ -561,7 +556,7 @@ public class RestoreWizard : BackupPlanWizardBase
         // The connection is custom when the browser does not own it. In that case the history
         // paths are not checked and useOwnDestination stays false, unless the data type forces it
         // below.
-        bool custom = !IsConnectionOwner(optionsStep);
+        bool custom = !optionsStep.ConnectionOwner;
 
         // Any selected item or version whose history path is custom, Exchange, database or cloud
         // turns on useOwnDestination. The first match ends the scan.
@@ -670,7 +665,7 @@ public class RestoreWizard : BackupPlanWizardBase
     /// </summary>
     void smartRestoreStep_AfterStepChanged(object sender, EventArgs e)
     {
-        SmartRestorePage.SkipGlacierFilesRadiobuttonVisisble = optionsStep.GetConnection().CloudType == Localization.ResourceKeys.AmazonS3CloudType();
+        SmartRestorePage.SkipGlacierFilesRadiobuttonVisisble = optionsStep.Account.CloudType == Localization.ResourceKeys.AmazonS3CloudType();
     }
 
     /// <summary>
@@ -732,21 +727,21 @@ public class RestoreWizard : BackupPlanWizardBase
 
             // When the source step exposes an active browser, the plan binds to that browser's
             // account. Otherwise it falls back to the account chosen on the storage step.
-            DatabaseBase browser = SourceSelector.GetActiveBrowser();
+            BrowserContext browser = SourceSelector.GetActiveBrowser();
 
             if (browser == null)
             {
                 browser = optionsStep;
             }
 
-            RestorePlan.ConnectionID = browser.GetConnection().ID;
+            RestorePlan.ConnectionID = browser.Account.ID;
 
             // A browser that does not own its connection restores from another prefix, so that
             // prefix is stored. For the owning connection the prefix is cleared and not kept from
             // an edited plan.
-            if (!IsConnectionOwner(browser))
+            if (!browser.ConnectionOwner)
             {
-                RestorePlan.RestoreSourcePrefix = browser.GetConnection().BackupPath;
+                RestorePlan.RestoreSourcePrefix = browser.Account.BackupPath;
             }
             else
             {
@@ -777,10 +772,10 @@ public class RestoreWizard : BackupPlanWizardBase
                     {
                         var dbPlan = (RestoreDatabasePlan)RestorePlan;
 
-                        dbPlan.DestinationInstanceName = SqlInstanceSelector.SelectedInstance.GetServerName();
-                        dbPlan.WindowsAuthentication = SqlInstanceSelector.SelectedInstance.GetIsWindowsAuthentication();
-                        dbPlan.UserName = SqlInstanceSelector.SelectedInstance.GetLogin();
-                        dbPlan.Password = SqlInstanceSelector.SelectedInstance.GetPassword();
+                        dbPlan.DestinationInstanceName = SqlInstanceSelector.SelectedInstance.InstanceName;
+                        dbPlan.WindowsAuthentication = SqlInstanceSelector.SelectedInstance.WindowsAuthentication;
+                        dbPlan.UserName = SqlInstanceSelector.SelectedInstance.UserName;
+                        dbPlan.Password = SqlInstanceSelector.SelectedInstance.Password;
 
                         break;
                     }
@@ -879,7 +874,7 @@ public class RestoreWizard : BackupPlanWizardBase
             // type, the plan is always saved with LimitRestore on and a peak retrieval rate of
             // zero, whatever the smart restore page holds. This mirrors the visibility rule in
             // restoreTypeStep_RestoreTypeChanged, where that page is hidden in the same case.
-            if (!PointInTimeSelector.RemoveOldVersions && browser.GetConnection().CloudType != Localization.ResourceKeys.SmartRestoreCloudType())
+            if (!PointInTimeSelector.RemoveOldVersions && browser.Account.CloudType != Localization.ResourceKeys.SmartRestoreCloudType())
             {
                 RestorePlan.LimitRestore = true;
                 RestorePlan.PeakRetrievalRateLimit = 0L;
@@ -902,7 +897,7 @@ public class RestoreWizard : BackupPlanWizardBase
 
             // The plan is saved before the VMware password is remembered. If the save throws, no
             // password is stored.
-            PlanRepository.SavePlan(RestorePlan);
+            PlanStore.Save(RestorePlan);
 
             VMwareHostSelector.RememberPassword();
         }

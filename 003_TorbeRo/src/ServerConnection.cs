@@ -1,14 +1,16 @@
 using TorbeRo.Backup.MSSQL.Server;
+using ILoginCredentials = TorbeRo.Backup.MSSQL.Server.ISqlServer;
+using PasswordCredentials = TorbeRo.Backup.MSSQL.Server.SqlServerClient;
 
 /// <summary>
-/// Holds a server name and the login details for it; the credentials object (the SQL Server
-/// client) is replaced when switching between Windows and password credentials.
+/// Holds a server name and the login details for it; the credentials object is swapped when
+/// switching between Windows and password credentials.
 /// </summary>
 public class ServerConnection
 {
 	private bool _usesWindowsCredentials;
 	private string _serverName;
-    private ISqlServer _credentials;
+    private ILoginCredentials _credentials;
 
     public string GetServerName()
     {
@@ -58,15 +60,15 @@ public class ServerConnection
 		this.SetServerName(serverName);
 		this._usesWindowsCredentials = false;
 
-        this.SetCredentials(new SqlServerClient(serverName));
+        this.SetCredentials(new PasswordCredentials(serverName));
     }
 
-    public ISqlServer GetCredentials()
+    public ILoginCredentials GetCredentials()
     {
         return this._credentials;
     }
 
-    private void SetCredentials(ISqlServer value)
+    private void SetCredentials(ILoginCredentials value)
     {
         this._credentials = value;
     }
@@ -86,7 +88,7 @@ public class ServerConnection
 		if (value != this._usesWindowsCredentials)
 		{
             // The old object must be kept before replacement so its values can be copied.
-            ISqlServer temp = this.GetCredentials();
+            ILoginCredentials temp = this.GetCredentials();
 
             this.SetCredentials(new SqlServerClient(this.GetServerName()));
 
@@ -102,4 +104,10 @@ public class ServerConnection
 	{
 		return GetServerName();
 	}
+
+	// The restore wizard's names for the server name and login details.
+	public string InstanceName { get { return GetServerName(); } }
+	public bool WindowsAuthentication { get { return GetIsWindowsAuthentication(); } }
+	public string UserName { get { return GetLogin(); } }
+	public string Password { get { return GetPassword(); } }
 }

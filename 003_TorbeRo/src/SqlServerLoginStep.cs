@@ -4,12 +4,14 @@ using System.Reflection;
 using System.Resources;
 using System.ComponentModel;
 using TorbeRo.Base;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using System.Threading;
 using TorbeRo.Backup.Engine.Options;
+using RemoteCredentials = TorbeRo.Backup.Engine.Remote.GlobalCredentials;
 using TorbeRo.Backup.Engine.Remote;
 
 public partial class SqlServerLoginStep : WizardStep
@@ -132,9 +134,9 @@ public partial class SqlServerLoginStep : WizardStep
         AppSettingsStore.Save();
     }
 
-    public override void OnShow()
+    public override void OnActivated()
     {
-        base.OnShow();
+        base.OnActivated();
 
         if(m_firstActivation == false)
         {
@@ -342,7 +344,7 @@ public partial class SqlServerLoginStep : WizardStep
 
     private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
-        Diagnostic.OpenFor(this);
+        Diagnostic.ShowDiagnostic(this);
     }
 
     private void getUserName()
@@ -364,8 +366,8 @@ public partial class SqlServerLoginStep : WizardStep
 
     private void getUserName_DoWork(object sender, DoWorkEventArgs e)
     {
-        GlobalCredentials credentials = ((IRemoteServer)IdentityProvider.GetInstance().GetRemoteServer()).GetRemoteCredentials();
-        e.Result = credentials.UserName;
+        RemoteCredentials credentials = ((IRemoteServer)IdentityProvider.GetInstance().GetRemoteServer()).GetRemoteCredentials();
+        e.Result = credentials.GetUserName();
 
         var tWorker = (BackgroundWorker) sender;
         if(tWorker.CancellationPending)
@@ -418,7 +420,7 @@ public partial class SqlServerLoginStep : WizardStep
 
             // Servers with a major version below 8 are rejected, so older ones never pass this
             // step.
-            if(m_sqlInstance.GetCredentials().GetVersion().Major < 8)
+            if(m_sqlInstance.GetCredentials().GetServerVersion().Major < 8)
             {
                 throw new Exception(Resources.strMSSQL2000AndHigherSupported);
             }
@@ -452,5 +454,12 @@ public partial class SqlServerLoginStep : WizardStep
         public bool integratedAuth;
         public string Login;
         public string Password;
+    }
+
+    /// <summary>The restore wizard's name for SelectedInstance.</summary>
+    public ServerConnection SQLInstance
+    {
+        get { return SelectedInstance; }
+        set { SelectedInstance = value; }
     }
 }

@@ -117,4 +117,11 @@ public class BackupRoot2 : DatabaseBase
         _IsInitialized = false;
     }
     #endregion
+
+    // The console's names for Create, Folders, IsInitialized and Reset.
+    public static BackupRoot2 Get(BaseConnection connection, bool useDatabase) { return Create(connection, useDatabase); }
+    public IEnumerable<BackupFolder3> ItemList { get { return Folders; } }
+    public IEnumerable<BackupFolder3> GetInstances() { return Folders; }
+    public bool IsLoaded() { return IsInitialized; }
+    public void Reload() { Reset(); }
 }

@@ -65,6 +65,20 @@ public class DatabaseBase
         SetEnabled(enabled);
         SetConnection(connection);
     }
+
+    // The console's names for the account and the database flag.
+    public BaseConnection Account { get { return GetConnection(); } }
+    public BaseConnection Connection { get { return GetConnection(); } }
+    public bool Tag { get { return GetEnabled(); } }
+
+    /// <summary>
+    /// True when the history is that of the registered storage account itself; a history over a
+    /// copy of the account (another backup prefix) is not its owner.
+    /// </summary>
+    public bool ConnectionOwner
+    {
+        get { return GetConnection() != null && EngineSettings.Instance.GetAccountByID(GetConnection().ID) == GetConnection(); }
+    }
 }
 
 public class ConfigurationLoader

@@ -130,4 +130,11 @@ public class SystemImageBackupCatalog : DatabaseBase
 
 		return null;
 	}
+
+	// The console's names for Create, the list of backups and Reset.
+	public static SystemImageBackupCatalog Get(BaseConnection cloudConnection, bool isLiteCache) { return Create(cloudConnection, isLiteCache); }
+	public static SystemImageBackupCatalog GetInfo(BaseConnection cloudConnection, bool isLiteCache) { return Create(cloudConnection, isLiteCache); }
+	public List<SystemImageBackupEntry> ItemList { get { return GetConnection(); } }
+	public List<SystemImageBackupEntry> VersionInfos { get { return GetConnection(); } }
+	public void ReloadProperties() { Reset(); }
 }

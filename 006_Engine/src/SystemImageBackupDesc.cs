@@ -56,6 +56,15 @@ public class SystemImageBackupEntry : BackupItem
 
         return ((SystemImageBackupEntry) obj).CreateDateUTC.Equals(CreateDateUTC);
     }
+
+    // The console's names for the fields above; the entry records only its stored size, which is
+    // also its total size.
+    public SystemImageBackupKinds BackupKind { get { return Kind; } }
+    public SystemImageBackupKinds GetKind() { return Kind; }
+    public DateTime GetDate() { return CreateDateUTC; }
+    public long GetSize() { return OriginalSize; }
+    public long GetCompressedSize() { return CompressedSize; }
+    public long GetTotalSize() { return CompressedSize; }
 }
 
 public static class SystemImagePaths

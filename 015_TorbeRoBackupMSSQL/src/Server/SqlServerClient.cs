@@ -255,5 +255,10 @@ namespace TorbeRo.Backup.MSSQL.Server
                     cancelable.WasCancelled -= OnCancelled;
             }
         }
+
+        public Version GetServerVersion()
+        {
+            return GetVersion();
+        }
     }
 }

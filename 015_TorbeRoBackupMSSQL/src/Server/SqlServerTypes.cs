@@ -51,5 +51,8 @@ namespace TorbeRo.Backup.MSSQL.Server
 
         void RestoreFromFile(MSSQLRestoreType restoreType, string databaseName, string backupFilePath, bool recovery,
             bool overwrite, DateTime? stopAt, List<LogicalFile> relocateFiles, ICancelable cancelable);
+
+        /// <summary>The console's name for GetVersion.</summary>
+        Version GetServerVersion();
     }
 }

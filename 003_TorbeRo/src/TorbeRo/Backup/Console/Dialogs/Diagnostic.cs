@@ -184,5 +184,9 @@ namespace TorbeRo.Backup.Console.Dialogs {
       base.Dispose( disposing );
     }
 
+    /// <summary>The SQL login step's name for OpenFor.</summary>
+    public static void ShowDiagnostic( IWin32Window owner ) {
+      OpenFor( owner );
+    }
   }
 }

@@ -8,5 +8,10 @@ namespace TorbeRo.Backup.Engine.Plan
 	public interface IMssqlDatabaseSelection
 	{
 		List<RestoreDatabase> Data { get; set; }
+
+		/// <summary>The console's names for Data.</summary>
+		List<RestoreDatabase> Databases { get; }
+
+		List<RestoreDatabase> GetCheckedDatabases();
 	}
 }

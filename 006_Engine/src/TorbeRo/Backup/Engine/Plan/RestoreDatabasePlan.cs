@@ -27,6 +27,10 @@ public abstract class RestoreDatabasesBasePlan : BaseRestorePlan, IMssqlDatabase
 		set { SetRestoreDatabases(value); }
 	}
 
+	List<RestoreDatabase> IMssqlDatabaseSelection.Databases { get { return GetRestoreDatabases(); } }
+
+	List<RestoreDatabase> IMssqlDatabaseSelection.GetCheckedDatabases() { return GetRestoreDatabases(); }
+
 	protected RestoreDatabasesBasePlan()
 	{
 		SetRestoreDatabases(new List<RestoreDatabase>());

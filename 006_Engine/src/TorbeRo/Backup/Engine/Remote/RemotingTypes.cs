@@ -13,6 +13,9 @@ namespace TorbeRo.Backup.Engine.Remote
         public string Domain { get; set; }
         public string UserName { get; set; }
         public string MachineName { get; set; }
+
+        /// <summary>The SQL login step's name for UserName.</summary>
+        public string GetUserName() { return UserName; }
     }
 
     public interface IRemoteServer
