@@ -6,13 +6,14 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Console.Controls.VirtualList;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Console.Properties;
+using ConfigurationBrowser = ConfigurationLoader;
 
 /// <summary>
 /// Stored plans appear as entries in the virtual list rather than as child tree nodes.
 /// </summary>
 public class BackupFolderNode : BackupTreeNode
 {
-    private ConfigurationLoader m_storedBackupPlansProvider;
+    private ConfigurationBrowser m_storedBackupPlansProvider;
 
     public override void SetConnection(BaseConnection connection)
     {
@@ -20,7 +21,7 @@ public class BackupFolderNode : BackupTreeNode
         Text = Resources.strStoredBackupPlans;
         // Each new connection gets its own provider, so cached plans never carry over between
         // connections.
-        m_storedBackupPlansProvider = new ConfigurationLoader(m_connection);
+        m_storedBackupPlansProvider = new ConfigurationBrowser(m_connection);
     }
 
     public override BaseConnection GetConnection()
@@ -28,57 +29,57 @@ public class BackupFolderNode : BackupTreeNode
         return base.GetConnection();
     }
 
-    public override void HandleSelect(object sender, TreeViewEventArgs e)
+    public override void OnTreeNodeSelected(object sender, TreeViewEventArgs e)
     {
-        ((FilesBackupControl)listView).versionsListView.Items.Clear();
+        ((FilesBackupControl)m_filesVersionedControl).versionsListView.Items.Clear();
 
         // The built entries are reused only while the cache is valid and the plan count still
         // matches. Otherwise a single root placeholder is shown and the list is reloaded.
-        if (m_storedBackupPlansProvider.IsLoaded && cachedElements != null && m_storedBackupPlansProvider.GetProjectFiles().Count == cachedElements.Count)
+        if (m_storedBackupPlansProvider.IsCacheValid && m_backupNodes != null && m_storedBackupPlansProvider.BackupPlans.Count == m_backupNodes.Count)
         {
-            ((FilesBackupControl)listView).virtualListView.Elements = cachedElements;
+            ((FilesBackupControl)m_filesVersionedControl).virtualListView.ListEntries = m_backupNodes;
         }
         else
         {
             var items = new List<VirtualListItem>(1);
-            items.Add(((FilesBackupControl) listView).virtualListView.VirtualListViewManager.CreatePlaceholderElement());
-            ((FilesBackupControl)listView).virtualListView.Elements = items;
-            BeginLoading();
+            items.Add(((FilesBackupControl) m_filesVersionedControl).virtualListView.Root.EntryC());
+            ((FilesBackupControl)m_filesVersionedControl).virtualListView.ListEntries = items;
+            Reload();
         }
-        ((FilesBackupControl)listView).FillVersionsList();
+        ((FilesBackupControl)m_filesVersionedControl).FillVersionsList();
 
     }
 
-    public override TreeNode[] FetchNodes(bool refresh)
+    public override TreeNode[] GetTreeNodes(bool refresh)
     {
         if (refresh)
-            m_storedBackupPlansProvider.Invalidate();
+            m_storedBackupPlansProvider.Refresh();
 
 
-        var backupPlans = m_storedBackupPlansProvider.GetProjectFiles();
-        cachedElements = new List<VirtualListItem>(backupPlans.Count);
+        var backupPlans = m_storedBackupPlansProvider.BackupPlans;
+        m_backupNodes = new List<VirtualListItem>(backupPlans.Count);
         foreach (var plan in backupPlans)
         {
             var node = new DirectoryVersionItem(this, plan);
-            node.SetListView(((FilesBackupControl)listView).virtualListView);
+            node.SetListView(((FilesBackupControl)m_filesVersionedControl).virtualListView);
             // Entries take state image 1 only when this node has 1; every other value maps to 0.
             node.SetStateImageIndex(StateImageIndex == 1 ? 1 : 0);
-            cachedElements.Add(node);
+            m_backupNodes.Add(node);
         }
 
-        // No child tree nodes are ever returned; the plans live in cachedElements.
+        // No child tree nodes are ever returned; the plans live in m_backupNodes.
         return new TreeNode[0];
     }
 
 
     public override bool UpdateRefreshMenu()
     {
-        if (versionControl == null)
+        if (m_mainForm == null)
             return false;
 
-        versionControl.mnuRefresh.Visible = true;
+        m_mainForm.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while a load is in progress.
-        versionControl.mnuRefresh.Enabled = !IsLoading;
+        m_mainForm.mnuRefresh.Enabled = !m_inProgress;
         return true;
     }
 }

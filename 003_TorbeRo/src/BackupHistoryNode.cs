@@ -3,7 +3,7 @@ using TorbeRo.Backup.Console.Properties;
 
 public class BackupHistoryNode : BackupNodeBase
 {
-	public override ColumnHeader[] GetColumnHeaders()
+	public override ColumnHeader[] CreateColumns()
 	{
 		return new ColumnHeader[] {
 			new ColumnHeader { Text = Resources.strColumnName, Width = 300 },
@@ -14,14 +14,14 @@ public class BackupHistoryNode : BackupNodeBase
 		};
 	}
 
-	public override ItemSorter GetViewSettings()
+	public override ItemSorter GetSorter()
 	{
 		// The sorter is created once and reused, so the chosen column and order survive repeated
 		// calls.
 		return sorter ?? (sorter = new VirtualListViewManager());
 	}
 
-	public override VirtualListItem CreatePlaceholderElement()
+	public override VirtualListItem CreateLoadingItem()
 	{
 		string[] texts = { Resources.strRetrievingData, string.Empty, string.Empty, string.Empty, string.Empty };
 		// The loading row carries five texts to match the five columns; only the first holds the

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Console.Controls.Pages;
+using BackupPlan = CloudHistoryDatabase;
+using BrowserContext = DatabaseBase;
 
 /// <summary>
 /// Root of the backup tree for one connection; its children come from BuildBackupNodes and are
@@ -10,7 +12,7 @@ using TorbeRo.Backup.Console.Controls.Pages;
 /// </summary>
 internal class BackupRootNode : BackupTreeNode
 {
-    readonly CloudHistoryDatabase m_connectionNode;
+    readonly BackupPlan m_connectionNode;
 
     public override VersionControl VersionControlPage
     {
@@ -23,13 +25,13 @@ internal class BackupRootNode : BackupTreeNode
     public override void SetVersionControlPage(VersionControl value)
     {
         this.versionControl = value;
-        this.listView = this.versionControl.computersBackupControl;
+        this.m_computersBackupControl = this.versionControl.computersBackupControl;
     }
 
     public BackupRootNode(BaseConnection connection)
     {
         m_connection = connection;
-        m_connectionNode = new CloudHistoryDatabase(connection, true, true);
+        m_connectionNode = new BackupPlan(connection, true, true);
     }
 
     /// <summary>
@@ -37,17 +39,17 @@ internal class BackupRootNode : BackupTreeNode
     /// per other backup path in the same bucket; with it off, it is the current node's own child
     /// nodes.
     /// </summary>
-    public static List<TreeNode> BuildBackupNodes(CloudHistoryDatabase connectionNode, VersionControl ver, IVirtualListViewManager manager)
+    public static List<TreeNode> BuildBackupNodes(BackupPlan connectionNode, VersionControl ver, IVirtualListViewManager manager)
     {
         List<TreeNode> list = new List<TreeNode>();
 
         BackupVersionNode backupNode = new BackupVersionNode(connectionNode);
-        backupNode.SetVersionControlPage(ver);
+        backupNode.SetVersionControl(ver);
         backupNode.SetListViewManager(manager);
         // Marked loaded because its right panel data is filled right here from the watch folders.
         backupNode.IsLoaded = true;
-        backupNode.FillRightPanelWithData(connectionNode.AllFolders());
-        backupNode.Text = ((DatabaseBase)connectionNode).GetConnection().BackupPath;
+        backupNode.FillRightPanelWithData(connectionNode.GetWatchFolders());
+        backupNode.Text = ((BrowserContext)connectionNode).GetConnection().BackupPath;
         backupNode.ImageIndex = 8;
         backupNode.SelectedImageIndex = 8;
 
@@ -55,7 +57,7 @@ internal class BackupRootNode : BackupTreeNode
         {
             // The empty placeholder child keeps the expand arrow visible until the real children
             // are loaded.
-            backupNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
+            backupNode.Nodes.Add(BackupTreeNode.CreateEmptyNode());
 
             list.Add(backupNode);
 
@@ -63,29 +65,29 @@ internal class BackupRootNode : BackupTreeNode
             // current backup node.
             try
             {
-                string[] backups = ((DatabaseBase)connectionNode).GetConnection().GetAllBackupPaths(((DatabaseBase)connectionNode).GetConnection().Bucket);
+                string[] backups = ((BrowserContext)connectionNode).GetConnection().GetAllBackupPaths(((BrowserContext)connectionNode).GetConnection().Bucket);
 
                 foreach (string backup in backups)
                 {
                     // The current backup path is already the first node, so an ordinal match is
                     // skipped to avoid listing it twice.
-                    if (String.Compare(backup, ((DatabaseBase)connectionNode).GetConnection().BackupPath, StringComparison.Ordinal) == 0)
+                    if (String.Compare(backup, ((BrowserContext)connectionNode).GetConnection().BackupPath, StringComparison.Ordinal) == 0)
                     {
                         continue;
                     }
                     // Each other path gets a cloned connection so that setting BackupPath does not
                     // change the shared connection.
-                    BaseConnection connection = ((DatabaseBase)connectionNode).GetConnection().Clone();
+                    BaseConnection connection = ((BrowserContext)connectionNode).GetConnection().Clone();
                     connection.BackupPath = backup;
-                    CloudHistoryDatabase conNode = new CloudHistoryDatabase(connection, false, false);
-                    BackupVersionNode backupTreeNode = new BackupVersionNode(new CloudHistoryDatabase(connection, false, false));
-                    backupTreeNode.SetVersionControlPage(ver);
+                    BackupPlan conNode = new BackupPlan(connection, false, false);
+                    BackupVersionNode backupTreeNode = new BackupVersionNode(new BackupPlan(connection, false, false));
+                    backupTreeNode.SetVersionControl(ver);
                     backupTreeNode.SetListViewManager(manager);
-                    backupTreeNode.FillRightPanelWithData(conNode.AllFolders());
+                    backupTreeNode.FillRightPanelWithData(conNode.GetWatchFolders());
                     backupTreeNode.Text = backup;
                     backupTreeNode.ImageIndex = 9;
                     backupTreeNode.SelectedImageIndex = 9;
-                    backupTreeNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
+                    backupTreeNode.Nodes.Add(BackupTreeNode.CreateEmptyNode());
 
                     list.Add(backupTreeNode);
                 }
@@ -103,10 +105,10 @@ internal class BackupRootNode : BackupTreeNode
     }
 
     /// <summary>
-    /// A forced refresh resets the history before the nodes are rebuilt, and cachedElements is always
+    /// A forced refresh resets the history before the nodes are rebuilt, and m_elements is always
     /// replaced with one list item per returned node.
     /// </summary>
-    public override TreeNode[] FetchNodes(bool forse)
+    public override TreeNode[] GetTreeNodes(bool forse)
     {
         if (forse)
         {
@@ -117,34 +119,34 @@ internal class BackupRootNode : BackupTreeNode
         TreeNode[] nodes = new TreeNode[nodeList.Count];
         nodeList.CopyTo(nodes);
 
-        cachedElements = new List<VirtualListItem>();
+        m_elements = new List<VirtualListItem>();
         foreach (BackupTreeNode navigationTreeNode in nodeList)
         {
             var element = new VirtualListItem(new string[] { navigationTreeNode.Text }, navigationTreeNode.ImageIndex);
             element.SetParentNode(navigationTreeNode);
-            cachedElements.Add(element);
+            m_elements.Add(element);
         }
 
         return nodes;
     }
 
     /// <summary>
-    /// When FetchNodes has not run yet, a single sub-folder placeholder is shown and the right
+    /// When GetTreeNodes has not run yet, a single sub-folder placeholder is shown and the right
     /// panel is filled directly.
     /// </summary>
     public override void HandleSelect(object sender, TreeViewEventArgs e) 
     {
-        if (cachedElements != null)
+        if (m_elements != null)
         {
-            listView.Elements = cachedElements;
+            m_computersBackupControl.Elements = m_elements;
         }
         else
         {
             List<VirtualListItem> list = new List<VirtualListItem>(1);
-            list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
-            listView.Elements = list;
+            list.Add(m_computersBackupControl.VirtualListViewManager.GetSubFolderElement());
+            m_computersBackupControl.Elements = list;
 
-            BeginLoading();
+            FillRightPanel();
         }
     }
 

@@ -62,11 +62,11 @@ public class BackupTreeNode : TreeNode
 
     public virtual VersionControl VersionControlPage
     {
-        get { return versionControl; }
+        get { return GetVersionControl(); }
     }
 
     /// <summary>Links the node to the page; its panel is the page's file list unless the node picks another.</summary>
-    public virtual void SetVersionControlPage(VersionControl value)
+    public virtual void SetVersionControl(VersionControl value)
     {
         versionControl = value;
         listView = value == null ? null : value.filesBackupControl;
@@ -107,7 +107,7 @@ public class BackupTreeNode : TreeNode
 
     public virtual string StoragePathString
     {
-        get { return Text; }
+        get { return GetBackupPath(); }
     }
 
     public Control GetContentView()
@@ -132,7 +132,7 @@ public class BackupTreeNode : TreeNode
         bool reload = m_reload;
         m_reload = false;
         m_loader = new BackgroundWorker();
-        m_loader.DoWork += delegate (object sender, DoWorkEventArgs e) { e.Result = FetchNodes(reload); };
+        m_loader.DoWork += delegate (object sender, DoWorkEventArgs e) { e.Result = GetTreeNodes(reload); };
         m_loader.RunWorkerCompleted += OnLoaded;
         m_loader.RunWorkerAsync();
     }
@@ -163,10 +163,13 @@ public class BackupTreeNode : TreeNode
         BeginLoading();
     }
 
-    /// <summary>Fetches the children and rows on the calling thread (FetchNodes).</summary>
-    public TreeNode[] GetTreeNodes(bool reload)
+    /// <summary>
+    /// Fetches the children and rows on the calling thread. The node classes override this or one
+    /// of the names it leads to (LoadNodes, LoadChildNodes, FetchNodes, which does the work).
+    /// </summary>
+    public virtual TreeNode[] GetTreeNodes(bool reload)
     {
-        return FetchNodes(reload);
+        return LoadNodes(reload);
     }
 
     /// <summary>Puts fetched children in place of the current ones, as a finished background fetch does.</summary>
@@ -185,7 +188,7 @@ public class BackupTreeNode : TreeNode
     }
 
     /// <summary>Shows the rows, or a placeholder row while they are fetched.</summary>
-    public virtual void HandleSelect(object sender, TreeViewEventArgs e)
+    public virtual void OnAfterSelect(object sender, TreeViewEventArgs e)
     {
         if (listView == null)
             return;
@@ -236,7 +239,7 @@ public class BackupTreeNode : TreeNode
     }
 
     /// <summary>Shows Refresh in the page's context menu, disabled while fetching.</summary>
-    public virtual bool UpdateRefreshMenu()
+    public virtual bool ConfigureContextMenu()
     {
         if (versionControl == null)
             return false;
@@ -296,7 +299,7 @@ public class BackupTreeNode : TreeNode
         if (recursive && Nodes.Count == 1 && Nodes[0] is DummyNode)
         {
             Nodes.Clear();
-            Nodes.AddRange(FetchNodes(false));
+            Nodes.AddRange(GetTreeNodes(false));
         }
         foreach (TreeNode child in Nodes)
         {
@@ -332,4 +335,47 @@ public class BackupTreeNode : TreeNode
             }
         }
     }
+
+    // The names the node classes use. Where several name one step, the page calls the first
+    // (HandleSelect, UpdateRefreshMenu, SetVersionControlPage...) and each leads to the next, so a
+    // node overrides whichever name it uses.
+    public virtual void HandleSelect(object sender, TreeViewEventArgs e) { OnTreeNodeSelected(sender, e); }
+    public virtual void OnTreeNodeSelected(object sender, TreeViewEventArgs e) { OnNodeSelected(sender, e); }
+    public virtual void OnNodeSelected(object sender, TreeViewEventArgs e) { LoadChildren(sender, e); }
+    public virtual void LoadChildren(object sender, TreeViewEventArgs e) { OnAfterSelect(sender, e); }
+    public virtual TreeNode[] LoadNodes(bool reload) { return LoadChildNodes(reload); }
+    public virtual TreeNode[] LoadChildNodes(bool reload) { return FetchNodes(reload); }
+    public virtual bool UpdateRefreshMenu() { return CanRefresh(); }
+    public virtual bool CanRefresh() { return ApplyMenuState(); }
+    public virtual bool ApplyMenuState() { return ConfigureContextMenu(); }
+    public virtual void SetVersionControlPage(VersionControl value) { SetVersionControl(value); }
+    public void SetMainView(VersionControl value) { SetVersionControlPage(value); }
+    public virtual VersionControl GetVersionControl() { return versionControl; }
+    public virtual string GetBackupPath() { return Text; }
+    public void SetNodeContext(IVirtualListViewManager manager) { SetListViewManager(manager); }
+    public static TreeNode CreateEmptyNode() { return CreateDumyNode(); }
+    public static TreeNode CreatePlaceholderNode() { return CreateDumyNode(); }
+    protected static TreeNode GetDummyNode() { return CreateDumyNode(); }
+    protected static TreeNode NullTreeNode { get { return CreateDumyNode(); } }
+    protected void Reload() { BeginLoading(); }
+    protected void FillRightPanel() { BeginLoading(); }
+    protected void StartLoading() { BeginLoading(); }
+    protected void BackToParentNode() { BeginLoading(); }
+    public VersionControl PlanHistoryRootNode { get { return versionControl; } set { SetVersionControlPage(value); } }
+    protected VersionControl MainView { get { return versionControl; } }
+    protected VersionControl m_mainForm { get { return versionControl; } }
+    protected IRestoreListView<object> RightPanel { get { return listView; } set { listView = value; } }
+    protected IRestoreListView<object> backupControl { get { return listView; } set { listView = value; } }
+    protected IRestoreListView<object> m_computersBackupControl { get { return listView; } set { listView = value; } }
+    protected IRestoreListView<object> m_filesVersionedControl { get { return listView; } }
+    protected List<VirtualListItem> VirtualListNodes { get { return cachedElements; } set { cachedElements = value; } }
+    protected List<VirtualListItem> listItems { get { return cachedElements; } set { cachedElements = value; } }
+    protected List<VirtualListItem> m_elements { get { return cachedElements; } set { cachedElements = value; } }
+    protected List<VirtualListItem> m_backupNodes { get { return cachedElements; } set { cachedElements = value; } }
+    protected bool IsBusy { get { return IsLoading; } }
+    protected bool isLoading { get { return IsLoading; } }
+    protected bool m_inProgress { get { return IsLoading; } }
+    protected BaseConnection connection { get { return m_connection; } set { m_connection = value; } }
+    protected BaseConnection PlanConnection { get { return m_connection; } set { m_connection = value; } }
+    protected IVirtualListViewManager nodeContext { get { return m_virtualListViewManager; } }
 }

@@ -26,6 +26,6 @@ public class BackupTypeHistoryNode : BackupNodeBase
 	public override ItemSorter GetViewSettings()
 	{
 		// One cached comparer per node keeps the user's sort choice between calls.
-		return viewSettings ?? (viewSettings = new BackupItemComparer());
+		return sorter ?? (sorter = new BackupItemComparer());
 	}
 }

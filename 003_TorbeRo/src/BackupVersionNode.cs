@@ -4,6 +4,7 @@ using TorbeRo.Backup.Console.Controls.Pages;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.PlanHistory;
+using BackupPlan = CloudHistoryDatabase;
 
 /// <summary>
 /// Tree node for one backup plan version; it builds folder, cloud, system image, database,
@@ -11,13 +12,13 @@ using TorbeRo.Backup.Engine.PlanHistory;
 /// </summary>
 internal class BackupVersionNode : BackupTreeNode
 {
-    private readonly CloudHistoryDatabase plan;
+    private readonly BackupPlan plan;
     private bool isLoaded;
 
-    public BackupVersionNode(CloudHistoryDatabase plan)
+    public BackupVersionNode(BackupPlan plan)
     {
         this.plan = plan;
-        m_connection = ((DatabaseBase)plan).GetConnection();
+        connection = ((DatabaseBase)plan).GetConnection();
     }
 
     public bool IsLoaded
@@ -31,29 +32,29 @@ internal class BackupVersionNode : BackupTreeNode
         get { return NodeKind.BackupVersion; }
     }
 
-    public override VersionControl VersionControlPage
+    public override VersionControl GetVersionControl()
     {
-        get { return versionControl; }
+        return versionControl;
     }
 
-    public override void SetVersionControlPage(VersionControl control)
+    public override void SetVersionControl(VersionControl control)
     {
         versionControl = control;
-        listView = versionControl.computersBackupControl;
+        backupControl = versionControl.computersBackupControl;
     }
 
-    public override string StoragePathString
+    public override string GetBackupPath()
     {
-        get { return ((DatabaseBase)plan).GetConnection().BackupPath; }
+        return ((DatabaseBase)plan).GetConnection().BackupPath;
     }
 
     public BackupTreeNode[] BuildChildNodes()
     {
         // Capacity counts each folder plus one extra; the optional nodes can push the list past
         // it, which List handles by growing.
-        List<BackupTreeNode> nodes = new List<BackupTreeNode>(plan.AllFolders().Count + 1);
+        List<BackupTreeNode> nodes = new List<BackupTreeNode>(plan.GetFolders().Count + 1);
 
-        foreach (FolderNode folder in plan.AllFolders())
+        foreach (FolderNode folder in plan.GetFolders())
         {
             // The cloud folder is skipped here because, when that feature is on, it is shown as
             // its own CloudFolderNode below.
@@ -61,12 +62,12 @@ internal class BackupVersionNode : BackupTreeNode
                 continue;
 
             BackupTreeNode folderNode = new BackupTreeNode();
-            folderNode.SetVersionControlPage(versionControl);
-            folderNode.SetListViewManager(m_virtualListViewManager);
+            folderNode.SetVersionControl(versionControl);
+            folderNode.SetNodeContext(nodeContext);
             folderNode.SetEntity(folder);
             // The placeholder child makes the node show as expandable before its real children are
             // loaded.
-            folderNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
+            folderNode.Nodes.Add(BackupTreeNode.CreatePlaceholderNode());
             if (!folder.GetName().Contains(Localization.ResourceKeys.FolderNameMarker()))
             {
                 folderNode.ImageIndex = 5;
@@ -80,7 +81,7 @@ internal class BackupVersionNode : BackupTreeNode
             CloudFolderNode cloudNode = new CloudFolderNode();
             // File-system connections get the plain cloud label; any other connection type gets
             // the cloud-to-cloud label and icon.
-            if (m_connection is FileSystemConnection)
+            if (connection is FileSystemConnection)
             {
                 cloudNode.Text = Resources.strCloudBackupNode;
             }
@@ -90,17 +91,17 @@ internal class BackupVersionNode : BackupTreeNode
                 cloudNode.ImageIndex = 23;
                 cloudNode.SelectedImageIndex = 23;
             }
-            cloudNode.SetVersionControlPage(versionControl);
+            cloudNode.SetVersionControl(versionControl);
             cloudNode.Initialize(plan);
-            cloudNode.SetListViewManager(m_virtualListViewManager);
-            cloudNode.Nodes.Add(BackupTreeNode.CreateDumyNode());
+            cloudNode.SetNodeContext(nodeContext);
+            cloudNode.Nodes.Add(BackupTreeNode.CreatePlaceholderNode());
             nodes.Add(cloudNode);
         }
 
         if (FeatureFlags.IsSystemImageEnabled())
         {
             SystemImageNode systemImageNode = new SystemImageNode();
-            systemImageNode.SetVersionControlPage(versionControl);
+            systemImageNode.SetVersionControl(versionControl);
             systemImageNode.Initialize(plan);
             nodes.Add(systemImageNode);
         }
@@ -108,7 +109,7 @@ internal class BackupVersionNode : BackupTreeNode
         if (FeatureFlags.IsMssqlEnabled())
         {
             MssqlInstancesNode mssqlNode = new MssqlInstancesNode();
-            mssqlNode.SetVersionControlPage(versionControl);
+            mssqlNode.SetVersionControl(versionControl);
             mssqlNode.Initialize(plan);
             nodes.Add(mssqlNode);
         }
@@ -116,7 +117,7 @@ internal class BackupVersionNode : BackupTreeNode
         if (FeatureFlags.IsExchangeEnabled())
         {
             ExchangeInstancesNode exchangeNode = new ExchangeInstancesNode();
-            exchangeNode.SetVersionControlPage(versionControl);
+            exchangeNode.SetVersionControl(versionControl);
             exchangeNode.Initialize(plan);
             nodes.Add(exchangeNode);
         }
@@ -124,7 +125,7 @@ internal class BackupVersionNode : BackupTreeNode
         if (FeatureFlags.IsHistoryEnabled())
         {
             HistoryRootNode historyNode = new HistoryRootNode();
-            historyNode.SetVersionControlPage(versionControl);
+            historyNode.SetVersionControl(versionControl);
             historyNode.Initialize(plan);
             nodes.Add(historyNode);
         }
@@ -134,7 +135,7 @@ internal class BackupVersionNode : BackupTreeNode
         {
             int imageIndex = IconProvider.GetConnectionIconIndex(((DatabaseBase)plan).GetConnection());
             BackupFolderNode backupFolderNode = new BackupFolderNode();
-            backupFolderNode.SetVersionControlPage(versionControl);
+            backupFolderNode.SetVersionControl(versionControl);
             backupFolderNode.SetConnection(((DatabaseBase)plan).GetConnection());
             backupFolderNode.ImageIndex = imageIndex;
             backupFolderNode.SelectedImageIndex = imageIndex;
@@ -145,68 +146,68 @@ internal class BackupVersionNode : BackupTreeNode
     }
 
     /// <summary>
-    /// Rebuilds the child nodes and caches matching list items; HandleSelect reuses that cache
+    /// Rebuilds the child nodes and caches matching list items; OnNodeSelected reuses that cache
     /// until the nodes are rebuilt.
     /// </summary>
-    public override TreeNode[] FetchNodes(bool refresh)
+    public override TreeNode[] LoadNodes(bool refresh)
     {
         if (refresh)
         {
-            plan.Reset();
+            plan.Refresh();
         }
 
         BackupTreeNode[] nodes = BuildChildNodes();
         // Starts with capacity 0 and grows as each child node is added.
-        cachedElements = new List<VirtualListItem>(0);
+        listItems = new List<VirtualListItem>(0);
         foreach (BackupTreeNode node in nodes)
         {
             VirtualListItem item = new VirtualListItem(new string[] { node.Text }, node.ImageIndex);
             item.SetParentNode(node);
-            cachedElements.Add(item);
+            listItems.Add(item);
         }
         return nodes;
     }
 
     /// <summary>
     /// Shows the plan's backed-up folders as the right panel's rows before the node is expanded;
-    /// FetchNodes replaces them with rows of the child nodes.
+    /// LoadNodes replaces them with rows of the child nodes.
     /// </summary>
     public void FillRightPanelWithData(IEnumerable<FolderNode> folders)
     {
-        cachedElements = new List<VirtualListItem>();
+        listItems = new List<VirtualListItem>();
         foreach (FolderNode folder in folders)
         {
-            cachedElements.Add(new VirtualListItem(new string[] { folder.GetName() }, 5));
+            listItems.Add(new VirtualListItem(new string[] { folder.GetName() }, 5));
         }
     }
 
-    public override void HandleSelect(object sender, TreeViewEventArgs e)
+    public override void OnNodeSelected(object sender, TreeViewEventArgs e)
     {
-        if (m_virtualListViewManager == null)
+        if (nodeContext == null)
             return;
 
         // Cached items are shown at once; otherwise a single loading item is shown while loading
         // starts.
-        if (cachedElements != null)
+        if (listItems != null)
         {
-            listView.Elements = cachedElements;
+            backupControl.Elements = listItems;
             return;
         }
 
         List<VirtualListItem> loadingItems = new List<VirtualListItem>(1);
-        loadingItems.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
-        listView.Elements = loadingItems;
-        BeginLoading();
+        loadingItems.Add(backupControl.VirtualListViewManager.CreateLoadingItem());
+        backupControl.Elements = loadingItems;
+        StartLoading();
     }
 
-    public override bool UpdateRefreshMenu()
+    public override bool CanRefresh()
     {
         if (versionControl == null)
             return false;
 
         versionControl.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while a load is in progress.
-        versionControl.mnuRefresh.Enabled = !IsLoading;
+        versionControl.mnuRefresh.Enabled = !isLoading;
         return true;
     }
 }

@@ -97,6 +97,12 @@ public class BackupNodeBase : Component
     private void InitializeComponent()
     {
     }
+
+    // The storage page's names for the placeholder row and the sorter.
+    public VirtualListItem CreateLoadingItem() { return CreatePlaceholderElement(); }
+    public VirtualListItem GetSubFolderElement() { return CreatePlaceholderElement(); }
+    public VirtualListItem EntryC() { return CreatePlaceholderElement(); }
+    protected ItemSorter sorter { get { return viewSettings; } set { viewSettings = value; } }
 }
 
 /// <summary>

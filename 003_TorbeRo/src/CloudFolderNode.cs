@@ -1,12 +1,14 @@
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine.PlanHistory;
+using BackupPlan = CloudHistoryDatabase;
+using BrowserContext = DatabaseBase;
 
 /// <summary>
 /// Node for the cloud folder of a plan; it and all of its child nodes use the cloud icons.
 /// </summary>
 internal class CloudFolderNode : BackupTreeNode
 {
-    private CloudHistoryDatabase m_plan;
+    private BackupPlan m_plan;
 
     public CloudFolderNode()
     {
@@ -14,26 +16,26 @@ internal class CloudFolderNode : BackupTreeNode
         SelectedImageIndex = 21;
     }
 
-    public void Initialize(CloudHistoryDatabase plan)
+    public void Initialize(BackupPlan plan)
     {
         m_plan = plan;
-        m_folder = plan.FindFolderByPath(HistoryPathHelper.CloudFolderName);
-        m_connection = ((DatabaseBase)plan).GetConnection();
+        m_folder = plan.GetFolder(HistoryPathHelper.CloudFolderName);
+        m_connection = ((BrowserContext)plan).GetConnection();
     }
 
     /// <summary>
     /// The folder lookup is retried only on a forced refresh; while it is still null the node has
     /// no children.
     /// </summary>
-    public override TreeNode[] FetchNodes(bool forse)
+    public override TreeNode[] GetTreeNodes(bool forse)
     {
         if (forse && m_folder == null)
         {
-            m_folder = m_plan.FindFolderByPath(HistoryPathHelper.CloudFolderName);
+            m_folder = m_plan.GetFolder(HistoryPathHelper.CloudFolderName);
         }
         if (m_folder != null)
         {
-            TreeNode[] nodes = base.FetchNodes(forse);
+            TreeNode[] nodes = base.GetTreeNodes(forse);
             foreach (TreeNode node in nodes)
             {
                 node.ImageIndex = 22;

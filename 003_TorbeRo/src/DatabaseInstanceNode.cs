@@ -15,7 +15,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 	{
 		this.databaseInstance = databaseInstance;
 		// Shares the root's database list view; every instance node writes into the same control.
-		listView = versionControl.databaseBackupFiles;
+		listView = PlanHistoryRootNode.databaseBackupFiles;
 
 		Text = databaseInstance.Name;
 		ImageIndex = 12;
@@ -23,19 +23,19 @@ internal class DatabaseInstanceNode : BackupTreeNode
 
 		// The connection is taken from the instance's context so restore plans target the server
 		// that holds this backup.
-		m_connection = databaseInstance.Context.Connection;
+		PlanConnection = databaseInstance.Context.Connection;
 	}
 
-	public override bool UpdateRefreshMenu()
+	public override bool ApplyMenuState()
 	{	 
 		// Without a root node there is no menu to update, and false tells the caller nothing was
 		// applied.
-		if (versionControl == null) return false;
+		if (PlanHistoryRootNode == null) return false;
 
-		versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
-		versionControl.toolStripSeparator1.Visible = true;
-		versionControl.mnuRefresh.Visible = true;
-		versionControl.mnuRefresh.Enabled = !IsLoading;
+		PlanHistoryRootNode.mnuRestore.Visible = PlanHistoryRootNode.mnuRestore.Enabled = true;
+		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
@@ -45,7 +45,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 		// The plan names one database, identified by its own name and its parent instance's name.
 		plan.ConnectionID = GetConnection().ID;
 
-		plan.GetRestoreDatabases().Add(new RestoreDatabase(){
+		((IMssqlDatabaseSelection)plan).Databases.Add(new RestoreDatabase(){
 		               		DatabaseName = databaseInstance.Name,
 		               		InstanceName = databaseInstance.Instance.Name
 		               });
@@ -61,7 +61,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 		return RestorePlanType.MSSQLPart;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		// After the first fetch the cached rows are shown directly; a null cache means nothing has
 		// been loaded yet.
@@ -72,7 +72,7 @@ internal class DatabaseInstanceNode : BackupTreeNode
 		}
 
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
 		listView.Elements = items;
 		BeginLoading();
 	}

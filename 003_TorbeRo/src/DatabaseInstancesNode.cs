@@ -10,17 +10,17 @@ internal class DatabaseInstancesNode : BackupTreeNode
 	public void Initialize(DatabaseInstanceSet instanceSet)
 	{
 		this.instanceSet = instanceSet;
-		listView = versionControl.databaseBackupFiles;
+		listView = PlanHistoryRootNode.databaseBackupFiles;
 
 		Text = instanceSet.Name;
 		ImageIndex = 11;
 		SelectedImageIndex = 11;
 		// A placeholder child gives the node an expand marker before instances are loaded.
-		Nodes.Add(CreateDumyNode());
-		m_connection = instanceSet.Context.Connection;
+		Nodes.Add(NullTreeNode);
+		PlanConnection = instanceSet.Context.Connection;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		if (cachedElements != null)
 		{
@@ -29,7 +29,7 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		}
 
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
 		listView.Elements = items;
 		BeginLoading();
 	}
@@ -45,7 +45,7 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		foreach (DatabaseInstance instance in instanceSet.Databases)
 		{
 			node = new DatabaseInstanceNode();
-			node.SetVersionControlPage(versionControl);
+			node.PlanHistoryRootNode = PlanHistoryRootNode;
 			node.SetInstance(instance);
 			nodes.Add(node);
 		}
@@ -56,17 +56,17 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		return nodes.ToArray();
 	}
 
-	public override bool UpdateRefreshMenu()
+	public override bool ApplyMenuState()
 	{
-		if (versionControl == null) return false;
+		if (PlanHistoryRootNode == null) return false;
 
-		versionControl.mnuRestore.Visible = true;
+		PlanHistoryRootNode.mnuRestore.Visible = true;
 		// Restore is disabled during loading because the plan is built from the database list
 		// being refreshed.
-		versionControl.mnuRestore.Enabled = !IsLoading;
-		versionControl.toolStripSeparator1.Visible = true;
-		versionControl.mnuRefresh.Visible = true;
-		versionControl.mnuRefresh.Enabled = !IsLoading;
+		PlanHistoryRootNode.mnuRestore.Enabled = !IsLoading;
+		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
@@ -78,7 +78,7 @@ internal class DatabaseInstancesNode : BackupTreeNode
 		// Every database in the set goes into one plan, all under this set's name as instance.
 		foreach (DatabaseInstance database in instanceSet.Databases)
 		{
-			plan.GetRestoreDatabases().Add(new RestoreDatabase(){
+			((IMssqlDatabaseSelection)plan).Databases.Add(new RestoreDatabase(){
 			               		DatabaseName = database.Name,
 			               		InstanceName = instanceSet.Name
 			               });

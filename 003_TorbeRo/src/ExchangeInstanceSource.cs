@@ -91,7 +91,7 @@ public class ExchangeServer : BackupItem
     }
 
     /// <summary>The host's folder name under the Exchange folder.</summary>
-    public string ArchiveFolder
+    public override string ArchiveFolder
     {
         get { return m_name; }
     }

@@ -2,34 +2,35 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.PlanHistory;
 using Res = TorbeRo.Backup.Console.Properties.Resources;
+using BackupPlan = CloudHistoryDatabase;
 
 public class ExchangeInstancesNode : BackupTreeNode
 {
-	CloudHistoryDatabase plan;
+	BackupPlan plan;
 	ExchangeInstanceSource exchangeConnectionInfo;
 
-	public void Initialize(CloudHistoryDatabase plan)
+	public void Initialize(BackupPlan plan)
 	{
 		this.plan = plan;
-		listView = versionControl.exchangeBackupControl;
-		// A separate history with the Exchange folder included is built only to locate the history info under the
+		listView = PlanHistoryRootNode.exchangeBackupControl;
+		// A separate plan in Exchange mode is built only to locate the history info under the
 		// Exchange folder.
-		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(((DatabaseBase)plan).GetConnection());
-		historyInfoFolder.IsExchangeFolderIncluded(true);
-		PlanHistoryInfo = historyInfoFolder.FindFolderByPath(HistoryPathHelper.ExchangeFolderName);
+		BackupPlan historyInfoFolder = new BackupPlan(plan.Connection, plan.Tag, false);
+		historyInfoFolder.SetExchangeMode(true);
+		PlanHistoryInfo = historyInfoFolder.PlanHistoryInfo(HistoryPathHelper.ExchangeFolderName);
 
 		Text = Res.strExchangeServerInstances;
 		ImageIndex = 17;
 		SelectedImageIndex = 17;
-		Nodes.Add(CreateDumyNode());
+		Nodes.Add(NullTreeNode);
 
 		// Catalog info is looked up by connection, and its IsLoaded flag decides whether
-		// HandleSelect fetches.
-		this.exchangeConnectionInfo = ExchangeInstanceSource.GetInfo(((DatabaseBase)this.plan).GetConnection());
-		m_connection = ((DatabaseBase)plan).GetConnection();
+		// LoadChildren fetches.
+		this.exchangeConnectionInfo = ExchangeInstanceSource.GetInfo(this.plan.Connection);
+		PlanConnection = plan.Connection;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		// Loaded state comes from the shared source info, not from the cache, so the cached rows
 		// are assumed to be set by then.
@@ -39,7 +40,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 			return;
 		}
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
 		listView.Elements = items;
 		BeginLoading();
 	}
@@ -58,7 +59,7 @@ public class ExchangeInstancesNode : BackupTreeNode
 		foreach (ExchangeServer serverInfo in infos)
 		{
 			node = new ExchangeServerNode();
-			node.SetVersionControlPage(versionControl);
+			node.PlanHistoryRootNode = PlanHistoryRootNode;
 			node.SetServer(serverInfo);
 			nodes.Add(node);
 		}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.PlanHistory;
+using BackupEntity = BackupItem;
 
 public class ExchangeServerNode : BackupTreeNode
 {
@@ -17,18 +18,18 @@ public class ExchangeServerNode : BackupTreeNode
 	{
 		this.exchangeServer = exchangeServer;
 		PlanHistoryInfo = exchangeServer.HistoryInfo;
-		listView = versionControl.exchangeBackupControl;
+		listView = PlanHistoryRootNode.exchangeBackupControl;
 
 		Text = exchangeServer.Name;
 		ImageIndex = 11;
 		SelectedImageIndex = 11;
 		// A placeholder child makes the node show an expand marker before its storage groups are
 		// fetched.
-		Nodes.Add(CreateDumyNode());
-		m_connection = exchangeServer.Context.Connection;
+		Nodes.Add(NullTreeNode);
+		PlanConnection = exchangeServer.Context.Connection;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		if (cachedElements != null)
 		{
@@ -37,7 +38,7 @@ public class ExchangeServerNode : BackupTreeNode
 		}
 
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
 		listView.Elements = items;
 		BeginLoading();
 	}
@@ -53,7 +54,7 @@ public class ExchangeServerNode : BackupTreeNode
 		foreach (ExchangeStorageGroup storageGroup in exchangeServer.StorageGroups)
 		{
 			node = new ExchangeStorageGroupNode();
-			node.SetVersionControlPage(versionControl);
+			node.PlanHistoryRootNode = PlanHistoryRootNode;
 			node.SetStorageGroup(storageGroup);
 			nodes.Add(node);
 		}
@@ -67,36 +68,36 @@ public class ExchangeServerNode : BackupTreeNode
 		return nodes.ToArray();
 	}
 
-	public override bool UpdateRefreshMenu()
+	public override bool ApplyMenuState()
 	{	 
-		if (versionControl == null) return false;
+		if (PlanHistoryRootNode == null) return false;
 
-		versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
-		versionControl.toolStripSeparator1.Visible = true;
-		versionControl.mnuRefresh.Visible = true;
-		versionControl.mnuRefresh.Enabled = !IsLoading;
+		PlanHistoryRootNode.mnuRestore.Visible = PlanHistoryRootNode.mnuRestore.Enabled = true;
+		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
-	public override List<BackupItem> GetBackupItems()
+	public override List<BackupEntity> GetBackupItems()
 	{
-		return new List<BackupItem> { exchangeServer };
+		return new List<BackupEntity> { exchangeServer };
 	}
 
 	public override BaseRestorePlan CreateRestorePlan()
 	{
 		RestorePlan plan = new RestorePlan();
-		plan.ConnectionID = m_connection.ID;
+		plan.ConnectionID = PlanConnection.ID;
 
 		BackupTreeNode parentNode = (BackupTreeNode)Parent;
 		// The parent's history info supplies the archive root; without it the default Exchange
 		// folder name is used.
-		string archiveFolder = parentNode.PlanHistoryInfo != null ? ((BackupItem)parentNode.PlanHistoryInfo).Label : HistoryPathHelper.ExchangeFolderName;
+		string archiveFolder = parentNode.PlanHistoryInfo != null ? ((BackupEntity)parentNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
 
-		foreach (ExchangeServer item in GetBackupItems())
+		foreach (BackupEntity item in GetBackupItems())
 		{
 			// The restore path joins the archive root with the server's own archive folder.
-			plan.Items.AddPath(string.Format(Localization.ResourceKeys.ExchangeServerFolderFormat(), archiveFolder, item.ArchiveFolder));
+			plan.Items.Add(string.Format(Localization.ResourceKeys.ExchangeServerFolderFormat(), archiveFolder, item.ArchiveFolder));
 		}
 		plan.RestorePlanType = GetRestorePlanType();
 		plan.RestoreType = RestoreType.ToPath;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.PlanHistory;
+using BackupEntity = BackupItem;
 
 public class ExchangeStorageGroupNode : BackupTreeNode
 {
@@ -17,16 +18,16 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		this.storageGroup = storageGroup;
 		// History info is kept on the node so child restore plans can read its archive folder.
 		PlanHistoryInfo = storageGroup.HistoryInfo;
-		listView = versionControl.exchangeBackupControl;
+		listView = PlanHistoryRootNode.exchangeBackupControl;
 
 		Text = storageGroup.Name;
 		ImageIndex = 15;
 		SelectedImageIndex = 15;
 
-		m_connection = storageGroup.Context.Connection;
+		PlanConnection = storageGroup.Context.Connection;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		// A non-null cache means a fetch has already run; the stored rows are shown again without
 		// reloading.
@@ -37,7 +38,7 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		}
 
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
 		listView.Elements = items;
 		// A single checked placeholder row stands in until loading finishes.
 		BeginLoading();
@@ -62,38 +63,38 @@ public class ExchangeStorageGroupNode : BackupTreeNode
 		return new TreeNode[0];
 	}
 
-	public override bool UpdateRefreshMenu()
+	public override bool ApplyMenuState()
 	{	 
-		if (versionControl == null) return false;
+		if (PlanHistoryRootNode == null) return false;
 
-		versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
-		versionControl.toolStripSeparator1.Visible = true;
-		versionControl.mnuRefresh.Visible = true;
-		versionControl.mnuRefresh.Enabled = !IsLoading;
+		PlanHistoryRootNode.mnuRestore.Visible = PlanHistoryRootNode.mnuRestore.Enabled = true;
+		PlanHistoryRootNode.toolStripSeparator1.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 
-	public override List<BackupItem> GetBackupItems()
+	public override List<BackupEntity> GetBackupItems()
 	{
-		return new List<BackupItem> { storageGroup };
+		return new List<BackupEntity> { storageGroup };
 	}
 
 	public override BaseRestorePlan CreateRestorePlan()
 	{
 		RestorePlan plan = new RestorePlan();
-		plan.ConnectionID = m_connection.ID;
+		plan.ConnectionID = PlanConnection.ID;
 
 		// Assumes the tree nesting instances, then server, then storage group; the grandparent
 		// holds the archive root.
 		BackupTreeNode rootNode = (BackupTreeNode)Parent.Parent;
 		// When the root has no history info the default Exchange folder name is used instead.
-		string archiveFolder = rootNode.PlanHistoryInfo != null ? ((BackupItem)rootNode.PlanHistoryInfo).Label : HistoryPathHelper.ExchangeFolderName;
+		string archiveFolder = rootNode.PlanHistoryInfo != null ? ((BackupEntity)rootNode.PlanHistoryInfo).ArchiveFolder : HistoryPathHelper.ExchangeFolderName;
 		string hostFolderName = ((ExchangeServerNode)Parent).GetServer().ArchiveFolder;
 
 		foreach (ExchangeStorageGroup item in GetBackupItems())
 		{
 			// Each item path is built from archive folder, server folder and storage group name.
-			plan.Items.AddPath(string.Format(Localization.ResourceKeys.ExchangeStorageGroupFolderFormat(), archiveFolder, hostFolderName, item.Name));
+			plan.Items.Add(string.Format(Localization.ResourceKeys.ExchangeStorageGroupFolderFormat(), archiveFolder, hostFolderName, item.Name));
 		}
 		plan.RestorePlanType = GetRestorePlanType();
 		plan.RestoreType = RestoreType.ToPath;

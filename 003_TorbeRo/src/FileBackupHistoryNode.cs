@@ -3,7 +3,7 @@ using TorbeRo.Backup.Console.Properties;
 
 public class FileBackupHistoryNode : BackupNodeBase
 {
-	public override ColumnHeader[] GetColumnHeaders()
+	public override ColumnHeader[] CreateColumns()
 	{
 		return new ColumnHeader[] {
 			new ColumnHeader { Text = Resources.strColumnName, Width = 300 },
@@ -14,7 +14,7 @@ public class FileBackupHistoryNode : BackupNodeBase
 		};
 	}
 
-	public override VirtualListItem CreatePlaceholderElement()
+	public override VirtualListItem CreateLoadingItem()
 	{
 		string[] texts = { Resources.strRetrievingData, string.Empty, string.Empty, string.Empty, string.Empty };
 		// Checked state is how the comparer recognises this placeholder, so it always sorts below
@@ -24,7 +24,7 @@ public class FileBackupHistoryNode : BackupNodeBase
 		return loadingItem;
 	}
 
-	public override ItemSorter GetViewSettings()
+	public override ItemSorter GetSorter()
 	{
 		// Created lazily and cached; BackupItemComparer starts on the date column, newest first.
 		return sorter ?? (sorter = new BackupItemComparer());

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using BackupPlan = CloudHistoryDatabase;
+using SqlInstanceLoader = BackupRoot2;
 
 /// <summary>
 /// Root node of a backup plan's history. Its children are the server nodes returned by the loader.
@@ -12,24 +14,30 @@ internal class HistoryRootNode : BackupTreeNode
 {
     #region Private Fields
 
-    private CloudHistoryDatabase m_plan;
-    private BackupRoot2 m_loader;
+    private BackupPlan m_plan;
+    private SqlInstanceLoader m_loader;
 
     #endregion // Private Fields
 
     #region Public Methods
 
+    /// <summary>The version node's name for BindRoot.</summary>
+    public void Initialize(BackupPlan plan)
+    {
+        BindRoot(plan);
+    }
+
     /// <summary>
     /// Must run before selection or loading, since both use the loader created here.
     /// </summary>
-    public void Initialize(CloudHistoryDatabase plan)
+    public void BindRoot(BackupPlan plan)
     {
         m_plan = plan;
 
         // With no main view yet, the right panel is left unset.
-        if (versionControl != null)
+        if (MainView != null)
         {
-            listView = versionControl.vmwareBackupControl;
+            RightPanel = MainView.vmwareBackupControl;
         }
 
         Text = Resources.strVMwareHosts;
@@ -37,12 +45,12 @@ internal class HistoryRootNode : BackupTreeNode
         SelectedImageIndex = 26;
 
         // The dummy child gives the node something beneath it before its real children are loaded.
-        Nodes.Add(CreateDumyNode());
+        Nodes.Add(GetDummyNode());
 
         m_loader = BackupRoot2.Create(((DatabaseBase)m_plan).GetConnection(), true);
 
         m_connection = ((DatabaseBase)plan).GetConnection();
-        this.ID = m_connection.ID;
+        this.ID = plan.GetId();
     }
 
     /// <summary>
@@ -50,20 +58,20 @@ internal class HistoryRootNode : BackupTreeNode
     /// </summary>
     /// <param name="sender">Source.</param>
     /// <param name="e">Event args.</param>
-    public override void HandleSelect(object sender, TreeViewEventArgs e)
+    public override void OnAfterSelect(object sender, TreeViewEventArgs e)
     {
-        // Readiness comes from the loader's state, not from whether cachedElements is null.
-        if (m_loader.IsInitialized)
+        // Readiness comes from the loader's state, not from whether VirtualListNodes is null.
+        if (m_loader.IsLoaded())
         {
-            listView.Elements = cachedElements;
+            RightPanel.Elements = VirtualListNodes;
             return;
         }
 
         var list = new List<VirtualListItem>(1);
-        list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
-        listView.Elements = list;
+        list.Add(RightPanel.VirtualListViewManager.CreatePlaceholderElement());
+        RightPanel.Elements = list;
 
-        BeginLoading();
+        BackToParentNode();
     }
 
     /// <summary>
@@ -71,15 +79,15 @@ internal class HistoryRootNode : BackupTreeNode
     /// </summary>
     /// <param name="force">True if need update node subnodes.</param>
     /// <returns>TreeNodes array.</returns>
-    public override TreeNode[] FetchNodes(bool force)
+    public override TreeNode[] LoadChildNodes(bool force)
     {
         if (force)
         {
-            m_loader.Reset();
+            m_loader.Reload();
         }
 
         // The instances are read into a list once, so its count can size the node list.
-        var infos = m_loader.Folders.ToList();
+        var infos = m_loader.GetInstances().ToList();
 
         var nodes = new List<VMwareVCenterNode>(infos.Count);
 
@@ -87,13 +95,13 @@ internal class HistoryRootNode : BackupTreeNode
         {
             var node = new VMwareVCenterNode();
             // The main view must be set before binding, because BindVCenter reads it.
-            node.SetVersionControlPage(versionControl);
+            node.SetMainView(MainView);
             node.BindVCenter(info);
             nodes.Add(node);
         }
 
         // An empty list means this node shows no rows once loaded.
-        cachedElements = new List<VirtualListItem>(0);
+        VirtualListNodes = new List<VirtualListItem>(0);
 
         return nodes.ToArray();
     }
@@ -102,15 +110,15 @@ internal class HistoryRootNode : BackupTreeNode
     /// Configure main form context menu
     /// </summary>
     /// <returns>True if need update context menu.</returns>
-    public override Boolean UpdateRefreshMenu()
+    public override Boolean ConfigureContextMenu()
     {
-        if (versionControl == null)
+        if (MainView == null)
         {
             return false;
         }
 
-        versionControl.mnuRefresh.Visible = true;
-        versionControl.mnuRefresh.Enabled = !IsLoading;
+        MainView.mnuRefresh.Visible = true;
+        MainView.mnuRefresh.Enabled = !IsBusy;
 
         return true;
     }

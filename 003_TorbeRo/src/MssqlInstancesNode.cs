@@ -1,33 +1,34 @@
 using System.Windows.Forms;
 using System.Collections.Generic;
 using TorbeRo.Backup.Console.Properties;
+using BackupPlan = CloudHistoryDatabase;
 
 internal class MssqlInstancesNode : BackupTreeNode
 {
-	CloudHistoryDatabase plan;
+	BackupPlan plan;
 	MssqlInstanceSource connectionInfo;
 
-	public void Initialize(CloudHistoryDatabase plan)
+	public void Initialize(BackupPlan plan)
 	{
 		this.plan = plan;
-		// Without a root node the list view stays unset, so HandleSelect would fail on it.
-		if (versionControl != null)
+		// Without a root node the list view stays unset, so LoadChildren would fail on it.
+		if (PlanHistoryRootNode != null)
 		{
-			listView = versionControl.databaseBackupFiles;
+			listView = PlanHistoryRootNode.databaseBackupFiles;
 		}
 
 		Text = Resources.strMSSQLServerInstances;
 		ImageIndex = 25;
 		SelectedImageIndex = 25;
-		Nodes.Add(CreateDumyNode());
+		Nodes.Add(NullTreeNode);
 
-		// Instance info is read from the account's local history; its IsLoaded flag decides whether
+		// Instance info is looked up by connection and tag; its IsLoaded flag decides whether
 		// children are fetched.
-		this.connectionInfo = MssqlInstanceSource.GetInfo(((DatabaseBase)this.plan).GetConnection(), true);
-		m_connection = ((DatabaseBase)plan).GetConnection();
+		this.connectionInfo = MssqlInstanceSource.GetInfo(this.plan.Connection, this.plan.Tag);
+		PlanConnection = plan.Connection;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		if (connectionInfo.IsLoaded)
 		{
@@ -35,7 +36,7 @@ internal class MssqlInstancesNode : BackupTreeNode
 			return;
 		}
 		List<VirtualListItem> items = new List<VirtualListItem>(1);
-		items.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
+		items.Add(listView.VirtualListViewManager.CreateLoadingItem());
 		listView.Elements = items;
 		BeginLoading();
 	}
@@ -54,7 +55,7 @@ internal class MssqlInstancesNode : BackupTreeNode
 		foreach (DatabaseInstanceSet instanceInfo in infos)
 		{
 			node = new DatabaseInstancesNode();
-			node.SetVersionControlPage(versionControl);
+			node.PlanHistoryRootNode = PlanHistoryRootNode;
 			node.Initialize(instanceInfo);
 			nodes.Add(node);
 		}
@@ -64,13 +65,13 @@ internal class MssqlInstancesNode : BackupTreeNode
 		return nodes.ToArray();
 	}
 
-	public override bool UpdateRefreshMenu()
+	public override bool ApplyMenuState()
 	{
-		if (versionControl == null) return false;
+		if (PlanHistoryRootNode == null) return false;
 
 		// Only refresh is offered here; restore starts from an instance set or a database below.
-		versionControl.mnuRefresh.Visible = true;
-		versionControl.mnuRefresh.Enabled = !IsLoading;
+		PlanHistoryRootNode.mnuRefresh.Visible = true;
+		PlanHistoryRootNode.mnuRefresh.Enabled = !IsLoading;
 		return true;
 	}
 }

@@ -3,31 +3,34 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.PlanHistory;
 using Res = TorbeRo.Backup.Console.Properties.Resources;
+using BackupPlan = CloudHistoryDatabase;
+using SystemImageCatalog = SystemImageBackupCatalog;
+using BackupItemInfo = SystemImageBackupEntry;
 
 public class SystemImageNode : BackupTreeNode
 {
-	CloudHistoryDatabase plan;
-	SystemImageBackupCatalog connectionInfo;
+	BackupPlan plan;
+	SystemImageCatalog connectionInfo;
 
-	public void Initialize(CloudHistoryDatabase plan)
+	public void Initialize(BackupPlan plan)
 	{
 		this.plan = plan;
-		listView = versionControl.systemImageRightPanelControl;
-		// A separate history with the system image folder included is built only to resolve the system image
+		listView = PlanHistoryRootNode.systemImageRightPanelControl;
+		// A separate plan with the system image folder included is built only to resolve the system image
 		// history folder.
-		CloudHistoryDatabase historyInfoFolder = new CloudHistoryDatabase(((DatabaseBase)plan).GetConnection());
+		BackupPlan historyInfoFolder = new BackupPlan(plan.Connection, plan.Tag, false);
 		historyInfoFolder.IsSystemImageFolderIncluded(true);
-		PlanHistoryInfo = historyInfoFolder.FindFolderByPath(HistoryPathHelper.SystemImageFolderName);
+		PlanHistoryInfo = historyInfoFolder.PlanHistoryInfo(HistoryPathHelper.SystemImageFolderName);
 
 		Text = Res.strSystemImageBackupNode;
 		ImageIndex = 18;
 		SelectedImageIndex = 18;
 
-		this.connectionInfo = SystemImageBackupCatalog.Create(((DatabaseBase)this.plan).GetConnection(), true);
-		m_connection = ((DatabaseBase)plan).GetConnection();
+		this.connectionInfo = SystemImageCatalog.GetInfo(this.plan.Connection, this.plan.Tag);
+		PlanConnection = plan.Connection;
 	}
 
-	public override void HandleSelect(object s, TreeViewEventArgs ev)
+	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
 		// The catalog's loaded flag gates reuse; cachedElements is assumed filled by an earlier
 		// fetch.
@@ -47,15 +50,15 @@ public class SystemImageNode : BackupTreeNode
 	{
 		if (reload)
 		{
-			connectionInfo.Reset();
+			connectionInfo.ReloadProperties();
 		}
 
-		List<SystemImageBackupEntry> instances = connectionInfo.GetConnection();
+		List<BackupItemInfo> instances = connectionInfo.VersionInfos;
 		cachedElements = new List<VirtualListItem>(instances.Count);
 		
 		SystemImageChildNode listItem;
 
-		foreach (SystemImageBackupEntry versionInfo in instances)
+		foreach (BackupItemInfo versionInfo in instances)
 		{
 			listItem = new SystemImageChildNode(versionInfo);
 			cachedElements.Add(listItem);

@@ -5,6 +5,8 @@ using TorbeRo.Backup.Engine.Plan.VM;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using RestorePoint = BackupFileNode;
+using VersionInfo2 = BackupFileVersion;
 
 /// <summary>
 /// Tree node for one backed-up machine under a server node. Its versions appear as rows in the
@@ -14,7 +16,7 @@ internal class VMwareHostNode : BackupTreeNode
 {
     #region Private Fields
 
-    private BackupFileNode m_host;
+    private RestorePoint m_host;
 
     #endregion // Private Fields
 
@@ -23,20 +25,20 @@ internal class VMwareHostNode : BackupTreeNode
     /// <summary>
     /// Host shown by this node
     /// </summary>
-    public BackupFileNode Host
+    public RestorePoint Host
     {
         get
         {
             return m_host;
         }
-        // The value must not be null. versionControl must already be set, because the right panel is
+        // The value must not be null. MainView must already be set, because the right panel is
         // taken from it.
         set
         {
             m_host = value;
-            listView = versionControl.vmwareBackupControl;
+            RightPanel = MainView.vmwareBackupControl;
 
-            Text = m_host.Name;
+            Text = m_host.GetName();
 
             ImageIndex = 24;
             SelectedImageIndex = 24;
@@ -54,21 +56,21 @@ internal class VMwareHostNode : BackupTreeNode
     /// Configures context menu
     /// </summary>
     /// <returns>True if need update context menu.</returns>
-    public override Boolean UpdateRefreshMenu()
+    public override Boolean ConfigureContextMenu()
     {
         // Without a main view there are no menus to configure, so false is returned.
-        if (versionControl == null)
+        if (MainView == null)
         {
             return false;
         }
 
-        versionControl.mnuRestore.Visible = versionControl.mnuRestore.Enabled = true;
+        MainView.mnuRestore.Visible = MainView.mnuRestore.Enabled = true;
 
-        versionControl.toolStripSeparator1.Visible = true;
+        MainView.toolStripSeparator1.Visible = true;
 
-        versionControl.mnuRefresh.Visible = true;
+        MainView.mnuRefresh.Visible = true;
         // Refresh stays visible but is disabled while the node is busy.
-        versionControl.mnuRefresh.Enabled = !IsLoading;
+        MainView.mnuRefresh.Enabled = !IsBusy;
 
         return true;
     }
@@ -92,14 +94,14 @@ internal class VMwareHostNode : BackupTreeNode
         restorePlan.ConnectionID = GetConnection().ID;
         // The plan's host is this machine's parent, and the machine is added under that same host
         // name. GetParent() must not return null.
-        restorePlan.SetSourceHostName(m_host.Folder.Label);
+        restorePlan.SetHostName(m_host.GetParent().GetName());
         restorePlan.RestorePlanType = GetRestorePlanType();
         restorePlan.RestoreType = RestoreType.LatestVersion;
 
-        restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
+        restorePlan.GetVirtualMachines().Add(new RestoredVirtualMachine
         {
-            HostName = m_host.Folder.Label,
-            VMName = m_host.Name
+            HostName = m_host.GetParent().GetName(),
+            VMName = m_host.GetName()
         });
 
         return restorePlan;
@@ -110,21 +112,21 @@ internal class VMwareHostNode : BackupTreeNode
     /// </summary>
     /// <param name="sender">Source.</param>
     /// <param name="e">Event args.</param>
-    public override void HandleSelect(Object sender, TreeViewEventArgs e)
+    public override void OnAfterSelect(Object sender, TreeViewEventArgs e)
     {
         // A null list means the versions have not been loaded yet. Until then, only the
         // placeholder row is shown.
-        if (cachedElements != null)
+        if (VirtualListNodes != null)
         {
-            listView.Elements = cachedElements;
+            RightPanel.Elements = VirtualListNodes;
             return;
         }
 
         var list = new List<VirtualListItem>(1);
-        list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
-        listView.Elements = list;
+        list.Add(RightPanel.VirtualListViewManager.CreatePlaceholderElement());
+        RightPanel.Elements = list;
 
-        BeginLoading();
+        BackToParentNode();
     }
 
     /// <summary>
@@ -132,21 +134,21 @@ internal class VMwareHostNode : BackupTreeNode
     /// </summary>
     /// <param name="force">True if need update nodes.</param>
     /// <returns>TreeNodes array.</returns>
-    public override TreeNode[] FetchNodes(Boolean force)
+    public override TreeNode[] LoadChildNodes(Boolean force)
     {
         // Only a forced load refreshes the machine before its versions are read.
         if (force)
         {
-            m_host.Load();
+            m_host.Refresh();
         }
 
         // The list is rebuilt on every load, with one row per version.
-        cachedElements = new List<VirtualListItem>();
+        VirtualListNodes = new List<VirtualListItem>();
 
-        foreach (BackupFileVersion version in m_host.Versions)
+        foreach (VersionInfo2 version in m_host.GetVersions())
         {
             var item = new VersionListItem(version);
-            cachedElements.Add(item);
+            VirtualListNodes.Add(item);
         }
 
         // Returns no tree children, because the versions live in the list.

@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using SqlInstance = BackupFolder3;
+using RestorePoint = BackupFileNode;
 
 /// <summary>
 /// Tree node for one server returned by the history loader. Its children are machine nodes.
@@ -13,7 +15,7 @@ internal class VMwareVCenterNode : BackupTreeNode
 {
     #region Private Fields
 
-    private BackupFolder3 m_vCenter;
+    private SqlInstance m_vCenter;
 
     #endregion // Private Fields
 
@@ -23,18 +25,18 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// Sets the server shown by this node.
     /// </summary>
     /// <param name="vCenter">Server</param>
-    public void BindVCenter(BackupFolder3 vCenter)
+    public void BindVCenter(SqlInstance vCenter)
     {
-        // versionControl must already be set, since it is read on the next line.
+        // MainView must already be set, since it is read on the next line.
         m_vCenter = vCenter;
-        listView = versionControl.vmwareBackupControl;
+        RightPanel = MainView.vmwareBackupControl;
 
-        Text = m_vCenter.Label;
+        Text = m_vCenter.GetName();
         ImageIndex = 11;
         SelectedImageIndex = 11;
 
-        // The dummy child gives the node something beneath it before FetchNodes runs.
-        Nodes.Add(CreateDumyNode());
+        // The dummy child gives the node something beneath it before LoadChildNodes runs.
+        Nodes.Add(GetDummyNode());
 
         m_connection = vCenter.Database.GetConnection();
         this.ID = vCenter.Id;
@@ -45,19 +47,19 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// </summary>
     /// <param name="sender">Source.</param>
     /// <param name="e">Event args.</param>
-    public override void HandleSelect(object sender, TreeViewEventArgs e)
+    public override void OnAfterSelect(object sender, TreeViewEventArgs e)
     {
-        if (cachedElements != null)
+        if (VirtualListNodes != null)
         {
-            listView.Elements = cachedElements;
+            RightPanel.Elements = VirtualListNodes;
             return;
         }
 
         var list = new List<VirtualListItem>(1);
-        list.Add(listView.VirtualListViewManager.CreatePlaceholderElement());
-        listView.Elements = list;
+        list.Add(RightPanel.VirtualListViewManager.CreatePlaceholderElement());
+        RightPanel.Elements = list;
 
-        BeginLoading();
+        BackToParentNode();
     }
 
     /// <summary>
@@ -65,19 +67,19 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// </summary>
     /// <param name="force">True if need update node subnodes.</param>
     /// <returns>TreeNodes array.</returns>
-    public override TreeNode[] FetchNodes(bool force)
+    public override TreeNode[] LoadChildNodes(bool force)
     {
         if (force)
         {
             // Only a forced load refreshes the server before its restore points are read.
-            m_vCenter.Load();
+            m_vCenter.Refresh();
         }
 
         List<VMwareHostNode> nodes = new List<VMwareHostNode>();
-        foreach (BackupFileNode host in m_vCenter.Files)
+        foreach (RestorePoint host in m_vCenter.GetRestorePoints())
         {
             var node = new VMwareHostNode();
-            node.SetVersionControlPage(versionControl);
+            node.SetMainView(MainView);
             // The main view is set first because the Host setter reads it.
             node.Host = host;
             nodes.Add(node);
@@ -87,7 +89,7 @@ internal class VMwareVCenterNode : BackupTreeNode
         // Machines are sorted by ordinal sort key, which is case-sensitive: "B" comes before "a".
         nodes.Sort(CompareNodes);
         // Once children are loaded, an empty list replaces the placeholder on selection.
-        cachedElements = new List<VirtualListItem>(0);
+        VirtualListNodes = new List<VirtualListItem>(0);
         return nodes.ToArray();
     }
 
@@ -95,21 +97,21 @@ internal class VMwareVCenterNode : BackupTreeNode
     /// Configure main form context menu
     /// </summary>
     /// <returns>True if need update context menu.</returns>
-    public override Boolean UpdateRefreshMenu()
+    public override Boolean ConfigureContextMenu()
     {
-        if (versionControl == null)
+        if (MainView == null)
         {
             return false;
         }
 
-        versionControl.mnuRestore.Visible = true;
+        MainView.mnuRestore.Visible = true;
         // Unlike a machine node, restore here is disabled while busy.
-        versionControl.mnuRestore.Enabled = !IsLoading;
+        MainView.mnuRestore.Enabled = !IsBusy;
 
-        versionControl.toolStripSeparator1.Visible = true;
+        MainView.toolStripSeparator1.Visible = true;
 
-        versionControl.mnuRefresh.Visible = true;
-        versionControl.mnuRefresh.Enabled = !IsLoading;
+        MainView.mnuRefresh.Visible = true;
+        MainView.mnuRefresh.Enabled = !IsBusy;
 
         return true;
     }
@@ -133,16 +135,16 @@ internal class VMwareVCenterNode : BackupTreeNode
         restorePlan.ConnectionID = GetConnection().ID;
         // The plan's host is the server itself. Every restore point is added as a machine under
         // that name, and none are added if the server has no restore points.
-        restorePlan.SetSourceHostName(m_vCenter.Label);
+        restorePlan.SetHostName(m_vCenter.GetName());
         restorePlan.RestorePlanType = GetRestorePlanType();
         restorePlan.RestoreType = RestoreType.LatestVersion;
 
-        foreach (BackupFileNode vm in m_vCenter.Files)
+        foreach (RestorePoint vm in m_vCenter.GetRestorePoints())
         {
-            restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
+            restorePlan.GetVirtualMachines().Add(new RestoredVirtualMachine
             {
-                HostName = m_vCenter.Label,
-                VMName = vm.Name
+                HostName = m_vCenter.GetName(),
+                VMName = vm.GetName()
             });
         }
 
@@ -162,7 +164,7 @@ internal class VMwareVCenterNode : BackupTreeNode
     private static Int32 CompareNodes(VMwareHostNode one, VMwareHostNode two)
     {
         // Ordinal comparison of sort keys. A null key sorts before any other value.
-        return String.CompareOrdinal(one.Host.Name, two.Host.Name);
+        return String.CompareOrdinal(one.Host.GetSortKey(), two.Host.GetSortKey());
     }
 
     #endregion // Private Methods

@@ -27,11 +27,11 @@ public class VersionTreeNode : RestorePlanTreeNode
 			ImageIndex = 0;
 			SelectedImageIndex = ImageIndex;
 
-			restoreContext = ((BackupItem)value).b();
+			restoreContext = ((BackupEntity)value).b();
 		}
 	}
 
-	public override BackupItem GetNodeInfo()
+	public override BackupEntity GetNodeInfo()
 	{
 		return Version;
 	}

@@ -47,7 +47,7 @@ public class VersionTreeView : RestorePlanTreeNode
         restoreContext = source.GetContext();
     }
 
-    public override BackupItem GetNodeInfo()
+    public override BackupEntity GetNodeInfo()
     {
         return GetSource();
     }

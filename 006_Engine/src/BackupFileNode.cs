@@ -66,4 +66,9 @@ public class BackupFileNode : BackupItem
         return null;
     }
     #endregion
+
+    // The console's names for Folder, Versions and Name.
+    public BackupFolder3 GetParent() { return Folder; }
+    public List<BackupFileVersion> GetVersions() { return Versions; }
+    public string GetSortKey() { return Name; }
 }

@@ -34,4 +34,7 @@ public class BackupFolder3 : BackupItem
         }
         return null;
     }
+
+    /// <summary>The console's name for Files.</summary>
+    public IEnumerable<BackupFileNode> GetRestorePoints() { return Files; }
 }

@@ -131,4 +131,16 @@ public abstract class BackupItem
 	public virtual void Load()
 	{
 	}
+
+	/// <summary>The item's folder name in the storage: its Label.</summary>
+	public virtual string ArchiveFolder
+	{
+		get { return Label; }
+	}
+
+	/// <summary>The console's name for Load.</summary>
+	public void Refresh()
+	{
+		Load();
+	}
 }

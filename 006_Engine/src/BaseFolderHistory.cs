@@ -68,6 +68,8 @@ public class DatabaseBase
 
     // The console's names for the account and the database flag.
     public BaseConnection Account { get { return GetConnection(); } }
+    public BaseConnection GetAccount() { return GetConnection(); }
+    public Guid GetId() { return GetConnection().ID; }
     public BaseConnection Connection { get { return GetConnection(); } }
     public bool Tag { get { return GetEnabled(); } }
 
@@ -151,6 +153,11 @@ public class ConfigurationLoader
     {
         loaded = false;
     }
+
+    // The storage page's names for Invalidate, IsLoaded and GetProjectFiles.
+    public void Refresh() { Invalidate(); }
+    public bool IsCacheValid { get { return IsLoaded; } }
+    public List<BackupVersionList> BackupPlans { get { return GetProjectFiles(); } }
 
     public List<BackupVersionList> GetProjectFiles()
     {

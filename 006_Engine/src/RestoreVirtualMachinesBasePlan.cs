@@ -107,4 +107,8 @@ public abstract class RestoreVirtualMachinesBasePlan : BaseRestorePlan
 		// The list starts empty, not null, so callers can add machines straight away.
 		SetRestoredVirtualMachines(new List<RestoredVirtualMachine>());
 	}
+
+	// The console's names for SetSourceHostName and GetRestoredVirtualMachines.
+	public void SetHostName(string value) { SetSourceHostName(value); }
+	public List<RestoredVirtualMachine> GetVirtualMachines() { return GetRestoredVirtualMachines(); }
 }

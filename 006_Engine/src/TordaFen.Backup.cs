@@ -503,4 +503,12 @@ public class CloudHistoryDatabase : DatabaseBase
       yield return file;
     }
   }
+
+  // The console's names for the folders above.
+  public List<FolderNode> GetWatchFolders() { return this.AllFolders(); }
+  public List<FolderNode> GetFolders() { return this.AllFolders(); }
+  public FolderNode GetFolder(string i) { return this.FindFolderByPath(i); }
+  public FolderNode PlanHistoryInfo(string i) { return this.FindFolderByPath(i); }
+  public void SetExchangeMode(bool value) { this.IsExchangeFolderIncluded(value); }
+  public void Refresh() { this.Reset(); }
 }

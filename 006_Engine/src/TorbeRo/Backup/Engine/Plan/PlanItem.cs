@@ -101,5 +101,9 @@ namespace TorbeRo.Backup.Engine.Plan
             }
             return list;
         }
+
+        // The console's names for AddPath and AddPaths.
+        public void Add(string path) { AddPath(path); }
+        public void AddRange(IEnumerable<string> paths) { AddPaths(paths); }
     }
 }

@@ -735,8 +735,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 						{
 							// Children are loaded before Expand, so the next level can be searched
 							// in this same pass.
-							curNode.Nodes.Clear();
-							curNode.Nodes.AddRange(curNode.FetchNodes(false));
+							curNode.RefreshContentState(curNode.GetTreeNodes(false));
 							tnode.Expand();
 							nodes = tnode.Nodes;
 							foundNode = true;

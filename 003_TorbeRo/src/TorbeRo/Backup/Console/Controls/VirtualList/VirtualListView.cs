@@ -132,5 +132,13 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             sorted.Sort(sorter);
             Elements = sorted;
         }
+
+        // The storage page's names for the model, the rows and the inner list.
+        public BackupNodeBase Model { get { return VirtualListViewManager; } set { VirtualListViewManager = value; } }
+        public BackupNodeBase Root { get { return VirtualListViewManager; } }
+        public List<VirtualListItem> ListEntries { get { return Elements; } set { Elements = value; } }
+        public ListView InnerListView { get { return listView; } }
+        public VirtualListItem GetRow(int index) { return GetElementAt(index); }
+        public VirtualListItem GetItem(int index) { return GetElementAt(index); }
     }
 }
