@@ -32,7 +32,7 @@ public class BackupItemComparer : ItemSorter
 		}
 
 		int result;
-		switch (SortColumn)
+		switch (GetSortColumn())
 		{
 		case 0:
 			result = CompareText(x.GetSubItems()[0], y.GetSubItems()[0]);
@@ -55,11 +55,11 @@ public class BackupItemComparer : ItemSorter
 			break;
 		}
 
-		if (SortOrder == SortOrder.Ascending)
+		if (GetSortOrder() == SortOrder.Ascending)
 		{
 			return result;
 		}
-		if (SortOrder == SortOrder.Descending)
+		if (GetSortOrder() == SortOrder.Descending)
 		{
 			return -result;
 		}

@@ -352,6 +352,8 @@ public class BackupTreeNode : TreeNode
     public void SetMainView(VersionControl value) { SetVersionControlPage(value); }
     public virtual VersionControl GetVersionControl() { return versionControl; }
     public virtual string GetBackupPath() { return Text; }
+    public BaseRestorePlan VirtualListElement() { return CreateRestorePlan(); }
+    public Control GetOwnerControl() { return GetContentView(); }
     public void SetNodeContext(IVirtualListViewManager manager) { SetListViewManager(manager); }
     public static TreeNode CreateEmptyNode() { return CreateDumyNode(); }
     public static TreeNode CreatePlaceholderNode() { return CreateDumyNode(); }

@@ -23,7 +23,7 @@ public class ComputersBackupControl : BaseRightPanelControl<VirtualListItem>
             if( virtualListView.listView.SelectedIndices.Count > 0 )
             {
                 int top = virtualListView.listView.SelectedIndices[ 0 ];
-                return virtualListView.GetElementAt( top );
+                return virtualListView.GetRow( top );
             }
             else
                 return null;
@@ -34,7 +34,7 @@ public class ComputersBackupControl : BaseRightPanelControl<VirtualListItem>
     {
         InitializeComponent();
 
-        virtualListView.VirtualListViewManager = new LoadingListViewManager();
+        virtualListView.Model = new LoadingListViewManager();
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public class ComputersBackupControl : BaseRightPanelControl<VirtualListItem>
         if( SelectedItem == null ) return null;
         if( SelectedItem.GetParentNode() == null ) return null;
 
-        return SelectedItem.GetParentNode().CreateRestorePlan();
+        return SelectedItem.GetParentNode().VirtualListElement();
     }
 
     protected override void ConfigureContextMenu()

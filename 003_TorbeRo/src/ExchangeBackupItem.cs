@@ -1,4 +1,5 @@
 using System;
+using BackupEntity = BackupItem;
 
 public class ExchangeBackupItem : VirtualListItem
 {
@@ -17,7 +18,7 @@ public class ExchangeBackupItem : VirtualListItem
 
 		// Five values in column order: entity name, local date and time, then three formatted
 		// sizes.
-		return new string[]  	{((BackupItem)GetParentNode().Entity).DisplayName,
+		return new string[]  	{((BackupEntity)GetParentNode().Entity).DisplayName,
 			ct,
 			SizeFormatter.FormatSize(GetParentNode().LastCompressedSize),
 			SizeFormatter.FormatSize(GetParentNode().Size),

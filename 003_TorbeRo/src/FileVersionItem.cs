@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using TorbeRo.Backup.Console.Controls.VirtualList;
+using BackupEntity = BackupItem;
 
 /// <summary>
 ///     List item of a backed up file, loads and shows its versions
@@ -26,7 +27,7 @@ public class FileVersionItem : VirtualListItem
 
     public override int GetImageIndex()
     {
-        return IconProvider.GetIconIndex(((BackupItem)GetParentNode()).GetName());
+        return IconProvider.GetIconIndex(((BackupEntity)GetParentNode()).GetName());
     }
 
     public override string[] GetSubItems()
@@ -36,17 +37,17 @@ public class FileVersionItem : VirtualListItem
         string compressedSize = string.Empty;
 
         // Without a last version, the date and both size columns stay blank.
-        if (GetParentNode().LatestVersion != null)
+        if (GetParentNode().GetLastVersion() != null)
         {
-            StoredVersion version = GetParentNode().LatestVersion;
-            date = version.Id().ToShortDateString()
+            StoredVersion version = GetParentNode().GetLastVersion();
+            date = version.GetDate().ToShortDateString()
                    + Localization.ResourceKeys.DateTimeSeparator()
-                   + version.Id().ToShortTimeString();
+                   + version.GetDate().ToShortTimeString();
             originalSize = SizeFormatter.Format(version.OriginalSize);
             compressedSize = SizeFormatter.Format(version.CompressedSize);
         }
 
-        return new string[] { ((BackupItem)GetParentNode()).GetName(), date, originalSize, compressedSize };
+        return new string[] { ((BackupEntity)GetParentNode()).GetName(), date, originalSize, compressedSize };
     }
 
     public FileVersionItem(BackupTreeNode parent, BackupVersionList file)
@@ -60,7 +61,7 @@ public class FileVersionItem : VirtualListItem
     /// </summary>
     public new void GetValue()
     {
-        var control = (FilesBackupControl)parentNode.GetContentView();
+        var control = (FilesBackupControl)parentNode.GetOwnerControl();
         if (m_versions != null)
         {
             control.SetVersions(m_versions);
@@ -107,13 +108,13 @@ public class FileVersionItem : VirtualListItem
     private void OnVersionsLoaded(object sender, RunWorkerCompletedEventArgs e)
     {
         m_loading = false;
-        var control = (FilesBackupControl)parentNode.GetContentView();
+        var control = (FilesBackupControl)parentNode.GetOwnerControl();
         // The versions are shown only if this item is still the single selected item, so a late
         // result cannot replace another file's versions.
-        if (control.virtualListView.listView.SelectedIndices.Count == 1)
+        if (control.virtualListView.InnerListView.SelectedIndices.Count == 1)
         {
-            int index = control.virtualListView.listView.SelectedIndices[0];
-            if (control.virtualListView.GetElementAt(index) == this)
+            int index = control.virtualListView.InnerListView.SelectedIndices[0];
+            if (control.virtualListView.GetItem(index) == this)
             {
                 control.SetVersions(m_versions);
             }

@@ -24,7 +24,7 @@ public class FileVersionListItem : ListViewItem
     m_cloudFileVersion = value;
     // The name column shows only the file name taken from the cloud path.
     this.Text = PathHelper.GetFileName(m_cloudFileVersion.CloudPath);
-    this.SubItems.Add(m_cloudFileVersion.Id().ToShortDateString() + Resources.CommonPhraseAt + m_cloudFileVersion.Id().ToShortTimeString());
+    this.SubItems.Add(m_cloudFileVersion.ModificationDate.ToShortDateString() + Resources.CommonPhraseAt + m_cloudFileVersion.ModificationDate.ToShortTimeString());
     this.SubItems.Add(SizeFormatter.FormatSizeToString(m_cloudFileVersion.OriginalSize));
     this.SubItems.Add(SizeFormatter.FormatSizeToString(m_cloudFileVersion.CompressedSize));
     this.SubItems.Add(SizeFormatter.FormatBoolToString(m_cloudFileVersion.IsEncrypted));

@@ -88,4 +88,12 @@ public class ItemSorter : IComparer<VirtualListItem>
     }
 
     #endregion // Public Methods
+
+    // The sorters' names for SortColumn and SortOrder.
+    public int GetSortColumn() { return SortColumn; }
+    public int GetColumn() { return SortColumn; }
+    public int Column { get { return SortColumn; } set { SortColumn = value; } }
+    public SortOrder GetSortOrder() { return SortOrder; }
+    public SortOrder GetSortDirection() { return SortOrder; }
+    public SortOrder SortDirection { get { return SortOrder; } set { SortOrder = value; } }
 }

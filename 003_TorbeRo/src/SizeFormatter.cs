@@ -64,6 +64,11 @@ public static class SizeFormatter
         return FormatSize(bytes);
     }
 
+    public static string A(long? bytes)
+    {
+        return Format(bytes);
+    }
+
     public static string A(long bytes)
     {
         return FormatSize(bytes);

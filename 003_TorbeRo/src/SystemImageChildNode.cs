@@ -1,5 +1,6 @@
 using System;
 using TorbeRo.Backup.Engine.WindowsServer;
+using BackupItemInfo = SystemImageBackupEntry;
 
 /// <summary>
 ///     List item of a system image backup
@@ -9,35 +10,34 @@ public class SystemImageChildNode : VirtualListItem
     /// <summary>
     ///     Backup information of this item
     /// </summary>
-    public new SystemImageBackupEntry GetParentNode()
+    public new BackupItemInfo GetParentNode()
     {
-        return (SystemImageBackupEntry)itemValue;
+        return (BackupItemInfo)itemValue;
     }
 
     public override string[] GetSubItems()
     {
         // Only the displayed date is converted to local time; the sorter compares the stored date.
-        DateTime date = GetParentNode().CreateDateUTC.ToLocalTime();
+        DateTime date = GetParentNode().GetDate().ToLocalTime();
         string dateText = date.ToShortDateString()
                           + Localization.ResourceKeys.DateTimeSeparator()
                           + date.ToShortTimeString();
 
         // The order of subitems must match the sorter's columns: 0 kind, 1 date, 2 size, 3
-        // compressed size, 4 total size (the entry records only its stored size, so 3 and 4 agree).
-        // Columns 0, 3 and 4 are sorted by this text.
+        // compressed size, 4 total size. Columns 0, 3 and 4 are sorted by this text.
         return new string[]
                    {
-                       GetParentNode().Kind == SystemImageBackupKinds.BareMetal
+                       GetParentNode().GetKind() == SystemImageBackupKinds.BareMetal
                            ? TorbeRo.Backup.Console.Properties.Resources.strSystemImageBackupTypeBareMetal
                            : TorbeRo.Backup.Console.Properties.Resources.strSystemImageBackupTypeSystemState,
                        dateText,
-                       SizeFormatter.Format(GetParentNode().OriginalSize),
-                       SizeFormatter.Format(GetParentNode().CompressedSize),
-                       SizeFormatter.Format(GetParentNode().CompressedSize)
+                       SizeFormatter.Format(GetParentNode().GetSize()),
+                       SizeFormatter.Format(GetParentNode().GetCompressedSize()),
+                       SizeFormatter.Format(GetParentNode().GetTotalSize())
                    };
     }
 
-    public SystemImageChildNode(SystemImageBackupEntry info)
+    public SystemImageChildNode(BackupItemInfo info)
         : base(info)
     {
         // All system image items use image 0.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
+using BackupEntity = BackupItem;
 
 /// <summary>
 ///     Sorts file versions by the selected column
@@ -58,12 +59,12 @@ internal class VersionColumnSorter : IComparer
         switch (GetColumn())
         {
             case 0:
-                result = string.Compare(((BackupItem)first.DisplayName()).GetName(),
-                                        ((BackupItem)second.DisplayName()).GetName(),
+                result = string.Compare(((BackupEntity)first.GetItem()).GetName(),
+                                        ((BackupEntity)second.GetItem()).GetName(),
                                         StringComparison.InvariantCultureIgnoreCase);
                 break;
             case 1:
-                result = DateTime.Compare(first.Id(), second.Id());
+                result = DateTime.Compare(first.GetDate(), second.GetDate());
                 break;
             case 2:
                 // An unknown original size sorts before any known size, and two unknown sizes are

@@ -1,4 +1,5 @@
 using System;
+using VersionInfo2 = BackupFileVersion;
 
 /// <summary>
 /// List row for one file version; the value passed in is the version and its columns are computed
@@ -6,7 +7,7 @@ using System;
 /// </summary>
 public class VersionListItem : VirtualListItem
 {
-    public VersionListItem(BackupFileVersion version)
+    public VersionListItem(VersionInfo2 version)
         : base(version)
     {
         imageIndex = 0;
@@ -15,26 +16,25 @@ public class VersionListItem : VirtualListItem
     /// <summary>
     /// This hides the base GetParentNode and returns the stored version rather than a tree node.
     /// </summary>
-    public new BackupFileVersion GetParentNode()
+    public new VersionInfo2 GetParentNode()
     {
-        return (BackupFileVersion)itemValue;
+        return (VersionInfo2)itemValue;
     }
 
     public override string[] GetSubItems()
     {
-        BackupFileVersion version = GetParentNode();
+        VersionInfo2 version = GetParentNode();
         // Stored times are converted to local time before display, for example a date and time
         // joined by the localized separator.
-        DateTime modified = version.CreateDateUTC.ToLocalTime();
+        DateTime modified = version.GetDateModified().ToLocalTime();
         string date = modified.ToShortDateString() + Localization.ResourceKeys.DateTimeSeparator() + modified.ToShortTimeString();
         return new string[]
         {
-            version.Label,
+            version.GetDisplayName(),
             date,
-            // The history keeps one size per version (its stored size), so all three columns show it.
-            SizeFormatter.Format(version.Size),
-            SizeFormatter.Format(version.Size),
-            SizeFormatter.Format(version.Size)
+            SizeFormatter.Format(version.GetSize()),
+            SizeFormatter.Format(version.GetCompressedSize()),
+            SizeFormatter.Format(version.GetStoredSize())
         };
     }
 }

@@ -3,9 +3,9 @@
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Base;
-using TorbeRo.Backup.Console.Controls.FilesForRestore;
 using System;
 using System.Windows.Forms;
+using VersionListView = TorbeRo.Backup.Console.Controls.FilesForRestore.RestoreFileItem;
 
 #endregion
 
@@ -17,7 +17,7 @@ public class VersionListItem2 : ListViewItem
 {
 
 	private StoredVersion version = null;
-	private RestoreFileItem owner = null;
+	private VersionListView owner = null;
 
 	public StoredVersion Version
 	{
@@ -32,8 +32,8 @@ public class VersionListItem2 : ListViewItem
 			StateImageIndex = 0;
 			// Sub-items are added, not replaced, so assigning Version twice to the same row adds a
 			// second set of columns.
-			SubItems.Add(this.version.Id().ToShortDateString() + ' ' + this.version.Id().ToShortTimeString());
-			SubItems.Add(SizeFormatter.Format(this.version.OriginalSize));
+			SubItems.Add(this.version.A().ToShortDateString() + ' ' + this.version.A().ToShortTimeString());
+			SubItems.Add(SizeFormatter.A(this.version.OriginalSize));
 			SubItems.Add(Localization.ResourceKeys.CO());
 		}
 	}
@@ -43,7 +43,7 @@ public class VersionListItem2 : ListViewItem
 		return new VersionInfo { Path = ((BackupItem)Owner.FileItem).GetPath(), ModifyDate = this.version.ModifyDateUTC };
 	}
 
-	public RestoreFileItem Owner
+	public VersionListView Owner
 	{
 		get
 		{
@@ -57,6 +57,6 @@ public class VersionListItem2 : ListViewItem
 
 	public void AddToOwner()
 	{
-		this.owner.SelectVersion(this);
+		this.owner.A(this);
 	}
 }

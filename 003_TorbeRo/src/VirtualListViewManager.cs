@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using BackupItemInfo = SystemImageBackupEntry;
 
 /// <summary>
 ///     Sorts system image backup items of the virtual list view
@@ -12,15 +13,15 @@ public class VirtualListViewManager : ItemSorter
     public VirtualListViewManager()
     {
         // Column 1 is the date column in the switch below, so the default order is newest first.
-        SortColumn = 1;
-        SortOrder = SortOrder.Descending;
+        Column = 1;
+        SortDirection = SortOrder.Descending;
     }
 
     public override int Compare(VirtualListItem x, VirtualListItem y)
     {
         // Every item must be a SystemImageChildNode; any other item throws InvalidCastException.
-        SystemImageBackupEntry first = ((SystemImageChildNode)x).GetParentNode();
-        SystemImageBackupEntry second = ((SystemImageChildNode)y).GetParentNode();
+        BackupItemInfo first = ((SystemImageChildNode)x).GetParentNode();
+        BackupItemInfo second = ((SystemImageChildNode)y).GetParentNode();
 
         if (x == y)
             return 0;
@@ -32,7 +33,7 @@ public class VirtualListViewManager : ItemSorter
             return -1;
 
         int result;
-        switch (SortColumn)
+        switch (GetColumn())
         {
             case 0:
                 result = CompareText(x.GetSubItems()[0], y.GetSubItems()[0]);
@@ -40,10 +41,10 @@ public class VirtualListViewManager : ItemSorter
             case 1:
                 // Date and size use the stored values rather than the displayed text, so they sort
                 // by value.
-                result = DateTime.Compare(first.CreateDateUTC, second.CreateDateUTC);
+                result = DateTime.Compare(first.GetDate(), second.GetDate());
                 break;
             case 2:
-                result = first.OriginalSize.CompareTo(second.OriginalSize);
+                result = first.GetSize().CompareTo(second.GetSize());
                 break;
             case 3:
                 result = CompareText(x.GetSubItems()[3], y.GetSubItems()[3]);
@@ -56,9 +57,9 @@ public class VirtualListViewManager : ItemSorter
                 break;
         }
 
-        if (SortOrder == SortOrder.Ascending)
+        if (GetSortDirection() == SortOrder.Ascending)
             return result;
-        if (SortOrder == SortOrder.Descending)
+        if (GetSortDirection() == SortOrder.Descending)
             return -result;
         // With SortOrder.None, all items compare equal.
         return 0;

@@ -86,4 +86,12 @@ public class BackupFileVersion : BackupItem
             return reader.ReadToEnd();
         }
     }
+
+    // The console's names; the history keeps one size per version (its stored size), so the
+    // original, compressed and stored sizes are that one.
+    public DateTime GetDateModified() { return CreateDateUTC; }
+    public string GetDisplayName() { return Label; }
+    public long GetSize() { return Size; }
+    public long GetCompressedSize() { return Size; }
+    public long GetStoredSize() { return Size; }
 }

@@ -138,6 +138,12 @@ public abstract class BackupItem
 		get { return Label; }
 	}
 
+	/// <summary>The console's name for HistoryPath.</summary>
+	public string Path
+	{
+		get { return HistoryPath; }
+	}
+
 	/// <summary>The console's name for Load.</summary>
 	public void Refresh()
 	{

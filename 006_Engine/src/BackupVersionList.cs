@@ -138,6 +138,10 @@ public abstract class BackupVersionList : BackupItem
 		}
 	}
 
+	// The console's names for LatestVersion and GetVersions.
+	public StoredVersion GetLastVersion() { return LatestVersion; }
+	public List<StoredVersion> SubVersions { get { return GetVersions(); } }
+
 	internal BackupVersionList(string fullPath, string historyPath, DatabaseBase provider)
 		: base(fullPath, historyPath, provider)
 	{

@@ -120,6 +120,14 @@ public class StoredVersion : BackupItem, IComparable<StoredVersion>, IFileVersio
         }
         return false;
     }
+
+    // The console's names: the local modify time (Id), the file (DisplayName), the later
+    // differentials (Label).
+    public DateTime GetDate() { return Id(); }
+    public DateTime A() { return Id(); }
+    public DateTime ModificationDate { get { return Id(); } }
+    public BackupVersionList GetItem() { return DisplayName(); }
+    public StoredVersion[] Dependants { get { return Label(); } }
 }
 
 internal class FileEntryVersion : StoredVersion

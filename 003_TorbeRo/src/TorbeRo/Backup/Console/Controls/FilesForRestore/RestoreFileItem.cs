@@ -63,6 +63,10 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     /// version is. Unchecking a version clears both but keeps it as the chosen one for the next
     /// ToggleCheck.
     /// </summary>
+    /// <summary>The version row's names for FileItem and SelectVersion.</summary>
+    public BackupVersionList A() { return FileItem; }
+    public void A(VersionListItem2 b) { SelectVersion(b); }
+
     public void SelectVersion(VersionListItem2 b)
     {
       if (b.StateImageIndex == 0)
