@@ -1,6 +1,7 @@
-using TorbeRo.Client;
 using TorbeRo.Backup.Engine.Plan;
 using System.Diagnostics.CodeAnalysis;
+using TorbeRo.Client;
+using Bucket = TorbeRo.Client.CloudFolder;
 
 class BucketTreeNode : StorageTreeNode
 {
@@ -16,7 +17,7 @@ class BucketTreeNode : StorageTreeNode
     {
         DataItem = value;
 
-        CloudFolder item = (CloudFolder)GetDataItem();
+        Bucket item = (Bucket)GetDataItem();
 
         Text = item.Name;
         Tag = item;

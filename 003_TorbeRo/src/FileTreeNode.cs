@@ -1,7 +1,8 @@
-using TorbeRo.Client;
 using TorbeRo.Backup.Engine.Plan;
 using System.Diagnostics.CodeAnalysis;
 using TorbeRo.Backup.Engine;
+using TorbeRo.Client;
+using StorageFile = TorbeRo.Client.CloudFile2;
 
 /// <summary>
 /// Leaf node for a file; adds no placeholder, so it never expands or loads children.
@@ -17,7 +18,7 @@ class FileTreeNode : StorageTreeNode
     {
         DataItem = value;
 
-        CloudFile2 item = (CloudFile2)DataItem;
+        StorageFile item = (StorageFile)DataItem;
 
         Text = item.Name;
         Tag = item;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Utils;
+using PlanActionEventArgs = PlanEventArgs;
+using PlanStore = PlanRepository;
 
 public class PlanList : List<PlanPresenter>
 {
@@ -9,30 +11,30 @@ public class PlanList : List<PlanPresenter>
     /// Subscribers are added and removed only through the methods below, which update this field
     /// atomically.
     /// </summary>
-    EventHandler<PlanEventArgs> PlanUpdated;
+    EventHandler<PlanActionEventArgs> PlanUpdated;
 
     private readonly List<Type> mPlanTypes;
 
-    public void AddPlanChanged(EventHandler<PlanEventArgs> value)
+    public void AddPlanChanged(EventHandler<PlanActionEventArgs> value)
     {
         // Lock-free subscribe: combine with the current list and retry if another thread swapped
         // the field in between. This is the same pattern the compiler uses for field-like events.
-        EventHandler<PlanEventArgs> handler, tmpHandler = PlanUpdated;
+        EventHandler<PlanActionEventArgs> handler, tmpHandler = PlanUpdated;
         do
         {
             handler = tmpHandler;
-            EventHandler<PlanEventArgs> combined = (EventHandler<PlanEventArgs>) Delegate.Combine(handler, value);
+            EventHandler<PlanActionEventArgs> combined = (EventHandler<PlanActionEventArgs>) Delegate.Combine(handler, value);
             tmpHandler = System.Threading.Interlocked.CompareExchange(ref PlanUpdated, combined, handler);
         } while (tmpHandler != handler);
     }
 
-    public void RemovePlanChanged(EventHandler<PlanEventArgs> value)
+    public void RemovePlanChanged(EventHandler<PlanActionEventArgs> value)
     {
-        EventHandler<PlanEventArgs> handler, tmpHandler = PlanUpdated;
+        EventHandler<PlanActionEventArgs> handler, tmpHandler = PlanUpdated;
         do
         {
             handler = tmpHandler;
-            EventHandler<PlanEventArgs> combined = (EventHandler<PlanEventArgs>)Delegate.Remove(handler, value);
+            EventHandler<PlanActionEventArgs> combined = (EventHandler<PlanActionEventArgs>)Delegate.Remove(handler, value);
             tmpHandler = System.Threading.Interlocked.CompareExchange(ref PlanUpdated, combined, handler);
         } while (tmpHandler != handler);
     }
@@ -44,13 +46,13 @@ public class PlanList : List<PlanPresenter>
 
         // Only plans whose exact runtime type is listed are kept; subclasses of a listed type are
         // not matched.
-        foreach (BasePlan item in PlanRepository.GetPlans()) {
+        foreach (BasePlan item in PlanStore.GetPlans()) {
             if (!mPlanTypes.Contains(item.GetType())) {
                 continue;
             }
             Add(PlanPresenter.Create(item));
         }
-        PlanRepository.AddPlanChanged(new EventHandler<PlanEventArgs>(SynchContent));
+        PlanStore.AddPlanChanged(new EventHandler<PlanActionEventArgs>(SynchContent));
     }
 
     public PlanPresenter FindPlanItem(BasePlan plan)
@@ -66,7 +68,7 @@ public class PlanList : List<PlanPresenter>
         return null;
     }
 
-    private void SynchContent(object s, PlanEventArgs e) {
+    private void SynchContent(object s, PlanActionEventArgs e) {
         if (e == null) {
             return;
         }
@@ -79,7 +81,7 @@ public class PlanList : List<PlanPresenter>
         // Re-entered on the UI thread when called from elsewhere, so list edits and subscriber
         // callbacks run on that thread.
         if (ConsoleActions.MainControlView() != null && ConsoleActions.MainControlView().InvokeRequired) {
-            ConsoleActions.MainControlView().Invoke(new EventHandler<PlanEventArgs>(SynchContent), new object[] { s, e });
+            ConsoleActions.MainControlView().Invoke(new EventHandler<PlanActionEventArgs>(SynchContent), new object[] { s, e });
             return; 
         }
 

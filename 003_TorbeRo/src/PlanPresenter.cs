@@ -6,6 +6,7 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Properties;
+using PlanActionEventArgs = PlanEventArgs;
 
 /// <summary>
 /// Wraps one engine plan and keeps its detail control and overview control in step with the plan's
@@ -32,7 +33,7 @@ public class PlanPresenter
 		this.plan = plan;
 		// The plan holds these handlers until Detach removes them, so the plan keeps this
 		// presenter alive while subscribed.
-		this.plan.Changed += new EventHandler<PlanEventArgs>(OnPlanChanged);
+		this.plan.PlanChanged += new EventHandler<PlanActionEventArgs>(OnPlanChanged);
 		this.plan.StatusChanged += new EventHandler<PlanCopyEventArgs>(OnStatusChanged);
 	}
 
@@ -119,7 +120,7 @@ public class PlanPresenter
 		}
 	}
 
-	protected void OnPlanChanged(object sender, PlanEventArgs args)
+	protected void OnPlanChanged(object sender, PlanActionEventArgs args)
 	{
 		// Blocks until the UI is up, unlike OnStatusChanged, which just drops events that arrive
 		// early.
@@ -222,7 +223,7 @@ public class PlanPresenter
 
 	protected void Detach(object obj, EventArgs args)
 	{
-		plan.Changed -= new EventHandler<PlanEventArgs>(OnPlanChanged);
+		plan.PlanChanged -= new EventHandler<PlanActionEventArgs>(OnPlanChanged);
 		plan.StatusChanged -= new EventHandler<PlanCopyEventArgs>(OnStatusChanged);
 	}
 

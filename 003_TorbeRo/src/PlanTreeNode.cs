@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Engine.Plan.VM;
 
 /// <summary>
 /// Node of the restore selection tree for one history item (Item, which is also the node's
@@ -139,4 +140,13 @@ public class PlanTreeNode : RestorePlanTreeNode
         }
         OnUnload();
     }
+
+    // The restore nodes' names for the base class's machine selection: the tree calls the base
+    // names, which lead to these.
+    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms) { FilterVms(ref vms); }
+    public virtual void FilterVms(ref List<RestoredVirtualMachine> vms) { base.FillRestoredVirtualMachines(ref vms); }
+    public override bool HasCheckedState { get { return HasVms; } }
+    public virtual bool HasVms { get { return base.HasCheckedState; } }
+    public override List<RestoredVirtualMachine> GetSelectedRestoredVirtualMachines() { return GetRestoredVms(); }
+    public virtual List<RestoredVirtualMachine> GetRestoredVms() { return base.GetSelectedRestoredVirtualMachines(); }
 }

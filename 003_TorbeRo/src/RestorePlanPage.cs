@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
+using PlanStore = PlanRepository;
+using BackupPlan = CloudHistoryDatabase;
 
 public class RestorePlanPage : PlanPresenter
 {
@@ -17,12 +19,12 @@ public class RestorePlanPage : PlanPresenter
 		{
 			planControl = new TorbeRo.Backup.Console.Controls.RestorePlanControl();
 
-			planControl.Plan = this;
-			planControl.Status = plan.Status;
+			planControl.PlanDataChanged(this);
+			planControl.StatusChanged(plan.Status);
 			
-			planControl.PlanChanged += new EventHandler(this.ShowHistory);
+			planControl.AddHistoryHandler(new EventHandler(this.ShowHistory));
 
-            planControl.Refreshed += new EventHandler(this.ShowSettings);
+            planControl.AddSettingsHandler(new EventHandler(this.ShowSettings));
 			// Detach runs when the control is disposed, so the presenter lets go of a dead
 			// control.
 			planControl.Disposed += new EventHandler(this.Detach);
@@ -38,7 +40,7 @@ public class RestorePlanPage : PlanPresenter
 		}
 		try
 		{
-			PlanRepository.DeletePlan(plan);
+			PlanStore.DeletePlan(plan);
 		}
 		catch (Exception exception1)
 		{
@@ -54,10 +56,10 @@ public class RestorePlanPage : PlanPresenter
         {
             // If the account is gone, the wizard still opens with a null provider.
             TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection baseConnection = TorbeRo.Backup.Engine.EngineSettings.Instance.GetAccountByID(plan.ConnectionID);
-            CloudHistoryDatabase serviceProvider = null;
+            BackupPlan serviceProvider = null;
             if (baseConnection != null)
             {
-                serviceProvider = new CloudHistoryDatabase(baseConnection, true, false);
+                serviceProvider = new BackupPlan(baseConnection, true, false);
             }
             RestorePlanWizard newWizard = new RestorePlanWizard(serviceProvider, (BaseRestorePlan)plan);
             DialogResult dialogResult = ((BackupPlanWizardBase)newWizard).ShowWizard(iWin32Window);

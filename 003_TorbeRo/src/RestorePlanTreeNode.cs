@@ -4,6 +4,8 @@ using TorbeRo.Backup.Console.Controls.FilesForRestore;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Plan.VM;
 using System.Windows.Forms;
+using BrowserContext = DatabaseBase;
+using BackupEntity = BackupItem;
 
 /// <summary>
 /// Tree node for the restore selection. State is the state image index: 0 unticked, 1 ticked, 2
@@ -13,11 +15,11 @@ public class RestorePlanTreeNode : TreeNode
 {
     protected bool expanded;
     protected RestoreTreeView restoreTreeView;
-    protected DatabaseBase restoreContext;
+    protected BrowserContext restoreContext;
     public event EventHandler StateChanged;
-    private BackupItem nodeInfo;
+    private BackupEntity nodeInfo;
 
-    public virtual BackupItem NodeInfo
+    public virtual BackupEntity NodeInfo
     {
         get { return nodeInfo; }
         set { nodeInfo = value; }
@@ -53,7 +55,7 @@ public class RestorePlanTreeNode : TreeNode
         get { return State > 0; }
     }
 
-    public DatabaseBase RestoreContext
+    public BrowserContext RestoreContext
     {
         get { return restoreContext; }
     }
@@ -342,4 +344,9 @@ public class RestorePlanTreeNode : TreeNode
         if (handler != null)
             handler(this, EventArgs.Empty);
     }
+
+    // The restore nodes' names for State and NodeInfo.
+    public int GetState() { return State; }
+    public void SetState(int value) { State = value; }
+    public virtual BackupEntity GetNodeInfo() { return NodeInfo; }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using TorbeRo.Backup.Engine.Plan.VM;
+using BackupEntity = BackupItem;
+using RestorePoint = BackupFileNode;
 
 /// <summary>
 /// Leaf node for one restore point; its state is set to 1 when a restored VM with the same name is
@@ -9,18 +11,18 @@ using TorbeRo.Backup.Engine.Plan.VM;
 /// </summary>
 internal class RestoredVmNode : PlanTreeNode
 {
-    private BackupFileNode m_item;
+    private RestorePoint m_item;
     private string m_newVmName;
 
-    public override BackupItem Item
+    public override BackupEntity Item
     {
         get { return m_item; }
     }
 
-    public override void SetItem(BackupItem item)
+    public override void SetItem(BackupEntity item)
     {
-        m_item = (BackupFileNode)item;
-        Text = m_item.DisplayName;
+        m_item = (RestorePoint)item;
+        Text = m_item.GetDisplayName();
         ImageIndex = 24;
         SelectedImageIndex = 24;
     }
@@ -33,14 +35,14 @@ internal class RestoredVmNode : PlanTreeNode
     /// Only the first matching VM is claimed and removed; the loop breaks at once because changing
     /// the list while iterating over it would throw.
     /// </summary>
-    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms)
+    public override void FilterVms(ref List<RestoredVirtualMachine> vms)
     {
         foreach (RestoredVirtualMachine vm in vms)
         {
             if (vm != null && vm.VMName != null && vm.VMName.Equals(m_item.GetName(), StringComparison.OrdinalIgnoreCase))
             {
                 m_newVmName = vm.NewVMName;
-                State = 1;
+                SetState(1);
                 vms.Remove(vm);
                 break;
             }
@@ -55,7 +57,7 @@ internal class RestoredVmNode : PlanTreeNode
     {
     }
 
-    public override List<RestoredVirtualMachine> GetSelectedRestoredVirtualMachines()
+    public override List<RestoredVirtualMachine> GetRestoredVms()
     {
         List<RestoredVirtualMachine> result = new List<RestoredVirtualMachine>();
         if (Item == null)
@@ -64,11 +66,11 @@ internal class RestoredVmNode : PlanTreeNode
         }
         // State 0 means unselected and state 1 means the whole point is selected; any other state
         // falls through to the child nodes.
-        if (State == 0)
+        if (GetState() == 0)
         {
             return result;
         }
-        if (State == 1)
+        if (GetState() == 1)
         {
             RestoredVirtualMachine vm = new RestoredVirtualMachine();
             // The path is split at the last separator, so the VM name follows it and the host name
@@ -83,7 +85,7 @@ internal class RestoredVmNode : PlanTreeNode
         }
         // When the first child has no node info, the children are not loaded yet, and the VMs held
         // from filtering are returned as they are.
-        if (Nodes.Count > 0 && ((RestorePlanTreeNode)Nodes[0]).NodeInfo == null)
+        if (Nodes.Count > 0 && ((RestorePlanTreeNode)Nodes[0]).GetNodeInfo() == null)
         {
             return restoredVirtualMachines;
         }

@@ -2,18 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using TorbeRo.Backup.Engine.Plan.VM;
+using SqlInstance = BackupFolder3;
+using RestorePoint = BackupFileNode;
 
 /// <summary>
 /// Node for one SQL instance; its children are restore points loaded on expand.
 /// </summary>
 internal class ServerNode : PlanTreeNode
 {
-    private BackupFolder3 m_instance;
+    private SqlInstance m_instance;
 
-    public void Bind(BackupFolder3 instance)
+    public void Bind(SqlInstance instance)
     {
         m_instance = instance;
-        Text = m_instance.DisplayName;
+        Text = m_instance.GetDisplayName();
         ImageIndex = 11;
         SelectedImageIndex = 11;
         Nodes.Add(PlanTreeNode.CreateEmptyNode());
@@ -30,12 +32,12 @@ internal class ServerNode : PlanTreeNode
     protected override void LoadInstances(RunWorkerCompletedEventArgs e)
     {
         List<RestoredVmNode> nodes = new List<RestoredVmNode>();
-        foreach (BackupFileNode point in m_instance.Files)
+        foreach (RestorePoint point in m_instance.GetRestorePoints())
         {
             RestoredVmNode node = new RestoredVmNode();
             node.SetItem(point);
             node.SetStateRecursive(0);
-            node.FillRestoredVirtualMachines(ref restoredVirtualMachines);
+            node.FilterVms(ref restoredVirtualMachines);
             nodes.Add(node);
         }
         nodes.Sort(CompareByName);
@@ -47,7 +49,7 @@ internal class ServerNode : PlanTreeNode
     /// into this node's list. Removal is done after the loop because the list cannot change while
     /// it is being enumerated.
     /// </summary>
-    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms)
+    public override void FilterVms(ref List<RestoredVirtualMachine> vms)
     {
         List<RestoredVirtualMachine> matched = new List<RestoredVirtualMachine>();
         restoredVirtualMachines = new List<RestoredVirtualMachine>();
@@ -69,7 +71,7 @@ internal class ServerNode : PlanTreeNode
     /// True while VMs that no child has claimed are still held, or when any child has a checked
     /// state.
     /// </summary>
-    public override bool HasCheckedState
+    public override bool HasVms
     {
         get
         {

@@ -3,6 +3,9 @@ using System.ComponentModel;
 using System.Linq;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Plan.VM;
+using SqlInstanceLoader = BackupRoot2;
+using BackupPlan = CloudHistoryDatabase;
+using SqlInstance = BackupFolder3;
 
 /// <summary>
 /// Root node for SQL Server instances of a plan; it takes every VM and hands them down to the
@@ -10,17 +13,17 @@ using TorbeRo.Backup.Engine.Plan.VM;
 /// </summary>
 internal class SqlInstancesNode : PlanTreeNode
 {
-    private BackupRoot2 m_loader;
+    private SqlInstanceLoader m_loader;
 
-    public void Bind(CloudHistoryDatabase plan)
+    public void Bind(BackupPlan plan)
     {
         restoreContext = plan;
         Text = Resources.strMSSQLServerInstances;
         ImageIndex = 26;
         SelectedImageIndex = 26;
         Nodes.Add(PlanTreeNode.CreateEmptyNode());
-        // The loader is created at bind time from the plan's connection, before any expansion; it
-        // reads the account's local history.
+        // The loader is created at bind time from the plan's connection and plan, before any
+        // expansion.
         m_loader = BackupRoot2.Create(restoreContext.GetConnection(), true);
     }
 
@@ -32,12 +35,12 @@ internal class SqlInstancesNode : PlanTreeNode
     {
         // Each server takes its VMs from this node's list in the order the loader returns the
         // instances, so a VM is claimed by the first instance whose name matches.
-        List<BackupFolder3> instances = m_loader.Folders.ToList();
-        foreach (BackupFolder3 instance in instances)
+        List<SqlInstance> instances = m_loader.GetInstances().ToList();
+        foreach (SqlInstance instance in instances)
         {
             ServerNode node = new ServerNode();
             node.Bind(instance);
-            node.FillRestoredVirtualMachines(ref restoredVirtualMachines);
+            node.FilterVms(ref restoredVirtualMachines);
             node.Expand();
             Nodes.Add(node);
         }
@@ -46,13 +49,13 @@ internal class SqlInstancesNode : PlanTreeNode
     /// <summary>
     /// The whole list is copied and the caller's list is cleared, so this node owns every VM.
     /// </summary>
-    public override void FillRestoredVirtualMachines(ref List<RestoredVirtualMachine> vms)
+    public override void FilterVms(ref List<RestoredVirtualMachine> vms)
     {
         restoredVirtualMachines = new List<RestoredVirtualMachine>(vms);
         vms.Clear();
     }
 
-    public override bool HasCheckedState
+    public override bool HasVms
     {
         get
         {

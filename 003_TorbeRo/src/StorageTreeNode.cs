@@ -1,4 +1,3 @@
-using TorbeRo.Client;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -10,6 +9,10 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Client.IO;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
+using TorbeRo.Client;
+using Bucket = TorbeRo.Client.CloudFolder;
+using StorageFile = TorbeRo.Client.CloudFile2;
+using StorageObject = TorbeRo.Client.CloudFile;
 
 /// <summary>
 /// Tree node for one storage object, loaded on demand; StateImageIndex holds its tick state: 0
@@ -39,7 +42,7 @@ class StorageTreeNode : TreeNode
     {
         DataItem = value;
 
-        CloudFolder item = (CloudFolder)DataItem;
+        Bucket item = (Bucket)DataItem;
 
         Text = item.Name;
         Tag = item;
@@ -54,14 +57,14 @@ class StorageTreeNode : TreeNode
 
     protected virtual string GetPath()
     {
-        return ((CloudFile)GetDataItem()).Fullname;
+        return ((StorageObject)GetDataItem()).Fullname;
     }
 
     /// <summary>
     /// Offsets into the combined image list, past the CountOfTreeImages images that come first; a
     /// blob with IsModified set uses 7 instead of 6.
     /// </summary>
-    protected static int GetImageIndex(CloudFile objectInfo)
+    protected static int GetImageIndex(StorageObject objectInfo)
     {
         int index = 0;
         switch (objectInfo.ObjectType)
@@ -77,7 +80,7 @@ class StorageTreeNode : TreeNode
                 index = 1;
                 break;
             case ObjectType.Blob:
-                index = objectInfo.IsModified ? 7 : 6;
+                index = ((Bucket)objectInfo).IsModified ? 7 : 6;
                 break;
         }
         return index + CloudBackupSource.CountOfTreeImages;
@@ -188,7 +191,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == 1)
             return;
 
-        if (((CloudFile)GetDataItem()).Fullname.Equals(parent.Path, StringComparison.Ordinal))
+        if (((StorageObject)GetDataItem()).Fullname.Equals(parent.Path, StringComparison.Ordinal))
         {
             StateImageIndex = 1;
             SelectedItems.Clear();
@@ -216,7 +219,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == (int)CheckState.Unchecked)
         {
             if (addExcluded)
-                currentExcluded.AddPath(GetPath());
+                currentExcluded.Add(GetPath());
 
             return currentSelected;
         }
@@ -224,7 +227,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == (int)CheckState.Checked)
         {
             if (addSelected)
-                currentSelected.AddPath(GetPath());
+                currentSelected.Add(GetPath());
 
             return currentSelected;
         }
@@ -232,7 +235,7 @@ class StorageTreeNode : TreeNode
         if (StateImageIndex == 2)
         {
             if (addExcluded)
-                currentExcluded.AddPath(GetPath());
+                currentExcluded.Add(GetPath());
 
             // Children not yet loaded: return the stored items instead of walking the placeholder.
             if (Nodes.Count > 0 && ((StorageTreeNode)Nodes[0]).GetDataItem() == null)
@@ -274,7 +277,7 @@ class StorageTreeNode : TreeNode
             else
             {
                 if (addSelected)
-                    currentSelected.AddPath(GetPath());
+                    currentSelected.Add(GetPath());
 
                 // Children of a state 3 node report only their exclusions, because this node's own
                 // path already covers what stays selected.
@@ -413,8 +416,8 @@ class StorageTreeNode : TreeNode
         {
             StartupInitializer.Initialize();
 
-            CloudFolder[] elements = ((CloudFolder)GetDataItem()).GetItems();
-            CloudFile2[] files = ((CloudFolder)GetDataItem()).GetFiles();
+            Bucket[] elements = ((Bucket)GetDataItem()).GetItems();
+            StorageFile[] files = ((Bucket)GetDataItem()).GetFiles();
             e.Result = new object[] {elements, files};
         }
         catch (Exception ex)
@@ -439,8 +442,8 @@ class StorageTreeNode : TreeNode
         {
             var result = (object[])e.Result;
 
-            var itemsList = (CloudFolder[])result[0];
-            var filesList = (CloudFile2[])result[1];
+            var itemsList = (Bucket[])result[0];
+            var filesList = (StorageFile[])result[1];
 
             if (itemsList != null)
             {
@@ -461,7 +464,7 @@ class StorageTreeNode : TreeNode
         isFilling = false;
     }
 
-    protected virtual void AddFiles(CloudFile2[] filesList)
+    protected virtual void AddFiles(StorageFile[] filesList)
     {
         foreach (var file in filesList)
         {
@@ -469,7 +472,7 @@ class StorageTreeNode : TreeNode
         }
     }
 
-    protected virtual void AddFile(CloudFile2 file)
+    protected virtual void AddFile(StorageFile file)
     {
         FileTreeNode node = new FileTreeNode();
         node.SetDataItem(file);
@@ -482,15 +485,15 @@ class StorageTreeNode : TreeNode
         Nodes.Add(node);
     }
 
-    protected virtual void AddFolders(CloudFolder[] itemsList)
+    protected virtual void AddFolders(Bucket[] itemsList)
     {
-        foreach (CloudFolder blob in itemsList)
+        foreach (Bucket blob in itemsList)
         {
             AddFolder(blob);
         }
     }
 
-    protected virtual void AddFolder(CloudFolder item)
+    protected virtual void AddFolder(Bucket item)
     {
         StorageTreeNode node = new StorageTreeNode();
         node.SetDataItem(item);

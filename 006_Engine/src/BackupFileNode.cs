@@ -71,4 +71,5 @@ public class BackupFileNode : BackupItem
     public BackupFolder3 GetParent() { return Folder; }
     public List<BackupFileVersion> GetVersions() { return Versions; }
     public string GetSortKey() { return Name; }
+    public string GetDisplayName() { return DisplayName; }
 }

@@ -37,4 +37,7 @@ public class BackupFolder3 : BackupItem
 
     /// <summary>The console's name for Files.</summary>
     public IEnumerable<BackupFileNode> GetRestorePoints() { return Files; }
+
+    /// <summary>The console's name for DisplayName.</summary>
+    public string GetDisplayName() { return DisplayName; }
 }

@@ -494,6 +494,11 @@ namespace TorbeRo.Backup.Console.Controls
             }
             base.Dispose(disposing);
         }
-       
+
+        // The restore plan page's names for Plan, Status, PlanChanged and Refreshed.
+        public void PlanDataChanged(PlanPresenter plan) { Plan = plan; }
+        public void StatusChanged(TorbeRo.Backup.Engine.Status.CopyStatus status) { Status = status; }
+        public void AddHistoryHandler(EventHandler handler) { PlanChanged += handler; }
+        public void AddSettingsHandler(EventHandler handler) { Refreshed += handler; }
     }
 }

@@ -158,6 +158,9 @@ namespace TorbeRo.Backup.Engine.Plan
 
         public event EventHandler<PlanEventArgs> Changed;
 
+        /// <summary>The console's name for Changed.</summary>
+        public event EventHandler<PlanEventArgs> PlanChanged { add { Changed += value; } remove { Changed -= value; } }
+
         public event EventHandler<PlanCopyEventArgs> StatusChanged;
 
         public abstract BasePlan CreatePlanCopy();
