@@ -21,6 +21,12 @@ using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Base;
+using CloudOperationManager = TransferQueue;
+using BackupPlan = CloudHistoryDatabase;
+using BackupEntity = BackupItem;
+using BrowserContext = DatabaseBase;
+using AccountPrivileges = ServiceAccountManager;
+using FilePathHelperEx = BackupPaths;
 
 /// <summary>
 /// Represents the engine of the console application
@@ -28,8 +34,8 @@ using TorbeRo.Base;
 public static class ConsoleActions
 {
     private static TorbeRo.Backup.Console.Dialogs.ProgressForm DeletionProgress;
-    private static TransferQueue versionsDeleter;
-    private static CloudHistoryDatabase storageDeleter;
+    private static CloudOperationManager versionsDeleter;
+    private static BackupPlan storageDeleter;
     private static System.Threading.Timer consoleToolTipTimer;
     private static PlanList Connections;
     private static PlanList RestoreConnections;
@@ -116,8 +122,9 @@ public static class ConsoleActions
         }
     }
 
-    public static PlanList RestorePlanFactory()
+    public static PlanList RestorePlanFactory
     {
+        get
         {
             if (RestoreConnections == null)
             {
@@ -166,8 +173,8 @@ public static class ConsoleActions
         dialog.TopLevel = true;
         if (dialog.ShowDialog(MainControlView()) == DialogResult.OK)
         {
-            eventArgs.SetAction(dialog.IsPasswordAccepted());
-            eventArgs.SetOldPassword(dialog.InitializeLayout());
+            eventArgs.SetAction(dialog.GetAction());
+            eventArgs.SetOldPassword(dialog.GetOldPassword());
         }
     }
 
@@ -265,7 +272,7 @@ public static class ConsoleActions
     /// </summary>
     private static void ConsoleToolTip2Callback(object i)
     {
-        bool serviceRunning = ServiceAccountManager.IsServiceRunning();
+        bool serviceRunning = AccountPrivileges.IsServiceRunning();
         if (serviceRunning != serviceExecuting)
         {
             serviceExecuting = serviceRunning;
@@ -302,7 +309,7 @@ public static class ConsoleActions
             try
             {
                 ServiceAccountProgress = new TorbeRo.Backup.Console.Dialogs.ProgressForm();
-                ServiceAccountManager.AddProgressHandler(ChangeGlobalPasswordCommand);
+                AccountPrivileges.ProgressChanged += ChangeGlobalPasswordCommand;
                 ServiceAccountProgress.Text = ProductTitle();
                 
                 if (serviceNowInstalled)
@@ -342,7 +349,7 @@ public static class ConsoleActions
             {
                 // Unsubscribing in finally keeps later progress events from reaching a finished
                 // form.
-                ServiceAccountManager.RemoveProgressHandler(ChangeGlobalPasswordCommand);
+                AccountPrivileges.ProgressChanged -= ChangeGlobalPasswordCommand;
             }
         }
 
@@ -351,7 +358,7 @@ public static class ConsoleActions
 
     private static void ChangeEncPassword(Object sender, DoWorkEventArgs args)
     {
-        ServiceAccountManager.SetServicePassword((String) args.Argument);
+        AccountPrivileges.ChangeEncryptionPassword((String) args.Argument);
     }
 
     private static void ChangeHostAccount(Object sender, DoWorkEventArgs args)
@@ -361,19 +368,19 @@ public static class ConsoleActions
         if (!isLocalSystem)
         {
             string accountDomain, accountName;
-            ServiceAccountManager.SplitAccountName(account, out accountDomain, out accountName);
-            ServiceAccountManager.ConfigureServiceLogon(accountDomain, accountName, ((String[])args.Argument)[1]);
+            AccountPrivileges.ConvertAccountNameToDomainAccountName(account, out accountDomain, out accountName);
+            AccountPrivileges.ChangeServiceAccount(accountDomain, accountName, ((String[])args.Argument)[1]);
         }
         else
         {
-            ServiceAccountManager.ResetServiceAccount();
+            AccountPrivileges.ChangeServiceAccountToLocalSystem();
         }
     }
 
-    private static void ChangeGlobalPasswordCommand(object sender, ServiceAccountManager.ProgressEventArgs e)
+    private static void ChangeGlobalPasswordCommand(object sender, AccountPrivileges.ProgressEventArgs e)
     {
         if (ServiceAccountProgress != null)
-            ServiceAccountProgress.UpdateProgress(e.GetPercent(), e.GetMessage());
+            ServiceAccountProgress.UpdateProgress(e.Progress, e.Message);
     }
 
     /// <summary>
@@ -502,7 +509,7 @@ public static class ConsoleActions
         }
     }
 
-    public static void DeleteSelectedVersions(List<BackupItem> selectedItems)
+    public static void DeleteSelectedVersions(List<BackupEntity> selectedItems)
     {
         ConsoleDatabases.SuppressBackupRepositoryRefresh(false);
 
@@ -598,12 +605,12 @@ public static class ConsoleActions
         // Breadth-first walk over the selection: folders enqueue their nested folders, and every
         // version found is grouped under its browser context so each context is deleted in one
         // batch.
-        Queue<BackupItem> needToSearch = new Queue<BackupItem>((List<BackupItem>)doWorkEventArgs.Argument);
+        Queue<BackupEntity> needToSearch = new Queue<BackupEntity>((List<BackupEntity>)doWorkEventArgs.Argument);
         Dictionary<DatabaseBase, List<StoredVersion>> connectionsToRemove = new Dictionary<DatabaseBase, List<StoredVersion>>();
 
         while (needToSearch.Count > 0)
         {
-            BackupItem item = needToSearch.Dequeue();
+            BackupEntity item = needToSearch.Dequeue();
             if (!connectionsToRemove.ContainsKey(item.Database))
             {
                 connectionsToRemove.Add(item.Database, new List<StoredVersion>());
@@ -626,7 +633,7 @@ public static class ConsoleActions
                 if (((BackupVersionList)item).GetVersions().Count > 0)
                     connectionsToRemove[item.Database].AddRange(((BackupVersionList)item).GetVersions());
                 else
-                    Log.ErrorFormat4(Resources.strOperationWasCancelled, item.GetPath());
+                    Log.ErrorFormat4(Resources.strOperationWasCancelled, item.Path);
             }
             else if (item is FolderNode)
             {
@@ -643,36 +650,36 @@ public static class ConsoleActions
         {
             try
             {
-                // The dictionary is keyed by DatabaseBase but iterated as CloudHistoryDatabase, so each
+                // The dictionary is keyed by BrowserContext but iterated as BackupPlan, so each
                 // key is cast on enumeration; a key of another type throws an InvalidCastException
                 // inside the worker.
-                foreach (CloudHistoryDatabase storage in connectionsToRemove.Keys)
+                foreach (BackupPlan storage in connectionsToRemove.Keys)
                 {
                     // storageDeleter and versionsDeleter are static so the progress handler, which
                     // runs on the UI thread, can read the current operation.
                     storageDeleter = storage;
-                    using (versionsDeleter = new TransferQueue(storage))
+                    using (versionsDeleter = new CloudOperationManager(storage))
                     {
-                        versionsDeleter.ErrorOccurred(new EventHandler(versionsDeleter_Progress));
-                        versionsDeleter.EnqueueFiles(((DatabaseBase)storage).GetConnection(), connectionsToRemove[storage]);
+                        versionsDeleter.Progress += versionsDeleter_Progress;
+                        versionsDeleter.DeleteFilesFromVersions(storage.Account, connectionsToRemove[storage]);
 
-                        // EnqueueItems returns while the work continues; this loop
+                        // DeleteFilesFromVersions returns while the work continues; this loop
                         // polls every 500 ms and forwards a cancel request from the progress form
                         // until the operation stops.
-                        while (versionsDeleter.IsRunning())
+                        while (versionsDeleter.IsExecuting())
                         {
                             if (DeletionProgress.Cancelled)
                             {
-                                versionsDeleter.FlushQueue();
+                                versionsDeleter.CancelDelete();
                             }
                             System.Threading.Thread.Sleep(500);
                         }
 
-                        deletedCount += versionsDeleter.CompletedCount();
+                        deletedCount += versionsDeleter.CountDeleted();
                         // A later context's error replaces an earlier one, and once Result holds
                         // an error the deleted count is no longer reported.
-                        if (versionsDeleter.LastException() != null)
-                            doWorkEventArgs.Result = versionsDeleter.LastException();
+                        if (versionsDeleter.ErrorAmount != null)
+                            doWorkEventArgs.Result = versionsDeleter.ErrorAmount;
                     }
                 }
             }
@@ -711,13 +718,13 @@ public static class ConsoleActions
                 {
                     if (DeletionProgress.Cancelled)
                     {
-                        DeletionProgress.UpdateProgress(versionsDeleter.PercentComplete(), Resources.strCancelling);
+                        DeletionProgress.UpdateProgress(versionsDeleter.GetProgress(), Resources.strCancelling);
                     }
                     else
                     {
                         string message = string.Format(Resources.strDeletingFilesAndVersionsWithProgress,
-                                                        versionsDeleter.CompletedCount(), versionsDeleter.TotalCount());
-                        DeletionProgress.UpdateProgress(versionsDeleter.PercentComplete(), message);
+                                                        versionsDeleter.CountDeleted(), versionsDeleter.TotalToDelete());
+                        DeletionProgress.UpdateProgress(versionsDeleter.GetProgress(), message);
                     }
                 }
             }
@@ -764,10 +771,10 @@ public static class ConsoleActions
         try
         {
             BaseConnection account = EngineSettings.Instance.GetAccountByID(plan.ConnectionID);
-            CloudHistoryDatabase templates = null;
+            BackupPlan templates = null;
             if (account != null)
             {
-                templates = new CloudHistoryDatabase(account, true, false);
+                templates = new BackupPlan(account, true, false);
             }
 
             RestoreWizard wizard = new RestorePlanWizard(templates, plan, null);
@@ -776,7 +783,7 @@ public static class ConsoleActions
 
             if (wizard.RunBackupNow)
             {
-                PlanPresenter plan2 = RestorePlanFactory().FindPlanItem(wizard.Plan);
+                PlanPresenter plan2 = RestorePlanFactory.FindPlanItem(wizard.Plan);
                 if (plan2 != null)
                 {
                     plan2.StartPlan(MainControlView().Owner, false, false);
@@ -801,7 +808,7 @@ public static class ConsoleActions
     /// <param name="selectedItems">Item to restore</param>
     /// <param name="restorePoint"></param>
     /// <param name="restorePlanType"></param>
-    public static void RestoreSelection(List<BackupItem> selectedItems, DateTime restorePoint, RestorePlanType restorePlanType)
+    public static void RestoreSelection(List<BackupEntity> selectedItems, DateTime restorePoint, RestorePlanType restorePlanType)
     {
         if (SyncEventHub.IsSynchronizing())
         {
@@ -811,7 +818,7 @@ public static class ConsoleActions
 
         try
         {
-            DatabaseBase account = null; 
+            BrowserContext account = null; 
 
             // With no selection the context stays null and the wizard opens with no preselected
             // items.
@@ -830,14 +837,14 @@ public static class ConsoleActions
             {
                 //restoring from storage
                 RestorePlan plan = new RestorePlan();
-                foreach (BackupItem item in selectedItems)
+                foreach (BackupEntity item in selectedItems)
                 {
                     if (item is StoredVersion)
                         plan.Versions.Add(new VersionInfo(item.GetPath(), ((StoredVersion)item).ModifyDateUTC));
                     else if (item is BackupVersionList)
-                        plan.Items.AddPath(item.GetPath());
+                        plan.Items.Add(item.Path);
                     else if (item is FolderNode) 
-                        plan.Items.AddPath(item.GetPath());
+                        plan.Items.Add(item.Path);
                 }
                 wizard = new RestorePlanWizard(account, plan, null);
             }
@@ -858,7 +865,7 @@ public static class ConsoleActions
 
             if (wizard.RunBackupNow)
             {
-                PlanPresenter plan2 = RestorePlanFactory().FindPlanItem(wizard.Plan);
+                PlanPresenter plan2 = RestorePlanFactory.FindPlanItem(wizard.Plan);
                 if (plan2 != null)
                 {
                     plan2.StartPlan(MainControlView().Owner, false, false);
@@ -893,7 +900,7 @@ public static class ConsoleActions
             if (account == null)
                 throw new Exception(Resources.strAccountNotSetted);
 
-            CloudHistoryDatabase templates = new CloudHistoryDatabase(account, true, false);
+            BackupPlan templates = new BackupPlan(account, true, false);
             RestoreWizard wizard;
             if (plan is Plan)
             {
@@ -923,7 +930,7 @@ public static class ConsoleActions
 
             if (wizard.RunBackupNow)
             {
-                PlanPresenter plan2 = RestorePlanFactory().FindPlanItem(wizard.Plan);
+                PlanPresenter plan2 = RestorePlanFactory.FindPlanItem(wizard.Plan);
                 if (plan2 != null)
                 {
                     plan2.StartPlan(MainControlView().Owner, false, false);
@@ -942,28 +949,28 @@ public static class ConsoleActions
         }
     }
 
-    public static RestorePlanWizard CreateRestoreFromPlan(Plan plan, CloudHistoryDatabase connection)
+    public static RestorePlanWizard CreateRestoreFromPlan(Plan plan, BackupPlan connection)
     {
         RestorePlan bPlan = new RestorePlan();
         // Trailing separators are stripped so the folder paths match the form the restore plan
         // expects.
-        bPlan.Items.AddPaths(plan.Items.Select(i => i.Path.TrimEnd('\\', '/')));
+        bPlan.Items.AddRange(plan.Items.Select(i => i.Path.TrimEnd('\\', '/')));
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromExchange(BackupExchangePlan plan, CloudHistoryDatabase connection)
+    public static RestorePlanWizard CreateRestoreFromExchange(BackupExchangePlan plan, BackupPlan connection)
     {
         BackupExchangePlan eplan = plan;
         RestorePlan planExchange;
 
         planExchange = new RestorePlan();
         planExchange.RestorePlanType = RestorePlanType.Default;
-        planExchange.Items.AddPaths(eplan.Databases.Select(database => HistoryPathHelper.GetLocalPathFromHistory(BackupPaths.BuildNamedPath(true, eplan.InstanceName, database.Name))));
+        planExchange.Items.AddRange(eplan.Databases.Select(database => HistoryPathHelper.GetLocalPathFromHistory(FilePathHelperEx.GetNtPathFromStripByInstanceType(true, eplan.InstanceName, database.Name))));
 
         return new RestorePlanWizard(connection, planExchange, eplan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromSystemImage(BackupSystemImagePlan plan, CloudHistoryDatabase connection)
+    public static RestorePlanWizard CreateRestoreFromSystemImage(BackupSystemImagePlan plan, BackupPlan connection)
     {
         var bPlan = new RestorePlan();
 
@@ -975,7 +982,7 @@ public static class ConsoleActions
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromDatabase(BackupDatabasePlan plan, CloudHistoryDatabase connection)
+    public static RestorePlanWizard CreateRestoreFromDatabase(BackupDatabasePlan plan, BackupPlan connection)
     {
         var bPlan = new RestoreDatabasePlan();
         bPlan.DestinationInstanceName = plan.InstanceName;
@@ -988,16 +995,16 @@ public static class ConsoleActions
             var eRestore = new RestoreDatabase();
             eRestore.DatabaseName = db;
             eRestore.InstanceName = plan.InstanceName;
-            bPlan.GetRestoreDatabases().Add(eRestore);
+            ((IMssqlDatabaseSelection)bPlan).Databases.Add(eRestore);
         }
 
         return new RestorePlanWizard(connection, bPlan, plan);
     }
 
-    public static RestorePlanWizard CreateRestoreFromEsxi(BackupVirtualMachinesESXiPlan plan, CloudHistoryDatabase connection)
+    public static RestorePlanWizard CreateRestoreFromEsxi(BackupVirtualMachinesESXiPlan plan, BackupPlan connection)
     {
         var bPlan = new RestoreVirtualMachinesESXiPlan();
-        bPlan.GetRestoredVirtualMachines().AddRange(plan.VirtualMachines.Select(m => new RestoredVirtualMachine(plan.Host, m)));
+        ((IVirtualMachineSelection)bPlan).VirtualMachines.AddRange(plan.VirtualMachines.Select(m => new RestoredVirtualMachine(plan.Host, m)));
 
         return new RestorePlanWizard(connection, bPlan, plan);
     }
@@ -1100,7 +1107,7 @@ public static class ConsoleActions
             return DateTime.MaxValue;
         }
 
-        return SqliteDatabaseAccessor.BaseDatabaseUtil.GetImportEndTime(plan.ImportSettings.JobID);
+        return SqliteDatabaseAccessor.BaseDatabaseUtil.GetLastImportDate(plan.ImportSettings.JobID);
     }
 
 
@@ -1112,7 +1119,7 @@ public static class ConsoleActions
             return;
         }
 
-        SqliteDatabaseAccessor.BaseDatabaseUtil.SetImportStatus(plan.ImportSettings.JobID, state);
+        SqliteDatabaseAccessor.BaseDatabaseUtil.InsertImportStatus(plan.ImportSettings.JobID, state);
 
         if (plan.Status != null && plan.Status.Error is ImportError)
         {
@@ -1125,12 +1132,12 @@ public static class ConsoleActions
 
     #region Quota
 
-    public static CloudHistoryDatabase FindConnection(Guid accountId)
+    public static BackupPlan FindConnection(Guid accountId)
     {
         foreach (BaseConnection account in EngineSettings.Instance.Accounts)
         {
             if (accountId == account.ID)
-                return new CloudHistoryDatabase(account, true, false);
+                return new BackupPlan(account, true, false);
         }
 
         return null;
@@ -1139,7 +1146,7 @@ public static class ConsoleActions
     public static void ForEachRetentionEstimate(Guid connectionId, List<RetentionEstimate> needToFind,
                                                 Action<RetentionEstimate> action)
     {
-        CloudHistoryDatabase connection = FindConnection(connectionId);
+        BackupPlan connection = FindConnection(connectionId);
 
         if (connection == null)
         {
@@ -1175,7 +1182,7 @@ public static class ConsoleActions
         if (!plan.DeleteCloudVersionIfDeletedLocally) //check if version deletion is enabled for current plan
             return timeLeft;
 
-        CloudHistoryDatabase connection = FindConnection(plan.ConnectionID);
+        BackupPlan connection = FindConnection(plan.ConnectionID);
 
         if (connection == null)
         {
@@ -1352,7 +1359,7 @@ public static class ConsoleActions
         }
         else
         {
-            ServiceAccountManager.ResetServiceAccount();
+            AccountPrivileges.CheckServiceRegistered(true);
         }
     }
 
@@ -1376,7 +1383,7 @@ public static class ConsoleActions
         }
         else
         {
-            ServiceAccountManager.StopServiceIfRunning(true);
+            AccountPrivileges.UninstallService(true);
         }
     }
 
@@ -1400,7 +1407,7 @@ public static class ConsoleActions
         }
         else
         {
-            ServiceAccountManager.StartServiceIfNotRunning();
+            AccountPrivileges.CheckAndStartTrayIfClosed();
         }
     }
 

@@ -14,6 +14,10 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Base;
 using Resources = TorbeRo.Backup.Product.Resources;
 using ConsoleResources = TorbeRo.Backup.Console.Properties.Resources;
+using PlanStore = PlanRepository;
+using MessageLogger = WindowsServerClient;
+using AccountPrivileges = ServiceAccountManager;
+using InputFileReader = FileHelper;
 
 /// <summary>
 /// Entry point of the desktop console. A recognised command-line task runs and returns its own exit
@@ -111,7 +115,7 @@ internal static class Launcher
 					// data decides whether the common folder or the per-user folder is the source.
 					if (appFolder.Exists)
 					{
-						LicenseData licenseData = LicenseData.Load(PathHelper2.a(appFolder.FullName, Localization.ResourceKeys.OO()));
+						LicenseData licenseData = LicenseData.A(PathHelper2.a(appFolder.FullName, Localization.ResourceKeys.OO()));
 						bool isCommonUserMode = licenseData.CommonUserMode;
 						DirectoryInfo appOldFolder = isCommonUserMode ? appFolder : appUserFolder;
 						if (appOldFolder.Exists)
@@ -130,7 +134,7 @@ internal static class Launcher
 						Log.Info2("MoveSettingsLogFiles");
 
 						LicenseData.Instance.UserEmail = licenseData.UserEmail;
-						LicenseData.Save();
+						LicenseData.b();
 
 						// The folder is updated only after the copy. The log file name is then
 						// rebuilt under the new folder and saved, so later runs use the moved
@@ -272,7 +276,7 @@ internal static class Launcher
 					try
 					{
 						// Service tasks report success as ExitCodeReboot, not ExitCodeSuccess.
-						ServiceAccountManager.ResetServiceAccount();
+						AccountPrivileges.a(true);
 						return ExitCodeReboot;
 					}
 					catch (Exception ex)
@@ -291,7 +295,7 @@ internal static class Launcher
 				{
 					try
 					{
-						ServiceAccountManager.StartServiceIfNotRunning();
+						AccountPrivileges.d();
 						return ExitCodeReboot;
 					}
 					catch (Exception ex)
@@ -310,7 +314,7 @@ internal static class Launcher
 				{
 					try
 					{
-						ServiceAccountManager.RestartService();
+						AccountPrivileges.A(true);
 						return ExitCodeReboot;
 					}
 					catch (Exception ex)
@@ -376,7 +380,7 @@ internal static class Launcher
 						{
 							// Any failure in this first licensing call ends the process with exit
 							// code 1.
-							LicenseManager2.IsLicensedInRegistry();
+							LicenseManager.f();
 						}
 						catch (WrongProductException ex)
 						{
@@ -401,7 +405,7 @@ internal static class Launcher
 							// A missing licence is only logged, and the licence file dialog still
 							// opens. Other licence errors are shown but startup continues. Any
 							// other exception exits with 1.
-							LicenseManager2.LoadLicenseFromFile();
+							LicenseManager.F();
 						}
 						catch (NoLicenseException ex)
 						{
@@ -460,8 +464,8 @@ internal static class Launcher
 				if (args.Length == 2 && args[0].Equals(Localization.ResourceKeys.oh()))
 				{
 					string path = args[1];
-					plan.InputParameters = File.ReadAllLines(path, Encoding.Unicode);
-					FileHelper.b(path);
+					plan.InputParameters = InputFileReader.A(path, Encoding.Unicode);
+					InputFileReader.b(path);
 				}
 				else
 				{
@@ -494,7 +498,7 @@ internal static class Launcher
 					Log.NoticeFormat("ProcRequestCounter", new object[] { entry.Key, entry.Value.avE, entry.Value.ave });
 				}
 			}
-			SettingsExporter.CleanupTempFiles();
+			ApplicationCleanup.A().D();
 		}
 		// Reached after a caught exception or after the plan form closes.
 		return 0;
@@ -541,11 +545,11 @@ internal static class Launcher
 	/// </summary>
 	static void RunMainForm()
 	{
-		PlanRepository.Initialize(new WindowsServerClient(Localization.ResourceKeys.ok()));
+		PlanStore.A(new MessageLogger(Localization.ResourceKeys.ok()));
 		if (!AppSettingsStore.B())
 		{
 			ConsoleActions.DoBackgroundCheck(null, null);
-			PlanRepository.ReloadPlans();
+			PlanStore.C();
 		}
 
 		ConsoleForm frmConsole = new ConsoleForm();

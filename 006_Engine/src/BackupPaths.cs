@@ -155,4 +155,10 @@ public static class BackupPaths
     {
         return BuildPathOrFallback(isExchange, computerName, dirName, name, GetMetadataFolderName());
     }
+
+    /// <summary>The console's name for BuildNamedPath.</summary>
+    static public string GetNtPathFromStripByInstanceType(bool isExchange, string computerName, string name)
+    {
+        return BuildNamedPath(isExchange, computerName, name);
+    }
 }

@@ -41,6 +41,12 @@ public static class FileHelper
         Delete(path);
     }
 
+    /// <summary>The console's name for File.ReadAllLines (its plan-form input file).</summary>
+    public static string[] A(string path, System.Text.Encoding encoding)
+    {
+        return File.ReadAllLines(path, encoding);
+    }
+
     public static void b(string path)
     {
         Delete(path);

@@ -357,4 +357,8 @@ public static class LicenseManager
         }
         return 0;
     }
+
+    // The console's start-up checks (LicenseManager2): the registry licence, then the licence file.
+    public static bool f() { return LicenseManager2.IsLicensedInRegistry(); }
+    public static void F() { LicenseManager2.LoadLicenseFromFile(); }
 }

@@ -121,6 +121,10 @@ public class ServiceAccountManager
             SetMessage(text);
             SetPercent(progress);
         }
+
+        // The console's names for GetPercent and GetMessage.
+        public int Progress { get { return GetPercent(); } }
+        public string Message { get { return GetMessage(); } }
     }
 
     private static EventHandler<ProgressEventArgs> progressHandler;
@@ -766,4 +770,18 @@ public class ServiceAccountManager
         // service scan fails; rights keeps its default text if the identity check did not run.
         Log2.InfoFormat2(StringTable.lj(), GetCurrentUserName(), Assembly.GetEntryAssembly().Location, rights);
     }
+
+    // The console's names for the service account members above (CheckServiceRegistered and a
+    // reset the account to the local system, the only way the console calls them: with true).
+    public static event EventHandler<ProgressEventArgs> ProgressChanged { add { AddProgressHandler(value); } remove { RemoveProgressHandler(value); } }
+    public static void ChangeEncryptionPassword(string password) { SetServicePassword(password); }
+    public static bool ConvertAccountNameToDomainAccountName(string input, out string domain, out string userName) { return SplitAccountName(input, out domain, out userName); }
+    public static void ChangeServiceAccount(string domain, string userName, string password) { ConfigureServiceLogon(domain, userName, password); }
+    public static void ChangeServiceAccountToLocalSystem() { ResetServiceAccount(); }
+    public static void CheckServiceRegistered(bool value) { ResetServiceAccount(); }
+    public static void a(bool value) { ResetServiceAccount(); }
+    public static void UninstallService(bool failOnStop) { StopServiceIfRunning(failOnStop); }
+    public static void CheckAndStartTrayIfClosed() { StartServiceIfNotRunning(); }
+    public static void d() { StartServiceIfNotRunning(); }
+    public static void A(bool failOnError) { StopServiceIfRunning(failOnError); StartServiceIfNotRunning(failOnError); }
 }

@@ -429,4 +429,14 @@ public class TransferQueue : IDisposable
 	{
 		completedEvent.Set();
 	}
+
+	// The console's names for the members above.
+	public event EventHandler Progress { add { ErrorOccurred(value); } remove { ErrorOccurred2(value); } }
+	public void DeleteFilesFromVersions(BaseConnection con, IEnumerable<StoredVersion> versions) { EnqueueFiles(con, versions); }
+	public bool IsExecuting() { return IsRunning(); }
+	public void CancelDelete() { FlushQueue(); }
+	public int CountDeleted() { return CompletedCount(); }
+	public int TotalToDelete() { return TotalCount(); }
+	public int GetProgress() { return PercentComplete(); }
+	public Exception ErrorAmount { get { return LastException(); } }
 }

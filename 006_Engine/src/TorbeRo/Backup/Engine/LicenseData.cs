@@ -155,6 +155,10 @@ namespace TorbeRo.Backup.Engine
             return new LicenseData();
         }
 
+        // The console's names for Load and Save.
+        public static LicenseData A(string fileName) { return Load(fileName); }
+        public static void b() { Save(); }
+
         public static void Save()
         {
             lock (s_lock)

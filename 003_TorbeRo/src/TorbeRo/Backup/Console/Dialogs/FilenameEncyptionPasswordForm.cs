@@ -129,5 +129,9 @@ namespace TorbeRo.Backup.Console.Dialogs
     private PictureBox pictureBox1;
     private Label labelTitle;
     private Controls.PasswordControl passwordControl1;
+
+    // The console's names for IsPasswordAccepted and InitializeLayout (the password entered).
+    public bool GetAction() { return IsPasswordAccepted(); }
+    public string GetOldPassword() { return InitializeLayout(); }
   }
 }

@@ -92,7 +92,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
         protected override PlanList GetPlanList()
         {
-            return ConsoleActions.RestorePlanFactory();
+            return ConsoleActions.RestorePlanFactory;
         }
     }
 }
