@@ -12,6 +12,7 @@ using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
 using EditCloudBackupPlanWizard = EditBackupPlanWizard2;
+using PlanStore = PlanRepository;
 
 /// <summary>
 /// Presenter for backup plans with an overview control that shows the recurrence settings.
@@ -107,7 +108,7 @@ public class OverviewPlanPresenter : PlanPresenter
 		{
 			try
 			{
-				PlanRepository.DeletePlan(plan);
+				PlanStore.DeletePlan(plan);
 			}
 			catch (Exception ex)
 			{
