@@ -34,4 +34,10 @@ public class BackupFolder3 : BackupItem
         }
         return null;
     }
+
+    /// <summary>The console's name for Files.</summary>
+    public IEnumerable<BackupFileNode> GetRestorePoints() { return Files; }
+
+    /// <summary>The console's name for DisplayName.</summary>
+    public string GetDisplayName() { return DisplayName; }
 }

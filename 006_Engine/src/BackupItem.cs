@@ -131,4 +131,22 @@ public abstract class BackupItem
 	public virtual void Load()
 	{
 	}
+
+	/// <summary>The item's folder name in the storage: its Label.</summary>
+	public virtual string ArchiveFolder
+	{
+		get { return Label; }
+	}
+
+	/// <summary>The console's name for HistoryPath.</summary>
+	public string Path
+	{
+		get { return HistoryPath; }
+	}
+
+	/// <summary>The console's name for Load.</summary>
+	public void Refresh()
+	{
+		Load();
+	}
 }

@@ -65,6 +65,22 @@ public class DatabaseBase
         SetEnabled(enabled);
         SetConnection(connection);
     }
+
+    // The console's names for the account and the database flag.
+    public BaseConnection Account { get { return GetConnection(); } }
+    public BaseConnection GetAccount() { return GetConnection(); }
+    public Guid GetId() { return GetConnection().ID; }
+    public BaseConnection Connection { get { return GetConnection(); } }
+    public bool Tag { get { return GetEnabled(); } }
+
+    /// <summary>
+    /// True when the history is that of the registered storage account itself; a history over a
+    /// copy of the account (another backup prefix) is not its owner.
+    /// </summary>
+    public bool ConnectionOwner
+    {
+        get { return GetConnection() != null && EngineSettings.Instance.GetAccountByID(GetConnection().ID) == GetConnection(); }
+    }
 }
 
 public class ConfigurationLoader
@@ -137,6 +153,11 @@ public class ConfigurationLoader
     {
         loaded = false;
     }
+
+    // The storage page's names for Invalidate, IsLoaded and GetProjectFiles.
+    public void Refresh() { Invalidate(); }
+    public bool IsCacheValid { get { return IsLoaded; } }
+    public List<BackupVersionList> BackupPlans { get { return GetProjectFiles(); } }
 
     public List<BackupVersionList> GetProjectFiles()
     {
