@@ -42,9 +42,15 @@ public class RunningScheduler : IDisposable
         if (File.Exists(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName))
             File.Delete(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName);
         scheduler.StartService();
-        // The boot thread opens the WCF host.
-        for (int i = 0; i < 100 && PlanStatusHost.GetMonitor() == null; i++)
+        // The boot thread opens the WCF host; its monitor is set before the host listens.
+        for (int i = 0; i < 100 && !Listens(port); i++)
             Thread.Sleep(100);
+    }
+
+    static bool Listens(int port)
+    {
+        try { using (new TcpClient("127.0.0.1", port)) return true; }
+        catch (SocketException) { return false; }
     }
 
     public void Dispose()
