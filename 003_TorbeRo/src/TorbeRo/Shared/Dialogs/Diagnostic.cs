@@ -8,6 +8,7 @@ using TorbeRo.Base;
 using TorbeRo.Shared.Controls;
 
 namespace TorbeRo.Shared.Dialogs {
+  using LicenseManager = System.ComponentModel.LicenseManager;
   [System.Reflection.Obfuscation( Exclude = true )]
   public class Diagnostic : Form {
 
@@ -60,7 +61,7 @@ namespace TorbeRo.Shared.Dialogs {
     public Diagnostic() {
       InitializeComponent();
       // In the designer, the runtime sizing and virtual hooks below are skipped.
-      if ( System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
+      if ( LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
         return;
       }
       // Keeps the busy overlay above every other control so it covers them whenever LockControls
@@ -197,7 +198,7 @@ namespace TorbeRo.Shared.Dialogs {
     }
 
     private void Diagnostic_Load( object sender, EventArgs e ) {
-      if ( System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
+      if ( LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
         return;
       }
 
@@ -252,7 +253,7 @@ namespace TorbeRo.Shared.Dialogs {
     }
 
     private void Diagnostic_FormClosing( object sender, FormClosingEventArgs e ) {
-      if ( System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
+      if ( LicenseManager.UsageMode == LicenseUsageMode.Designtime ) {
         return;
       }
       // Prevent close form when background operation in progress

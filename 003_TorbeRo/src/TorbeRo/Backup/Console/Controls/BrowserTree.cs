@@ -14,6 +14,7 @@ using TorbeRo.Client.Options;
 
 namespace TorbeRo.Backup.Console.Controls
 {
+    using LicenseManager = System.ComponentModel.LicenseManager;
     public partial class BrowserTree : UserControl
     {
         CloudFolder m_rootFolder;
@@ -48,7 +49,7 @@ namespace TorbeRo.Backup.Console.Controls
             }
 
             // Stops here in the designer so that icons and feature flags are not loaded there.
-            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime) return;
+            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime) return;
 
             navigateTree.ImageList = IconProvider.a();
             navigateTree.StateImageList = IconProvider.A();

@@ -55,7 +55,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
             // In the designer, settings and accounts are not read, so the form can be shown
             // without them.
-            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
+            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
             {
                 return;
             }

@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 
 namespace TorbeRo.Backup.Console.Controls.Account
 {
+    using LicenseManager = System.ComponentModel.LicenseManager;
     /// <summary>
     /// Drop-down of saved accounts of one type. Index 0 holds the select prompt and index 1 the
     /// create-new entry, with account names from index 2 on. The prompt is taken out while the list
@@ -41,7 +42,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
             // text. In the designer it is always null.
             get
             {
-                if( System.ComponentModel.LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime )
+                if( LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime )
                 {
                     foreach( var connection in EngineSettings.Instance.Accounts )
                         if( connection.DisplayName.Equals( SelectedItem.ToString() ) )

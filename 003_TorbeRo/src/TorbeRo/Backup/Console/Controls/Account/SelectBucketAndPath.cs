@@ -12,6 +12,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 
 namespace TorbeRo.Backup.Console.Controls.Account
 {
+    using LicenseManager = System.ComponentModel.LicenseManager;
     /// <summary>
     /// Picks a cloud bucket or container from a combo. Item 0 holds the "specify bucket" or
     /// "retrieving" placeholder until a load replaces the list. The bucket list loads in the
@@ -226,7 +227,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
             m_createBucketString   = Resources.strCreateNewBucket;
 
             // Fills the combo only at run time, not while the designer hosts the control.
-            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Runtime)
+            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Runtime)
                 ResetCombo();
         }
 

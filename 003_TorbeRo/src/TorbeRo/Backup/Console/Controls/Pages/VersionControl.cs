@@ -14,6 +14,7 @@ using TorbeRo.Backup.Console.Dialogs;
 
 namespace TorbeRo.Backup.Console.Controls.Pages
 {
+	using LicenseManager = System.ComponentModel.LicenseManager;
 	/// <summary>
 	/// Version Control
 	/// </summary>
@@ -42,7 +43,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 			// In the designer only the layout is built; starting the refresh and the timer there
 			// would try to reach the backup engine.
-			if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
+			if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
 				return;
 
 			InitControls();

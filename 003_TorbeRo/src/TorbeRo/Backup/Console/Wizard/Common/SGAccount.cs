@@ -10,6 +10,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Base;
 
 namespace TorbeRo.Backup.Console.Wizard.Common {
+    using LicenseManager = System.ComponentModel.LicenseManager;
     [System.Reflection.Obfuscation]
     public class SGAccount:TorbeRo.Wizard.WizardStep {
 
@@ -46,7 +47,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             InitializeComponent();
 
             // In the designer, Init and the settings reads are skipped.
-            if( System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime ) {
+            if( LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime ) {
                 return;
             }
 

@@ -6,6 +6,7 @@ using TorbeRo.Backup.Engine.Utils.Schedule;
 
 namespace TorbeRo.Backup.Console.Controls.Schedule.Recurrence
 {
+    using LicenseManager = System.ComponentModel.LicenseManager;
     public class Monthly : UserControl
     {
         /// <summary>
@@ -72,7 +73,7 @@ namespace TorbeRo.Backup.Console.Controls.Schedule.Recurrence
             this.InitializeComponent();
             // At design time the lists stay empty. Day and Week rely on FillLists having run,
             // because their getters cast SelectedItem.
-            if (System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
+            if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime)
             {
                 return;
             }
