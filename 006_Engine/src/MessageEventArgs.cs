@@ -44,4 +44,6 @@ public class MessageEventArgs : EventArgs
     }
 
     #endregion
+
+    public string Message => GetMessage();
 }

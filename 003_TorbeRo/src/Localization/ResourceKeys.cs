@@ -4,7 +4,7 @@
 // ignore case. Members passed to ApplyResources/GetString are the object names in the forms' .resx files.
 namespace Localization
 {
-    internal static class ResourceKeys
+    internal abstract class ResourceKeys
     {
         public static string AccountKeyCommandFailed() { return "AccountKeyCommandFailed"; }
         public static string AddAccountFailed() { return "AddAccountFailed"; }

@@ -233,6 +233,9 @@ namespace TorbeRo.Client
         }
 
         #endregion
+
+        /// <summary>The storage's root (GetRootFolder).</summary>
+        public CloudFolder a() => GetRootFolder();
     }
 
     /// <summary>The top level of a storage (buckets, containers, drives).</summary>

@@ -87,5 +87,7 @@ namespace TorbeRo.Backup.Console
         {
             return Resources.progress32;
         }
+
+        public static void OpenURL(string url) => OpenUrl(url);
     }
 }

@@ -131,5 +131,7 @@ namespace TorbeRo.Backup.Console.Controls
             ResumeLayout(false);
             PerformLayout();
         }
+
+        public event EventHandler AccountSettingsChanged { add { AddChanged(value); } remove { RemoveChanged(value); } }
     }
 }

@@ -35,22 +35,22 @@ namespace TorbeRo.Backup.Console.Controls
             // 
             // lblNoteText
             // 
-            resources.ApplyResources(this.lblNoteText, Localization.ResourceKeys.bu());
-            this.lblNoteText.Name = Localization.ResourceKeys.bu();
+            resources.ApplyResources(this.lblNoteText, nx.ny.bu());
+            this.lblNoteText.Name = nx.ny.bu();
             // 
             // lblNote
             // 
-            resources.ApplyResources(this.lblNote, Localization.ResourceKeys.bg());
-            this.lblNote.Name = Localization.ResourceKeys.bg();
+            resources.ApplyResources(this.lblNote, nx.ny.bg());
+            this.lblNote.Name = nx.ny.bg();
             // 
             // NoteControl
             // 
-            resources.ApplyResources(this, Localization.ResourceKeys.Bt());
+            resources.ApplyResources(this, nx.ny.Bt());
             this.AutoScaleMode = global::System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = global::System.Drawing.Color.Transparent;
             this.Controls.Add(this.lblNote);
             this.Controls.Add(this.lblNoteText);
-            this.Name = Localization.ResourceKeys.eA();
+            this.Name = nx.ny.eA();
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -4,6 +4,7 @@ namespace TorbeRo.Backup.Console.Controls
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using nx;
     using TorbeRo.Base;
     using TorbeRo.Wizard;
     

@@ -145,5 +145,9 @@ namespace TorbeRo.Backup.Console.Controls
 		private Label lblDescription;
 
 		private FlowLayoutPanel flowLayoutPanel;
+
+		// The names the pages subscribe under.
+		public event LinkLabelLinkClickedEventHandler LinkClicked { add { AddLinkClickedHandler(value); } remove { RemoveLinkClickedHandler(value); } }
+		public event LinkLabelLinkClickedEventHandler ShortInstructionHelpWordLinkLinkClicked { add { AddLinkClickedHandler(value); } remove { RemoveLinkClickedHandler(value); } }
 	}
 }

@@ -9,6 +9,8 @@ using TorbeRo.Backup.Console.Dialogs.CreateBucket;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using Bucket = TorbeRo.Client.CloudFolder;
+using dl = TorbeRo.Client.IRegionalEndpoint;
 
 namespace TorbeRo.Backup.Console.Controls.Account
 {
@@ -261,15 +263,15 @@ namespace TorbeRo.Backup.Console.Controls.Account
             RefreshBuckets();
 
             BucketName = String.IsNullOrEmpty(backupConnection.Bucket) ? m_specifyBucketString : backupConnection.Bucket;
-            if(backupConnection is TorbeRo.Client.IRegionalEndpoint)
-                BucketRegion = ((TorbeRo.Client.IRegionalEndpoint)backupConnection).Region;
+            if(backupConnection is dl)
+                BucketRegion = ((dl)backupConnection).Region;
 
             // Only S3 lets the user type a bucket name. Other connections keep the DropDownList
             // style.
             if (backupConnection is S3Connection)
                 cmbBuckets.DropDownStyle = ComboBoxStyle.DropDown;
 
-            m_advancedSettingsDialog.Init(m_backupConnection);
+            m_advancedSettingsDialog.A(m_backupConnection);
 
             cmbBuckets.TextChanged += BucketName_Changed;
         }
@@ -419,7 +421,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
                 // The advanced settings dialog is not refreshed for the "retrieving" placeholder.
                 if (cmbBuckets.SelectedItem.ToString() != Resources.strRetrievingData)
-                    m_advancedSettingsDialog.RefreshSettings();
+                    m_advancedSettingsDialog.D();
             }
             RaiseChanged();
         }
@@ -467,7 +469,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
             try
             {
-                foreach (TorbeRo.Client.CloudFolder bucket in m_backupConnection.GetServer().GetRootFolder().C())
+                foreach (Bucket bucket in m_backupConnection.GetServer().a().C())
                 {
                     buckets.Add(new BucketItem(bucket));
                 }
@@ -520,31 +522,31 @@ namespace TorbeRo.Backup.Console.Controls.Account
         {
             // change server setting for bucket
             m_backupConnection.Bucket = BucketName;
-            if (m_backupConnection is TorbeRo.Client.IRegionalEndpoint)
-                ((TorbeRo.Client.IRegionalEndpoint)m_backupConnection).Region = BucketRegion;
-            m_advancedSettingsDialog.RefreshSettings();
+            if (m_backupConnection is dl)
+                ((dl)m_backupConnection).Region = BucketRegion;
+            m_advancedSettingsDialog.D();
         }
 
         void lnkAdvanced_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            m_advancedSettingsDialog.CanEditBackupPath(m_isAllowEditBackupPath);
+            m_advancedSettingsDialog.A(m_isAllowEditBackupPath);
 
             // A snapshot taken before the dialog, so Changed is raised only when a setting really
             // differs.
             BaseConnection currentConnection = m_backupConnection.Clone();
 
-            m_advancedSettingsDialog.Init(m_backupConnection);
+            m_advancedSettingsDialog.A(m_backupConnection);
 
             if (m_advancedSettingsDialog.ShowDialog(FindForm()) != DialogResult.OK)
             {
                 return;
             }
 
-            m_backupConnection.BackupPath = m_advancedSettingsDialog.BackupPath;
-            m_backupConnection.UseSSL = m_advancedSettingsDialog.UseSSL();
-            if (m_backupConnection is S3Connection && ((S3Connection)m_backupConnection).GovCloud != m_advancedSettingsDialog.UseGovCloud())
+            m_backupConnection.BackupPath = m_advancedSettingsDialog.bnR;
+            m_backupConnection.UseSSL = m_advancedSettingsDialog.b();
+            if (m_backupConnection is S3Connection && ((S3Connection)m_backupConnection).GovCloud != m_advancedSettingsDialog.C())
             {
-                ((S3Connection)m_backupConnection).GovCloud = m_advancedSettingsDialog.UseGovCloud();
+                ((S3Connection)m_backupConnection).GovCloud = m_advancedSettingsDialog.C();
                 // A GovCloud change empties the loaded list, so the next drop-down fetches buckets
                 // again.
                 RefreshBuckets();
@@ -613,5 +615,17 @@ namespace TorbeRo.Backup.Console.Controls.Account
         }
 
         #endregion
+
+        // The names the options pages call.
+        public void Init(BaseConnection backupConnection) => SetConnection(backupConnection);
+        public void Connect(BaseConnection backupConnection) => SetConnection(backupConnection);
+        public void FocusBucketName() => FocusBucketList();
+        public void SetFocusToInvalidBucketRegion() => FocusBucketList();
+        public void Clear() => ResetBucketName();
+        public void Initialize() => ResetBucketName();
+        public void ResetValues() => ResetBucketName();
+        public void SaveValues() => RefreshBuckets();
+        public void SetCredentialsChaned(EventHandler handler) => AddChanged(handler);
+        public event EventHandler SettingsChanged { add { AddChanged(value); } remove { RemoveChanged(value); } }
     }
 }

@@ -38,57 +38,57 @@ namespace TorbeRo.Backup.Console.Controls.Options
             // 
             // lblDescription
             // 
-            resources.ApplyResources(this.lblDescription, Localization.ResourceKeys.Cg());
+            resources.ApplyResources(this.lblDescription, UiText.ResourceNames.Cg());
             // 
             // ctlTransferOption
             // 
-            resources.ApplyResources(this.ctlTransferOption, Localization.ResourceKeys.dQ());
+            resources.ApplyResources(this.ctlTransferOption, UiText.ResourceNames.dQ());
             this.ctlTransferOption.DefaultMaxSpeed = 1000L;
             this.ctlTransferOption.MaxSpeed = 1000L;
-            this.ctlTransferOption.Name = Localization.ResourceKeys.dQ();
+            this.ctlTransferOption.Name = UiText.ResourceNames.dQ();
             this.ctlTransferOption.Unlimited = true;
             // 
             // ctlTransferLocalOption
             // 
-            resources.ApplyResources(this.ctlTransferLocalOption, Localization.ResourceKeys.dq());
+            resources.ApplyResources(this.ctlTransferLocalOption, UiText.ResourceNames.dq());
             this.ctlTransferLocalOption.DefaultMaxSpeed = 1000L;
             this.ctlTransferLocalOption.MaxSpeed = 1000L;
-            this.ctlTransferLocalOption.Name = Localization.ResourceKeys.dq();
+            this.ctlTransferLocalOption.Name = UiText.ResourceNames.dq();
             this.ctlTransferLocalOption.Unlimited = true;
             // 
             // chkScheduleTransferSpeed
             // 
-            resources.ApplyResources(this.chkScheduleTransferSpeed, Localization.ResourceKeys.dR());
-            this.chkScheduleTransferSpeed.Name = Localization.ResourceKeys.dR();
+            resources.ApplyResources(this.chkScheduleTransferSpeed, UiText.ResourceNames.dR());
+            this.chkScheduleTransferSpeed.Name = UiText.ResourceNames.dR();
             this.chkScheduleTransferSpeed.UseVisualStyleBackColor = true;
             this.chkScheduleTransferSpeed.CheckedChanged += new System.EventHandler(this.chkScheduleTransferSpeed_CheckedChanged);
             // 
             // btnAdd
             // 
-            resources.ApplyResources(this.btnAdd, Localization.ResourceKeys.dr());
-            this.btnAdd.Name = Localization.ResourceKeys.dr();
+            resources.ApplyResources(this.btnAdd, UiText.ResourceNames.dr());
+            this.btnAdd.Name = UiText.ResourceNames.dr();
             this.btnAdd.UseVisualStyleBackColor = true;
             this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
             // 
             // btnEdit
             // 
-            resources.ApplyResources(this.btnEdit, Localization.ResourceKeys.dS());
-            this.btnEdit.Name = Localization.ResourceKeys.dS();
+            resources.ApplyResources(this.btnEdit, UiText.ResourceNames.dS());
+            this.btnEdit.Name = UiText.ResourceNames.dS();
             this.btnEdit.UseVisualStyleBackColor = true;
             this.btnEdit.Click += new System.EventHandler(this.btnEdit_Click);
             // 
             // btnDelete
             // 
-            resources.ApplyResources(this.btnDelete, Localization.ResourceKeys.ds());
-            this.btnDelete.Name = Localization.ResourceKeys.ds();
+            resources.ApplyResources(this.btnDelete, UiText.ResourceNames.ds());
+            this.btnDelete.Name = UiText.ResourceNames.ds();
             this.btnDelete.UseVisualStyleBackColor = true;
             this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
             // 
             // lvSchedule
             // 
-            resources.ApplyResources(this.lvSchedule, Localization.ResourceKeys.dT());
+            resources.ApplyResources(this.lvSchedule, UiText.ResourceNames.dT());
             this.lvSchedule.MultiSelect = false;
-            this.lvSchedule.Name = Localization.ResourceKeys.dT();
+            this.lvSchedule.Name = UiText.ResourceNames.dT();
             this.lvSchedule.ShowItemToolTips = true;
             this.lvSchedule.UseCompatibleStateImageBehavior = false;
             this.lvSchedule.View = System.Windows.Forms.View.List;
@@ -105,8 +105,8 @@ namespace TorbeRo.Backup.Console.Controls.Options
             this.Controls.Add(this.chkScheduleTransferSpeed);
             this.Controls.Add(this.ctlTransferLocalOption);
             this.Controls.Add(this.ctlTransferOption);
-            resources.ApplyResources(this, Localization.ResourceKeys.bY());
-            this.Name = Localization.ResourceKeys.dt();
+            resources.ApplyResources(this, UiText.ResourceNames.bY());
+            this.Name = UiText.ResourceNames.dt();
             this.Controls.SetChildIndex(this.ctlTransferOption, 0);
             this.Controls.SetChildIndex(this.pictureBox, 0);
             this.Controls.SetChildIndex(this.line, 0);

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -46,7 +47,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strCloudianAccountURL);
+            ExternalLauncher.Open(Resources.strCloudianAccountURL);
         }
         #endregion
 

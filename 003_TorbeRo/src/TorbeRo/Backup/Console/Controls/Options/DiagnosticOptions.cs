@@ -52,7 +52,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 				m_errorMessage = Resources.strLogFileIsNotSpecified;
 				// This key is what SetFocusToInvalidControl compares against to put focus on the
 				// path box.
-				m_actionIfInvalid = Localization.ResourceKeys.iJ();
+				m_actionIfInvalid = UiText.ResourceNames.iJ();
 				return m_isValid;
 			}
 		}
@@ -78,7 +78,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 				listLogLevels.Add(new LogLevelItem(LoggingLevel.Error));
 			
 			cmbLevels.DataSource = listLogLevels;
-			cmbLevels.DisplayMember = Localization.ResourceKeys.ez();
+			cmbLevels.DisplayMember = UiText.ResourceNames.ez();
 			// IsEquivalentTo lets Full and ReadOnlyOperations select the Information item; with no
 			// match SelectedItem is null.
 			cmbLevels.SelectedItem = listLogLevels.Find(new LogLevelItem(EngineSettings.Instance.LoggingLevel).IsEquivalentTo);
@@ -101,7 +101,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 		{
 			if (m_actionIfInvalid != null)
 			{
-				if (!(m_actionIfInvalid == Localization.ResourceKeys.iJ()))
+				if (!(m_actionIfInvalid == UiText.ResourceNames.iJ()))
 					return;
 
 				txtPath.Focus();

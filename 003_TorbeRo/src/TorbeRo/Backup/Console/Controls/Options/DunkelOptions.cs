@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console.Controls.Account;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -63,7 +64,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             textServicePoint.Text = DunkelConnection.ServicePoint;
             textServicePoint.TextChanged += OnCredentialsChanged;
 
-            selectBucketAndPath.SetConnection(DunkelConnection);
+            selectBucketAndPath.Init(DunkelConnection);
         }
 
         #region Event handlers
@@ -86,7 +87,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strDunkelAccountURL);
+            ExternalLauncher.Open(Resources.strDunkelAccountURL);
         }        
         #endregion
 

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -38,7 +39,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 		{
 			// The help link opens the provider's credentials page rather than the base class's
 			// help.
-			TorbeRo.Backup.Console.LinkOpener.Open(Resources.urlEasyStorageCredentials);
+			ExternalLauncher.Open(Resources.urlEasyStorageCredentials);
 		}
 
 

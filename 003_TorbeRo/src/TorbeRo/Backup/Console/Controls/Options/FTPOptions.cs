@@ -264,7 +264,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 			try
 			{
 				ImportFTP dlg = new ImportFTP();
-				dlg.ResetSelection();
+				dlg.ResetImportInfo();
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 				{
 					try

@@ -188,7 +188,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             txtPath.Text = ((FileSystemConnection)Connection).Path;
             // The advanced dialog is primed from the same connection, so its backup path starts in
             // step with the panel.
-            m_advancedSettingsDialog.Init(Connection);
+            m_advancedSettingsDialog.Initialize(Connection);
         }
         protected override void SubscribeEvents()
         {
@@ -270,7 +270,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             {
                 // The dialog field and the connection are both updated, so the advanced dialog
                 // shows the new backup path.
-                m_advancedSettingsDialog.BackupPath = newBackupPath; //do immediately because BackupPath will be not registered yet
+                m_advancedSettingsDialog.m_backupPath = newBackupPath; //do immediately because BackupPath will be not registered yet
                 m_connection.BackupPath = newBackupPath;
                 m_changed = true;
 
@@ -358,18 +358,18 @@ namespace TorbeRo.Backup.Console.Controls.Options
         {
             // The connection is snapshotted before the dialog opens, so that a confirmed dialog
             // which changed nothing does not mark the panel as changed.
-            m_advancedSettingsDialog.CanEditBackupPath(true);
+            m_advancedSettingsDialog.CheckIsValid(true);
 
             // Changes detection
             BaseConnection clone = m_connection.Clone();
-            m_advancedSettingsDialog.Init(m_connection);
+            m_advancedSettingsDialog.Initialize(m_connection);
 
             // Cancel keeps the connection as it was. Only the backup path is copied back on OK,
             // and other settings are assumed to be applied by the dialog to the shared connection.
             if (m_advancedSettingsDialog.ShowDialog(this.FindForm()) != DialogResult.OK)
                 return;
 
-            m_connection.BackupPath = m_advancedSettingsDialog.BackupPath;
+            m_connection.BackupPath = m_advancedSettingsDialog.m_backupPath;
 
             if (!m_connection.IsEqual(clone))
             {

@@ -8,6 +8,7 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Product;
 using Resources = TorbeRo.Backup.Console.Properties.Resources;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -121,10 +122,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
             txtDisplayName.Text = Connection.DisplayName;
 
             accountS3Settings.AccessKey = ((GoogleConnection) Connection).AccessKey;
-            accountS3Settings.SecretKey = ((GoogleConnection) Connection).DecryptedSecretKey;
+            accountS3Settings.SecretKey = ((GoogleConnection) Connection).SecretKey;
             // Bucket selection is connected only after the keys are loaded, since listing buckets
             // needs credentials.
-            selectBucketAndPath.SetConnection(Connection);
+            selectBucketAndPath.Connect(Connection);
         }
 
         protected override void Dispose(bool disposing)
@@ -145,7 +146,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         protected override void OnCredentialsChanged(object sender, EventArgs e)
         {
             ((GoogleConnection) Connection).AccessKey = accountS3Settings.AccessKey;
-            ((GoogleConnection) Connection).DecryptedSecretKey = accountS3Settings.SecretKey;
+            ((GoogleConnection) Connection).SecretKey = accountS3Settings.SecretKey;
             // Changing the credentials can change which buckets are visible, so the list is
             // reloaded.
             selectBucketAndPath.RefreshBuckets();
@@ -158,7 +159,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// <param name="e">The <see cref="LinkLabelLinkClickedEventArgs"/> instance containing the event data.</param>
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            TorbeRo.Backup.Console.LinkOpener.OpenUrl(Constants.Product.GoogleOptions_URL);
+            ExternalLauncher.OpenUrl(Constants.Product.GoogleOptions_URL);
         }
         #endregion
 
@@ -172,12 +173,12 @@ namespace TorbeRo.Backup.Console.Controls.Options
             try
             {
                 var importDialog = new ImportGoogleSettings();
-                importDialog.ResetSelection();
+                importDialog.CustomInitialization();
                 if (importDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     // The bucket selector is reset before the imported connection replaces the
                     // current one. A result of any other type is ignored.
-                    selectBucketAndPath.ResetBucketName();
+                    selectBucketAndPath.Initialize();
 
                     if (importDialog.ImportedConnection is GoogleConnection)
                     {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Product;
 using Resources = TorbeRo.Backup.Console.Properties.Resources;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -51,7 +52,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         #region Overriden Methods
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            TorbeRo.Backup.Console.LinkOpener.OpenUrl(Constants.Product.MezeoOptions_URL);
+            ExternalLauncher.OpenUrl(Constants.Product.MezeoOptions_URL);
         }
 
         protected override void Dispose(bool disposing)

@@ -9,6 +9,7 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
+using ShrinkProgressEventArgs = MessageEventArgs;
 
     namespace TorbeRo.Backup.Console.Controls.Options
     {
@@ -88,14 +89,14 @@ using static TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor;
                 BaseDatabaseUtil.ShrinkDatabase(Database_ShrinkProgress);
             }
 
-            private void Database_ShrinkProgress(object sender, MessageEventArgs e)
+            private void Database_ShrinkProgress(object sender, ShrinkProgressEventArgs e)
             {
                 if (workingDialog != null)
                 {
-                    workingDialog.UpdateProgress(0, e.GetMessage());
+                    workingDialog.UpdateProgress(0, e.Message);
                     // The last progress message is kept as the result text for the completion box,
                     // so the box shows whatever the shrink reported last.
-                    strErrorMessage = e.GetMessage();
+                    strErrorMessage = e.Message;
                 }
             }
 

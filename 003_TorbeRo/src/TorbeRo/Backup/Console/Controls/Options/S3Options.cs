@@ -7,6 +7,7 @@ using TorbeRo.Backup.Console.Dialogs.Import;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -164,7 +165,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             txtDisplayName.Text = S3Connection.DisplayName;
             accountS3Settings.AccessKey = S3Connection.Key;
             accountS3Settings.SecretKey = S3Connection.SecretKey;
-            selectBucketAndPath.SetConnection(S3Connection);
+            selectBucketAndPath.Init(S3Connection);
         }
 
         /// <summary>
@@ -172,7 +173,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void UnsubscribeEvents()
         {
-            accountS3Settings.RemoveChanged(OnCredentialsChanged);
+            accountS3Settings.AccountSettingsChanged -= OnCredentialsChanged;
             txtDisplayName.TextChanged -= TxtDisplayNameTextChanged;
         }
 
@@ -181,7 +182,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected override void SubscribeEvents()
         {
-            accountS3Settings.AddChanged(OnCredentialsChanged);
+            accountS3Settings.AccountSettingsChanged += OnCredentialsChanged;
             txtDisplayName.TextChanged += TxtDisplayNameTextChanged;
         }
 
@@ -205,7 +206,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     accountS3Settings.FocusSecretKey();
                     break;
                 case "BucketName":
-                    selectBucketAndPath.FocusBucketList();
+                    selectBucketAndPath.FocusBucketName();
                     break;
             }
         }
@@ -254,7 +255,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             try
             {
                 var importForm = new ImportSettings();
-                importForm.ResetSelection();
+                importForm.InitExternalParameters();
 
                 // Only an OK result replaces the connection; any other result leaves the panel as
                 // it was.
@@ -262,7 +263,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 {
                     // Clears the old bucket selection before the imported connection is applied,
                     // so no stale bucket carries over.
-                    selectBucketAndPath.ResetBucketName();
+                    selectBucketAndPath.Clear();
                     try
                     {
                         // A failure here is logged as an import error; failures while opening the
@@ -294,7 +295,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// </summary>
         protected virtual void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            TorbeRo.Backup.Console.LinkOpener.Open(Resources.strAmazonAccountURL);
+            ExternalLauncher.Open(Resources.strAmazonAccountURL);
         }
         #endregion
 
@@ -347,7 +348,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             prompt.BackColor = System.Drawing.Color.FromArgb(234, 255, 204);
             prompt.BorderStyle = BorderStyle.FixedSingle;
             prompt.Name = "prompt";
-            prompt.AddLinkClickedHandler(OnHelpLinkClicked);
+            prompt.ShortInstructionHelpWordLinkLinkClicked += OnHelpLinkClicked;
             // lblAccount
             resources.ApplyResources(lblAccount, "lblAccount");
             lblAccount.Name = "lblAccount";
@@ -362,7 +363,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             selectBucketAndPath.AllowEditBackupPath = true;
             resources.ApplyResources(selectBucketAndPath, "selectBucketAndPath");
             selectBucketAndPath.Name = "selectBucketAndPath";
-            selectBucketAndPath.AddChanged(S3BucketsControlChanged);
+            selectBucketAndPath.SettingsChanged += S3BucketsControlChanged;
             // txtDisplayName
             resources.ApplyResources(txtDisplayName, "txtDisplayName");
             txtDisplayName.Name = "txtDisplayName";

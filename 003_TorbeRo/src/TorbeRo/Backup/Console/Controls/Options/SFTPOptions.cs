@@ -84,7 +84,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
             tbPrivateKeyPath.Text = m_connection.PrivateKeyFilePath;
 
-            advancedSettings.Init(m_connection);
+            advancedSettings.FillControls(m_connection);
 
             // Setting Checked to a value it already has raises no CheckedChanged, so the enabled
             // state of the key and password controls is synced explicitly here.
@@ -137,7 +137,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             m_connection.UsePublicKeyAuthentication = rbUsePublicKey.Checked;
             m_connection.PrivateKeyFilePath = tbPrivateKeyPath.Text;
 
-            advancedSettings.ApplySettings();
+            advancedSettings.UpdateConnectionObject();
 
             m_changed = true;
             RecalculateWarningPromptVirtualDisk(tbPath.Text);
@@ -175,7 +175,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 if (tbBucket.Text.Trim() == String.Empty)
                 {
                     m_errorMessage = Resources.strDisplayNameIsNotSpecified;
-                    m_actionIfInvalid = Localization.ResourceKeys.Ch();
+                    m_actionIfInvalid = UiText.ResourceNames.Ch();
                     return m_isValid = false;
                 }
 
@@ -186,7 +186,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 if (accountWithSameDisplayName != null && Connection.ID != accountWithSameDisplayName.ID)
                 {
                     m_errorMessage = Resources.strAccountIsAlreadyRegistered;
-                    m_actionIfInvalid = Localization.ResourceKeys.Ch();
+                    m_actionIfInvalid = UiText.ResourceNames.Ch();
                     return m_isValid = false;
                 }
 
@@ -197,7 +197,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
         public override void SetFocusTo(string action)
         {
-            if (action != null && action == Localization.ResourceKeys.Cj())
+            if (action != null && action == UiText.ResourceNames.Cj())
             {
                 tbBucket.Select();
             }
@@ -205,7 +205,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
         public override void SetFocusToInvalidControl()
         {
-            if (m_actionIfInvalid != null && m_actionIfInvalid == Localization.ResourceKeys.Ch())
+            if (m_actionIfInvalid != null && m_actionIfInvalid == UiText.ResourceNames.Ch())
             {
                 tbBucket.Focus();
                 tbBucket.SelectAll();
@@ -220,7 +220,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             // panel as changed.
             BaseConnection prevativeConnection = m_connection.Clone();
 
-            advancedSettings.Init(m_connection);
+            advancedSettings.FillControls(m_connection);
 
             // On cancel the connection and m_changed stay as they were.
             if (advancedSettings.ShowDialog(FindForm()) != DialogResult.OK)
@@ -228,7 +228,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 return;
             }
 
-            m_connection.BackupPath = advancedSettings.BackupPath;
+            m_connection.BackupPath = advancedSettings.DefaultBackupPath;
 
             if (!m_connection.IsEqual(prevativeConnection))
             {
@@ -254,7 +254,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             {
                 var importDlg = new ImportSFTP();
 
-                importDlg.ResetSelection();
+                importDlg.FillSettings();
 
                 if (importDlg.ShowDialog(this) == DialogResult.OK)
                 {
@@ -267,13 +267,13 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     }
                     catch (Exception ex)
                     {
-                        Log.ErrorWithException(Localization.ResourceKeys.CK(), ex);
+                        Log.ErrorWithException(UiText.ResourceNames.CK(), ex);
                     }
                 }
             }
             catch (Exception exc)
             {
-                Log.ErrorWithException(Localization.ResourceKeys.Ck(), exc);
+                Log.ErrorWithException(UiText.ResourceNames.Ck(), exc);
             }
         }
 

@@ -7,6 +7,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Wizard;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -55,7 +56,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The account page address comes from the localized string resources.
-            TorbeRo.Backup.Console.LinkOpener.Open(strings.WEBLINK_TISCALI_FOR_MYACCOUNT);
+            ExternalLauncher.Open(strings.WEBLINK_TISCALI_FOR_MYACCOUNT);
         }
 
         /// <summary>

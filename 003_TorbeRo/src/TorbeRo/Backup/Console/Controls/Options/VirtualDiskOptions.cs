@@ -9,6 +9,7 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using Exception = System.Exception;
 using TorbeRo.Backup.Engine.Driver;
+using ExternalLauncher = TorbeRo.Backup.Console.LinkOpener;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -175,7 +176,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         bool restartRequired;
         bool isAppliedToDesktop = false;
         // Desktop icons are processed before the driver is removed.
-        DriverManager.ForceProcessDesktopIcons(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), ref isAppliedToDesktop);
+        DriverManager.ForceProcessDesktopIcons(Windows.User.GetDesktopFolder(), ref isAppliedToDesktop);
         DriverManager.UninstallDriver(Product.Resources.strProductName, out restartRequired);
         if (restartRequired)
         {
@@ -250,10 +251,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
           Resources.MainIcon.Save(stream);
         }
         bool isAppliedToDesktop = false;
-        DriverManager.ForceProcessDesktopIcons(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), ref isAppliedToDesktop);
+        DriverManager.ForceProcessDesktopIcons(Windows.User.GetDesktopFolder(), ref isAppliedToDesktop);
         // Reset so the logged value reflects only SetDesktopIcon.
         isAppliedToDesktop = false;
-        DriverManager.SetDesktopIcon(tmpIco, Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), ref isAppliedToDesktop);
+        DriverManager.SetDesktopIcon(tmpIco, Windows.User.GetDesktopFolder(), ref isAppliedToDesktop);
         Log.InfoFormat4("Remove Icon={0}", isAppliedToDesktop);
         File.Delete(tmpIco);
       }
@@ -404,10 +405,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
       {
         case ProcessorArchitecture.IA64:
         case ProcessorArchitecture.Amd64:
-          TorbeRo.Backup.Console.LinkOpener.OpenUrl(Resources.strDriverPackageX64);
+          ExternalLauncher.OpenURL(Resources.strDriverPackageX64);
           break;
         default:
-          TorbeRo.Backup.Console.LinkOpener.OpenUrl(Resources.strDriverPackageX86);
+          ExternalLauncher.OpenURL(Resources.strDriverPackageX86);
           break;
       }
       

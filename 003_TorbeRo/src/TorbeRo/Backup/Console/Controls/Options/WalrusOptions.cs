@@ -153,7 +153,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
       txtServicePoint.Text = WalrusConnection.ServicePoint;
       txtQueryID.Text = WalrusConnection.Key;
       txtSecretKey.Text = WalrusConnection.SecretKey;
-      selectBucketAndPath.SetConnection(WalrusConnection);
+      selectBucketAndPath.Init(WalrusConnection);
 
     }
 
@@ -191,7 +191,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
           }
         case "selectBucketAndPath":
           {
-            selectBucketAndPath.FocusBucketList();
+            selectBucketAndPath.SetFocusToInvalidBucketRegion();
           }
           break;
         default:
@@ -226,12 +226,12 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
     private void txtPublicKey_TextChanged(object sender, EventArgs e)
     {
-      // Any credential or endpoint edit updates all three fields. The bucket selector then
-      // refreshes its bucket list, since the list depends on them.
+      // Any credential or endpoint edit updates all three fields. The bucket selector is then told
+      // to save its values, since it may depend on them.
       WalrusConnection.ServicePoint = txtServicePoint.Text.Trim();
       WalrusConnection.Key = txtQueryID.Text.Trim();
       WalrusConnection.SecretKey = txtSecretKey.Text.Trim();
-      selectBucketAndPath.RefreshBuckets();
+      selectBucketAndPath.SaveValues();
       m_changed = true;
     }
 
@@ -262,7 +262,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         {
           // The bucket selection is cleared even when the imported connection is of another type
           // and is ignored.
-          selectBucketAndPath.ResetBucketName();
+          selectBucketAndPath.ResetValues();
           if (dlgImport.ImportedConnection is WalrusConnection)
           {
             Connection = dlgImport.ImportedConnection as WalrusConnection;
@@ -336,7 +336,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
       resources.ApplyResources(this.selectBucketAndPath, "selectBucketAndPath");
       this.selectBucketAndPath.ComboBoxLocation = 103;
       this.selectBucketAndPath.Name = "selectBucketAndPath";
-      this.selectBucketAndPath.AddChanged(new System.EventHandler(this.selectBucketAndPath_RegionChanged));
+      this.selectBucketAndPath.SetCredentialsChaned(new System.EventHandler(this.selectBucketAndPath_RegionChanged));
       resources.ApplyResources(this.lblDisplayName, "lblDisplayName");
       this.lblDisplayName.Name = "lblDisplayName";
       resources.ApplyResources(this.txtDisplayName, "txtDisplayName");

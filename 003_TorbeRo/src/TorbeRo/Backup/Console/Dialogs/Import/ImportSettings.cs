@@ -300,5 +300,11 @@ namespace TorbeRo.Backup.Console.Dialogs.Import
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).EndInit();
             this.ResumeLayout(false);
         }
+
+        // The names the options pages call.
+        public void ResetImportInfo() => ResetSelection();
+        public void FillSettings() => ResetSelection();
+        public void CustomInitialization() => ResetSelection();
+        public void InitExternalParameters() => ResetSelection();
     }
 }

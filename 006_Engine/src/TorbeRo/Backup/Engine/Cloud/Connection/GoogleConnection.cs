@@ -160,7 +160,9 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
             }
         }
 
-
+        /// <summary>The secret key in plain (DecryptedSecretKey).</summary>
+        [XmlIgnore]
+        public string SecretKey { get { return DecryptedSecretKey; } set { DecryptedSecretKey = value; } }
     }
 
 }

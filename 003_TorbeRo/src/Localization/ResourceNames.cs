@@ -1,0 +1,11 @@
+// The console's hidden strings under the other names the first commit's files give them
+// (UiText.ResourceNames, nx.ny): each is Localization.ResourceKeys.
+namespace UiText
+{
+    internal abstract class ResourceNames : Localization.ResourceKeys { }
+}
+
+namespace nx
+{
+    internal abstract class ny : Localization.ResourceKeys { }
+}
