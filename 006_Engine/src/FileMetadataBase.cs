@@ -120,4 +120,7 @@ public abstract class FileMetadataBase
             get { return this; }
         }
     }
+
+    public FileAttributes a() => Attributes;
+    public bool F() => IsMountPoint;
 }

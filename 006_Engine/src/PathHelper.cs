@@ -213,4 +213,10 @@ public static class PathHelper
     {
         return !string.IsNullOrEmpty(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0;
     }
+
+    /// <summary>The share a path lies on (GetNetworkSharePath).</summary>
+    public static string b(string path) => GetNetworkSharePath(path);
+
+    /// <summary>True for a UNC path.</summary>
+    public static bool a(string path) => DrivePathParser.IsUncPath(path);
 }

@@ -603,4 +603,6 @@ public static class VssSnapshotManager
 
         return exp.Drive.Share.Address.ToLower();
     }
+
+    public static bool A(DriveInfo di) => IsSupportedDrive(di);
 }

@@ -11,13 +11,19 @@ using System.Drawing;
 using System.Windows.Forms;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using Bucket = TorbeRo.Client.CloudFolder;
+using StorageObject = TorbeRo.Client.CloudFile;
+using StorageFile = TorbeRo.Client.CloudFile2;
+using SettingsTreeSource = TorbeRo.Client.PhysicalFileClient;
+using IFileMetadata = FileMetadataBase;
+using gJ = VssSnapshotManager;
 
 namespace TorbeRo.Backup.Console.Controls
 {
     using LicenseManager = System.ComponentModel.LicenseManager;
     public partial class BrowserTree : UserControl
     {
-        CloudFolder m_rootFolder;
+        Bucket m_rootFolder;
         PlanItems m_originalSelectedPlanItems;
         readonly PlanItems m_reserved = new PlanItems();
         PlanItems m_reservedExcluded;
@@ -198,7 +204,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     // A node counts only if PathHelper.b yields a share for its path. The set is
                     // keyed on FullPath, so duplicate nodes count once.
-                    var share = PathHelper.GetNetworkSharePath(node.FullPath);
+                    var share = PathHelper.b(node.FullPath);
                     Log.Info2(string.Format(Localization.ResourceKeys.gI(), node.StateImageIndex, share, node.FullPath));
 
                     if (!string.IsNullOrEmpty(share))
@@ -228,7 +234,7 @@ namespace TorbeRo.Backup.Console.Controls
                 if (node.StateImageIndex == 0) //not selected
                     continue;
 
-                var share = PathHelper.GetNetworkSharePath(node.FullPath);
+                var share = PathHelper.b(node.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -240,7 +246,7 @@ namespace TorbeRo.Backup.Console.Controls
             // click before the state changes.
             if (selectedNode != null)
             {
-                var share = PathHelper.GetNetworkSharePath(selectedNode.FullPath);
+                var share = PathHelper.b(selectedNode.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -316,7 +322,7 @@ namespace TorbeRo.Backup.Console.Controls
                         // A plain prefix match. Besides real children it also matches siblings
                         // whose names share the prefix (for example, a path ending in "Data" also
                         // matches "Data2").
-                        if (path.StartsWith(((CloudFile)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
+                        if (path.StartsWith(((StorageObject)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             m_reserved.RemoveAt(i);
                         }
@@ -331,7 +337,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         var path = m_reservedExcluded[i].Path;
 
-                        if (path.StartsWith(((CloudFile)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
+                        if (path.StartsWith(((StorageObject)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             m_reservedExcluded.RemoveAt(i);
                         }
@@ -467,9 +473,9 @@ namespace TorbeRo.Backup.Console.Controls
             }
         }
 
-        private PhysicalFileClient CreateMyFtpServer()
+        private SettingsTreeSource CreateMyFtpServer()
         {
-            return new PhysicalFileClient(new PhysicalFileSettings());
+            return new SettingsTreeSource(new PhysicalFileSettings());
         }
 
         /// <summary>
@@ -477,14 +483,14 @@ namespace TorbeRo.Backup.Console.Controls
         /// It builds TreeNodes without attaching them to the tree. It also updates the node lists
         /// and m_reserved/m_reservedExcluded, so it must not run twice at once.
         /// </summary>
-        private TreeNode[] GetFolderChilds(CloudFolder folder, bool isChecked, string mask, out PlanItems preserved)
+        private TreeNode[] GetFolderChilds(Bucket folder, bool isChecked, string mask, out PlanItems preserved)
         {
             var childNodes = new List<TreeNode>();
 
             EngineSettings.Instance.FindShareAndConnect(folder.fc());
-            CloudFolder[] childFolders = folder.a(folder.fc());
+            Bucket[] childFolders = folder.a(folder.fc());
 
-            var treeNodeProperties = new Dictionary<CloudFolder, TreeNodeTypeAndVssProps>();
+            var treeNodeProperties = new Dictionary<Bucket, TreeNodeTypeAndVssProps>();
 
 
             // A null path means the root: the node lists are rebuilt from scratch, so the clears
@@ -521,11 +527,11 @@ namespace TorbeRo.Backup.Console.Controls
 
                     if (!skipDrive) continue;
 
-                    foreach (CloudFolder childFolder in childFolders)
+                    foreach (Bucket childFolder in childFolders)
                     {
                         if (String.Compare(childFolder.fc(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
                         {
-                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.IsSupportedDrive(drive)));
+                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, gJ.A(drive)));
                             break;
                         }
                     }
@@ -575,7 +581,7 @@ namespace TorbeRo.Backup.Console.Controls
                 // because the Dictionary.Add calls below throw on a repeated key.
                 foreach (PlanItem path in m_reserved)
                 {
-                    if (DrivePathParser.IsUncPath(path.Path))
+                    if (PathHelper.a(path.Path))
                     {
                         string hostName = PathHelper.GetUncComputer(path.Path);
                         string shareName = PathHelper.GetFileName(PathHelper.GetNetworkSharePath(path.Path));
@@ -619,12 +625,12 @@ namespace TorbeRo.Backup.Console.Controls
 
                 foreach (var hostRemoteShare in hostRemoteShares)
                 {
-                    CloudFolder mappedDrive = CreateMyFtpServer().A(Localization.ResourceKeys.gJ() + hostRemoteShare);
+                    Bucket mappedDrive = CreateMyFtpServer().A(Localization.ResourceKeys.gJ() + hostRemoteShare);
                     treeNodeProperties.Add(mappedDrive, new TreeNodeTypeAndVssProps(NodeKind.MappedDrive, false));
                 }
 
                 //prepare for next stuff
-                childFolders = new CloudFolder[treeNodeProperties.Keys.Count];
+                childFolders = new Bucket[treeNodeProperties.Keys.Count];
                 // From here on, root children come only from treeNodeProperties, in the order the
                 // keys were added, not sorted like subfolders.
                 treeNodeProperties.Keys.CopyTo(childFolders, 0);
@@ -632,7 +638,7 @@ namespace TorbeRo.Backup.Console.Controls
             }
             else if (childFolders != null)
             {
-                var childFoldersSorted = new List<CloudFolder>(childFolders);
+                var childFoldersSorted = new List<Bucket>(childFolders);
                 childFoldersSorted.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
                 childFolders = childFoldersSorted.ToArray();
             }
@@ -648,8 +654,8 @@ namespace TorbeRo.Backup.Console.Controls
                         // depends on info.F().
                         if (folder.fc() != null)
                         {
-                            DatabaseFile info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
-                            if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
+                            IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
+                            if ((info.a() & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.F())
                                 continue;
                         }
 
@@ -707,10 +713,10 @@ namespace TorbeRo.Backup.Console.Controls
                 }
 
 
-            CloudFile2[] childFilesUn = folder.c();
+            StorageFile[] childFilesUn = folder.c();
             if (childFilesUn != null)
             {
-                var childFiles = new List<CloudFile2>(childFilesUn);
+                var childFiles = new List<StorageFile>(childFilesUn);
                 childFiles.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
             
                 foreach (var f in childFiles)
@@ -743,7 +749,7 @@ namespace TorbeRo.Backup.Console.Controls
                         {
                             foreach (TreeNode subNode in childNodes)
                             {
-                                string nodePath = ((CloudFile)subNode.Tag).CR();
+                                string nodePath = ((StorageObject)subNode.Tag).CR();
                                 if (!nodePath.EndsWith(Localization.ResourceKeys.DS())) nodePath += Localization.ResourceKeys.DS();
 
                                 if (path.Equals(nodePath.TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase))
@@ -802,7 +808,7 @@ namespace TorbeRo.Backup.Console.Controls
                     if (path.StartsWith(mask, StringComparison.InvariantCultureIgnoreCase))
                         foreach (TreeNode subNode in childNodes)
                         {
-                            string nodePath = ((CloudFile)subNode.Tag).CR();
+                            string nodePath = ((StorageObject)subNode.Tag).CR();
 
                             if (path.Equals(nodePath, StringComparison.InvariantCultureIgnoreCase))
                             {
@@ -856,7 +862,7 @@ namespace TorbeRo.Backup.Console.Controls
         /// Gets the node type from filesystem item.
         /// </summary>
         /// <param name="container">The container.</param>
-        private static int GetNodeTypeFromFilesystemItem(CloudFile container)
+        private static int GetNodeTypeFromFilesystemItem(StorageObject container)
         {
             int imageIndex;
             switch (container.b())
@@ -883,9 +889,9 @@ namespace TorbeRo.Backup.Console.Controls
             //set icon
             foreach (TreeNode folderNode in nodes)
             {
-                if (folderNode.ImageIndex == -1 && folderNode.Tag is CloudFile)
+                if (folderNode.ImageIndex == -1 && folderNode.Tag is StorageObject)
                 {
-                    int imageIndex = GetNodeTypeFromFilesystemItem((CloudFile)folderNode.Tag);
+                    int imageIndex = GetNodeTypeFromFilesystemItem((StorageObject)folderNode.Tag);
 
                     folderNode.ImageIndex = imageIndex;
                     folderNode.SelectedImageIndex = imageIndex;
@@ -928,37 +934,37 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 if (node.StateImageIndex == 0 && addParentIfChecked)
                 {
-                    var mDrive = node.Tag as CloudFile;
+                    var mDrive = node.Tag as StorageObject;
                     if (mDrive != null)
                     {
-                        m_excludedItems.AddPath(mDrive.CR());
+                        m_excludedItems.A(mDrive.CR());
                     }
                 }
                 else if (node.StateImageIndex == 1
                          && addChildIfChecked)
                 {
-                    var mDrive = node.Tag as CloudFile;
-                    if (mDrive != null) foldersToBackup.AddPath(mDrive.CR());
+                    var mDrive = node.Tag as StorageObject;
+                    if (mDrive != null) foldersToBackup.A(mDrive.CR());
                 }
                 else if (node.StateImageIndex == 2)
                 {
                     if (addParentIfChecked)
                     {
-                        var mDrive = node.Tag as CloudFile;
+                        var mDrive = node.Tag as StorageObject;
                         if (mDrive != null)
                         {
-                            m_excludedItems.AddPath(mDrive.CR());
+                            m_excludedItems.A(mDrive.CR());
                         }
                     }
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((CloudFolder)node.Tag).CR();
+                        var path = ((Bucket)node.Tag).CR();
 
                         foreach (var plannedPath in m_reserved)
                         {
                             if (plannedPath.Path.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                foldersToBackup.AddPath(plannedPath.Path);
+                                foldersToBackup.A(plannedPath.Path);
                             }
                         }
 
@@ -970,7 +976,7 @@ namespace TorbeRo.Backup.Console.Controls
                                 // only in m_reserved and m_reservedExcluded. Any reserved path
                                 // under this node's path goes back into the result, otherwise the
                                 // choices under a folder the user never expanded would be lost.
-                                m_excludedItems.AddPath(excludedPath.Path);
+                                m_excludedItems.A(excludedPath.Path);
                             }
                         }
                         continue;//this child was not loaded
@@ -982,13 +988,13 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((CloudFolder)node.Tag).CR();
+                        var path = ((Bucket)node.Tag).CR();
 
                         foreach (var plannedPath in m_reserved)
                         {
                             if (plannedPath.Path.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                foldersToBackup.AddPath(plannedPath.Path);
+                                foldersToBackup.A(plannedPath.Path);
                             }
                         }
 
@@ -999,19 +1005,19 @@ namespace TorbeRo.Backup.Console.Controls
                                 // A checked node whose children were never loaded adds its own
                                 // path below, and its reserved exclusions are added here, so the
                                 // exclusions are not dropped.
-                                m_excludedItems.AddPath(excludedPath.Path);
+                                m_excludedItems.A(excludedPath.Path);
                             }
                         }
 
-                        var mDrive = node.Tag as CloudFile;
-                        if (mDrive != null) foldersToBackup.AddPath(mDrive.CR());
+                        var mDrive = node.Tag as StorageObject;
+                        if (mDrive != null) foldersToBackup.A(mDrive.CR());
                     }
                     else
                     {
                         if (addChildIfChecked)
                         {
-                            var mDrive = node.Tag as CloudFile;
-                            if (mDrive != null) foldersToBackup.AddPath(mDrive.CR()); 
+                            var mDrive = node.Tag as StorageObject;
+                            if (mDrive != null) foldersToBackup.A(mDrive.CR()); 
                         }
                         // Below a state 3 node the ancestor path already covers the children, so
                         // checked children are not added again and only unchecked ones are
@@ -1080,7 +1086,8 @@ namespace TorbeRo.Backup.Console.Controls
 
         private void NavigateTreeKeyDown(object sender, KeyEventArgs e)
         {
-            if (!m_singleFolderMode && navigateTree.SelectedNode != null && e.KeyCode == Keys.Space)
+            if (m_singleFolderMode) return;
+            if (navigateTree.SelectedNode != null && e.KeyCode == Keys.Space)
             {
                 SelectItem(navigateTree.SelectedNode);
             }
@@ -1098,7 +1105,7 @@ namespace TorbeRo.Backup.Console.Controls
             var expandedNode = (TreeNode)e.Argument;
 
 
-            var folder = expandedNode.Tag as CloudFolder;
+            var folder = expandedNode.Tag as Bucket;
             if (folder == null) return;
 
             try
@@ -1163,7 +1170,7 @@ namespace TorbeRo.Backup.Console.Controls
             }
         }
 
-        public void SetRootFolder(CloudFolder folder)
+        public void SetRootFolder(Bucket folder)
         {
             if (folder != m_rootFolder)
             {
@@ -1375,7 +1382,7 @@ namespace TorbeRo.Backup.Console.Controls
                 var addFolderDlg = new Dialogs.AddSharedFolder();
                 if (addFolderDlg.ShowDialog(this) != DialogResult.OK) return;
 
-                CloudFolder share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
+                Bucket share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
 
                 var tronNode = new TreeNode(share.CR());
                 tronNode.Tag = share;
