@@ -139,4 +139,9 @@ public class PlanTreeNode : RestorePlanTreeNode
         }
         OnUnload();
     }
+
+    // The names RestoreTreeView calls.
+    public static RestorePlanTreeNode A() => CreateEmptyNode();
+    public void A(BackupItem item) => SetItem(item);
+    public void FilterVms(ref List<TorbeRo.Backup.Engine.Plan.VM.RestoredVirtualMachine> vms) => FillRestoredVirtualMachines(ref vms);
 }

@@ -342,4 +342,11 @@ public class RestorePlanTreeNode : TreeNode
         if (handler != null)
             handler(this, EventArgs.Empty);
     }
+
+    // The names RestoreTreeView calls.
+    public int GetState() => State;
+    public void SetState(int state) => State = state;
+    public void SetRestoreTreeView(RestoreTreeView view) => RestoreTreeView = view;
+    public void AddStateChanged(EventHandler handler) => StateChanged += handler;
+    public DatabaseBase GetRestoreContext() => RestoreContext;
 }

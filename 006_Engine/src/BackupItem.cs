@@ -131,4 +131,7 @@ public abstract class BackupItem
 	public virtual void Load()
 	{
 	}
+
+	public string a() => GetName();
+	public string A() => GetPath();
 }

@@ -65,6 +65,8 @@ public class DatabaseBase
         SetEnabled(enabled);
         SetConnection(connection);
     }
+
+    public BaseConnection a() => GetConnection();
 }
 
 public class ConfigurationLoader

@@ -245,4 +245,7 @@ public abstract class FolderNode : BackupItem
     {
         m_nodeKind = value;
     }
+
+    public BackupVersionList[] bd() => GetFiles();
+    public FolderNode[] bD() => GetFolders();
 }

@@ -503,4 +503,12 @@ public class CloudHistoryDatabase : DatabaseBase
       yield return file;
     }
   }
+
+  // The names the console's restore tree calls.
+  public void D(bool value) => IsDatabaseFolderIncluded(value);
+  public void c(bool value) => IsExchangeFolderIncluded(value);
+  public void C(bool value) => IsVmFolderIncluded(value);
+  public void d(bool value) => IsSystemImageFolderIncluded(value);
+  public FolderNode g() => RootFolder();
+  public List<FolderNode> h() => AllFolders();
 }

@@ -5,16 +5,19 @@ using System.Windows.Forms;
 
 namespace TorbeRo.Backup.Console.Controls.FilesForRestore
 {
+  using BackupEntity = BackupItem;
+  using BackupFile = BackupVersionList;
+  using BackupVersion = StoredVersion;
   /// <summary>
   /// One file row. Its version rows are separate items that GetListItems places right after it.
   /// </summary>
   public class RestoreFileItem : ListViewItem
   {
-    private BackupVersionList m_fileItem;
+    private BackupFile m_fileItem;
     private List<VersionListItem2> m_listItems;
     private VersionListItem2 m_checkedItem;
 
-    public BackupVersionList FileItem
+    public BackupFile FileItem
     {
       get
       {
@@ -23,16 +26,16 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       set
       {
         m_fileItem = value;
-        Text = ((BackupItem)m_fileItem).GetName();
+        Text = ((BackupEntity)m_fileItem).a();
         StateImageIndex = 0;
         SubItems.Add(Localization.ResourceKeys.CO());
         SubItems.Add(Localization.ResourceKeys.CO());
-        SubItems.Add(((BackupItem)m_fileItem).GetPath());
-        m_listItems = new List<VersionListItem2>(m_fileItem.GetVersions().Count);
+        SubItems.Add(((BackupEntity)m_fileItem).A());
+        m_listItems = new List<VersionListItem2>(m_fileItem.ba().Count);
         // Versions are numbered down from the count. With 3 versions, the first in the list is
         // labelled 3 and the last is labelled 1.
-        int num = m_fileItem.GetVersions().Count;
-        foreach (StoredVersion v in m_fileItem.GetVersions())
+        int num = m_fileItem.ba().Count;
+        foreach (BackupVersion v in m_fileItem.ba())
           {
             VersionListItem2 vi = new VersionListItem2();
             vi.Text = string.Format(TorbeRo.Backup.Console.Properties.Resources.strVersion, num--);

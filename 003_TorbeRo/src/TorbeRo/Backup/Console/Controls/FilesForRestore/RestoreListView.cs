@@ -8,6 +8,10 @@ using TorbeRo.Backup.Engine.Plan;
 
 namespace TorbeRo.Backup.Console.Controls.FilesForRestore
 {
+  using BackupEntity = BackupItem;
+  using BackupFile = BackupVersionList;
+  using BackupFolder2 = FolderNode;
+  using BackupPlan = CloudHistoryDatabase;
   /// <summary>
   /// Lists every file under the given backup entities, with each file row followed by one row per
   /// version. State image 0 means unchecked and 1 means checked.
@@ -15,7 +19,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
   public class RestoreListView : UserControl, IPlanSelection
   {
     private EventHandler Changed;
-    private List<BackupItem> m_checkedBackupItems;
+    private List<BackupEntity> m_checkedBackupItems;
     private IContainer components;
     private ListView listView;
     private ColumnHeader columnFileName;
@@ -50,14 +54,14 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Localizable(false), Browsable(false)]
-    public CloudHistoryDatabase Browser { get; set; }
+    public BackupPlan Browser { get; set; }
 
     /// <summary>
     /// Stored by reference and enumerated on the worker thread. It must be set before LoadItems,
     /// since a null list makes the load end in the error message box.
     /// </summary>
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false), Localizable(false)]
-    public List<BackupItem> CheckedBackupItems
+    public List<BackupEntity> CheckedBackupItems
     {
       set
       {
@@ -134,21 +138,21 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     /// Depth-first: a folder's own files come before the contents of its subfolders. Recursion
     /// depth equals the folder nesting depth.
     /// </summary>
-    private static List<ListViewItem> CollectItems(FolderNode b)
+    private static List<ListViewItem> CollectItems(BackupFolder2 b)
     {
       List<ListViewItem> lvis = new List<ListViewItem>();
-      if (b.GetFiles().Length > 0)
+      if (b.bd().Length > 0)
         {
-          foreach (BackupVersionList v in b.GetFiles())
+          foreach (BackupFile v in b.bd())
             {
               RestoreFileItem vi = new RestoreFileItem();
               vi.FileItem = v;
               lvis.AddRange(vi.GetListItems());
             }
         }
-      if (b.GetFolders().Length > 0)
+      if (b.bD().Length > 0)
         {
-          foreach (FolderNode dir in b.GetFolders())
+          foreach (BackupFolder2 dir in b.bD())
             lvis.AddRange(CollectItems(dir));
         }
       return lvis;
@@ -159,15 +163,15 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       StartupInitializer.A();
       List<ListViewItem> lvis = new List<ListViewItem>();
       try {
-        foreach(BackupItem i in m_checkedBackupItems) {
+        foreach(BackupEntity i in m_checkedBackupItems) {
           // A failing entity is logged and skipped so the rest still load. Types that are neither
           // folder nor file are logged and left out.
           try {
-            if(i is FolderNode) {
-              lvis.AddRange(CollectItems((FolderNode) i));
-            } else if(i is BackupVersionList) {
+            if(i is BackupFolder2) {
+              lvis.AddRange(CollectItems((BackupFolder2) i));
+            } else if(i is BackupFile) {
               RestoreFileItem lvi = new RestoreFileItem();
-              lvi.FileItem = (BackupVersionList) i;
+              lvi.FileItem = (BackupFile) i;
               lvis.AddRange(lvi.GetListItems());
             } else {
               Log.WarnFormat5(Localization.ResourceKeys.IZ(), i.HistoryPath);
@@ -203,7 +207,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
           foreach (ListViewItem lvi in lvis)
             {
               if (lvi is RestoreFileItem)
-                lvi.ImageIndex = IconProvider.a(((BackupItem)((RestoreFileItem)lvi).FileItem).GetName());
+                lvi.ImageIndex = IconProvider.a(((BackupEntity)((RestoreFileItem)lvi).FileItem).a());
               else if (lvi is VersionListItem2)
                 lvi.ImageIndex = 0;
               listView.Items.Add(lvi);

@@ -11,6 +11,9 @@ using TorbeRo.Backup.Engine.Plan.VM;
 
 namespace TorbeRo.Backup.Console.Controls.FilesForRestore
 {
+  using BackupPlan = CloudHistoryDatabase;
+  using BrowserContext = DatabaseBase;
+  using BackupFolder2 = FolderNode;
   /// <summary>
   /// Each top-level node stands for one backup source. OnNodeStateChanged keeps checks inside a
   /// single top-level node. The Checked* getters read the tree, while their setters only seed the
@@ -25,7 +28,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     private EventHandler m_changed;
     private IContainer components;
     private TreeView treeView;
-    private CloudHistoryDatabase m_source;
+    private BackupPlan m_source;
 
     /// <summary>
     /// Lock-free add. If another thread swapped the delegate between the read and the exchange,
@@ -63,7 +66,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false), Localizable(false)]
-    public CloudHistoryDatabase Source
+    public BackupPlan Source
     {
       get
       {
@@ -235,12 +238,12 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     /// Returns the context of the first top-level node holding a check, or null when nothing is
     /// checked. Checking one source clears the others, so the first is normally the only one.
     /// </summary>
-    public DatabaseBase GetCheckedSource()
+    public BrowserContext GetCheckedSource()
     {
       foreach (TreeNode tn in treeView.Nodes)
         {
           if (((RestorePlanTreeNode)tn).HasCheckedState)
-            return ((RestorePlanTreeNode)tn).RestoreContext;
+            return ((RestorePlanTreeNode)tn).GetRestoreContext();
         }
 
       return null;
@@ -261,7 +264,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       if (m_worker != null && m_worker.IsBusy)
         return;
       treeView.Nodes.Clear();
-      if (m_source == null || ((DatabaseBase)m_source).GetConnection() == null || !((DatabaseBase)m_source).GetConnection().IsValid())
+      if (m_source == null || ((BrowserContext)m_source).a() == null || !((BrowserContext)m_source).a().IsValid())
         {
           treeView.Nodes.Add(new RestorePlanTreeNode(TorbeRo.Backup.Console.Properties.Resources.strAccountNotSetted, 4, 4));
         }
@@ -352,7 +355,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       PlanTreeNode n = b as PlanTreeNode;
       if (n == null)
         return;
-      if (((RestorePlanTreeNode)n).State == 0)
+      if (((RestorePlanTreeNode)n).GetState() == 0)
         return;
       foreach (RestorePlanTreeNode tn in treeView.Nodes)
         {
@@ -381,9 +384,9 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               if (m_restorePlanType == RestorePlanType.MsSqlLogBackup || m_restorePlanType == RestorePlanType.MsSqlDifferentialBackup)
                 {
                   RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
-                  databaseNode.Bind(m_source);
+                  databaseNode.A(m_source);
                   databaseNode.FillRestoreDatabases(ref m_databases);
-                  databaseNode.Text = ((DatabaseBase)m_source).GetConnection().BackupPath;
+                  databaseNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   databaseNode.ImageIndex = 8;
                   databaseNode.SelectedImageIndex = 8;
                   databaseNode.Expand();
@@ -394,7 +397,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   SqlInstancesNode vmNode = new SqlInstancesNode();
                   vmNode.Bind(m_source);
                   vmNode.FillRestoredVirtualMachines(ref m_virtualMachines);
-                  vmNode.Text = ((DatabaseBase)m_source).GetConnection().BackupPath;
+                  vmNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   vmNode.ImageIndex = 8;
                   vmNode.SelectedImageIndex = 8;
                   vmNode.Expand();
@@ -403,16 +406,16 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else
                 {
                   PlanSourceNode sourceNode = new PlanSourceNode(m_source);
-                  ((PlanTreeNode)sourceNode).SetItem(m_source.RootFolder());
-                  sourceNode.Text = ((DatabaseBase)m_source).GetConnection().BackupPath;
+                  ((PlanTreeNode)sourceNode).A(m_source.g());
+                  sourceNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   sourceNode.ImageIndex = 8;
                   sourceNode.SelectedImageIndex = 8;
-                  sourceNode.RestoreTreeView = this;
-                  sourceNode.State = 0;
-                  sourceNode.StateChanged += new EventHandler(this.OnNodeStateChanged);
-                  ApplySelection(sourceNode, ((DatabaseBase)m_source).GetConnection().BackupPath);
-                  if (m_source.AllFolders().Count > 0)
-                    sourceNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
+                  sourceNode.SetRestoreTreeView(this);
+                  sourceNode.SetState(0);
+                  sourceNode.AddStateChanged(new EventHandler(this.OnNodeStateChanged));
+                  ApplySelection(sourceNode, ((BrowserContext)m_source).a().BackupPath);
+                  if (m_source.h().Count > 0)
+                    sourceNode.Nodes.Add(PlanTreeNode.A());
                   ns.Add(sourceNode);
                 }
 
@@ -425,29 +428,29 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                 {
                   // Each other backup path in the same bucket becomes its own top-level node. The
                   // current path is skipped because the first node already covers it.
-                  string[] backupPaths = ((DatabaseBase) m_source).GetConnection().GetAllBackupPaths(((DatabaseBase) m_source).GetConnection().Bucket);
+                  string[] backupPaths = ((BrowserContext) m_source).a().GetAllBackupPaths(((BrowserContext) m_source).a().Bucket);
                   foreach (string path in backupPaths)
                   {
                     // String.Compare here is culture-sensitive and case-sensitive.
-                    if (String.Compare(path, ((DatabaseBase) m_source).GetConnection().BackupPath) != 0)
+                    if (String.Compare(path, ((BrowserContext) m_source).a().BackupPath) != 0)
                     {
-                      BaseConnection conn = ((DatabaseBase) m_source).GetConnection().Clone();
+                      BaseConnection conn = ((BrowserContext) m_source).a().Clone();
                       conn.BackupPath = path;
-                      CloudHistoryDatabase br = new CloudHistoryDatabase(conn, false, false);
-                      br.IsDatabaseFolderIncluded(FeatureFlags.n());
-                      br.IsExchangeFolderIncluded(FeatureFlags.M());
-                      br.IsVmFolderIncluded(FeatureFlags.s());
-                      br.IsSystemImageFolderIncluded(FeatureFlags.R());
+                      BackupPlan br = new BackupPlan(conn, false, false);
+                      br.D(FeatureFlags.n());
+                      br.c(FeatureFlags.M());
+                      br.C(FeatureFlags.s());
+                      br.d(FeatureFlags.R());
                       PlanSourceNode pathNode = new PlanSourceNode(br);
-                      ((PlanTreeNode)pathNode).SetItem(br.RootFolder());
+                      ((PlanTreeNode)pathNode).A(br.g());
                       pathNode.Text = path;
                       pathNode.ImageIndex = 9;
                       pathNode.SelectedImageIndex = 9;
-                      pathNode.RestoreTreeView = this;
-                      pathNode.State = 0;
-                      pathNode.StateChanged += this.OnNodeStateChanged;
-                      ApplySelection(pathNode, ((DatabaseBase) br).GetConnection().BackupPath);
-                      pathNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
+                      pathNode.SetRestoreTreeView(this);
+                      pathNode.SetState(0);
+                      pathNode.AddStateChanged(this.OnNodeStateChanged);
+                      ApplySelection(pathNode, ((BrowserContext) br).a().BackupPath);
+                      pathNode.Nodes.Add(PlanTreeNode.A());
                       ns.Add(pathNode);
                     }
                   }
@@ -460,24 +463,24 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else {
                 // Without the flag, a file backup gets one top-level node per backed-up folder.
                 // The stored preselection is applied to each of them with no path filter.
-                List<FolderNode> folders = m_source.AllFolders();
+                List<BackupFolder2> folders = m_source.h();
                 if (m_restorePlanType == RestorePlanType.FileBackup) {
-                  foreach(FolderNode folder in folders) {
+                  foreach(BackupFolder2 folder in folders) {
                     PlanTreeNode folderNode = new PlanTreeNode();
-                    folderNode.RestoreTreeView = this;
-                    folderNode.SetItem(folder);
+                    folderNode.SetRestoreTreeView(this);
+                    folderNode.A(folder);
                     folderNode.Text = folder.GetName();
-                    folderNode.State = 0;
+                    folderNode.SetState(0);
                     folderNode.FilterPlanItems(ref m_planItems);
                     folderNode.FilterPlanVersions(ref m_planVersions);
-                    folderNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
+                    folderNode.Nodes.Add(PlanTreeNode.A());
                     ns.Add(folderNode);
                   }
                 }
                 else if (m_restorePlanType == RestorePlanType.MsSqlLogBackup || m_restorePlanType == RestorePlanType.MsSqlDifferentialBackup)
                   {
                     RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
-                    databaseNode.Bind(m_source);
+                    databaseNode.A(m_source);
                     databaseNode.FillRestoreDatabases(ref m_databases);
                     databaseNode.Expand();
                     ns.Add(databaseNode);
@@ -485,7 +488,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   else if (m_restorePlanType == RestorePlanType.ExchangeDatabase) {
                   SqlInstancesNode vmNode = new SqlInstancesNode();
                   vmNode.Bind(m_source);
-                  vmNode.FillRestoredVirtualMachines(ref m_virtualMachines);
+                  vmNode.FilterVms(ref m_virtualMachines);
                   vmNode.Expand();
                   ns.Add(vmNode);
                 }
