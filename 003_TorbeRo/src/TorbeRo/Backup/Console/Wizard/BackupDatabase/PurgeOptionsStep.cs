@@ -1,5 +1,6 @@
 using System;
 using TorbeRo.Backup.Console.Wizard.CreateBackupPlan;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Console.Controls.Schedule;
 using System.Reflection;
 

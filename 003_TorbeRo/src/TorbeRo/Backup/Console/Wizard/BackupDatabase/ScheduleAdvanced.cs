@@ -1,4 +1,5 @@
 using System;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Controls.Schedule;
 using TorbeRo.Backup.Engine.Utils.Schedule;

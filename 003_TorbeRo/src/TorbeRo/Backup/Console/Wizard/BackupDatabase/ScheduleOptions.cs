@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Controls.Schedule;

@@ -8,6 +8,7 @@ using DatabaseInfo = TorbeRo.Backup.MSSQL.Server.Database;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Base;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.BackupDatabase

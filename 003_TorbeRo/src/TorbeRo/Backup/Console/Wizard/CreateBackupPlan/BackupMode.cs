@@ -7,6 +7,7 @@ using ProductResources = TorbeRo.Backup.Product.Resources;
 using System.Collections.Generic;
 using System.Text;
 using TorbeRo.Backup.Console.Dialogs;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan

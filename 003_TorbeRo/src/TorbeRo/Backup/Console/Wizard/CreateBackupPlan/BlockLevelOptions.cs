@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Options;

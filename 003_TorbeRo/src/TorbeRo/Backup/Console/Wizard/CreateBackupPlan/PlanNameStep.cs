@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Controls;
 

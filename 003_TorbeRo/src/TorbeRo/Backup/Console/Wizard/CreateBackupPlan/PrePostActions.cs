@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
 

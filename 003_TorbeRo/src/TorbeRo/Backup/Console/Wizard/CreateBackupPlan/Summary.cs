@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using Microsoft.Win32;
 

@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Dialogs;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine.Plan;
 using DatabaseInfo = TorbeRo.Backup.MSSQL.Server.Database;

@@ -1,6 +1,7 @@
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
     using TorbeRo.Backup.Console.Properties;
+    using TorbeRo.Backup.Console.Wizard.Base;
     using TorbeRo.Wizard;
     using System;
     using System.ComponentModel;

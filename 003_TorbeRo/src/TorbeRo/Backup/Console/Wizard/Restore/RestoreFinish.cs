@@ -1,6 +1,7 @@
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
     using TorbeRo.Backup.Console.Dialogs.FileEncryption;
+    using TorbeRo.Backup.Console.Wizard.Base;
     using TorbeRo.Backup.Console.Properties;
     using TorbeRo.Base;
     using TorbeRo.Wizard;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Console.Properties;
 
 using TorbeRo.Backup.Console.Wizard.CreateBackupPlan;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Console.Properties;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Wizard;
 

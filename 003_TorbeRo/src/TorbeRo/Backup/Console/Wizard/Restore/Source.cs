@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Controls.SystemState;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Console.Controls.FilesForRestore;
 using TorbeRo.Backup.Engine;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Reflection;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Base.StreamImpl;
 using Windows = TorbeRo.Backup.Console.Properties.Resources;
