@@ -1556,4 +1556,8 @@ public static class ConsoleActions
 
     public delegate bool PlanPrecheck();
     public delegate void PlanDialogInitializer(BackupPlanWizardBase wizard, params Object[] args);
+
+    // The names the restore wizard calls.
+    public static void A(TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection account) => ShowUpdateRepository(account);
+    public static void A(IWin32Window owner, string message) => ShowErrorMessageFor(owner, message);
 }

@@ -199,4 +199,7 @@ internal static class Log {
   public static void FatalFormat6(IFormatProvider provider, string format, params object[] args) {
     Logger.FatalFormat(provider, format, args);
   }
+
+  public static void b(object message) => Warn2(message);
+  public static void b(object message, Exception exception) => ErrorWithException(message, exception);
 }

@@ -43,4 +43,7 @@ public class SystemImageChildNode : VirtualListItem
         // All system image items use image 0.
         imageIndex = 0;
     }
+
+    /// <summary>Checks the item for a state of 1, clears it for 0.</summary>
+    public void A(int state) => SetChecked(state != 0);
 }

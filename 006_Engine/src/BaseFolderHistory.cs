@@ -67,6 +67,9 @@ public class DatabaseBase
     }
 
     public BaseConnection a() => GetConnection();
+
+    public bool A() => GetEnabled();
+    public void bR() => Reset();
 }
 
 public class ConfigurationLoader

@@ -130,4 +130,10 @@ public class SystemImageBackupCatalog : DatabaseBase
 
 		return null;
 	}
+
+	// The names the console's restore source step calls.
+	public static SystemImageBackupCatalog A(BaseConnection cloudConnection, bool isLiteCache) => Create(cloudConnection, isLiteCache);
+	public new List<SystemImageBackupEntry> a() => GetConnection();
+	public SystemImageBackupEntry A(SystemImageBackupKinds kind) => FindLatestOfKind(kind);
+	public SystemImageBackupEntry A(SystemImageBackupKinds kind, DateTime date) => FindLatestOfKindBefore(kind, date);
 }

@@ -56,6 +56,9 @@ public class SystemImageBackupEntry : BackupItem
 
         return ((SystemImageBackupEntry) obj).CreateDateUTC.Equals(CreateDateUTC);
     }
+
+    public new DateTime a() => CreateDateUTC;
+    public new SystemImageBackupKinds A() => Kind;
 }
 
 public static class SystemImagePaths

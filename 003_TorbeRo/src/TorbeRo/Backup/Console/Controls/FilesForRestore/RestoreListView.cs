@@ -281,5 +281,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       Name = Localization.ResourceKeys.ic();
       ResumeLayout(false);
     }
+
+    public void A(EventHandler handler) => AddChangedHandler(handler);
   }
 }

@@ -570,5 +570,19 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
       Size = new Size(401, 225);
       ResumeLayout(false);
     }
+
+    // The names the restore wizard's source step calls.
+    public void A(EventHandler handler) => AddChangedHandler(handler);
+    public void A(RestorePlanType type) => SetRestorePlanType(type);
+    public RestoreType A() => GetRestoreType();
+    public void A(RestoreType type) => SetRestoreType(type);
+    public void A(string filter) => SetPathFilter(filter);
+    public void A(BorderStyle style) => SetBorderStyle(style);
+    public PlanVersions bnp { get { return CheckedPlanVersions; } set { CheckedPlanVersions = value; } }
+    public List<RestoreDatabase> bnQ { get { return CheckedDatabases; } set { CheckedDatabases = value; } }
+    public List<RestoredVirtualMachine> bnq { get { return CheckedVirtualMachines; } set { CheckedVirtualMachines = value; } }
+    public BackupPlan C() => Source;
+    public void D() => ReloadTree();
+    public void c() => ResetChecks();
   }
 }

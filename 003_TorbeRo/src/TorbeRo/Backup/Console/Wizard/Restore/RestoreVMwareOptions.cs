@@ -11,6 +11,8 @@ using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
+	using Logger = Log;
+	using BrowserService = ConsoleActions;
 	[System.Reflection.Obfuscation]
 	public class RestoreVMwareOptions : WizardStep
 	{
@@ -92,7 +94,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 			progressForm.DoWork = new DoWorkEventHandler(getDatastores_DoWork);
 			progressForm.SetProgressStyle(ProgressBarStyle.Marquee);
 			progressForm.ForceCancel = true;
-			progressForm.UpdateProgress(0, string.Format(Resources.strGettingDatastores, m_vmwareInstanceWrapper.GetName()));
+			progressForm.UpdateProgress(0, string.Format(Resources.strGettingDatastores, m_vmwareInstanceWrapper.A()));
 
 			// delay for datastore request
 			m_pauseWorker.Reset();
@@ -105,14 +107,14 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 
 			if (progressForm.Error != null)
 			{
-				Log.ErrorWithException("Error on getting datastore", progressForm.Error);
-				ConsoleActions.ShowErrorMessageFor(m_wizardForm, progressForm.Error.Message);
+				Logger.b("Error on getting datastore", progressForm.Error);
+				BrowserService.A(m_wizardForm, progressForm.Error.Message);
 				return;
 			}
 
 			if (progressForm.Result == null)
 			{
-				Log.ErrorWithException("No datastores", progressForm.Error);
+				Logger.b("No datastores", progressForm.Error);
 				return;
 			}
 
@@ -122,7 +124,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 			cmbDatastore.Items.Clear();
 			foreach (VMwareDatastore ds in datastores)
 			{
-				cmbDatastore.Items.Add(ds.GetName());
+				cmbDatastore.Items.Add(ds.A());
 			}
 			cmbDatastore.EndUpdate();
 
@@ -140,13 +142,13 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 		{
 			try
 			{
-				System.Collections.Generic.List<VMwareHost> hosts = m_vmwareInstanceWrapper.GetHosts(null);
+				System.Collections.Generic.List<VMwareHost> hosts = m_vmwareInstanceWrapper.A(null);
 				// The host is matched by exact string equality. If no host matches, a not-found
 				// error goes to the progress form.
-				VMwareHost host = hosts.Find(h => h.GetName() == Host);
+				VMwareHost host = hosts.Find(h => h.A() == Host);
 				if (host == null) throw new Exception(String.Format(Resources.strHostNotFound, Host));
 
-				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.GetDatastores(host.GetName(), new NeverCancelable());
+				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.B(host.A(), new NeverCancelable());
 				e.Result = datastores;
 			}
 			catch { m_pauseWorker.WaitOne(); throw; }

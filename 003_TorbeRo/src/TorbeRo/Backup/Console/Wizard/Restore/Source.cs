@@ -16,6 +16,15 @@ using TorbeRo.Backup.Engine.Plan.VM;
 
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
+	using BackupBrowser = CloudHistoryDatabase;
+	using BackupCatalog = SystemImageBackupCatalog;
+	using BackupItem = SystemImageBackupEntry;
+	using ListElement = VirtualListItem;
+	using BackupItemElement = SystemImageChildNode;
+	using ResourceNames = Localization.ResourceKeys;
+	using Logger = Log;
+	using BrowserService = ConsoleActions;
+	using ThreadContext = StartupInitializer;
 	public class Source : WizardStep 
 	{
         public enum ControlKind
@@ -41,8 +50,8 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             Description = Properties.Resources.strRestoreSourceDescription;
 		}
 
-        private CloudHistoryDatabase m_browser;
-        public CloudHistoryDatabase Browser
+        private BackupBrowser m_browser;
+        public BackupBrowser Browser
         {
             set
             {
@@ -77,7 +86,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                     return;
                 }
                 m_typeOfData = value;
-                restoreTreeView.SetRestorePlanType(value);
+                restoreTreeView.A(value);
                 m_isFilled = false;
             }
         }
@@ -90,11 +99,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 // The value is always stored for the background loader even when the tree already
                 // has it; only a change clears the filled flag.
                 m_restoreType = value;
-                if (restoreTreeView.GetRestoreType() == value)
+                if (restoreTreeView.A() == value)
                 {
                     return;
                 }
-                restoreTreeView.SetRestoreType(value);
+                restoreTreeView.A(value);
                 m_isFilled = false;
             }
         }
@@ -103,7 +112,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             set
             {
-                restoreTreeView.SetPathFilter(value);
+                restoreTreeView.A(value);
             }
         }
 
@@ -131,7 +140,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
             set
             {
-                restoreTreeView.CheckedPlanVersions = value;
+                restoreTreeView.bnp = value;
             }
         }
 
@@ -140,11 +149,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             get
             {
-                return restoreTreeView.CheckedDatabases;
+                return restoreTreeView.bnQ;
             }
             set
             {
-                restoreTreeView.CheckedDatabases = value;
+                restoreTreeView.bnQ = value;
             }
         }
 
@@ -153,11 +162,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             get
             {
-                return restoreTreeView.CheckedVirtualMachines;
+                return restoreTreeView.bnq;
             }
             set
             {
-                restoreTreeView.CheckedVirtualMachines = value;
+                restoreTreeView.bnq = value;
             }
         }
 
@@ -179,7 +188,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             {
                 if (systemStateBackupControl.CheckedBackupItem != null)
                 {
-                    m_pointInTime = systemStateBackupControl.CheckedBackupItem.CreateDateUTC;
+                    m_pointInTime = systemStateBackupControl.CheckedBackupItem.a();
                 }
                 return m_pointInTime;
             }
@@ -203,7 +212,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 {
                     // Assumes a backup item is checked, which IsValid requires before the summary
                     // is shown.
-                    str2 = string.Format(Properties.Resources.strRestoreFromSummary, (m_typeOfData == RestorePlanType.BareMetalRecovery) ? Properties.Resources.strBareMetalBackup : Properties.Resources.strSystemImageState, systemStateBackupControl.CheckedBackupItem.CreateDateUTC.ToShortDateString(), systemStateBackupControl.CheckedBackupItem.CreateDateUTC.ToShortTimeString());
+                    str2 = string.Format(Properties.Resources.strRestoreFromSummary, (m_typeOfData == RestorePlanType.BareMetalRecovery) ? Properties.Resources.strBareMetalBackup : Properties.Resources.strSystemImageState, systemStateBackupControl.CheckedBackupItem.a().ToShortDateString(), systemStateBackupControl.CheckedBackupItem.a().ToShortTimeString());
                     return str2;
                 }
                 if (m_typeOfData == RestorePlanType.MSSQL)
@@ -216,12 +225,12 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 {
                     // The internal custom-path marker is replaced with its display name so the
                     // summary shows readable paths.
-                    str3 = str3 + "\t" + item.Path.Replace(Localization.ResourceKeys.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + Environment.NewLine;
+                    str3 = str3 + "\t" + item.Path.Replace(ResourceNames.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + Environment.NewLine;
                 }
                 foreach (VersionInfo info in CheckedPlanVersions)
                 {
                     string str = str4;
-                    str4 = str + "\t" + info.Path.Replace(Localization.ResourceKeys.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + " " + info.ModifyDate.ToShortDateString() + " " + info.ModifyDate.ToShortTimeString() + Environment.NewLine;
+                    str4 = str + "\t" + info.Path.Replace(ResourceNames.qF(), Engine.Properties.Resources.BackupStorage_CustomPathNode) + " " + info.ModifyDate.ToShortDateString() + " " + info.ModifyDate.ToShortTimeString() + Environment.NewLine;
                 }
                 str2 = string.Empty;
                 if (!string.IsNullOrEmpty(str3))
@@ -244,11 +253,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// The file tree may hold its own browser, so it is asked for its browser; the system-state
         /// view uses the browser assigned to this step.
         /// </summary>
-        public CloudHistoryDatabase GetActiveBrowser()
+        public BackupBrowser GetActiveBrowser()
         {
             if (m_currentControlType == ControlKind.Files)
             {
-                return restoreTreeView.Source;
+                return restoreTreeView.C();
             }
             return m_browser;
         }
@@ -259,13 +268,13 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             // than failing.
             if (m_browser == null)
             {
-                Log.Warn2(Localization.ResourceKeys.qf());
+                Logger.b(ResourceNames.qf());
                 return;
             }
             // The control's browser is compared with the current one so that switching storage
             // forces a reload even when the step was already filled.
             var control = GetActiveControl();
-            if (control.Browser != null && !((DatabaseBase)control.Browser).GetConnection().IsEqual(((DatabaseBase)m_browser).GetConnection()))
+            if (control.Browser != null && !((BackupBrowser)control.Browser).a().IsEqual(m_browser.a()))
             {
                 m_isFilled = false;
             }
@@ -277,7 +286,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             switch (m_currentControlType)
             {
                 case ControlKind.Files:
-                    restoreTreeView.ReloadTree();
+                    restoreTreeView.D();
                     break;
 
                 case ControlKind.SystemState:
@@ -323,12 +332,11 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         {
             try
             {
-                // The storage listing is refreshed (the update repository dialog) and the filled
-                // flag cleared before LoadItems, otherwise LoadItems would return early and show
-                // the old listing.
-                ConsoleActions.ShowUpdateRepository(((DatabaseBase)m_browser).GetConnection());
+                // The storage listing is refreshed and the filled flag cleared before LoadItems,
+                // otherwise LoadItems would return early and show the old listing.
+                BrowserService.A(m_browser.a());
                 m_isFilled = false;
-                m_browser.Reset();
+                m_browser.bR();
                 LoadItems();
             }
             catch (Exception ex)
@@ -370,7 +378,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 
             if (m_currentControlType == ControlKind.Files)
             {
-                restoreTreeView.ResetChecks();
+                restoreTreeView.c();
             }
             ResumeLayout();
         }
@@ -382,24 +390,24 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// </summary>
         private void systemStateDataLoader_DoWork(object sender, DoWorkEventArgs e)
         {
-            StartupInitializer.A();
+            ThreadContext.A();
 
             try
             {
-                SystemImageBackupCatalog syncManager = SystemImageBackupCatalog.Create(((DatabaseBase)m_browser).GetConnection(), ((DatabaseBase)m_browser).GetEnabled());
+                BackupCatalog syncManager = BackupCatalog.A(m_browser.a(), m_browser.A());
 
-                var allBackups = syncManager.GetConnection();
+                var allBackups = syncManager.a();
 
                 var windowsImageBackups = allBackups.Where(MatchesDataType);
 
-                SystemImageBackupEntry checkedBackup = null;
+                BackupItem checkedBackup = null;
                 if (m_restoreType == RestoreType.LatestVersion)
                 {
-                    checkedBackup = syncManager.FindLatestOfKind(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage);
+                    checkedBackup = syncManager.A(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage);
                 }
                 else if (m_restoreType == RestoreType.Specific)
                 {
-                    checkedBackup = syncManager.FindLatestOfKindBefore(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage, m_pointInTime);
+                    checkedBackup = syncManager.A(m_typeOfData == RestorePlanType.BareMetalRecovery ? SystemImageBackupKinds.BMR : SystemImageBackupKinds.SystemImage, m_pointInTime);
                 }
 
                 
@@ -418,7 +426,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// </summary>
         private void systemStateDataLoader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            systemStateBackupControl.Elements = new List<VirtualListItem>();
+            systemStateBackupControl.Elements = new List<ListElement>();
 
             if(e.Result is Exception)
             {
@@ -426,18 +434,18 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
             else
             {
-                var result = (IEnumerable<SystemImageBackupEntry>)((object[])e.Result)[0];
-                var checkedBackup = (SystemImageBackupEntry)((object[])e.Result)[1];
+                var result = (IEnumerable<BackupItem>)((object[])e.Result)[0];
+                var checkedBackup = (BackupItem)((object[])e.Result)[1];
 
-                List<VirtualListItem> converted = new List<VirtualListItem>();
+                List<ListElement> converted = new List<ListElement>();
 
                 foreach (var item in result)
                 {
-                    var wiBackup = new SystemImageChildNode(item);
+                    var wiBackup = new BackupItemElement(item);
                     // A backup is marked checked only when it equals the one the catalog picked;
-                    // when no pick was made (neither LatestVersion nor Specific), every item stays
-                    // unchecked.
-                    wiBackup.SetChecked(item.Equals(checkedBackup));
+                    // when no pick was made (neither NewServer nor PointInTime), every item gets
+                    // 0.
+                    wiBackup.A(item.Equals(checkedBackup)?1:0);
                     converted.Add(wiBackup);
                 }
                 systemStateBackupControl.Elements = converted;
@@ -450,9 +458,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// Keeps BMR backups for bare-metal recovery and every non-BMR backup for any other data
         /// type, by comparing the two conditions for equality.
         /// </summary>
-        private bool MatchesDataType(SystemImageBackupEntry systemStateBackup)
+        private bool MatchesDataType(BackupItem systemStateBackup)
         {
-            return (systemStateBackup.Kind == SystemImageBackupKinds.BMR) == (this.m_typeOfData == RestorePlanType.BareMetalRecovery);
+            return (systemStateBackup.A() == SystemImageBackupKinds.BMR) == (this.m_typeOfData == RestorePlanType.BareMetalRecovery);
         }
 
         private void systemStateBackupControl_Changed(object sender, EventArgs e)
@@ -487,15 +495,15 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             // 
             resources.ApplyResources(this.restoreTreeView, "restoreTreeView");
             this.restoreTreeView.Name = "restoreTreeView";
-            this.restoreTreeView.SetBorderStyle(System.Windows.Forms.BorderStyle.Fixed3D);
-            this.restoreTreeView.SetRestoreType(TorbeRo.Backup.Engine.Plan.RestoreType.LatestVersion);
-            this.restoreTreeView.AddChangedHandler(new System.EventHandler(this.restoreTreeView_Changed));
+            this.restoreTreeView.A(System.Windows.Forms.BorderStyle.Fixed3D);
+            this.restoreTreeView.A(TorbeRo.Backup.Engine.Plan.RestoreType.LatestVersion);
+            this.restoreTreeView.A(new System.EventHandler(this.restoreTreeView_Changed));
             // 
             // restoreListView
             // 
             resources.ApplyResources(this.restoreListView, "restoreListView");
             this.restoreListView.Name = "restoreListView";
-            this.restoreListView.AddChangedHandler(new System.EventHandler(this.restoreListView_Changed));
+            this.restoreListView.A(new System.EventHandler(this.restoreListView_Changed));
             // 
             // bottomPanel
             // 

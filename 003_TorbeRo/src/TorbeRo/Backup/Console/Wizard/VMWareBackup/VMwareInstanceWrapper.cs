@@ -96,6 +96,11 @@ public class VMwareInstanceWrapper : IDisposable
         }
         ServiceEventHub.DestroyVMInstance(m_instanceId);
     }
+
+    // The names the restore wizard's VMware options step calls.
+    public string A() => GetName();
+    public List<VMwareHost> A(ICancelable cancel) => GetHosts(cancel);
+    public List<VMwareDatastore> B(string host, ICancelable cancel) => GetDatastores(host, cancel);
 }
 
 /// <summary>A host (hypervisor) of a VMware connection.</summary>
@@ -117,6 +122,8 @@ public class VMwareHost
     {
         return m_name;
     }
+
+    public string A() => GetName();
 }
 
 /// <summary>A datastore of a VMware host.</summary>
@@ -138,6 +145,8 @@ public class VMwareDatastore
     {
         return m_name;
     }
+
+    public string A() => GetName();
 }
 
 /// <summary>A virtual machine of a VMware host.</summary>
