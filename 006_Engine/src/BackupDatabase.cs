@@ -3774,4 +3774,6 @@ public class BackupDatabase {
 
     public delegate void CancelRequestHandler(int progress, out bool cancel);
     #endregion
+
+    public ImportStatus B(string dbKey) => GetImportStatus(dbKey);
 }

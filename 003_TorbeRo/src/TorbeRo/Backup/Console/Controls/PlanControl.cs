@@ -19,6 +19,7 @@ using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Engine.Utils;
+using WindowsServer = TorbeRo.Backup.Engine.WindowsServer;
 
 namespace TorbeRo.Backup.Console.Controls
 {
@@ -208,7 +209,7 @@ namespace TorbeRo.Backup.Console.Controls
                     Status.Progress = 0;
                 }
 
-                progressControl.SetProgressValue(Status.Progress);
+                progressControl.SetProgress(Status.Progress);
                 Progress.Value = Status.Progress;
 
                 ////////////////////////////////
@@ -216,11 +217,11 @@ namespace TorbeRo.Backup.Console.Controls
 
                 if (Status.Mode == ExecutionStatus.Deleting || Status.Mode == ExecutionStatus.Suspending || Status.Mode == ExecutionStatus.Scanning)
                 {
-                    progressControl.SetProgressText(string.Empty);
+                    progressControl.SetProgressPercent(string.Empty);
                 }
                 else
                 {
-                    progressControl.SetProgressText(Status.Progress + "%");
+                    progressControl.SetProgressPercent(Status.Progress + "%");
                 }
 
                 progressControl.SetTime(string.Format(Resources.strElapsed, SizeFormatter.FormatTime(Status.ElapsedTime)));
@@ -240,7 +241,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     progressControl.SetTimeLeft(string.Format(Resources.strLeft, SizeFormatter.FormatTime(Status.TimeLeft)));
                 }
-                progressControl.SetSpeedAndRemaining(Status.Speed);
+                progressControl.SetSpeed(Status.Speed);
 
 
                 // The warning icon shows while the search for files is still running and the
@@ -271,14 +272,14 @@ namespace TorbeRo.Backup.Console.Controls
                 // applies.
                 RunButton.SetButtonTexts(Resources.strRunBackupNow2, Resources.run_button, Resources.run_button_over, Resources.run_button_pressed, Resources.run_button_disabled);
 
-                progressControl.SetProgressValue(0);
+                progressControl.SetProgress(0);
 
                 Progress.Value = 0;
-                progressControl.SetProgressText(string.Empty);
-                progressControl.SetAmountValue(string.Empty);
+                progressControl.SetProgressPercent(string.Empty);
+                progressControl.SetSpentPercent(string.Empty);
                 progressControl.SetTime(string.Format(Resources.strElapsed, string.Empty));
                 progressControl.SetTimeLeft(string.Format(Resources.strLeft, string.Empty));
-                progressControl.SetSpeedAndRemaining(-1);
+                progressControl.SetSpeed(-1);
                 planControlFiles.SetProgress(string.Empty);
                 planControlFiles.SetWarningIconVisible(false);
                 planControlFiles.SetFile(string.Empty);
@@ -398,8 +399,8 @@ namespace TorbeRo.Backup.Console.Controls
                 switch (Status.Mode)
                 {
                     case ExecutionStatus.Starting:
-                        progressControl.SetStatusText(Resources.strStartingPleaseWait);
-                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressMessage(Resources.strStartingPleaseWait);
+                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.Scanning:
@@ -409,63 +410,63 @@ namespace TorbeRo.Backup.Console.Controls
                     case ExecutionStatus.Analyzing:
                         if (string.IsNullOrEmpty(Status.Description))
                         {
-                            progressControl.SetStatusText(Resources.strSearchingPleaseWait);
+                            progressControl.SetProgressMessage(Resources.strSearchingPleaseWait);
                         }
                         else
                         {
-                            progressControl.SetStatusText(Status.Description);
+                            progressControl.SetProgressMessage(Status.Description);
                         }
-                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.ProcessingPreBackupAction:
-                        progressControl.SetStatusText(Resources.strRunningPreBackupAction);
-                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressMessage(Resources.strRunningPreBackupAction);
+                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.ProcessingPostBackupAction:
-                        progressControl.SetStatusText(Resources.strRunningPostBackupAction);
-                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressMessage(Resources.strRunningPostBackupAction);
+                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         break;
 
                     // Post-processing can report real progress. The bar switches to continuous as
                     // soon as any progress above 0 appears.
                     case ExecutionStatus.Postprocessing:
-                        progressControl.SetStatusText(Status.Description);
+                        progressControl.SetProgressMessage(Status.Description);
 
                         // if there is progress  set continous style
                         if (Status.Progress > 0)
                         {
-                            progressControl.SetProgressBarStyle(ProgressBarStyle.Continuous);
+                            progressControl.SetProgressStyle(ProgressBarStyle.Continuous);
                         }
                         else
                         {
-                            progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                            progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         }
                         break;
 
                     case ExecutionStatus.Stopping:
-                        progressControl.SetStatusText(Resources.strStoppingPleaseWait);
-                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressMessage(Resources.strStoppingPleaseWait);
+                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         break;
 
                     case ExecutionStatus.Suspending:
-                        progressControl.SetStatusText(Resources.strStoppingPleaseWait);
-                        progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
+                        progressControl.SetProgressMessage(Resources.strStoppingPleaseWait);
+                        progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
                         break;
 
                     default:
                         if (!string.IsNullOrEmpty(Status.Description))
                         {
-                            progressControl.SetProgressBarStyle(ProgressBarStyle.Marquee);
-                            progressControl.SetStatusText(Status.Description);
+                            progressControl.SetProgressStyle(ProgressBarStyle.Marquee);
+                            progressControl.SetProgressMessage(Status.Description);
                         }
                         else
                         {
                             updateProgress = true;
 
                             // Continuous only if no description
-                            progressControl.SetProgressBarStyle(ProgressBarStyle.Continuous);
+                            progressControl.SetProgressStyle(ProgressBarStyle.Continuous);
                         }
                         break;
                 }
@@ -475,10 +476,10 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 // Status is non-null here, because updateProgress is only set inside the Status !=
                 // null branch.
-                progressControl.SetAmountValue(SizeFormatter.FormatBytes(Status.DataSize));
+                progressControl.SetSpentPercent(SizeFormatter.FormatBytes(Status.DataSize));
             }
 
-            progressControl.ShowDataAmount(updateProgress);
+            progressControl.SetPreprocessing(updateProgress);
 
             // The base class runs last, so it sees State and IsRunning as set above.
             base.SetStatus();
@@ -500,10 +501,10 @@ namespace TorbeRo.Backup.Console.Controls
             // progress.
             RunButton.SetButtonTexts(Resources.strRunBackupNow2, Resources.run_button, Resources.run_button_over, Resources.run_button_pressed, Resources.run_button_disabled);
 
-            // Both error widgets route their actions back to this control: the error link (OpenLog) goes to
-            // error navigation, and diagnostic-log requests go to ShowFeedback.
-            this.planErrorControl.OpenLog += this.ErrorNavigate;
-            this.planErrorControl.SendDiagnosticLog += this.ShowFeedback;
+            // Both error widgets route their actions back to this control: ChangePlanClick goes to
+            // error navigation, and restore or diagnostic-log requests go to ShowFeedback.
+            this.planErrorControl.ChangePlanClick += this.ErrorNavigate;
+            this.planErrorControl.RestoreClick += this.ShowFeedback;
             this.planUnexpected.AddSendDiagnosticLogHandler(this.ShowFeedback);
         }
 
@@ -580,10 +581,10 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 switch ((Plan.Plan as BackupSystemImagePlan).SystemImageBackupKind)
                 {
-                    case TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupKinds.SystemState:
+                    case WindowsServer.SystemImageBackupKinds.SystemState:
                         files.Append(Resources.strSystemImageBackupTypeSystemState);
                         break;
-                    case TorbeRo.Backup.Engine.WindowsServer.SystemImageBackupKinds.BareMetallRecovery:
+                    case WindowsServer.SystemImageBackupKinds.BareMetallRecovery:
                         files.Append(Resources.strSystemImageBackupTypeBareMetal);
                         break;
                 }
@@ -851,7 +852,7 @@ namespace TorbeRo.Backup.Console.Controls
                 // The packing slip is only offered while the import job has not finished.
                 if (plan.ImportSettings != null)
                 {
-                    if (TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor.BaseDatabaseUtil.GetImportStatus(plan.ImportSettings.JobID) != ImportStatus.Finished)
+                    if (TorbeRo.Backup.Engine.PlanHistory.SqliteDatabaseAccessor.BaseDatabaseUtil.B(plan.ImportSettings.JobID) != ImportStatus.Finished)
                     {
                         try
                         {
@@ -1145,7 +1146,7 @@ namespace TorbeRo.Backup.Console.Controls
             resources.ApplyResources(this.progressControl, "progressControl");
             this.progressControl.FillColor = System.Drawing.Color.Transparent;
             this.progressControl.Name = "progressControl";
-            this.progressControl.SetProgressBarStyle(System.Windows.Forms.ProgressBarStyle.Continuous);
+            this.progressControl.SetProgressStyle(System.Windows.Forms.ProgressBarStyle.Continuous);
             this.progressControl.Radius = 0;
             // 
             // toolTip

@@ -168,5 +168,14 @@ namespace TorbeRo.Backup.Console.Controls
             this.ResumeLayout(false);
             this.PerformLayout();
         }
+
+        // The names the plan control calls.
+        public void SetProgress(int value) => SetProgressValue(value);
+        public void SetProgressPercent(string value) => SetProgressText(value);
+        public void SetSpeed(long value) => SetSpeedAndRemaining(value);
+        public void SetSpentPercent(string value) => SetAmountValue(value);
+        public void SetProgressMessage(string value) => SetStatusText(value);
+        public void SetProgressStyle(ProgressBarStyle value) => SetProgressBarStyle(value);
+        public void SetPreprocessing(bool value) => ShowDataAmount(value);
     }
 }

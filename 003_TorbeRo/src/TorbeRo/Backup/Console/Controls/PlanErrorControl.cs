@@ -28,5 +28,9 @@ namespace TorbeRo.Backup.Console.Controls
 			if (SendDiagnosticLog != null)
 				SendDiagnosticLog(this, EventArgs.Empty);
 		}
+
+		// The names the plan control subscribes under.
+		public event EventHandler ChangePlanClick { add { OpenLog += value; } remove { OpenLog -= value; } }
+		public event EventHandler RestoreClick { add { SendDiagnosticLog += value; } remove { SendDiagnosticLog -= value; } }
 	}
 }
