@@ -262,4 +262,6 @@ public static class EditionInfo
     {
         return ProductFeatures.IsProductTypeF();
     }
+
+    public static string GetRegistrationUrl() => BuyNowLink();
 }

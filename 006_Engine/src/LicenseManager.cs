@@ -357,4 +357,11 @@ public static class LicenseManager
         }
         return 0;
     }
+
+    // The names the console's licence dialogs call.
+    public static string GetLicenseUser(string key) => LicenseManager2.GetLicenseValue(key);
+    public static DateTime GetLicenseExpireDate() => LicenseManager2.GetExpirationDate();
+    public static void Parse(string licenseFilePath) => LicenseManager2.InstallLicenseFile(licenseFilePath);
+    public static string GetUserEmail() => LicenseManager2.GetLicenseValue("Email");
+    public static string GetLicenseField(string name) => LicenseManager2.GetLicenseValue(name);
 }

@@ -819,4 +819,13 @@ public static class PlanRepository
         // Ordinal, case-sensitive comparison under the current culture rules of String.Compare.
         return String.Compare(o1.Name, o2.Name);
     }
+
+    // The names the console's dialogs call.
+    public static string GetCopyName(BasePlan plan) => CreateCopyName(plan);
+    public static void AddPlan(BasePlan plan) => SavePlan(plan);
+    public static int GetAvailableModules() => CountDatabases();
+    public static void InvokeOnUpdated(bool reload) => ReloadPlans();
+    public static BasePlan GetByGuid(Guid id) => FindPlanById(id);
+    public static void SetPlansLockedEx(bool enabled) => SetWatchingEnabled(enabled);
+    public static void LoadAllPlans() => ReloadPlans();
 }

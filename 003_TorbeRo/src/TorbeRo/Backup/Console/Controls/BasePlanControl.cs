@@ -10,6 +10,7 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Utils;
+using PlanStore = PlanRepository;
 
 namespace TorbeRo.Backup.Console.Controls
 {
@@ -467,7 +468,7 @@ namespace TorbeRo.Backup.Console.Controls
 
             try
             {
-                string newName = PlanRepository.CreateCopyName(_currentPlan.Plan);
+                string newName = PlanStore.GetCopyName(_currentPlan.Plan);
 
                 var dlg = new ClonePlanDialog();
                 dlg.Text = string.Format(dlg.Text, _currentPlan.Plan.Name);
@@ -476,7 +477,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     var newPlan = _currentPlan.Plan.CreatePlanCopy();
                     newPlan.Name = dlg.PlanName;
-                    PlanRepository.SavePlan(newPlan);
+                    PlanStore.AddPlan(newPlan);
                 }
             }
             catch (Exception ex)

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
+using PlanStore = PlanRepository;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
@@ -70,7 +71,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                 lblLicenseKey.Text = string.Empty;
                 // When unlicensed, the count comes from the plan store rather than from the
                 // licence.
-                licencedModules = PlanRepository.CountDatabases();
+                licencedModules = PlanStore.GetAvailableModules();
             }
             // At zero or below, the modules text keeps its designer value.
             if (licencedModules > 0)
@@ -85,11 +86,11 @@ namespace TorbeRo.Backup.Console.Dialogs
             // values set above.
             if (FeatureFlags.IsShellExtension())
             {
-                lblLicensedToValue.Text = LicenseManager2.GetLicenseValue(Resources.extensionId);
+                lblLicensedToValue.Text = LicenseManager.GetLicenseUser(Resources.extensionId);
                 lblTrialVersion.Visible = false;
                 try
                 {
-                    var expirationDateIso8601 = LicenseManager2.GetExpirationDate();
+                    var expirationDateIso8601 = LicenseManager.GetLicenseExpireDate();
                     lblLicenseExpiresOn.Visible = true;
                     lblLicenseExpiresOnValue.Visible = true;
                     lblLicenseExpiresOnValue.Text = expirationDateIso8601.ToLongDateString();
@@ -124,7 +125,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
         private void LinkBuyProductClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkOpener.NavigateTo(EditionInfo.BuyNowLink());
+            LinkOpener.NavigateTo(EditionInfo.GetRegistrationUrl());
         }
 
         private void LinkActivationClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -6,6 +6,7 @@ using TorbeRo.Backup.Engine;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+	using LicenseException = TorbeRo.Backup.Engine.LicenseException;
 	/// <summary>
 	/// Lets the user pick a license file and apply it. On success it stores the license email and
 	/// closes the dialog.
@@ -57,13 +58,13 @@ namespace TorbeRo.Backup.Console.Dialogs
 			string text = "Failed to set up license.";
 			try
 			{
-				LicenseManager2.InstallLicenseFile(txtLicenseFile.Text.Trim());
-				LicenseData.Instance.UserEmail = LicenseManager2.GetLicenseValue("Email");
+				LicenseManager.Parse(txtLicenseFile.Text.Trim());
+				LicenseData.Instance.UserEmail = LicenseManager.GetUserEmail();
 				// The notification user name is filled from the license's first and last name only
 				// when it is empty, so an existing name is never overwritten.
 				if (string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
 				{
-					EngineSettings.Instance.NotificationSettings.UserName = string.Format("{0} {1}", LicenseManager2.GetLicenseValue("First name"), LicenseManager2.GetLicenseValue("Last name"));
+					EngineSettings.Instance.NotificationSettings.UserName = string.Format("{0} {1}", LicenseManager.GetLicenseField("First name"), LicenseManager.GetLicenseField("Last name"));
 					EngineSettings.Save();
 				}
 				LicenseData.Save();
@@ -75,7 +76,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				System.Windows.Forms.MessageBox.Show(this, ex2.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				DialogResult = DialogResult.None;
 			}
-			catch (TorbeRo.Backup.Engine.LicenseException ex3)
+			catch (LicenseException ex3)
 			{
 				// An empty license exception message falls back to the generic "Failed to set up
 				// license." text.
