@@ -177,4 +177,7 @@ public class ConfigurationLoader
             return loaded;
         }
     }
+
+    public BackupVersionList GetPlanVersions() => GetEngineSettings();
+    public BackupVersionList GetHistoryVersions() => GetUiSettings();
 }

@@ -120,6 +120,9 @@ public class StoredVersion : BackupItem, IComparable<StoredVersion>, IFileVersio
         }
         return false;
     }
+
+    public BackupVersionList GetEntity() => DisplayName();
+    public DateTime GetBackupDate() => ModifyDateUTC;
 }
 
 internal class FileEntryVersion : StoredVersion

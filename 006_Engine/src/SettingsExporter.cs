@@ -292,4 +292,9 @@ public class SettingsExporter
     /// Whether encryption passwords are blanked in exported plans
     /// </summary>
     private bool savedFlag;
+
+    // The names the console's export dialog calls.
+    public static string GetDefaultFileName() => GetTimestamp();
+    public List<BasePlan> GetBackupPlans() => Plans;
+    public void WriteToFile(string settingsFile) => Export(settingsFile);
 }

@@ -131,4 +131,6 @@ public static class SettingsImporter
         // Case-insensitive to match the Windows file system.
         return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
     }
+
+    public static void ReadFile(string path, bool notifyUiLoad) => RestoreFromArchive(path, notifyUiLoad);
 }

@@ -14,14 +14,19 @@ using TorbeRo.Backup.Engine.Status;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+	using ConfigurationBrowser = ConfigurationLoader;
+	using BackupVersion = StoredVersion;
+	using PlanStore = PlanRepository;
+	using ResourceReleaser = MutexLocker;
+	using AppSettingsStore = SettingsManager;
 	[Obfuscation]
 	public class RestoreBackupPlan : BaseDialog
 	{
 		private BaseConnection m_connection;
 
-		private ConfigurationLoader m_configurationBrowser;
+		private ConfigurationBrowser m_configurationBrowser;
 
-		private StoredVersion m_backupPlan;
+		private BackupVersion m_backupPlan;
 
 		private RestoreDownloader m_downloadHelper;
 
@@ -31,7 +36,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		private readonly List<string> mutexes = new List<string>();
 
-		private List<StoredVersion> _versions = new List<StoredVersion>();
+		private List<BackupVersion> _versions = new List<BackupVersion>();
 
 		private IContainer components;
 
@@ -66,7 +71,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		[Browsable(false)]
 		[Localizable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public StoredVersion BackupPlan
+		public BackupVersion BackupPlan
 		{
 			set
 			{
@@ -85,7 +90,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			set
 			{
 				m_connection = value;
-				m_configurationBrowser = new ConfigurationLoader(m_connection);
+				m_configurationBrowser = new ConfigurationBrowser(m_connection);
 			}
 		}
 
@@ -143,10 +148,10 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// </summary>
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			FileInfo fileInfo = new FileInfo(Path.Combine(EngineSettings.DefaultSettingsFolder, m_backupPlan.DisplayName().Label));
+			FileInfo fileInfo = new FileInfo(Path.Combine(EngineSettings.DefaultSettingsFolder, m_backupPlan.GetEntity().GetPlanFileName()));
 			if (fileInfo.Exists)
 			{
-				string text = m_backupPlan.DisplayName().Label;
+				string text = m_backupPlan.GetEntity().GetPlanFileName();
 				// The file name is shown unless its part before the first dot parses as a GUID of
 				// a known plan, in which case the plan name is shown.
 				if (text.Contains("."))
@@ -154,7 +159,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 					Guid result;
 					if (Guid.TryParse(text.Substring(0, text.IndexOf('.')), out result))
 					{
-						BasePlan basePlan = PlanRepository.FindPlanById(result);
+						BasePlan basePlan = PlanStore.GetByGuid(result);
 						if (basePlan != null)
 						{
 							text = basePlan.Name;
@@ -174,7 +179,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			{
 				// Settings and history versions are matched by the plan's backup date plus 5
 				// seconds.
-				StoredVersion backupPlanVersion = m_configurationBrowser.GetEngineSettings()?.FindVersionOnOrBefore(m_backupPlan.ModifyDateUTC.AddSeconds(5.0));
+				BackupVersion backupPlanVersion = m_configurationBrowser.GetPlanVersions()?.GetBackupPlan(m_backupPlan.GetBackupDate().AddSeconds(5.0));
 				if (backupPlanVersion != null)
 				{
 					_versions.Add(backupPlanVersion);
@@ -185,7 +190,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 						flag = true;
 					}
 				}
-				StoredVersion backupPlanVersion2 = m_configurationBrowser.GetUiSettings()?.FindVersionOnOrBefore(m_backupPlan.ModifyDateUTC.AddSeconds(5.0));
+				BackupVersion backupPlanVersion2 = m_configurationBrowser.GetHistoryVersions()?.GetBackupPlan(m_backupPlan.GetBackupDate().AddSeconds(5.0));
 				if (backupPlanVersion2 != null)
 				{
 					_versions.Add(backupPlanVersion2);
@@ -215,7 +220,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			m_downloadHelper.SetIsSilentRestore(false);
 			m_downloadHelper.AddUpdatedHandler(new EventHandler<StatusEventArgs<PlanStatus>>(restore_Updated));
 			// Plans are unlocked for the download and locked again in the completion handler.
-			PlanRepository.SetWatchingEnabled(false);
+			PlanStore.SetPlansLockedEx(false);
 			m_cancelled = false;
 			restorePlanWorker.RunWorkerAsync();
 			DialogResult = DialogResult.None;
@@ -229,11 +234,11 @@ namespace TorbeRo.Backup.Console.Dialogs
 		{
 			Log.Info2("Restored stored backup plans");
 			StartupInitializer.PrepareEnvironment();
-			MutexLocker.ReleaseAll();
+			ResourceReleaser.ReleaseAll();
 			mutexes.Clear();
-			foreach (StoredVersion _version in _versions)
+			foreach (BackupVersion _version in _versions)
 			{
-				string text = PathHelper2.GenerateMutexName(EngineSettings.DefaultSettingsFolder, _version.DisplayName().Label);
+				string text = PathHelper2.GenerateMutexName(EngineSettings.DefaultSettingsFolder, _version.GetEntity().GetPlanFileName());
 				mutexes.Add(text);
 				MutexLocker.AddMutex(text);
 			}
@@ -272,9 +277,9 @@ namespace TorbeRo.Backup.Console.Dialogs
 					list = EngineSettings.Instance.Accounts;
 				}
 				// The console's cached settings are dropped, so a restored settings file is read anew.
-				SettingsManager.ClearSerializerCache();
-				PlanRepository.SetWatchingEnabled(true);
-				PlanRepository.ReloadPlans();
+				AppSettingsStore.IncreaseCounter();
+				PlanStore.SetPlansLockedEx(true);
+				PlanStore.LoadAllPlans();
 				if (e.Error != null)
 				{
 					Log.ErrorWithException("Error on restoring plans", e.Error);
@@ -293,13 +298,13 @@ namespace TorbeRo.Backup.Console.Dialogs
 						// The plan GUID is taken from the first 36 characters of the plan file
 						// name. Names shorter than 36 characters lead to the "plan not found"
 						// error.
-						if (m_backupPlan.DisplayName().Label.Length >= 36 && BackupTypeNames.TryParseGuid(m_backupPlan.DisplayName().Label.Substring(0, 36), out result))
+						if (m_backupPlan.GetEntity().GetPlanFileName().Length >= 36 && BackupTypeNames.TryParseGuid(m_backupPlan.GetEntity().GetPlanFileName().Substring(0, 36), out result))
 						{
-							basePlan = PlanRepository.FindPlanById(result);
+							basePlan = PlanStore.GetByGuid(result);
 						}
 						if (basePlan == null)
 						{
-							Log.ErrorFormat4("Plan is not found after restore. {0}", m_backupPlan.DisplayName().Label);
+							Log.ErrorFormat4("Plan is not found after restore. {0}", m_backupPlan.GetEntity().GetPlanFileName());
 							ConsoleActions.ShowErrorMessageFor(this, "Unknown error occurred on restore");
 						}
 						else
@@ -309,9 +314,9 @@ namespace TorbeRo.Backup.Console.Dialogs
 							if (!string.IsNullOrEmpty(m_password))
 							{
 								basePlan.EncryptionPassword = m_password;
-								PlanRepository.SavePlan(basePlan);
+								PlanStore.SavePlan(basePlan);
 							}
-							PlanRepository.SavePlan(basePlan);
+							PlanStore.SavePlan(basePlan);
 							if (rdbRestorePlanAndSettings.Checked)
 							{
 								EngineSettings.Load();

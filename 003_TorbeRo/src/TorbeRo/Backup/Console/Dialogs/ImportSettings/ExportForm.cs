@@ -6,6 +6,8 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Console.Properties;
+using PlanStore = PlanRepository;
+using ResourceReleaser = SettingsExporter;
 
 namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 {
@@ -72,7 +74,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			InitializeComponent();
 			lbPlans.SmallImageList = new ImageList();
 			lbPlans.SmallImageList.Images.AddRange(ProviderRegistry.GetSmallIcons());
-			foreach (BasePlan backupPlan in PlanRepository.GetPlans())
+			foreach (BasePlan backupPlan in PlanStore.GetPlans())
 			{
 				BaseConnection connection = backupPlan.GetActualConnection();
 				// -1 means no icon, used when the plan has no actual connection.
@@ -91,8 +93,8 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			// Defaults to the user's Documents folder and the exporter's default file name, so OK
 			// can be used without browsing.
 			string directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-			string filename = SettingsExporter.GetTimestamp();
-			string fullPath = PathHelper2.Combine(directory, SettingsExporter.GetTimestamp());
+			string filename = ResourceReleaser.GetDefaultFileName();
+			string fullPath = PathHelper2.Combine(directory, ResourceReleaser.GetDefaultFileName());
 			dlgOpen.FileName = filename;
 			dlgOpen.InitialDirectory = directory;
 			txtPath.Text = fullPath;
@@ -113,15 +115,15 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			try
 			{
 				Cursor = Cursors.WaitCursor;
-				SettingsExporter exporter = new SettingsExporter();
+				ResourceReleaser exporter = new ResourceReleaser();
 				exporter.SetPasswordOption(chkIncludePasswrod.Checked);
 				// Only checked plans are exported; each Tag holds the BasePlan set in the
 				// constructor.
 				foreach (ListViewItem item in lbPlans.CheckedItems)
 				{
-					exporter.Plans.Add((BasePlan) item.Tag);
+					exporter.GetBackupPlans().Add((BasePlan) item.Tag);
 				}
-				exporter.Export(txtPath.Text);
+				exporter.WriteToFile(txtPath.Text);
 				// The cursor is reset before the message box so it doesn't show a wait cursor.
 				Cursor = Cursors.Default;
 				MessageBox.Show(this, String.Format(Resources.message_ExportForm_ConfigurationSuccessfullyExported, PathHelper2.GetFileName(dlgOpen.FileName)), Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

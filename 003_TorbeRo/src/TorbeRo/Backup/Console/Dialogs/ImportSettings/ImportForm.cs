@@ -7,6 +7,8 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using PlanStore = PlanRepository;
+using Importer = SettingsImporter;
 
 namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 {
@@ -34,10 +36,10 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
                 // Import replaces rather than merges: all current plans are removed before the
                 // file is read.
                 AppSettingsStore.RemoveAllPlans();
-                SettingsImporter.RestoreFromArchive(dOpen.FileName, false);
+                Importer.ReadFile(dOpen.FileName, false);
                 Cursor = Cursors.Default;
                 List<BasePlan> plansList = new List<BasePlan>();
-                foreach (BasePlan plan in PlanRepository.GetPlans())
+                foreach (BasePlan plan in PlanStore.GetPlans())
                 {
                     // Encrypted plans with an empty password, such as plans exported without
                     // passwords, are collected so the user can set one.
@@ -63,7 +65,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
                         foreach (BasePlan backupPlan in plansList)
                         {
                             backupPlan.EncryptionPassword = frmPassword.GetPassword();
-                            PlanRepository.SavePlan(backupPlan);
+                            PlanStore.AddPlan(backupPlan);
                         }
                     }
                 }
@@ -103,7 +105,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
             {
                 // Runs even after a failure, because plans were already removed and listeners must
                 // see the changed store.
-                PlanRepository.ReloadPlans();
+                PlanStore.InvokeOnUpdated(true);
             }
         }
     }
