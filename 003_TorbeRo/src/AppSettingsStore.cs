@@ -132,4 +132,10 @@ public static class AppSettingsStore
     {
         return SettingsManager.GetSupportEmail();
     }
+
+    /// <summary>Drops the cached settings, so a restored settings file is read anew.</summary>
+    public static void IncreaseCounter()
+    {
+        SettingsManager.ClearSerializerCache();
+    }
 }

@@ -162,8 +162,4 @@ public static class SettingsManager
         if (IsWatching())
             StartWatching();
     }
-
-    // The names the console's dialogs and steps call.
-    public static void IncreaseCounter() => ClearSerializerCache();
-    public static ConsoleOptions GetSettings() => GetConsoleOptions();
 }

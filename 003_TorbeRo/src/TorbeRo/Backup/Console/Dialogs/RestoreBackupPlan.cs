@@ -18,7 +18,6 @@ namespace TorbeRo.Backup.Console.Dialogs
 	using BackupVersion = StoredVersion;
 	using PlanStore = PlanRepository;
 	using ResourceReleaser = MutexLocker;
-	using AppSettingsStore = SettingsManager;
 	[Obfuscation]
 	public class RestoreBackupPlan : BaseDialog
 	{
@@ -276,7 +275,6 @@ namespace TorbeRo.Backup.Console.Dialogs
 				{
 					list = EngineSettings.Instance.Accounts;
 				}
-				// The console's cached settings are dropped, so a restored settings file is read anew.
 				AppSettingsStore.IncreaseCounter();
 				PlanStore.SetPlansLockedEx(true);
 				PlanStore.LoadAllPlans();

@@ -45,5 +45,7 @@ namespace TorbeRo.Backup.Engine.Utils
                 Subject = Subject
             };
         }
+
+        public NotificationSettings Clone() => CreateCopy();
     }
 }

@@ -239,7 +239,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 m_skipMySMTPCheckedChanged = true;
                 // A clone is held so edits on the page do not alter the caller's object until the
                 // getter is read.
-                m_planNotificationSettings = value.CreateCopy();
+                m_planNotificationSettings = value.Clone();
                 cbxReceiveNotification.Checked = value.SendNotification;
                 checkGenerateDetailedReport.Checked = value.GenerateReport;
                 if(value.SendNotification)                
