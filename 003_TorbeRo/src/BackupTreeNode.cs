@@ -332,4 +332,10 @@ public class BackupTreeNode : TreeNode
             }
         }
     }
+
+    // The names the storage browser's panels call.
+    public BaseConnection Connection => GetConnection();
+    public FolderNode VersionFile => GetFolder();
+    public BaseRestorePlan GetRestorePlan() => CreateRestorePlan();
+    public void InitCacheManager(IVirtualListViewManager manager) => SetListViewManager(manager);
 }

@@ -106,4 +106,6 @@ internal class ColumnSortIndicator
         public int ImageIndex;
         public int OrderIndex;
     }
+
+    public static void SetHeaderSortState(ListView listView, int columnIndex, SortOrder order) => SetColumnSortOrder(listView, columnIndex, order);
 }

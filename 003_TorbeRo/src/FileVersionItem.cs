@@ -134,4 +134,8 @@ public class FileVersionItem : VirtualListItem
             m_versions.Add(item);
         }
     }
+
+    public BackupVersionList VersionFile => GetParentNode();
+    public void FillSubBlocksList() => GetValue();
+    public BackupVersionList GetChosenItem() => GetParentNode();
 }

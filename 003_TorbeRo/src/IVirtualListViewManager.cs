@@ -37,7 +37,7 @@ public class IVirtualListViewManager : BackupNodeBase
     /// Starts showing another folder (null: none, as on a full refresh): the rows shown so far are
     /// cleared until the folder's node fills them.
     /// </summary>
-    public void OpenFolder(BackupFolder2 folder)
+    public void OpenFolder(FolderNode folder)
     {
         RaiseItemsChanged(false, new List<VirtualListItem>(0));
     }

@@ -161,6 +161,8 @@ public class DatabaseInstance
             return infos;
         }
     }
+
+    public DatabaseInstanceSet GetInstance() => Instance;
 }
 
 /// <summary>One backup chain (one dated folder) of a database.</summary>

@@ -145,4 +145,10 @@ public class SyncEventHub
         if (handler != null)
             handler(null, status);
     }
+
+    // The names the storage browser and the update repository dialog call.
+    public static void AddProgressChanged(EventHandler<SyncStatus> handler) => Subscribe(handler);
+    public static void RemoveProgressChanged(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
+    public static void A(EventHandler<SyncStatus> handler) => Subscribe(handler);
+    public static void a(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
 }

@@ -120,4 +120,6 @@ internal class VersionColumnSorter : IComparer
             return 1;
         return 0;
     }
+
+    public SortOrder Order { get { return GetSortDirection(); } set { SetSortDirection(value); } }
 }

@@ -152,4 +152,6 @@ public class VirtualListItem
         ListViewItem item = GetListViewItem();
         return item != null && item.ListView != null && item.ListView.StateImageList != null;
     }
+
+    public BackupTreeNode StorageNode => GetParentNode();
 }

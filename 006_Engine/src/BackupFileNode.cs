@@ -66,4 +66,6 @@ public class BackupFileNode : BackupItem
         return null;
     }
     #endregion
+
+    public BackupFolder3 GetParent() => Folder;
 }

@@ -86,4 +86,10 @@ public class BackupFileVersion : BackupItem
             return reader.ReadToEnd();
         }
     }
+
+    // The names the console's VMware panel calls.
+    public DateTime GetDate() => CreateDateUTC;
+    public BackupFileNode GetRestorePoint() => FileNode;
+    public string GetEncryptedConfiguration(string password) => ReadContent(password);
+    public string Configuration => ReadContent();
 }

@@ -134,4 +134,7 @@ public abstract class BackupItem
 
 	public string a() => GetName();
 	public string A() => GetPath();
+	public DatabaseBase Connection => Database;
+	public TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection Account => GetConnection();
+	public TorbeRo.Backup.Engine.Plan.PlanItem Item => new TorbeRo.Backup.Engine.Plan.PlanItem(GetPath());
 }

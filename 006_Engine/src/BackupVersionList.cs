@@ -146,7 +146,7 @@ public abstract class BackupVersionList : BackupItem
 	}
 
 	public List<StoredVersion> ba() => GetVersions();
-
 	public string GetPlanFileName() => Label;
 	public StoredVersion GetBackupPlan(DateTime time) => FindVersionOnOrBefore(time);
+	public StoredVersion GetVersion() => LatestVersion;
 }

@@ -67,9 +67,9 @@ public class DatabaseBase
     }
 
     public BaseConnection a() => GetConnection();
-
     public bool A() => GetEnabled();
     public void bR() => Reset();
+    public BaseConnection Connection => GetConnection();
 }
 
 public class ConfigurationLoader

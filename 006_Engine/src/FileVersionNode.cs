@@ -176,4 +176,6 @@ public class FileVersionNode : StoredVersion
             }
         }
     }
+
+    public override void UpdateData() => Verify();
 }

@@ -123,6 +123,9 @@ public class StoredVersion : BackupItem, IComparable<StoredVersion>, IFileVersio
 
     public BackupVersionList GetEntity() => DisplayName();
     public DateTime GetBackupDate() => ModifyDateUTC;
+
+    /// <summary>Reads the version's data again where the version can (FileVersionNode).</summary>
+    public virtual void UpdateData() { }
 }
 
 internal class FileEntryVersion : StoredVersion

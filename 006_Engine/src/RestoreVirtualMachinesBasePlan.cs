@@ -107,4 +107,6 @@ public abstract class RestoreVirtualMachinesBasePlan : BaseRestorePlan
 		// The list starts empty, not null, so callers can add machines straight away.
 		SetRestoredVirtualMachines(new List<RestoredVirtualMachine>());
 	}
+
+	public List<RestoredVirtualMachine> GetVirtualMachines() => GetRestoredVirtualMachines();
 }

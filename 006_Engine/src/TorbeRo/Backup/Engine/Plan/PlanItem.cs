@@ -103,5 +103,6 @@ namespace TorbeRo.Backup.Engine.Plan
         }
 
         public void A(string path) => AddPath(path);
+        public void Add(string path) => AddPath(path);
     }
 }

@@ -43,6 +43,9 @@ public abstract class RestoreDatabasesBasePlan : BaseRestorePlan, IMssqlDatabase
 		restoreDatabaseBasePlan.GetRestoreDatabases().Clear();
 		GetRestoreDatabases().ForEach(v => restoreDatabaseBasePlan.GetRestoreDatabases().Add((RestoreDatabase)v.Clone()));
 	}
+
+	[XmlIgnore]
+	public List<RestoreDatabase> Databases => GetRestoreDatabases();
 }
 
 namespace TorbeRo.Backup.Engine.Plan

@@ -15,6 +15,11 @@ using TorbeRo.Backup.Console.Dialogs;
 namespace TorbeRo.Backup.Console.Controls.Pages
 {
 	using LicenseManager = System.ComponentModel.LicenseManager;
+	using BackupEntity = BackupItem;
+	using BackupFile = BackupVersionList;
+	using BackupFolder2 = FolderNode;
+	using BackupVersion = StoredVersion;
+	using BackupPlan = CloudHistoryDatabase;
 	/// <summary>
 	/// Version Control
 	/// </summary>
@@ -93,9 +98,9 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 		/// folder of the selected node, otherwise the checked items of the visible right view. With
 		/// filterNodes false, a selected BackupFolderNode yields an empty list.
 		/// </summary>
-		public List<BackupItem> GetSelectedItems(bool filterNodes = false)
+		public List<BackupEntity> GetSelectedItems(bool filterNodes = false)
 		{
-			List<BackupItem> arrSelectedContent = new List<BackupItem>();
+			List<BackupEntity> arrSelectedContent = new List<BackupEntity>();
 
 			//if we need to filter selected items we should not rely on checked nodes
 			if (!filterNodes && navigateTree.SelectedNode is BackupFolderNode)
@@ -107,7 +112,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				if (navigateTree.SelectedNode == null)
 					return arrSelectedContent;
 
-				FolderNode curContent = ((BackupTreeNode)navigateTree.SelectedNode).GetFolder();
+				BackupFolder2 curContent = ((BackupTreeNode)navigateTree.SelectedNode).GetFolder();
 				if (curContent == null)
 					return arrSelectedContent;
 
@@ -115,7 +120,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			}
 			else
 			{
-				arrSelectedContent.AddRange((IEnumerable<BackupItem>)CurViewItemsManager.GetCheckedItems());
+				arrSelectedContent.AddRange((IEnumerable<BackupEntity>)CurViewItemsManager.GetCheckedItems());
 			}
 
 			return arrSelectedContent;
@@ -385,7 +390,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			if (computersBackupControl.SelectedItem == null)
 				return;
 
-			BackupTreeNode node = computersBackupControl.SelectedItem.GetParentNode();
+			BackupTreeNode node = computersBackupControl.SelectedItem.StorageNode;
 			if (node == null)
 				return;
 
@@ -446,7 +451,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			{
 				foreach (BackupRootNode node in navigateTree.Nodes)
 				{
-					if (node.ConnectionId.Equals(e.ContentHolder.Database.GetConnection().ID))
+					if (node.ConnectionId.Equals(e.ContentHolder.Account.Id))
 					{
 						foundNode = node.FindNode(e.ContentHolder, false);
 						break;
@@ -467,7 +472,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 			// A folder is shown by selecting its node. Other items must also be selected inside
 			// the node's content view.
-			if (e.ContentHolder is FolderNode)
+			if (e.ContentHolder is BackupFolder2)
 				return;
 
 			foundNode.SelectBackupContent(e.ContentHolder);
@@ -485,30 +490,30 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 		/// <param name="e"></param>
 		private void mnuUpdateFileData_Click(object sender, EventArgs e)
 		{
-			List<StoredVersion> arrVersions = new List<StoredVersion>();
+			List<BackupVersion> arrVersions = new List<BackupVersion>();
 			// Walks the selection breadth-first: folders enqueue their files and subfolders, files
 			// add all their versions, versions are added as they are.
-			Queue<BackupItem> qWorkFolderStack = new Queue<BackupItem>();
-			foreach (BackupItem curContentHolder in GetSelectedItems(true))
+			Queue<BackupEntity> qWorkFolderStack = new Queue<BackupEntity>();
+			foreach (BackupEntity curContentHolder in GetSelectedItems(true))
 				qWorkFolderStack.Enqueue(curContentHolder);
 
 			while (qWorkFolderStack.Count > 0)
 			{
-				BackupItem curContentHolder = qWorkFolderStack.Dequeue();
+				BackupEntity curContentHolder = qWorkFolderStack.Dequeue();
 
-				if (curContentHolder is BackupVersionList)
+				if (curContentHolder is BackupFile)
 				{
-					arrVersions.AddRange(((BackupVersionList)curContentHolder).GetVersions());
+					arrVersions.AddRange(((BackupFile)curContentHolder).GetVersions());
 				}
-				else if (curContentHolder is StoredVersion)
+				else if (curContentHolder is BackupVersion)
 				{
-					arrVersions.Add((StoredVersion)curContentHolder);
+					arrVersions.Add((BackupVersion)curContentHolder);
 				}
-				else if (curContentHolder is FolderNode)
+				else if (curContentHolder is BackupFolder2)
 				{
-					foreach (BackupVersionList curSubContentHolder in ((FolderNode)curContentHolder).GetFiles())
+					foreach (BackupFile curSubContentHolder in ((BackupFolder2)curContentHolder).GetFiles())
 						qWorkFolderStack.Enqueue(curSubContentHolder);
-					foreach (FolderNode curSubContentHolder in ((FolderNode)curContentHolder).GetFolders())
+					foreach (BackupFolder2 curSubContentHolder in ((BackupFolder2)curContentHolder).GetFolders())
 						qWorkFolderStack.Enqueue(curSubContentHolder);
 				}
 			}
@@ -544,7 +549,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				if (!filesBackupControl.IsAnyItemSelected)
 					return;
 
-				StoredVersion backupVersion = null;
+				BackupVersion backupVersion = null;
 
 				// A focused versions list with a selection takes priority. Otherwise the first
 				// selected row of the file list is used; IsAnyItemSelected is checked above so
@@ -555,8 +560,8 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				}
 				else
 				{
-					FileVersionItem fileVersion = (FileVersionItem)filesBackupControl.virtualListView.GetElementAt(filesBackupControl.virtualListView.listView.SelectedIndices[0]);
-					backupVersion = fileVersion.GetParentNode().LatestVersion;
+					FileVersionItem fileVersion = (FileVersionItem)filesBackupControl.virtualListView.GetItemByIndex(filesBackupControl.virtualListView.InnerListView.SelectedIndices[0]);
+					backupVersion = fileVersion.GetChosenItem().GetVersion();
 				}
 
 				RestoreBackupPlan restoreDialog = new RestoreBackupPlan();
@@ -570,7 +575,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			// Non-folder nodes build their restore plan from the node when the tree has focus, and
 			// from the visible right view otherwise.
 			Backup.Engine.Plan.BaseRestorePlan backupRestorePlan = navigateTree.Focused
-				? ((BackupTreeNode)navigateTree.SelectedNode).CreateRestorePlan()
+				? ((BackupTreeNode)navigateTree.SelectedNode).GetRestorePlan()
 				: CurViewItemsManager.GetRestorePlan();
 
 			ConsoleActions.RunRestorePlan(backupRestorePlan);
@@ -578,7 +583,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 
 		private void mnuViewDifferences_Click(object sender, EventArgs e)
 		{
-			List<BackupItem> selectedContent = GetSelectedItems(false);
+			List<BackupEntity> selectedContent = GetSelectedItems(false);
 			if (selectedContent == null || selectedContent.Count < 1) return;
 			// Only the first selected item is compared, and only when it is a FileVersionItem2.
 			if (!(selectedContent[0] is FileVersionItem2)) return;
@@ -609,11 +614,11 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 					enterPasswordForm.Text = mnuViewConfiguration.Text;
 					if (enterPasswordForm.ShowDialog(this) != DialogResult.OK)
 						return;
-					strConfiguration = vmwareBackupControl.SelectedItem.ReadContent(enterPasswordForm.GetPassword());
+					strConfiguration = vmwareBackupControl.SelectedItem.GetEncryptedConfiguration(enterPasswordForm.GetPassword());
 				}
 				else
 				{
-					strConfiguration = vmwareBackupControl.SelectedItem.ReadContent();
+					strConfiguration = vmwareBackupControl.SelectedItem.Configuration;
 
 				}
 				XmlDocument xmldoc = new XmlDocument();
@@ -662,11 +667,11 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			try
 			{
 				StartupInitializer.Initialize();
-				SyncEventHub.Subscribe(new EventHandler<SyncStatus>(OnProgress));
+				SyncEventHub.AddProgressChanged(new EventHandler<SyncStatus>(OnProgress));
 				List<TreeNode> nodes = new List<TreeNode>();
 				if (TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts.Count == 1)
 				{
-					CloudHistoryDatabase backupPlan = new CloudHistoryDatabase(TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts[0], true, true);
+					BackupPlan backupPlan = new BackupPlan(TorbeRo.Backup.Engine.EngineSettings.Instance.Accounts[0], true, true);
 					nodes = BackupRootNode.BuildBackupNodes(backupPlan, this, (IVirtualListViewManager)filesBackupControl.VirtualListViewManager);
 				}
 				else
@@ -676,7 +681,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 					{
 						node = new BackupRootNode(connection);
 						node.SetVersionControlPage(this);
-						node.SetListViewManager((IVirtualListViewManager)filesBackupControl.VirtualListViewManager);
+						node.InitCacheManager((IVirtualListViewManager)filesBackupControl.VirtualListViewManager);
 						node.Text = connection.DisplayName;
 						node.ImageIndex = node.SelectedImageIndex = IconProvider.GetAccountIcon(connection);
 						// Each account root gets a placeholder child so it shows an expand button.
@@ -691,7 +696,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 			{
 				// On failure the progress handler added above is removed, so a failed fill leaves
 				// no subscription behind.
-				SyncEventHub.Unsubscribe(new EventHandler<SyncStatus>(OnProgress));
+				SyncEventHub.RemoveProgressChanged(new EventHandler<SyncStatus>(OnProgress));
 				e.Result = new Object[] { null, ex };
 			}
 		}
@@ -736,8 +741,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 						{
 							// Children are loaded before Expand, so the next level can be searched
 							// in this same pass.
-							curNode.Nodes.Clear();
-							curNode.Nodes.AddRange(curNode.FetchNodes(false));
+							curNode.RefreshContentState(curNode.GetTreeNodes(false));
 							tnode.Expand();
 							nodes = tnode.Nodes;
 							foundNode = true;
@@ -848,16 +852,15 @@ namespace TorbeRo.Backup.Console.Controls.Pages
 				// finishes. An exception ends the loop and is logged, and the remaining versions
 				// are skipped.
 				int i = 0;
-				List<StoredVersion> backupVersions = (List<StoredVersion>)e.Argument;
-				foreach (StoredVersion version in backupVersions)
+				List<BackupVersion> backupVersions = (List<BackupVersion>)e.Argument;
+				foreach (BackupVersion version in backupVersions)
 				{
 					if (m_progressForm.Cancelled)
 					{
 						Log.Info2(Localization.ResourceKeys.UserAbortedOperation());
 						break;
 					}
-					// The menu is offered for history folders, whose versions read their data with Verify.
-					((FileVersionNode)version).Verify();
+					version.UpdateData();
 					ReportProgress(++i, backupVersions.Count);
 				}
 			}

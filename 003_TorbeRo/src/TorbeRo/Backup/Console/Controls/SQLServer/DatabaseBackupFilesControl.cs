@@ -22,7 +22,7 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
                     int itemId = virtualListView.listView.SelectedIndices[0];
                     // Only the first selected row counts; the row is mapped back to its parent
                     // backup node, so every file of one backup gives the same item.
-                    return ((DatabaseBackupItem)virtualListView.GetElementAt(itemId)).GetParentNode();
+                    return ((DatabaseBackupItem)virtualListView.GetItemById(itemId)).GetParentNode();
                 }
                 return null;
             }
@@ -31,7 +31,7 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
         public DatabaseBackupFilesControl()
         {
             InitializeComponent();
-            virtualListView.VirtualListViewManager = new BackupTypeHistoryNode();
+            virtualListView.viewSettings = new BackupTypeHistoryNode();
         }
 
         public override DateTime GetPointInTime()
@@ -59,7 +59,7 @@ namespace TorbeRo.Backup.Console.Controls.SQLServer
             {
                 // Only the database of the selected backup is added; with nothing selected the
                 // plan has the connection but no databases.
-                restorePlan.GetRestoreDatabases().Add(new RestoreDatabase { DatabaseName = SelectedItem.GetItem().GetDatabase().Name, InstanceName = SelectedItem.GetItem().GetDatabase().Instance.Name });
+                restorePlan.Databases.Add(new RestoreDatabase { DatabaseName = SelectedItem.GetItem().GetDatabase().Name, InstanceName = SelectedItem.GetItem().GetDatabase().GetInstance().Name });
             }
 
             restorePlan.RestorePlanType = GetDataType();

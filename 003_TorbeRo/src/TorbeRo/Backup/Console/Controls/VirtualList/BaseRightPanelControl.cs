@@ -10,6 +10,7 @@ using TorbeRo.Backup.Console.Properties;
 
 namespace TorbeRo.Backup.Console.Controls.VirtualList
 {
+    using BackupEntity = BackupItem;
     /// <summary>
     /// Base list panel for restore views. Subclasses supply the selected item, checked items, data
     /// type and point in time, which GetRestorePlan combines into a plan.
@@ -35,7 +36,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         {
             get
             {
-                return virtualListView.VirtualListViewManager;
+                return virtualListView.Model;
             }
         }
 
@@ -46,7 +47,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         {
             set
             {
-                virtualListView.Elements = value;
+                virtualListView.Rows = value;
 
             }
         }
@@ -83,13 +84,13 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             // match wins. The selection is cleared beforehand, so an element that is not found
             // leaves nothing selected.
             int itemIndex = -1;
-            for( int i = 0; i < virtualListView.Elements.Count; i++ )
+            for( int i = 0; i < virtualListView.Rows.Count; i++ )
             {
-                if( virtualElement == virtualListView.Elements[i] )
+                if( virtualElement == virtualListView.Rows[i] )
                     itemIndex = i;
             }
 
-            if( itemIndex < 0 || itemIndex >= virtualListView.Elements.Count )
+            if( itemIndex < 0 || itemIndex >= virtualListView.Rows.Count )
                 return;
 
             virtualListView.listView.EnsureVisible( itemIndex );
@@ -137,9 +138,9 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             return default( RestorePlanType );
         }
 
-        public virtual List < BackupItem > GetCheckedItems()
+        public virtual List < BackupEntity > GetCheckedItems()
         {
-            return new List < BackupItem >();
+            return new List < BackupEntity >();
         }
 
         /// <summary>
@@ -149,10 +150,10 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         public virtual BaseRestorePlan GetRestorePlan()
         {
             var plan = new RestorePlan();
-            plan.ConnectionID = GetCheckedItems()[0].Database.GetConnection().ID;
+            plan.ConnectionID = GetCheckedItems()[0].Connection.Connection.ID;
 
             foreach( var item in GetCheckedItems() )
-                plan.Items.AddPath( item.GetPath() );
+                plan.Items.Add( item.Item );
 
             plan.RestorePlanType = GetDataType();
 

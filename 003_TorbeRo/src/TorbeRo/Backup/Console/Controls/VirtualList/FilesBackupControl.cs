@@ -10,8 +10,10 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 
 namespace TorbeRo.Backup.Console.Controls.VirtualList
 {
+    using BackupEntity = BackupItem;
+    using RestoreFolderNode = HistoryFolderNode;
     [Obfuscation(Exclude = true)]
-    public partial class FilesBackupControl : UserControl, IRestoreListView<BackupItem>
+    public partial class FilesBackupControl : UserControl, IRestoreListView<BackupEntity>
     {
         private BackupTreeNode m_folderNode;
 
@@ -63,7 +65,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             set { m_folderNode = value; }
         }
 
-        public BackupItem SelectedItem
+        public BackupEntity SelectedItem
         {
             get { return null; }
         }
@@ -123,9 +125,9 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         /// The focused list decides the source: a focused versions list gives the selected
         /// versions, otherwise the selected files in the virtual list are used.
         /// </summary>
-        public List<BackupItem> GetCheckedItems()
+        public List<BackupEntity> GetCheckedItems()
         {
-            List<BackupItem> itemsList = new List<BackupItem>();
+            List<BackupEntity> itemsList = new List<BackupEntity>();
 
             if (versionsListView.Focused)
             {
@@ -139,7 +141,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
                 foreach (int index in virtualListView.listView.SelectedIndices)
                 {
                     FileVersionItem node = (FileVersionItem)virtualListView.GetElementAt(index);
-                    itemsList.Add(node.GetParentNode());
+                    itemsList.Add(node.VersionFile);
                 }
             }
             return itemsList;
@@ -148,10 +150,10 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         public virtual BaseRestorePlan GetRestorePlan()
         {
             RestorePlan plan = new RestorePlan();
-            plan.ConnectionID = m_folderNode.GetConnection().ID; 
-            foreach (BackupItem vFile in GetCheckedItems())
+            plan.ConnectionID = m_folderNode.Connection.ID; 
+            foreach (BackupEntity vFile in GetCheckedItems())
             {
-                plan.Items.AddPath(vFile.GetPath());
+                plan.Items.Add(vFile.GetPath());
             }
             plan.RestorePlanType = GetDataType();
             DateTime dateTime = GetPointInTime();
@@ -197,7 +199,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
                 VirtualListItem baseItem = virtualListView.GetElementAt(virtualListView.listView.SelectedIndices[0]);
                 if (baseItem is FileVersionItem)
                 {
-                    ((FileVersionItem)baseItem).GetValue();
+                    ((FileVersionItem)baseItem).FillSubBlocksList();
                 }
                 else
                 {
@@ -231,7 +233,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             versionsListView.ListViewItemSorter = new VersionColumnSorter(1, SortOrder.Descending);
             for (int i = 0; i < versionsListView.Columns.Count; i++)
             {
-                ColumnSortIndicator.SetColumnSortOrder(versionsListView, i, i == 1 ? SortOrder.Descending : SortOrder.None);
+                ColumnSortIndicator.SetHeaderSortState(versionsListView, i, i == 1 ? SortOrder.Descending : SortOrder.None);
             }
 
             FillVersionsList();
@@ -278,12 +280,12 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             // Restore folders get Update File Data unless the connection is Glacier. View
             // Differences is offered only for S3 or file-system connections outside a cloud
             // folder, and is enabled for exactly one selected item.
-            if (m_folderNode.GetFolder() is HistoryFolderNode)
+            if (m_folderNode.VersionFile is RestoreFolderNode)
             {
                 ConsoleActions.MainControlView().versionControlPage.mnuUpdateFileData.Visible = !(m_folderNode.GetConnection() is GlacierConnection);
                 
                 ConsoleActions.MainControlView().versionControlPage.mnuRestore.Enabled = true;
-                BaseConnection conn = m_folderNode.GetConnection();
+                BaseConnection conn = m_folderNode.Connection;
                 if (conn is S3Connection || conn is FileSystemConnection)
                 {
                     bool flag = true;
@@ -351,12 +353,12 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             {
                 // Clicking the current sort column reverses the order; clicking a new column sorts
                 // it ascending.
-                vLvC.SetSortDirection(vLvC.GetSortDirection() == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending);
+                vLvC.Order = vLvC.Order == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
             }
             else
             {
                 vLvC.SetColumn(e.Column);
-                vLvC.SetSortDirection(SortOrder.Ascending);
+                vLvC.Order = SortOrder.Ascending;
             }
             for (int i = 0; i < versionsListView.Columns.Count; i++)
             {

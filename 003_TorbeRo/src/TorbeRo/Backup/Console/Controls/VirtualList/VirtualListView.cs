@@ -132,5 +132,16 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
             sorted.Sort(sorter);
             Elements = sorted;
         }
+
+        // The names the first commit's panels call.
+        public ListView InnerListView => listView;
+        public ListView ListView => listView;
+        public VirtualListItem GetItemByIndex(int index) => GetElementAt(index);
+        public VirtualListItem GetItem(int index) => GetElementAt(index);
+        public VirtualListItem GetItemById(int index) => GetElementAt(index);
+        public BackupNodeBase Manager { get { return VirtualListViewManager; } set { VirtualListViewManager = value; } }
+        public BackupNodeBase Model { get { return VirtualListViewManager; } set { VirtualListViewManager = value; } }
+        public BackupNodeBase viewSettings { get { return VirtualListViewManager; } set { VirtualListViewManager = value; } }
+        public List<VirtualListItem> Rows { get { return Elements; } set { Elements = value; } }
     }
 }

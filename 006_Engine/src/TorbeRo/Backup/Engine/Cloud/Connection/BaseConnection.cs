@@ -1835,5 +1835,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         /// Gets cost threshold for backup/restoest
         /// </summary>
         public double CostThreshold { get; set; }
+
+        public Guid Id => ID;
     }
 }

@@ -10,12 +10,14 @@ using System.Windows.Forms;
 
 namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
 {
+    using VersionInfo2 = BackupFileVersion;
+    using BackupEntity = BackupItem;
     /// <summary>
     /// Right-hand panel listing the versions of one backed-up machine. It builds a restore plan
     /// from the single selected version.
     /// </summary>
     [Obfuscation]
-    public class VMwareBackupControl : BaseRightPanelControl<BackupFileVersion>
+    public class VMwareBackupControl : BaseRightPanelControl<VersionInfo2>
     {
         #region Private Fields
 
@@ -28,16 +30,16 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
         /// <summary>
         /// Selected item in list
         /// </summary>
-        public override BackupFileVersion SelectedItem
+        public override VersionInfo2 SelectedItem
         {
             // The selection is re-read from the list on every access. Only the first selected row
             // counts, and the result is null when no row is selected.
             get
             {
-                if (virtualListView.listView.SelectedIndices.Count > 0)
+                if (virtualListView.ListView.SelectedIndices.Count > 0)
                 {
-                    int index = virtualListView.listView.SelectedIndices[0];
-                    var item = (VersionListItem)virtualListView.GetElementAt(index);
+                    int index = virtualListView.ListView.SelectedIndices[0];
+                    var item = (VersionListItem)virtualListView.GetItem(index);
                     return item.GetParentNode();
                 }
                 return null;
@@ -53,7 +55,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             InitializeComponent();
             // The manager supplies this panel's five columns, its "retrieving data" placeholder
             // row and its sort comparer.
-            virtualListView.VirtualListViewManager = new VMwareListViewManager();
+            virtualListView.Manager = new VMwareListViewManager();
         }
 
         #endregion // Constructors
@@ -72,7 +74,7 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
                 return base.GetPointInTime();
             }
 
-            DateTime dt = SelectedItem.CreateDateUTC;
+            DateTime dt = SelectedItem.GetDate();
             return dt.AddSeconds(1).ToLocalTime();
         }
 
@@ -85,9 +87,9 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
             return Engine.Plan.RestorePlanType.DigitalMachineFileCopy;
         }
 
-        public override List<BackupItem> GetCheckedItems()
+        public override List<BackupEntity> GetCheckedItems()
         {
-            var result = new List<BackupItem>();
+            var result = new List<BackupEntity>();
 
             if (SelectedItem != null)
             {
@@ -105,10 +107,10 @@ namespace TorbeRo.Backup.Console.Controls.VMware.VersionControl
 
             if (SelectedItem != null)
             {
-                restorePlan.GetRestoredVirtualMachines().Add(new RestoredVirtualMachine
+                restorePlan.GetVirtualMachines().Add(new RestoredVirtualMachine
                 {
-                    HostName = SelectedItem.FileNode.Folder.Label,
-                    VMName = SelectedItem.FileNode.Name
+                    HostName = SelectedItem.GetRestorePoint().GetParent().GetName(),
+                    VMName = SelectedItem.GetRestorePoint().GetName()
                 });
             }
 
