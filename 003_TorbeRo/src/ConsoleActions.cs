@@ -1552,12 +1552,16 @@ public static class ConsoleActions
             get { return this.tag; }
             set { this.tag = value; }
         }
+
+        public void SetTag(object value) => Tag = value;
     }
 
     public delegate bool PlanPrecheck();
     public delegate void PlanDialogInitializer(BackupPlanWizardBase wizard, params Object[] args);
 
-    // The names the restore wizard calls.
+    // The names the restore wizard and the overview page call.
+    public static void AddSyncStateChanged(EventHandler<StatusEventArgs<Guid>> handler) => DeletedFilesChanged += handler;
+    public static void AddSyncStateChanged(EventHandler handler) => SyncStateChanged += handler;
     public static void A(TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection account) => ShowUpdateRepository(account);
     public static void A(IWin32Window owner, string message) => ShowErrorMessageFor(owner, message);
 }

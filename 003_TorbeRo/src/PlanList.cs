@@ -123,4 +123,8 @@ public class PlanList : List<PlanPresenter>
             return ToArray();
         }
     }
+
+    // The names the overview page calls.
+    public event EventHandler<PlanEventArgs> PlanAction { add { AddPlanChanged(value); } remove { RemovePlanChanged(value); } }
+    public PlanPresenter[] GetPlans() => GetSnapshot();
 }

@@ -40,4 +40,6 @@ public class PlanEventArgs : EventArgs
         get { return plan; }
         private set { plan = value; }
     }
+
+    public EnumPlanAction GetAction() => Action;
 }

@@ -15,6 +15,7 @@ using System.Windows.Forms;
 
 namespace TorbeRo.Backup.Console.Controls.Pages
 {
+  using PlanActionEventArgs = PlanEventArgs;
   public class OverviewPage : UserControl, IRunnable
   {
     private readonly BackgroundWorker m_bworker;
@@ -79,8 +80,8 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       EngineSettings.SettingsChanged += new EventHandler(UpdateSettings);
       // Fill the settings labels now; later changes arrive through SettingsChanged.
       UpdateSettings((object) null, EventArgs.Empty);
-      ConsoleActions.BackupPlanFactory().AddPlanChanged(new EventHandler<PlanEventArgs>(this.OnPlanAction));
-      ConsoleActions.DeletedFilesChanged += new EventHandler<StatusEventArgs<Guid>>(OnExecutionStateChanged);
+      ConsoleActions.BackupPlanFactory().PlanAction += new EventHandler<PlanActionEventArgs>(this.OnPlanAction);
+      ConsoleActions.AddSyncStateChanged(new EventHandler<StatusEventArgs<Guid>>(OnExecutionStateChanged));
       // Removes the designer placeholder tiles before adding one tile per configured account.
       this.flowLayoutPanelAccounts.Controls.Clear();
       if (EngineSettings.Instance.Accounts.Count > 0)
@@ -93,7 +94,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       EngineSettings.AccountChanged += new EventHandler(this.SpaceUsed_AccountChanged);
       m_bworker = new BackgroundWorker();
       m_bworker.DoWork += new DoWorkEventHandler(this.RefreshWorker_DoWork);
-      ConsoleActions.SyncStateChanged += new EventHandler(OverviewPage_ServiceStatusChanged);
+      ConsoleActions.AddSyncStateChanged(new EventHandler(OverviewPage_ServiceStatusChanged));
       // Show the current service state right away instead of the designer's started icon.
       OverviewPage_ServiceStatusChanged((object) null, EventArgs.Empty);
       ButtonStyler.SetWhiteBringPanel(this.menuStartService);
@@ -128,7 +129,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     private void OnExecutionStateChanged(object sender, StatusEventArgs<Guid> statusEventArgs)
     {
       var result = false;
-      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetSnapshot())
+      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
       {
         if (planPresenter.Plan.GetActualConnection() != null && planPresenter.Plan.GetActualConnection().ID == statusEventArgs.GetValue() && deletedInUpdatedList.Contains(planPresenter))
         {
@@ -167,7 +168,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
       {
         var planPresenterList = new List<OverviewPlanPresenter>();
         var planConnectionId = Guid.Empty;
-        foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetSnapshot())
+        foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
         {
           // deletedInUpdatedList holds presenters already handled in this refresh, so a plan is
           // estimated at most once per run until the list is cleared or an entry is removed.
@@ -211,7 +212,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
         {
           var estimateList2 = estimateList;
           var estimate = new ConsoleActions.RetentionEstimate((TorbeRo.Backup.Engine.Plan.Plan) planPresenter.Plan);
-          estimate.Tag = planPresenter;
+          estimate.SetTag(planPresenter);
           estimateList2.Add(estimate);
         }
         var guidFromPlan = planConnectionId;
@@ -343,16 +344,16 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     /// <summary>
     /// Plan events can come from other threads, so the handler re-enters itself on the UI thread.
     /// </summary>
-    private void OnPlanAction(object sender, PlanEventArgs eventArgs)
+    private void OnPlanAction(object sender, PlanActionEventArgs eventArgs)
     {
       if (InvokeRequired)
       {
-        Invoke((Delegate) new EventHandler<PlanEventArgs>(this.OnPlanAction), sender, (object) eventArgs);
+        Invoke((Delegate) new EventHandler<PlanActionEventArgs>(this.OnPlanAction), sender, (object) eventArgs);
       }
       else
       {
         var planPresenter = (OverviewPlanPresenter) sender;
-        if (eventArgs.Action == EnumPlanAction.Add)
+        if (eventArgs.GetAction() == EnumPlanAction.Add)
         {
           // The presenter keeps its control, so the same control added here is found again by the
           // Remove branch below.
@@ -361,7 +362,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
           this.plansPanel.Controls.Add((Control) planControlOverview);
           StartRefresh();
         }
-        else if (eventArgs.Action == EnumPlanAction.Remove)
+        else if (eventArgs.GetAction() == EnumPlanAction.Remove)
         {
           var control = (Control) planPresenter.GetPlanControl(false);
           this.plansPanel.Controls.Remove(control);
@@ -371,7 +372,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
         }
         else
         {
-          if (eventArgs.Action != EnumPlanAction.Modify)
+          if (eventArgs.GetAction() != EnumPlanAction.Modify)
             return;
           // A modified plan must be estimated again, so it is unmarked before the refresh.
           if (deletedInUpdatedList.Contains(planPresenter))
@@ -416,7 +417,7 @@ namespace TorbeRo.Backup.Console.Controls.Pages
     public void Run()
     {
       deletedInUpdatedList.Clear();
-      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetSnapshot())
+      foreach (OverviewPlanPresenter planPresenter in ConsoleActions.BackupPlanFactory().GetPlans())
         planPresenter.SetRecurrence(false, 0, TimeSpan.Zero);
       StartRefresh();
     }
