@@ -44,4 +44,6 @@ public static class ConsoleDatabases
     {
         s_suppressBackupRepositoryRefresh = value;
     }
+
+    public static void A(bool value) => SuppressBackupRepositoryRefresh(value);
 }

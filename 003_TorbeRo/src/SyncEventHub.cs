@@ -73,6 +73,12 @@ public class SyncStatus : EventArgs
     {
         return m_message;
     }
+
+    // The names the update repository dialog calls.
+    public BaseConnection A() => GetConnection();
+    public SyncPhase b() => GetPhase();
+    public int B() => GetPercent();
+    public string C() => GetDescription();
 }
 
 /// <summary>

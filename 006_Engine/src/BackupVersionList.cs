@@ -149,4 +149,11 @@ public abstract class BackupVersionList : BackupItem
 	public string GetPlanFileName() => Label;
 	public StoredVersion GetBackupPlan(DateTime time) => FindVersionOnOrBefore(time);
 	public StoredVersion GetVersion() => LatestVersion;
+
+	// The names the console's deleted-files dialog reads.
+	public bool IsInBin { get { return IsKeepAll; } set { SetKeepAll(value); } }
+	public string Name => GetName();
+	public string RemoteFullPath => HistoryPath;
+	public DateTime DeletedOn => ExpirationTime;
+	public List<StoredVersion> Versions => GetVersions();
 }

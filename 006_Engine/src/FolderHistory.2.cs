@@ -248,4 +248,6 @@ public abstract class FolderNode : BackupItem
 
     public BackupVersionList[] bd() => GetFiles();
     public FolderNode[] bD() => GetFolders();
+    public BackupVersionList[] RemoteFiles => GetFiles();
+    public FolderNode[] FoldersInRemoteFolder => GetFolders();
 }

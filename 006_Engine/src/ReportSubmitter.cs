@@ -99,6 +99,8 @@ public class ReportSubmitter
             Error = null;
             Succeeded = true;
         }
+
+        public Exception GetError() => Error;
     }
 
     public event EventHandler<CompletedEventArgs> Completed;
@@ -1153,4 +1155,15 @@ public class ReportSubmitter
             }
         }
     }
+
+    // The names the console's diagnostic dialog calls.
+    public void AddCompletedHandler(EventHandler<CompletedEventArgs> handler) => Completed += handler;
+    public void SetIncludeLogs(bool include) => IncludeLogFile = include;
+    public void SetUserName(string name) => Name = name;
+    public void SetUserEmail(string email) => Email = email;
+    /// <summary>The report service takes no message text: it is written to the log, which goes with the report.</summary>
+    public void SetMessage(string message) => Log2.Notice2(message, new object[0]);
+    /// <summary>The report holds the logs and no settings file, so only false is honoured.</summary>
+    public void SetIncludeSettings(bool include) { }
+    public void Send() => SendInBackground();
 }

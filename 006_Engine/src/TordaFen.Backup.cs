@@ -511,4 +511,5 @@ public class CloudHistoryDatabase : DatabaseBase
   public void d(bool value) => IsSystemImageFolderIncluded(value);
   public FolderNode g() => RootFolder();
   public List<FolderNode> h() => AllFolders();
+  public void UndeleteFiles(IEnumerable<BackupVersionList> i) => SaveFiles(i);
 }

@@ -429,4 +429,12 @@ public class TransferQueue : IDisposable
 	{
 		completedEvent.Set();
 	}
+
+	// The names the console's deleted-files dialog calls.
+	public event EventHandler Initialized { add { ErrorOccurred(value); } remove { ErrorOccurred2(value); } }
+	public void DeleteVersions(BaseConnection con, IEnumerable<StoredVersion> versions) => EnqueueFiles(con, versions);
+	public void Cancel() => FlushQueue();
+	public int ProcessedBytes => PercentComplete();
+	public int ProcessedFiles => CompletedCount();
+	public int ProcessedFilesSize => TotalCount();
 }

@@ -10,6 +10,12 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+	using BackupFile = BackupVersionList;
+	using BackupPlan = CloudHistoryDatabase;
+	using BackupEntity = BackupItem;
+	using BackupVersion = StoredVersion;
+	using BackupFolder2 = FolderNode;
+	using CloudOperationManager = TransferQueue;
 	/// <summary>
 	/// Summary description for DeletedFiles.
 	/// </summary>
@@ -17,8 +23,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 	{
 		public class DeletedFileRow
 		{
-			private readonly BackupVersionList m_backupFile;
-			public BackupVersionList BackupFile
+			private readonly BackupFile m_backupFile;
+			public BackupFile BackupFile
 			{
 				get { return m_backupFile; }
 			}
@@ -37,19 +43,19 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 			public Image StatusImage
 			{
-				get { return m_backupFile.IsKeepAll ? Resources.SSL : Resources.schedule; }
+				get { return m_backupFile.IsInBin ? Resources.SSL : Resources.schedule; }
 			}
 
 			public string FileName
 			{
-				get { return m_backupFile.GetName(); }
+				get { return m_backupFile.Name; }
 			}
 			public string LocalPath
 			{
 				// Cuts the remote path at the last occurrence of the file name, so
 				// "/a/b/report.txt" with name "report.txt" gives "/a/b/". LastIndexOf returns -1
 				// if the name is not in the path, and Remove then throws.
-				get { return m_backupFile.HistoryPath.Remove(m_backupFile.HistoryPath.LastIndexOf(m_backupFile.GetName())); }
+				get { return m_backupFile.RemoteFullPath.Remove(m_backupFile.RemoteFullPath.LastIndexOf(m_backupFile.Name)); }
 			}
 			public string Size
 			{
@@ -65,7 +71,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				get
 				{
 					// Files already in the bin show the infinity text instead of a day count.
-					if (m_backupFile.IsKeepAll)
+					if (m_backupFile.IsInBin)
 						return Localization.ResourceKeys.ud_infinity;
 					// Adding 12 hours rounds the span to the nearest whole day before Days
 					// truncates, so 2 days 13 hours shows 3 and 2 days 11 hours shows 2. A span
@@ -77,7 +83,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				}
 			}
 
-			public DeletedFileRow(BackupVersionList fileVersion, TimeSpan timeSpan)
+			public DeletedFileRow(BackupFile fileVersion, TimeSpan timeSpan)
 			{
 				m_backupFile = fileVersion;
 				m_timeSpan = timeSpan;
@@ -87,7 +93,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		private List<DeletedFileRow> m_dataSource = new List<DeletedFileRow>();
 
 		readonly Plan m_enginePlan;
-		readonly CloudHistoryDatabase browser;
+		readonly BackupPlan browser;
 
 		public DeletedFiles(Plan plan)
 			: base()
@@ -131,7 +137,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			}
 			// Rows are ordered by deletion time, oldest first. The comparer never returns 0, so
 			// equal times compare as unequal both ways.
-			m_dataSource.Sort((d1, d2) => d1.BackupFile.ExpirationTime < d2.BackupFile.ExpirationTime ? -1 : 1);
+			m_dataSource.Sort((d1, d2) => d1.BackupFile.DeletedOn < d2.BackupFile.DeletedOn ? -1 : 1);
 		}
 
 		private void Select(bool value)
@@ -144,20 +150,20 @@ namespace TorbeRo.Backup.Console.Dialogs
 		}
 
 		/// <summary>
-		/// With recover true, checked files lose their keep-all mark; with false, they are kept.
-		/// The checks are then cleared, and one SaveFiles call sends the whole batch. Errors
+		/// With recover true, checked files get IsInBin false; with false, they are put in the bin.
+		/// The checks are then cleared, and one UndeleteFiles call sends the whole batch. Errors
 		/// are logged, not shown.
 		/// </summary>
 		void FinallyRemoveFiles(bool recover)
 		{
 			try
 			{
-				var filesToOperate = new List<BackupVersionList>();
+				var filesToOperate = new List<BackupFile>();
 				foreach (DeletedFileRow dr in m_dataSource)
 				{
 					if (dr.IsChecked)
 					{
-						dr.BackupFile.SetKeepAll(!recover);
+						dr.BackupFile.IsInBin = !recover;
 						dr.IsChecked = false;
 						filesToOperate.Add(dr.BackupFile);
 					}
@@ -166,7 +172,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				if (filesToOperate.Count > 0)
 				{
 					SomeActionHappened = true;
-					browser.SaveFiles(filesToOperate);
+					browser.UndeleteFiles(filesToOperate);
 					dataGridView.Invalidate();
 				}
 			}
@@ -184,7 +190,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		{
 			m_browserConnection = m_enginePlan.GetActualConnection();
 
-			m_filesToDelete = new List<BackupItem>();
+			m_filesToDelete = new List<BackupEntity>();
 			foreach (DeletedFileRow dr in m_dataSource)
 			{
 				if (dr.IsChecked)
@@ -236,8 +242,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		private BaseConnection m_browserConnection;
 
-		private List<BackupItem> m_filesToDelete;
-		private TransferQueue _mCloudOperationManager;
+		private List<BackupEntity> m_filesToDelete;
+		private CloudOperationManager _mCloudOperationManager;
 
 		private ProgressForm m_progressForm;
 
@@ -249,44 +255,44 @@ namespace TorbeRo.Backup.Console.Dialogs
 		void OnDeleting(object sender, DoWorkEventArgs e)
 		{
 			StartupInitializer.Initialize();
-			var orginalQ = new Queue<BackupItem>(m_filesToDelete);
-			var allVersions = new List<StoredVersion>();
+			var orginalQ = new Queue<BackupEntity>(m_filesToDelete);
+			var allVersions = new List<BackupVersion>();
 			while (orginalQ.Count > 0)
 			{
 				var ob = orginalQ.Dequeue();
-				if (ob is StoredVersion)
-					allVersions.Add((StoredVersion)ob);
-				else if (ob is BackupVersionList)
+				if (ob is BackupVersion)
+					allVersions.Add((BackupVersion)ob);
+				else if (ob is BackupFile)
 				{
-					var file = (BackupVersionList)ob;
-					if (file.GetVersions().Count > 0)
-						allVersions.AddRange(file.GetVersions());
+					var file = (BackupFile)ob;
+					if (file.Versions.Count > 0)
+						allVersions.AddRange(file.Versions);
 					else
 						Log.ErrorFormat4(Localization.ResourceKeys.strFileHasNoVersions, ob.HistoryPath);
 				}
-				else if (ob is FolderNode)
+				else if (ob is BackupFolder2)
 				{
-					foreach (var fileInFolder in (ob as FolderNode).GetFiles()) allVersions.AddRange(fileInFolder.GetVersions());
-					foreach (var nested in (ob as FolderNode).GetFolders()) orginalQ.Enqueue(nested);
+					foreach (var fileInFolder in (ob as BackupFolder2).RemoteFiles) allVersions.AddRange(fileInFolder.Versions);
+					foreach (var nested in (ob as BackupFolder2).FoldersInRemoteFolder) orginalQ.Enqueue(nested);
 				}
 			}
 			if (allVersions.Count > 0)
 			{
 				try
 				{
-					var manager = new TransferQueue(browser);
+					var manager = new CloudOperationManager(browser);
 					// The field lets OnDeleteInitialized read counters from another thread; the
 					// finally block nulls it so late callbacks return early.
 					_mCloudOperationManager = manager;
 					using (manager)
 					{
-						_mCloudOperationManager.ErrorOccurred(new EventHandler(OnDeleteInitialized));
+						_mCloudOperationManager.Initialized += OnDeleteInitialized;
 						_mCloudOperationManager.EnqueueFiles(m_browserConnection, allVersions);
 						// Polls every half second, and passes a cancel from the progress form on
 						// to the manager until it stops running.
 						while (_mCloudOperationManager.IsRunning())
 						{
-							if (m_progressForm.Cancelled) _mCloudOperationManager.FlushQueue();
+							if (m_progressForm.Cancelled) _mCloudOperationManager.Cancel();
 							Thread.Sleep(500);
 						}
 					}
@@ -315,15 +321,15 @@ namespace TorbeRo.Backup.Console.Dialogs
 				{
 					if (_mCloudOperationManager == null) return;
 					if (m_progressForm.Cancelled)
-						m_progressForm.UpdateProgress(_mCloudOperationManager.PercentComplete(), Resources.strCancelling);
+						m_progressForm.UpdateProgress(_mCloudOperationManager.ProcessedBytes, Resources.strCancelling);
 					else
 					{
 						var msg =
 							string.Format(
 								Resources.strDeletingFilesAndVersionsWithProgress,
-								_mCloudOperationManager.CompletedCount(),
-								_mCloudOperationManager.TotalCount());
-						m_progressForm.UpdateProgress(_mCloudOperationManager.PercentComplete(), msg);
+								_mCloudOperationManager.ProcessedFiles,
+								_mCloudOperationManager.ProcessedFilesSize);
+						m_progressForm.UpdateProgress(_mCloudOperationManager.ProcessedBytes, msg);
 					}
 				}
 			}

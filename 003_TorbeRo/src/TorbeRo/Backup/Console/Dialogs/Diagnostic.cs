@@ -7,6 +7,7 @@ using TorbeRo.Backup.Console.Properties;
 using System.Text;
 
 namespace TorbeRo.Backup.Console.Dialogs {
+  using ReportHelper = ReportSubmitter;
   /// <summary>
   /// Summary description for Diagnostic.
   /// </summary>
@@ -16,13 +17,13 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// <summary>
     /// One helper per dialog; its completion handler is attached in the constructor.
     /// </summary>
-    private ReportSubmitter hlp = new ReportSubmitter();
+    private ReportHelper hlp = new ReportHelper();
 
     public Diagnostic() {
       InitializeComponent();
       Icon = ConsoleActions.AppIcon();
       strThankYouForFeedback = Resources.strThankYouForFeedback;
-      hlp.Completed += ProcessCompleted;
+      hlp.AddCompletedHandler( ProcessCompleted );
       // btnClose also carries DialogResult OK, but FormClosing cancels while locked, so during a
       // send the click only cancels the report.
       btnClose.Click += new EventHandler( btnClose_Click );
@@ -135,13 +136,13 @@ namespace TorbeRo.Backup.Console.Dialogs {
 
 
       try {
-        hlp.IncludeLogFile = true;
-        hlp.Name = textUserName.Text.Trim();
-        hlp.Email = textUserEmail.Text.Trim();
-        // The report service takes no message text; it is written to the log, which goes with
-        // the report. Settings are not sent.
-        Log.Notice2( this.textBox.Text.Trim() );
-        hlp.SendInBackground();
+        hlp.SetIncludeLogs( true );
+        hlp.SetUserName( textUserName.Text.Trim() );
+        hlp.SetUserEmail( textUserEmail.Text.Trim() );
+        hlp.SetMessage( this.textBox.Text.Trim() );
+        // Logs go with the report; settings do not.
+        hlp.SetIncludeSettings( false );
+        hlp.Send();
       }
       catch ( Exception ex ) {
         Log.ErrorWithException( Localization.ResourceKeys.ReportIssueFailed(), ex );
@@ -153,7 +154,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
       btnSend.Image = null;
       btnSend.Text = Resources.strSendToSupport;
       // The button is restored before submitCompleted closes the form.
-      submitCompleted( e.Error );
+      submitCompleted( e.GetError() );
     }
 
     void btnClose_Click( object sender, EventArgs e ) {

@@ -93,7 +93,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
       this.selectStorageAccount.IsShowLastUpdateDate = true;
       this.selectStorageAccount.MinimumSize = new System.Drawing.Size(0, 42);
       this.selectStorageAccount.Name = Localization.ResourceKeys.OE();
-      this.selectStorageAccount.AccountChanged += new System.EventHandler(this.selectStorageAccount_Changed);
+      this.selectStorageAccount.AddAccountChanged(new System.EventHandler(this.selectStorageAccount_Changed));
       // 
       // lblDescription
       // 

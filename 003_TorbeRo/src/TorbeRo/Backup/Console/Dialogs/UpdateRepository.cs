@@ -8,6 +8,7 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 namespace TorbeRo.Backup.Console.Dialogs {
+  using fT = ConsoleDatabases;
   public partial class UpdateRepository : BaseDialog {
 
     bool m_updateInProgress = false;
@@ -38,13 +39,13 @@ namespace TorbeRo.Backup.Console.Dialogs {
       selectStorageAccount.Select();
       // Subscribes to a static hub; the FormClosing handler unsubscribes, so the handler must stay
       // a named method for removal to match.
-      SyncEventHub.Subscribe(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.A(OnSynchronizerSyncMsgChanged);
     }
 
     void OnSyncMessageChanged(SyncStatus msg) {
-      lblCurrentStatus.Text = msg.GetDescription();
+      lblCurrentStatus.Text = msg.C();
 
-      switch (msg.GetPhase()) {
+      switch (msg.b()) {
         case SyncPhase.Initializing:
           progressBar.Style = ProgressBarStyle.Marquee;
           break;
@@ -56,7 +57,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
           }
 
           // Progress is treated as a percentage for the bar's default 0 to 100 range.
-          progressBar.Value = msg.GetPercent();
+          progressBar.Value = msg.B();
           break;
         default:
           // Other phases change only the status text and leave the bar as it is.
@@ -102,7 +103,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void btnUpdate_Click(object sender, EventArgs e) {
       try {
-        ConsoleDatabases.SuppressBackupRepositoryRefresh(false);
+        fT.A(false);
         m_syncHelper = new SyncEventHub(selectStorageAccount.SelectedAccount, null);
 
         BackgroundWorker backgroundWorker = new BackgroundWorker();
@@ -166,7 +167,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         } else {
           // Only updates tagged with no account or with the selected account reach the UI on this
           // path; the marshalled path above skips this filter.
-          if (e.GetConnection() == null || selectStorageAccount.SelectedAccount.IsEqual(e.GetConnection())) {
+          if (e.A() == null || selectStorageAccount.SelectedAccount.IsEqual(e.A())) {
             OnSyncMessageChanged(e);
           }
         }
@@ -195,7 +196,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         m_syncHelper = null;
       }
 
-      SyncEventHub.Unsubscribe(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.a(OnSynchronizerSyncMsgChanged);
 
     }
   }

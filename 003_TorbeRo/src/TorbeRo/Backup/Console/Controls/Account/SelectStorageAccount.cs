@@ -87,5 +87,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
             Size = new Size(300, 24);
             ResumeLayout(false);
         }
+
+        public void AddAccountChanged(EventHandler handler) => AccountChanged += handler;
     }
 }
