@@ -271,6 +271,9 @@ namespace TorbeRo.Wizard
         /// </summary>
         public virtual void OnShow()
         {
+            OnEnter();
+            OnStepShown();
+            OnPageShown();
         }
 
         /// <summary>
@@ -323,5 +326,10 @@ namespace TorbeRo.Wizard
             this.ResumeLayout( false );
 
         }
+
+        // The names the console's steps override to run each time they are shown (OnShow).
+        public virtual void OnEnter() { }
+        public virtual void OnStepShown() { }
+        public virtual void OnPageShown() { }
     }
 }

@@ -289,5 +289,7 @@ namespace TorbeRo.Backup.Console.Controls
 		private Label lblNumberOfVersions;
 
 		private CheckBox chkDeleteLastVersion;
+
+		public event EventHandler VersionChanged { add { AddPurgeOptionsChanged(value); } remove { RemovePurgeOptionsChanged(value); } }
 	}
 }

@@ -21,7 +21,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		protected System.Windows.Forms.Label lblDescription;
 		protected System.Windows.Forms.Label line;
 		protected System.Windows.Forms.PictureBox pictureBox;
-		private TorbeRo.Backup.Console.Controls.BrowserTree browserTree;
+		private Shared.Controls.BrowserTree browserTree;
 
 		public BrowseFolder()
 		{
@@ -84,7 +84,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			this.lblDescription = new System.Windows.Forms.Label();
 			this.line = new System.Windows.Forms.Label();
 			this.pictureBox = new System.Windows.Forms.PictureBox();
-			this.browserTree = new TorbeRo.Backup.Console.Controls.BrowserTree();
+			this.browserTree = new TorbeRo.Shared.Controls.BrowserTree();
 			this.ButtonsPanel.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
 			this.SuspendLayout();

@@ -37,7 +37,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             this.lblDescription = new System.Windows.Forms.Label();
             this.lnkGetKey = new System.Windows.Forms.LinkLabel();
             this.blockControl = new TorbeRo.Shared.Controls.BlockControl();
-            this.noteControl = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteControl = new TorbeRo.Shared.Controls.NoteControl();
             this.lblEnterEmail = new System.Windows.Forms.Label();
             this.lblIsNotRegistered = new System.Windows.Forms.Label();
             this.ButtonsPanel.SuspendLayout();
@@ -176,7 +176,7 @@ namespace TorbeRo.Backup.Console.Dialogs
         private System.Windows.Forms.Label lblDescription;
         private System.Windows.Forms.LinkLabel lnkGetKey;
         private TorbeRo.Shared.Controls.BlockControl blockControl;
-        private TorbeRo.Backup.Console.Controls.NoteControl noteControl;
+        private TorbeRo.Shared.Controls.NoteControl noteControl;
         private System.Windows.Forms.Label lblEnterEmail;
         private System.Windows.Forms.Label lblIsNotRegistered;
     }

@@ -49,7 +49,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             this.txtMasterPassword = new System.Windows.Forms.TextBox();
             this.lblConfirmPassword = new System.Windows.Forms.Label();
             this.txtConfirmPassword = new System.Windows.Forms.TextBox();
-            this.noteMasterPassword = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteMasterPassword = new TorbeRo.Shared.Controls.NoteControl();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer)).BeginInit();
             this.splitContainer.Panel1.SuspendLayout();
@@ -223,7 +223,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         private Label lblLanguage;
         private ComboBox cmbLanguage;
         private SplitContainer splitContainer;
-        private TorbeRo.Backup.Console.Controls.NoteControl noteMasterPassword;
+        private Shared.Controls.NoteControl noteMasterPassword;
         private TextBox txtConfirmPassword;
         private Label lblConfirmPassword;
         private TextBox txtMasterPassword;

@@ -39,7 +39,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 			this.tableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.pictureBox = new System.Windows.Forms.PictureBox();
 			this.linkLabel = new System.Windows.Forms.LinkLabel();
-			this.noteControl1 = new TorbeRo.Backup.Console.Controls.NoteControl();
+			this.noteControl1 = new TorbeRo.Shared.Controls.NoteControl();
 			this.backgroundLoadConfiguration = new System.ComponentModel.BackgroundWorker();
 			this.blockControl = new TorbeRo.Shared.Controls.BlockControl();
 			this.backgroundSaveConfiguration = new System.ComponentModel.BackgroundWorker();
@@ -181,7 +181,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 		private TableLayoutPanel tableLayoutPanel;
 		private PictureBox pictureBox;
 		private LinkLabel linkLabel;
-		private TorbeRo.Backup.Console.Controls.NoteControl noteControl1;
+		private NoteControl noteControl1;
 		private BackgroundWorker backgroundLoadConfiguration;
 		protected BlockControl blockControl;
 		private BackgroundWorker backgroundSaveConfiguration;

@@ -10,7 +10,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
         private System.Windows.Forms.PictureBox picHeader;
         private System.Windows.Forms.Label lblHeader;
         private TorbeRo.Backup.Console.Controls.PasswordControl passwordControl;
-        private TorbeRo.Backup.Console.Controls.NoteControl noteControl;
+        private TorbeRo.Shared.Controls.NoteControl noteControl;
 
         protected override void Dispose(bool disposing)
         {
@@ -31,7 +31,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
             this.picHeader = new System.Windows.Forms.PictureBox();
             this.lblHeader = new System.Windows.Forms.Label();
             this.passwordControl = new TorbeRo.Backup.Console.Controls.PasswordControl();
-            this.noteControl = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteControl = new TorbeRo.Shared.Controls.NoteControl();
             this.ButtonsPanel.SuspendLayout();
             this.pnlHeader.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.picHeader)).BeginInit();

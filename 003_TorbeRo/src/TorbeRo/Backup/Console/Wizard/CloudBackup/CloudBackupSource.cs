@@ -132,7 +132,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
 
             ImageList treeImages = IconProvider.GetTreeImages();
             CountOfTreeImages = treeImages.Images.Count;
-            foreach (Image image in TorbeRo.Backup.Console.Controls.BrowserTree.GetTreeImages().Images)
+            foreach (Image image in TorbeRo.Shared.Controls.BrowserTree.GetTreeImages().Images)
             {
                 treeImages.Images.Add(image);
             }

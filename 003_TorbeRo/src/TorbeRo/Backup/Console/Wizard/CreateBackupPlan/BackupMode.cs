@@ -32,7 +32,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         private ToolTip toolTip;
         protected CheckBox chkUseDifferential;
         protected CheckBox chkUseVSS;
-        protected TorbeRo.Backup.Console.Controls.NoteControl noteForceUsingVSS;
+        protected TorbeRo.Shared.Controls.NoteControl noteForceUsingVSS;
         protected PictureBox pictureBox2;
         protected Label lblSimpleModePlus;
         protected PictureBox pictureBox3;
@@ -348,7 +348,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.chkUseDifferential = new System.Windows.Forms.CheckBox();
             this.chkUseVSS = new System.Windows.Forms.CheckBox();
-            this.noteForceUsingVSS = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteForceUsingVSS = new TorbeRo.Shared.Controls.NoteControl();
             this.picturePlus = new System.Windows.Forms.PictureBox();
             this.lblAdvancedModePlus = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();

@@ -30,7 +30,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(BlockLevelOptions));
-            this.noteControlVSS = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteControlVSS = new TorbeRo.Shared.Controls.NoteControl();
             this.chkUseVSS = new System.Windows.Forms.CheckBox();
             this.chkUseDifferential = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
@@ -68,7 +68,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         }
 
         #endregion
-        protected TorbeRo.Backup.Console.Controls.NoteControl noteControlVSS;
+        protected Shared.Controls.NoteControl noteControlVSS;
         protected System.Windows.Forms.CheckBox chkUseVSS;
         protected System.Windows.Forms.CheckBox chkUseDifferential;
     }

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Wizard.Base;
+using TorbeRo.Shared.Controls;
 using TorbeRo.Wizard;
-using TorbeRo.Backup.Console.Controls;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 {
@@ -119,7 +119,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 if (SavePlanInCloud)
                 {
                     strRes +=
-                        Environment.NewLine + Constants.SummaryPadding + Resources.summaryText_SaveBackupPlanConfiguraionToTheCloud;
+                        Environment.NewLine + summaryText_Bullet + Resources.summaryText_SaveBackupPlanConfiguraionToTheCloud;
                 }
                 return strRes;
             }
@@ -208,9 +208,9 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             base.MovedForward(e);
         }
 
-        public override void OnShow()
+        public override void OnEnter()
         {
-            base.OnShow();
+            base.OnEnter();
 
             // A default name is filled in only when the box is empty, so a loaded or typed name
             // survives re-entering the page.
@@ -286,11 +286,11 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             this.lblCreateDate = new System.Windows.Forms.Label();
             this.lblJobIDValue = new System.Windows.Forms.Label();
             this.lblCreatedValue = new System.Windows.Forms.Label();
-            this.noteControlImportExport = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteControlImportExport = new TorbeRo.Shared.Controls.NoteControl();
             this.lnkUseAwsImportExport = new System.Windows.Forms.LinkLabel();
             this.chkUseAwsImportExport = new System.Windows.Forms.CheckBox();
             this.chkSavePlanInCloud = new System.Windows.Forms.CheckBox();
-            this.noteSaveConfiguration = new TorbeRo.Backup.Console.Controls.NoteControl();
+            this.noteSaveConfiguration = new TorbeRo.Shared.Controls.NoteControl();
             this.tableImportJobDetails.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -403,5 +403,8 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         }
 
         #endregion
+
+        /// <summary>The indent of a summary line.</summary>
+        private static readonly string summaryText_Bullet = Constants.SummaryPadding;
     }
 }

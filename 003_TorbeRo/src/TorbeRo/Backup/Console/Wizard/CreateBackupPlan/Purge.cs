@@ -157,7 +157,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 				    if (rbUseDefaults.Checked)
 				    {
                         res +=
-                            Constants.SummaryPadding + Properties.Resources.strDefaultPurgeOptions +
+                            Tab() + Properties.Resources.strDefaultPurgeOptions +
                             Environment.NewLine;
 					}
 					else
@@ -167,11 +167,11 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 					    if (purgeOptions.RetentionTime == TimeSpan.Zero ||
 					        purgeOptions.RetentionTime == TimeSpan.MaxValue)
 					    {
-                            res += Constants.SummaryPadding + Properties.Resources.strNeverPurgeVersions + Environment.NewLine;
+                            res += Tab() + Properties.Resources.strNeverPurgeVersions + Environment.NewLine;
                         }
 					    else
 					    {
-                            res += Constants.SummaryPadding + String.Format(Properties.Resources.strPurgeVersionsOlderThan,
+                            res += Tab() + String.Format(Properties.Resources.strPurgeVersionsOlderThan,
                                 purgeOptions.FileVersionAgeNum, purgeOptions.FileVersionAge) + Environment.NewLine;
 					    }                    
 
@@ -179,17 +179,17 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 					    // default of 2147483647.
 					    if (purgeOptions.NumberOfVersions == Int32.MaxValue)
 						{
-						    res += Constants.SummaryPadding + Properties.Resources.strKeepAllVersions + Environment.NewLine;
+						    res += Tab() + Properties.Resources.strKeepAllVersions + Environment.NewLine;
 						}
 						else
 						{
-                            res += Constants.SummaryPadding + String.Format(Properties.Resources.strKeepOnlyNVersions, purgeOptions.NumberOfVersions) + Environment.NewLine;
+                            res += Tab() + String.Format(Properties.Resources.strKeepOnlyNVersions, purgeOptions.NumberOfVersions) + Environment.NewLine;
                         }
 				    }
                 }
                 else
                 {
-                    res += Constants.SummaryPadding + Properties.Resources.strDoesntAllowedForSimpleMode +
+                    res += Tab() + Properties.Resources.strDoesntAllowedForSimpleMode +
                     Environment.NewLine;
 				}
 
@@ -197,7 +197,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 				// checked.
 				if (m_showDeleteFilesOption && chkDeleteFiles.Checked)
 				{
-                    res += Constants.SummaryPadding +
+                    res += Tab() +
                         String.Format(Properties.Resources.strDeleteFilesThatHaveBeenDeletedLocally, DeleteFilesAfter);					
 				}
 
@@ -337,7 +337,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 		    this.purgeOptions.NumberOfVersionsCheckBoxText = Properties.Resources.strPurgeStepResourceString;
 		    this.purgeOptions.RetentionDeleteLastVersion = false;
 		    this.purgeOptions.RetentionTime = System.TimeSpan.Parse(Properties.Resources.strPurgeStepTimeSpanParseString);
-		    this.purgeOptions.AddPurgeOptionsChanged(this.PurgeOptions_VersionChanged);
+		    this.purgeOptions.VersionChanged += this.PurgeOptions_VersionChanged;
 		    // 
 		    // rbUseDefaults
 		    // 
@@ -447,5 +447,8 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 		    this.PerformLayout();
 		}
         #endregion
+
+		/// <summary>The indent of a summary line.</summary>
+		private static string Tab() => Constants.SummaryPadding;
     }
 }

@@ -47,9 +47,9 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             }
         }
 
-        public override void OnShow()
+        public override void OnStepShown()
         {
-            base.OnShow();
+            base.OnStepShown();
 
             // Clear the selection so the read-only text doesn't show highlighted.
             txtSummary.Select(0, 0);

@@ -370,7 +370,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         private ToolTip toolTip;
         private Shared.Controls.WarningPrompt warningRemoteComputerRestore;
         private CheckBox checkRestoreOnlyNewFiles;
-        private TorbeRo.Backup.Console.Controls.NoteControl noteControl1;
+        private Shared.Controls.NoteControl noteControl1;
 
         /// <summary>
         /// Release all resources used
@@ -403,7 +403,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             toolTip = new ToolTip(components);
             warningRemoteComputerRestore = new Shared.Controls.WarningPrompt();
             checkRestoreOnlyNewFiles = new CheckBox();
-            noteControl1 = new TorbeRo.Backup.Console.Controls.NoteControl();
+            noteControl1 = new Shared.Controls.NoteControl();
             SuspendLayout();
             // 
             // lblDestination

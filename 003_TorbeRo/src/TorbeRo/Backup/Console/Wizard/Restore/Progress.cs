@@ -66,9 +66,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             this.Description = Resources.strRestoreProgressDescription;
         }
 
-        public override void OnShow()
+        public override void OnPageShown()
         {
-            base.OnShow();
+            base.OnPageShown();
                 
             // Resets the bar each time the page is shown, since the designer leaves a nonzero
             // starting value.

@@ -163,9 +163,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
         }
 
-        public override void OnShow()
+        public override void OnPageShown()
         {
-            base.OnShow();
+            base.OnPageShown();
 
             // Going back from the result page is not allowed once the restore has finished.
             this.m_wizardForm.ButtonBackEnabled = false;
