@@ -236,6 +236,7 @@ namespace TorbeRo.Client
 
         /// <summary>The storage's root (GetRootFolder).</summary>
         public CloudFolder a() => GetRootFolder();
+        public CloudHome GetRootBuckets() => GetHome();
     }
 
     /// <summary>The top level of a storage (buckets, containers, drives).</summary>
@@ -267,6 +268,9 @@ namespace TorbeRo.Client
             top.Load();
             root = top.Folders;
         }
+
+        public CloudFolder[] GetItems() => Root;
+        public void RefreshNode() => RefreshAll();
     }
 
     /// <summary>Path, size and date of one stored object.</summary>

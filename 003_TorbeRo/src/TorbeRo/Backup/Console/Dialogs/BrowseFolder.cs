@@ -9,6 +9,8 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Console.Properties;
 using System.Reflection;
 using TorbeRo.Backup.Console.Controls.Account;
+using Bucket = TorbeRo.Client.CloudFolder;
+using CloudInstance = TorbeRo.Client.CloudClient;
 namespace TorbeRo.Backup.Console.Dialogs
 {
 	/// <summary>
@@ -43,7 +45,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// <summary>
 		/// The instance argument is not used; only the bucket and the path fill the tree.
 		/// </summary>
-		public void SetCloudInstance(CloudClient instance, CloudFolder root, String path)
+		public void SetCloudInstance(CloudInstance instance, Bucket root, String path)
 		{
 			// A null path is passed on as an empty string, so Fill always receives a non-null
 			// path.

@@ -9,6 +9,8 @@ using TorbeRo.Base.StreamImpl;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+    using BackupEntity = BackupItem;
+    using BackupPlan = CloudHistoryDatabase;
     [System.Reflection.Obfuscation(Exclude = true)]
     public partial class SearchDialog : Form
     {
@@ -17,7 +19,7 @@ namespace TorbeRo.Backup.Console.Dialogs
         /// over from one showing to the next.
         /// </summary>
         private static readonly SearchDialog m_searchDialog = new SearchDialog();
-        private readonly List<BackupItem> m_searchResult = new List<BackupItem>();
+        private readonly List<BackupEntity> m_searchResult = new List<BackupEntity>();
         private NeverCancelable m_cancelSearch = new NeverCancelable();
 
         /// <summary>
@@ -51,7 +53,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             if (e.ItemIndex >= localSerachResults.Count)
                 return;
 
-            BackupItem path = localSerachResults[e.ItemIndex];
+            BackupEntity path = localSerachResults[e.ItemIndex];
             var item = new ListViewItem(path.GetName());
             item.SubItems.Add(path.GetConnection().GetSettings().DisplayName);
             e.Item = item;
@@ -76,7 +78,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                     e.Cancel = true;
                     return;
                 }
-                var connection = new CloudHistoryDatabase(baseConnection, true, true);
+                var connection = new BackupPlan(baseConnection, true, true);
 
                 if (bw.CancellationPending)
                 {
@@ -86,7 +88,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
                 // m_cancelSearch is also passed to Find, so Stop can interrupt a single Find call
                 // and not only the loop between results.
-                foreach (BackupItem path in connection.EnumerateMatchingFolders(string.Empty, searchString, m_cancelSearch))
+                foreach (BackupEntity path in connection.Find(string.Empty, searchString, m_cancelSearch))
                 {
                     m_searchResult.Add(path);
                     if (bw.CancellationPending)

@@ -7,10 +7,12 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Console.Controls.Account;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Utils;
+using TorbeRo.Base.Collections;
 using TorbeRo.Shared.Controls;
 using TorbeRo.S3Client.Data;
 using TorbeRo.Backup.Console.Properties;
 using System.Reflection;
+using Bucket = TorbeRo.Client.CloudFolder;
 
 namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 {
@@ -22,7 +24,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 	{
 		private S3Connection m_currentConnection = null;
 		private LifecycleConfiguration m_currentConfiguration;
-		private CloudFolder m_currentBucket;
+		private Bucket m_currentBucket;
 
 		private bool m_closeDialog = false;
 		private bool m_needSave = false;
@@ -39,7 +41,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ArchiveToGlacier
 			selectStorageAccount.CloudTypes = new List<string> { "S3" };
 			selectStorageAccount.Initialize();
 
-			var imageList = TorbeRo.Backup.Console.Controls.BrowserTree.GetTreeImages();
+			var imageList = BrowserTree.GetTreeImages();
 			// The count of the browser tree's own images is kept so the icon images appended after
 			// them can be indexed from this offset.
 			CountOfBrowserTreeImages = imageList.Images.Count;

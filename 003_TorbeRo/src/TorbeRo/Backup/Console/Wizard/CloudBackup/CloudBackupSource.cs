@@ -14,6 +14,7 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using System.Diagnostics.CodeAnalysis;
 using TorbeRo.Client.IO;
+using Bucket = TorbeRo.Client.CloudFolder;
 
 namespace TorbeRo.Backup.Console.Wizard.CloudBackup
 {
@@ -199,7 +200,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
             StartupInitializer.Initialize();
 
             var server = m_cloudConnection.GetServer();
-            e.Result = server.GetHome().Root;
+            e.Result = server.GetRootBuckets().GetItems();
         }
 
         private void backgroundLoadBuckets_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -224,7 +225,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
             PlanItems currentExcluded = (PlanItems)m_excludedItems.Clone();
 
             // Buckets are listed by name, ignoring case.
-            foreach (TorbeRo.Client.CloudFolder blob in from my in (TorbeRo.Client.CloudFolder[])e.Result orderby my.Name.ToLower() select my)
+            foreach (Bucket blob in from my in (Bucket[])e.Result orderby my.Name.ToLower() select my)
             {
                 BucketTreeNode node = new BucketTreeNode();
                 node.SetDataItem(blob);
@@ -257,7 +258,7 @@ namespace TorbeRo.Backup.Console.Wizard.CloudBackup
         private void lnkRefresh_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var server = m_cloudConnection.GetServer();
-            server.GetHome().RefreshAll();
+            server.GetRootBuckets().RefreshNode();
 
             m_isTreeViewFilled = false;
 
