@@ -264,4 +264,5 @@ public static class EditionInfo
     }
 
     public static string GetRegistrationUrl() => BuyNowLink();
+    public static bool EnsureComIntegrationExtension() => BuildFromEnvironment();
 }

@@ -577,4 +577,6 @@ public class NotificationReporter
     private static string extraInfo = string.Empty;
     private static string userName = TorbeRo.Backup.Engine.EngineSettings.Instance.NotificationSettings.UserName;
     private static string recipientEmail = TorbeRo.Backup.Engine.EngineSettings.Instance.NotificationSettings.Email;
+
+    public static void A(TorbeRo.Backup.Engine.GlobalNotificationSettings settings) => SendTestNotification(settings);
 }

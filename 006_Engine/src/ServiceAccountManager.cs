@@ -766,4 +766,9 @@ public class ServiceAccountManager
         // service scan fails; rights keeps its default text if the identity check did not run.
         Log2.InfoFormat2(StringTable.lj(), GetCurrentUserName(), Assembly.GetEntryAssembly().Location, rights);
     }
+
+    // The names the console's dialogs and schedule step call.
+    public static string GetExchangeServiceAccountName(out bool? isLocalSystem) => GetServiceLogonAccount(out isLocalSystem);
+    public static string GetUserName() => GetCurrentUserName();
+    public static bool C() => IsServiceAccountCurrentUser();
 }

@@ -513,4 +513,5 @@ public class CloudHistoryDatabase : DatabaseBase
   public List<FolderNode> h() => AllFolders();
   public void UndeleteFiles(IEnumerable<BackupVersionList> i) => SaveFiles(i);
   public IEnumerable<BackupItem> Find(string basePath, string namePattern, ICancelable cancelToken) => EnumerateMatchingFolders(basePath, namePattern, cancelToken);
+  public DateTime E() => HistoryTimestamp();
 }

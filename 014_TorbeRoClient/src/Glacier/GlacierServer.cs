@@ -654,6 +654,8 @@ namespace TorbeRo.Client.Glacier
             }
             return GlacierRegion.USEast;
         }
+
+        public static GlacierRegion A(string text) => FromString(text);
     }
 
     /// <summary>Commands of Glacier accounts: uploads carry GlacierUploadOptions with the upload's parameters.</summary>
@@ -700,6 +702,13 @@ namespace TorbeRo.Client.Glacier
         {
             server.AbortMultipartUpload(region, vault, uploadId);
         }
+    }
+
+    /// <summary>The vault creation the console's vault dialog calls on the storage's root.</summary>
+    public static class GlacierRootFolder
+    {
+        /// <summary>Creates a vault: its path is its region and its name.</summary>
+        public static void A(this CloudFolder root, GlacierRegion region, string name, object options) => root.CreateFolder(region + "/" + name);
     }
 
     /// <summary>A vault of a region.</summary>

@@ -48,5 +48,8 @@ namespace TorbeRo.Backup.Console.Controls
         {
             return txtPassword.Text;
         }
+
+        public bool IsPasswordValid() => IsValid();
+        public void AddValidityChangedHandler(EventHandler handler) => SetPasswordChanged(handler);
     }
 }

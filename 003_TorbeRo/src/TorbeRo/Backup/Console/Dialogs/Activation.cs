@@ -124,7 +124,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             LicenseData.SaveActivation();
 
             // When this returns false, no validation starts and the UI is never locked.
-            if (EditionInfo.BuildFromEnvironment())
+            if (EditionInfo.EnsureComIntegrationExtension())
             {
                 LicenseCheck();
             }

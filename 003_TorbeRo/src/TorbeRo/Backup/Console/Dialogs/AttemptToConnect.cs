@@ -12,6 +12,8 @@ using TorbeRo.Base;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+	using ICancelSource = TorbeRo.Base.StreamImpl.ICancelable;
+	using CancelSignal = CancelToken;
 	/// <summary>
 	/// Attempt to connect to service dialog
 	/// </summary>
@@ -23,7 +25,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// Passed to the DoWork handlers so they can stop when the form closes. CancelAsync alone
 		/// only sets a flag on the worker.
 		/// </summary>
-		private readonly TorbeRo.Base.StreamImpl.ICancelable m_sync = new CancelToken();
+		private readonly ICancelSource m_sync = new CancelSignal();
 		private BackgroundWorker m_worker = null;
 
 		public string SuccessMessage = Properties.Resources.strOperationCompletedSuccessfully;
@@ -219,5 +221,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 		private System.Windows.Forms.ProgressBar progress;
 		private System.Windows.Forms.PictureBox pict;
 		#endregion
+
+		public void AddDoWorkHandler(DoWorkEventHandler handler) => DoWork += handler;
+		public void A(DoWorkEventHandler handler) => DoWork += handler;
 	}
 }

@@ -47,7 +47,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
 
       var ctc = new AttemptToConnect();
       ctc.SuccessMessage = Resources.strPasswordChangedSuccessfully;
-      ctc.DoWork += Connect_ChangePassword;
+      ctc.AddDoWorkHandler( Connect_ChangePassword );
       // The worker reads these by index, so the order email, current password, new password must
       // stay in step with Connect_ChangePassword.
       ctc.ConnectObj = new object[] { this.tbEmail.Text, this.tbPassword.Text, this.txtNewPassword.Text };

@@ -29,7 +29,7 @@ namespace TorbeRo.Backup.Console.Dialogs
     {
       // The same handler is hooked to the password control's validity-changed event, so OK follows
       // the password's validity.
-      btnOK.Enabled = passwordControl1.IsValid();
+      btnOK.Enabled = passwordControl1.IsPasswordValid();
     }
 
     private void btnCancel_Click(object sender, EventArgs e)
@@ -93,7 +93,7 @@ namespace TorbeRo.Backup.Console.Dialogs
       // 
       resources.ApplyResources(this.passwordControl1, "passwordControl1");
       this.passwordControl1.Name = "passwordControl1";
-      this.passwordControl1.SetPasswordChanged(new System.EventHandler(this.checkbox_CheckedChanged));
+      this.passwordControl1.AddValidityChangedHandler(new System.EventHandler(this.checkbox_CheckedChanged));
       // 
       // FilenameEncyptionPasswordForm
       // 

@@ -373,6 +373,7 @@ namespace TorbeRo.Backup.Console.Dialogs
       Purge = 3,
       Logging = 4,
       Advanced = 5,
+      ProxySettings = Proxy,
     }
   }
 }

@@ -32,19 +32,19 @@ namespace TorbeRo.Backup.Console.Dialogs
         private Label m_dContactEmail;
         #endregion
 
-        public void SetDeviceID(string text)
+        public void SetFooterLeftText(string text)
         {
             // m_dKey and m_dContactPhone are read-only, so only these setters fill them. Null
             // becomes empty text.
             m_dKey.Text = text ?? string.Empty;
         }
 
-        public void SetJobID(string text)
+        public void SetFooterRightText(string text)
         {
             m_dContactPhone.Text = text ?? string.Empty;
         }
 
-        public void SetAddress(string text)
+        public void SetBodyText(string text)
         {
             m_dContactEmail.Text = text;
         }
@@ -316,5 +316,10 @@ namespace TorbeRo.Backup.Console.Dialogs
             this.PerformLayout();
         }
         #endregion
+
+        // The names the plan control calls.
+        public void SetDeviceID(string text) => SetFooterLeftText(text);
+        public void SetJobID(string text) => SetFooterRightText(text);
+        public void SetAddress(string text) => SetBodyText(text);
     }
 }

@@ -6,6 +6,7 @@ using TorbeRo.Backup.Console.Properties;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+    using TestMailSender = NotificationReporter;
     /// <summary>
     /// Dialog that edits mail server settings for notices; the OK and test buttons stay disabled
     /// until server, a parseable port and a sender address are present.
@@ -283,7 +284,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
         protected virtual void DoTestSend(object sender, DoWorkEventArgs e)
         {
-            // Runs on the worker thread before the send; it must stay ahead of NotificationReporter.SendTestNotification.
+            // Runs on the worker thread before the send; it must stay ahead of TestMailSender.A.
             StartupInitializer.A();
 
             BackgroundWorker worker = (BackgroundWorker)sender;
@@ -295,7 +296,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                 object[] args = (object[])e.Argument;
                 GlobalNotificationSettings settings = (GlobalNotificationSettings)args[0];
 
-                NotificationReporter.SendTestNotification(settings);
+                TestMailSender.A(settings);
             }
             catch (Exception ex)
             {

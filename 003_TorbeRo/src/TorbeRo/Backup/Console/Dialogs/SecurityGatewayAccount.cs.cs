@@ -103,7 +103,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             this.sgAccount.ShowTopPanel = true;
             this.sgAccount.WizardFrom = null;
             this.sgAccount.OnCompleted += new System.EventHandler(this.sgAccount_OnCompleted);
-            this.sgAccount.AddChangedHandler(new System.EventHandler(this.SgAccountOnChangeOptionsStateChanged));
+            this.sgAccount.ChangeOptionsStateChanged += new System.EventHandler(this.SgAccountOnChangeOptionsStateChanged);
             // 
             // SecurityGatewayAccount
             // 

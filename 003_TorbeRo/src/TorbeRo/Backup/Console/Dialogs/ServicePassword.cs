@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace TorbeRo.Backup.Console.Dialogs
 {
+	using AccountPrivileges = ServiceAccountManager;
 	public class ServicePassword : BaseDialog
 	{
         private IContainer components;
@@ -63,7 +64,7 @@ namespace TorbeRo.Backup.Console.Dialogs
        
 
                 bool? isLocalSystemNeeded;
-                accountName = ServiceAccountManager.GetServiceLogonAccount(out isLocalSystemNeeded);
+                accountName = AccountPrivileges.GetExchangeServiceAccountName(out isLocalSystemNeeded);
                 // A null answer about local system is treated as no, so the named account is
                 // shown.
                 txtAccount.Text = isLocalSystemNeeded == true ? StringLiterals.LocalSystemAccountDisplayed : accountName;
@@ -71,7 +72,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             }
             else
             {
-                accountName = ServiceAccountManager.GetCurrentUserName();
+                accountName = AccountPrivileges.GetUserName();
 
                 txtAccount.Text = accountName;
                 ApplyLocalSystemState(false);

@@ -88,7 +88,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             };
             // CheckEmail runs as the DoWork handler of the connect dialog, which receives the
             // typed address through ConnectObj.
-            cform.DoWork += new DoWorkEventHandler(CheckEmail);
+            cform.A(new DoWorkEventHandler(CheckEmail));
             cform.ConnectObj = txtEmail.Text;
             cform.ShowDialog(this);
         }

@@ -171,7 +171,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
 
 		private void OnLinkProxySetting(object sender, LinkLabelLinkClickedEventArgs e) {
 			Options opt = new Options();
-			opt.ShowOnlyTab(Options.TabKind.Proxy);
+			opt.ShowOnlyTab(Options.TabKind.ProxySettings);
 			opt.ShowDialog(this);
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using TorbeRo.Base;
 using TorbeRo.Backup.Console.Controls;
+using BackupPlan = CloudHistoryDatabase;
 using TorbeRo.Backup.Console.Controls.Options;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
@@ -71,14 +72,14 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
             var editSA = new EditStorageAccount();
             // The options page type, banner image, title, tab caption and cost estimate support
             // all come from the registry entry for the connection type.
-            Type optionsType = ProviderRegistry.ProvidersByType()[connectionType].OptionsType;
+            Type optionsType = ProviderRegistry.ProvidersByType()[connectionType].mt;
             editSA.GeneralOptions = (BaseOptions)Activator.CreateInstance(optionsType);
-            editSA.GeneralOptions.LeftBannerImage = ProviderRegistry.ProvidersByType()[connectionType].CloudImage;
-            editSA.Text = ProviderRegistry.ProvidersByType()[connectionType].EditorTitle;
-            editSA.SetGeneralTabTitle(ProviderRegistry.ProvidersByType()[connectionType].GeneralTabTitle);
+            editSA.GeneralOptions.LeftBannerImage = ProviderRegistry.ProvidersByType()[connectionType].mu;
+            editSA.Text = ProviderRegistry.ProvidersByType()[connectionType].A();
+            editSA.SetGeneralTabTitle(ProviderRegistry.ProvidersByType()[connectionType].a());
             // Must come after GeneralOptions is set, since the Connection setter below reads
             // through the options page.
-            editSA.CostEstimates = ProviderRegistry.ProvidersByType()[connectionType].CostEstimates;
+            editSA.CostEstimates = ProviderRegistry.ProvidersByType()[connectionType].B();
             // Reassigning the page's own connection runs the setter, which clones it and copies
             // its drive and cost values into those tabs.
             editSA.Connection = editSA.Connection;
@@ -201,10 +202,10 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
                 var skipGlacieSync = true;
                 if (conn is GlacierConnection)
                 {
-                    var glacier = new CloudHistoryDatabase(conn, true, true);
-                    // The sync prompt is shown only when HistoryTimestamp() returns DateTime.MinValue;
-                    // No is the default button, and declining keeps the skip flag true.
-                    if (glacier.HistoryTimestamp() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                    var glacier = new BackupPlan(conn, true, true);
+                    // The sync prompt is shown only when E() returns DateTime.MinValue; No is the
+                    // default button, and declining keeps the skip flag true.
+                    if (glacier.E() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
                         skipGlacieSync = false;
                     }

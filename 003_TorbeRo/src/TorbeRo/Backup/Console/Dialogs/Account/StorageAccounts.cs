@@ -35,9 +35,9 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
         {
             // Each tab takes its caption and CloudType tag from the provider registry entry for
             // the connection type.
-            var tabPage = new TabPage(ProviderRegistry.ProvidersByType()[connectionType].TabCaption);
-            tabPage.Tag = ProviderRegistry.ProvidersByType()[connectionType].CloudType;
-            var connectionControlType = ProviderRegistry.ProvidersByType()[connectionType].SettingsTabType;
+            var tabPage = new TabPage(ProviderRegistry.ProvidersByType()[connectionType].mS);
+            tabPage.Tag = ProviderRegistry.ProvidersByType()[connectionType].ms;
+            var connectionControlType = ProviderRegistry.ProvidersByType()[connectionType].C();
             // The settings control type comes from the registry and must have a constructor that
             // takes the connection Type; it must also derive from SettingsTab or the cast fails.
             var connControl = (SettingsTab)Activator.CreateInstance(connectionControlType, connectionType);

@@ -42,7 +42,7 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
         /// </summary>
         protected override void CreateRoot()
         {
-            ((GoogleConnection) m_connection).ApplyBucketLocation(BucketName, rbLocationUS.Checked ? BucketLocation.US : BucketLocation.EU);
+            ((GoogleConnection) m_connection).CreateRoot(BucketName, rbLocationUS.Checked ? BucketLocation.US : BucketLocation.EU);
         }
 
         /// <summary>

@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Client.Glacier;
 using TorbeRo.Client.Options;
+using qE = TorbeRo.Client.CloudFolder;
+using Qd = TorbeRo.Client.Glacier.GlacierRegionConverter;
 
 namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
 {
@@ -91,8 +93,10 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
     /// </summary>
     protected override void CreateRoot()
     {
-      // A vault's path is its region and its name.
-      m_connection.GetServer().GetRootFolder().CreateFolder(GlacierRegionConverter.FromString(BucketRegion) + "/" + BucketName);
+      ((qE) m_connection.GetServer().a()).A(
+        Qd.A(BucketRegion),
+        BucketName,
+        null);
     }
 
     #region UI handlers

@@ -644,5 +644,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             this.ResumeLayout(false);
             this.PerformLayout();
         }
+
+        public event EventHandler ChangeOptionsStateChanged { add { AddChangedHandler(value); } remove { RemoveChangedHandler(value); } }
     }
 }

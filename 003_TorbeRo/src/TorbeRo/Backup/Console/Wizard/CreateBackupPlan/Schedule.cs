@@ -15,6 +15,7 @@ using TorbeRo.Backup.Engine.Utils.Schedule;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 {
+    using AccountPrivileges = ServiceAccountManager;
     public partial class Schedule : WizardStep
     {
         private bool m_isShareFolderUsed;
@@ -173,7 +174,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             {
                 if (m_isShareFolderUsed || m_isNetworkOrMappedShareUsed)
                 {
-                    if (!ServiceAccountManager.IsServiceAccountCurrentUser())
+                    if (!AccountPrivileges.C())
                     {
                         warningNonAdminAccount.Visible = true;
                     }

@@ -163,6 +163,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         /// <summary>The secret key in plain (DecryptedSecretKey).</summary>
         [XmlIgnore]
         public string SecretKey { get { return DecryptedSecretKey; } set { DecryptedSecretKey = value; } }
+        public void CreateRoot(string name, TorbeRo.Client.IO.BucketLocation location) => ApplyBucketLocation(name, location);
     }
 
 }
