@@ -184,6 +184,8 @@ public static class SizeFormatter
     {
         return deletePlan.ToString();
     }
+
+    public static string FromBoolToEnableDisable(this bool value) => LocalizeBoolean(value);
 }
 
 /// <summary>Texts of backup kinds, filters and sizes (wizard summaries, database lists).</summary>
@@ -220,4 +222,7 @@ public static class BackupTypeNames
     {
         return Guid.TryParse(text, out guid);
     }
+
+    /// <summary>The filter masks joined as the compression step's summary shows them (BackupConvert.JoinList).</summary>
+    public static string JoinFilters(this List<string> filters) => BackupConvert.JoinList(filters);
 }

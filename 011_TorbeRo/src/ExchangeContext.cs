@@ -240,6 +240,11 @@ public abstract class ExchangeContext
 			return serverVersion;
 		}
 	}
+
+	// The names the console's Exchange database step calls.
+	public void SetExchangeMajorVersion(ExchangeServers? server) => SetExchangeVersion(server);
+	public ServerVersionInfo GetServerInfo() => GetServerVersion(new QueryOptions());
+	public List<ExchangeEntry> GetDatabases(QueryOptions options) => GetAllItems(options);
 }
 
 /// <summary>

@@ -521,6 +521,8 @@ public class ServerVersionInfo : ExchangeObject
 	{
 		return Context;
 	}
+
+	public Version GetVersion() => ServerVersion;
 }
 
 /// <summary>

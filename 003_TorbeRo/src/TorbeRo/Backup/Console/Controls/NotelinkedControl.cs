@@ -33,5 +33,7 @@ namespace TorbeRo.Backup.Console.Controls
         {
             lnkNote.LinkClicked += handler;
         }
+
+        public void A(LinkLabelLinkClickedEventHandler handler) => AddLinkClicked(handler);
     }
 }

@@ -433,5 +433,6 @@ namespace TorbeRo.Backup.Console.Controls
 		}
 		#endregion " Windows Designer Generated Code "
 
+		public void AddValueChanged(EventHandler handler) => AddChanged(handler);
 	}
 }

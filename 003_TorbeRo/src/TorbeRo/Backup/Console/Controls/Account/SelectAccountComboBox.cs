@@ -218,5 +218,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
         }
 
         #endregion Component Designer .NET generated code
+
+        public void LoadFromPersistent() => LoadAccounts();
     }
 }

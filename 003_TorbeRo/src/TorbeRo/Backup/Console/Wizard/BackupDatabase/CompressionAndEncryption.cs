@@ -35,7 +35,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupDatabase
 			{
 				// Resources.strEncryption is used as a format string with the enabled/disabled
 				// text as its argument.
-				string text = string.Format(Resources.strEncryption + Environment.NewLine, SizeFormatter.LocalizeBoolean(EncryptionIsEnabled));
+				string text = string.Format(Resources.strEncryption + Environment.NewLine, EncryptionIsEnabled.FromBoolToEnableDisable());
 				if (chkEnableEncryption.Checked && chkEnableEncryption.Enabled)
 				{
 					text += Resources.strEncryptionAlgorithm + Environment.NewLine + "\t" + cmbAlgorithm.Text + Environment.NewLine;

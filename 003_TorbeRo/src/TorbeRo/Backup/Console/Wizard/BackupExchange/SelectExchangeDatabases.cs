@@ -11,14 +11,20 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Wizard;
 
 namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
+    using ExchangeInstance = ExchangeContext;
+    using ExchangeDatabaseEntry = ExchangeEntry;
+    using MailboxDatabaseEntry = ExchangeSummary;
+    using PublicFolderDatabaseEntry = RangedEntry;
+    using FatalExchangeException = TorbeRo.Backup.Exchange.Exceptions.ExchangeNotFoundException;
+    using CancelToken = QueryOptions;
     [System.Reflection.Obfuscation]
     public partial class SelectExchangeDatabases : TorbeRo.Wizard.WizardStep {
         /// <summary>
         /// Stays null until the first background load has run, which is why OnShowFromNext starts a
         /// load only then.
         /// </summary>
-        private ExchangeContext m_exchInstance;
-        public ExchangeContext ExchInstance {
+        private ExchangeInstance m_exchInstance;
+        public ExchangeInstance ExchInstance {
             get {
                 return m_exchInstance;
             }
@@ -33,12 +39,12 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
         /// Built fresh from the checked rows on every read, so callers get a new list each time and
         /// it is empty while the list still shows the loading message.
         /// </summary>
-        public List<ExchangeEntry> SelectedDatabases {
+        public List<ExchangeDatabaseEntry> SelectedDatabases {
             get {
-                List<ExchangeEntry> dbs = new List<ExchangeEntry>();
+                List<ExchangeDatabaseEntry> dbs = new List<ExchangeDatabaseEntry>();
                 foreach (ListViewItem item in lstDatabases.Items) {
                     if (item.Checked) {
-                        dbs.Add((ExchangeEntry)item.Tag);
+                        dbs.Add((ExchangeDatabaseEntry)item.Tag);
                     }
                 }
                 return dbs;
@@ -50,7 +56,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
         public override string SummaryText {
             get {
                 string result = Properties.Resources.summaryBackupDatabases + Environment.NewLine;
-                foreach (ExchangeEntry db in SelectedDatabases) {
+                foreach (ExchangeDatabaseEntry db in SelectedDatabases) {
                     result += "\t" + db.Name + Environment.NewLine;
                 }
 
@@ -137,13 +143,13 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
             var worker = (BackgroundWorker)sender;
             try {
                  m_exchInstance = ExchangeContext.Create(new SnapInConfigurationProvider());
-            } catch (ExchangeNotFoundException) {
+            } catch (FatalExchangeException) {
                 EngineSettings.Instance.ExchangeManualMode = true;
                 EngineSettings.Save();
                 throw;
             }
 
-            // A forced version other than "2010" or "2013" still reaches SetExchangeVersion,
+            // A forced version other than "2010" or "2013" still reaches SetExchangeMajorVersion,
             // with a null value.
             if (!String.IsNullOrEmpty(EngineSettings.Instance.ForceExchangeVersion)) {
                 ExchangeServers? forcedVersion = null;
@@ -157,14 +163,14 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
                     default:
                         break;
                 }                                
-                m_exchInstance.SetExchangeVersion(forcedVersion);
+                m_exchInstance.SetExchangeMajorVersion(forcedVersion);
             }
 
             List<ListViewItem> items = new List<ListViewItem>();
 
-            QueryOptions token = new QueryOptions();
-            ExchangeVersion = m_exchInstance.GetServerVersion(token).ServerVersion;
-            foreach (ExchangeEntry item in m_exchInstance.GetAllItems(token)) {
+            CancelToken token = new CancelToken();
+            ExchangeVersion = m_exchInstance.GetServerInfo().GetVersion();
+            foreach (ExchangeDatabaseEntry item in m_exchInstance.GetDatabases(token)) {
                 ListViewItem lvi = new ListViewItem();
                 string storageGroupName = null;
                 IExchangeStorageGroupItem exchangeStorageGroup = item as IExchangeStorageGroupItem;
@@ -181,7 +187,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
 
                 // Image 15 marks mailbox databases and 16 every other kind, including public
                 // folder databases.
-                if (item is ExchangeSummary) {
+                if (item is MailboxDatabaseEntry) {
                     lvi.ImageIndex = 15;
                 } else {
                     lvi.ImageIndex = 16;
@@ -202,10 +208,10 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
                     // so a mailbox and a public folder database with the same name are not
                     // confused.
                     if (foundDatabase != null) {
-                        if (item is ExchangeSummary && foundDatabase.DatabaseType == DatabaseTypes.Mailbox) {
+                        if (item is MailboxDatabaseEntry && foundDatabase.DatabaseType == DatabaseTypes.Mailbox) {
                             lvi.Checked = true;
                         }
-                        else if (item is RangedEntry && foundDatabase.DatabaseType == DatabaseTypes.PublicFolder) {
+                        else if (item is PublicFolderDatabaseEntry && foundDatabase.DatabaseType == DatabaseTypes.PublicFolder) {
                             lvi.Checked = true;
                         }
                     }

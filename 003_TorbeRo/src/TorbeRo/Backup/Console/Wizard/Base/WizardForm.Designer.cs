@@ -76,7 +76,12 @@ namespace TorbeRo.Backup.Console.Wizard.Base {
         }
 
         internal void RaiseWizardChanged() {
-            this.NextClicked(this, System.EventArgs.Empty);
+            this.FinishButtonClick(this, System.EventArgs.Empty);
+        }
+
+        /// <summary>Moves the wizard on as its Next/Finish button does.</summary>
+        private void FinishButtonClick(object sender, System.EventArgs e) {
+            this.NextClicked(sender, e);
         }
 
         /// <summary>

@@ -595,7 +595,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             this.prompt.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             resources.ApplyResources(this.prompt, "prompt");
             this.prompt.Name = "prompt";
-            this.prompt.AddLinkClickedHandler(new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.prompt_LinkClicked));
+            this.prompt.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.prompt_LinkClicked);
             // 
             // warningVirtualDisk
             // 

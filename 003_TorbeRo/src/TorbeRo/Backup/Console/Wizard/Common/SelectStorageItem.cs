@@ -116,7 +116,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common
             if (!acSelectAccount.Visible)
                 return;
 
-            acSelectAccount.LoadAccounts();
+            acSelectAccount.LoadFromPersistent();
         }
 
         private void OnAccountSelected()

@@ -8,6 +8,8 @@ using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
+using CloudInstance = TorbeRo.Client.CloudClient;
+using SettingsTreeSource = TorbeRo.Client.PhysicalFileClient;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 {
@@ -158,7 +160,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
         {
             // The tree is filled on Load, not in the constructor, so the folder structure is read
             // only when the page is shown.
-            TorbeRo.Client.CloudClient source = new TorbeRo.Client.PhysicalFileClient(new TorbeRo.Client.Options.PhysicalFileSettings());
+            CloudInstance source = new SettingsTreeSource(new TorbeRo.Client.Options.PhysicalFileSettings());
             // The change handler is attached to the tree before the root is set.
             browserTree.AddSelectedItemsChanged(new EventHandler(treeNodeChecked_Click));
             browserTree.SetRootFolder(source.GetRootFolder());

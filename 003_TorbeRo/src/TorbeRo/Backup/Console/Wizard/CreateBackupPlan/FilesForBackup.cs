@@ -217,14 +217,14 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                         }
                     case FilterTypes.Exclude:
                         {
-                            summary += Resources.strDoNotBackupFiles + BackupConvert.JoinList(specifyFileTypes.Filter.Filters);
+                            summary += Resources.strDoNotBackupFiles + BackupTypeNames.FormatFilters(specifyFileTypes.Filter.Filters);
                             if (chkDontBackupSystemFiles.Checked)
                                 summary += Environment.NewLine + Localization.ResourceKeys.C() + Resources.strDoNotBackupSystemFiles;
                             break;
                         }
                     default:
                         {
-                            summary += Resources.strBackupFiles + BackupConvert.JoinList(specifyFileTypes.Filter.Filters);
+                            summary += Resources.strBackupFiles + BackupTypeNames.FormatFilters(specifyFileTypes.Filter.Filters);
                             if (chkDontBackupSystemFiles.Checked)
                                 summary += Environment.NewLine + Localization.ResourceKeys.C() + Resources.strDoNotBackupSystemFiles;
                             break;
@@ -244,7 +244,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 {
                     // The spinner holds megabytes; for example, 1024 MB becomes 1073741824 bytes
                     // before formatting.
-                    summary += Environment.NewLine + Localization.ResourceKeys.C() + String.Format(Resources.strDoNotBackupFilesLargerThan, BackupConvert.FormatByteSize( (long)this.upDownMaxSize.Value* 1024 * 1024));
+                    summary += Environment.NewLine + Localization.ResourceKeys.C() + String.Format(Resources.strDoNotBackupFilesLargerThan, BackupTypeNames.FormatSize( (long)this.upDownMaxSize.Value* 1024 * 1024));
                 }
                 if (chkBackupEmptyFolders.Checked)
                 {
@@ -462,7 +462,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             this.specifyFileTypes.IncludeExcludeVisible = true;
             this.specifyFileTypes.Name = Localization.ResourceKeys.fO();
             this.specifyFileTypes.ShowDontSpecifyRadioButton = false;
-            this.specifyFileTypes.AddChanged(new System.EventHandler(this.fileTypesPanel_ValueChanged));
+            this.specifyFileTypes.AddValueChanged(new System.EventHandler(this.fileTypesPanel_ValueChanged));
             // 
             // maskSkipFolders
             // 

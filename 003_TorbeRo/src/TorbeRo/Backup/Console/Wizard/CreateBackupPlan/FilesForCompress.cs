@@ -176,7 +176,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 						break;
 					default:
 						summaryText += Resources.strCompressFileTypes +
-									   BackupConvert.JoinList(specifyFileTypes.Filter.Filters);
+									   specifyFileTypes.Filter.Filters.JoinFilters();
 						break;
 				}
 				return summaryText;
