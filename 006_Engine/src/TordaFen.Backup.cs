@@ -504,7 +504,7 @@ public class CloudHistoryDatabase : DatabaseBase
     }
   }
 
-  // The names the console's restore tree calls.
+  // The names the console's first-commit files call.
   public void D(bool value) => IsDatabaseFolderIncluded(value);
   public void c(bool value) => IsExchangeFolderIncluded(value);
   public void C(bool value) => IsVmFolderIncluded(value);
@@ -514,4 +514,5 @@ public class CloudHistoryDatabase : DatabaseBase
   public void UndeleteFiles(IEnumerable<BackupVersionList> i) => SaveFiles(i);
   public IEnumerable<BackupItem> Find(string basePath, string namePattern, ICancelable cancelToken) => EnumerateMatchingFolders(basePath, namePattern, cancelToken);
   public DateTime E() => HistoryTimestamp();
+  public long TotalSize() => GetTotalCompressedSize();
 }

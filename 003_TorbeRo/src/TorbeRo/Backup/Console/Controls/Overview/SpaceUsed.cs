@@ -6,6 +6,7 @@ using TorbeRo.Backup.Console.Properties;
 
 namespace TorbeRo.Backup.Console.Controls.Overview
 {
+	using BackupPlan = CloudHistoryDatabase;
 	public partial class SpaceUsed : UserControl
 	{
 		#region private fields
@@ -117,13 +118,13 @@ namespace TorbeRo.Backup.Console.Controls.Overview
 					return;
 				}
 
-				CloudHistoryDatabase stats = new CloudHistoryDatabase(m_connection, true, false);
+				BackupPlan stats = new BackupPlan(m_connection, true, false);
 
-				// Progress from the size calculation arrives through this handler while GetTotalCompressedSize
+				// Progress from the size calculation arrives through this handler while TotalSize
 				// runs, so subscribing must come before that call.
 				SyncEventHub.Subscribe(new EventHandler<SyncStatus>(OnFreeSpaceDataReceived));
 
-				long size = stats.GetTotalCompressedSize();
+				long size = stats.TotalSize();
 				// DoWorkEventArgs.Cancel starts false and nothing in this method sets it, so this
 				// early return does not fire after CancelAsync.
 				if (e.Cancel)
