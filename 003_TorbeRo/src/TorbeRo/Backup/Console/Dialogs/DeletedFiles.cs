@@ -16,6 +16,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 	using BackupVersion = StoredVersion;
 	using BackupFolder2 = FolderNode;
 	using CloudOperationManager = TransferQueue;
+	using BrowserContext = DatabaseBase;
 	/// <summary>
 	/// Summary description for DeletedFiles.
 	/// </summary>
@@ -287,7 +288,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 					using (manager)
 					{
 						_mCloudOperationManager.Initialized += OnDeleteInitialized;
-						_mCloudOperationManager.EnqueueFiles(m_browserConnection, allVersions);
+						_mCloudOperationManager.DeleteVersions(((BrowserContext)browser).GetConnection(), allVersions);
 						// Polls every half second, and passes a cancel from the progress form on
 						// to the manager until it stops running.
 						while (_mCloudOperationManager.IsRunning())
