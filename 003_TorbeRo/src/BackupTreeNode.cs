@@ -380,4 +380,9 @@ public class BackupTreeNode : TreeNode
     protected BaseConnection connection { get { return m_connection; } set { m_connection = value; } }
     protected BaseConnection PlanConnection { get { return m_connection; } set { m_connection = value; } }
     protected IVirtualListViewManager nodeContext { get { return m_virtualListViewManager; } }
+    // The names the storage browser's panels call.
+    public BaseConnection Connection => GetConnection();
+    public FolderNode VersionFile => GetFolder();
+    public BaseRestorePlan GetRestorePlan() => CreateRestorePlan();
+    public void InitCacheManager(IVirtualListViewManager manager) => SetListViewManager(manager);
 }

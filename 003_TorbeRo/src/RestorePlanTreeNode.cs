@@ -349,4 +349,8 @@ public class RestorePlanTreeNode : TreeNode
     public int GetState() { return State; }
     public void SetState(int value) { State = value; }
     public virtual BackupEntity GetNodeInfo() { return NodeInfo; }
+    // The names RestoreTreeView calls.
+    public void SetRestoreTreeView(RestoreTreeView view) => RestoreTreeView = view;
+    public void AddStateChanged(EventHandler handler) => StateChanged += handler;
+    public DatabaseBase GetRestoreContext() => RestoreContext;
 }

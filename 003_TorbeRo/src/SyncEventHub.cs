@@ -73,6 +73,12 @@ public class SyncStatus : EventArgs
     {
         return m_message;
     }
+
+    // The names the update repository dialog calls.
+    public BaseConnection A() => GetConnection();
+    public SyncPhase b() => GetPhase();
+    public int B() => GetPercent();
+    public string C() => GetDescription();
 }
 
 /// <summary>
@@ -145,4 +151,10 @@ public class SyncEventHub
         if (handler != null)
             handler(null, status);
     }
+
+    // The names the storage browser and the update repository dialog call.
+    public static void AddProgressChanged(EventHandler<SyncStatus> handler) => Subscribe(handler);
+    public static void RemoveProgressChanged(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
+    public static void A(EventHandler<SyncStatus> handler) => Subscribe(handler);
+    public static void a(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
 }

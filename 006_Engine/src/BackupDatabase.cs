@@ -3779,4 +3779,5 @@ public class BackupDatabase {
     public int UpdateAwsDeviceInfo(ImportSettings settings) { return RegisterImportJob(settings); }
     public DateTime GetLastImportDate(string dbKey) { return GetImportEndTime(dbKey); }
     public void InsertImportStatus(string dbKey, ImportStatus status) { SetImportStatus(dbKey, status); }
+    public ImportStatus B(string dbKey) => GetImportStatus(dbKey);
 }

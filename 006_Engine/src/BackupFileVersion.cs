@@ -94,4 +94,9 @@ public class BackupFileVersion : BackupItem
     public long GetSize() { return Size; }
     public long GetCompressedSize() { return Size; }
     public long GetStoredSize() { return Size; }
+    // The names the console's VMware panel calls.
+    public DateTime GetDate() => CreateDateUTC;
+    public BackupFileNode GetRestorePoint() => FileNode;
+    public string GetEncryptedConfiguration(string password) => ReadContent(password);
+    public string Configuration => ReadContent();
 }

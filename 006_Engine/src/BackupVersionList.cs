@@ -148,4 +148,16 @@ public abstract class BackupVersionList : BackupItem
 		// Label is the text after the last backslash; a path without one becomes its own label.
 		Label = historyPath.Substring(historyPath.LastIndexOf('\\') + 1);
 	}
+
+	public List<StoredVersion> ba() => GetVersions();
+	public string GetPlanFileName() => Label;
+	public StoredVersion GetBackupPlan(DateTime time) => FindVersionOnOrBefore(time);
+	public StoredVersion GetVersion() => LatestVersion;
+
+	// The names the console's deleted-files dialog reads.
+	public bool IsInBin { get { return IsKeepAll; } set { SetKeepAll(value); } }
+	public string Name => GetName();
+	public string RemoteFullPath => HistoryPath;
+	public DateTime DeletedOn => ExpirationTime;
+	public List<StoredVersion> Versions => GetVersions();
 }

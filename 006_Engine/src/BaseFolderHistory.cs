@@ -81,6 +81,9 @@ public class DatabaseBase
     {
         get { return GetConnection() != null && EngineSettings.Instance.GetAccountByID(GetConnection().ID) == GetConnection(); }
     }
+    public BaseConnection a() => GetConnection();
+    public bool A() => GetEnabled();
+    public void bR() => Reset();
 }
 
 public class ConfigurationLoader
@@ -193,4 +196,7 @@ public class ConfigurationLoader
             return loaded;
         }
     }
+
+    public BackupVersionList GetPlanVersions() => GetEngineSettings();
+    public BackupVersionList GetHistoryVersions() => GetUiSettings();
 }

@@ -262,4 +262,7 @@ public static class EditionInfo
     {
         return ProductFeatures.IsProductTypeF();
     }
+
+    public static string GetRegistrationUrl() => BuyNowLink();
+    public static bool EnsureComIntegrationExtension() => BuildFromEnvironment();
 }

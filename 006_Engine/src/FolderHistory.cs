@@ -128,6 +128,11 @@ public class StoredVersion : BackupItem, IComparable<StoredVersion>, IFileVersio
     public DateTime ModificationDate { get { return Id(); } }
     public BackupVersionList GetItem() { return DisplayName(); }
     public StoredVersion[] Dependants { get { return Label(); } }
+    public BackupVersionList GetEntity() => DisplayName();
+    public DateTime GetBackupDate() => ModifyDateUTC;
+
+    /// <summary>Reads the version's data again where the version can (FileVersionNode).</summary>
+    public virtual void UpdateData() { }
 }
 
 internal class FileEntryVersion : StoredVersion

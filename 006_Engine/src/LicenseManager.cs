@@ -361,4 +361,10 @@ public static class LicenseManager
     // The console's start-up checks (LicenseManager2): the registry licence, then the licence file.
     public static bool f() { return LicenseManager2.IsLicensedInRegistry(); }
     public static void F() { LicenseManager2.LoadLicenseFromFile(); }
+    // The names the console's licence dialogs call.
+    public static string GetLicenseUser(string key) => LicenseManager2.GetLicenseValue(key);
+    public static DateTime GetLicenseExpireDate() => LicenseManager2.GetExpirationDate();
+    public static void Parse(string licenseFilePath) => LicenseManager2.InstallLicenseFile(licenseFilePath);
+    public static string GetUserEmail() => LicenseManager2.GetLicenseValue("Email");
+    public static string GetLicenseField(string name) => LicenseManager2.GetLicenseValue(name);
 }

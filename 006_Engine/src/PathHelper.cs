@@ -216,4 +216,9 @@ public static class PathHelper
 
     public static bool IsUncPath(string path) { return DrivePathParser.IsUncPath(path); }
     public static bool IsUnc(string path) { return DrivePathParser.IsUncPath(path); }
+    /// <summary>The share a path lies on (GetNetworkSharePath).</summary>
+    public static string b(string path) => GetNetworkSharePath(path);
+
+    /// <summary>True for a UNC path.</summary>
+    public static bool a(string path) => DrivePathParser.IsUncPath(path);
 }

@@ -827,4 +827,11 @@ public static class PlanRepository
     public static void AddPlan(BasePlan plan) { SavePlan(plan); }
     public static void UpdatePlan(BasePlan plan) { SavePlan(plan); }
     public static void Save(BasePlan plan) { SavePlan(plan); }
+    // The names the console's dialogs call.
+    public static string GetCopyName(BasePlan plan) => CreateCopyName(plan);
+    public static int GetAvailableModules() => CountDatabases();
+    public static void InvokeOnUpdated(bool reload) => ReloadPlans();
+    public static BasePlan GetByGuid(Guid id) => FindPlanById(id);
+    public static void SetPlansLockedEx(bool enabled) => SetWatchingEnabled(enabled);
+    public static void LoadAllPlans() => ReloadPlans();
 }

@@ -784,4 +784,8 @@ public class ServiceAccountManager
     public static void CheckAndStartTrayIfClosed() { StartServiceIfNotRunning(); }
     public static void d() { StartServiceIfNotRunning(); }
     public static void A(bool failOnError) { StopServiceIfRunning(failOnError); StartServiceIfNotRunning(failOnError); }
+    // The names the console's dialogs and schedule step call.
+    public static string GetExchangeServiceAccountName(out bool? isLocalSystem) => GetServiceLogonAccount(out isLocalSystem);
+    public static string GetUserName() => GetCurrentUserName();
+    public static bool C() => IsServiceAccountCurrentUser();
 }

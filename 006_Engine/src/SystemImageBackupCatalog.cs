@@ -137,4 +137,9 @@ public class SystemImageBackupCatalog : DatabaseBase
 	public List<SystemImageBackupEntry> ItemList { get { return GetConnection(); } }
 	public List<SystemImageBackupEntry> VersionInfos { get { return GetConnection(); } }
 	public void ReloadProperties() { Reset(); }
+	// The names the console's restore source step calls.
+	public static SystemImageBackupCatalog A(BaseConnection cloudConnection, bool isLiteCache) => Create(cloudConnection, isLiteCache);
+	public new List<SystemImageBackupEntry> a() => GetConnection();
+	public SystemImageBackupEntry A(SystemImageBackupKinds kind) => FindLatestOfKind(kind);
+	public SystemImageBackupEntry A(SystemImageBackupKinds kind, DateTime date) => FindLatestOfKindBefore(kind, date);
 }

@@ -65,6 +65,8 @@ public class SystemImageBackupEntry : BackupItem
     public long GetSize() { return OriginalSize; }
     public long GetCompressedSize() { return CompressedSize; }
     public long GetTotalSize() { return CompressedSize; }
+    public new DateTime a() => CreateDateUTC;
+    public new SystemImageBackupKinds A() => Kind;
 }
 
 public static class SystemImagePaths

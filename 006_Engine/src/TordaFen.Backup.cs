@@ -511,4 +511,15 @@ public class CloudHistoryDatabase : DatabaseBase
   public FolderNode PlanHistoryInfo(string i) { return this.FindFolderByPath(i); }
   public void SetExchangeMode(bool value) { this.IsExchangeFolderIncluded(value); }
   public void Refresh() { this.Reset(); }
+  // The names the console's first-commit files call.
+  public void D(bool value) => IsDatabaseFolderIncluded(value);
+  public void c(bool value) => IsExchangeFolderIncluded(value);
+  public void C(bool value) => IsVmFolderIncluded(value);
+  public void d(bool value) => IsSystemImageFolderIncluded(value);
+  public FolderNode g() => RootFolder();
+  public List<FolderNode> h() => AllFolders();
+  public void UndeleteFiles(IEnumerable<BackupVersionList> i) => SaveFiles(i);
+  public IEnumerable<BackupItem> Find(string basePath, string namePattern, ICancelable cancelToken) => EnumerateMatchingFolders(basePath, namePattern, cancelToken);
+  public DateTime E() => HistoryTimestamp();
+  public long TotalSize() => GetTotalCompressedSize();
 }

@@ -526,6 +526,8 @@ public class ServerVersionInfo : ExchangeObject
 	{
 		return Context;
 	}
+
+	public Version GetVersion() => ServerVersion;
 }
 
 /// <summary>

@@ -274,6 +274,9 @@ namespace TorbeRo.Wizard
         {
             OnPageEntered();
             OnActivated();
+            OnEnter();
+            OnStepShown();
+            OnPageShown();
         }
 
         /// <summary>
@@ -362,5 +365,9 @@ namespace TorbeRo.Wizard
         public virtual void OnShowFromPrevious( BaseWizardForm e ) { }
         public virtual void OnPageEntered() { }
         public virtual void OnActivated() { }
+        // The names the console's steps override to run each time they are shown (OnShow).
+        public virtual void OnEnter() { }
+        public virtual void OnStepShown() { }
+        public virtual void OnPageShown() { }
     }
 }

@@ -9,6 +9,8 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Console.Properties;
 using System.Reflection;
 using TorbeRo.Backup.Console.Controls.Account;
+using Bucket = TorbeRo.Client.CloudFolder;
+using CloudInstance = TorbeRo.Client.CloudClient;
 namespace TorbeRo.Backup.Console.Dialogs
 {
 	/// <summary>
@@ -21,7 +23,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		protected System.Windows.Forms.Label lblDescription;
 		protected System.Windows.Forms.Label line;
 		protected System.Windows.Forms.PictureBox pictureBox;
-		private TorbeRo.Backup.Console.Controls.BrowserTree browserTree;
+		private Shared.Controls.BrowserTree browserTree;
 
 		public BrowseFolder()
 		{
@@ -43,7 +45,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// <summary>
 		/// The instance argument is not used; only the bucket and the path fill the tree.
 		/// </summary>
-		public void SetCloudInstance(CloudClient instance, CloudFolder root, String path)
+		public void SetCloudInstance(CloudInstance instance, Bucket root, String path)
 		{
 			// A null path is passed on as an empty string, so Fill always receives a non-null
 			// path.
@@ -84,7 +86,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			this.lblDescription = new System.Windows.Forms.Label();
 			this.line = new System.Windows.Forms.Label();
 			this.pictureBox = new System.Windows.Forms.PictureBox();
-			this.browserTree = new TorbeRo.Backup.Console.Controls.BrowserTree();
+			this.browserTree = new TorbeRo.Shared.Controls.BrowserTree();
 			this.ButtonsPanel.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
 			this.SuspendLayout();

@@ -105,5 +105,6 @@ namespace TorbeRo.Backup.Engine.Plan
         // The console's names for AddPath and AddPaths.
         public void Add(string path) { AddPath(path); }
         public void AddRange(IEnumerable<string> paths) { AddPaths(paths); }
+        public void A(string path) => AddPath(path);
     }
 }

@@ -140,5 +140,12 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         public ListView InnerListView { get { return listView; } }
         public VirtualListItem GetRow(int index) { return GetElementAt(index); }
         public VirtualListItem GetItem(int index) { return GetElementAt(index); }
+        // The names the first commit's panels call.
+        public ListView ListView => listView;
+        public VirtualListItem GetItemByIndex(int index) => GetElementAt(index);
+        public VirtualListItem GetItemById(int index) => GetElementAt(index);
+        public BackupNodeBase Manager { get { return VirtualListViewManager; } set { VirtualListViewManager = value; } }
+        public BackupNodeBase viewSettings { get { return VirtualListViewManager; } set { VirtualListViewManager = value; } }
+        public List<VirtualListItem> Rows { get { return Elements; } set { Elements = value; } }
     }
 }

@@ -10,6 +10,7 @@ using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Base;
 
 namespace TorbeRo.Backup.Console.Wizard.Common {
+    using LicenseManager = System.ComponentModel.LicenseManager;
     [System.Reflection.Obfuscation]
     public class SGAccount:TorbeRo.Wizard.WizardStep {
 
@@ -46,7 +47,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             InitializeComponent();
 
             // In the designer, Init and the settings reads are skipped.
-            if( System.ComponentModel.LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime ) {
+            if( LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime ) {
                 return;
             }
 
@@ -594,7 +595,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             this.prompt.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             resources.ApplyResources(this.prompt, "prompt");
             this.prompt.Name = "prompt";
-            this.prompt.AddLinkClickedHandler(new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.prompt_LinkClicked));
+            this.prompt.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.prompt_LinkClicked);
             // 
             // warningVirtualDisk
             // 
@@ -643,5 +644,7 @@ namespace TorbeRo.Backup.Console.Wizard.Common {
             this.ResumeLayout(false);
             this.PerformLayout();
         }
+
+        public event EventHandler ChangeOptionsStateChanged { add { AddChangedHandler(value); } remove { RemoveChangedHandler(value); } }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
+using TorbeRo.Backup.Console.Wizard.Base;
 using TorbeRo.Wizard;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Console.Properties;
@@ -14,6 +15,7 @@ using TorbeRo.Backup.Engine.Utils.Schedule;
 
 namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
 {
+    using AccountPrivileges = ServiceAccountManager;
     public partial class Schedule : WizardStep
     {
         private bool m_isShareFolderUsed;
@@ -172,7 +174,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             {
                 if (m_isShareFolderUsed || m_isNetworkOrMappedShareUsed)
                 {
-                    if (!ServiceAccountManager.IsServiceAccountCurrentUser())
+                    if (!AccountPrivileges.C())
                     {
                         warningNonAdminAccount.Visible = true;
                     }

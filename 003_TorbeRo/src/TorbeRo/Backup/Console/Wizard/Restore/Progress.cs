@@ -1,6 +1,7 @@
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
     using TorbeRo.Backup.Console.Properties;
+    using TorbeRo.Backup.Console.Wizard.Base;
     using TorbeRo.Wizard;
     using System;
     using System.ComponentModel;
@@ -65,9 +66,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             this.Description = Resources.strRestoreProgressDescription;
         }
 
-        public override void OnShow()
+        public override void OnPageShown()
         {
-            base.OnShow();
+            base.OnPageShown();
                 
             // Resets the bar each time the page is shown, since the designer leaves a nonzero
             // starting value.

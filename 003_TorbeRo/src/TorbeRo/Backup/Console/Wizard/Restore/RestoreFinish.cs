@@ -1,6 +1,7 @@
 namespace TorbeRo.Backup.Console.Wizard.Restore
 {
     using TorbeRo.Backup.Console.Dialogs.FileEncryption;
+    using TorbeRo.Backup.Console.Wizard.Base;
     using TorbeRo.Backup.Console.Properties;
     using TorbeRo.Base;
     using TorbeRo.Wizard;
@@ -162,9 +163,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
             }
         }
 
-        public override void OnShow()
+        public override void OnPageShown()
         {
-            base.OnShow();
+            base.OnPageShown();
 
             // Going back from the result page is not allowed once the restore has finished.
             this.m_wizardForm.ButtonBackEnabled = false;
