@@ -19,19 +19,37 @@ using EngineInterruptedReason = TorbeRo.Backup.BackupService.EngineInterruptedRe
 using BackupNotification = NotificationReporter;
 using ReportService = HistoryQueue;
 using SyncRunner = DatabaseSync;
+using FileList = DatabaseUtil;
+using BackupConnection = CloudHistoryDatabase;
+using FileOperation = TransferQueue;
+using CancelSource = CancelToken;
+using LicenseChecker = LicenseManager;
+using ReportEntry = BackupHistoryEntry;
+using DurationFormatter = BackupConvert;
+using FormatHelper = BackupConvert;
+using AccountNotDefinedException = BackupException;
+using PlanFlagEventArgs = PlanFlagChangedEventArgs;
+using ShutdownHelper = BackupDatabase;
+using RequestCounters = TorbeRo.Base.RequestCounterRegistry;
+using ConnectionPathBuilder = SettingsExporter;
+using FatalErrorEventArgs = FailureEventArgs;
+using FatalErrorFilter = BackupQueue;
+using CancelSignal = VssSnapshotManager;
+using FileProgressEventArgs = InfoEventArgs;
+using FileDeletedEventArgs = PayloadEventArgs2;
 
 internal abstract class BackupPlanRunner2 : IDisposable
 {
     protected abstract void ExecuteBackup();
 
     protected readonly BasePlan Plan;
-    protected DatabaseUtil Snapshot;
-    protected CloudHistoryDatabase BackupJob2;
+    protected FileList Snapshot;
+    protected BackupConnection BackupJob2;
     protected readonly BaseConnection Connection;
     protected EngineInterruptedReason InterruptReason;
     protected Exception FailureException;
     protected SleepBlocker SleepBlocker;
-    private TransferQueue _fileOperation;
+    private FileOperation _fileOperation;
     private XmlStatus _xmlStatus;
     private System.Threading.Timer _statusTimer;
     private EventHandler handlerPause;
@@ -72,7 +90,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected DateTime StartTime = DateTime.UtcNow;
     protected long RemainingCostBytes = long.MaxValue;
-    protected ICancelable CancelToken = new CancelToken();
+    protected ICancelable CancelToken = new CancelSource();
     protected readonly Notification2 Notifications = WebServiceFactory.GetNotification();
     protected object SyncLock = new object();
 
@@ -235,7 +253,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         string licenseErrorDescription;
         bool expired;
         // A failed license check only blocks plans that cannot run without a license.
-        if (!LicenseManager.CheckLicense(out licenseErrorDescription, out expired) && !Plan.IsPlanCanBeRunnedWithoutLicense)
+        if (!LicenseChecker.ValidateLicense(out licenseErrorDescription, out expired) && !Plan.IsPlanCanBeRunnedWithoutLicense)
         {
             Log2.Log(licenseErrorDescription);
             var error = new LicenseError(licenseErrorDescription);
@@ -359,9 +377,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
             if (InterruptReason == EngineInterruptedReason.None)
             {
                 var errMessage = Plan.Actions.Pre.Failed ? Plan.Actions.Pre.ErrorMessage : null;
-                var entry = new BackupHistoryEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PreCommand,
+                var entry = new ReportEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PreCommand,
                     Plan.Actions.Pre.FullCommandLine, 0, Plan.ID, DateTime.Now, 0);
-                HistoryQueue.AddRecord(entry);
+                ReportService.Queue(entry);
                 // A failed pre command ends the run only when it is set to terminate on failure.
                 // Otherwise ComputeExecutionStatus later reports it as a Warning.
                 if (Plan.Actions.Pre.Failed && Plan.Actions.Pre.TerminateOnFailure)
@@ -372,7 +390,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected string GetLicenseKey()
     {
-        if (LicenseManager.IsLicensed)
+        if (LicenseChecker.IsLicenseValid())
         {
             return LicenseData.Instance.LicenseKey;
         }
@@ -381,7 +399,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected string GetTrialKey()
     {
-        if (!LicenseManager.IsLicensed && (LicenseManager.GetLicenseState() == LicenseState.Trial))
+        if (!LicenseChecker.IsLicenseValid() && LicenseChecker.IsTrial())
         {
             return LicenseData.Instance.TrialKey;
         }
@@ -390,7 +408,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     protected string GetTrialExpiresOn()
     {
-        if (!LicenseManager.IsLicensed && (LicenseManager.GetLicenseState() == LicenseState.Trial))
+        if (!LicenseChecker.IsLicenseValid() && LicenseChecker.IsTrial())
         {
             return LicenseData.Instance.TrialExpiresOn;
         }
@@ -540,7 +558,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
             {
                 costInfo = new CostEstimatesInfo()
                 {
-                    CurrentDataSize = BackupJob2 == null ? 0 : BackupJob2.GetTotalCompressedSize(),
+                    CurrentDataSize = BackupJob2 == null ? 0 : BackupJob2.GetStorageSize(),
                     PriceGB = Connection.CostPriceGB,
                     ThresholdCost = Connection.CostThreshold,
                     UseThreshold = Connection.CostThresholdEnabled
@@ -617,7 +635,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         notification.PlanName = Plan.Name;
         notification.ComputerName = computerName;
         notification.BucketName = Plan.GetActualConnection().Bucket;
-        notification.Duration = BackupConvert.FormatDuration(Status.ElapsedTime);
+        notification.Duration = DurationFormatter.Format(Status.ElapsedTime);
         notification.BuildNumber = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         notification.ProductAlias = EngineSettings.ProductAlias;
         notification.PreBackupCommand = GetPreCommand() == null ? string.Empty : GetPreCommand().Command;
@@ -653,14 +671,14 @@ internal abstract class BackupPlanRunner2 : IDisposable
         notification.PlanName = Plan.Name;
         notification.BucketName = Plan.GetActualConnection().Bucket;
         notification.RunOn = Status.LastRunTime.ToString(CultureInfo.CurrentCulture);
-        notification.Duration = BackupConvert.FormatDuration(Status.ElapsedTime);
+        notification.Duration = DurationFormatter.Format(Status.ElapsedTime);
         notification.BuildNumber = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         notification.UserEmail = EngineSettings.Instance.NotificationSettings.Email;
         notification.UserName = EngineSettings.Instance.NotificationSettings.UserName;
         notification.LicenseKey = GetLicenseKey();
         notification.TrialKey = GetTrialKey();
         notification.TrialExpiresOn = GetTrialExpiresOn();
-        notification.Serial = LicenseManager.GetMachineId();
+        notification.Serial = LicenseChecker.GetMachineSerial();
         notification.BackupStatus = GetBackupStatus();
         notification.Message = message;
         notification.StorageProvider = GetStorageProvider(Connection);
@@ -711,20 +729,20 @@ internal abstract class BackupPlanRunner2 : IDisposable
         }
         if (InterruptReason == EngineInterruptedReason.None)
         {
-            BackupJob2 = new CloudHistoryDatabase(Plan.GetActualConnection(), true, cleanUp);
-            BackupJob2.IsConfigFolderIncluded(true);
-            BackupJob2.IsVmFolderIncluded(true);
-            BackupJob2.IsExchangeFolderIncluded(true);
-            BackupJob2.IsDatabaseFolderIncluded(true);
-            BackupJob2.IsSystemImageFolderIncluded(true);
-            BackupJob2.IsDataFolderIncluded(true);
+            BackupJob2 = new BackupConnection(Plan.GetActualConnection(), true, cleanUp);
+            BackupJob2.AddFolderCountingSupport(true);
+            BackupJob2.AddFileCountingSupport(true);
+            BackupJob2.AddFolderSyncSupport(true);
+            BackupJob2.AddConditionalSyncSupport(true);
+            BackupJob2.AddDistributedFileListSupport(true);
+            BackupJob2.SetSmartRestoreCache(true);
             Snapshot = BackupJob2.GetFileList();
 
             // The cost budget is computed only when both the threshold and the estimation display
             // are on. Otherwise it stays at long.MaxValue.
             if (Connection.CostThresholdEnabled && Connection.CostShowEstimation)
             {
-                var currentSize = Snapshot.GetTotalCompressedSize();
+                var currentSize = Snapshot.GetTotalSize();
                 try
                 {
                     // Bytes that can still be added before the cost threshold is reached:
@@ -761,9 +779,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
                         Status.Save(ExecutionStatus.PostActionStarted);
                         Plan.Actions.Post.Run();
                         var errMessage = Plan.Actions.Post.Failed ? Plan.Actions.Post.ErrorMessage : null;
-                        var entry = new BackupHistoryEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PostCommand,
+                        var entry = new ReportEntry(Plan.GetActualConnection(), errMessage, OperationTypes.PostCommand,
                             Plan.Actions.Post.FullCommandLine, 0, Plan.ID, DateTime.Now, 0);
-                        HistoryQueue.AddRecord(entry);
+                        ReportService.Queue(entry);
                     }
                 }
             }
@@ -823,22 +841,22 @@ internal abstract class BackupPlanRunner2 : IDisposable
     {
         if (Connection == null)
         {
-            throw new BackupException();
+            throw new AccountNotDefinedException();
         }
         Connection.SetCloudOptions();
         MarkPlanRunning();
         EngineRunner.SubscribeFlagChanged(OnPlanStateChanged);
         EngineSettings.Instance.Proxer.Init();
         EngineSettings.Instance.EnableBandwidthWatcher();
-        HistoryQueue.SetConnection(Connection);
+        ReportService.SaveConnection(Connection);
         // An initial report record is written with zero CPU time and zero memory.
         // ReportProcessStats overwrites it with real figures at the end.
-        HistoryQueue.SetCopyStatus(Plan.ID, Status, new TimeSpan(0), 0);
+        ReportService.Save(Plan.ID, Status, new TimeSpan(0), 0);
     }
 
-    private void OnPlanStateChanged(object sender, PlanFlagChangedEventArgs e)
+    private void OnPlanStateChanged(object sender, PlanFlagEventArgs e)
     {
-        var flag = e.PlanFlag;
+        var flag = e.GetFlag();
         if (flag == null)
         {
             Log2.Log(Localization.LogMessages.NoStatusFlag());
@@ -960,7 +978,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 if (Status != null)
                 {
                     Status.TimeLeft = new TimeSpan(0);
-                    if (ex is BackupException)
+                    if (ex is AccountNotDefinedException)
                         Status.Error = new AccountNotDefinedError();
                     else
                         Status.Error = new GeneralError(ex.Message);
@@ -988,7 +1006,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         {
             networkCredentialsSettings.Disconnect();
         }
-        BackupDatabase.CloseAllConnections();
+        ShutdownHelper.Clear();
         ReportService.UnloadReportSourceSwitchHandler();
         if (SleepBlocker != null)
         {
@@ -1005,22 +1023,22 @@ internal abstract class BackupPlanRunner2 : IDisposable
         // request dump.
         if (EngineSettings.Instance.LogRequestCountersOnExit == Localization.LogMessages.True())
         {
-            var requestTable = RequestCounterRegistry.Instance().b();
+            var requestTable = RequestCounters.Instance().Dump();
             foreach (var item in requestTable)
             {
-                Log2.LogNotice(Localization.LogMessages.StatRequestLine(), item.Key, item.Value.avE, item.Value.ave);
+                Log2.LogNotice(Localization.LogMessages.StatRequestLine(), item.Key, item.Value.SuccessCount, item.Value.FailedCount);
             }
         }
-        SettingsExporter.CleanupTempFiles();
+        ConnectionPathBuilder.Close();
     }
 
-    protected void OnFatalError(object sender, FailureEventArgs e)
+    protected void OnFatalError(object sender, FatalErrorEventArgs e)
     {
         // Only exceptions classified as fatal stop the run. Other errors raised by the file
         // operation are ignored here.
-        if (BackupQueue.IsFatalError(e.Error))
+        if (FatalErrorFilter.IsFatal(e.GetException()))
         {
-            FailureException = e.Error;
+            FailureException = e.GetException();
             Interrupt(EngineInterruptedReason.FatalError);
         }
     }
@@ -1047,11 +1065,11 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Log2.LogError(Localization.LogMessages.GetCurrentProcessInfoFailed(), ex);
             }
             if (Plan != null)
-                HistoryQueue.SetCopyStatus(Plan.ID, Status, kernelTime, peakPageBytes);
+                ReportService.Save(Plan.ID, Status, kernelTime, peakPageBytes);
             Log2.LogNotice(Localization.LogMessages.StatLine(),
-                BackupConvert.FormatDuration(DateTime.UtcNow.Subtract(StartTime)),
-                BackupConvert.FormatByteSize(peakPageBytes),
-                BackupConvert.FormatDuration(kernelTime));
+                FormatHelper.ToProgressString(DateTime.UtcNow.Subtract(StartTime)),
+                FormatHelper.ToRoundedFileSize(peakPageBytes),
+                FormatHelper.ToProgressString(kernelTime));
             MemoryManager.Instance().ReleaseAllTemporaryFilesForThread();
         }
         catch (Exception ex)
@@ -1087,11 +1105,11 @@ internal abstract class BackupPlanRunner2 : IDisposable
         var expiredMessage = string.Empty;
         // The trial date is checked only in trial mode with a valid license. If reading it fails,
         // the date is treated as not expired.
-        if (EnvironmentChecks.IsTrialMode() && LicenseManager.IsLicensed)
+        if (EnvironmentChecks.IsTrialMode() && LicenseChecker.IsLicenseValid())
         {
             try
             {
-                var trialExpDate = LicenseData.Instance.TrialExpiresOnDate;
+                var trialExpDate = LicenseExpiry.GetTrialExpirationDate();
                 if (DateTime.Now > trialExpDate)
                 {
                     trialExpired = true;
@@ -1129,14 +1147,14 @@ internal abstract class BackupPlanRunner2 : IDisposable
             return ExecutionStatus.InterruptedManually;
         }
 
-        if (VssSnapshotManager.GetCurrentError() != null)
+        if (CancelSignal.GetError() != null)
         {
             if (shouldWriteLog)
             {
-                Log2.LogError(Localization.LogMessages.FailedByErrorInSystemState(), VssSnapshotManager.GetCurrentError().Message);
+                Log2.LogError(Localization.LogMessages.FailedByErrorInSystemState(), CancelSignal.GetError().Message);
             }
-            failureReason = VssSnapshotManager.GetCurrentError();
-            if (shouldWriteLog && (VssSnapshotManager.GetLastException() != null))
+            failureReason = CancelSignal.GetError();
+            if (shouldWriteLog && CancelSignal.HasException())
             {
                 Log2.LogError(Localization.LogMessages.SeeLogFileForDetails());
             }
@@ -1195,33 +1213,33 @@ internal abstract class BackupPlanRunner2 : IDisposable
     /// Replaces any previous operation reference. Interrupt and WaitForFileOperation act only on
     /// the latest one.
     /// </summary>
-    protected TransferQueue CreateFileOperation(DatabaseUtil fileList, bool trackDeleteProgress)
+    protected FileOperation CreateFileOperation(FileList fileList, bool trackDeleteProgress)
     {
-        _fileOperation = new TransferQueue(fileList);
-        _fileOperation.ErrorOccurred(new EventHandler<InfoEventArgs>(OnFileProgress));
-        _fileOperation.Disposed(OnFileOperationFinished);
-        _fileOperation.ErrorOccurred(new EventHandler<FailureEventArgs>(OnFatalError));
-        _fileOperation.ErrorOccurred(new EventHandler<PayloadEventArgs2>(OnFileDeleted));
+        _fileOperation = new FileOperation(fileList);
+        _fileOperation.AddFileProgressHandler(OnFileProgress);
+        _fileOperation.AddFinishedHandler(OnFileOperationFinished);
+        _fileOperation.AddFatalErrorHandler(OnFatalError);
+        _fileOperation.AddFileDeletedHandler(OnFileDeleted);
         if (trackDeleteProgress)
         {
             // Deletion progress is added as a second handler, so each deletion first counts in
             // OnFileDeleted and then updates progress.
-            _fileOperation.ErrorOccurred(new EventHandler<PayloadEventArgs2>(OnDeleteProgress));
+            _fileOperation.AddFileDeletedHandler(OnDeleteProgress);
         }
         return _fileOperation;
     }
 
-    private void OnFileProgress(object sender, InfoEventArgs e)
+    private void OnFileProgress(object sender, FileProgressEventArgs e)
     {
-        Status.LastFile = e.GetInfoText();
+        Status.LastFile = e.GetFileName();
         Status.Save();
     }
 
-    private void OnFileDeleted(object sender, PayloadEventArgs2 e)
+    private void OnFileDeleted(object sender, FileDeletedEventArgs e)
     {
         try
         {
-            HistoryQueue.AddRecord(new BackupHistoryEntry(e.Payload));
+            ReportService.Queue(new ReportEntry(e.GetItem()));
             if (Status is PlanStatus)
             {
                 var status = (PlanStatus)Status;
@@ -1236,7 +1254,7 @@ internal abstract class BackupPlanRunner2 : IDisposable
         }
     }
 
-    private void OnDeleteProgress(object sender, PayloadEventArgs2 e)
+    private void OnDeleteProgress(object sender, FileDeletedEventArgs e)
     {
         if (Status is PlanStatus)
         {
@@ -1341,4 +1359,10 @@ internal abstract class BackupPlanRunner2 : IDisposable
             e.SetCancel(true);
         }
     }
+}
+
+/// <summary>The run's status as the runners ask for it: ((BackupPlanRunner2)this).Status().</summary>
+internal static class BackupPlanRunner2Status
+{
+    public static XmlStatus Status(this BackupPlanRunner2 runner) { return runner.Status; }
 }

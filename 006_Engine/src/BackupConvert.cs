@@ -489,4 +489,20 @@ public class BackupConvert
 		}
 	}
 	#endregion
+
+	// The worker's names (FormatHelper, DurationFormatter) for the conversions above.
+	public static string FormatBytes(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
+	public static string FormatSize(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
+	public static string PrintSize(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
+	public static string GetStringFromFileSize(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
+	public static string ToRoundedFileSize(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
+	public static string Format(TimeSpan progress) { return FormatDuration(progress); }
+	public static string A(TimeSpan progress) { return FormatDuration(progress); }
+	public static string ToProgressString(TimeSpan progress) { return FormatDuration(progress); }
+	public static string FormatTimeInterval(TimeSpan progress) { return FormatDuration(progress); }
+	public static ImportDeviceLocationStatuses ToDeviceLocationStatus(DeviceLocationStatus status) { return ToImportDeviceLocationStatus(status); }
+	public static ImportJobProgressStatuses ToJobProgressStatus(JobProgressStatus status) { return ToImportJobProgressStatus(status); }
+	/// <summary>The time without its fraction of a second.</summary>
+	public static DateTime RemoveMilliseconds(DateTime dt) { return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerSecond, dt.Kind); }
+	public static DateTime B(DateTime dt) { return RemoveMilliseconds(dt); }
 }

@@ -3774,4 +3774,7 @@ public class BackupDatabase {
 
     public delegate void CancelRequestHandler(int progress, out bool cancel);
     #endregion
+
+    /// <summary>Closes all used SQLite database files (CloseAllConnections).</summary>
+    public static void Clear() { CloseAllConnections(); }
 }

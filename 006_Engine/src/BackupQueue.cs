@@ -893,4 +893,6 @@ public class BackupQueue : IDisposable {
             Log2.Error2(StringTable.Kw(), e);
         }
     }
+
+    public static bool IsFatal(Exception error) { return IsFatalError(error); }
 } // class BackupQueue

@@ -36,4 +36,6 @@ public class FailureEventArgs : EventArgs
     ///     Gets the failed backup item.
     /// </summary>
     public BackupItem2 Context { get; private set; }
+
+    public Exception GetException() { return Error; }
 }

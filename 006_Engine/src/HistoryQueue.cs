@@ -268,4 +268,10 @@ public static class HistoryQueue
         }
         return null;
     }
+
+    // The worker's names (ReportService) for the calls above.
+    public static void Queue(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static void Add(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static void SaveConnection(BaseConnection connection) { SetConnection(connection); }
+    public static void Save(Guid planId, CopyStatus status, TimeSpan runningTime, long bytes) { SetCopyStatus(planId, status, runningTime, bytes); }
 }

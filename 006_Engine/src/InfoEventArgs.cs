@@ -39,4 +39,6 @@ public class InfoEventArgs : EventArgs
     {
         SetInfo(info);
     }
+
+    public string GetFileName() { return GetInfoText(); }
 }

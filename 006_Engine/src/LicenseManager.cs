@@ -357,4 +357,11 @@ public static class LicenseManager
         }
         return 0;
     }
+
+    // The worker's names (LicenseChecker) for the checks above.
+    public static bool ValidateLicense(out string validationMessage, out bool showRenewOption) { return CheckLicense(out validationMessage, out showRenewOption); }
+    public static bool IsLicenseValid() { return IsLicensed; }
+    public static bool IsTrial() { return GetLicenseState() == LicenseState.Trial; }
+    public static string GetMachineSerial() { return GetMachineId(); }
+    public static bool Is64BitOs() { return Environment.Is64BitOperatingSystem; }
 }

@@ -18,6 +18,8 @@ public class PlanFlagChangedEventArgs : EventArgs
         get { return planFlag; }
         private set { planFlag = value; }
     }
+
+    public PlanFlag GetFlag() { return PlanFlag; }
 }
 
 /// <summary>

@@ -292,4 +292,9 @@ public class SettingsExporter
     /// Whether encryption passwords are blanked in exported plans
     /// </summary>
     private bool savedFlag;
+
+    // The worker's names (ConnectionPathBuilder) for the calls above.
+    public static void Close() { CleanupTempFiles(); }
+    public static string ExportPlan(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string ExportSettings(List<Guid> self) { return PruneAccounts(self); }
 }

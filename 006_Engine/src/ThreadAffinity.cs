@@ -26,6 +26,8 @@ public class PayloadEventArgs2 : EventArgs
     {
         Payload = payload;
     }
+
+    public BackupItem2 GetItem() { return Payload; }
 }
 
 public class StateEventArgs : EventArgs

@@ -503,4 +503,13 @@ public class CloudHistoryDatabase : DatabaseBase
       yield return file;
     }
   }
+
+  // The worker's names for the folder switches above.
+  public void AddFolderCountingSupport(bool value) { this.IsConfigFolderIncluded(value); }
+  public void AddFileCountingSupport(bool value) { this.IsVmFolderIncluded(value); }
+  public void AddFolderSyncSupport(bool value) { this.IsExchangeFolderIncluded(value); }
+  public void AddConditionalSyncSupport(bool value) { this.IsDatabaseFolderIncluded(value); }
+  public void AddDistributedFileListSupport(bool value) { this.IsSystemImageFolderIncluded(value); }
+  public void SetSmartRestoreCache(bool value) { this.IsDataFolderIncluded(value); }
+  public long GetStorageSize() { return this.GetTotalCompressedSize(); }
 }

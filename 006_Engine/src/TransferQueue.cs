@@ -429,4 +429,10 @@ public class TransferQueue : IDisposable
 	{
 		completedEvent.Set();
 	}
+
+	// The worker's names for the subscriptions above.
+	public void AddFileProgressHandler(EventHandler<InfoEventArgs> handler) { ErrorOccurred(handler); }
+	public void AddFinishedHandler(EventHandler handler) { Disposed(handler); }
+	public void AddFatalErrorHandler(EventHandler<FailureEventArgs> handler) { ErrorOccurred(handler); }
+	public void AddFileDeletedHandler(EventHandler<PayloadEventArgs2> handler) { ErrorOccurred(handler); }
 }

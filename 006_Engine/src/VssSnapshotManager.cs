@@ -603,4 +603,9 @@ public static class VssSnapshotManager
 
         return exp.Drive.Share.Address.ToLower();
     }
+
+    // The worker's names (CancelSignal) for the calls above.
+    public static BaseError GetError() { return GetCurrentError(); }
+    public static bool HasException() { return GetLastException() != null; }
+    public static void Reset() { DisposeActiveOperations(); }
 }

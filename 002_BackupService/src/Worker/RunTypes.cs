@@ -185,6 +185,9 @@ internal static class LicenseExpiry
     {
         return 30;
     }
+
+    public static DateTime GetExpirationDate() { return LicenseManager.GetExpirationDateLocal(); }
+    public static DateTime GetTrialExpirationDate() { return TorbeRo.Backup.Engine.LicenseData.Instance.TrialExpiresOnDate; }
 }
 
 /// <summary>

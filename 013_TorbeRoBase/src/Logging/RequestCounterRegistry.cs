@@ -7,6 +7,9 @@ namespace TorbeRo.Base
     {
         public long avE;
         public long ave;
+
+        public long SuccessCount { get { return avE; } }
+        public long FailedCount { get { return ave; } }
     }
 
     /// <summary>
@@ -44,5 +47,7 @@ namespace TorbeRo.Base
             lock (counters)
                 counters.Clear();
         }
+
+        public Dictionary<string, RequestCounter> Dump() { return b(); }
     }
 }

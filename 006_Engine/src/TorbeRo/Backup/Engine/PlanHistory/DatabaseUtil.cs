@@ -1095,5 +1095,7 @@ public class DatabaseUtil : BackupDatabase
     }
 
     #endregion
+
+    public long GetTotalSize() { return GetTotalCompressedSize(); }
 }
 
