@@ -1,3 +1,4 @@
+extern alias Engine;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,12 +28,32 @@ using LogMessages = Localization.LogMessages;
 using CylenoJobResult = ShareAccess;
 using HistoryCleanupScanner = HistoryScanner;
 using FileToDelete = FileVersionItem;
+using BackupRunner = Engine::BackupJob;
+using FormatHelper = BackupConvert;
+using DurationFormatter = BackupConvert;
+using LicenseChecker = LicenseManager;
+using BackupNotification = NotificationReporter;
+using CylenoJobSerializer = CylenoReportFormatter;
+using ShutdownHelper = BackupDatabase;
+using StatusHelper = ArrayHelper;
+using UploadQueueSession = FileListCollector;
+using BackupSession2 = BackupJob2;
+using ConnectionPathBuilder = SettingsExporter;
+using CancelSignal = VssSnapshotManager;
+using QueueChangedEventArgs = ItemEventArgs;
+using UploadErrorEventArgs = FailureEventArgs;
+using FileOperation = TransferQueue;
+using BackupOptions = BackupSettings;
+using VmRestoreEvent = BackupFile2;
+using ReportService = HistoryQueue;
+using ReportEntry = BackupHistoryEntry;
+using BackupEngine = CloudHistoryDatabase;
 
 /// <summary>
 /// Runs a file backup plan: scanning, uploading, deleting outdated files and notifications
 /// </summary>
-internal abstract class BackupPlanJob : BackupPlanRunner {
-    protected BackupJob transferJob;
+internal abstract class BackupJob : BackupPlanRunner {
+    protected BackupRunner transferJob;
     protected readonly PlanStatus planStatus = null;
     private bool importToDisk;
     private bool showImportStatus;
@@ -49,7 +70,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     /// <summary>
     /// Creates the runner that scans and transfers the plan files
     /// </summary>
-    protected abstract new BackupJob GetLastNotificationTime();
+    protected abstract new BackupRunner GetLastNotificationTime();
 
     /// <summary>
     /// Starts watching for changes of a real-time plan
@@ -62,21 +83,33 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     protected abstract new void IsPaused();
 
     /// <summary>
+    /// The run's status (BackupPlanRunner2.Status), where BackupPlanRunner.Status() gives the copy
+    /// options
+    /// </summary>
+    protected new XmlStatus Status() { return ((BackupPlanRunner2)this).Status; }
+
+    /// <summary>
+    /// The plan's mutex (BackupPlanRunner2.GetMutex), where BackupPlanRunner.GetMutex() gives the
+    /// error counter
+    /// </summary>
+    protected new Mutex GetMutex() { return ((BackupPlanRunner2)this).GetMutex(); }
+
+    /// <summary>
     /// Initializes a new instance of the BackupJob class
     /// </summary>
     /// <param name="plan">The plan to run</param>
-    public BackupPlanJob(TorbeRo.Backup.Engine.Plan.Plan plan)
+    public BackupJob(TorbeRo.Backup.Engine.Plan.Plan plan)
         : base(plan) {
         operationPlan = plan;
         planStatus = new PlanStatus(plan.ID);
         SetStatus(planStatus);
-        ((BackupPlanRunner2)this).Status.SetEngineMode();
+        Status().SetEngineMode();
 
         // Scanning counts as unfinished until the scanner returns, at which point ExecuteBackup
         // sets the flag.
         planStatus.SearchFinished = false;
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Scanning);
+        ((CopyStatus)Status()).Save(ExecutionStatus.Scanning);
     }
 
     protected override void SetupEnvironment() {
@@ -110,9 +143,9 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             string message = LogMessages.PlanTotals();
             object[] args = new object[6];
             args[0] = planStatus.TotalScannedFileCount;
-            args[1] = BackupConvert.FormatByteSize(planStatus.TotalScannedFileSize);
+            args[1] = FormatHelper.FormatBytes(planStatus.TotalScannedFileSize);
             args[2] = planStatus.TotalUploadedFileCount;
-            args[3] = BackupConvert.FormatByteSize(planStatus.TotalUploadedFileSize);
+            args[3] = FormatHelper.FormatBytes(planStatus.TotalUploadedFileSize);
             args[4] = planStatus.TotalDeletedFileCount;
             args[5] = planStatus.TotalFailedFileCount;
             Log2.Message(message, args);
@@ -120,9 +153,9 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             if (ArchiveWriter != null) {
                 message = LogMessages.PlanPlanTotalsFormat();
                 args = new object[3];
-                args[0] = planStatus.UploadedFileCount;
-                args[1] = planStatus.UploadedFileSize;
-                args[2] = BackupConvert.FormatByteSize(planStatus.UploadedFileSize);
+                args[0] = ArchiveWriter.UploadedCount();
+                args[1] = ArchiveWriter.UploadedSize();
+                args[2] = FormatHelper.FormatBytes(ArchiveWriter.UploadedSize());
                 Log2.Message(message, args);
             }
         } catch (Exception ex) {
@@ -150,7 +183,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     /// after the enumeration runs to its end.
     /// </summary>
     private IEnumerable<FileToDelete> GetFilesToDelete() {
-        HistoryCleanupScanner fileScanner = new HistoryCleanupScanner(operationPlan, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
+        HistoryCleanupScanner fileScanner = new HistoryCleanupScanner(operationPlan, BackupJob2, GetMutex());
         fileScanner.SetCancelToken(CancelToken);
         foreach (FileToDelete currentItem in fileScanner.GetLocalFiles()) {
             // Stopping the enumeration here also skips the configuration files and leaves
@@ -163,8 +196,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
         if (operationPlan.SavePlanInCloud) {
             foreach (string settingsName in ConfigurationFileNames) {
-                string configPath = string.Format(LogMessages.ConfigurationPathFormat(), HistoryPathHelper.ConfigurationFolderName, PathHelper.GetFileName(settingsName));
-                var historyFile = ((DatabaseBase)BackupJob2).GetDatabase().GetFile(configPath);
+                string configPath = string.Format(LogMessages.ConfigurationPathFormat(), HistoryPathHelper.ConfigurationFolderName, PathBuilder.GetFileName(settingsName));
+                var historyFile = ((BackupEngine)BackupJob2).GetHistory().FindFile(configPath);
                 if (historyFile == null) {
                     continue;
                 }
@@ -205,7 +238,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         Log2.Message(LogMessages.PlanStartSending());
 
         try {
-            if (Plan == null || ((BackupPlanRunner2)this).Status == null) {
+            if (Plan == null || Status() == null) {
                 return;
             }
 
@@ -250,8 +283,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                             importProgressStatus = ((ImportBackupPlanInfo)objectToKeep).ImportJobProgressStatus.ToString();
                         }
 
-                        NotificationReporter notification = BuildNotification(errors, true);
-                        notification.SendBackupReport(planStatus.TotalUploadedFileCount, filesFailed, planStatus.TotalScannedFileCount, planStatus.TotalFileCount, planStatus.TotalUploadedFileSize,
+                        BackupNotification notification = BuildNotification(errors, true);
+                        notification.CreateBackupNotification(planStatus.TotalUploadedFileCount, filesFailed, planStatus.TotalScannedFileCount, planStatus.TotalFileCount, planStatus.TotalUploadedFileSize,
                             planStatus.TotalDataSize, planStatus.TotalScannedFileSize, filesCount, daysLeft, diffDataToBackupSize, isAWSUsed, importToDisk,
                             importJobStatus, importJobID, importCreationDate, importDeviceLocationStatus, importProgressStatus, detailedReportUrl);
                     }
@@ -302,7 +335,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                             eventLogBody.Append(Environment.NewLine);
                             eventLogBody.Append(Environment.NewLine);
                             eventLogBody.Append(LogMessages.MailOperationCompletedAt());
-                            eventLogBody.Append(BackupConvert.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                            eventLogBody.Append(DurationFormatter.Format(((CopyStatus)Status()).ElapsedTime));
                             eventLogBody.Append(Environment.NewLine);
                             if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName)) {
                                 eventLogBody.Append(LogMessages.MailUser());
@@ -412,7 +445,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             // is saved as Fail, but only if the post command expects the report.
             if (AcquireLock()) {
                 RunPostAction(true);
-                ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Fail);
+                ((CopyStatus)Status()).Save(ExecutionStatus.Fail);
             }
             return false;
         }
@@ -437,12 +470,12 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             var currentReport = new CylenoJob();
 
             currentReport.Command.EndTime = DateTime.Now;
-            currentReport.Command.StartTime = ((CopyStatus)((BackupPlanRunner2)this).Status).LastRunTime;
+            currentReport.Command.StartTime = ((CopyStatus)Status()).LastRunTime;
             bool success = false;
 
             // On a 32-bit OS a Failed record is added and success is set to true. This skips the
             // upload summary record, so the result can only be Failed.
-            if (!Environment.Is64BitOperatingSystem) {
+            if (!LicenseChecker.Is64BitOs()) {
                 var record = new CylenoLogRecord();
                 record.SetStatus(CylenoJobResult.Failed);
                 record.Message = LogMessages.CylenoNotAvailable();
@@ -451,7 +484,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             }
             else {
                 try {
-                    DateTime expirationDate = LicenseManager.GetExpirationDateLocal();
+                    DateTime expirationDate = LicenseExpiry.GetExpirationDate();
                     // A record is added only inside the warning window. Before expiry the whole
                     // days left are shown, with fractions dropped, so 2.9 days shows as 2; after
                     // expiry the record is Failed.
@@ -502,7 +535,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                     record.Message = string.Format(
                         LogMessages.UploadedFilesCountForCyleno(),
                         planStatus.TotalUploadedFileCount,
-                        BackupConvert.FormatByteSize(planStatus.TotalUploadedFileSize),
+                        FormatHelper.FormatBytes(planStatus.TotalUploadedFileSize),
                         planStatus.TotalFileCount
                     );
 
@@ -539,7 +572,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
             currentReport.Command.SetResult(result);
 
-            reportBody = CylenoReportFormatter.SerializeJob(currentReport);
+            reportBody = CylenoJobSerializer.Serialize(currentReport);
 
             Log2.Message(LogMessages.CylenoResult(), reportBody);
         }
@@ -637,7 +670,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             importPlanInfo = new ImportBackupPlanInfo();
             importPlanInfo.IsAWSUsed = true;
             ImportStatus importStatus = BaseDatabaseUtil.GetImportStatus(operationPlan.ImportSettings.JobID);
-            importPlanInfo.ImportBackupPlanStatus = BackupConvert.ToImportPlanStatus(importStatus);
+            importPlanInfo.ImportBackupPlanStatus = FormatHelper.ToImportPlanStatus(importStatus);
             importPlanInfo.JobID = operationPlan.ImportSettings.JobID;
 
             // For a job that is already Created, the remote job status is queried. A Completed or
@@ -646,8 +679,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             if (importStatus == ImportStatus.Created) {
                 GetStatusResult jobStatus = ((S3Connection)Plan.GetActualConnection()).GetImportJobStatus(operationPlan.ImportSettings.JobID);
                 importPlanInfo.JobCreationDate = jobStatus.CreationDate;
-                importPlanInfo.ImportDeviceLocationStatus = BackupConvert.ToImportDeviceLocationStatus(jobStatus.LocationCode);
-                importPlanInfo.ImportJobProgressStatus = BackupConvert.ToImportJobProgressStatus(jobStatus.ProgressCode);
+                importPlanInfo.ImportDeviceLocationStatus = FormatHelper.ToDeviceLocationStatus(jobStatus.LocationCode);
+                importPlanInfo.ImportJobProgressStatus = FormatHelper.ToJobProgressStatus(jobStatus.ProgressCode);
                 Log2.Message(LogMessages.ImportJobLocation(), jobStatus.LocationMessage);
                 Log2.Message(LogMessages.ImportJobProgress(), jobStatus.ProgressMessage);
                 if (!string.IsNullOrEmpty(jobStatus.WarningMessage)) {
@@ -659,8 +692,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                     if (jobStatus.ProgressCode == JobProgressStatus.Expired) {
                         Log2.Critical(LogMessages.ImportJobExpired(), new object[0]);
                     }
-                    BaseDatabaseUtil.DeleteImport(operationPlan.ImportSettings.JobID);
-                    BaseDatabaseUtil.SetImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Completed);
+                    BaseDatabaseUtil.RemoveImportJob(operationPlan.ImportSettings.JobID);
+                    BaseDatabaseUtil.UpdateImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Completed);
                 }
                 else {
                     showImportStatus = true;
@@ -669,7 +702,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             else if (importStatus == ImportStatus.None || importStatus == ImportStatus.Calculated) {
                 importToDisk = true;
                 showImportStatus = true;
-                ((BackupDatabase)Snapshot).RegisterImportJob(operationPlan.ImportSettings);
+                ((ShutdownHelper)Snapshot).RegisterImportJob(operationPlan.ImportSettings.JobID);
             }
 
             importPlanInfo.ImportBackupToDisk = importToDisk;
@@ -682,30 +715,30 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         }
 
         if (InterruptReason == EngineInterruptedReason.Undefined) {
-            object mode = ((CopyStatus)((BackupPlanRunner2)this).Status).Mode;
-            if (!ArrayHelper.IsOneOf(mode, new object[] {
+            object mode = ((CopyStatus)Status()).Mode;
+            if (!StatusHelper.IsAnyOf(mode, new object[] {
                     ExecutionStatus.Continue,
                     ExecutionStatus.Fail,
                     ExecutionStatus.Pausing,
                     ExecutionStatus.Paused,
                     ExecutionStatus.Interrupted,
                     ExecutionStatus.Successfull })) {
-                ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Scanning);
+                ((CopyStatus)Status()).Save(ExecutionStatus.Scanning);
             }
 
-            ArchiveWriter = new FileListCollector(operationPlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
-            ArchiveWriter.AddItemStarting(OnSessionCheckpoint);
-            ArchiveWriter.AddItemFailed(OnUploadError);
-            ArchiveWriter.AddFileUploaded(OnQueueChanged);
+            ArchiveWriter = new UploadQueueSession(operationPlan.ID, Snapshot, (PlanStatus)Status());
+            ArchiveWriter.AddLockHandler(OnSessionCheckpoint);
+            ArchiveWriter.AddErrorHandler(OnUploadError);
+            ArchiveWriter.AddQueueChangedHandler(OnQueueChanged);
             AddPausedHandler(OnPaused);
             AddResumedHandler(OnResumed);
 
             Connection.SetBackupOptions(!operationPlan.IsSimple, operationPlan);
 
             transferJob = GetLastNotificationTime();
-            transferJob.SetDataLimit(RemainingCostBytes);
-            transferJob.AddTaskFinished(OnItemFound);
-            transferJob.BackupItemsWithExtra(operationPlan.Items, new PlanItems(), operationPlan.ID);
+            transferJob.SetSizeLimit(RemainingCostBytes);
+            transferJob.AddItemFoundHandler(OnItemFound);
+            transferJob.Run(operationPlan.Items, operationPlan.ExcludedItems, operationPlan.ID);
 
             // Scanning is marked finished before the plan and settings files are added, so those
             // files are not counted as part of the scan.
@@ -714,13 +747,13 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             // The plan, engine settings and UI settings are uploaded after the scan, but only
             // while the run is not interrupted.
             if (InterruptReason == EngineInterruptedReason.Undefined && operationPlan.SavePlanInCloud) {
-                string planPath = SettingsExporter.ResolvePlanPath(Plan, true);
+                string planPath = ConnectionPathBuilder.ExportPlan(Plan, true);
                 transferJob.AddFile(planPath, ConnectionInfo.GetPlanFileName(Plan));
-                string settingsPath = SettingsExporter.PruneAccounts(new List<Guid>());
+                string settingsPath = ConnectionPathBuilder.ExportSettings(new List<Guid>());
                 if (settingsPath != null) {
                     transferJob.AddFile(settingsPath, EngineSettings.FileName);
                 }
-                if (FileHelper.Exists(EngineSettings.UISettings)) {
+                if (FileUtils.Exists(EngineSettings.UISettings)) {
                     transferJob.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
                 }
             }
@@ -751,7 +784,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             IsPaused();
         }
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
+        ((CopyStatus)Status()).Description = string.Empty;
 
         if (EnvironmentChecks.IsImportSupported()) {
             if (importToDisk) {
@@ -760,12 +793,12 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                     // and the run is treated as an import error. If nothing uploaded, only the
                     // error is raised. The job is marked Created only when files uploaded with no
                     // failures.
-                    if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0 && ((CopyStatus)((BackupPlanRunner2)this).Status).FailedFileCount > 0) {
-                        BaseDatabaseUtil.SetImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Calculated);
+                    if (((CopyStatus)Status()).UploadedFileCount > 0 && ((CopyStatus)Status()).FailedFileCount > 0) {
+                        BaseDatabaseUtil.UpdateImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Calculated);
                         InterruptReason = EngineInterruptedReason.ImportError;
                     }
-                    else if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0) {
-                        BaseDatabaseUtil.SetImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Created);
+                    else if (((CopyStatus)Status()).UploadedFileCount > 0) {
+                        BaseDatabaseUtil.UpdateImportStatus(operationPlan.ImportSettings.JobID, ImportStatus.Created);
                     }
                     else {
                         InterruptReason = EngineInterruptedReason.ImportError;
@@ -774,17 +807,17 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
                 // The signature file is written to the device whenever any file was uploaded, even
                 // if the run was flagged as an import error just above.
-                if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0) {
+                if (((CopyStatus)Status()).UploadedFileCount > 0) {
                     Log2.Warning(LogMessages.CreatingSignatureFile(), new object[0]);
                     GetStatusResult signatureStatus = ((S3Connection)Connection).GetImportJobStatus(operationPlan.ImportSettings.JobID);
-                    string signaturePath = PathHelper.Combine(operationPlan.ImportSettings.DevicePath, LogMessages.SignatureFileName());
-                    FileHelper.WriteAllText(signaturePath, signatureStatus.SignatureFileContents);
+                    string signaturePath = PathBuilder.Combine(operationPlan.ImportSettings.DevicePath, LogMessages.SignatureFileName());
+                    FileUtils.WriteStringToFile(signaturePath, signatureStatus.SignatureFileContents);
                 }
             }
 
             if (showImportStatus) {
                 Log2.Message(LogMessages.ShowingImportStatus());
-                ((CopyStatus)((BackupPlanRunner2)this).Status).Description = operationPlan.GetImportStatusDescription();
+                ((CopyStatus)Status()).Description = operationPlan.GetImportStatusDescription();
             }
         }
     }
@@ -795,7 +828,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     /// </summary>
     public override void Dispose() {
         base.Dispose();
-        VssSnapshotManager.DisposeActiveOperations();
+        CancelSignal.Reset();
     }
     #endregion
 
@@ -817,7 +850,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
             // The queue length counts queued, in-flight and pending items together, so scanning
             // pauses even when the waiting list alone is short but uploads are still running.
-            int queued = ArchiveWriter.QueuedCount + ArchiveWriter.ActiveCount + ArchiveWriter.SkippedCount;
+            int queued = ArchiveWriter.QueuedCount() + ArchiveWriter.ProcessingCount() + ArchiveWriter.PendingCount();
             // Pausing happens at or above the maximum and resuming only at or below the lower
             // mark. For example, with 1000 and 500 the scanner stops at 1000 items and restarts
             // only after the queue drains to 500, which avoids toggling on every item.
@@ -831,17 +864,16 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         }
     }
 
-    private void OnQueueChanged(object sender, ItemEventArgs e) {
+    private void OnQueueChanged(object sender, QueueChangedEventArgs e) {
         BalanceUploadQueue();
     }
 
-    private void OnUploadError(object sender, EventArgs args) {
-        FailureEventArgs e = (FailureEventArgs)args;
+    private void OnUploadError(object sender, UploadErrorEventArgs e) {
         // A fatal upload error stops the scanner and sets the interrupt reason. Later stages check
         // that the reason is still Undefined, so deletion and the upload wait are skipped after
         // this point.
-        if (BackupQueue.IsFatalError(e.Error)) {
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Fail);
+        if (e.IsFatal()) {
+            ((CopyStatus)Status()).Save(ExecutionStatus.Fail);
             transferJob.Stop();
             InterruptReason = EngineInterruptedReason.FatalError;
             return;
@@ -859,40 +891,40 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
         planStatus.DeletedFileCount = 0;
 
         if (InterruptReason == EngineInterruptedReason.Undefined) {
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
-            if (ArchiveWriter.LastException == null) {
-                object mode = ((CopyStatus)((BackupPlanRunner2)this).Status).Mode;
-                if (!ArrayHelper.IsOneOf(mode, new object[] {
+            ((CopyStatus)Status()).Progress = 85;
+            if (ArchiveWriter.FatalError() == null) {
+                object mode = ((CopyStatus)Status()).Mode;
+                if (!StatusHelper.IsAnyOf(mode, new object[] {
                         ExecutionStatus.Pausing,
                         ExecutionStatus.Paused,
                         ExecutionStatus.Interrupted,
                         ExecutionStatus.Successfull })) {
-                    ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Deleting);
+                    ((CopyStatus)Status()).Save(ExecutionStatus.Deleting);
                 }
-                ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
+                ((CopyStatus)Status()).Progress = 85;
                 // Deletion always uses the advanced backup options, whatever the plan's simple
                 // setting.
                 Connection.SetBackupOptions(true, operationPlan);
 
-                using (TransferQueue deletion = CreateFileOperation(Snapshot, true)) {
-                    foreach (FileVersionItem file in GetFilesToDelete()) {
-                        deletion.EnqueueTask(file);
+                using (FileOperation deletion = CreateFileOperation(Snapshot, true)) {
+                    foreach (FileToDelete file in GetFilesToDelete()) {
+                        deletion.Add(file);
                     }
                     // The count is taken after every candidate has been added and before waiting
                     // for the deletions to finish.
-                    planStatus.FilesToDeleteCount = deletion.TotalCount();
+                    planStatus.FilesToDeleteCount = deletion.Count();
                     WaitForFileOperation();
                 }
 
                 Log2.Message(LogMessages.FilesToDeleteFound(), planStatus.FilesToDeleteCount);
             }
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 100;
+            ((CopyStatus)Status()).Progress = 100;
         }
     }
 
     private void OnItemFound(object sender, PayloadEventArgs<BackupItem2> e) {
         try {
-            ArchiveWriter.Enqueue(e.Value);
+            ArchiveWriter.Enqueue(e.GetItem());
             BalanceUploadQueue();
         } catch (Exception) {
             throw;
@@ -905,8 +937,8 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     private string CollectErrorSummary() {
         // A status-level error takes precedence over the per-file summary and is returned by
         // itself.
-        if (((BackupPlanRunner2)this).Status != null && ((CopyStatus)((BackupPlanRunner2)this).Status).Error != null) {
-            return ((CopyStatus)((BackupPlanRunner2)this).Status).Error.Message;
+        if (Status() != null && ((CopyStatus)Status()).Error != null) {
+            return ((CopyStatus)Status()).Error.Message;
         }
 
         StringBuilder errorsStringBuilder = new StringBuilder();
@@ -921,11 +953,11 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                             string failure = string.Empty;
                             // Failed items caused by a missing file or denied access are left out
                             // of the summary.
-                            if (item.GetState() == EventKind.Failed && item.Error != null && !(item.Error is FileNotFoundException) && !(item.Error is UnauthorizedAccessException)) {
-                                failure = item.Error == null ? LogMessages.FileFailedDefault() : item.Error.Message;
+                            if (item.GetState() == EventKind.Failed && item.GetError() != null && !(item.GetError() is FileNotFoundException) && !(item.GetError() is UnauthorizedAccessException)) {
+                                failure = item.GetError() == null ? LogMessages.FileFailedDefault() : item.GetError().Message;
                             }
                             else if (item.GetState() == EventKind.Locked) {
-                                failure = item.Error == null ? LogMessages.FileLockedDefault() : item.Error.Message;
+                                failure = item.GetError() == null ? LogMessages.FileLockedDefault() : item.GetError().Message;
                             }
                             else if (item.GetState() == EventKind.InProgress && InterruptReason == EngineInterruptedReason.Undefined) {
                                 failure = LogMessages.FileNotUploaded();
@@ -980,7 +1012,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
     }
 
     private void OnResumed(object sender, EventArgs e) {
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Continue);
+        ((CopyStatus)Status()).Save(ExecutionStatus.Continue);
         ArchiveWriter.Resume();
     }
 
@@ -1005,17 +1037,17 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                         tempFileName = Path.GetTempFileName();
                         WriteBackupLog(tempFileName);
 
-                        var backupFileSettings = new BackupSettings();
+                        var backupFileSettings = new BackupOptions();
                         backupFileSettings.IsSimple = false;
                         backupFileSettings.UseCompression = true;
                         // The report file is uploaded with compression and advanced mode. The
                         // finally block restores the plan's own options even if the upload throws.
                         Connection.SetBackupOptions(false, backupFileSettings);
 
-                        BackupItem2 capturedFile = null;
-                        using (BackupJob backup = new FileBackupEngine(backupFileSettings, BackupJob2, CancelToken, null, null)) {
-                            backup.AddTaskFinished((object s, PayloadEventArgs<BackupItem2> a) => {
-                                capturedFile = a.Value;
+                        VmRestoreEvent capturedFile = null;
+                        using (BackupRunner backup = new FileBackupEngine(backupFileSettings, BackupJob2, CancelToken, null, null)) {
+                            backup.AddItemFoundHandler((s, a) => {
+                                capturedFile = (VmRestoreEvent)a.GetItem();
                             });
                             backup.BackupFile(tempFileName, Plan.ID);
                         }
@@ -1023,7 +1055,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                         if (capturedFile != null) {
                             // The report uses its own queue with an empty plan id and a new
                             // status, so the plan's counters are not changed.
-                            using (BackupJob2 notification = new FileListCollector(Guid.Empty, Snapshot, new PlanStatus())) {
+                            using (BackupSession2 notification = new UploadQueueSession(Guid.Empty, Snapshot, new PlanStatus())) {
                                 notification.SetCancelToken(CancelToken);
                                 notification.AddFileUploaded((s, a) => ((BackupItem2)a.Item).SetKind(EventKind.Completed));
                                 notification.Enqueue(capturedFile);
@@ -1035,17 +1067,17 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                             // uploaded total. On failure, the item joins the queue items so the
                             // error summary lists it.
                             if (capturedFile.GetState() == EventKind.Completed) {
-                                detailedReportUrl = capturedFile.RemotePath;
-                                XmlStatus status = ((BackupPlanRunner2)this).Status;
-                                ((CopyStatus)status).UploadedFileSize = ((CopyStatus)status).UploadedFileSize + capturedFile.CompressedSize;
+                                detailedReportUrl = capturedFile.GetPublicUrl();
+                                XmlStatus status = Status();
+                                ((CopyStatus)status).UploadedFileSize = ((CopyStatus)status).UploadedFileSize + capturedFile.GetSize();
                             }
                             else {
                                 ArchiveWriter.Items().Add(capturedFile);
                             }
                         }
 
-                        if (FileHelper.Exists(tempFileName)) {
-                            FileHelper.Delete(tempFileName);
+                        if (FileUtils.Exists(tempFileName)) {
+                            FileUtils.Delete(tempFileName);
                         }
                     }
                 }
@@ -1064,7 +1096,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
 
         // The entries and start time both come from the last notification time, so the report
         // covers only what happened since the previous notice.
-        List<BackupHistoryEntry> files = HistoryQueue.LoadRecordsForPlan(Plan.ID, OperationTypes.All, false, true, false, base.GetLastNotificationTime());
+        List<ReportEntry> files = ReportService.GetEntries(Plan.ID, OperationTypes.All, false, true, false, base.GetLastNotificationTime());
         XmlWriterSettings settings = new XmlWriterSettings();
         settings.Indent = true;
         settings.IndentChars = LogMessages.ReportIndentChars();
@@ -1088,9 +1120,9 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             writer.WriteAttributeString(LogMessages.ReportIsFilenameEncryptedAttribute(), operationPlan.UseFileNameEncryption ? LogMessages.ReportTrue() : LogMessages.ReportFalse());
             writer.WriteAttributeString(LogMessages.ReportUseCompressionAttribute(), operationPlan.UseCompression ? LogMessages.ReportTrue() : LogMessages.ReportFalse());
             writer.WriteAttributeString(LogMessages.ReportProfileAttribute(), operationPlan.GetActualConnection().DisplayName);
-            writer.WriteAttributeString(LogMessages.ReportStartTimeAttribute(), BackupConvert.FormatDateTime(base.GetLastNotificationTime()));
-            writer.WriteAttributeString(LogMessages.ReportTotalTimeSpentAttribute(), BackupConvert.FormatDuration(DateTime.Now.Subtract(base.GetLastNotificationTime())));
-            writer.WriteAttributeString(LogMessages.ReportStatusAttribute(), ((CopyStatus)((BackupPlanRunner2)this).Status).Error == null ? string.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status).Error.ToString());
+            writer.WriteAttributeString(LogMessages.ReportStartTimeAttribute(), FormatHelper.FormatDateTime(base.GetLastNotificationTime()));
+            writer.WriteAttributeString(LogMessages.ReportTotalTimeSpentAttribute(), FormatHelper.FormatTimeInterval(DateTime.Now.Subtract(base.GetLastNotificationTime())));
+            writer.WriteAttributeString(LogMessages.ReportStatusAttribute(), ((CopyStatus)Status()).Error == null ? string.Empty : ((CopyStatus)Status()).Error.ToString());
             writer.WriteAttributeString(LogMessages.ReportDeletedFilesCountAttribute(), planStatus.TotalDeletedFileCount.ToString());
             writer.WriteAttributeString(LogMessages.ReportFailedFilesCountAttribute(), CalculateFailedFilesCount().ToString());
             writer.WriteAttributeString(LogMessages.ReportScannedFilesCountAttribute(), planStatus.TotalScannedFileCount.ToString());
@@ -1101,34 +1133,34 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
             writer.WriteAttributeString(LogMessages.ReportUploadedFileSizeAttribute(), planStatus.TotalUploadedFileSize.ToString());
 
             Log2.Message(LogMessages.WriteReportRecords());
-            foreach (BackupHistoryEntry file in files) {
+            foreach (ReportEntry file in files) {
                 // A copy with an error reason falls through to the failed-file branch. A delete is
                 // always written as deleted, even if it has an error.
-                if (file.Operation == OperationTypes.Copy && string.IsNullOrEmpty(file.Title)) {
+                if (file.GetOperationType() == OperationTypes.Copy && string.IsNullOrEmpty(file.GetErrorReason())) {
                     writer.WriteStartElement(LogMessages.ReportFileType());
-                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.Size.ToString());
-                    writer.WriteCData(file.Path);
+                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.GetSize().ToString());
+                    writer.WriteCData(file.GetPath());
                     writer.WriteEndElement();
                 }
-                else if (file.Operation == OperationTypes.Delete) {
+                else if (file.GetOperationType() == OperationTypes.Delete) {
                     writer.WriteStartElement(LogMessages.ReportDeletedFileRecord());
-                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.Size.ToString());
-                    writer.WriteCData(file.Path);
+                    writer.WriteAttributeString(LogMessages.ReportFileType(), file.GetSize().ToString());
+                    writer.WriteCData(file.GetPath());
                     writer.WriteEndElement();
                 }
-                else if (!string.IsNullOrEmpty(file.Title)) {
+                else if (!string.IsNullOrEmpty(file.GetErrorReason())) {
                     // A failed record whose cause cannot be written is logged, and the remaining
                     // records are still written.
                     try {
                         writer.WriteStartElement(LogMessages.ReportFailedFileRecord());
-                        writer.WriteCData(file.Path);
+                        writer.WriteCData(file.GetPath());
                         writer.WriteStartElement(LogMessages.ReportCauseElement());
-                        writer.WriteCData(file.Title);
+                        writer.WriteCData(file.GetErrorReason());
                         writer.WriteEndElement();
                         writer.WriteEndElement();
                     }
                     catch (Exception ex) {
-                        Log2.Error(LogMessages.BadXmlValue() + file.Title, ex);
+                        Log2.Error(LogMessages.BadXmlValue() + file.GetErrorReason(), ex);
                     }
                 }
             }
@@ -1145,7 +1177,7 @@ internal abstract class BackupPlanJob : BackupPlanRunner {
                 xslt.Load(xslReader);
                 // The XML is built in memory, and the XSLT output overwrites the same temp file
                 // that is later uploaded.
-                using (StreamWriter sw = System.IO.File.CreateText(tempFileName)) {
+                using (StreamWriter sw = FileUtils.CreateText(tempFileName)) {
                     XPathDocument xpathDoc = new XPathDocument(inputReader);
                     XPathNavigator nav = xpathDoc.CreateNavigator();
                     XsltArgumentList arguments = new XsltArgumentList();

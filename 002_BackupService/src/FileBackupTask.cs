@@ -1,15 +1,21 @@
+extern alias Engine;
 using System;
 using System.IO;
 using System.Threading;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Status;
+using BackupRunner = Engine::BackupJob;
+using BackupEngine = CloudHistoryDatabase;
 
-class FileBackupTask : BackupPlanJob
+class FileBackupTask : BackupJob
 {
 	private readonly TorbeRo.Backup.Engine.Plan.Plan plan;
 	private FileBackupEngine session;
 	private BackupPlanner planner;
+
+	/// <summary>The files stored for the plan's account, as the run's history holds them (Snapshot).</summary>
+	private DatabaseUtil RemoteFolders { get { return Snapshot; } }
 
 	public FileBackupTask(TorbeRo.Backup.Engine.Plan.Plan plan)
 		: base(plan)
@@ -24,7 +30,7 @@ class FileBackupTask : BackupPlanJob
 		planner.Start();
 	}
 
-	protected override BackupJob GetLastNotificationTime()
+	protected override BackupRunner GetLastNotificationTime()
 	{
 		session = new FileBackupEngine((IBackupFileSettings)plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
 		return session;
@@ -63,7 +69,7 @@ class FileBackupTask : BackupPlanJob
 		while (true)
 		{
 			planStatus.ClearCurrentCounters();
-			while (DateTime.Now < ArchiveWriter.LastResetTime + EngineSettings.Instance.InstantBackupInterval)
+			while (DateTime.Now < ArchiveWriter.LastRunTime + EngineSettings.Instance.InstantBackupInterval)
 			{
 				if (InterruptReason != 0)
 				{
@@ -71,11 +77,11 @@ class FileBackupTask : BackupPlanJob
 				}
 				// The time left is rounded down to whole seconds, and the status is updated only
 				// while it is positive.
-				int secondsLeft = (int)Math.Floor((ArchiveWriter.LastResetTime + EngineSettings.Instance.InstantBackupInterval - DateTime.Now).TotalSeconds);
+				int secondsLeft = (int)Math.Floor((ArchiveWriter.LastRunTime + EngineSettings.Instance.InstantBackupInterval - DateTime.Now).TotalSeconds);
 				if (secondsLeft > 0)
 				{
-					((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strInstantBackupStartsIn, secondsLeft);
-					((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Waiting);
+					((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strInstantBackupStartsIn, secondsLeft);
+					((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Waiting);
 				}
 				Thread.Sleep(1000);
 			}
@@ -83,14 +89,14 @@ class FileBackupTask : BackupPlanJob
 			{
 				return;
 			}
-			((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
-			((DatabaseBase)BackupJob2).Reset();
-			transferJob.ResetCounters();
-			ArchiveWriter.ResetStatus();
+			((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Empty;
+			((BackupEngine)BackupJob2).ResetSession();
+			transferJob.Reset();
+			ArchiveWriter.BeginScan();
 			FileSelection selection = planner.GetSelection();
 			foreach (SelectedFile file in selection.Changed)
 			{
-				if (FileHelper.Exists(file.Path))
+				if (FileSystemHelper.IsFileExists(file.Path))
 				{
 					try
 					{
@@ -105,7 +111,7 @@ class FileBackupTask : BackupPlanJob
 						continue;
 					}
 				}
-				if (Snapshot.GetFile(file.Key) != null)
+				if (RemoteFolders.Exists(file.Path))
 				{
 					session.TryBackupFile(file.Folder, file.Path, file.Path, true);
 				}
@@ -116,10 +122,10 @@ class FileBackupTask : BackupPlanJob
 			ArchiveWriter.WaitForResume();
 			foreach (SelectedFile removed in selection.Removed)
 			{
-				var historyFile = Snapshot.GetFile(removed.Key);
+				var historyFile = Snapshot.FindFile(removed.Key);
 				if (historyFile != null)
 				{
-					Snapshot.RemoveRootInfo(historyFile, true);
+					Snapshot.MarkDeleted(historyFile, true);
 				}
 			}
 			if (planner.HasDeletedFiles())

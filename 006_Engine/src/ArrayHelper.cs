@@ -31,4 +31,6 @@ public static class ArrayHelper
             target.Write(buffer, 0, read);
         }
     }
+
+    public static bool IsAnyOf(object value, object[] values) { return IsOneOf(value, values); }
 }

@@ -3777,4 +3777,7 @@ public class BackupDatabase {
 
     /// <summary>Closes all used SQLite database files (CloseAllConnections).</summary>
     public static void Clear() { CloseAllConnections(); }
+    public void RemoveImportJob(string dbKey) { DeleteImport(dbKey); }
+    public void UpdateImportStatus(string dbKey, ImportStatus status) { SetImportStatus(dbKey, status); }
+    public int RegisterImportJob(string jobId) { return RegisterImportJob(new ImportSettings { JobID = jobId }); }
 }

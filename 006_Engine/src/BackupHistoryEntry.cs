@@ -428,4 +428,10 @@ public class BackupHistoryEntry : IComparable<BackupHistoryEntry>, IComparable
             return -1;
         return CompareTo((BackupHistoryEntry) obj);
     }
+
+    // The worker's names (ReportEntry) for the members above.
+    public OperationTypes GetOperationType() { return Operation; }
+    public string GetErrorReason() { return Title; }
+    public long GetSize() { return Size; }
+    public string GetPath() { return Path; }
 }

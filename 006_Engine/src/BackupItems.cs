@@ -105,6 +105,12 @@ public abstract class BackupItem2 {
             return this.isDifferential;
         }
     }
+
+    // The worker's names for the members above.
+    public Exception GetError() { return Error; }
+    public string GetPublicUrl() { return RemotePath; }
+    public long GetSize() { return CompressedSize; }
+    public long GetLength() { return CompressedSize; }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {

@@ -957,4 +957,12 @@ public abstract class BackupJob : IDisposable
     }
 
     #endregion
+
+    // The worker's names (BackupRunner) for the calls above.
+    public void SetSizeLimit(long limit) { SetDataLimit(limit); }
+    public void AddItemFoundHandler(EventHandler<PayloadEventArgs<BackupItem2>> handler) { AddTaskFinished(handler); }
+    public void AddItemCollectedHandler(EventHandler<PayloadEventArgs<BackupItem2>> handler) { AddTaskFinished(handler); }
+    /// <summary>Backs up the items; excludedItems are left out of the plan (BackupItemsWithExtra).</summary>
+    public void Run(PlanItems items, PlanItems excludedItems, Guid listBackupId) { BackupItemsWithExtra(items, excludedItems, listBackupId); }
+    public void Reset() { ResetCounters(); }
 }

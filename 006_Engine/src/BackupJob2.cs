@@ -1012,4 +1012,23 @@ public partial class BackupJob2 : IDisposable
 			itemStarting(this, EventArgs.Empty);
 		}
 	}
+
+	// The worker's names (BackupSession2, UploadQueueSession) for the members above.
+	public int UploadedCount() { return planStatus.UploadedFileCount; }
+	public long UploadedSize() { return planStatus.UploadedFileSize; }
+	public void AddLockHandler(EventHandler handler) { AddItemStarting(handler); }
+	public void AddErrorHandler(EventHandler<FailureEventArgs> handler) { AddItemFailed((s, e) => handler(s, (FailureEventArgs)e)); }
+	public void AddQueueChangedHandler(EventHandler<ItemEventArgs> handler) { AddFileUploaded(handler); }
+	public int ProcessingCount() { return ActiveCount; }
+	public int PendingCount() { return SkippedCount; }
+	public Exception FatalError() { return LastException; }
+	public DateTime LastRunTime { get { return LastResetTime; } }
+	/// <summary>A new pass of the instant backup starts: the counts start again (ResetStatus).</summary>
+	public void BeginScan() { ResetStatus(); }
+}
+
+/// <summary>The queue's count as the worker asks for it: ArchiveWriter.QueuedCount().</summary>
+public static class BackupJob2Counts
+{
+	public static int QueuedCount(this BackupJob2 queue) { return queue.QueuedCount; }
 }

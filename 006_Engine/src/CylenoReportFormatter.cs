@@ -41,4 +41,6 @@ public static class CylenoReportFormatter
                 throw new ArgumentOutOfRangeException(StringTable.LB());
         }
     }
+
+    public static string Serialize(CylenoJob job) { return SerializeJob(job); }
 }

@@ -38,4 +38,5 @@ public class FailureEventArgs : EventArgs
     public BackupItem2 Context { get; private set; }
 
     public Exception GetException() { return Error; }
+    public bool IsFatal() { return BackupQueue.IsFatalError(Error); }
 }

@@ -32,4 +32,6 @@ public static class FileSystemHelper
             AccessControlType.Allow));
         return security;
     }
+
+    public static bool IsFileExists(string path) { return FileHelper.Exists(path); }
 }

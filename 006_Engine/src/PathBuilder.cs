@@ -131,4 +131,8 @@ public static class PathBuilder
     {
         return string.Format(AppStrings.StringTable.n(), first, second);
     }
+
+    // The worker's names for the path helpers.
+    public static string GetFileName(string path) { return PathHelper.GetFileName(path); }
+    public static string Combine(string path1, string path2) { return PathHelper.Combine(path1, path2); }
 }

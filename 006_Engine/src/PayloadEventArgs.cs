@@ -19,4 +19,6 @@ public class PayloadEventArgs<T0> : EventArgs
         [DebuggerStepThrough]
         get { return m_Value; }
     }
+
+    public T0 GetItem() { return Value; }
 }

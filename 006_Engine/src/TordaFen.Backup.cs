@@ -512,4 +512,6 @@ public class CloudHistoryDatabase : DatabaseBase
   public void AddDistributedFileListSupport(bool value) { this.IsSystemImageFolderIncluded(value); }
   public void SetSmartRestoreCache(bool value) { this.IsDataFolderIncluded(value); }
   public long GetStorageSize() { return this.GetTotalCompressedSize(); }
+  public DatabaseUtil GetHistory() { return base.GetDatabase(); }
+  public void ResetSession() { base.Reset(); }
 }

@@ -435,4 +435,6 @@ public class TransferQueue : IDisposable
 	public void AddFinishedHandler(EventHandler handler) { Disposed(handler); }
 	public void AddFatalErrorHandler(EventHandler<FailureEventArgs> handler) { ErrorOccurred(handler); }
 	public void AddFileDeletedHandler(EventHandler<PayloadEventArgs2> handler) { ErrorOccurred(handler); }
+	public void Add(FileVersionItem item) { EnqueueTask(item); }
+	public int Count() { return TotalCount(); }
 }

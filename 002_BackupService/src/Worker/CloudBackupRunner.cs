@@ -1,3 +1,4 @@
+extern alias Engine;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Plan;
@@ -8,9 +9,9 @@ using TorbeRo.Backup.Engine.Plan;
 /// engine's BackupWalker, which queues each new or changed object with the source account attached,
 /// so the upload queue reads it from the source and writes it to the plan's own account under the
 /// cloud folder of the history. Scan, upload, purge, reports and actions are those of a file backup
-/// plan (BackupPlanJob).
+/// plan (BackupJob).
 /// </summary>
-internal class D : BackupPlanJob
+internal class D : BackupJob
 {
     private readonly BaseCloudBackupPlan plan;
     private BaseConnection source;
@@ -37,7 +38,7 @@ internal class D : BackupPlanJob
     }
 
     /// <summary>The scan of the source account.</summary>
-    protected override BackupJob GetLastNotificationTime()
+    protected override Engine::BackupJob GetLastNotificationTime()
     {
         return new BackupWalker(source, plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
     }

@@ -1,3 +1,4 @@
+extern alias Engine;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -218,7 +219,7 @@ internal static class BackupJobExtensions
     /// Whether the scan ran out of its time without finding files. The engine's scan has no time
     /// limit, so it never runs out.
     /// </summary>
-    public static bool IsScanTimeElapsed(this BackupJob job)
+    public static bool IsScanTimeElapsed(this Engine::BackupJob job)
     {
         return false;
     }
