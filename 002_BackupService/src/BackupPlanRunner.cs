@@ -7,6 +7,10 @@ using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Base.Exceptions;
+using BackupSession2 = BackupJob2;
+using BackupOptions = BackupSettings;
+using ReportService = HistoryQueue;
+using ReportEntry = BackupHistoryEntry;
 
 /// <summary>
 /// Base class for backup action
@@ -16,7 +20,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// <summary>
     /// Cloud Storage access class
     /// </summary>
-    protected BackupJob2 ArchiveWriter;
+    protected BackupSession2 ArchiveWriter;
     /// <summary>
     /// Flag, if exceeded limit of storage size
     /// </summary>
@@ -57,7 +61,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
             // with an expected error.
             LimitExceeded = true;
             fileInfo.SetKind(EventKind.FileSizeExceeded);
-            HistoryQueue.AddRecord(new BackupHistoryEntry(fileInfo, Resources.strMessageFileSizeLimitExceeded));
+            ReportService.Add(new ReportEntry(fileInfo, Resources.strMessageFileSizeLimitExceeded));
         }
         // The file is still handed to the writer when over quota; it goes marked with the
         // FileSizeExceeded kind rather than being dropped here.
@@ -68,9 +72,9 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// Constructs copy options accordingly to the plan
     /// </summary>
     /// <returns></returns>
-    protected new BackupSettings Status()
+    protected new BackupOptions Status()
     {
-        var options = new BackupSettings();
+        var options = new BackupOptions();
         options.EncryptionKeySize = Plan2.EncryptionKeySize;
         options.EncryptionAlgorithm = Plan2.EncryptionAlgorithm;
         options.EncryptionPassword = ((BasePlan)Plan2).EncryptionPassword;
@@ -101,7 +105,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         var collector = new FileBackupEngine(settings, BackupJob2, CancelToken, null, null);
         // Every collected item passes through CheckSizeLimit, which also forwards it to
         // ArchiveWriter, so ArchiveWriter must be set before collection starts.
-        collector.AddTaskFinished(collector_FileCollected);
+        collector.AddItemCollectedHandler(collector_FileCollected);
         return collector;
     }
 
@@ -252,12 +256,12 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
 
         // Check error collector
         ErrorCounter errorCollector = LoadItemCounts();
-        if (errorCollector.GetErrorCount > 0)
+        if (errorCollector.GetErrorCount() > 0)
         {
             if (shouldLog)
             {
-                Log2.WriteError(Localization.LogMessages.ErrorCountInfo(), errorCollector.GetErrorCount);
-                foreach (KeyValuePair<Type, int> error_row in errorCollector.GetExceptionCounts)
+                Log2.WriteError(Localization.LogMessages.ErrorCountInfo(), errorCollector.GetErrorCount());
+                foreach (KeyValuePair<Type, int> error_row in errorCollector.GetExceptionCounts())
                 {
                     Log2.WriteError(Localization.LogMessages.ErrorStatistics(), error_row.Key.ToString(), error_row.Value);
                 }
@@ -269,7 +273,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check Missing files error
-        if (errorCollector.GetFileMissing)
+        if (errorCollector.GetFileMissing())
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ServerFilesListGetFailed());
@@ -279,7 +283,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
         }
 
         // Check Access denied error
-        if (errorCollector.GetAccessDenied)
+        if (errorCollector.GetAccessDenied())
         {
             if (shouldLog)
                 Log2.Write(Localization.LogMessages.ErrorOccured());
@@ -294,6 +298,6 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
 
     private void collector_FileCollected(object sender, PayloadEventArgs<BackupItem2> e)
 {
-        CheckSizeLimit(e.Value);
+        CheckSizeLimit(e.GetItem());
 }
 }

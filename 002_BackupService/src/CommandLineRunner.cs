@@ -13,6 +13,8 @@ using TorbeRo.Backup.Engine.Properties;
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Base;
+using PlanStatusMessage = WindowsServerClient;
+using DatabaseRestorePlan = RestoreDatabasesBasePlan;
 
 /// <summary>
 /// Reads the switches, loads the plan named by the first argument, takes the plan's run lock, picks
@@ -79,7 +81,7 @@ internal class CommandLineRunner {
                 // can interrupt the worker.
                 no.A(OnThreadException);
                 plan = ConnectionInfo.B(arguments[0]);
-                EngineRunner.A(new WindowsServerClient(String.Format(Localization.LogMessages.cK(), plan.ID)));
+                EngineRunner.A(new PlanStatusMessage(String.Format(Localization.LogMessages.cK(), plan.ID)));
                 // The log file switches from the global name to the plan's own file once the plan
                 // is known; the earlier lines go to the global log.
                 TordaFenLogger.LogFileName = ConnectionInfo.a(plan);
@@ -118,7 +120,7 @@ internal class CommandLineRunner {
                     } else if (plan is BackupSystemImagePlan) {
                         runner = new SystemImageBackupEngine(plan as BackupSystemImagePlan);
                     } else if (plan is RestoreDatabaseFilesPlan || plan is RestoreDatabasePlan) {
-                        runner = new DatabaseRestoreTask(plan as RestoreDatabasesBasePlan);
+                        runner = new DatabaseRestoreTask(plan as DatabaseRestorePlan);
                     } else if (plan is RestoreVirtualMachinesESXiPlan) {
                         runner = new e(plan as RestoreVirtualMachinesESXiPlan);
                     } else {

@@ -32,39 +32,39 @@ internal class ErrorCounter
     public virtual void RecordError(BackupItem2 e, EngineInterruptedReason reason)
     {
         // Removed items are never counted, whatever the reason.
-        if (e.GetState() == EventKind.Removed)
+        if (e.EventType == EventKind.Removed)
         {
             return;
         }
 
-        if (e.GetState() == EventKind.Failed)
+        if (e.EventType == EventKind.Failed)
         {
             // Cancellation and aborted requests are not failures of the item, so they leave every
             // counter untouched.
-            if (e.Error != null && e.Error is OperationCanceledException)
+            if (e.Exception != null && e.Exception is OperationCanceledException)
             {
                 return;
             }
             
-            if (e.Error != null && e.Error is TorbeRo.Base.Exceptions.RequestAbortedException)
+            if (e.Exception != null && e.Exception is TorbeRo.Base.Exceptions.RequestAbortedException)
             {
                 return;
             }
 
-            if (e.Error != null && e.Error is System.Threading.Tasks.TaskCanceledException)
+            if (e.Exception != null && e.Exception is System.Threading.Tasks.TaskCanceledException)
             {
                 return;
             }
 
             // A missing file or denied access sets its flag once and does not raise the error
             // count or the per-type tally.
-            if (e.Error != null && e.Error is System.IO.FileNotFoundException)
+            if (e.Exception != null && e.Exception is System.IO.FileNotFoundException)
             {
                 GetFileMissing = true;
                 return;
             }
 
-            if (e.Error != null && e.Error is System.UnauthorizedAccessException)
+            if (e.Exception != null && e.Exception is System.UnauthorizedAccessException)
             {
                 GetAccessDenied = true;
                 return;
@@ -73,43 +73,52 @@ internal class ErrorCounter
             // Failures with a null exception raise the count but add nothing to the per-type
             // tally, so the tally can sum to less than the count.
             GetErrorCount++;
-            if (e.Error != null)
+            if (e.Exception != null)
             {
-                if (!errorTypesToNumber.ContainsKey(e.Error.GetType()))
+                if (!errorTypesToNumber.ContainsKey(e.Exception.GetType()))
                 {
-                    errorTypesToNumber[e.Error.GetType()] = 1;
+                    errorTypesToNumber[e.Exception.GetType()] = 1;
                 }
                 else
                 {
-                    errorTypesToNumber[e.Error.GetType()]++;
+                    errorTypesToNumber[e.Exception.GetType()]++;
                 }
             }
             return;
 
         }
 
-        if (e.GetState() == EventKind.BackupFailed)
+        if (e.EventType == EventKind.BackupFailed)
         {
-            Log2.Error(Localization.LogMessages.BackupStorageProcessFailed, e.HistoryPath, (e.Error == null ? string.Empty : e.Error.Message));
+            Log2.Error(Localization.LogMessages.BackupStorageProcessFailed, e.FilePath, (e.Exception == null ? string.Empty : e.Exception.Message));
             GetErrorCount++;
             return;
 
         }
 
         // These two branches count only when the run was not interrupted for a known reason.
-        if (e.GetState() == EventKind.Backuped && reason == EngineInterruptedReason.Unknown)
+        if (e.EventType == EventKind.Backuped && reason == EngineInterruptedReason.Unknown)
         {
-            Log2.Info(string.Format(Localization.LogMessages.BackupSuccessful, e.HistoryPath));
+            Log2.Info(string.Format(Localization.LogMessages.BackupSuccessful, e.FilePath));
             GetErrorCount++;
             return;
         }
 
-        if (e.GetState() == EventKind.Finished && reason == EngineInterruptedReason.Unknown)
+        if (e.EventType == EventKind.Finished && reason == EngineInterruptedReason.Unknown)
         {
-            Log2.Info(string.Format(Localization.LogMessages.BackupFailedNotExistOnStorage, e.HistoryPath));
+            Log2.Info(string.Format(Localization.LogMessages.BackupFailedNotExistOnStorage, e.FilePath));
             GetErrorCount++;
         }
 
     }
 
+}
+
+/// <summary>The counts as the runners ask for them: errorCollector.GetErrorCount().</summary>
+internal static class ErrorCounterCounts
+{
+    public static int GetErrorCount(this ErrorCounter counter) { return counter.GetErrorCount; }
+    public static Dictionary<Type, int> GetExceptionCounts(this ErrorCounter counter) { return counter.GetExceptionCounts; }
+    public static bool GetFileMissing(this ErrorCounter counter) { return counter.GetFileMissing; }
+    public static bool GetAccessDenied(this ErrorCounter counter) { return counter.GetAccessDenied; }
 }

@@ -6,14 +6,15 @@ using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Properties;
 
+using RestoreSession2 = RestoreTask;
+using FormatHelper = BackupConvert;
+
 internal abstract class RestoreExecutionBase : BackupPlanRunner2
 {
     protected readonly BaseRestorePlan RestorePlan;
-    protected RestoreTask Session;
+    protected RestoreSession2 Session;
     protected PlanStatus Status4;
-    /// <summary>The files the restore session failed on, as it reported them.</summary>
-    protected readonly System.Collections.Generic.List<FailureEventArgs> FailedFiles = new System.Collections.Generic.List<FailureEventArgs>();
-    protected readonly CancellationController Cancellation = new CancellationController();
+    protected readonly IBackupCancellation Cancellation = new CancellationController();
 
     protected RestoreExecutionBase(BaseRestorePlan p)
         : base(p)
@@ -47,7 +48,7 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
             Cancellation.Cancel();
             if (Session != null)
             {
-                Session.Cancel();
+                Session.Interrupt();
             }
         }
     }
@@ -76,14 +77,13 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
     /// Creates the session lazily on first use and reuses it after, so status and password are
     /// applied only once.
     /// </summary>
-    protected RestoreTask Status()
+    protected RestoreSession2 Status()
     {
         if (Session == null)
         {
-            Session = new RestoreTask(Plan.ID);
-            Session.PlanStatus = Status4;
-            Session.DecryptionPassword = RestorePlan.EncryptionPassword;
-            Session.FileError += (sender, e) => { lock (FailedFiles) FailedFiles.Add(e); };
+            Session = new RestoreSession2(Plan.ID);
+            Session.SetStatus(Status4);
+            Session.SetPassword(RestorePlan.EncryptionPassword);
         }
         return Session;
     }
@@ -96,9 +96,9 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
             base.LogRunInfo();
             string message = Localization.LogMessages.RestorePlanFinishedWithFilesStatistic;
             Log2.InfoFormat(message, Status4.TotalScannedFileCount,
-                BackupConvert.FormatByteSize(Status4.TotalScannedFileSize),
+                FormatHelper.PrintSize(Status4.TotalScannedFileSize),
                 Status4.TotalUploadedFileCount,
-                BackupConvert.FormatByteSize(Status4.TotalUploadedFileSize),
+                FormatHelper.PrintSize(Status4.TotalUploadedFileSize),
                 Status4.TotalFailedFileCount);
 
         }
@@ -114,15 +114,15 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
         {
             // Any failed file makes the run a warning; the message reports both failure sources
             // added together, e.g. 2 failed paths and 3 storage failures give 5.
-            if (FailedFiles.Count > 0 || 
-                Math.Max(0, Session.FailedFileCount - FailedFiles.Count) > 0)
+            if (Session.GetFailedToStorageBackupFilePathes().Count > 0 || 
+                Session.GetCountFailedFilesFromStorage() > 0)
             {
                 // One wrong-key failure among the failed paths is enough to report the whole run
                 // as an invalid password.
-                bool isNeedToShowInvalidPasswordMessage = FailedFiles.Any((s) => s != null && s.Error is TorbeRo.Base.Encryption.InvalidKeyException);
+                bool isNeedToShowInvalidPasswordMessage = Session.GetFailedToStorageBackupFilePathes().Any((s) => s != null && s.Exception is TorbeRo.Base.Encryption.InvalidKeyException);
 
-                var errorMessage = string.Format(Resources.strRestoreError, FailedFiles.Count +
-                    Math.Max(0, Session.FailedFileCount - FailedFiles.Count));
+                var errorMessage = string.Format(Resources.strRestoreError, Session.GetFailedToStorageBackupFilePathes().Count +
+                    Session.GetCountFailedFilesFromStorage());
 
                 if (isNeedToShowInvalidPasswordMessage)
                 {
@@ -135,14 +135,14 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
 
                 if (isNeedToReportException)
                 {
-                    Log2.Error(Localization.LogMessages.StorageBackupError, FailedFiles.Count);
+                    Log2.Error(Localization.LogMessages.StorageBackupError, Session.GetFailedToStorageBackupFilePathes().Count);
                 }
                 return ExecutionStatus.Warning;
             }
         }
 
         // Checked only when no failures were recorded above, since those return first.
-        if (Session != null && FailedFiles.Exists(f => f.Error is System.IO.FileNotFoundException))
+        if (Session != null && Session.IsCurrentFileFileNotExistOnStorage())
         {
             error = new GeneralError(Resources.strErrorFileDoesNotExistOnStorage);
             return ExecutionStatus.NotExistOnTheStorage;

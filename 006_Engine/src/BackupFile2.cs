@@ -723,4 +723,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		// now, measured in local time.
 		return this.Connection.GetSignedUrl(CachedCloudPath.Name + CachedCloudPath.Path, DateTime.Now.AddYears(2), null);
 	}
+
+	/// <summary>The history path; setting it sets the name the file is kept under (HistoryName).</summary>
+	public new string FilePath { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
 }

@@ -111,6 +111,8 @@ public abstract class BackupItem2 {
     public string GetPublicUrl() { return RemotePath; }
     public long GetSize() { return CompressedSize; }
     public long GetLength() { return CompressedSize; }
+    public Exception Exception { get { return Error; } }
+    public string FilePath { get { return HistoryPath; } }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {

@@ -807,4 +807,15 @@ public class RestoreTask : IDisposable
         _transferer.Dispose();
         _completed.Set();
     }
+
+    // The worker's names (RestoreSession2) for the members above.
+    public void Interrupt() { Cancel(); }
+    public void SetStatus(PlanStatus status) { PlanStatus = status; }
+    public void SetPassword(string password) { DecryptionPassword = password; }
+    /// <summary>The files whose transfer failed (each with its error).</summary>
+    public List<BackupVersion3> GetFailedToStorageBackupFilePathes() { return _failedFiles; }
+    /// <summary>The files and folders that failed before their transfer.</summary>
+    public int GetCountFailedFilesFromStorage() { return FailedFileCount; }
+    /// <summary>Whether a path to restore was not found on the storage.</summary>
+    public bool IsCurrentFileFileNotExistOnStorage() { return IsFinished; }
 }

@@ -176,6 +176,12 @@ internal static class EventKindExtensions
             return EventKind.Removed;
         return EventKind.Queued;
     }
+
+    /// <summary>The state as the runners read it (GetState).</summary>
+    extension(BackupItem2 item)
+    {
+        public EventKind EventType { get { return item.GetState(); } }
+    }
 }
 
 /// <summary>The warning window before the licence expires, for the Cyleno report.</summary>
