@@ -13,6 +13,19 @@ using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Backup.MSSQL.Server;
 using TorbeRo.Backup.VM;
 using TorbeRo.Base.StreamImpl;
+using DatabaseRestorePlan = RestoreDatabasesBasePlan;
+using BackupConnection = CloudHistoryDatabase;
+using BackupEngine = CloudHistoryDatabase;
+using NameBuilder = PathBuilder;
+using RestoreSession = BackupTree;
+using ReportService = HistoryQueue;
+using ReportEntry = BackupHistoryEntry;
+using BackupSet = DateNode;
+using RemoteFile = StoredVersion;
+using ParentFolder = BackupVersionList;
+using IFileItem = BackupItem;
+using DatabaseInfo = SqlDatabaseResult;
+using DurationFormatter = BackupConvert;
 
 /// <summary>
 /// Restores each selected database from its backup chain, either onto a SQL Server instance or as
@@ -44,7 +57,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 		{
 			this.Database = database;
 			this.Backups = new List<BackupNode>();
-			Status = EventKind.Queued;
+			Status = EventKind.NotStarted;
 		}
 		public RestoreDatabase Database
 		{
@@ -57,7 +70,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 			private set { backups = value; }
 		}
 		/// <summary>
-		/// With no template the name comes from PathBuilder; otherwise the database-name and type
+		/// With no template the name comes from NameBuilder; otherwise the database-name and type
 		/// variables are replaced and each %...% span is treated as a DateTime format for the
 		/// backup date.
 		/// </summary>
@@ -65,13 +78,13 @@ class DatabaseRestoreTask : RestoreExecutionBase
 		{
 			if (string.IsNullOrEmpty(this.FileNameTemplate))
 			{
-				return PathBuilder.BuildFileName(this.Database.DatabaseName, backupFile.Label, backupFile.DisplayName);
+				return NameBuilder.GetTag(this.Database.DatabaseName, backupFile.Type, backupFile.Date);
 			}
 
 			string fileName = this.FileNameTemplate;
 
 			fileName = fileName.Replace(Localization.LogMessages.DatabaseNameVariable(), Database.DatabaseName);
-			fileName = fileName.Replace(Localization.LogMessages.BackupTypeVariable(), PathBuilder.GetTypeFolder(backupFile.Label));
+			fileName = fileName.Replace(Localization.LogMessages.BackupTypeVariable(), NameBuilder.GetTypeTag(backupFile.Type));
 
 			// fromPos only moves past spans that failed to format, so text that is not a valid
 			// format is left in the name and the loop still ends.
@@ -91,7 +104,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 					// A successful replacement removes both '%' signs, so the next search from
 					// fromPos finds the next span. For example "%yyyy%" becomes "2020" for a file
 					// dated in that year.
-					string datePart = backupFile.DisplayName.ToString(fileName.Substring(varStart + 1, varEnd - varStart - 1));
+					string datePart = backupFile.Date.ToString(fileName.Substring(varStart + 1, varEnd - varStart - 1));
 					fileName = fileName.Remove(varStart, varEnd - varStart + 1);
 					fileName = fileName.Insert(varStart, datePart);
 				}
@@ -104,7 +117,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 		}
 		public string GetFullPath(BackupNode backupFile)
 		{
-			return PathHelper.Combine(this.DestinationFolder, this.BuildFileName(backupFile));
+			return PathBuilder.Combine(this.DestinationFolder, this.BuildFileName(backupFile));
 		}
 		/// <summary>
 		/// Callers rely on Backups being sorted with the full backup first; this throws on an empty
@@ -130,10 +143,10 @@ class DatabaseRestoreTask : RestoreExecutionBase
 
 	private object Execution
 	{
-		get { return ((BackupPlanRunner2)this).Status; }
+		get { return ((BackupPlanRunner2)this).Status(); }
 	}
 
-	public DatabaseRestoreTask(RestoreDatabasesBasePlan plan)
+	public DatabaseRestoreTask(DatabaseRestorePlan plan)
 		: base(plan)
 	{
 		Status4 = new PlanStatus(plan.ID);
@@ -152,7 +165,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 		{
 			var actualConnection = this.Plan.GetActualConnection();
 			actualConnection.BackupPath = this.RestorePlan.RestoreSourcePrefix;
-			this.BackupJob2 = new CloudHistoryDatabase(actualConnection, false, true);
+			this.BackupJob2 = new BackupConnection(actualConnection, false, true);
 		}
 
 		// InterruptReason is checked again because the connection setup above can set it.
@@ -169,66 +182,66 @@ class DatabaseRestoreTask : RestoreExecutionBase
 			{
 				Status();
 
-				Session.PointInTime = RestorePlan.PointInTime;
-				Session.RenameExisting = false;
-				Session.CompareByDate = false;
+				Session.SetPointInTime(RestorePlan.PointInTime);
+				Session.SetStopAtStrategy(false);
+				Session.SetExecutionStatistic(false);
 
 				// In restart-failed mode files that are already downloaded are kept.
-				Session.SkipExisting = IsMarked2;
+				Session.DownloadPath = IsMarked2();
 
 				if (this.RestorePlan is RestoreDatabaseFilesPlan)
 				{
-					Session.DestinationPath = ((RestoreDatabaseFilesPlan)this.RestorePlan).Destination;
+					Session.SetUploadPath(((RestoreDatabaseFilesPlan)this.RestorePlan).Destination);
 				}
 				else
 				{
-					Session.DestinationPath = EngineSettings.Instance.MSSQLLocalFolder;
+					Session.SetUploadPath(EngineSettings.Instance.MSSQLLocalFolder);
 				}
 
-				var sqlHistory = BackupTree.Create(Connection, RestorePlan.UseHistory);
+				var sqlHistory = RestoreSession.GetHistory(Connection, RestorePlan.UseHistory);
 
-				foreach (var database in ((RestoreDatabasesBasePlan)this.RestorePlan).GetRestoreDatabases())
+				foreach (var database in ((DatabaseRestorePlan)this.RestorePlan).GetDatabases())
 				{
 					//enum SQL Server Instances
-					var mssqlInstance = sqlHistory.FindServer(database.InstanceName);
+					var mssqlInstance = sqlHistory.GetInstance(database.InstanceName);
 					if (mssqlInstance == null)
 					{
 						// A database whose instance is missing from history is reported and
 						// skipped, and it is left out of restoredDatabases and the notification
 						// counts.
-						HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)BackupJob2).GetConnection(),
+						ReportService.Report(new ReportEntry(((BackupEngine)BackupJob2).SessionId,
 							TorbeRo.Backup.Engine.Properties.Resources.strErrorFileDoesNotExistOnStorage,
-							OperationTypes.RestoringMSSQL, database.InstanceName, 0L, Plan.ID, DateTime.Now, 0));
+							OperationTypes.RestoringMSSQL, database.InstanceName, 0, Plan.ID, DateTime.Now, 0));
 						continue;
 					}
 					//Enum databases 
-					var databaseHistory = mssqlInstance.FindDatabase(database.DatabaseName);
-					if (databaseHistory == null || databaseHistory.Label.Count == 0)
+					var databaseHistory = mssqlInstance.GetDatabase(database.DatabaseName);
+					if (databaseHistory == null || databaseHistory.Dates.Count == 0)
 					{
-						HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)BackupJob2).GetConnection(),
+						ReportService.Report(new ReportEntry(((BackupEngine)BackupJob2).SessionId,
 							TorbeRo.Backup.Engine.Properties.Resources.strErrorFileDoesNotExistOnStorage,
-							OperationTypes.RestoringMSSQL, database.DatabaseName, 0L, Plan.ID, DateTime.Now, 0));
+							OperationTypes.RestoringMSSQL, database.DatabaseName, 0, Plan.ID, DateTime.Now, 0));
 						continue;
 					}
 					//Enum database backups
-					DateNode pointSet = null;
+					BackupSet pointSet = null;
 					//Enum backup options
 					if (RestorePlan.IsRestoreLatestVersion)
 					{
-						pointSet = databaseHistory.Label[databaseHistory.Label.Count - 1];
+						pointSet = databaseHistory.Dates[databaseHistory.Dates.Count - 1];
 					}
 					else
 					{
 						// History dates are scanned from newest to oldest, so the first set older
 						// than the point in time is the newest one that qualifies. The comparison
 						// uses local time.
-						for (int i = databaseHistory.Label.Count - 1; i >= 0; i--)
+						for (int i = databaseHistory.Dates.Count - 1; i >= 0; i--)
 						{
-							var historyDate = databaseHistory.Label[i].Label;
+							var historyDate = databaseHistory.Dates[i].Date;
 
 							if (historyDate.ToLocalTime() < RestorePlan.PointInTime)
 							{
-								pointSet = databaseHistory.Label[i];
+								pointSet = databaseHistory.Dates[i];
 								break;
 							}
 						}
@@ -236,11 +249,11 @@ class DatabaseRestoreTask : RestoreExecutionBase
 
 					// A set can only be restored when its first file is a full backup; every chain
 					// built below starts from Files[0].
-					if ((pointSet == null) || pointSet.DisplayName.Count == 0 || pointSet.DisplayName[0].Label != BackupType.Full)
+					if ((pointSet == null) || pointSet.Files.Count == 0 || pointSet.Files[0].Type != BackupType.Full)
 					{
-						HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)BackupJob2).GetConnection(),
+						ReportService.Report(new ReportEntry(((BackupEngine)BackupJob2).SessionId,
 							TorbeRo.Backup.Engine.Properties.Resources.strErrorFileDoesNotExistOnStorage,
-							OperationTypes.RestoringMSSQL, database.DatabaseName, 0L, Plan.ID, DateTime.Now, 0));
+							OperationTypes.RestoringMSSQL, database.DatabaseName, 0, Plan.ID, DateTime.Now, 0));
 						continue;
 					}
 					else
@@ -251,18 +264,18 @@ class DatabaseRestoreTask : RestoreExecutionBase
 						// Walks the set backwards from its newest file. For the latest version it
 						// collects logs down to the newest differential, then adds the full
 						// backup, or it stops at the full backup.
-						for (pos = pointSet.DisplayName.Count - 1; pos >= 0; pos--)
+						for (pos = pointSet.Files.Count - 1; pos >= 0; pos--)
 						{
-							var fileInfo = pointSet.DisplayName[pos];
+							var fileInfo = pointSet.Files[pos];
 							if (RestorePlan.IsRestoreLatestVersion)
 							{
 								restoredFiles.Backups.Add(fileInfo);
-								if (fileInfo.Label == BackupType.Differential)
+								if (fileInfo.Type == BackupType.Differential)
 								{
-									restoredFiles.Backups.Add(pointSet.DisplayName[0]);//add Full
+									restoredFiles.Backups.Add(pointSet.Files[0]);//add Full
 									break;
 								}
-								else if (fileInfo.Label == BackupType.Full)
+								else if (fileInfo.Type == BackupType.Full)
 								{
 									break;
 								}
@@ -273,25 +286,25 @@ class DatabaseRestoreTask : RestoreExecutionBase
 								// log after the target clears the list and is kept alone, so after
 								// the loop the list holds only the first log that passes the
 								// target.
-								if (fileInfo.Label == BackupType.Full)
+								if (fileInfo.Type == BackupType.Full)
 								{
 									restoredFiles.Backups.Add(fileInfo);
 									break;
 								}
-								else if (fileInfo.Label == BackupType.Differential)
+								else if (fileInfo.Type == BackupType.Differential)
 								{
 									// A differential at or before the target replaces everything
 									// older except the full backup, so the walk stops there.
-									if (fileInfo.DisplayName <= RestorePlan.PointInTime.ToUniversalTime())
+									if (fileInfo.Date <= RestorePlan.PointInTime.ToUniversalTime())
 									{
 										restoredFiles.Backups.Add(fileInfo);
-										restoredFiles.Backups.Add(pointSet.DisplayName[0]);//add Full
+										restoredFiles.Backups.Add(pointSet.Files[0]);//add Full
 										break;
 									}
 								}
-								else if (fileInfo.Label == BackupType.Incremental)
+								else if (fileInfo.Type == BackupType.Incremental)
 								{
-									if (fileInfo.DisplayName <= RestorePlan.PointInTime.ToUniversalTime())
+									if (fileInfo.Date <= RestorePlan.PointInTime.ToUniversalTime())
 									{
 										restoredFiles.Backups.Add(fileInfo);
 									}
@@ -304,35 +317,35 @@ class DatabaseRestoreTask : RestoreExecutionBase
 							}
 						}
 						// The walk adds files newest first and adds the full backup last, so
-						// sorting puts them back in restore order. This depends on how BackupNode
+						// sorting puts them back in restore order. This depends on how BackupFile
 						// compares.
 						restoredFiles.Backups.Sort();//sort files, differenced can be added after full
 						if ((this.RestorePlan is RestoreDatabaseFilesPlan) && ((RestoreDatabaseFilesPlan)this.RestorePlan).CreateFolderForEachDatabase)
 						{
-							restoredFiles.DestinationFolder = PathHelper.Combine(Session.DestinationPath, database.DatabaseName);
+							restoredFiles.DestinationFolder = PathBuilder.Combine(Session.UploadPath, database.DatabaseName);
 						}
 						else
 						{
-							restoredFiles.DestinationFolder = Session.DestinationPath;
+							restoredFiles.DestinationFolder = Session.UploadPath;
 						}
 						if (this.RestorePlan is RestoreDatabaseFilesPlan)
 							restoredFiles.FileNameTemplate = ((RestoreDatabaseFilesPlan)this.RestorePlan).FileNameTemplate;
 						//append files if there are needed
 						foreach (var backupFile in restoredFiles.Backups)
 						{
-							var fileName = PathBuilder.BuildFilePath(database.InstanceName, database.DatabaseName, backupFile.Id.Label,
-										backupFile.Label, backupFile.DisplayName);
+							var fileName = NameBuilder.GetTag(database.InstanceName, database.DatabaseName, backupFile.BackupSet.Date,
+										backupFile.Type, backupFile.Date);
 							string restorePath = restoredFiles.BuildFileName(backupFile);
 
-							var fileStatus = new StoredVersion((BackupVersionList)null, fileName, fileName,
-									backupFile.DisplayName, backupFile.GetSize(), (DatabaseBase)BackupJob2);
-							((BackupItem)fileStatus).Label = restorePath;
+							var fileStatus = new RemoteFile((ParentFolder)null, fileName, fileName,
+									backupFile.Date, backupFile.Size, (BackupEngine)BackupJob2);
+							((IFileItem)fileStatus).SetRestorePath(restorePath);
 							fileStatus.isSimple = true;
-							fileStatus.CloudPath = backupFile.GetCloudPath();
+							fileStatus.CloudPath = backupFile.RelativePath;
 							//add only new files
-							if (!FileHelper.Exists(PathHelper.Combine(restoredFiles.DestinationFolder, restorePath)))
+							if (!FileSystemHelper.IsFileExists(PathBuilder.Combine(restoredFiles.DestinationFolder, restorePath)))
 							{
-								Session.RestoreShareEntry(fileStatus, restoredFiles.DestinationFolder, restorePath);
+								Session.AddToDownload(fileStatus, restoredFiles.DestinationFolder, restorePath);
 							}
 						}
 
@@ -341,9 +354,9 @@ class DatabaseRestoreTask : RestoreExecutionBase
 				}
 
 
-				// The downloads are waited for (and their counters applied) only if no stop was
-				// requested while building the lists.
-				if (!IsInterrupted()) Session.Run();
+				// Download counters are applied only if no stop was requested while building the
+				// lists.
+				if (!IsInterrupted()) Session.ApplyCounterChanges();
 
 				if (!IsInterrupted())
 				{
@@ -407,7 +420,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 										restoreDbCopy.Add(restoreDBFileName.ToString());
 										if (!alreadyUsed)
 										{
-											logicalName.PhysicalName = PathHelper.Combine(logicalName.Type == FileKind.Data ? settings.DataPath : settings.LogPath, restoreDBFileName.ToString());
+											logicalName.PhysicalName = PathBuilder.Combine(logicalName.Type == FileKind.Data ? settings.DataPath : settings.LogPath, restoreDBFileName.ToString());
 											break;
 										}
 
@@ -433,18 +446,18 @@ class DatabaseRestoreTask : RestoreExecutionBase
 
 									// Differential files are restored with the Full type; only log
 									// backups use the Log type.
-									MSSQLRestoreType restoreType = backupFile.Label == BackupType.Incremental ? MSSQLRestoreType.Log : MSSQLRestoreType.Full;
+									MSSQLRestoreType restoreType = backupFile.Type == BackupType.Incremental ? MSSQLRestoreType.Log : MSSQLRestoreType.Full;
 									bool isLast = i == (db.Backups.Count - 1);
 
 									DateTime? stopAtDate = null;
-									if (backupFile.Label == BackupType.Incremental && !this.RestorePlan.IsRestoreLatestVersion)
+									if (backupFile.Type == BackupType.Incremental && !this.RestorePlan.IsRestoreLatestVersion)
 									{
 										// STOPAT is used only on the last log, and only when that
 										// log goes past the target time; earlier logs are restored
 										// completely.
 										if (isLast)
 										{
-											if (RestorePlan.PointInTime.ToUniversalTime() < backupFile.DisplayName)
+											if (RestorePlan.PointInTime.ToUniversalTime() < backupFile.Date)
 											{
 												stopAtDate = RestorePlan.PointInTime;
 											}
@@ -466,7 +479,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 										try
 										{
 											Log2.Log("Restore Database. Delete: " + localFilePath);
-											FileHelper.Delete(localFilePath);
+											FileSystemHelper.Delete(localFilePath);
 										}
 										catch (Exception deleteException)
 										{
@@ -476,14 +489,14 @@ class DatabaseRestoreTask : RestoreExecutionBase
 									}
 
 									//Report sucessfully completed DatabaseProcess
-									HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)BackupJob2).GetConnection(), string.Empty,
+									ReportService.Report(new ReportEntry(((BackupEngine)BackupJob2).SessionId, string.Empty,
 										OperationTypes.RestoringMSSQL, string.Format(Localization.LogMessages.ProcessedFileFormat(),
-											newDatabaseName, backupFile.Label), backupFile.GetSize(), Plan.ID,
-										backupFile.DisplayName, (int)DateTime.Now.Subtract(start).TotalSeconds));
+											newDatabaseName, backupFile.Type), backupFile.Size, Plan.ID,
+										backupFile.Date, (int)DateTime.Now.Subtract(start).TotalSeconds));
 									// The status is set after each file, so a database counts as
 									// succeeded once all its files are done; an exception later
 									// changes it to Failed.
-									db.Status = EventKind.Completed;
+									db.Status = EventKind.Succeeded;
 								}
 							}
 							catch (Exception databaseProcessException)
@@ -493,8 +506,8 @@ class DatabaseRestoreTask : RestoreExecutionBase
 								// Each failed database is counted once. A nonzero count makes the
 								// whole run Aborted in ComputeExecutionStatus.
 								databaseFailed++;
-								HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase)BackupJob2).GetConnection(), databaseProcessException.Message,
-								OperationTypes.RestoringMSSQL, newDatabaseName, 0L, Plan.ID, DateTime.Now, (int)DateTime.Now.Subtract(start).TotalSeconds));
+								ReportService.Report(new ReportEntry(((BackupEngine)BackupJob2).SessionId, databaseProcessException.Message,
+								OperationTypes.RestoringMSSQL, newDatabaseName, 0, Plan.ID, DateTime.Now, (int)DateTime.Now.Subtract(start).TotalSeconds));
 								db.Status = EventKind.Failed;
 							}
 						}
@@ -505,11 +518,11 @@ class DatabaseRestoreTask : RestoreExecutionBase
 						{
 							// In file mode a database counts as succeeded only when every file in
 							// its chain exists at the expected path.
-							db.Status = EventKind.Completed;
+							db.Status = EventKind.Succeeded;
 							foreach (var file in db.Backups)
 							{
 								var filePath = db.GetFullPath(file);
-								if (!FileHelper.Exists(filePath))
+								if (!FileSystemHelper.IsFileExists(filePath))
 								{
 									db.Status = EventKind.Failed;
 									break;
@@ -553,25 +566,24 @@ class DatabaseRestoreTask : RestoreExecutionBase
 		{
 			string errorMessage = ((CopyStatus)(Execution)).Error == null ? String.Empty : ((CopyStatus)(Execution)).Error.Message;
 
-			var databaseInfos = new List<SqlDatabaseResult>();
+			var databaseInfos = new List<DatabaseInfo>();
 			int successfullDatabases = 0;
 			int failedDatabases = 0;
 
 			foreach (var res in this.restoredDatabases)
 			{
-				var dbInfo = new SqlDatabaseResult();
-				dbInfo.BackupKind = BackupType.Full;
+				var dbInfo = new DatabaseInfo();
+				dbInfo.BackupType = BackupType.Full;
 
 				// The reported name falls back to the source name when no new name is set.
-				dbInfo.DatabaseName = res.Database.NewDatabaseName ?? res.Database.DatabaseName;
-				// The result speaks FileSystemEvent: Changed is a success, Deleted a failure, None not run.
-				dbInfo.ResultStatus = res.Status == EventKind.Completed ? FileSystemEvent.Changed : res.Status == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.None;
+				dbInfo.Database = res.Database.NewDatabaseName ?? res.Database.DatabaseName;
+				dbInfo.Status = res.Status;
 				databaseInfos.Add(dbInfo);
 				foreach (var file in res.Backups)
 				{
-					dbInfo.DataSize += file.GetSize();
+					dbInfo.FileSize += file.Size;
 				}
-				if (res.Status == EventKind.Completed) successfullDatabases++;
+				if (res.Status == EventKind.Succeeded) successfullDatabases++;
 				else failedDatabases++;
 			}
 
@@ -585,11 +597,11 @@ class DatabaseRestoreTask : RestoreExecutionBase
 			{
 				// Mail is sent directly only when the agent can reach SMTP itself; otherwise the
 				// same counts are passed through the notification service.
-				if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+				if (EnvironmentChecks.CanSendDirectly() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
 				{
 					var backupNotification = this.BuildNotification(errorMessage, false);
 					//send message directly from Backup Agent
-					backupNotification.SendSqlReport(instanceName, sqlVersion,
+					backupNotification.SendComplexNotification(instanceName, sqlVersion,
 						databaseInfos.Count, successfullDatabases,
 						failedDatabases, databaseInfos);
 				}
@@ -598,7 +610,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 					//send message through Backup Server
 					BackupNotificationSQLServer notification = new BackupNotificationSQLServer();
 					this.FillNotification(notification, errorMessage, false);
-					notification.Databases = databaseInfos.Select(d => d.ToSqlBackupInfo()).ToArray();
+					notification.Databases = databaseInfos.Select(d => d.ToPB()).ToArray();
 					notification.DatabasesCopied = successfullDatabases;
 					notification.DatabasesFailed = failedDatabases;
 					notification.DatabasesScanned = databaseInfos.Count;
@@ -647,7 +659,7 @@ class DatabaseRestoreTask : RestoreExecutionBase
 						sb.Append(Environment.NewLine);
 
 						sb.Append(Localization.LogMessages.TimeElapsedLabel());
-						sb.Append(BackupConvert.FormatDuration((Execution as CopyStatus).ElapsedTime));
+						sb.Append(DurationFormatter.Format((Execution as CopyStatus).ElapsedTime));
 						sb.Append(Environment.NewLine);
 
 						if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))

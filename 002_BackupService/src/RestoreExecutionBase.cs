@@ -16,6 +16,9 @@ internal abstract class RestoreExecutionBase : BackupPlanRunner2
     protected PlanStatus Status4;
     protected readonly IBackupCancellation Cancellation = new CancellationController();
 
+    /// <summary>Whether the run restores only what failed before (BackupPlanRunner2.IsMarked2).</summary>
+    protected new bool IsMarked2() { return base.IsMarked2; }
+
     protected RestoreExecutionBase(BaseRestorePlan p)
         : base(p)
     {

@@ -71,7 +71,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                 List<BackupHistoryEntry> failedEntries;
                 // In restart-failed mode only the entries already reported as failed for this plan
                 // are restored; the plan's own items, versions and image type are ignored.
-                if (IsMarked2) {
+                if (IsMarked2()) {
                     // DateTime.MinValue is passed as the time argument, so the lookup is not
                     // bounded by an earlier date.
                     failedEntries = HistoryQueue.LoadRecordsForPlan(Plan.ID, OperationTypes.Restore, true, false, true, DateTime.MinValue);

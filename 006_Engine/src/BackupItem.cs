@@ -131,4 +131,6 @@ public abstract class BackupItem
 	public virtual void Load()
 	{
 	}
+
+	public void SetRestorePath(string path) { Label = path; }
 }

@@ -130,4 +130,11 @@ public class BackupNode : BackupItem, IComparable, IComparable<BackupNode>
         // Any object that is not a BackupNode sorts as smaller than this node.
         return -1;
     }
+
+    // The worker's names for the members above.
+    public BackupType Type { get { return Label; } }
+    public DateTime Date { get { return DisplayName; } }
+    public long Size { get { return GetSize(); } }
+    public string RelativePath { get { return GetCloudPath(); } }
+    public DateNode BackupSet { get { return Id; } }
 }

@@ -85,4 +85,9 @@ public class BackupTree : DatabaseBase
     {
         return _loaded;
     }
+
+    // The worker's names (RestoreSession) for the members above.
+    public static BackupTree GetHistory(BaseConnection connection, bool useSqlite) { return Create(connection, useSqlite); }
+    public static BackupTree Load(BaseConnection connection, bool useSqlite) { return Create(connection, useSqlite); }
+    public ServerNode GetInstance(string name) { return FindServer(name); }
 }

@@ -41,4 +41,6 @@ public class DatabaseNode : BackupItem
     {
         _dates = null;
     }
+
+    public List<DateNode> Dates { get { return Label; } }
 }

@@ -54,4 +54,8 @@ public class DateNode : BackupItem
     {
         _backups = null;
     }
+
+    // The worker's names for the members above.
+    public DateTime Date { get { return Label; } }
+    public List<BackupNode> Files { get { return DisplayName; } }
 }

@@ -34,4 +34,5 @@ public static class FileSystemHelper
     }
 
     public static bool IsFileExists(string path) { return FileHelper.Exists(path); }
+    public static void Delete(string path) { FileHelper.Delete(path); }
 }

@@ -818,4 +818,14 @@ public class RestoreTask : IDisposable
     public int GetCountFailedFilesFromStorage() { return FailedFileCount; }
     /// <summary>Whether a path to restore was not found on the storage.</summary>
     public bool IsCurrentFileFileNotExistOnStorage() { return IsFinished; }
+    public void SetPointInTime(DateTime pointInTime) { PointInTime = pointInTime; }
+    public void SetStopAtStrategy(bool value) { RenameExisting = value; }
+    public void SetExecutionStatistic(bool value) { CompareByDate = value; }
+    /// <summary>In restart-failed mode the files already downloaded are kept (SkipExisting).</summary>
+    public bool DownloadPath { get { return SkipExisting; } set { SkipExisting = value; } }
+    public string UploadPath { get { return DestinationPath; } }
+    public void SetUploadPath(string path) { DestinationPath = path; }
+    public RestorePathItem AddToDownload(StoredVersion file, string restorePath, string fileName) { return RestoreShareEntry(file, restorePath, fileName); }
+    /// <summary>Downloads what was added and applies the counters (Run).</summary>
+    public void ApplyCounterChanges() { Run(); }
 }

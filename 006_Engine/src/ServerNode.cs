@@ -37,4 +37,6 @@ public class ServerNode : BackupItem
         }
         return null;
     }
+
+    public DatabaseNode GetDatabase(string name) { return FindDatabase(name); }
 }

@@ -65,4 +65,10 @@ public class SqlDatabaseResult
     public SqlDatabaseResult()
     {
     }
+
+    // The worker's names (DatabaseInfo) for the members above.
+    public BackupType BackupType { get { return BackupKind; } set { BackupKind = value; } }
+    public string Database { get { return DatabaseName; } set { DatabaseName = value; } }
+    public long FileSize { get { return DataSize; } set { DataSize = value; } }
+    public SQLDatabaseBackupInfo ToPB() { return ToSqlBackupInfo(); }
 }

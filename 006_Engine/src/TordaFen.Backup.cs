@@ -514,4 +514,5 @@ public class CloudHistoryDatabase : DatabaseBase
   public long GetStorageSize() { return this.GetTotalCompressedSize(); }
   public DatabaseUtil GetHistory() { return base.GetDatabase(); }
   public void ResetSession() { base.Reset(); }
+  public BaseConnection SessionId { get { return base.GetConnection(); } }
 }

@@ -140,6 +140,8 @@ internal static class EnvironmentChecks
     /// <summary>The restore worker's name of CanSendSmtpNotification.</summary>
     public static bool i() { return CanSendSmtpNotification(); }
 
+    public static bool CanSendDirectly() { return CanSendSmtpNotification(); }
+
     /// <summary>The post action may be the notifier of the home-server console (012).</summary>
     public static bool IsCylenoIntegrationEnabled() { return true; }
 

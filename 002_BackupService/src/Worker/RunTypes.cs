@@ -151,7 +151,10 @@ internal enum EventKind
     FileSizeExceeded,
     BackupFailed,
     Backuped,
-    Finished
+    Finished,
+    // The names the SQL Server restore gives the same states.
+    NotStarted = Queued,
+    Succeeded = Completed
 }
 
 /// <summary>
@@ -181,6 +184,15 @@ internal static class EventKindExtensions
     extension(BackupItem2 item)
     {
         public EventKind EventType { get { return item.GetState(); } }
+    }
+
+    /// <summary>
+    /// A restored database's state as the SQL Server report takes it (FileSystemEvent): Changed is
+    /// a success, Deleted a failure, None not run.
+    /// </summary>
+    extension(SqlDatabaseResult result)
+    {
+        public EventKind Status { set { result.ResultStatus = value == EventKind.Completed ? FileSystemEvent.Changed : value == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.None; } }
     }
 }
 

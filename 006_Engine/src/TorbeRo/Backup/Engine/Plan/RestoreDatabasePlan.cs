@@ -43,6 +43,8 @@ public abstract class RestoreDatabasesBasePlan : BaseRestorePlan, IMssqlDatabase
 		restoreDatabaseBasePlan.GetRestoreDatabases().Clear();
 		GetRestoreDatabases().ForEach(v => restoreDatabaseBasePlan.GetRestoreDatabases().Add((RestoreDatabase)v.Clone()));
 	}
+
+	public List<RestoreDatabase> GetDatabases() { return GetRestoreDatabases(); }
 }
 
 namespace TorbeRo.Backup.Engine.Plan
