@@ -3,6 +3,25 @@ using LogMessages = Localization.LogMessages;
 using BackupEngine = CloudHistoryDatabase;
 using FileOperation = TransferQueue;
 using StoredFile = BackupVersion;
+using FormatHelper = BackupConvert;
+using DurationFormatter = BackupConvert;
+using ReportService = HistoryQueue;
+using ReportEntry = BackupHistoryEntry;
+using BackupHistoryArchive = FileListCollector;
+using BackupOptions = BackupSettings;
+using RestoreSession = BackupTree;
+using InstanceBackups = ServerNode;
+using DatabaseBackups = DatabaseNode;
+using BackupSet = DateNode;
+using IFileItem = BackupItem;
+using NameBuilder = PathBuilder;
+using DatabaseBackupEvent = BackupFileItem;
+using VmRestoreEvent = BackupFile2;
+using BackupDataFile = LocalFile;
+using ConnectionPathBuilder = SettingsExporter;
+using RetentionCleaner = RetentionManager;
+using DatabaseInfo = SqlDatabaseResult;
+using BackupNotification = NotificationReporter;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -19,6 +38,7 @@ using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Report;
 using TorbeRo.Backup.Engine.WebService;
+using TorbeRo.Backup.MSSQL;
 using TorbeRo.Backup.MSSQL.Server;
 using TorbeRo.Backup.MSSQL.Exceptions;
 using TorbeRo.Base;
@@ -74,17 +94,17 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         #region Public
         public override void RecordError(BackupItem2 item, EngineInterruptedReason reason)
         {
-            if (item.GetState() == EventKind.Failed && item.Error != null)
+            if (item.GetEventKind() == EventKind.Failed && item.GetException() != null)
             {
-                if (item.Error != null && item.Error is InvalidDatabaseStateException)
+                if (item.GetException() != null && item.GetException() is InvalidDatabaseStateException)
                 {
                     SetExceptionCounts(invalidDatabaseStateCount + 1);
                 }
-                else if (item.Error != null && item.Error is InvalidRecoveryModelException)
+                else if (item.GetException() != null && item.GetException() is InvalidRecoveryModelException)
                 {
                     SetErrorCount(invalidRecoveryModelCount + 1);
                 }
-                else if (item.Error is MissedBackupException)
+                else if (item.GetException() is MissedBackupException)
                 {
                     SetAccessDenied(missedBackupCount + 1);
                 }
@@ -143,8 +163,8 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         SetStatus(planStatus);
 
-        ((BackupPlanRunner2)this).Status.SetEngineMode();
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Backuping);
+        ((BackupPlanRunner2)this).Status().SetEngineMode();
+        ((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Backuping);
     }
 
     #endregion
@@ -185,7 +205,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                 Log2.Info(LogMessages.FailedDatabasesFormat(), failedDatabaseCount);
             }
 
-            Log2.Info(LogMessages.FileTotalsFormat(), planStatus.TotalUploadedFileCount, BackupConvert.FormatByteSize(planStatus.TotalUploadedFileSize),
+            Log2.Info(LogMessages.FileTotalsFormat(), planStatus.TotalUploadedFileCount, FormatHelper.FormatSize(planStatus.TotalUploadedFileSize),
                 planStatus.TotalDeletedFileCount, planStatus.TotalFailedFileCount);
 
         } catch (Exception ex)
@@ -246,7 +266,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     else
                     {
                         Log2.Error(LogMessages.DatabaseNotFoundFormat(), DatabaseToBackup);
-                        HistoryQueue.AddRecord(new BackupHistoryEntry(Connection, Resources.strErrorDatabaseNotFound, OperationTypes.MSSQLDump, DatabaseToBackup, 0L, databasePlan.ID, DateTime.Now, 0));
+                        ReportService.Add(new ReportEntry(Connection, Resources.strErrorDatabaseNotFound, OperationTypes.MSSQLDump, DatabaseToBackup, 0L, databasePlan.ID, DateTime.Now, 0));
                         // This flag makes ComputeExecutionStatus return Failed ahead of every
                         // other check.
                         databaseNotFound = true;
@@ -262,14 +282,14 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
         // currently being backed up and its progress into the status.
         cancellation.AddProgressHandler(delegate(object sender, ProgressEventArgs2 e)
         {
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strBackupDatabase, databaseName, e.GetProgress());
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Preparing);
+            ((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Format(TorbeRo.Backup.Engine.Properties.Resources.strBackupDatabase, databaseName, e.GetProgress());
+            ((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Preparing);
         });
                     
         // The archive has to exist before CheckSizeLimit records any history items.
-        ArchiveWriter = new FileListCollector(databasePlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+        ArchiveWriter = new BackupHistoryArchive(databasePlan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status());
 
-        BackupSettings options = base.Status();
+        BackupOptions options = base.Status();
         options.UseCompression = !server.SupportsCompression() && databasePlan.UseCompression;
         // Simple mode is set for the database file uploads. It is switched off at line 469 before
         // the plan files are uploaded.
@@ -281,11 +301,11 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         // Backup history is loaded once, before the loop. Both the chain decisions and the
         // retention cleanup read this same instance data.
-        BackupTree restoreSession = BackupTree.Create(Connection, true);
+        RestoreSession restoreSession = RestoreSession.Load(Connection, true);
 
         // This can be null when the instance has no history. Every database then falls back to
         // Full, and retention cleanup is skipped.
-        ServerNode instanceBackups = restoreSession.FindServer(databasePlan.InstanceName);
+        InstanceBackups instanceBackups = restoreSession.GetInstance(databasePlan.InstanceName);
 
         // Each database is handled on its own. One database's exception is caught inside the loop,
         // so the others still run.
@@ -316,11 +336,11 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                 try
                 {
-                    DatabaseNode databaseBackups = null;
+                    DatabaseBackups databaseBackups = null;
 
                     if (instanceBackups != null)
                     {
-                        databaseBackups = instanceBackups.FindDatabase(databaseName);
+                        databaseBackups = instanceBackups.GetDatabase(databaseName);
                     }
 
                     DateTime lastFullPreferenceBackupDate = DateTime.MinValue;
@@ -330,7 +350,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     // latest set date is kept as the base for the new file.
                     if (backupType != BackupType.Full)
                     {
-                        if (databaseBackups == null || databaseBackups.Label.Count == 0)
+                        if (databaseBackups == null || databaseBackups.GetBackupSets().Count == 0)
                         {
                             Log2.Info(LogMessages.NoFullBackupFormat(), databaseName);
                             backupType = BackupType.Full;
@@ -339,11 +359,11 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         {
                             // Keeps the newest date across all sets. DateTime.MinValue is the
                             // starting value and marks that no set was found.
-                            foreach (DateNode backupSet in databaseBackups.Label)
+                            foreach (BackupSet backupSet in databaseBackups.GetBackupSets())
                             {
-                                if (backupSet.Label > lastFullPreferenceBackupDate)
+                                if (backupSet.GetDate() > lastFullPreferenceBackupDate)
                                 {
-                                    lastFullPreferenceBackupDate = backupSet.Label;
+                                    lastFullPreferenceBackupDate = backupSet.GetDate();
                                 }
                             }
                         }
@@ -364,42 +384,42 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                     // or marked Missed.
                     if (databaseBackups != null)
                     {
-                        foreach (DateNode backupSet in databaseBackups.Label)
+                        foreach (BackupSet backupSet in databaseBackups.GetBackupSets())
                         {
                             foreach (BackupNode backupFile in backupSet.DisplayName)
                             {
                                 // Only InProgress files are checked. Uploaded or already missed
                                 // files are left alone.
-                                if (backupFile.Database == MSSQLBackupFileStatus.InProgress)
+                                if (backupFile.GetStatus() == MSSQLBackupFileStatus.InProgress)
                                 {
-                                    Log2.Warning(LogMessages.BackupInProgressFormat(), ((BackupItem)backupFile).HistoryPath, backupFile.DisplayName, backupFile.Label);
+                                    Log2.Warning(LogMessages.BackupInProgressFormat(), ((IFileItem)backupFile).HistoryPath, backupFile.GetDate(), backupFile.GetBackupType());
 
                                     // The local path is rebuilt from the database name, the file's
                                     // type and the file's date. It must match the naming used at
                                     // line 396, or existing files are reported as missing.
-                                    string backupPath = PathHelper.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName),
-                                        PathBuilder.BuildFileName(backupdb.GetName(), backupFile.Label, backupFile.DisplayName));
+                                    string backupPath = PathBuilder.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName),
+                                        NameBuilder.GetFileName(backupdb.GetName(), backupFile.GetBackupType(), backupFile.GetDate()));
 
                                     bool isMissing = false;
 
                                     try
                                     {
-                                        BackupFileItem historyItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupFile.Id.Label, backupFile.Label, backupFile.DisplayName,
+                                        DatabaseBackupEvent historyItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName, backupFile.GetBackupSet().GetDate(), backupFile.GetBackupType(), backupFile.GetDate(),
                                             backupFile.GetSize(), backupFile.GetId(), backupPath, Connection, options);
 
                                         // A FileNotFoundException thrown while building or
                                         // checking the history item counts as missing, the same as
                                         // a false result from Exists.
-                                        if (FileHelper.Exists(backupPath))
+                                        if (FileUtils.Exists(backupPath))
                                         {
                                             // Resume state is copied only when it is non-empty, so
                                             // a partly uploaded file continues instead of
                                             // restarting.
-                                            if (!string.IsNullOrEmpty(backupFile.GetUploadId()))
+                                            if (!string.IsNullOrEmpty(backupFile.GetResumeState()))
                                             {
-                                                ((BackupFile2)historyItem).HasVersionData = true;            
-                                                ((BackupFile2)historyItem).UploadId = backupFile.GetUploadId();
-                                                ((BackupFile2)historyItem).EncryptionIV = backupFile.GetEncryptionIv();
+                                                ((VmRestoreEvent)historyItem).SetResumed(true);            
+                                                ((VmRestoreEvent)historyItem).SetResumeState(backupFile.GetResumeState());
+                                                ((VmRestoreEvent)historyItem).SetResumeData(backupFile.GetResumeData());
                                             }
                                             CheckSizeLimit(historyItem);
                                         }
@@ -415,7 +435,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                                     if (isMissing)
                                     {
-                                        Log2.Error(LogMessages.BackupFileMissingFormat(), ((BackupItem)backupFile).HistoryPath, backupFile.DisplayName);
+                                        Log2.Error(LogMessages.BackupFileMissingFormat(), ((IFileItem)backupFile).HistoryPath, backupFile.GetDate());
 
                                         String errorMessage = String.Format(Resources.errorMissedDatabaseBackup,
                                             backupdb.GetName(), backupPath);
@@ -424,21 +444,21 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                         // The missed entry carries this run's start time and the
                                         // current backup type. Size 0 and id -1 mark that there is
                                         // no real file behind it.
-                                        BackupFileItem missedItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupStarted,
+                                        DatabaseBackupEvent missedItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName, backupStarted,
                                             backupType,
-                                            backupFile.DisplayName, 0, -1,
+                                            backupFile.GetDate(), 0, -1,
                                             String.Empty, Connection, options);
 
                                         // The Failed kind with a MissedBackupException is what
                                         // ErrorCounter.RecordError counts into missedBackupCount.
                                         // ComputeExecutionStatus later turns that count into a
                                         // Failed run.
-                                        missedItem.SetKind(EventKind.Failed);
-                                        missedItem.Error = new MissedBackupException(errorMessage);
+                                        missedItem.SetEventKind(EventKind.Failed);
+                                        missedItem.SetException(new MissedBackupException(errorMessage));
 
                                         CheckSizeLimit(missedItem);
 
-                                        HistoryQueue.AddRecord(new BackupHistoryEntry(missedItem, errorMessage));
+                                        ReportService.Add(new ReportEntry(missedItem, errorMessage));
 
                                         // The snapshot row is marked Missed, so a later run does
                                         // not pick up the same file again.
@@ -449,7 +469,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                         // database's run is forced to a full backup.
                                         // lastFullPreferenceBackupDate is reset so that line 423
                                         // sets it to this run's start time.
-                                        if (backupType != BackupType.Full && lastFullPreferenceBackupDate == backupSet.Label)
+                                        if (backupType != BackupType.Full && lastFullPreferenceBackupDate == backupSet.GetDate())
                                         {
                                             Log2.Error(LogMessages.SwitchToFullBackupFormat(), backupType);
                                             lastFullPreferenceBackupDate = DateTime.MinValue;
@@ -470,9 +490,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         // The file name is built from backupStarted, the UTC time taken at the
                         // start of this database's iteration. The history entries below use the
                         // same time.
-                        string fileName = PathBuilder.BuildFileName(backupdb.GetName(), backupType, backupStarted);
+                        string fileName = NameBuilder.GetFileName(backupdb.GetName(), backupType, backupStarted);
 
-                        string filePath = PathHelper.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName), fileName);
+                        string filePath = PathBuilder.Combine(EngineSettings.Instance.GetMSSQLLocalFolder(databasePlan.InstanceName), fileName);
 
                         // Compression is asked for only when the plan wants it and the server
                         // supports it.
@@ -481,7 +501,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                         // When the output file does not exist after Backup returns, nothing is
                         // recorded and the database is not counted as backed up.
-                        if (FileHelper.Exists(filePath))
+                        if (FileUtils.Exists(filePath))
                         {
                             // Only full backups are copied to the extra location. The target name
                             // depends only on the database name, and the copy overwrites any
@@ -489,13 +509,13 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                             if (!String.IsNullOrEmpty(databasePlan.CopyFullToAnotherLocation) &&
                                 backupType == BackupType.Full)
                             {
-                                System.IO.File.Copy(filePath,
-                                    PathHelper.Combine(databasePlan.CopyFullToAnotherLocation,
+                                FileUtils.Copy(filePath,
+                                    PathBuilder.Combine(databasePlan.CopyFullToAnotherLocation,
                                         string.Format(LogMessages.CopyFullFileNameFormat(),
                                             backupdb.GetName())), true);
                             }
 
-                            long fileSize = new LocalFile(filePath).Length;
+                            long fileSize = new BackupDataFile(filePath).GetLength();
 
                             // The file is added to the snapshot as InProgress. The InProgress
                             // check at line 324 in a later run finds it there if its upload did
@@ -520,7 +540,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                                 // The first date is the set this file belongs to and the second is
                                 // the file's own time. For an incremental with a newest set at
                                 // 02:00 and a run at 14:00, these are 02:00 and 14:00.
-                                BackupFileItem reportBackupDatafileHistoryItem = new BackupFileItem(databasePlan.InstanceName, databaseName,
+                                DatabaseBackupEvent reportBackupDatafileHistoryItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName,
                                     lastFullPreferenceBackupDate, backupType,
                                     backupStarted, fileSize, backupFileId, filePath, Connection, options);
 
@@ -555,12 +575,12 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
                         // The failed event uses size 0, id -1 and an empty path, the same way as a
                         // missed backup.
-                        var failedItem = new BackupFileItem(databasePlan.InstanceName, databaseName, backupStarted, backupType, backupStarted, 0, -1, string.Empty, Connection, options);
-                        failedItem.SetKind(EventKind.Failed);
-                        failedItem.Error = backupDatabaseException;
+                        var failedItem = new DatabaseBackupEvent(databasePlan.InstanceName, databaseName, backupStarted, backupType, backupStarted, 0, -1, string.Empty, Connection, options);
+                        failedItem.SetEventKind(EventKind.Failed);
+                        failedItem.SetException(backupDatabaseException);
                         CheckSizeLimit(failedItem);
 
-                        HistoryQueue.AddRecord(new BackupHistoryEntry(failedItem, backupDatabaseException.Message));
+                        ReportService.Add(new ReportEntry(failedItem, backupDatabaseException.Message));
                     }
                 }
             }
@@ -576,24 +596,24 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             using (FileBackupEngine session = new FileBackupEngine(options, BackupJob2, CancelToken, null, null))
             {
                 session.AddTaskFinished(delegate(object sender, PayloadEventArgs<BackupItem2> e) { CheckSizeLimit(e.Value); });
-                string planFilePath = SettingsExporter.ResolvePlanPath(Plan, true);
-                session.AddFile(planFilePath, ConnectionInfo.GetPlanFileName(Plan));
+                string planFilePath = ConnectionPathBuilder.GetPlanFilePath(Plan, true);
+                session.UploadFile(planFilePath, ConnectionInfo.GetPlanFileName(Plan));
 
-                string settingsFilePath = SettingsExporter.PruneAccounts(new List<Guid>());
+                string settingsFilePath = ConnectionPathBuilder.GetSettingsFilePath(new List<Guid>());
                 if (settingsFilePath != null)
                 {
-                    session.AddFile(settingsFilePath, EngineSettings.FileName);
+                    session.UploadFile(settingsFilePath, EngineSettings.FileName);
                 }
 
-                if (FileHelper.Exists(EngineSettings.UISettings))
+                if (FileUtils.Exists(EngineSettings.UISettings))
                 {
-                    session.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
+                    session.UploadFile(EngineSettings.UISettings, EngineSettings.UISettings);
                 }
             }
         }
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
+        ((CopyStatus)((BackupPlanRunner2)this).Status()).Description = string.Empty;
+        ((CopyStatus)((BackupPlanRunner2)this).Status()).Save();
 
         // History is always flushed, but it is committed only when the run was not interrupted.
         ArchiveWriter.Flush();
@@ -605,9 +625,9 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
 
         if (InterruptReason == EngineInterruptedReason.None)
         {
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Finishing);
+            ((CopyStatus)((BackupPlanRunner2)this).Status()).Save(ExecutionStatus.Finishing);
 
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
+            ((CopyStatus)((BackupPlanRunner2)this).Status()).Progress = 85;
 
             ((BackupEngine)BackupJob2).BeginCleanup();
 
@@ -617,23 +637,23 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             {
                 List<StoredFile> filesToDelete = new List<StoredFile>();
 
-                RetentionManager cleaner = new RetentionManager(databasePlan, Connection);
+                RetentionCleaner cleaner = new RetentionCleaner(databasePlan, Connection);
                 // The cleaner only collects files. The deletes happen together in one file
                 // operation, and the code waits for it to finish before logging.
-                cleaner.VersionPruned += delegate(object sender, PayloadEventArgs<BackupVersion> e) { filesToDelete.Add(e.Value); };
+                cleaner.AddFileHandler(delegate(object sender, ItemEventArgs<StoredFile> e) { filesToDelete.Add(e.GetItem()); });
 
                 foreach (Database database in databases)
                 {
-                    DatabaseNode backupFileLocationStatus = instanceBackups.FindDatabase(database.GetName());
+                    DatabaseBackups backupFileLocationStatus = instanceBackups.GetDatabase(database.GetName());
 
                     if (backupFileLocationStatus != null)
                     {
-                        cleaner.ApplyRetention(backupFileLocationStatus);
+                        cleaner.Process(backupFileLocationStatus);
                     }
                 }
 
                 planStatus.FilesToDeleteCount = filesToDelete.Count;
-                ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
+                ((CopyStatus)((BackupPlanRunner2)this).Status()).Progress = 85;
 
                 Log2.Info(LogMessages.FilesToDeleteFormat(), filesToDelete.Count);
 
@@ -740,24 +760,22 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
     {
         try
         {
-            String errorMessage = ((CopyStatus)((BackupPlanRunner2)this).Status).Error == null ? String.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status).Error.Message;
+            String errorMessage = ((CopyStatus)((BackupPlanRunner2)this).Status()).Error == null ? String.Empty : ((CopyStatus)((BackupPlanRunner2)this).Status()).Error.Message;
 
-            List<SqlDatabaseResult> report = new List<SqlDatabaseResult>();
+            List<DatabaseInfo> report = new List<DatabaseInfo>();
 
             if (ArchiveWriter != null)
             {
                 foreach (BackupItem2 report1 in ArchiveWriter.PendingItems)
                 {
-                    if (report1 is BackupFileItem)
+                    if (report1 is DatabaseBackupEvent)
                     {
-                        SqlDatabaseResult item = new SqlDatabaseResult();
-                        item.DatabaseName = ((BackupFileItem) report1).Connection();
-                        item.BackupKind = ((BackupFileItem) report1).RemotePath();
+                        DatabaseInfo item = new DatabaseInfo();
+                        item.SetDatabaseName(((DatabaseBackupEvent) report1).GetDatabaseName());
+                        item.SetBackupType(((DatabaseBackupEvent) report1).GetBackupType());
                         item.DataSize = ((BackupFile2)report1).Size;
-                        // The result's status speaks FileSystemEvent: Changed is a success, Deleted a failure.
-                        item.ResultStatus = report1.GetState() == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.Changed;
-                        // From the backup file's time (the start of its backup) to the end of its upload.
-                        item.Duration = report1.EndTime == DateTime.MinValue ? TimeSpan.Zero : report1.EndTime.ToUniversalTime().Subtract(report1.ModifyDate.ToUniversalTime());
+                        item.SetEventKind(report1.GetEventKind());
+                        item.SetDuration(((VmRestoreEvent)(DatabaseBackupEvent)report1).GetDuration());
                         report.Add(item);
                     }
                 }
@@ -767,19 +785,19 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             // notification is sent through the notification service with a per-database list.
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+                if (EnvironmentChecks.IsEmailRequired() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
-                    NotificationReporter notification = BuildNotification(errorMessage, true);
-                    notification.SendSqlReport(databasePlan.InstanceName, sqlServerVersion, scannedDatabaseCount, planStatus.UploadedDatabaseCount, planStatus.TotalFailedFileCount,
+                    BackupNotification notification = BuildNotification(errorMessage, true);
+                    notification.SetSqlDetails(databasePlan.InstanceName, sqlServerVersion, scannedDatabaseCount, planStatus.UploadedDatabaseCount, planStatus.TotalFailedFileCount,
                         report);
                 }
                 else
                 {
                     List<SQLDatabaseBackupInfo> backupInfos = new List<SQLDatabaseBackupInfo>();
 
-                    foreach (SqlDatabaseResult db in report)
+                    foreach (DatabaseInfo db in report)
                     {
-                        backupInfos.Add(db.ToSqlBackupInfo());
+                        backupInfos.Add(db.ToBackupInfo());
                     }
 
                     BackupNotificationSQLServer notification = new BackupNotificationSQLServer();
@@ -833,7 +851,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                         msg.Append(Environment.NewLine);
 
                         msg.Append(LogMessages.DurationLabel());
-                        msg.Append(BackupConvert.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                        msg.Append(DurationFormatter.Format(((CopyStatus)((BackupPlanRunner2)this).Status()).ElapsedTime));
                         msg.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -958,7 +976,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
     /// </summary>
     protected override bool ShouldSendNotification()
     {
-        if (Status() == BackupType.Preference && ((CopyStatus)((BackupPlanRunner2)this).Status).Mode != ExecutionStatus.FinishWithError)
+        if (Status() == BackupType.Preference && ((CopyStatus)((BackupPlanRunner2)this).Status()).Mode != ExecutionStatus.FinishWithError)
         {
             return false;
         }

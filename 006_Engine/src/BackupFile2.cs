@@ -726,4 +726,9 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 
 	/// <summary>The history path; setting it sets the name the file is kept under (HistoryName).</summary>
 	public new string FilePath { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
+	public void SetResumed(bool value) { HasVersionData = value; }
+	public void SetResumeState(string uploadId) { UploadId = uploadId; }
+	public void SetResumeData(byte[] iv) { EncryptionIV = iv; }
+	/// <summary>From the file's time (the start of its backup) to the end of its upload; zero while not uploaded.</summary>
+	public TimeSpan GetDuration() { return EndTime == DateTime.MinValue ? TimeSpan.Zero : EndTime.ToUniversalTime().Subtract(ModifyDate.ToUniversalTime()); }
 }

@@ -136,4 +136,8 @@ public class BackupFileItem : BackupFile2
 	{
 		get { return Connection(); }
 	}
+
+	// The worker's names (DatabaseBackupEvent) for the members above.
+	public string GetDatabaseName() { return Connection(); }
+	public BackupType GetBackupType() { return RemotePath(); }
 }

@@ -113,6 +113,8 @@ public abstract class BackupItem2 {
     public long GetLength() { return CompressedSize; }
     public Exception Exception { get { return Error; } }
     public string FilePath { get { return HistoryPath; } }
+    public Exception GetException() { return Error; }
+    public void SetException(Exception error) { Error = error; }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {

@@ -965,4 +965,5 @@ public abstract class BackupJob : IDisposable
     /// <summary>Backs up the items; excludedItems are left out of the plan (BackupItemsWithExtra).</summary>
     public void Run(PlanItems items, PlanItems excludedItems, Guid listBackupId) { BackupItemsWithExtra(items, excludedItems, listBackupId); }
     public void Reset() { ResetCounters(); }
+    public void UploadFile(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
 }

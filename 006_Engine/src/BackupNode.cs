@@ -137,4 +137,10 @@ public class BackupNode : BackupItem, IComparable, IComparable<BackupNode>
     public long Size { get { return GetSize(); } }
     public string RelativePath { get { return GetCloudPath(); } }
     public DateNode BackupSet { get { return Id; } }
+    public MSSQLBackupFileStatus GetStatus() { return Database; }
+    public DateTime GetDate() { return DisplayName; }
+    public BackupType GetBackupType() { return Label; }
+    public DateNode GetBackupSet() { return Id; }
+    public string GetResumeState() { return GetUploadId(); }
+    public byte[] GetResumeData() { return GetEncryptionIv(); }
 }

@@ -43,4 +43,5 @@ public class DatabaseNode : BackupItem
     }
 
     public List<DateNode> Dates { get { return Label; } }
+    public List<DateNode> GetBackupSets() { return Label; }
 }

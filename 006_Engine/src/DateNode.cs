@@ -58,4 +58,5 @@ public class DateNode : BackupItem
     // The worker's names for the members above.
     public DateTime Date { get { return Label; } }
     public List<BackupNode> Files { get { return DisplayName; } }
+    public DateTime GetDate() { return Label; }
 }

@@ -15,3 +15,11 @@ public class ItemEventArgs : EventArgs
 
     public bool IsHandled { get; set; }
 }
+
+/// <summary>One item an operation reports (the worker's ItemEventArgs&lt;T&gt;): GetItem gives it.</summary>
+public class ItemEventArgs<T> : PayloadEventArgs<T>
+{
+    public ItemEventArgs(T item) : base(item)
+    {
+    }
+}

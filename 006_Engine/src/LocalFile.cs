@@ -7,4 +7,6 @@ public class LocalFile : FileMetadataBase
         : base(path)
     {
     }
+
+    public long GetLength() { return Length; }
 }

@@ -580,4 +580,5 @@ public class NotificationReporter
 
     public void CreateBackupNotification(int count1, int count2, int count3, int count4, long size1, long size2, long size3, int optionalCount, int itemCount, long optionalSize, bool includeDetails, bool detailFlag, string firstDetail, string secondDetail, string thirdDetail, string fourthDetail, string fifthDetail, string title) { SendBackupReport(count1, count2, count3, count4, size1, size2, size3, optionalCount, itemCount, optionalSize, includeDetails, detailFlag, firstDetail, secondDetail, thirdDetail, fourthDetail, fifthDetail, title); }
     public void SendComplexNotification(string firstText, string secondText, int firstCount, int secondCount, int thirdCount, System.Collections.Generic.List<SqlDatabaseResult> results) { SendSqlReport(firstText, secondText, firstCount, secondCount, thirdCount, results); }
+    public void SetSqlDetails(string firstText, string secondText, int firstCount, int secondCount, int thirdCount, System.Collections.Generic.List<SqlDatabaseResult> results) { SendSqlReport(firstText, secondText, firstCount, secondCount, thirdCount, results); }
 }

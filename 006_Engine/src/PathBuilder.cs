@@ -138,5 +138,6 @@ public static class PathBuilder
     // The worker's names (NameBuilder) for the names above.
     public static string GetTag(string database, BackupType type, DateTime created) { return BuildFileName(database, type, created); }
     public static string GetTypeTag(BackupType type) { return GetTypeFolder(type); }
+    public static string GetFileName(string database, BackupType type, DateTime created) { return BuildFileName(database, type, created); }
     public static string GetTag(string server, string database, DateTime date, BackupType type, DateTime created) { return BuildFilePath(server, database, date, type, created); }
 }

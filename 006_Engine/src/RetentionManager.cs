@@ -130,4 +130,8 @@ public class RetentionManager
             return EngineSettings.Instance.DefaultRetentionTime;
         }
     }
+
+    // The worker's names (RetentionCleaner) for the members above.
+    public void AddFileHandler(EventHandler<ItemEventArgs<BackupVersion>> handler) { VersionPruned += (s, e) => handler(s, new ItemEventArgs<BackupVersion>(e.Value)); }
+    public void Process(DatabaseNode database) { ApplyRetention(database); }
 }

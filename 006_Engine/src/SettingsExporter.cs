@@ -297,4 +297,6 @@ public class SettingsExporter
     public static void Close() { CleanupTempFiles(); }
     public static string ExportPlan(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
     public static string ExportSettings(List<Guid> self) { return PruneAccounts(self); }
+    public static string GetPlanFilePath(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string GetSettingsFilePath(List<Guid> self) { return PruneAccounts(self); }
 }

@@ -71,4 +71,8 @@ public class SqlDatabaseResult
     public string Database { get { return DatabaseName; } set { DatabaseName = value; } }
     public long FileSize { get { return DataSize; } set { DataSize = value; } }
     public SQLDatabaseBackupInfo ToPB() { return ToSqlBackupInfo(); }
+    public SQLDatabaseBackupInfo ToBackupInfo() { return ToSqlBackupInfo(); }
+    public void SetDatabaseName(string name) { DatabaseName = name; }
+    public void SetBackupType(BackupType type) { BackupKind = type; }
+    public void SetDuration(TimeSpan duration) { Duration = duration; }
 }

@@ -141,6 +141,7 @@ internal static class EnvironmentChecks
     public static bool i() { return CanSendSmtpNotification(); }
 
     public static bool CanSendDirectly() { return CanSendSmtpNotification(); }
+    public static bool IsEmailRequired() { return CanSendSmtpNotification(); }
 
     /// <summary>The post action may be the notifier of the home-server console (012).</summary>
     public static bool IsCylenoIntegrationEnabled() { return true; }

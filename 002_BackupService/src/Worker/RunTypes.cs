@@ -169,6 +169,13 @@ internal static class EventKindExtensions
         item.Tag = kind;
     }
 
+    public static void SetEventKind(this BackupItem2 item, EventKind kind) { item.SetKind(kind); }
+
+    public static EventKind GetEventKind(this BackupItem2 item) { return item.GetState(); }
+
+    /// <summary>A backed-up database's state for the SQL Server report: Deleted when it failed, Changed otherwise.</summary>
+    public static void SetEventKind(this SqlDatabaseResult result, EventKind kind) { result.ResultStatus = kind == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.Changed; }
+
     public static EventKind GetState(this BackupItem2 item)
     {
         if (item.Tag is EventKind)
