@@ -13,6 +13,19 @@ using BackupArchiveWriter = FileListCollector;
 using BackupEngine = CloudHistoryDatabase;
 using FileOperation = TransferQueue;
 using StorageOperation = FileVersionItem;
+using CancelSignal = VssSnapshotManager;
+using FormatHelper = BackupConvert;
+using DurationFormatter = BackupConvert;
+using RemoteFolders = FileSystemHelper2;
+using FileTimes = LocalFile;
+using VmRestoreEvent = BackupFile2;
+using BackupOptions = BackupSettings;
+using ExchangeHistoryPaths = BackupPaths;
+using ConnectionPathBuilder = SettingsExporter;
+using BackupDataFile = LocalFile;
+using BackupNotification = NotificationReporter;
+using StatusMessageEventArgs = StatusEventArgs;
+using VssStatusEventArgs = TorbeRo.Base.StreamImpl.RetryEventArgs;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -37,7 +50,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                         if (!backupData.VSSCompleteCalled)
                         {
                             Log2.DebugFormat(Localization.LogMessages.EndVssBackup(), backupData.DatabaseName, backupData.Success);
-                            VssSnapshotManager.NotifyComponentChanged(backupData.StorageGroupName, backupData.DatabaseName, backupData.Success);
+                            CancelSignal.EndBackup(backupData.StorageGroupName, backupData.DatabaseName, backupData.Success);
                             backupData.VSSCompleteCalled = true;
                         }
                         else
@@ -65,9 +78,12 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         m_backupPlanStatus = new PlanStatus(plan.ID);
 
         this.SetStatus(m_backupPlanStatus);
-        ((BackupPlanRunner2)this).Status.SetEngineMode();
-        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.InProgress);
+        ((BackupPlanRunner2)this).Status().SetEngineMode();
+        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.InProgress);
     }
+
+    /// <summary>The run's lock object (BackupPlanRunner2.SyncLock).</summary>
+    private new object SyncLock() { return base.SyncLock; }
 
     private bool IsInterrupted
     {
@@ -93,7 +109,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             base.LogRunInfo();
             Log2.InfoFormat(Localization.LogMessages.DatabasesCopiedFormat(), m_copied);
             if (m_failed > 0) Log2.InfoFormat(Localization.LogMessages.DatabasesFailedFormat(), m_failed);
-            Log2.InfoFormat(Localization.LogMessages.FilesSummaryFormat(), m_backupPlanStatus.TotalUploadedFileCount, BackupConvert.FormatByteSize(m_backupPlanStatus.TotalUploadedFileSize), m_backupPlanStatus.TotalDeletedFileCount, m_backupPlanStatus.TotalFailedFileCount);
+            Log2.InfoFormat(Localization.LogMessages.FilesSummaryFormat(), m_backupPlanStatus.TotalUploadedFileCount, FormatHelper.GetStringFromFileSize(m_backupPlanStatus.TotalUploadedFileSize), m_backupPlanStatus.TotalDeletedFileCount, m_backupPlanStatus.TotalFailedFileCount);
         }
         catch (Exception ex)
         {
@@ -110,16 +126,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         List<ExchangeFile> res = new List<ExchangeFile>();
 
         List<string> allfiles = new List<string>();
-        allfiles.AddRange(FileSystemHelper2.ListFiles(searchDirectory, Localization.LogMessages.FlogFilePattern()));
-        allfiles.AddRange(FileSystemHelper2.ListFiles(searchDirectory, Localization.LogMessages.LogFilePattern()));
+        allfiles.AddRange(RemoteFolders.GetFilesIfDirExists(searchDirectory, Localization.LogMessages.FlogFilePattern()));
+        allfiles.AddRange(RemoteFolders.GetFilesIfDirExists(searchDirectory, Localization.LogMessages.LogFilePattern()));
         foreach (string fi in allfiles)
         {
             ExchangeFile exchFile = new ExchangeFile();
 
-            exchFile.DateModifiedUTC = new LocalFile(fi).LastWriteTimeUtc;
-            exchFile.HistoryPath = string.Format(Localization.LogMessages.RelatedFileHistoryPathFormat(), historyDirectory, PathHelper.GetFileName(fi));
+            exchFile.DateModifiedUTC = FileTimes.GetLastWriteTimeUtc(fi);
+            exchFile.HistoryPath = string.Format(Localization.LogMessages.RelatedFileHistoryPathFormat(), historyDirectory, PathBuilder.GetFileName(fi));
 
-            this.FileBackup.AddFileToHistoryPath(fi, exchFile.HistoryPath, DateTime.MinValue);
+            this.FileBackup.BackupFile(fi, exchFile.HistoryPath, false);
 
             res.Add(exchFile);
         }
@@ -129,14 +145,14 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
     protected override void ExecuteBackup()
     {
-        List<BackupFile2> operations = null;
+        List<VmRestoreEvent> operations = null;
 
         #region Collect backup-data
 
         this.InitializeBackup(true);
 
         // Create backup file options.
-        BackupSettings settings = this.Status();
+        BackupOptions settings = this.Status();
 
         settings.BackupEmptyFolders = false;
         settings.BackupFilter.FilterType = FilterTypes.ByExplicitFileList;
@@ -151,39 +167,38 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         Connection.SetBackupOptions(true, settings);
 
         ArchiveWriter = new BackupArchiveWriter(m_plan.ID, this.Snapshot,
-                                         (PlanStatus)((BackupPlanRunner2)this).Status);
+                                         (PlanStatus)((BackupPlanRunner2)this).Status());
         ((BackupArchiveWriter)ArchiveWriter).AddCompletedHandler(EndVssBackup);
 
         if (!IsInterrupted)
         {
             FileBackup = new FileBackupEngine(settings, BackupJob2, CancelToken, null, null);
 
-            VssSnapshotManager.StatusChanged += OnVssAborted;
-            VssSnapshotManager.StatusCleared += OnVssAbortReset;
+            CancelSignal.AddAbortHandler(OnVssAborted);
+            CancelSignal.AddAbortResetHandler(OnVssAbortReset);
             VssSnapshotManager.SnapshotProgress += OnVssStatusChanged;
 
-            // Runs for every item the session adds. Only BackupFile2 items are recorded, and
+            // Runs for every item the session adds. Only VmRestoreEvent items are recorded, and
             // only while a target list is set. Every item is still checked against the size limit.
             EventHandler<PayloadEventArgs<BackupItem2>> operationAdded = (sender, e) =>
             {
-                BackupFile2 op = e.Value as BackupFile2;
+                VmRestoreEvent op = e.Item as VmRestoreEvent;
                 if (op != null)
                 {
-                    if (((BackupItem2)op).HistoryPath.StartsWith(HistoryPathHelper.ExchangeFolderName))
+                    if (op.Path.StartsWith(HistoryPathHelper.ExchangeFolderName))
                     {
-                        // Removes the folder name and the one separator after it from the
-                        // history path and keeps the rest as HistoryName. For a folder name "X",
-                        // "X\db\file" becomes "db\file".
-                        op.HistoryName = ((BackupItem2)op).HistoryPath.Substring(HistoryPathHelper.ExchangeFolderName.Length + 1);
+                        // Removes the folder name and the one separator after it. For a folder
+                        // name "X", "X\db\file" becomes "db\file".
+                        op.Path = op.Path.Substring(HistoryPathHelper.ExchangeFolderName.Length + 1);
                     }
 
                     if (operations != null) operations.Add(op);
                 }
 
-                CheckSizeLimit(e.Value);
+                CheckSizeLimit(e.Item);
             };
 
-            FileBackup.AddTaskFinished(operationAdded);
+            FileBackup.AddItemHandler(operationAdded);
 
             #region clear cache for affected volumes
             // The set keeps each volume root once when databases and storage groups share a
@@ -192,31 +207,31 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
             foreach (Database database in m_plan.Databases)
             {
-                affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(database.DataFilePath));
+                affectedVolumes.Add(CancelSignal.GetVolumeRoot(database.DataFilePath));
 
                 if (!String.IsNullOrEmpty(database.LogFolderPath))
                 {
-                    affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(database.LogFolderPath));
+                    affectedVolumes.Add(CancelSignal.GetVolumeRoot(database.LogFolderPath));
                 }
 
                 if (!string.IsNullOrEmpty(database.StorageGroupName))
                 {
                     // A database that names a storage group expects that group to be found in the
                     // plan, because its LogPath is read with no null check.
-                    affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(m_plan.GetStorageGroupByName(database.StorageGroupName).LogPath));
+                    affectedVolumes.Add(CancelSignal.GetVolumeRoot(m_plan.GetStorageGroupByName(database.StorageGroupName).LogPath));
                 }
 
                 // Every database is registered with the cancel signal before any file is read.
                 // EndVssBackup later ends them by the same storage group and database names.
-                VssSnapshotManager.RegisterComponent(database.StorageGroupName, database.Name);
+                CancelSignal.AddDatabase(database.StorageGroupName, database.Name);
             }
 
             foreach (StorageGroup storageGroup in m_plan.StorageGroups)
             {
-                affectedVolumes.Add(VssSnapshotManager.ResolveVolumeRoot(storageGroup.LogPath));
+                affectedVolumes.Add(CancelSignal.GetVolumeRoot(storageGroup.LogPath));
             }
 
-            VssSnapshotManager.ClearCachedVolumes(affectedVolumes, CancelToken);
+            CancelSignal.ClearCacheForVolumes(affectedVolumes, CancelToken);
             #endregion
 
             //Filter files
@@ -236,19 +251,18 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 b.Encrypted = m_plan.UseEncryption;
                 // Milliseconds are dropped, so this time is also used unchanged as the backup file
                 // date and the metadata date.
-                DateTime utcNow = DateTime.UtcNow;
-                b.CreateDateUTC = new DateTime(utcNow.Ticks - utcNow.Ticks % TimeSpan.TicksPerSecond, DateTimeKind.Utc);
+                b.CreateDateUTC = FormatHelper.RemoveMilliseconds(DateTime.UtcNow);
 
                 // The item handler adds each new operation to whatever list `operations` points to
                 // at that moment. Pointing it at this database's list here sends the data file's
                 // operations to this database.
                 operations = b.Operations;
 
-                string relativeNameOfDataFile = PathHelper.GetFileName(databaseObj.DataFilePath);
-                string srcFile = VssSnapshotManager.GetSnapshotPath(databaseObj.DataFilePath, CancelToken);
-                string destFile = BackupPaths.BuildPathOrFallback(true, m_plan.InstanceName, databaseObj.StorageGroupName, databaseObj.Name, relativeNameOfDataFile);
+                string relativeNameOfDataFile = PathBuilder.GetFileName(databaseObj.DataFilePath);
+                string srcFile = CancelSignal.ExpandPath(databaseObj.DataFilePath, CancelToken);
+                string destFile = ExchangeHistoryPaths.CreateDataFilePath(true, m_plan.InstanceName, databaseObj.StorageGroupName, databaseObj.Name, relativeNameOfDataFile);
 
-                FileBackup.AddFileToHistoryPath(srcFile, destFile, b.CreateDateUTC);
+                FileBackup.BackupExchangeFile(srcFile, destFile, b.CreateDateUTC, false);
 
                 DateTime srcModifyTime;
 
@@ -258,11 +272,11 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 // an exception.
                 if (operations.Count == 1)
                 {
-                    srcModifyTime = operations[0].ModifyDate;
+                    srcModifyTime = operations[0].ModifyDateUTC;
                 }
                 else
                 {
-                    TorbeRo.Backup.Engine.PlanHistory.File file = this.Snapshot.GetFile(destFile);
+                    TorbeRo.Backup.Engine.PlanHistory.File file = this.Snapshot.GetFileInfo(destFile);
 
                     if (file != null && file.LastVersion != null)
                     {
@@ -277,7 +291,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 b.AddDataFile(new ExchangeFile { DateModifiedUTC = srcModifyTime, HistoryPath = destFile });
 
                 // A missing data file is only flagged here. The database stays in the list.
-                if (!FileHelper.Exists(srcFile))
+                if (!FileUtils.Exists(srcFile))
                 {
                     b.PathNotFoundError = true;
                 }
@@ -286,16 +300,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 {
                     if (!String.IsNullOrEmpty(databaseObj.LogFolderPath))
                     {
-                        string logPath = VssSnapshotManager.GetSnapshotPath(databaseObj.LogFolderPath, CancelToken);
+                        string logPath = CancelSignal.ExpandPath(databaseObj.LogFolderPath, CancelToken);
 
                         // An inaccessible log folder marks the database but does not stop the scan
                         // of that folder.
-                        if (!FileSystemHelper2.DirectoryExists(logPath))
+                        if (!RemoteFolders.VerifyAccessToPath(logPath))
                         {
                             b.PathNotFoundError = true;
                         }
 
-                        string hlogPath = BackupPaths.BuildItemPath(true, m_plan.InstanceName, databaseObj.Name, false, null);
+                        string hlogPath = ExchangeHistoryPaths.CreateLogsDirectory(true, m_plan.InstanceName, databaseObj.Name, false, null);
 
                         var relatedFiles = GetRelatedFiles(logPath, hlogPath);
 
@@ -314,10 +328,10 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                         // group, not on the first database that reached it.
                         operations = mgOps.GetOperations();
 
-                        string storageGroupLogFolder = VssSnapshotManager.GetSnapshotPath(m_plan.GetStorageGroupByName(databaseObj.StorageGroupName).LogPath, CancelToken);
-                        string storageGroupLogsHistoryDirectory = BackupPaths.BuildDataPath(true, m_plan.InstanceName, databaseObj.StorageGroupName, false);
+                        string storageGroupLogFolder = CancelSignal.ExpandPath(m_plan.GetStorageGroupByName(databaseObj.StorageGroupName).LogPath, CancelToken);
+                        string storageGroupLogsHistoryDirectory = ExchangeHistoryPaths.CreateStorageGroupLogsDirectory(true, m_plan.InstanceName, databaseObj.StorageGroupName, false);
 
-                        if (!FileSystemHelper2.DirectoryExists(storageGroupLogFolder))
+                        if (!RemoteFolders.VerifyAccessToPath(storageGroupLogFolder))
                         {
                             mgOps.SetPathError(true);
                         }
@@ -349,24 +363,24 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // not interrupted. The UI settings file is skipped when it does not exist.
         if (!IsInterrupted && m_plan.SavePlanInCloud)
         {
-            string plan = SettingsExporter.ResolvePlanPath(Plan, true);
-            FileBackup.AddFile(plan, ConnectionInfo.GetPlanFileName(Plan));
+            string plan = ConnectionPathBuilder.GetPlanXml(Plan, true);
+            FileBackup.BackupFile(plan, ConnectionInfo.GetPlanFileName(Plan));
 
-            string uiSettings = SettingsExporter.PruneAccounts(new List<Guid>());
+            string uiSettings = ConnectionPathBuilder.GetUISettingsXml(new List<Guid>());
             if (uiSettings != null)
             {
-                FileBackup.AddFile(uiSettings, EngineSettings.FileName);
+                FileBackup.BackupFile(uiSettings, EngineSettings.FileName);
             }
 
-            if (FileHelper.Exists(EngineSettings.UISettings))
+            if (FileUtils.Exists(EngineSettings.UISettings))
             {
-                FileBackup.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
+                FileBackup.BackupFile(EngineSettings.UISettings, EngineSettings.UISettings);
             }
         }
 
         // Update status.
-        ((BackupPlanRunner2)this).Status.Description = string.Empty;
-        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Uploading);
+        ((BackupPlanRunner2)this).Status().Description = string.Empty;
+        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Uploading);
 
         // Detaching the list stops the plan and settings files above, and any later uploads, from
         // being added to the last database's operations.
@@ -416,7 +430,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                     ExchangeFile backupInfo = new ExchangeFile();
 
                     backupInfo.DateModifiedUTC = backupObj.CreateDateUTC;
-                    backupInfo.HistoryPath = BackupPaths.BuildPathWithDefaults(true, m_plan.InstanceName, backupObj.StorageGroupName, backupObj.DatabaseName);
+                    backupInfo.HistoryPath = ExchangeHistoryPaths.CreateMetadataFilePath(true, m_plan.InstanceName, backupObj.StorageGroupName, backupObj.DatabaseName);
 
                     backupObj.Files.Add(backupInfo);
 
@@ -435,7 +449,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 // still deleted.
                 try
                 {
-                    FileHelper.Delete(file);
+                    FileUtils.Delete(file);
                 }
                 catch (Exception ex)
                 {
@@ -449,8 +463,8 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         if (!IsInterrupted)
         {
             // Update status.
-            ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.DeletingInProgress);
-            ((BackupPlanRunner2)this).Status.Progress = 85;
+            ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.DeletingInProgress);
+            ((BackupPlanRunner2)this).Status().Progress = 85;
 
             ((BackupEngine)BackupJob2).BeginUpdate();
 
@@ -463,7 +477,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             filesListToDelete.AddRange(filesDeletion.DeleteOrphanedFiles());
 
             m_backupPlanStatus.FilesToDeleteCount = filesListToDelete.Count;
-            ((BackupPlanRunner2)this).Status.Progress = 85;
+            ((BackupPlanRunner2)this).Status().Progress = 85;
 
             Log2.InfoFormat(Localization.LogMessages.FilesToDeleteFormat(), filesListToDelete.Count);
 
@@ -500,13 +514,13 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             }
 
             this.Snapshot.NotifyBackupInMemory(exchangeData, true);
-            string tmp = PathHelper.GetTempFilePath();
+            string tmp = PathBuilder.GetTempFile();
 
             JsonSerializer<ExchangeBackupData>.Serialize(tmp, exchangeData, null, false);
-            System.IO.File.SetLastWriteTimeUtc(tmp, exchangeData.CreateDateUTC);
+            (new BackupDataFile(tmp)).SetDateUTC(exchangeData.CreateDateUTC);
             // The temp file is uploaded under the database's metadata history path. The same path
             // is recorded as the metadata entry in the Files list later.
-            FileBackup.AddFileToHistoryPath(tmp, BackupPaths.BuildPathWithDefaults(true, m_plan.InstanceName, exchangeData.StorageGroupName, exchangeData.DatabaseName), DateTime.MinValue);
+            FileBackup.BackupFile(tmp, tmp, ExchangeHistoryPaths.CreateMetadataFilePath(true, m_plan.InstanceName, exchangeData.StorageGroupName, exchangeData.DatabaseName), false);
 
             m_metadataFiles.Add(tmp);
 
@@ -533,9 +547,9 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             return ExecutionStatus.BackupError;
         }
 
-        if (VssSnapshotManager.GetLastException() != null)
+        if (CancelSignal.AbortException != null)
         {
-            lastError = new GeneralError(VssSnapshotManager.GetLastException().Message);
+            lastError = new GeneralError(CancelSignal.AbortException.Message);
 
             return ExecutionStatus.Error;
         }
@@ -550,7 +564,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
     {
         base.Dispose();
 
-        VssSnapshotManager.DisposeActiveOperations();
+        CancelSignal.Reset();
     }
 
     /// <summary>
@@ -558,7 +572,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
     /// </summary>
     internal override void Interrupt(EngineInterruptedReason reason)
     {
-        lock (this.SyncLock)
+        lock (this.SyncLock())
         {
             if (this.IsInterruptedFlag)
             {
@@ -582,7 +596,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // Any failure while building notifications is logged and never escapes completion.
         try
         {
-            string error = ((BackupPlanRunner2)this).Status.Error == null ? string.Empty : ((BackupPlanRunner2)this).Status.Error.Message;
+            string error = ((BackupPlanRunner2)this).Status().Error == null ? string.Empty : ((BackupPlanRunner2)this).Status().Error.Message;
             List<ExchangeDatabaseBackupInfo> databasesInfo = new List<ExchangeDatabaseBackupInfo>();
 
             // The copied and failed counters are only incremented here. They stay zero until
@@ -608,12 +622,12 @@ internal class ExchangeBackupRunner : BackupPlanRunner
             {
                 // With the notification server enabled and SMTP in use, a built notification is
                 // filled in. Otherwise the Exchange-specific notification is sent directly.
-                if (EnvironmentChecks.CanSendSmtpNotification()
+                if (EnvironmentChecks.IsNotificationServerEnabled()
                     && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
-                    NotificationReporter notification = this.BuildNotification(error, true);
+                    BackupNotification notification = this.BuildNotification(error, true);
 
-                    notification.SendExchangeReport(m_plan.InstanceName, m_plan.ExchangeVersion,
+                    notification.SetNotificationParams(m_plan.InstanceName, m_plan.ExchangeVersion,
                                                        m_scanned,
                                                        m_copied, m_failed,
                                                        databasesInfo);
@@ -671,7 +685,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                         notificationBuilder.Append(Environment.NewLine);
 
                         notificationBuilder.Append(Localization.LogMessages.DurationLabel());
-                        notificationBuilder.Append(BackupConvert.FormatDuration(((BackupPlanRunner2)this).Status.ElapsedTime));
+                        notificationBuilder.Append(DurationFormatter.Format(((BackupPlanRunner2)this).Status().ElapsedTime));
                         notificationBuilder.Append(Environment.NewLine);
 
                         if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -790,22 +804,22 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         }
     }
 
-    private void OnVssAborted(object sender, StatusEventArgs e)
+    private void OnVssAborted(object sender, StatusMessageEventArgs e)
     {
-        ((BackupPlanRunner2)this).Status.Description = e.GetStatusMessage();
-        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Preparing);
+        ((BackupPlanRunner2)this).Status().Description = e.Message;
+        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Preparing);
     }
 
-    private void OnVssAbortReset(object sender, StatusEventArgs e)
+    private void OnVssAbortReset(object sender, StatusMessageEventArgs e)
     {
-        ((BackupPlanRunner2)this).Status.Description = e.GetStatusMessage();
-        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.InProgress);
+        ((BackupPlanRunner2)this).Status().Description = e.Message;
+        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.InProgress);
     }
 
-    private void OnVssStatusChanged(object sender, RetryEventArgs e)
+    private void OnVssStatusChanged(object sender, VssStatusEventArgs e)
     {
-        ((BackupPlanRunner2)this).Status.Description = e.Message;
-        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Preparing);
+        ((BackupPlanRunner2)this).Status().Description = e.Message;
+        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Preparing);
     }
 
     /// <summary>
@@ -814,16 +828,16 @@ internal class ExchangeBackupRunner : BackupPlanRunner
     /// </summary>
     private class StorageGroupFiles
     {
-        private List<BackupFile2> m_operations;
+        private List<VmRestoreEvent> m_operations;
         private List<ExchangeFile> m_files;
         private bool m_pathError;
 
-        public List<BackupFile2> GetOperations()
+        public List<VmRestoreEvent> GetOperations()
         {
             return m_operations;
         }
 
-        private void SetOperations(List<BackupFile2> operations)
+        private void SetOperations(List<VmRestoreEvent> operations)
         {
             m_operations = operations;
         }
@@ -850,7 +864,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
         public StorageGroupFiles()
         {
-            this.SetOperations(new List<BackupFile2>());
+            this.SetOperations(new List<VmRestoreEvent>());
             this.SetFiles(new List<ExchangeFile>());
         }
     }

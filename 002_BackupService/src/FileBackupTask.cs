@@ -7,15 +7,13 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Status;
 using BackupRunner = Engine::BackupJob;
 using BackupEngine = CloudHistoryDatabase;
+using RemoteFolders = FileSystemHelper2;
 
 class FileBackupTask : BackupJob
 {
 	private readonly TorbeRo.Backup.Engine.Plan.Plan plan;
 	private FileBackupEngine session;
 	private BackupPlanner planner;
-
-	/// <summary>The files stored for the plan's account, as the run's history holds them (Snapshot).</summary>
-	private DatabaseUtil RemoteFolders { get { return Snapshot; } }
 
 	public FileBackupTask(TorbeRo.Backup.Engine.Plan.Plan plan)
 		: base(plan)

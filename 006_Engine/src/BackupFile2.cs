@@ -731,4 +731,6 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	public void SetResumeData(byte[] iv) { EncryptionIV = iv; }
 	/// <summary>From the file's time (the start of its backup) to the end of its upload; zero while not uploaded.</summary>
 	public TimeSpan GetDuration() { return EndTime == DateTime.MinValue ? TimeSpan.Zero : EndTime.ToUniversalTime().Subtract(ModifyDate.ToUniversalTime()); }
+	/// <summary>The history path; setting it sets the name the file is kept under (HistoryName).</summary>
+	public string Path { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
 }

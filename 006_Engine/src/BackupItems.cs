@@ -115,6 +115,7 @@ public abstract class BackupItem2 {
     public string FilePath { get { return HistoryPath; } }
     public Exception GetException() { return Error; }
     public void SetException(Exception error) { Error = error; }
+    public DateTime ModifyDateUTC { get { return ModifyDate; } }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {

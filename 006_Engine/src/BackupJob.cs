@@ -966,4 +966,10 @@ public abstract class BackupJob : IDisposable
     public void Run(PlanItems items, PlanItems excludedItems, Guid listBackupId) { BackupItemsWithExtra(items, excludedItems, listBackupId); }
     public void Reset() { ResetCounters(); }
     public void UploadFile(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
+    public void AddItemHandler(EventHandler<PayloadEventArgs<BackupItem2>> handler) { AddTaskFinished(handler); }
+    public void BackupFile(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
+    /// <summary>Backs up a local file under a history path, dated with the file's own time.</summary>
+    public BackupFile2 BackupFile(string localPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
+    public BackupFile2 BackupFile(string localPath, string fullPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
+    public BackupFile2 BackupExchangeFile(string localPath, string historyPath, DateTime modifyDate, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, modifyDate); }
 }

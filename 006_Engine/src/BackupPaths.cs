@@ -155,4 +155,10 @@ public static class BackupPaths
     {
         return BuildPathOrFallback(isExchange, computerName, dirName, name, GetMetadataFolderName());
     }
+
+    // The worker's names (ExchangeHistoryPaths) for the paths above.
+    static public string CreateDataFilePath(bool isExchange, string computerName, string dirName, string name, string additionDirName) { return BuildPathOrFallback(isExchange, computerName, dirName, name, additionDirName); }
+    static public string CreateLogsDirectory(bool isExchange, string computerName, string dirName, bool isFile, string additionDirs) { return BuildItemPath(isExchange, computerName, dirName, isFile, additionDirs); }
+    static public string CreateStorageGroupLogsDirectory(bool isExchange, string computerName, string dirName, bool isFile) { return BuildDataPath(isExchange, computerName, dirName, isFile); }
+    static public string CreateMetadataFilePath(bool isExchange, string computerName, string dirName, string name) { return BuildPathWithDefaults(isExchange, computerName, dirName, name); }
 }

@@ -86,4 +86,8 @@ public static class FileSystemHelper2
         }
         return Directory.GetFiles(path, searchPattern);
     }
+
+    // The worker's names (RemoteFolders) for the folder checks above.
+    public static string[] GetFilesIfDirExists(string path, string searchPattern) { return ListFiles(path, searchPattern); }
+    public static bool VerifyAccessToPath(string path) { return DirectoryExists(path); }
 }

@@ -299,4 +299,6 @@ public class SettingsExporter
     public static string ExportSettings(List<Guid> self) { return PruneAccounts(self); }
     public static string GetPlanFilePath(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
     public static string GetSettingsFilePath(List<Guid> self) { return PruneAccounts(self); }
+    public static string GetPlanXml(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string GetUISettingsXml(List<Guid> self) { return PruneAccounts(self); }
 }

@@ -28,6 +28,8 @@ public class StatusEventArgs : EventArgs
     {
         SetStatusMessage(status);
     }
+
+    public string Message { get { return GetStatusMessage(); } }
 }
 
 /// <summary>
@@ -608,4 +610,12 @@ public static class VssSnapshotManager
     public static BaseError GetError() { return GetCurrentError(); }
     public static bool HasException() { return GetLastException() != null; }
     public static void Reset() { DisposeActiveOperations(); }
+    public static void EndBackup(string drive, string database, bool succeeded) { NotifyComponentChanged(drive, database, succeeded); }
+    public static void AddAbortHandler(EventHandler<StatusEventArgs> handler) { StatusChanged += handler; }
+    public static void AddAbortResetHandler(EventHandler<StatusEventArgs> handler) { StatusCleared += handler; }
+    public static string GetVolumeRoot(string filePath) { return ResolveVolumeRoot(filePath); }
+    public static void AddDatabase(string drive, string database) { RegisterComponent(drive, database); }
+    public static void ClearCacheForVolumes(IEnumerable<string> volumeRoots, ICancelable cancelable) { ClearCachedVolumes(volumeRoots, cancelable); }
+    public static string ExpandPath(string path, ICancelable cancelable) { return GetSnapshotPath(path, cancelable); }
+    public static Exception AbortException { get { return GetLastException(); } }
 }

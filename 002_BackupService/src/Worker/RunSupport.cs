@@ -142,6 +142,7 @@ internal static class EnvironmentChecks
 
     public static bool CanSendDirectly() { return CanSendSmtpNotification(); }
     public static bool IsEmailRequired() { return CanSendSmtpNotification(); }
+    public static bool IsNotificationServerEnabled() { return CanSendSmtpNotification(); }
 
     /// <summary>The post action may be the notifier of the home-server console (012).</summary>
     public static bool IsCylenoIntegrationEnabled() { return true; }

@@ -1098,8 +1098,7 @@ public class DatabaseUtil : BackupDatabase
 
     public long GetTotalSize() { return GetTotalCompressedSize(); }
     public File FindFile(string historyPath) { return GetFile(historyPath); }
+    public File GetFileInfo(string historyPath) { return GetFile(historyPath); }
     public void MarkDeleted(File file, bool deleted) { RemoveRootInfo(file, deleted); }
-    /// <summary>Whether the history holds the file of a local path.</summary>
-    public bool Exists(string localPath) { return GetFile(HistoryPathHelper.GetHistoryPathFromLocal(localPath, null, null)) != null; }
 }
 
