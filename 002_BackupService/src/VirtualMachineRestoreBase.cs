@@ -9,6 +9,12 @@ internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
     protected FileBackupEngine Context;
     protected BackupOptions Storage;
 
+    /// <summary>The plan's copy options (BackupPlanRunner.Status()).</summary>
+    protected new BackupOptions Status { get { return base.Status(); } }
+
+    /// <summary>The plan's mutex (BackupPlanRunner2.GetMutex), where BackupPlanRunner.GetMutex() gives the error counter.</summary>
+    protected new System.Threading.Mutex GetMutex() { return ((BackupPlanRunner2)this).GetMutex(); }
+
     protected VirtualMachineRestoreBase(BackupVirtualMachinesPlan p)
         : base(p)
     {

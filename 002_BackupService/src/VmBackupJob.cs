@@ -1,3 +1,4 @@
+extern alias Engine;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -20,13 +21,33 @@ using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Backup.VM;
 using TorbeRo.Backup.VM.ESXi.Config;
 using TorbeRo.Base.StreamImpl;
+using BackupRunner = Engine::BackupJob;
+using VmRestoreEvent = BackupFile2;
+using ie = LocalFile;
+using BackupDataFile = LocalFile;
+using @if = FileHelper;
+using ParentFolder = BackupVersionList;
+using dg = BackupPaths2;
+using Ge = TorbeRo.Client.Command.TransferDirection;
+using eZ = FileVersionNode;
+using BackupEngine = CloudHistoryDatabase;
+using fk = FileVersionItem;
+using DI = PathVersionSource;
+using dq = IRetentionSettings;
+using FileOperation = TransferQueue;
+using FormatHelper = BackupConvert;
+using DurationFormatter = BackupConvert;
+using ReportEntry = BackupHistoryEntry;
+using ReportService = HistoryQueue;
+using BackupSession2 = FileListCollector;
+using ConnectionPathBuilder = SettingsExporter;
 
 internal class VmBackupJob : VirtualMachineRestoreBase
 {
     #region Definitions
     private class VmBackupSession : IDisposable
     {
-        private readonly Dictionary<BackupFile2, VMFile> _vmFiles;
+        private readonly Dictionary<VmRestoreEvent, VMFile> _vmFiles;
 
         private readonly List<string> _backupConfigFiles = new List<string>();
 
@@ -51,7 +72,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
         public VmBackupSession(BackupVirtualMachinesPlan plan, string vmName, DateTime startTime, ICancelable cancelable)
         {
-            _vmFiles = new Dictionary<BackupFile2, VMFile>();
+            _vmFiles = new Dictionary<VmRestoreEvent, VMFile>();
 
             BackupData = new VMBackupData(vmName, startTime);
             BackupData.HostName = plan.Host;
@@ -73,7 +94,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             foreach (var vmFilePair in _vmFiles)
             {
-                vmFilePair.Value.Size = vmFilePair.Key.HistoryVersion != null ? vmFilePair.Key.HistoryVersion.CompressedSize : ((BackupItem2)vmFilePair.Key).CompressedSize;
+                vmFilePair.Value.Size = vmFilePair.Key.i();
 
                 BackupData.OriginalSize += vmFilePair.Value.OriginalSize;
                 BackupData.CompressedSize += vmFilePair.Value.Size;
@@ -84,11 +105,11 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             VMConfigESXi vmConfig = snapshot.C();
 
-            var tmpFileName = PathHelper.GetTempFilePath();
+            var tmpFileName = PathBuilder.b();
 
-            JsonSerializer<VMConfigESXi>.Serialize(tmpFileName, vmConfig, (Type[])null, false);
+            JsonSerializer<VMConfigESXi>.A(tmpFileName, vmConfig, (Type[])null, false);
 
-            System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
+            ((ie)new BackupDataFile(tmpFileName)).c(BackupData.CreateDateUTC);
 
             _backupConfigFiles.Add(tmpFileName);
 
@@ -99,22 +120,22 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             UpdateSizes();
 
-            var tmpFileName = PathHelper.GetTempFilePath();
+            var tmpFileName = PathBuilder.b();
 
-            JsonSerializer<VMBackupData>.Serialize(tmpFileName, BackupData, (Type[])null, false);
+            JsonSerializer<VMBackupData>.A(tmpFileName, BackupData, (Type[])null, false);
 
-            System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
+            ((ie)new BackupDataFile(tmpFileName)).c(BackupData.CreateDateUTC);
 
             _backupConfigFiles.Add(tmpFileName);
 
             return tmpFileName;
         }
 
-        public void AddVmFile(BackupFile2 fileItem)
+        public void AddVmFile(VmRestoreEvent fileItem)
         {
             VMFile vmFile = new VMFile();
             vmFile.DateModifiedUTC = ((BackupItem2)fileItem).ModifyDate;
-            vmFile.Size = fileItem.HistoryVersion != null ? fileItem.HistoryVersion.CompressedSize : ((BackupItem2)fileItem).CompressedSize;
+            vmFile.Size = fileItem.i();
             vmFile.OriginalSize = ((BackupItem2)fileItem).CompressedSize;
             vmFile.HistoryPath = ((BackupItem2)fileItem).HistoryPath;
             BackupData.AddFile(vmFile);
@@ -150,7 +171,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 try
                 {
-                    FileHelper.Delete(tmpFile);
+                    @if.b(tmpFile);
                 }
                 catch (Exception ex)
                 {
@@ -190,7 +211,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
     private void ChangedHandler(object sender, TorbeRo.Backup.VM.ProgressEventArgs2 e)
     {
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.Percent;
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.B();
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
     }
 
@@ -223,7 +244,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         EventHandler<TorbeRo.Backup.VM.ProgressEventArgs2> progressChanged = ChangedHandler;
         if (cancelable != null)
         {
-            cancelable.AddProgressHandler(progressChanged);
+            cancelable.B(progressChanged);
         }
 
         ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
@@ -284,17 +305,17 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                                         EngineSettings.Instance.VMBufferSize,
                                         CancelToken);
 
-                BackupVersionList parentFolder = null;
+                ParentFolder parentFolder = null;
                 var localPath = file.a();
-                var fileVersionHistoryPath = BackupPaths2.BuildFilePath(true, EsxiPlan.Host, vm.hD(), localPath);
+                var fileVersionHistoryPath = dg.A(true, EsxiPlan.Host, vm.hD(), localPath);
 
-                BackupFile2 fileItem;
+                VmRestoreEvent fileItem;
                 // If the upload call throws, the ESXi stream is closed here because nothing else
                 // owns it yet; on success the stream is not closed in this method.
                 try
                 {
-                    parentFolder = BackupJob2.FindFileByPath(fileVersionHistoryPath);
-                    fileItem = FileBackup.AddStreamFile((Stream)easyStream, fileVersionHistoryPath, file.a(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(TorbeRo.Client.Command.TransferDirection));
+                    parentFolder = BackupJob2.b(fileVersionHistoryPath);
+                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.a(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(Ge));
                 }
                 catch
                 {
@@ -310,12 +331,12 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 if (fileItem == null)
                 {
                     VMFile vmFile = new VMFile();
-                    vmFile.FileVersionID = ((FileVersionNode)(object)parentFolder.LatestVersion).Id().DBId;
-                    vmFile.DateModifiedUTC = parentFolder.LatestVersion.ModifyDateUTC;
+                    vmFile.FileVersionID = ((eZ)(object)parentFolder.a()).A().DBId;
+                    vmFile.DateModifiedUTC = parentFolder.a().ModifyDateUTC;
                     vmFile.HistoryPath = fileVersionHistoryPath;
-                    long? originalSize = parentFolder.LatestVersion.OriginalSize;
+                    long? originalSize = parentFolder.a().OriginalSize;
                     vmFile.OriginalSize = originalSize ?? 0L;
-                    vmFile.Size = parentFolder.LatestVersion.CompressedSize;
+                    vmFile.Size = parentFolder.a().CompressedSize;
                     vmSession.BackupData.AddFile(vmFile);
                 }
                 else
@@ -329,14 +350,14 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             // The VM configuration goes through Context, not FileBackup, and is stored under the
             // host and VM path without a disk name.
-            var fileItemVM = Context.AddFileToHistoryPath(vmConfigTmpFile, BackupPaths2.BuildDefaultFilePath(true, EsxiPlan.Host, vm.hD()), DateTime.MinValue);
+            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, dg.A(true, EsxiPlan.Host, vm.hD()), false);
             vmSession.AddVmFile(fileItemVM);
 
             if (!IsInterrupted())
             {
-                ArchiveWriter.Start();
+                ArchiveWriter.Bv();
 
-                ArchiveWriter.WaitForResume();
+                ArchiveWriter.k();
             }
 
             CheckCancellation();
@@ -346,7 +367,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // leaves no descriptor.
             if (((CopyStatus)((BackupPlanRunner2)this).Status).UploadedFileCount > 0)
             {
-                ArchiveWriter.ClearRunning();
+                ArchiveWriter.I();
 
                 bool mixedFlushed = false;
 
@@ -361,48 +382,48 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                     var vmHistoryTmpFile = vmSession.SaveBackupData();
 
-                    vmSession.AddVmFile(Context.AddFileToHistoryPath(vmHistoryTmpFile, BackupPaths2.BuildAlternateFilePath(true, EsxiPlan.Host, vmSession.BackupData.MachineName), DateTime.MinValue));
+                    vmSession.AddVmFile(((BackupRunner)Context).A(vmHistoryTmpFile, vmHistoryTmpFile, dg.a(true, EsxiPlan.Host, vmSession.BackupData.MachineName), false));
                     mixedFlushed = true;
                 }
 
                 // A second flush is needed because the descriptor is queued after the first flush.
                 if (mixedFlushed)
                 {
-                    ArchiveWriter.Start();
-                    ArchiveWriter.WaitForResume();
+                    ArchiveWriter.Bv();
+                    ArchiveWriter.k();
                 }
 
                 if (vmSession.AreAllFilesDone)
                 {
-                    Snapshot.NotifyBackupInMemory(vmSession.BackupData);
+                    Snapshot.B(vmSession.BackupData);
                     Snapshot.Archive(Plan.ID);
                 }
             }
 
             CheckCancellation();
 
-            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.DeletingInProgress);
+            ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Deleting);
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
-            BackupJob2.Reset();
+            ((BackupEngine)BackupJob2).bR();
 
-            var filesToDeleteList = new List<FileVersionItem>();
+            var filesToDeleteList = new List<fk>();
 
             // Purging old versions is limited to this one VM on this host; the list is fully built
             // before deletion begins, and WaitForFileOperation blocks until it finishes.
-            var filter = new PathVersionSource(EsxiPlan.Host, new[] { vmName }, (IRetentionSettings)Plan, Snapshot, BackupJob2, ((BackupPlanRunner2)this).GetMutex());
-            filter.Cancelable = CancelToken;
+            var filter = new DI(EsxiPlan.Host, new[] { vmName }, (dq)Plan, Snapshot, BackupJob2, GetMutex());
+            filter.A(CancelToken);
 
-            filesToDeleteList.AddRange(filter.GetVersions());
+            filesToDeleteList.AddRange(filter.bv());
 
             ((PlanStatus)((BackupPlanRunner2)this).Status).FilesToDeleteCount = filesToDeleteList.Count;
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
             Log2.a(Localization.LogMessages.bp(), (object)filesToDeleteList.Count);
-            using (TransferQueue fileOperation = CreateFileOperation(Snapshot, true))
+            using (FileOperation fileOperation = CreateFileOperation(Snapshot, true))
             {
-                fileOperation.EnqueueItems(filesToDeleteList);
+                fileOperation.A(filesToDeleteList);
                 WaitForFileOperation();
             }
             Log2.a((object)Localization.LogMessages.bQ());
@@ -415,7 +436,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             if (cancelable != null)
             {
-                cancelable.RemoveProgressHandler(progressChanged);
+                cancelable.b(progressChanged);
             }
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strConnectingTo, EsxiPlan.ConnectionHost);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
@@ -430,7 +451,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // plan's token has been cancelled; passing CancelToken here would abort the cleanup
             // and leave the snapshot on the host.
             IBackupCancellation c = new CancellationController();
-            c.AddProgressHandler(progressChanged);
+            c.B(progressChanged);
 
             // The snapshot is removed over a new connection because the one passed in may be stale
             // or broken after a long upload or a failure; the orderId-named snapshot is looked up
@@ -473,8 +494,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private void BackupVirtualMachine(uO connection, uR machine)
     {
-        DateTime utcNow = DateTime.UtcNow;
-        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), new DateTime(utcNow.Ticks - utcNow.Ticks % TimeSpan.TicksPerSecond, DateTimeKind.Utc), CancelToken);
+        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), FormatHelper.B(DateTime.UtcNow), CancelToken);
         _vmSnapshots.Add(vmSession);
         try
         {
@@ -485,14 +505,14 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             vmSession.Name = ex.Message;
             Log2.b((object)String.Format(Localization.LogMessages.bq(), machine), ex);
 
-            BackupHistoryEntry errorEntry = new BackupHistoryEntry(Connection, ex.Message,
+            ReportEntry errorEntry = new ReportEntry(Connection, ex.Message,
                                                      OperationTypes.Backup,
                                                      String.Format(Localization.LogMessages.bd(),
                                                                    connection.A(), machine.hD()), 0,
                                                      Plan.ID,
                                                      DateTime.UtcNow, 0);
 
-            HistoryQueue.AddRecord(errorEntry);
+            ReportService.A(errorEntry);
         }
     }
 
@@ -536,7 +556,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
         if (!IsInterrupted())
         {
-            Storage = base.Status();
+            Storage = base.Status;
             Storage.IsSimple = false;
             Storage.UseVSSForDifferentialUpload = false;
             Storage.RuntimeForceFullBackup = EsxiPlan.RuntimeForceFullBackup;
@@ -545,8 +565,8 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             Connection.SetBackupOptions(true, Storage);
 
-            ArchiveWriter = new FileListCollector(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
-            ArchiveWriter.IsWaiting = false;
+            ArchiveWriter = new BackupSession2(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+            ArchiveWriter.a(false);
             // A file whose upload finished is Completed, the state AreAllFilesDone looks for.
             ArchiveWriter.AddFileUploaded((s, a) => ((BackupItem2)a.Item).SetKind(EventKind.Completed));
 
@@ -621,7 +641,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 Log2.b(Localization.LogMessages.bR(), (object)erroneousMachine);
 
-                HistoryQueue.AddRecord(new BackupHistoryEntry(Connection, Resources.strErrorVMwareNotFound,
+                ReportService.A(new ReportEntry(Connection, Resources.strErrorVMwareNotFound,
                                                 OperationTypes.Backup,
                                                 erroneousMachine, 0,
                                                 Plan.ID,
@@ -639,27 +659,27 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         if (Plan.SavePlanInCloud)
         {
             //backup plan xml
-            ArchiveWriter.ClearRunning();
-            var serializedPlan = SettingsExporter.ResolvePlanPath(Plan, true);
+            ArchiveWriter.I();
+            var serializedPlan = ConnectionPathBuilder.A(Plan, true);
 
-            FileBackup.AddFile(serializedPlan, ConnectionInfo.GetPlanFileName(Plan));
+            ((BackupRunner)FileBackup).A(serializedPlan, ConnectionInfo.A(Plan));
 
-            var backupHistoryFilesPlanID = SettingsExporter.PruneAccounts(new List<Guid>());
+            var backupHistoryFilesPlanID = ConnectionPathBuilder.A(new List<Guid>());
             if (backupHistoryFilesPlanID != null)
             {
-                FileBackup.AddFile(backupHistoryFilesPlanID, EngineSettings.FileName);
+                ((BackupRunner)FileBackup).A(backupHistoryFilesPlanID, EngineSettings.FileName);
             }
 
-            if (FileHelper.Exists(EngineSettings.UISettings))
+            if (@if.C(EngineSettings.UISettings))
             {
-                FileBackup.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
+                ((BackupRunner)FileBackup).A(EngineSettings.UISettings, EngineSettings.UISettings);
             }
 
             if (!IsInterrupted())
             {
-                ArchiveWriter.Start();
+                ArchiveWriter.Bv();
 
-                ArchiveWriter.WaitForResume();
+                ArchiveWriter.k();
             }
         }
         #endregion
@@ -729,12 +749,12 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+                if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
                     var notifyMixed = BuildNotification(fatalError, true);
                     // The scanned total equals machines not found plus machines attempted; for
                     // example 1 missing, 3 successful and 2 failed gives 6.
-                    notifyMixed.SendVMwareReport(EsxiPlan.Host, _vmwareVersion, _vmwareNotFound + countSuccess + countErrors, countSuccess, countErrors, machines.ToArray());
+                    notifyMixed.A(EsxiPlan.Host, _vmwareVersion, _vmwareNotFound + countSuccess + countErrors, countSuccess, countErrors, machines.ToArray());
                 }
                 else
                 {
@@ -780,7 +800,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                         sb.Append(Environment.NewLine);
                         sb.Append(Localization.LogMessages.aK());
-                        sb.Append(BackupConvert.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                        sb.Append(DurationFormatter.A(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                         sb.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -890,7 +910,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private void ItemProcessedHandler(object sender, PayloadEventArgs<BackupItem2> e)
     {
-        CheckSizeLimit(e.Value);
+        CheckSizeLimit(e.A());
     }
 
     #region Private vars

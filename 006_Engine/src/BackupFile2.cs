@@ -733,4 +733,6 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	public TimeSpan GetDuration() { return EndTime == DateTime.MinValue ? TimeSpan.Zero : EndTime.ToUniversalTime().Subtract(ModifyDate.ToUniversalTime()); }
 	/// <summary>The history path; setting it sets the name the file is kept under (HistoryName).</summary>
 	public string Path { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
+	/// <summary>The stored size: of the version written to the history, or the item's own.</summary>
+	public long i() { return HistoryVersion != null ? HistoryVersion.CompressedSize : ((BackupItem2)this).CompressedSize; }
 }

@@ -972,4 +972,7 @@ public abstract class BackupJob : IDisposable
     public BackupFile2 BackupFile(string localPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
     public BackupFile2 BackupFile(string localPath, string fullPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
     public BackupFile2 BackupExchangeFile(string localPath, string historyPath, DateTime modifyDate, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, modifyDate); }
+    public BackupFile2 A(Stream stream, string cloudName, string fullPath, BackupVersionList versions, DateTime modifyDate, long length, TorbeRo.Client.Command.TransferDirection direction) { return AddStreamFile(stream, cloudName, fullPath, versions, modifyDate, length, direction); }
+    public BackupFile2 A(string localPath, string fullPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
+    public void A(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
 }

@@ -1025,6 +1025,10 @@ public partial class BackupJob2 : IDisposable
 	public DateTime LastRunTime { get { return LastResetTime; } }
 	/// <summary>A new pass of the instant backup starts: the counts start again (ResetStatus).</summary>
 	public void BeginScan() { ResetStatus(); }
+	public void Bv() { Start(); }
+	public void k() { WaitForResume(); }
+	public void I() { ClearRunning(); }
+	public void a(bool isWaiting) { IsWaiting = isWaiting; }
 }
 
 /// <summary>The queue's count as the worker asks for it: ArchiveWriter.QueuedCount().</summary>

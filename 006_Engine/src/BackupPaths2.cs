@@ -85,4 +85,9 @@ public static class BackupPaths2
     {
         return BuildFilePath(searchInDTFolder, descBackupPath, fileName, GetBackupRoot());
     }
+
+    // The VMware runner's names for the paths above.
+    static public string A(bool searchInDTFolder, string descBackupPath, string fileName, string suffix) { return BuildFilePath(searchInDTFolder, descBackupPath, fileName, suffix); }
+    static public string A(bool searchInDTFolder, string descBackupPath, string fileName) { return BuildDefaultFilePath(searchInDTFolder, descBackupPath, fileName); }
+    static public string a(bool searchInDTFolder, string descBackupPath, string fileName) { return BuildAlternateFilePath(searchInDTFolder, descBackupPath, fileName); }
 }

@@ -116,6 +116,8 @@ public abstract class BackupVersionList : BackupItem
 		return false;
 	}
 
+	public StoredVersion a() { return LatestVersion; }
+
 	public virtual StoredVersion LatestVersion
 	{
 		get

@@ -15,6 +15,8 @@ public class FileVersionNode : StoredVersion
         return fileVersion;
     }
 
+    public PlanHistory.FileVersion A() { return Id(); }
+
     private void SetVersion(PlanHistory.FileVersion version)
     {
         fileVersion = version;

@@ -11,4 +11,5 @@ public class LocalFile : FileMetadataBase
     public long GetLength() { return Length; }
     public static System.DateTime GetLastWriteTimeUtc(string path) { return new LocalFile(path).LastWriteTimeUtc; }
     public void SetDateUTC(System.DateTime date) { System.IO.File.SetLastWriteTimeUtc(FullName, date); }
+    public void c(System.DateTime date) { SetDateUTC(date); }
 }

@@ -582,4 +582,5 @@ public class NotificationReporter
     public void SendComplexNotification(string firstText, string secondText, int firstCount, int secondCount, int thirdCount, System.Collections.Generic.List<SqlDatabaseResult> results) { SendSqlReport(firstText, secondText, firstCount, secondCount, thirdCount, results); }
     public void SetSqlDetails(string firstText, string secondText, int firstCount, int secondCount, int thirdCount, System.Collections.Generic.List<SqlDatabaseResult> results) { SendSqlReport(firstText, secondText, firstCount, secondCount, thirdCount, results); }
     public void SetNotificationParams(string firstText, string secondText, int firstCount, int secondCount, int thirdCount, System.Collections.Generic.IEnumerable<TorbeRo.Backup.Engine.WebService.ExchangeDatabaseBackupInfo> databases) { SendExchangeReport(firstText, secondText, firstCount, secondCount, thirdCount, databases); }
+    public void A(string firstText, string secondText, int firstCount, int secondCount, int thirdCount, TorbeRo.Backup.Engine.WebService.VMWareVMBackupInfo[] machines) { SendVMwareReport(firstText, secondText, firstCount, secondCount, thirdCount, machines); }
 }

@@ -22,4 +22,5 @@ public class PayloadEventArgs<T0> : EventArgs
 
     public T0 GetItem() { return Value; }
     public T0 Item { get { return Value; } }
+    public T0 A() { return Value; }
 }

@@ -301,4 +301,6 @@ public class SettingsExporter
     public static string GetSettingsFilePath(List<Guid> self) { return PruneAccounts(self); }
     public static string GetPlanXml(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
     public static string GetUISettingsXml(List<Guid> self) { return PruneAccounts(self); }
+    public static string A(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string A(List<Guid> self) { return PruneAccounts(self); }
 }

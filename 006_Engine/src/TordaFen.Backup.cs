@@ -515,4 +515,6 @@ public class CloudHistoryDatabase : DatabaseBase
   public DatabaseUtil GetHistory() { return base.GetDatabase(); }
   public void ResetSession() { base.Reset(); }
   public BaseConnection SessionId { get { return base.GetConnection(); } }
+  public BackupVersionList b(string historyPath) { return this.FindFileByPath(historyPath); }
+  public void bR() { this.Reset(); }
 }

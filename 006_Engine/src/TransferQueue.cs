@@ -437,4 +437,5 @@ public class TransferQueue : IDisposable
 	public void AddFileDeletedHandler(EventHandler<PayloadEventArgs2> handler) { ErrorOccurred(handler); }
 	public void Add(FileVersionItem item) { EnqueueTask(item); }
 	public int Count() { return TotalCount(); }
+	public void A(IEnumerable<FileVersionItem> items) { EnqueueItems(items); }
 }

@@ -410,6 +410,10 @@ public abstract partial class VersionProviderBase
             return new FileVersionItem(version, Connection);
         }
     }
+
+    // The VMware runner's names for the members above.
+    public void A(ICancelable cancelable) { Cancelable = cancelable; }
+    public IEnumerable<FileVersionItem> bv() { return GetVersions(); }
 }
 
 public class PathVersionSource : VersionProviderBase

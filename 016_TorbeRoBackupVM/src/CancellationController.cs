@@ -74,3 +74,10 @@ public class CancellationController : IBackupCancellation
             handler(this, new ProgressEventArgs2(progress, total));
     }
 }
+
+/// <summary>The progress subscriptions as the VMware runner calls them (B adds, b removes).</summary>
+public static class BackupCancellationHandlers
+{
+    public static void B(this IBackupCancellation cancellation, EventHandler<ProgressEventArgs2> handler) { cancellation.AddProgressHandler(handler); }
+    public static void b(this IBackupCancellation cancellation, EventHandler<ProgressEventArgs2> handler) { cancellation.RemoveProgressHandler(handler); }
+}

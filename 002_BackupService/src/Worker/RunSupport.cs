@@ -200,6 +200,8 @@ internal static class ConnectionInfo
         return string.Concat(plan.ID, ".", EngineSettings.ProjectFileExtension);
     }
 
+    public static string A(BasePlan plan) { return GetPlanFileName(plan); }
+
     /// <summary>
     /// A restore plan marked for deletion is removed after a successful run: its plan file and
     /// its status file.

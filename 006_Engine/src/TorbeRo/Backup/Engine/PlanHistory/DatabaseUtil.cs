@@ -1099,6 +1099,7 @@ public class DatabaseUtil : BackupDatabase
     public long GetTotalSize() { return GetTotalCompressedSize(); }
     public File FindFile(string historyPath) { return GetFile(historyPath); }
     public File GetFileInfo(string historyPath) { return GetFile(historyPath); }
+    public void B(TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData backup) { NotifyBackupInMemory(backup); }
     public void MarkDeleted(File file, bool deleted) { RemoveRootInfo(file, deleted); }
 }
 
