@@ -25,6 +25,19 @@ using FileFilters = SystemImagePaths;
 using RemoveHistoryFilesHelper = HistoryScanner;
 using HistoryPlan = IPlanPathSettings;
 using IFileVersionInformation = FileVersionItem;
+using FormatHelper = BackupConvert;
+using DurationFormatter = BackupConvert;
+using BackupSubjectEnumerator = BackupProvider;
+using BackupOptions = BackupSettings;
+using BackupSession2 = FileListCollector;
+using RemoteFolders = FileSystemHelper2;
+using ConnectionPathBuilder = SettingsExporter;
+using BackupDataFile = LocalFile;
+using FilePreprocessedEventArgs = TorbeRo.Base.StreamImpl.RetryEventArgs;
+using CancelSignal = VssSnapshotManager;
+using FileStoreProcessedEventArgs = ItemEventArgs;
+using VmRestoreEvent = BackupFile2;
+using UploadedFile = FileVersionNode;
 
 /// <summary>
 /// Runs a system-image plan in three stages: it writes the image to the plan's target folder,
@@ -69,8 +82,8 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         // The status has to be attached and saved as Initialized before the run starts, so the
         // plan already shows a state while the image is still being taken.
         SetStatus(_planStatus);
-        ((BackupPlanRunner2)this).Status.SetEngineMode();
-        ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.Initialized);
+        ((BackupPlanRunner2)this).Status().SetEngineMode();
+        ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Initialized);
     }
 
     protected override void LogConnectionDetails()
@@ -85,7 +98,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         {
             base.LogRunInfo();
             Log2.Info(LogMessages.BackupSystemImageFinish(), _planStatus.TotalUploadedFileCount,
-            BackupConvert.FormatByteSize(_planStatus.TotalUploadedFileSize), _planStatus.TotalDeletedFileCount,
+            FormatHelper.FormatSize(_planStatus.TotalUploadedFileSize), _planStatus.TotalDeletedFileCount,
                 _planStatus.TotalFailedFileCount);
         }
         catch (Exception e)
@@ -162,17 +175,17 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             // follow work on folders that are already on the target.
             if ((EngineSettings.Instance.TestMode & 2) != 2)
             {
-                using (var bs = BackupProvider.CreateDefault())
+                using (var bs = BackupSubjectEnumerator.Create())
                 {
-                    bs.AddOutputReceived(BackupFileSystemPreprocessed);
+                    bs.AddPreprocessedHandler(BackupFileSystemPreprocessed);
 
-                    bs.StartBackup(bs.ConvertSubjects(backupPlan.BackupSubjects),
+                    bs.StartNewBackup(bs.GetFilteredSubjects(backupPlan.BackupSubjects),
                         backupPlan.BackupTarget, backupPlan.TargetPath, login, password, CancelToken);
                 }
             }
 
-            ((BackupPlanRunner2)this).Status.Description = string.Empty;
-            ((BackupPlanRunner2)this).Status.Save();
+            ((BackupPlanRunner2)this).Status().Description = string.Empty;
+            ((BackupPlanRunner2)this).Status().Save();
             // This changes the engine-wide configuration object, not only this plan's options.
             EngineSettingsProvider.GetInstance().GetConfiguration().AdvancedOptions.UseSynchronousTransferForFiles = true;
 
@@ -180,7 +193,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             systemImageData.Compressed = backupPlan.UseCompression;
             systemImageData.Encrypted = backupPlan.UseEncryption;
             systemImageData.CreateDateUTC = DateTime.UtcNow;
-            BackupSettings settings = Status();
+            BackupOptions settings = Status();
 
             // The image files are already complete, so they are uploaded as plain files. VSS,
             // differential upload, empty folders and simple mode are all turned off for this
@@ -197,35 +210,35 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                 Connection.SetBackupOptions(true, settings);
 
-                ArchiveWriter = new FileListCollector(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status);
+                ArchiveWriter = new BackupSession2(Plan.ID, Snapshot, (PlanStatus)((BackupPlanRunner2)this).Status());
                 ArchiveWriter.SetupTarget(false);
 
-                ArchiveWriter.AddFileUploaded(OnBackupFileProcessed);
+                ArchiveWriter.AddFileProcessedHandler(OnBackupFileProcessed);
 
                 _uploadStorage = CreateFileBackup(settings);
-                _uploadStorage.AddTaskFinished(OnUploadStorageFileUploaded);
+                _uploadStorage.AddFileUploadedHandler(OnUploadStorageFileUploaded);
             }
 
             // Expected layout: target path, then the image subfolder, then the from-scratch
             // folder, then this machine's host name. For example, "D:\Img\" has its trailing
             // backslash trimmed before the subfolder path is added.
             var customTargetFolder = backupPlan.TargetPath.TrimEnd('\\') + LogMessages.SystemImageSubFolderPath();
-            var historyFolder = PathHelper.Combine(customTargetFolder, LogMessages.SystemImageFromScratchFolderName());
-            var backupFolder = PathHelper.Combine(historyFolder, Dns.GetHostName());
+            var historyFolder = PathBuilder.Combine(customTargetFolder, LogMessages.SystemImageFromScratchFolderName());
+            var backupFolder = PathBuilder.Combine(historyFolder, Dns.GetHostName());
             string backupFolderName = string.Empty;
             if (InterruptReason == EngineInterruptedReason.None)
             {
                 // If no folder matches this machine's host name, the run fails. The candidate
                 // folders are logged first, so an image taken under another host name can be
                 // found.
-                if (!FileSystemHelper2.DirectoryExists(backupFolder))
+                if (!RemoteFolders.Exists(backupFolder))
                 {
                     Log2.Warn(LogMessages.BackupFolderIsNotExists(), backupFolder);
 
-                    if (FileSystemHelper2.DirectoryExists(historyFolder))
+                    if (RemoteFolders.Exists(historyFolder))
                     {
                         Log2.Warn(LogMessages.AvailableBackupFolder(), historyFolder);
-                        foreach (var folder in FileSystemHelper2.GetDirectories(historyFolder))
+                        foreach (var folder in RemoteFolders.GetSubDirs(historyFolder))
                         {
                             Log2.Warn(LogMessages.FoundBackupFolder(), folder);
                         }
@@ -237,7 +250,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     throw new Exception(LogMessages.CurrentMachineNotFoundInTarget());
                 }
 
-                var computerBackupFolders = System.IO.Directory.GetDirectories(backupFolder, "*" + LogMessages.SystemImageInfoFolderSuffix());
+                var computerBackupFolders = RemoteFolders.GetMatchedFolders(backupFolder, LogMessages.SystemImageInfoFolderSuffix());
                 // Exactly one info folder must exist, because its name becomes the image's history
                 // folder name. Zero matches fail here as well.
                 if (computerBackupFolders.Length != 1)
@@ -255,7 +268,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             }
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                foreach (var backupDate in FileSystemHelper2.GetDirectories(backupFolder))
+                foreach (var backupDate in RemoteFolders.GetSubDirs(backupFolder))
                 {
                     // The info folder uploads only the image-information files. Every other dated
                     // folder uploads whole, under its own history name.
@@ -271,7 +284,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     }
                 }
 
-                foreach (var backupFile in FileSystemHelper2.GetFiles(backupFolder))
+                foreach (var backupFile in RemoteFolders.GetFiles(backupFolder))
                 {
                     _uploadStorage.AddFile(backupFolder, backupFile, FileFilters.Create(true, PathBuilder.GetHistoryFolderName(backupFile)), false);
                 }
@@ -279,12 +292,12 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                 //configs backup
                 if (InterruptReason == EngineInterruptedReason.None && backupPlan.SavePlanInCloud)
                 {
-                    var backupPlanIds = SettingsExporter.ResolvePlanPath(Plan, true);
-                    _uploadStorage.AddFile(backupPlanIds, ConnectionInfo.GetPlanFileName(Plan));
+                    var backupPlanIds = ConnectionPathBuilder.GetSerializeFileId(Plan, true);
+                    _uploadStorage.AddFile(backupPlanIds, ConnectionInfo.GetFileName(Plan));
 
-                    var serializeFileIds = SettingsExporter.PruneAccounts(new List<Guid>());
+                    var serializeFileIds = ConnectionPathBuilder.GetSerializeFileId(new List<Guid>());
                     _uploadStorage.AddFile(serializeFileIds, EngineSettings.FileName);
-                    if (FileHelper.Exists(EngineSettings.UISettings))
+                    if (PathHelper.FileExists(EngineSettings.UISettings))
                     {
                         _uploadStorage.AddFile(EngineSettings.UISettings, EngineSettings.UISettings);
                     }
@@ -304,12 +317,12 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             // The image counts as successful only when at least one file uploaded and every data
             // file reports Success. A run that uploads nothing never commits a record and never
             // deletes the local image.
-            if (InterruptReason == EngineInterruptedReason.None && ((BackupPlanRunner2)this).Status.UploadedFileCount > 0)
+            if (InterruptReason == EngineInterruptedReason.None && ((BackupPlanRunner2)this).Status().UploadedFileCount > 0)
             {
                 backupSuccessful = true;
-                foreach (var df in ArchiveWriter.PendingItems)
+                foreach (var df in ArchiveWriter.GetDataFiles())
                 {
-                    if (df.GetState() != EventKind.Completed)
+                    if (df.GetStatus() != EventKind.Success)
                     {
                         backupSuccessful = false;
                         break;
@@ -321,13 +334,12 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             {
                 if (backupSuccessful)
                 {
-                    var tempFileName = PathHelper.GetTempFilePath();
+                    var tempFileName = PathBuilder.GenerateTempFile();
                     // The image record goes up last, as a configuration file, so it is left out of
                     // its own file list. Encryption is turned off for this upload only, and the
                     // file's dates are set to the image's creation time.
                     JsonSerializer<SystemImageBackupData>.Serialize(tempFileName, systemImageData, null, false);
-                    System.IO.File.SetCreationTimeUtc(tempFileName, systemImageData.CreateDateUTC);
-                    System.IO.File.SetLastWriteTimeUtc(tempFileName, systemImageData.CreateDateUTC);
+                    new BackupDataFile(tempFileName).PreserveDates(systemImageData.CreateDateUTC);
 
                     settings.UseEncryption = false;
                     Connection.SetBackupOptions(true, settings);
@@ -339,7 +351,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     //cleanup
                     try
                     {
-                        FileHelper.Delete(tempFileName);
+                        PathHelper.DeleteFile(tempFileName);
                     }
                     catch (Exception e)
                     {
@@ -357,7 +369,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     Log2.Info(LogMessages.RemovingFilesFromBackupTarget(), backupFolder);
                     try
                     {
-                        System.IO.Directory.Delete(backupFolder, true);
+                        RemoteFolders.DeleteDirectory(backupFolder, true);
                     }
                     catch (Exception ex)
                     {
@@ -377,8 +389,8 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                ((BackupPlanRunner2)this).Status.Save(ExecutionStatus.DataUploaded);
-                ((BackupPlanRunner2)this).Status.Progress = 85;
+                ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.DataUploaded);
+                ((BackupPlanRunner2)this).Status().Progress = 85;
 
                 // History pruning runs after every run that was not interrupted, even when the
                 // upload was not successful.
@@ -392,7 +404,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                 _planStatus.FilesToDeleteCount = historyToDelete.Count;
 
-                ((BackupPlanRunner2)this).Status.Progress = 85;
+                ((BackupPlanRunner2)this).Status().Progress = 85;
 
                 Log2.Info(LogMessages.UploadingHistory(), historyToDelete.Count);
 
@@ -408,16 +420,16 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         { }
     }
 
-    private void BackupFileSystemPreprocessed(object sender, RetryEventArgs e)
+    private void BackupFileSystemPreprocessed(object sender, FilePreprocessedEventArgs e)
     {
         // This handler only logs and saves the status when the description changes, which keeps
         // repeated progress events from flooding the log and the saved status.
-        if (string.Compare(lastDescription, e.Message) != 0)
+        if (string.Compare(lastDescription, e.GetDescription()) != 0)
         {
-            Log2.Info(e.Message);
-            ((BackupPlanRunner2)this).Status.Description = e.Message;
-            ((BackupPlanRunner2)this).Status.Save();
-            lastDescription = e.Message;
+            Log2.Info(e.GetDescription());
+            ((BackupPlanRunner2)this).Status().Description = e.GetDescription();
+            ((BackupPlanRunner2)this).Status().Save();
+            lastDescription = e.GetDescription();
         }
     }
 
@@ -427,7 +439,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
     /// </summary>
     protected override ExecutionStatus ComputeExecutionStatus(bool verbose, out BaseError error)
     {
-        if (_uploadStorage != null && _uploadStorage.GetAccessDeniedCount() > 0)
+        if (_uploadStorage != null && _uploadStorage.GetErrorsCount() > 0)
         {
             if (verbose)
             {
@@ -436,7 +448,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             error = new GeneralError(ErrorMessages.GetUploadFailedMessage());
             return ExecutionStatus.Failed;
         }
-        if (_uploadStorage != null && _uploadStorage.GetMissingFileCount() > 0)
+        if (_uploadStorage != null && _uploadStorage.GetFilesWithDifferentTimestampCount() > 0)
         {
             if (verbose)
             {
@@ -464,7 +476,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
     public override void Dispose()
     {
         base.Dispose();
-        VssSnapshotManager.DisposeActiveOperations();
+        CancelSignal.Release();
         if (_backupMutex != null)
         {
             _backupMutex.ReleaseMutex();
@@ -507,14 +519,14 @@ internal class SystemImageBackupEngine : BackupPlanRunner
     {
         try
         {
-            var errorText = ((BackupPlanRunner2)this).Status.Error == null ? string.Empty : ((BackupPlanRunner2)this).Status.Error.Message;
+            var errorText = ((BackupPlanRunner2)this).Status().Error == null ? string.Empty : ((BackupPlanRunner2)this).Status().Error.Message;
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.CanSendSmtpNotification() &&
+                if (EnvironmentChecks.CanSendDirectNotification() &&
                     EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
                     var mailMessage = BuildNotification(errorText, true);
-                    mailMessage.SendSystemImageReport(systemImageData.CreateDateUTC.ToString(), backupPlan.SystemImageBackupKind,
+                    mailMessage.FillImageBackupDetails(systemImageData.CreateDateUTC.ToString(), backupPlan.SystemImageBackupKind,
                         systemImageData.OriginalSize, systemImageData.CompressedSize, systemImageData.Compressed, systemImageData.Encrypted, systemImageData.Files.Count);
                 }
                 else
@@ -578,7 +590,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
                         textSb.Append(Environment.NewLine);
                         textSb.Append(LogMessages.EventLogSummaryCompletedIn());
-                        textSb.Append(BackupConvert.FormatDuration(((BackupPlanRunner2)this).Status.ElapsedTime));
+                        textSb.Append(DurationFormatter.Format(((BackupPlanRunner2)this).Status().ElapsedTime));
                         textSb.Append(Environment.NewLine);
 
                         if (!string.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))
@@ -677,16 +689,16 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         }
     }
 
-    private void OnBackupFileProcessed(object sender, ItemEventArgs e)
+    private void OnBackupFileProcessed(object sender, FileStoreProcessedEventArgs e)
     {
-        // The archive writer's items are BackupFile2 instances, and this cast throws for any
+        // The archive writer's items are VmRestoreEvent instances, and this cast throws for any
         // other type.
-        AddFileVersion(((BackupFile2)e.Item).HistoryVersion);
+        AddFileVersion(((VmRestoreEvent)e.GetItem()).GetVersion());
     }
 
     /// <summary>A file that was not modified is not uploaded again; its stored version is part of the image.</summary>
-    private void OnUploadStorageFileUploaded(object sender, PayloadEventArgs<FileVersionNode> e)
+    private void OnUploadStorageFileUploaded(object sender, ItemEventArgs<UploadedFile> e)
     {
-        AddFileVersion(e.Value.Id());
+        AddFileVersion(e.GetItem().GetVersion());
     }
 }

@@ -735,4 +735,5 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	public string Path { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
 	/// <summary>The stored size: of the version written to the history, or the item's own.</summary>
 	public long i() { return HistoryVersion != null ? HistoryVersion.CompressedSize : ((BackupItem2)this).CompressedSize; }
+	public FileVersion GetVersion() { return HistoryVersion; }
 }

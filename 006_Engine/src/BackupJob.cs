@@ -975,4 +975,7 @@ public abstract class BackupJob : IDisposable
     public BackupFile2 A(Stream stream, string cloudName, string fullPath, BackupVersionList versions, DateTime modifyDate, long length, TorbeRo.Client.Command.TransferDirection direction) { return AddStreamFile(stream, cloudName, fullPath, versions, modifyDate, length, direction); }
     public BackupFile2 A(string localPath, string fullPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
     public void A(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
+    public void AddFileUploadedHandler(EventHandler<ItemEventArgs<FileVersionNode>> handler) { AddTaskFinished((EventHandler<PayloadEventArgs<FileVersionNode>>)((s, e) => handler(s, new ItemEventArgs<FileVersionNode>(e.Value)))); }
+    public int GetErrorsCount() { return GetAccessDeniedCount(); }
+    public int GetFilesWithDifferentTimestampCount() { return GetMissingFileCount(); }
 }

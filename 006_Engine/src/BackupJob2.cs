@@ -1029,6 +1029,8 @@ public partial class BackupJob2 : IDisposable
 	public void k() { WaitForResume(); }
 	public void I() { ClearRunning(); }
 	public void a(bool isWaiting) { IsWaiting = isWaiting; }
+	public List<BackupItem2> GetDataFiles() { return PendingItems; }
+	public void AddFileProcessedHandler(EventHandler<ItemEventArgs> handler) { AddFileUploaded(handler); }
 }
 
 /// <summary>The queue's count as the worker asks for it: ArchiveWriter.QueuedCount().</summary>

@@ -135,4 +135,10 @@ public abstract class BackupProvider : IDisposable
     }
 
     #endregion
+
+    // The worker's names (BackupSubjectEnumerator) for the members above.
+    public static BackupProvider Create() { return CreateDefault(); }
+    public void AddPreprocessedHandler(EventHandler<RetryEventArgs> handler) { AddOutputReceived(handler); }
+    public List<BackupSubjectBase> GetFilteredSubjects(List<BackupSubjectBase> backupSubscriptions) { return ConvertSubjects(backupSubscriptions); }
+    public void StartNewBackup(List<BackupSubjectBase> backupSubjects, WindowsBackupTargets backupTarget, string diskDriveNumber, string backupPath, string backupName, ICancelable cancelArgs) { StartBackup(backupSubjects, backupTarget, diskDriveNumber, backupPath, backupName, cancelArgs); }
 }

@@ -90,4 +90,7 @@ public static class FileSystemHelper2
     // The worker's names (RemoteFolders) for the folder checks above.
     public static string[] GetFilesIfDirExists(string path, string searchPattern) { return ListFiles(path, searchPattern); }
     public static bool VerifyAccessToPath(string path) { return DirectoryExists(path); }
+    public static string[] GetSubDirs(string path) { return GetDirectories(path); }
+    public static string[] GetMatchedFolders(string path, string suffix) { return Directory.GetDirectories(path, "*" + suffix); }
+    public static void DeleteDirectory(string path, bool recursive) { Directory.Delete(path, recursive); }
 }

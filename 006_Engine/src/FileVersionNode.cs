@@ -16,6 +16,7 @@ public class FileVersionNode : StoredVersion
     }
 
     public PlanHistory.FileVersion A() { return Id(); }
+    public PlanHistory.FileVersion GetVersion() { return Id(); }
 
     private void SetVersion(PlanHistory.FileVersion version)
     {

@@ -14,6 +14,8 @@ public class ItemEventArgs : EventArgs
     public BackupItem2 Item { get; private set; }
 
     public bool IsHandled { get; set; }
+
+    public BackupItem2 GetItem() { return Item; }
 }
 
 /// <summary>One item an operation reports (the worker's ItemEventArgs&lt;T&gt;): GetItem gives it.</summary>

@@ -137,6 +137,7 @@ public static class PathBuilder
     public static string Combine(string path1, string path2) { return PathHelper.Combine(path1, path2); }
     public static string GetTempFile() { return PathHelper.GetTempFilePath(); }
     public static string b() { return PathHelper.GetTempFilePath(); }
+    public static string GenerateTempFile() { return PathHelper.GetTempFilePath(); }
     // The worker's names (NameBuilder) for the names above.
     public static string GetTag(string database, BackupType type, DateTime created) { return BuildFileName(database, type, created); }
     public static string GetTypeTag(BackupType type) { return GetTypeFolder(type); }

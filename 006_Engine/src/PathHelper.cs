@@ -213,4 +213,8 @@ public static class PathHelper
     {
         return !string.IsNullOrEmpty(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0;
     }
+
+    // The worker's names for file calls.
+    public static bool FileExists(string path) { return FileHelper.Exists(path); }
+    public static void DeleteFile(string path) { FileHelper.Delete(path); }
 }

@@ -303,4 +303,6 @@ public class SettingsExporter
     public static string GetUISettingsXml(List<Guid> self) { return PruneAccounts(self); }
     public static string A(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
     public static string A(List<Guid> self) { return PruneAccounts(self); }
+    public static string GetSerializeFileId(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string GetSerializeFileId(List<Guid> self) { return PruneAccounts(self); }
 }

@@ -618,4 +618,5 @@ public static class VssSnapshotManager
     public static void ClearCacheForVolumes(IEnumerable<string> volumeRoots, ICancelable cancelable) { ClearCachedVolumes(volumeRoots, cancelable); }
     public static string ExpandPath(string path, ICancelable cancelable) { return GetSnapshotPath(path, cancelable); }
     public static Exception AbortException { get { return GetLastException(); } }
+    public static void Release() { DisposeActiveOperations(); }
 }

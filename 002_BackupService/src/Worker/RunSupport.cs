@@ -143,6 +143,7 @@ internal static class EnvironmentChecks
     public static bool CanSendDirectly() { return CanSendSmtpNotification(); }
     public static bool IsEmailRequired() { return CanSendSmtpNotification(); }
     public static bool IsNotificationServerEnabled() { return CanSendSmtpNotification(); }
+    public static bool CanSendDirectNotification() { return CanSendSmtpNotification(); }
 
     /// <summary>The post action may be the notifier of the home-server console (012).</summary>
     public static bool IsCylenoIntegrationEnabled() { return true; }
@@ -201,6 +202,7 @@ internal static class ConnectionInfo
     }
 
     public static string A(BasePlan plan) { return GetPlanFileName(plan); }
+    public static string GetFileName(BasePlan plan) { return GetPlanFileName(plan); }
 
     /// <summary>
     /// A restore plan marked for deletion is removed after a successful run: its plan file and

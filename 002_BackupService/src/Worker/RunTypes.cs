@@ -154,7 +154,9 @@ internal enum EventKind
     Finished,
     // The names the SQL Server restore gives the same states.
     NotStarted = Queued,
-    Succeeded = Completed
+    Succeeded = Completed,
+    Success = Completed,
+    Uploaded = Completed
 }
 
 /// <summary>
@@ -172,6 +174,8 @@ internal static class EventKindExtensions
     public static void SetEventKind(this BackupItem2 item, EventKind kind) { item.SetKind(kind); }
 
     public static EventKind GetEventKind(this BackupItem2 item) { return item.GetState(); }
+
+    public static EventKind GetStatus(this BackupItem2 item) { return item.GetState(); }
 
     /// <summary>A backed-up database's state for the SQL Server report: Deleted when it failed, Changed otherwise.</summary>
     public static void SetEventKind(this SqlDatabaseResult result, EventKind kind) { result.ResultStatus = kind == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.Changed; }

@@ -16,5 +16,7 @@ namespace TorbeRo.Base.StreamImpl
         {
             get { return message; }
         }
+
+        public string GetDescription() { return Message; }
     }
 }
