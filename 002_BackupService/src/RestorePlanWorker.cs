@@ -16,6 +16,17 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Report;
 using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Backup.Engine.WindowsServer;
+using BackupConnection = CloudHistoryDatabase;
+using BackupEngine = CloudHistoryDatabase;
+using Am = TorbeRo.Backup.BackupService.EngineInterruptedReason;
+using ReportEntry = BackupHistoryEntry;
+using ReportService = HistoryQueue;
+using IFileItem = BackupItem;
+using ParentFolder = BackupVersionList;
+using RemoteFile = StoredVersion;
+using SystemImageCatalog = SystemImageBackupCatalog;
+using SystemImageVersion = SystemImageBackupEntry;
+using BackupNotification = NotificationReporter;
 
 /// <summary>
 /// Runs a saved restore plan: builds the storage connection, fills the restore session from one of
@@ -47,43 +58,43 @@ internal class RestorePlanWorker : RestoreExecutionBase {
         } else {
             BaseConnection connection = Plan.GetActualConnection();
             connection.BackupPath = RestorePlan.RestoreSourcePrefix;
-            BackupJob2 = new CloudHistoryDatabase(connection, false, true);
-            BackupJob2.IsConfigFolderIncluded(true);
-            BackupJob2.IsVmFolderIncluded(true);
-            BackupJob2.IsExchangeFolderIncluded(true);
-            BackupJob2.IsDatabaseFolderIncluded(true);
-            BackupJob2.IsSystemImageFolderIncluded(true);
-            BackupJob2.IsDataFolderIncluded(false);
+            BackupJob2 = new BackupConnection(connection, false, true);
+            BackupJob2.B(true);
+            BackupJob2.c(true);
+            BackupJob2.D(true);
+            BackupJob2.d(true);
+            BackupJob2.C(true);
+            BackupJob2.b(false);
         }
 
         // Each later step checks InterruptReason again, so an interrupt raised while connecting
         // skips the status reset and the whole restore.
-        if (InterruptReason == EngineInterruptedReason.None) {
+        if (InterruptReason == Am.Ok) {
             ((CopyStatus) ((BackupPlanRunner2)this).Status).Description = string.Empty;
             ((CopyStatus) ((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Running);
         }
 
-        if (InterruptReason == EngineInterruptedReason.None) {
+        if (InterruptReason == Am.Ok) {
             Connection.SetRestoreOptions(RestorePlan.LimitRestore, RestorePlan.PeakRetrievalRateLimit);
             try {
                 // The result of this call is discarded.
                 Status();
-                List<BackupHistoryEntry> failedEntries;
+                List<ReportEntry> failedEntries;
                 // In restart-failed mode only the entries already reported as failed for this plan
                 // are restored; the plan's own items, versions and image type are ignored.
                 if (IsMarked2()) {
                     // DateTime.MinValue is passed as the time argument, so the lookup is not
                     // bounded by an earlier date.
-                    failedEntries = HistoryQueue.LoadRecordsForPlan(Plan.ID, OperationTypes.Restore, true, false, true, DateTime.MinValue);
-                    List<BackupItem> filesToRestore = new List<BackupItem>();
-                    foreach (BackupHistoryEntry entry in failedEntries) {
-                        BackupVersionList folder = BackupJob2.FindFileByPath(entry.Path);
+                    failedEntries = ReportService.A(Plan.ID, OperationTypes.Restore, true, false, true, DateTime.MinValue);
+                    List<IFileItem> filesToRestore = new List<IFileItem>();
+                    foreach (ReportEntry entry in failedEntries) {
+                        ParentFolder folder = BackupJob2.b(entry.c());
                         // A failed entry whose folder is gone from storage is reported again as
                         // missing and left out, so it does not stop the other files.
                         if (folder == null) {
-                            HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase) BackupJob2).GetConnection(), Resources.strErrorFileDoesNotExistOnStorage,
+                            ReportService.A(new ReportEntry(((BackupEngine) BackupJob2).a(), Resources.strErrorFileDoesNotExistOnStorage,
                                 OperationTypes.Restore,
-                                entry.Path, 0L, Plan.ID, DateTime.Now, 0));
+                                entry.c(), 0L, Plan.ID, DateTime.Now, 0));
                         } else {
                             StoredVersion file = folder.FindVersionOrLatest(entry.EndTime);
                             // A folder that exists but has no matching file for the entry is
@@ -94,14 +105,14 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                         }
                     }
 
-                    Session.AddEntries(filesToRestore);
+                    Session.A(filesToRestore);
                 } else if (RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystem ||
                            RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystemHyperV) {
                     // Image restores select only the system image folder; the version is chosen
                     // separately by time.
                     RestoreSelection imageSelection = new RestoreSelection(BackupJob2);
                     imageSelection.a().Add(HistoryPathHelper.SystemImageFolderName);
-                    SystemImageBackupCatalog catalog = SystemImageBackupCatalog.Create(((DatabaseBase) BackupJob2).GetConnection(), ((DatabaseBase) BackupJob2).GetEnabled());
+                    SystemImageCatalog catalog = SystemImageCatalog.A(((BackupEngine) BackupJob2).a(), ((BackupEngine) BackupJob2).A());
                     SystemImageBackupKinds imageKind = SystemImageBackupKinds.Full;
                     if (RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystemHyperV) {
                         imageKind = SystemImageBackupKinds.HyperVVm;
@@ -109,14 +120,14 @@ internal class RestorePlanWorker : RestoreExecutionBase {
 
                     // The point in time is converted to UTC before the catalog lookup; a local
                     // value would shift the chosen version by the machine's UTC offset.
-                    SystemImageBackupEntry imageVersion = catalog.FindLatestOfKindBefore(imageKind, RestorePlan.PointInTime.ToUniversalTime());
+                    SystemImageVersion imageVersion = catalog.A(imageKind, RestorePlan.PointInTime.ToUniversalTime());
                     // Having no image version at that time aborts the restore before the session
                     // runs.
                     if (imageVersion == null)
                         throw new Exception(Localization.LogMessages.cD());
 
-                    Session.RestoreRootName = imageVersion.VersionPath;
-                    Session.AddEntries(imageSelection.Items());
+                    Session.a(imageVersion.B());
+                    Session.A(imageSelection);
                 } else {
                     // A file restore with neither items nor versions is treated as an error rather
                     // than a restore that does nothing.
@@ -129,19 +140,19 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                             itemSelection.a().Add(item.Path);
                         }
 
-                        Session.AddEntries(itemSelection.Items());
+                        Session.A(itemSelection);
                     }
 
                     if (RestorePlan.Versions.Count > 0) {
-                        List<StoredVersion> versionFiles = new List<StoredVersion>();
+                        List<RemoteFile> versionFiles = new List<RemoteFile>();
                         foreach (VersionInfo version in RestorePlan.Versions) {
                             // Each version's local path is mapped to its history path on storage,
                             // and the version is then picked by its ModifyDate.
-                            BackupVersionList versionFolder = BackupJob2.FindFileByPath(HistoryPathHelper.GetHistoryPathFromLocal(version.Path, null, null));
+                            ParentFolder versionFolder = BackupJob2.b(HistoryPathHelper.GetHistoryPathFromLocal(version.Path, null, null));
                             // A missing history folder is reported per file and the remaining
                             // versions go on.
                             if (versionFolder == null) {
-                                HistoryQueue.AddRecord(new BackupHistoryEntry(((DatabaseBase) BackupJob2).GetConnection(), Resources.strErrorFileDoesNotExistOnStorage,
+                                ReportService.A(new ReportEntry(((BackupEngine) BackupJob2).a(), Resources.strErrorFileDoesNotExistOnStorage,
                                     OperationTypes.Restore,
                                     version.Path, 0L, Plan.ID, DateTime.Now, 0));
                             } else {
@@ -152,22 +163,22 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                             }
                         }
 
-                        Session.AddEntries(versionFiles);
+                        Session.A(versionFiles);
                     }
                 }
 
                 // These options are applied in all three modes, after the selection is set.
-                Session.DestinationPath = RestorePlan.Destination;
-                Session.RenameExisting = RestorePlan.RenameExistingFilesBeforeOverride;
-                Session.CompareByDate = RestorePlan.OnlyNewFiles;
-                Session.UseOriginalPaths = RestorePlan.RestoreToOriginalLocation;
-                Session.PointInTime = RestorePlan.PointInTime;
-                Session.SkipExisting = RestorePlan.SkipExistingFiles;
+                Session.A(RestorePlan.Destination);
+                Session.a(RestorePlan.RenameExistingFilesBeforeOverride);
+                Session.b(RestorePlan.OnlyNewFiles);
+                Session.B(RestorePlan.RestoreToOriginalLocation);
+                Session.A(RestorePlan.PointInTime);
+                Session.A(RestorePlan.SkipExistingFiles);
 
                 // Checked once more just before the run, so an interrupt raised while building the
                 // selection means no data is written.
-                if (InterruptReason == EngineInterruptedReason.None) {
-                    Session.Run();
+                if (InterruptReason == Am.Ok) {
+                    Session.i();
                 }
             } finally {
                 if (Session != null)
@@ -207,8 +218,8 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                         // turned on; otherwise a files notification goes through the notification
                         // service.
                         if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer) {
-                            NotificationReporter mailNotification = BuildNotification(errorMessage, false);
-                            mailNotification.SendBackupReport(Status4.TotalUploadedFileCount, Status4.TotalFailedFileCount,
+                            BackupNotification mailNotification = BuildNotification(errorMessage, false);
+                            mailNotification.A(Status4.TotalUploadedFileCount, Status4.TotalFailedFileCount,
                                 Status4.TotalScannedFileCount, Status4.TotalFileCount, Status4.TotalUploadedFileSize,
                                 Status4.TotalDataSize, Status4.TotalScannedFileSize, deletedFileCount, 0, diffDataSize,
                                 false, false, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, null);

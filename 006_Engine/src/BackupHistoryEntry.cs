@@ -434,4 +434,5 @@ public class BackupHistoryEntry : IComparable<BackupHistoryEntry>, IComparable
     public string GetErrorReason() { return Title; }
     public long GetSize() { return Size; }
     public string GetPath() { return Path; }
+    public string c() { return Path; }
 }

@@ -277,4 +277,5 @@ public static class HistoryQueue
     public static List<BackupHistoryEntry> GetEntries(Guid planId, OperationTypes type, bool result, bool errors, bool warnings, DateTime since) { return LoadRecordsForPlan(planId, type, result, errors, warnings, since); }
     public static void Report(BackupHistoryEntry entry) { AddRecord(entry); }
     public static void A(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static List<BackupHistoryEntry> A(Guid planId, OperationTypes type, bool result, bool errors, bool warnings, DateTime since) { return LoadRecordsForPlan(planId, type, result, errors, warnings, since); }
 }

@@ -828,4 +828,14 @@ public class RestoreTask : IDisposable
     public RestorePathItem AddToDownload(StoredVersion file, string restorePath, string fileName) { return RestoreShareEntry(file, restorePath, fileName); }
     /// <summary>Downloads what was added and applies the counters (Run).</summary>
     public void ApplyCounterChanges() { Run(); }
+    // The file restore's short names for the members above.
+    public void A(IEnumerable<BackupItem> items) { AddEntries(items); }
+    public void a(string restoreRootName) { RestoreRootName = restoreRootName; }
+    public void A(string destinationPath) { DestinationPath = destinationPath; }
+    public void a(bool renameExisting) { RenameExisting = renameExisting; }
+    public void b(bool compareByDate) { CompareByDate = compareByDate; }
+    public void B(bool useOriginalPaths) { UseOriginalPaths = useOriginalPaths; }
+    public void A(DateTime pointInTime) { PointInTime = pointInTime; }
+    public void A(bool skipExisting) { SkipExisting = skipExisting; }
+    public void i() { Run(); }
 }

@@ -130,4 +130,8 @@ public class SystemImageBackupCatalog : DatabaseBase
 
 		return null;
 	}
+
+	// The restore worker's names for the members above.
+	public static SystemImageBackupCatalog A(BaseConnection cloudConnection, bool isLiteCache) { return Create(cloudConnection, isLiteCache); }
+	public SystemImageBackupEntry A(SystemImageBackupKinds kind, DateTime date) { return FindLatestOfKindBefore(kind, date); }
 }

@@ -56,6 +56,8 @@ public class SystemImageBackupEntry : BackupItem
 
         return ((SystemImageBackupEntry) obj).CreateDateUTC.Equals(CreateDateUTC);
     }
+
+    public string B() { return VersionPath; }
 }
 
 public static class SystemImagePaths

@@ -517,4 +517,13 @@ public class CloudHistoryDatabase : DatabaseBase
   public BaseConnection SessionId { get { return base.GetConnection(); } }
   public BackupVersionList b(string historyPath) { return this.FindFileByPath(historyPath); }
   public void bR() { this.Reset(); }
+  // The restore worker's short names for the folder switches and the history's account.
+  public void B(bool value) { this.IsConfigFolderIncluded(value); }
+  public void c(bool value) { this.IsVmFolderIncluded(value); }
+  public void D(bool value) { this.IsExchangeFolderIncluded(value); }
+  public void d(bool value) { this.IsDatabaseFolderIncluded(value); }
+  public void C(bool value) { this.IsSystemImageFolderIncluded(value); }
+  public void b(bool value) { this.IsDataFolderIncluded(value); }
+  public BaseConnection a() { return base.GetConnection(); }
+  public bool A() { return base.GetEnabled(); }
 }

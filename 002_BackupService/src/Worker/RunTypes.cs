@@ -291,3 +291,9 @@ internal class RestoreSelection
         return items;
     }
 }
+
+/// <summary>The restore session takes a selection's items (Session.A(selection)).</summary>
+internal static class RestoreSelectionEntries
+{
+    public static void A(this RestoreTask session, RestoreSelection selection) { session.AddEntries(selection.Items()); }
+}

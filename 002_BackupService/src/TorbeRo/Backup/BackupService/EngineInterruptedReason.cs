@@ -7,9 +7,10 @@ namespace TorbeRo.Backup.BackupService
         /// Zero means the run was not interrupted; callers compare against None.
         /// </summary>
         None = 0,
-        // The runners of the other naming generation compare against these two for "not interrupted".
+        // The runners of the other naming generation compare against these for "not interrupted".
         Undefined = 0,
         Unknown = 0,
+        Ok = 0,
         Manual = 1,
         Schedule = 2,
         FatalError = 3,
