@@ -1045,7 +1045,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                         Connection.SetBackupOptions(false, backupFileSettings);
 
                         VmRestoreEvent capturedFile = null;
-                        using (BackupRunner backup = new FileBackupEngine(backupFileSettings, BackupJob2, CancelToken, null, null)) {
+                        using (BackupRunner backup = new BackupSession(backupFileSettings, BackupJob2, CancelToken, null, null)) {
                             backup.AddItemFoundHandler((s, a) => {
                                 capturedFile = (VmRestoreEvent)a.GetItem();
                             });

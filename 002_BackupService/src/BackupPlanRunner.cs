@@ -32,7 +32,7 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// <summary>
     /// File backup session
     /// </summary>
-    protected FileBackupEngine FileBackup;
+    protected BackupSession FileBackup;
     private ErrorCounter collector;
 
     /// <summary>
@@ -98,11 +98,11 @@ internal abstract class BackupPlanRunner : BackupPlanRunner2
     /// </summary>
     /// <param name="settings">Settings for file scan</param>
     /// <returns>An instance of file collector</returns>
-    protected FileBackupEngine CreateFileBackup(IBackupFileSettings settings)
+    protected BackupSession CreateFileBackup(IBackupFileSettings settings)
     {
         // The local name shadows the cached error collector field; this is the file backup
         // session.
-        var collector = new FileBackupEngine(settings, BackupJob2, CancelToken, null, null);
+        var collector = new BackupSession(settings, BackupJob2, CancelToken, null, null);
         // Every collected item passes through CheckSizeLimit, which also forwards it to
         // ArchiveWriter, so ArchiveWriter must be set before collection starts.
         collector.AddItemCollectedHandler(collector_FileCollected);

@@ -172,7 +172,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
 
         if (!IsInterrupted)
         {
-            FileBackup = new FileBackupEngine(settings, BackupJob2, CancelToken, null, null);
+            FileBackup = new BackupSession(settings, BackupJob2, CancelToken, null, null);
 
             CancelSignal.AddAbortHandler(OnVssAborted);
             CancelSignal.AddAbortResetHandler(OnVssAbortReset);

@@ -12,7 +12,7 @@ using RemoteFolders = FileSystemHelper2;
 class FileBackupTask : BackupJob
 {
 	private readonly TorbeRo.Backup.Engine.Plan.Plan plan;
-	private FileBackupEngine session;
+	private BackupSession session;
 	private BackupPlanner planner;
 
 	public FileBackupTask(TorbeRo.Backup.Engine.Plan.Plan plan)
@@ -30,7 +30,7 @@ class FileBackupTask : BackupJob
 
 	protected override BackupRunner GetLastNotificationTime()
 	{
-		session = new FileBackupEngine((IBackupFileSettings)plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
+		session = new BackupSession((IBackupFileSettings)plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
 		return session;
 	}
 

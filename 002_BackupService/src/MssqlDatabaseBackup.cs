@@ -1,6 +1,8 @@
+extern alias Engine;
 using System;
 using LogMessages = Localization.LogMessages;
 using BackupEngine = CloudHistoryDatabase;
+using BackupRunner = Engine::BackupJob;
 using FileOperation = TransferQueue;
 using StoredFile = BackupVersion;
 using FormatHelper = BackupConvert;
@@ -593,7 +595,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
             options.IsSimple = false;
             options.UseCompression = databasePlan.UseCompression;
 
-            using (FileBackupEngine session = new FileBackupEngine(options, BackupJob2, CancelToken, null, null))
+            using (BackupRunner session = new BackupSession(options, BackupJob2, CancelToken, null, null))
             {
                 session.AddTaskFinished(delegate(object sender, PayloadEventArgs<BackupItem2> e) { CheckSizeLimit(e.Value); });
                 string planFilePath = ConnectionPathBuilder.GetPlanFilePath(Plan, true);

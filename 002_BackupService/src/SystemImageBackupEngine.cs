@@ -49,7 +49,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 {
     private readonly TorbeRo.Backup.Engine.Plan.BackupSystemImagePlan backupPlan;
     private readonly PlanStatus _planStatus;
-    private FileBackupEngine _uploadStorage;
+    private BackupSession _uploadStorage;
     /// <summary>
     /// Holds the error from removing the local image folder. ComputeExecutionStatus reports it as
     /// Failed even when every upload succeeded.

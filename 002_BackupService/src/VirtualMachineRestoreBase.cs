@@ -6,7 +6,7 @@ using VmRestoreEvent = BackupFile2;
 
 internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
 {
-    protected FileBackupEngine Context;
+    protected BackupSession Context;
     protected BackupOptions Storage;
 
     /// <summary>The plan's copy options (BackupPlanRunner.Status()).</summary>

@@ -575,7 +575,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strConnectingTo, EsxiPlan.ConnectionHost);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Preparing);
 
-            FileBackup = new FileBackupEngine(Storage, BackupJob2, CancelToken, (Mutex)null, (PlanStatus)((BackupPlanRunner2)this).Status);
+            FileBackup = new BackupSession(Storage, BackupJob2, CancelToken, (Mutex)null, (PlanStatus)((BackupPlanRunner2)this).Status);
             FileBackup.AddTaskFinished(new EventHandler<PayloadEventArgs<BackupItem2>>(ItemProcessedHandler));
         }
         #endregion

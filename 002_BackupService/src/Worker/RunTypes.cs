@@ -297,3 +297,16 @@ internal static class RestoreSelectionEntries
 {
     public static void A(this RestoreTask session, RestoreSelection selection) { session.AddEntries(selection.Items()); }
 }
+
+/// <summary>
+/// The worker's file backup session (BackupSession): the engine's FileBackupEngine, under the name
+/// the runners give it (the engine's own BackupSession, a Windows Server Backup wrapper, is not
+/// used here).
+/// </summary>
+internal class BackupSession : FileBackupEngine
+{
+    public BackupSession(IBackupFileSettings settings, CloudHistoryDatabase history, TorbeRo.Base.StreamImpl.ICancelable cancel, System.Threading.Mutex mutex, TorbeRo.Backup.Engine.Status.PlanStatus status)
+        : base(settings, history, cancel, mutex, status)
+    {
+    }
+}
