@@ -116,8 +116,6 @@ public abstract class BackupVersionList : BackupItem
 		return false;
 	}
 
-	public StoredVersion a() { return LatestVersion; }
-
 	public virtual StoredVersion LatestVersion
 	{
 		get
@@ -146,4 +144,6 @@ public abstract class BackupVersionList : BackupItem
 		// Label is the text after the last backslash; a path without one becomes its own label.
 		Label = historyPath.Substring(historyPath.LastIndexOf('\\') + 1);
 	}
+
+	public StoredVersion a() { return LatestVersion; }
 }

@@ -15,9 +15,6 @@ public class FileVersionNode : StoredVersion
         return fileVersion;
     }
 
-    public PlanHistory.FileVersion A() { return Id(); }
-    public PlanHistory.FileVersion GetVersion() { return Id(); }
-
     private void SetVersion(PlanHistory.FileVersion version)
     {
         fileVersion = version;
@@ -179,4 +176,7 @@ public class FileVersionNode : StoredVersion
             }
         }
     }
+
+    public PlanHistory.FileVersion A() { return Id(); }
+    public PlanHistory.FileVersion GetVersion() { return Id(); }
 }

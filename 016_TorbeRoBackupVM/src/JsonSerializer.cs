@@ -13,8 +13,6 @@ public static class JsonSerializer<T>
     /// Writes value to the file at path (created or overwritten), with knownTypes as the types
     /// that may stand in for declared ones, indented when indent is set.
     /// </summary>
-    public static void A(string path, T value, Type[] knownTypes, bool indent) { Serialize(path, value, knownTypes, indent); }
-
     public static void Serialize(string path, T value, Type[] knownTypes, bool indent)
     {
         var serializer = new DataContractJsonSerializer(typeof(T), knownTypes);
@@ -25,4 +23,6 @@ public static class JsonSerializer<T>
             writer.Flush();
         }
     }
+
+    public static void A(string path, T value, Type[] knownTypes, bool indent) { Serialize(path, value, knownTypes, indent); }
 }
