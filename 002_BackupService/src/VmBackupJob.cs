@@ -23,8 +23,6 @@ using TorbeRo.Backup.VM.ESXi.Config;
 using TorbeRo.Base.StreamImpl;
 using BackupRunner = Engine::BackupJob;
 using VmRestoreEvent = BackupFile2;
-using ie = LocalFile;
-using BackupDataFile = LocalFile;
 using @if = FileHelper;
 using ParentFolder = BackupVersionList;
 using dg = BackupPaths2;
@@ -109,7 +107,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             JsonSerializer<VMConfigESXi>.A(tmpFileName, vmConfig, (Type[])null, false);
 
-            ((ie)new BackupDataFile(tmpFileName)).c(BackupData.CreateDateUTC);
+            System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
             _backupConfigFiles.Add(tmpFileName);
 
@@ -124,7 +122,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             JsonSerializer<VMBackupData>.A(tmpFileName, BackupData, (Type[])null, false);
 
-            ((ie)new BackupDataFile(tmpFileName)).c(BackupData.CreateDateUTC);
+            System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
             _backupConfigFiles.Add(tmpFileName);
 

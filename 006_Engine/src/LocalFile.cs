@@ -11,7 +11,6 @@ public class LocalFile : FileMetadataBase
     public long GetLength() { return Length; }
     public static System.DateTime GetLastWriteTimeUtc(string path) { return new LocalFile(path).LastWriteTimeUtc; }
     public void SetDateUTC(System.DateTime date) { System.IO.File.SetLastWriteTimeUtc(FullName, date); }
-    public void c(System.DateTime date) { SetDateUTC(date); }
     /// <summary>Sets the file's creation and last write times.</summary>
     public void PreserveDates(System.DateTime date) { System.IO.File.SetCreationTimeUtc(FullName, date); SetDateUTC(date); }
 }
