@@ -1,10 +1,19 @@
 using TorbeRo.Backup.Engine.Plan.VM;
 using TorbeRo.Backup.Engine.PlanHistory;
 
+using BackupOptions = BackupSettings;
+using VmRestoreEvent = BackupFile2;
+
 internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
 {
-    protected FileBackupEngine Context;
-    protected BackupSettings Storage;
+    protected BackupSession Context;
+    protected BackupOptions Storage;
+
+    /// <summary>The plan's copy options (BackupPlanRunner.Status()).</summary>
+    protected new BackupOptions Status { get { return base.Status(); } }
+
+    /// <summary>The plan's mutex (BackupPlanRunner2.GetMutex), where BackupPlanRunner.GetMutex() gives the error counter.</summary>
+    protected new System.Threading.Mutex GetMutex() { return ((BackupPlanRunner2)this).GetMutex(); }
 
     protected VirtualMachineRestoreBase(BackupVirtualMachinesPlan p)
         : base(p)
@@ -13,20 +22,19 @@ internal abstract class VirtualMachineRestoreBase : BackupPlanRunner
 
     protected override void CheckSizeLimit(BackupItem2 item)
     {
-        var vmRestoreEvent = item as BackupFile2;
+        var vmRestoreEvent = item as VmRestoreEvent;
         if (vmRestoreEvent != null)
         {
-            var path = ((BackupItem2)vmRestoreEvent).HistoryPath;
+            var path = vmRestoreEvent.FilePath;
             
-            // Strips the machine folder prefix plus one separator from the history path, e.g.
-            // "X/a.vhd" with folder "X" becomes "a.vhd", and keeps it as the file's HistoryName
-            // before the size check.
+            // Strips the machine folder prefix plus one separator, e.g. "X/a.vhd" with folder "X"
+            // becomes "a.vhd", before the size check sees the path.
             if (path.StartsWith(HistoryPathHelper.VMFolderName))
             {
                 // Remove Folder
                 path = path.Substring(HistoryPathHelper.VMFolderName.Length + 1);
 
-                vmRestoreEvent.HistoryName = path;
+                vmRestoreEvent.FilePath = path;
             }
         }
         base.CheckSizeLimit(item);

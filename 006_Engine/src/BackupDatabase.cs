@@ -3780,4 +3780,9 @@ public class BackupDatabase {
     public DateTime GetLastImportDate(string dbKey) { return GetImportEndTime(dbKey); }
     public void InsertImportStatus(string dbKey, ImportStatus status) { SetImportStatus(dbKey, status); }
     public ImportStatus B(string dbKey) => GetImportStatus(dbKey);
+    /// <summary>Closes all used SQLite database files (CloseAllConnections).</summary>
+    public static void Clear() { CloseAllConnections(); }
+    public void RemoveImportJob(string dbKey) { DeleteImport(dbKey); }
+    public void UpdateImportStatus(string dbKey, ImportStatus status) { SetImportStatus(dbKey, status); }
+    public int RegisterImportJob(string jobId) { return RegisterImportJob(new ImportSettings { JobID = jobId }); }
 }

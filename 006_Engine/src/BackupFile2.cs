@@ -723,4 +723,17 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		// now, measured in local time.
 		return this.Connection.GetSignedUrl(CachedCloudPath.Name + CachedCloudPath.Path, DateTime.Now.AddYears(2), null);
 	}
+
+	/// <summary>The history path; setting it sets the name the file is kept under (HistoryName).</summary>
+	public new string FilePath { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
+	public void SetResumed(bool value) { HasVersionData = value; }
+	public void SetResumeState(string uploadId) { UploadId = uploadId; }
+	public void SetResumeData(byte[] iv) { EncryptionIV = iv; }
+	/// <summary>From the file's time (the start of its backup) to the end of its upload; zero while not uploaded.</summary>
+	public TimeSpan GetDuration() { return EndTime == DateTime.MinValue ? TimeSpan.Zero : EndTime.ToUniversalTime().Subtract(ModifyDate.ToUniversalTime()); }
+	/// <summary>The history path; setting it sets the name the file is kept under (HistoryName).</summary>
+	public string Path { get { return ((BackupItem2)this).HistoryPath; } set { HistoryName = value; } }
+	/// <summary>The stored size: of the version written to the history, or the item's own.</summary>
+	public long i() { return HistoryVersion != null ? HistoryVersion.CompressedSize : ((BackupItem2)this).CompressedSize; }
+	public FileVersion GetVersion() { return HistoryVersion; }
 }

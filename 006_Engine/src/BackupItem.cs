@@ -154,4 +154,5 @@ public abstract class BackupItem
 	public DatabaseBase Connection => Database;
 	public TorbeRo.Backup.Engine.Cloud.Connection.BaseConnection Account => GetConnection();
 	public TorbeRo.Backup.Engine.Plan.PlanItem Item => new TorbeRo.Backup.Engine.Plan.PlanItem(GetPath());
+	public void SetRestorePath(string path) { Label = path; }
 }

@@ -105,6 +105,17 @@ public abstract class BackupItem2 {
             return this.isDifferential;
         }
     }
+
+    // The worker's names for the members above.
+    public Exception GetError() { return Error; }
+    public string GetPublicUrl() { return RemotePath; }
+    public long GetSize() { return CompressedSize; }
+    public long GetLength() { return CompressedSize; }
+    public Exception Exception { get { return Error; } }
+    public string FilePath { get { return HistoryPath; } }
+    public Exception GetException() { return Error; }
+    public void SetException(Exception error) { Error = error; }
+    public DateTime ModifyDateUTC { get { return ModifyDate; } }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {

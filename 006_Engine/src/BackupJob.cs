@@ -957,4 +957,25 @@ public abstract class BackupJob : IDisposable
     }
 
     #endregion
+
+    // The worker's names (BackupRunner) for the calls above.
+    public void SetSizeLimit(long limit) { SetDataLimit(limit); }
+    public void AddItemFoundHandler(EventHandler<PayloadEventArgs<BackupItem2>> handler) { AddTaskFinished(handler); }
+    public void AddItemCollectedHandler(EventHandler<PayloadEventArgs<BackupItem2>> handler) { AddTaskFinished(handler); }
+    /// <summary>Backs up the items; excludedItems are left out of the plan (BackupItemsWithExtra).</summary>
+    public void Run(PlanItems items, PlanItems excludedItems, Guid listBackupId) { BackupItemsWithExtra(items, excludedItems, listBackupId); }
+    public void Reset() { ResetCounters(); }
+    public void UploadFile(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
+    public void AddItemHandler(EventHandler<PayloadEventArgs<BackupItem2>> handler) { AddTaskFinished(handler); }
+    public void BackupFile(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
+    /// <summary>Backs up a local file under a history path, dated with the file's own time.</summary>
+    public BackupFile2 BackupFile(string localPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
+    public BackupFile2 BackupFile(string localPath, string fullPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
+    public BackupFile2 BackupExchangeFile(string localPath, string historyPath, DateTime modifyDate, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, modifyDate); }
+    public BackupFile2 A(Stream stream, string cloudName, string fullPath, BackupVersionList versions, DateTime modifyDate, long length, TorbeRo.Client.Command.TransferDirection direction) { return AddStreamFile(stream, cloudName, fullPath, versions, modifyDate, length, direction); }
+    public BackupFile2 A(string localPath, string fullPath, string historyPath, bool checkPlan) { return AddFileToHistoryPath(localPath, historyPath, DateTime.MinValue); }
+    public void A(string totalPath, string targetFullPath) { AddFile(totalPath, targetFullPath); }
+    public void AddFileUploadedHandler(EventHandler<ItemEventArgs<FileVersionNode>> handler) { AddTaskFinished((EventHandler<PayloadEventArgs<FileVersionNode>>)((s, e) => handler(s, new ItemEventArgs<FileVersionNode>(e.Value)))); }
+    public int GetErrorsCount() { return GetAccessDeniedCount(); }
+    public int GetFilesWithDifferentTimestampCount() { return GetMissingFileCount(); }
 }

@@ -160,4 +160,5 @@ public abstract class BackupVersionList : BackupItem
 	public string RemoteFullPath => HistoryPath;
 	public DateTime DeletedOn => ExpirationTime;
 	public List<StoredVersion> Versions => GetVersions();
+	public StoredVersion a() { return LatestVersion; }
 }

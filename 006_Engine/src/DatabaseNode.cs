@@ -41,4 +41,7 @@ public class DatabaseNode : BackupItem
     {
         _dates = null;
     }
+
+    public List<DateNode> Dates { get { return Label; } }
+    public List<DateNode> GetBackupSets() { return Label; }
 }

@@ -36,4 +36,7 @@ public class FailureEventArgs : EventArgs
     ///     Gets the failed backup item.
     /// </summary>
     public BackupItem2 Context { get; private set; }
+
+    public Exception GetException() { return Error; }
+    public bool IsFatal() { return BackupQueue.IsFatalError(Error); }
 }

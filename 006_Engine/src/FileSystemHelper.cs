@@ -32,4 +32,7 @@ public static class FileSystemHelper
             AccessControlType.Allow));
         return security;
     }
+
+    public static bool IsFileExists(string path) { return FileHelper.Exists(path); }
+    public static void Delete(string path) { FileHelper.Delete(path); }
 }

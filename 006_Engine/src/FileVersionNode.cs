@@ -178,4 +178,6 @@ public class FileVersionNode : StoredVersion
     }
 
     public override void UpdateData() => Verify();
+    public PlanHistory.FileVersion A() { return Id(); }
+    public PlanHistory.FileVersion GetVersion() { return Id(); }
 }

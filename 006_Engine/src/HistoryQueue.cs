@@ -268,4 +268,14 @@ public static class HistoryQueue
         }
         return null;
     }
+
+    // The worker's names (ReportService) for the calls above.
+    public static void Queue(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static void Add(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static void SaveConnection(BaseConnection connection) { SetConnection(connection); }
+    public static void Save(Guid planId, CopyStatus status, TimeSpan runningTime, long bytes) { SetCopyStatus(planId, status, runningTime, bytes); }
+    public static List<BackupHistoryEntry> GetEntries(Guid planId, OperationTypes type, bool result, bool errors, bool warnings, DateTime since) { return LoadRecordsForPlan(planId, type, result, errors, warnings, since); }
+    public static void Report(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static void A(BackupHistoryEntry entry) { AddRecord(entry); }
+    public static List<BackupHistoryEntry> A(Guid planId, OperationTypes type, bool result, bool errors, bool warnings, DateTime since) { return LoadRecordsForPlan(planId, type, result, errors, warnings, since); }
 }

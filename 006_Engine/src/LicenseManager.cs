@@ -367,4 +367,10 @@ public static class LicenseManager
     public static void Parse(string licenseFilePath) => LicenseManager2.InstallLicenseFile(licenseFilePath);
     public static string GetUserEmail() => LicenseManager2.GetLicenseValue("Email");
     public static string GetLicenseField(string name) => LicenseManager2.GetLicenseValue(name);
+    // The worker's names (LicenseChecker) for the checks above.
+    public static bool ValidateLicense(out string validationMessage, out bool showRenewOption) { return CheckLicense(out validationMessage, out showRenewOption); }
+    public static bool IsLicenseValid() { return IsLicensed; }
+    public static bool IsTrial() { return GetLicenseState() == LicenseState.Trial; }
+    public static string GetMachineSerial() { return GetMachineId(); }
+    public static bool Is64BitOs() { return Environment.Is64BitOperatingSystem; }
 }

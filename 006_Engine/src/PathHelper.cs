@@ -221,4 +221,7 @@ public static class PathHelper
 
     /// <summary>True for a UNC path.</summary>
     public static bool a(string path) => DrivePathParser.IsUncPath(path);
+    // The worker's names for file calls.
+    public static bool FileExists(string path) { return FileHelper.Exists(path); }
+    public static void DeleteFile(string path) { FileHelper.Delete(path); }
 }

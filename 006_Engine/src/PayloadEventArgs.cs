@@ -19,4 +19,8 @@ public class PayloadEventArgs<T0> : EventArgs
         [DebuggerStepThrough]
         get { return m_Value; }
     }
+
+    public T0 GetItem() { return Value; }
+    public T0 Item { get { return Value; } }
+    public T0 A() { return Value; }
 }

@@ -807,4 +807,35 @@ public class RestoreTask : IDisposable
         _transferer.Dispose();
         _completed.Set();
     }
+
+    // The worker's names (RestoreSession2) for the members above.
+    public void Interrupt() { Cancel(); }
+    public void SetStatus(PlanStatus status) { PlanStatus = status; }
+    public void SetPassword(string password) { DecryptionPassword = password; }
+    /// <summary>The files whose transfer failed (each with its error).</summary>
+    public List<BackupVersion3> GetFailedToStorageBackupFilePathes() { return _failedFiles; }
+    /// <summary>The files and folders that failed before their transfer.</summary>
+    public int GetCountFailedFilesFromStorage() { return FailedFileCount; }
+    /// <summary>Whether a path to restore was not found on the storage.</summary>
+    public bool IsCurrentFileFileNotExistOnStorage() { return IsFinished; }
+    public void SetPointInTime(DateTime pointInTime) { PointInTime = pointInTime; }
+    public void SetStopAtStrategy(bool value) { RenameExisting = value; }
+    public void SetExecutionStatistic(bool value) { CompareByDate = value; }
+    /// <summary>In restart-failed mode the files already downloaded are kept (SkipExisting).</summary>
+    public bool DownloadPath { get { return SkipExisting; } set { SkipExisting = value; } }
+    public string UploadPath { get { return DestinationPath; } }
+    public void SetUploadPath(string path) { DestinationPath = path; }
+    public RestorePathItem AddToDownload(StoredVersion file, string restorePath, string fileName) { return RestoreShareEntry(file, restorePath, fileName); }
+    /// <summary>Downloads what was added and applies the counters (Run).</summary>
+    public void ApplyCounterChanges() { Run(); }
+    // The file restore's short names for the members above.
+    public void A(IEnumerable<BackupItem> items) { AddEntries(items); }
+    public void a(string restoreRootName) { RestoreRootName = restoreRootName; }
+    public void A(string destinationPath) { DestinationPath = destinationPath; }
+    public void a(bool renameExisting) { RenameExisting = renameExisting; }
+    public void b(bool compareByDate) { CompareByDate = compareByDate; }
+    public void B(bool useOriginalPaths) { UseOriginalPaths = useOriginalPaths; }
+    public void A(DateTime pointInTime) { PointInTime = pointInTime; }
+    public void A(bool skipExisting) { SkipExisting = skipExisting; }
+    public void i() { Run(); }
 }

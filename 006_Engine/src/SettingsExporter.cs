@@ -297,4 +297,16 @@ public class SettingsExporter
     public static string GetDefaultFileName() => GetTimestamp();
     public List<BasePlan> GetBackupPlans() => Plans;
     public void WriteToFile(string settingsFile) => Export(settingsFile);
+    // The worker's names (ConnectionPathBuilder) for the calls above.
+    public static void Close() { CleanupTempFiles(); }
+    public static string ExportPlan(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string ExportSettings(List<Guid> self) { return PruneAccounts(self); }
+    public static string GetPlanFilePath(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string GetSettingsFilePath(List<Guid> self) { return PruneAccounts(self); }
+    public static string GetPlanXml(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string GetUISettingsXml(List<Guid> self) { return PruneAccounts(self); }
+    public static string A(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string A(List<Guid> self) { return PruneAccounts(self); }
+    public static string GetSerializeFileId(BasePlan plan, bool zeroPassword) { return ResolvePlanPath(plan, zeroPassword); }
+    public static string GetSerializeFileId(List<Guid> self) { return PruneAccounts(self); }
 }

@@ -142,4 +142,5 @@ public class SystemImageBackupCatalog : DatabaseBase
 	public new List<SystemImageBackupEntry> a() => GetConnection();
 	public SystemImageBackupEntry A(SystemImageBackupKinds kind) => FindLatestOfKind(kind);
 	public SystemImageBackupEntry A(SystemImageBackupKinds kind, DateTime date) => FindLatestOfKindBefore(kind, date);
+	// The restore worker's names for the members above.
 }

@@ -67,6 +67,7 @@ public class SystemImageBackupEntry : BackupItem
     public long GetTotalSize() { return CompressedSize; }
     public new DateTime a() => CreateDateUTC;
     public new SystemImageBackupKinds A() => Kind;
+    public string B() { return VersionPath; }
 }
 
 public static class SystemImagePaths

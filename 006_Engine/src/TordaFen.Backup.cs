@@ -522,4 +522,18 @@ public class CloudHistoryDatabase : DatabaseBase
   public IEnumerable<BackupItem> Find(string basePath, string namePattern, ICancelable cancelToken) => EnumerateMatchingFolders(basePath, namePattern, cancelToken);
   public DateTime E() => HistoryTimestamp();
   public long TotalSize() => GetTotalCompressedSize();
+  public void B(bool value) => IsConfigFolderIncluded(value);
+  public void b(bool value) => IsDataFolderIncluded(value);
+  // The worker's names for the folder switches above.
+  public void AddFolderCountingSupport(bool value) { this.IsConfigFolderIncluded(value); }
+  public void AddFileCountingSupport(bool value) { this.IsVmFolderIncluded(value); }
+  public void AddFolderSyncSupport(bool value) { this.IsExchangeFolderIncluded(value); }
+  public void AddConditionalSyncSupport(bool value) { this.IsDatabaseFolderIncluded(value); }
+  public void AddDistributedFileListSupport(bool value) { this.IsSystemImageFolderIncluded(value); }
+  public void SetSmartRestoreCache(bool value) { this.IsDataFolderIncluded(value); }
+  public long GetStorageSize() { return this.GetTotalCompressedSize(); }
+  public DatabaseUtil GetHistory() { return base.GetDatabase(); }
+  public void ResetSession() { base.Reset(); }
+  public BaseConnection SessionId { get { return base.GetConnection(); } }
+  public BackupVersionList b(string historyPath) { return this.FindFileByPath(historyPath); }
 }

@@ -446,4 +446,12 @@ public class TransferQueue : IDisposable
 	public int ProcessedBytes => PercentComplete();
 	public int ProcessedFiles => CompletedCount();
 	public int ProcessedFilesSize => TotalCount();
+	// The worker's names for the subscriptions above.
+	public void AddFileProgressHandler(EventHandler<InfoEventArgs> handler) { ErrorOccurred(handler); }
+	public void AddFinishedHandler(EventHandler handler) { Disposed(handler); }
+	public void AddFatalErrorHandler(EventHandler<FailureEventArgs> handler) { ErrorOccurred(handler); }
+	public void AddFileDeletedHandler(EventHandler<PayloadEventArgs2> handler) { ErrorOccurred(handler); }
+	public void Add(FileVersionItem item) { EnqueueTask(item); }
+	public int Count() { return TotalCount(); }
+	public void A(IEnumerable<FileVersionItem> items) { EnqueueItems(items); }
 }

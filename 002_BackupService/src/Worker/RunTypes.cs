@@ -1,3 +1,4 @@
+extern alias Engine;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -150,7 +151,12 @@ internal enum EventKind
     FileSizeExceeded,
     BackupFailed,
     Backuped,
-    Finished
+    Finished,
+    // The names the SQL Server restore gives the same states.
+    NotStarted = Queued,
+    Succeeded = Completed,
+    Success = Completed,
+    Uploaded = Completed
 }
 
 /// <summary>
@@ -165,6 +171,15 @@ internal static class EventKindExtensions
         item.Tag = kind;
     }
 
+    public static void SetEventKind(this BackupItem2 item, EventKind kind) { item.SetKind(kind); }
+
+    public static EventKind GetEventKind(this BackupItem2 item) { return item.GetState(); }
+
+    public static EventKind GetStatus(this BackupItem2 item) { return item.GetState(); }
+
+    /// <summary>A backed-up database's state for the SQL Server report: Deleted when it failed, Changed otherwise.</summary>
+    public static void SetEventKind(this SqlDatabaseResult result, EventKind kind) { result.ResultStatus = kind == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.Changed; }
+
     public static EventKind GetState(this BackupItem2 item)
     {
         if (item.Tag is EventKind)
@@ -174,6 +189,21 @@ internal static class EventKindExtensions
         if (item.Status == FileSystemEvent.Deleted)
             return EventKind.Removed;
         return EventKind.Queued;
+    }
+
+    /// <summary>The state as the runners read it (GetState).</summary>
+    extension(BackupItem2 item)
+    {
+        public EventKind EventType { get { return item.GetState(); } }
+    }
+
+    /// <summary>
+    /// A restored database's state as the SQL Server report takes it (FileSystemEvent): Changed is
+    /// a success, Deleted a failure, None not run.
+    /// </summary>
+    extension(SqlDatabaseResult result)
+    {
+        public EventKind Status { set { result.ResultStatus = value == EventKind.Completed ? FileSystemEvent.Changed : value == EventKind.Failed ? FileSystemEvent.Deleted : FileSystemEvent.None; } }
     }
 }
 
@@ -185,6 +215,9 @@ internal static class LicenseExpiry
     {
         return 30;
     }
+
+    public static DateTime GetExpirationDate() { return LicenseManager.GetExpirationDateLocal(); }
+    public static DateTime GetTrialExpirationDate() { return TorbeRo.Backup.Engine.LicenseData.Instance.TrialExpiresOnDate; }
 }
 
 /// <summary>
@@ -215,7 +248,7 @@ internal static class BackupJobExtensions
     /// Whether the scan ran out of its time without finding files. The engine's scan has no time
     /// limit, so it never runs out.
     /// </summary>
-    public static bool IsScanTimeElapsed(this BackupJob job)
+    public static bool IsScanTimeElapsed(this Engine::BackupJob job)
     {
         return false;
     }
@@ -256,5 +289,24 @@ internal class RestoreSelection
                 Log2.Warning(path);
         }
         return items;
+    }
+}
+
+/// <summary>The restore session takes a selection's items (Session.A(selection)).</summary>
+internal static class RestoreSelectionEntries
+{
+    public static void A(this RestoreTask session, RestoreSelection selection) { session.AddEntries(selection.Items()); }
+}
+
+/// <summary>
+/// The worker's file backup session (BackupSession): the engine's FileBackupEngine, under the name
+/// the runners give it (the engine's own BackupSession, a Windows Server Backup wrapper, is not
+/// used here).
+/// </summary>
+internal class BackupSession : FileBackupEngine
+{
+    public BackupSession(IBackupFileSettings settings, CloudHistoryDatabase history, TorbeRo.Base.StreamImpl.ICancelable cancel, System.Threading.Mutex mutex, TorbeRo.Backup.Engine.Status.PlanStatus status)
+        : base(settings, history, cancel, mutex, status)
+    {
     }
 }

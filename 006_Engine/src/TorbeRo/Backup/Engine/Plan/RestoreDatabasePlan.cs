@@ -50,6 +50,7 @@ public abstract class RestoreDatabasesBasePlan : BaseRestorePlan, IMssqlDatabase
 
 	[XmlIgnore]
 	public List<RestoreDatabase> Databases => GetRestoreDatabases();
+	public List<RestoreDatabase> GetDatabases() { return GetRestoreDatabases(); }
 }
 
 namespace TorbeRo.Backup.Engine.Plan

@@ -1095,5 +1095,11 @@ public class DatabaseUtil : BackupDatabase
     }
 
     #endregion
+
+    public long GetTotalSize() { return GetTotalCompressedSize(); }
+    public File FindFile(string historyPath) { return GetFile(historyPath); }
+    public File GetFileInfo(string historyPath) { return GetFile(historyPath); }
+    public void B(TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData backup) { NotifyBackupInMemory(backup); }
+    public void MarkDeleted(File file, bool deleted) { RemoveRootInfo(file, deleted); }
 }
 
