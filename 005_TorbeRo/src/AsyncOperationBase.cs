@@ -68,4 +68,6 @@ internal abstract class AsyncOperationBase<T0>
 	{
 		get { return typeof(T0).Name; }
 	}
+
+	public void Execute() { Start(); }
 }

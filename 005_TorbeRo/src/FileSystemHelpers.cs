@@ -46,4 +46,6 @@ internal static class HistoryChangesHelper
     public static void RegisterChange()
     {
     }
+
+    public static string GetSettingsFolder() { return SettingsManager.GetSettingsFolder(); }
 }

@@ -8,16 +8,16 @@ using TorbeRo.Base;
 /// <summary>
 /// Service-side monitor that logs failed calls and pushes flag changes to subscribers.
 /// </summary>
-class PlanMonitorProxy : PlanMonitorBase
+class PlanMonitorProxy : PlanStatusMonitorBase
 {
 	public PlanMonitorProxy()
 	{
 		// Registers with the static host in the constructor; nothing shown ever removes this
 		// handler.
-		PlanStatusHost.PlanFlagChanged += OnPlanFlagChanged;
+		PlanStatusHost.AddPlanFlagChangedHandler(OnPlanFlagChanged);
 	}
 
-	protected override TRet ExecuteOnMonitor<TRet>(Func<TRet> callback)
+	protected override TRet RunGuarded<TRet>(Func<TRet> callback)
 	{
 		try
 		{
@@ -39,6 +39,6 @@ class PlanMonitorProxy : PlanMonitorBase
 	private void OnPlanFlagChanged(object sender, PlanFlagEventArgs e)
 	{
 		// Flag changes go out with false and no status.
-		RaisePlanFlagChanged(false, e.PlanFlag, null);
+		NotifySubscribers(false, e.PlanFlag, null);
 	}
 }

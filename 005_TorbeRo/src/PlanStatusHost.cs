@@ -1,4 +1,5 @@
 using System;
+using ServiceConfiguration = NamedPipeConfig;
 using TorbeRo.Backup.Scheduler.PlanStatusMonitoring;
 using System.ServiceModel;
 using TorbeRo.Backup.Engine.Status.Monitoring;
@@ -40,7 +41,7 @@ public static class PlanStatusHost
             // A second Start while the host is running does nothing.
             if (!s_isStarted)
             {
-                Uri[] baseAddresses = new Uri[] { new Uri(NamedPipeConfig.GetServiceBaseAddress()) };
+                Uri[] baseAddresses = new Uri[] { new Uri(ServiceConfiguration.Address) };
 
                 PlanStatusMonitor monitor = new PlanStatusMonitor();
                 // A fresh monitor is made on every start. Plan statuses, flags and session caches
@@ -56,14 +57,14 @@ public static class PlanStatusHost
                 // Endpoints must be added before Open; ServiceHost rejects them once it is opened.
                 s_host.AddServiceEndpoint(
                     typeof(IPlanStatusMonitor),
-                    NamedPipeConfig.GetServiceBinding(),
-                    NamedPipeConfig.GetPipeServiceName()
+                    ServiceConfiguration.GetBinding(),
+                    ServiceConfiguration.Name
                 );
                 if (NamedPipeConfig.GetTcpBaseAddress() != null)
                     s_host.Description.Behaviors.Add(new NamedPipeConfig.RequestActionFaults());
 
                 s_host.Open();
-                LogFacade.LogInfoFormat("Service is listening on {0}", NamedPipeConfig.GetPipeServiceName());
+                LogFacade.LogInfoFormat("Service is listening on {0}", ServiceConfiguration.Name);
 
                 // Set only after Open succeeds, so a failed open leaves the host marked as
                 // stopped.
@@ -136,4 +137,6 @@ public static class PlanStatusHost
             }
         }
     }
+
+    public static void AddPlanFlagChangedHandler(EventHandler<PlanFlagEventArgs> handler) { PlanFlagChanged += handler; }
 }

@@ -11,22 +11,22 @@ internal class ProductNames
     {
         // The MSP check takes precedence over the edition, so an MSP build always uses the default
         // folder.
-        if (ProductFeatures.IsDisabled())
+        if (EditionInfo.IsMsp)
             return Resources.ApplicationDataFolder;
 
-        switch (ProductFeatures.GetProductEdition())
+        switch (EditionInfo.Edition)
         {
-            case ProductFeatures.ProductEdition.TypeA:
+            case EditionInfo.ProductEdition.NetworkEdition:
                 return Resources.ApplicationDataFolderEE;
-            case ProductFeatures.ProductEdition.TypeI:
+            case EditionInfo.ProductEdition.SystemImage:
                 return Resources.ApplicationDataFolderSystemImage;
-            case ProductFeatures.ProductEdition.TypeF:
+            case EditionInfo.ProductEdition.Sql:
                 return Resources.ApplicationDataFolderSQL;
-            case ProductFeatures.ProductEdition.TypeB:
+            case EditionInfo.ProductEdition.BasicEdition:
             // Both Basic editions share one folder. Editions not listed fall back to the default.
-            case ProductFeatures.ProductEdition.TypeH:
+            case EditionInfo.ProductEdition.Basic:
                 return Resources.ApplicationDataFolderSE;
-            case ProductFeatures.ProductEdition.TypeC:
+            case EditionInfo.ProductEdition.Exchange:
                 return Resources.ApplicationDataFolderExchange;
             default:
                 return Resources.ApplicationDataFolder;
@@ -35,23 +35,23 @@ internal class ProductNames
 
     public static string GetLogFileName()
     {
-        if (ProductFeatures.IsDisabled())
+        if (EditionInfo.IsMsp)
             return Resources.LogFileName;
 
         // Same precedence and mapping as the data folder, so log names and folders stay paired per
         // edition.
-        switch (ProductFeatures.GetProductEdition())
+        switch (EditionInfo.Edition)
         {
-            case ProductFeatures.ProductEdition.TypeA:
+            case EditionInfo.ProductEdition.NetworkEdition:
                 return Resources.LogFileNameEE;
-            case ProductFeatures.ProductEdition.TypeI:
+            case EditionInfo.ProductEdition.SystemImage:
                 return Resources.LogFileNameSystemImage;
-            case ProductFeatures.ProductEdition.TypeF:
+            case EditionInfo.ProductEdition.Sql:
                 return Resources.LogFileNameSQL;
-            case ProductFeatures.ProductEdition.TypeB:
-            case ProductFeatures.ProductEdition.TypeH:
+            case EditionInfo.ProductEdition.BasicEdition:
+            case EditionInfo.ProductEdition.Basic:
                 return Resources.LogFileNameSE;
-            case ProductFeatures.ProductEdition.TypeC:
+            case EditionInfo.ProductEdition.Exchange:
                 return Resources.LogFileNameExchange;
             default:
                 return Resources.LogFileName;
@@ -61,10 +61,10 @@ internal class ProductNames
     public static string BuildDisplayIdentifier()
     {
         // OEM takes precedence over every edition and over the MSP flag.
-        if (ProductFeatures.IsProductTypeG())
+        if (EditionInfo.IsOemVersion)
             return LocalizedStrings.DisplayIdentifierOem;
 
-        if (!ProductFeatures.IsDisabled() && ProductFeatures.GetProductEdition() == ProductFeatures.ProductEdition.Unspecified)
+        if (!EditionInfo.IsMsp && EditionInfo.Edition == EditionInfo.ProductEdition.Essentials)
         {
             string format = LocalizedStrings.DisplayIdentifierFormat;
             // Substring throws ArgumentOutOfRangeException if a part is too short. Part1 needs at

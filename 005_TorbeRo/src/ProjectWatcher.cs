@@ -49,4 +49,6 @@ internal class ProjectWatcher
 	public FileSystemWatcher SecondaryWatcher { get; set; }
 
 	public event EventHandler<PlanChangedEventArgs> PlanChanged;
+
+	public void AddPlanChanged(EventHandler<PlanChangedEventArgs> handler) { PlanChanged += handler; }
 }

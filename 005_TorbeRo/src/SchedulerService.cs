@@ -20,6 +20,10 @@ using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Engine.Driver;
 using TorbeRo.Backup.Scheduler;
 using TorbeRo.Base;
+using PlanRequestEventArgs = PlanFlagChangedEventArgs;
+using PlanFileReader = PathHelper;
+using PlanLoader = PlanRepository;
+using PlanCommandChannel = ServiceEventHub;
 
 /// <summary>
 /// Runs the scheduling side of the service: loads plans from each settings folder, turns their
@@ -66,7 +70,7 @@ internal class SchedulerService
     static void runPlanWatcher(string path)
     {
         var watcher = new ProjectWatcher(path);
-        watcher.PlanChanged += new EventHandler<PlanChangedEventArgs>(autoStartPlansFileSystemWatcher_Changed);
+        watcher.AddPlanChanged(new EventHandler<PlanChangedEventArgs>(autoStartPlansFileSystemWatcher_Changed));
         autoStartPlanWatchers.Add(watcher);
     }
 
@@ -74,11 +78,11 @@ internal class SchedulerService
     /// Handles a start request from the command channel. A request with Start unset can still clear
     /// the suspension of a deferred run when NoRestart is set.
     /// </summary>
-    void autoStartPlanWatcher_PlanFound(object sender, PlanFlagChangedEventArgs e)
+    void autoStartPlanWatcher_PlanFound(object sender, PlanRequestEventArgs e)
     {
         try
         {
-            var file = e.PlanFlag;
+            var file = e.Flag;
             if (file == null)
             {
                 LogFacade.LogInfo("PlanID is not specified");
@@ -91,9 +95,9 @@ internal class SchedulerService
                 {
                     LogFacade.LogInfoFormat("Starting plan. AutoStartFile. ForceFull: {0}", file.ForceFull);
 
-                    var planPath = PathHelper.Combine(file.PlanFolder, file.PlanID.ToString() + "." +
+                    var planPath = PlanFileReader.Combine(file.PlanFolder, file.PlanID.ToString() + "." +
                                                           EngineSettings.ProjectFileExtension);
-                    var plan = PlanRepository.LoadPlan(planPath);
+                    var plan = PlanLoader.Load(planPath);
                     PlanRunFlags runCycle = PlanRunFlags.Manual;
                     // NoRestart is checked last, so it wins when both ForceFull and NoRestart are
                     // set.
@@ -141,7 +145,7 @@ internal class SchedulerService
             }
             else
             {
-                var basePlan = PlanRepository.LoadPlanFromFolder(e.Task.StartFolderName, e.Task.ID);
+                var basePlan = PlanLoader.Load(e.Task.StartFolderName, e.Task.ID);
 
                 // LowPriorityTask, MediumPriorityTask and HighPriorityTask must derive from
                 // ScheduledTask, or the mode mapping below never runs. Any other ScheduledTask
@@ -293,7 +297,7 @@ internal class SchedulerService
             foreach (var task in getPlanRestartScheduledTasks(startedPlan.Id))
                 taskScheduler.DeleteTask(task);
 
-            BasePlan plan = PlanRepository.LoadPlanFromFolder(startedPlan.Path, startedPlan.Id);
+            BasePlan plan = PlanLoader.Load(startedPlan.Path, startedPlan.Id);
             refreshPlanState(plan, startedPlan.Path);
 
             if (startedPlan.IsSuspended)
@@ -330,7 +334,7 @@ internal class SchedulerService
                 case WatcherChangeTypes.Created:
                 case WatcherChangeTypes.Changed:
                     {
-                        var plan = PlanRepository.LoadPlan(e.FilePath);
+                        var plan = PlanLoader.Load(e.FilePath);
                         var planStatus = getStartedPlan(plan, e.FolderPath);
 
                         if (planStatus.IsRunning)
@@ -439,7 +443,7 @@ internal class SchedulerService
             // the lower bound for missed-run catch-up. It is read before the logger is pointed at
             // that file, because logging would update the timestamp.
             if (FileSystemLock.TryCreate(EngineSettings.TaskSchedulerLogFileName))
-                lastEnterDate = File.GetLastWriteTimeUtc(EngineSettings.TaskSchedulerLogFileName);
+                lastEnterDate = ((IFileEntry)new FileEntry(EngineSettings.TaskSchedulerLogFileName)).GetUtcModificationTime();
 
             TordaFenLogger.InMemoryEventListSize = 200;
 
@@ -464,7 +468,7 @@ internal class SchedulerService
         {
             remoteServer = new RemoteServer();
             remoteServer.StartServer();
-            ServiceEventHub.Attach(new PlanMonitorProxy());
+            PlanCommandChannel.SetMonitor(new PlanMonitorProxy());
             PlanStatusHost.Start();
         }
         catch (Exception err)
@@ -475,7 +479,7 @@ internal class SchedulerService
 
         // Only server and enterprise editions get a machine UId, and an existing value is never
         // overwritten. Failures here are ignored and do not stop start-up.
-        if (ProductFeatures.IsProductTypeServer() || ProductFeatures.IsProductTypeA())
+        if (EditionInfo.IsServerEdition() || EditionInfo.IsEnterpriseEdition())
         {
             try
             {
@@ -539,7 +543,7 @@ internal class SchedulerService
             var licenseFiles = tasksUpdatesScanner.GetSettingsFolders();
             // Driver checks below can only turn interception off. It needs a running driver whose
             // license has not expired.
-            ServiceEventHub.PlanFlagChanged += new EventHandler<PlanFlagChangedEventArgs>(autoStartPlanWatcher_PlanFound);
+            PlanCommandChannel.AddPlanRequestHandler(new EventHandler<PlanRequestEventArgs>(autoStartPlanWatcher_PlanFound));
 
             try
             {
@@ -806,7 +810,7 @@ internal class SchedulerService
 
     internal static string GetSettingsFolder()
     {
-        return SettingsManager.GetSettingsFolder();
+        return HistoryChangesHelper.GetSettingsFolder();
     }
 
     internal static bool CheckSharePermission(string settingsFolder, string host, string login, string password, bool isRegularShare, out string message)
@@ -830,9 +834,9 @@ internal class SchedulerService
         EngineSettings.DefaultSettingsFolder = folderPath;
         var defaultDatabaseFilePath = EngineSettings.CurrentDatabaseFilePath;
 
-        foreach (var filePath in FileSystemHelper2.GetDirectoryFiles(folderPath, String.Format("*{0}", EngineSettings.ProjectFileExtension), SearchOption.AllDirectories))
+        foreach (var filePath in FileUtils.GetFilesRecursive(folderPath, String.Format("*{0}", EngineSettings.ProjectFileExtension)))
         {
-            var ext = PathHelper.GetExtension(filePath);
+            var ext = PlanFileReader.GetExtension(filePath);
             // The file search pattern can also match longer extensions, so the extension is
             // checked exactly here.
             if (String.Compare(EngineSettings.ProjectFileExtension, ext.TrimStart(new[] { '.' }), StringComparison.OrdinalIgnoreCase) != 0)
@@ -844,7 +848,7 @@ internal class SchedulerService
 
             try
             {
-                plan = PlanRepository.LoadPlan(filePath);
+                plan = PlanLoader.Load(filePath);
 
                 try
                 {
@@ -875,7 +879,7 @@ internal class SchedulerService
                 if (autoStart && plan.ForceMissedSchedule)
                 {
                     var lastEnterDate = this.lastEnterDate;
-                    var missedTaskLastEnterDate = File.GetLastWriteTimeUtc(filePath);
+                    var missedTaskLastEnterDate = ((IFileEntry)new FileEntry(filePath)).GetUtcModificationTime();
 
                     // The later of the last service run and the plan file's modification time is
                     // used, so a newly saved plan does not replay runs from before it existed.

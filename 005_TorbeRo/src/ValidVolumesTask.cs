@@ -5,9 +5,10 @@ using TorbeRo.Backup.Engine.Status.Monitoring;
 using System.ServiceModel;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
+using PVolume = BackupSubjectItem;
 
 /// <summary>
-/// Finds the volumes valid for the given subjects and returns them to the client as BackupSubjectItem.
+/// Finds the volumes valid for the given subjects and returns them to the client as PVolume.
 /// </summary>
 class ValidVolumesTask : AsyncOperationBase<List<IVolume>>
 {
@@ -31,12 +32,12 @@ class ValidVolumesTask : AsyncOperationBase<List<IVolume>>
 	protected override void OnCompleted(List<IVolume> result, Exception exception)
 	{
 		// An empty list, never null, is sent when the operation failed.
-		List<BackupSubjectItem> vols = new List<BackupSubjectItem>();
+		List<PVolume> vols = new List<PVolume>();
 		string error = null;
 		if (exception == null)
 		{
 			// result is only read on success, because it is null when the operation threw.
-			vols = new List<BackupSubjectItem>(result.Count);
+			vols = new List<PVolume>(result.Count);
 			vols.AddRange(result.Select(x => x.ToPVolume()));
 		}
 		else

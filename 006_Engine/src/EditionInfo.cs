@@ -262,4 +262,26 @@ public static class EditionInfo
     {
         return ProductFeatures.IsProductTypeF();
     }
+
+    public static bool IsServerEdition() { return ProductFeatures.IsProductTypeServer(); }
+
+    public static bool IsEnterpriseEdition() { return ProductFeatures.IsProductTypeA(); }
+
+    public static bool IsMsp { get { return ProductFeatures.IsDisabled(); } }
+
+    public static bool IsOemVersion { get { return ProductFeatures.IsProductTypeG(); } }
+
+    public static ProductEdition Edition { get { return (ProductEdition)ProductFeatures.GetProductEdition(); } }
+
+    /// <summary>The scheduler's names of ProductFeatures' editions (the same values).</summary>
+    public enum ProductEdition
+    {
+        Essentials = ProductFeatures.ProductEdition.Unspecified,
+        BasicEdition = ProductFeatures.ProductEdition.TypeB,
+        NetworkEdition = ProductFeatures.ProductEdition.TypeA,
+        Sql = ProductFeatures.ProductEdition.TypeF,
+        Exchange = ProductFeatures.ProductEdition.TypeC,
+        SystemImage = ProductFeatures.ProductEdition.TypeI,
+        Basic = ProductFeatures.ProductEdition.TypeH
+    }
 }

@@ -109,4 +109,10 @@ public static class NamedPipeConfig
         {
         }
     }
+
+    public static string Address { get { return GetServiceBaseAddress(); } }
+
+    public static System.ServiceModel.Channels.Binding GetBinding() { return GetServiceBinding(); }
+
+    public static string Name { get { return GetPipeServiceName(); } }
 }

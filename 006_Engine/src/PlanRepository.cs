@@ -819,4 +819,8 @@ public static class PlanRepository
         // Ordinal, case-sensitive comparison under the current culture rules of String.Compare.
         return String.Compare(o1.Name, o2.Name);
     }
+
+    public static BasePlan Load(string configFilePath) { return LoadPlan(configFilePath); }
+
+    public static BasePlan Load(string configPath, Guid planID) { return LoadPlanFromFolder(configPath, planID); }
 }

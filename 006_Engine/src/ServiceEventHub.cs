@@ -18,6 +18,8 @@ public class PlanFlagChangedEventArgs : EventArgs
         get { return planFlag; }
         private set { planFlag = value; }
     }
+
+    public PlanFlag Flag { get { return PlanFlag; } }
 }
 
 /// <summary>
@@ -248,4 +250,8 @@ public static class ServiceEventHub
     {
         return _Planner.IsPlanEnabled(wsInstanceId);
     }
+
+    public static void SetMonitor(PlanMonitorBase planner) { Attach(planner); }
+
+    public static void AddPlanRequestHandler(EventHandler<PlanFlagChangedEventArgs> handler) { PlanFlagChanged += handler; }
 }

@@ -203,10 +203,16 @@ public class PathEntry
     }
 }
 
+/// <summary>A file on this machine (the scheduler reads its time).</summary>
+public interface IFileEntry
+{
+    DateTime GetUtcModificationTime();
+}
+
 /// <summary>
 /// Wrapper to backup file
 /// </summary>
-public class FileEntry : PathEntry
+public class FileEntry : PathEntry, IFileEntry
 {
     private string path;
 
@@ -222,6 +228,8 @@ public class FileEntry : PathEntry
     {
         Path = path;
     }
+
+    DateTime IFileEntry.GetUtcModificationTime() { return System.IO.File.GetLastWriteTimeUtc(Path); }
 }
 /// <summary>
 /// Wrapper to backup stream content

@@ -8,6 +8,13 @@ using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 using TordaFen.Backup.Scheduler;
+using WindowsServerInstanceFault = ServiceFault;
+using BackupFault = ErrorInfo;
+using VmInstanceFault = RemoteObjectNotFoundFault;
+using FeatureNotInstalledFault = OperationFault;
+using HostInfo = LabelHolder;
+using VirtualMachineInfo = TagHolder;
+using DatastoreInfo = TextHolder;
 
 namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
 {
@@ -178,7 +185,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
 
         /// <summary>
         /// Unknown IDs throw the not-found exception so that the fault mapping below reports a
-        /// ServiceFault instead of a generic ErrorInfo.
+        /// WindowsServerInstanceFault instead of a generic BackupFault.
         /// </summary>
         private static WindowsServerInstance GetWindowsServerInstance(int instanceID)
         {
@@ -191,18 +198,18 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
         }
 
         /// <summary>
-        /// Maps a missing session to its own fault type. Everything else becomes an ErrorInfo
+        /// Maps a missing session to its own fault type. Everything else becomes a BackupFault
         /// carrying only the message.
         /// </summary>
         private static Exception GetSystemImageBackupFaultException(Exception ex)
         {
             if (ex is WindowsServerInstanceNotFoundException)
             {
-                return new FaultException<ServiceFault>(
-                    new ServiceFault(ex.Message));
+                return new FaultException<WindowsServerInstanceFault>(
+                    new WindowsServerInstanceFault(ex.Message));
             }
-            return new FaultException<ErrorInfo>(
-                new ErrorInfo(ex.Message));
+            return new FaultException<BackupFault>(
+                new BackupFault(ex.Message));
         }
         private static VmInstance GetVMInstance(int instanceID)
         {
@@ -220,11 +227,11 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
         {
             if (ex is VMInstanceNotFoundException)
             {
-                return new FaultException<RemoteObjectNotFoundFault>(
-                    new RemoteObjectNotFoundFault(ex.Message));
+                return new FaultException<VmInstanceFault>(
+                    new VmInstanceFault(ex.Message));
             }
-            return new FaultException<ErrorInfo>(
-                new ErrorInfo(ex.Message));
+            return new FaultException<BackupFault>(
+                new BackupFault(ex.Message));
         }
 
         public void UpdatePlanStatus(XmlStatus planStatus)
@@ -239,7 +246,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("UpdatePlanStatus failed", exception);
-                // The original exception is rethrown, not wrapped in an ErrorInfo as in the other
+                // The original exception is rethrown, not wrapped in a BackupFault as in the other
                 // operations.
                 throw;
             }
@@ -259,7 +266,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("GetPlanStatus failed", exception);
-                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
+                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
             }
         }
 
@@ -275,7 +282,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("GetPlanFlag failed", exception);
-                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
+                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
             }
         }
 
@@ -293,7 +300,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("UpdatePlanFlag failed", exception);
-                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
+                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
             }
         }
 
@@ -379,7 +386,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("IsPathAccessible failed", exception);
-                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
+                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
             }
         }
 
@@ -392,7 +399,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (Exception exception)
             {
                 LogFacade.LogError("GetServiceRunningAccount failed", exception);
-                throw new FaultException<ErrorInfo>(new ErrorInfo(exception.Message));
+                throw new FaultException<BackupFault>(new BackupFault(exception.Message));
             }
         }
 
@@ -448,7 +455,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (wsInstance)
                 {
                     BackupFeatureInstallTask bfi = new BackupFeatureInstallTask(wsInstance);
-                    bfi.Start();
+                    bfi.Execute();
                 }
             }
             catch (Exception exception)
@@ -466,7 +473,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (wsInstance)
                 {
                     ValidVolumesTask bfi = new ValidVolumesTask(wsInstance, subjects);
-                    bfi.Start();
+                    bfi.Execute();
                 }
             }
             catch (Exception exception)
@@ -484,7 +491,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 lock (wsInstance)
                 {
                     EstimateSizeTask bfi = new EstimateSizeTask(wsInstance, subjects);
-                    bfi.Start();
+                    bfi.Execute();
                 }
             }
             catch (Exception exception)
@@ -507,7 +514,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             catch (TorbeRo.Backup.Engine.WindowsServer.PowerShell.WindowsServerBackupFeatureNotInstalledException exception)
             {
                 LogFacade.LogError("CheckForBackupFeature failed", exception);
-                throw new FaultException<OperationFault>(new OperationFault(exception.Message));
+                throw new FaultException<FeatureNotInstalledFault>(new FeatureNotInstalledFault(exception.Message));
             }
             catch (Exception exception)
             {
@@ -520,7 +527,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
             try
             {
                 // The login and password are passed only to VmInstance.Create. Creation failures
-                // surface as an ErrorInfo.
+                // surface as a BackupFault.
                 VmInstance vmInstance = VmInstance.Create(host, login, password);
                 int instanceID = Interlocked.Increment(ref s_nextVMInstanceID);
                 s_vmInstances.Add(instanceID, vmInstance);
@@ -556,12 +563,12 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 throw GetVMBackupFaultException(exception);
             }
         }
-        public List<LabelHolder> GetHosts(int instanceID)
+        public List<HostInfo> GetHosts(int instanceID)
         {
             try
             {
                 // Unknown IDs raise VMInstanceNotFoundException, which is reported as a
-                // RemoteObjectNotFoundFault.
+                // VmInstanceFault.
                 VmInstance vmInstance = GetVMInstance(instanceID);
                 lock (vmInstance)
                 {
@@ -574,7 +581,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 throw GetVMBackupFaultException(exception);
             }
         }
-        public List<TagHolder> GetVirtualMachines(int instanceID, string host)
+        public List<VirtualMachineInfo> GetVirtualMachines(int instanceID, string host)
         {
             try
             {
@@ -606,7 +613,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
                 throw GetVMBackupFaultException(exception);
             }
         }
-        public List<TextHolder> GetDatastores(int instanceID, string host)
+        public List<DatastoreInfo> GetDatastores(int instanceID, string host)
         {
             try
             {
