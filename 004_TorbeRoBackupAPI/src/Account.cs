@@ -1,6 +1,7 @@
 using System;
 
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using FolderSizeCalculator = CloudHistoryDatabase;
 
 namespace TorbeRo.Backup.API {
 
@@ -50,8 +51,8 @@ namespace TorbeRo.Backup.API {
         public long CalculateFolderSize() {
             // The two flags are passed through unchanged; the call blocks until the whole remote
             // folder has been walked, so keep it off UI threads.
-            CloudHistoryDatabase fsc = new CloudHistoryDatabase(con, true, false);
-            return fsc.GetTotalCompressedSize();
+            FolderSizeCalculator fsc = new FolderSizeCalculator(con, true, false);
+            return fsc.GetFolderSize();
         }
     }
 }

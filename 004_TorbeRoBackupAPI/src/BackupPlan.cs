@@ -3,6 +3,8 @@ using System;
 
 using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Plan;
+using PlanStatusEventArgs = PlanCopyEventArgs;
+using StartMode = PlanRunFlags;
 
 namespace TorbeRo.Backup.API {
 
@@ -28,13 +30,13 @@ namespace TorbeRo.Backup.API {
 
             // Only the underlying plan's events reach StatusChanged; no status is raised for the
             // initial state.
-            plan.StatusChanged += new EventHandler<PlanCopyEventArgs>(plan_StatusChanged);
+            plan.StatusChanged += new EventHandler<PlanStatusEventArgs>(plan_StatusChanged);
         }
 
         /// <summary>
         /// Propagate BackupPlan.StatusChanged event to upper level object
         /// </summary>
-        private void plan_StatusChanged(object sender, PlanCopyEventArgs e) {
+        private void plan_StatusChanged(object sender, PlanStatusEventArgs e) {
             // The engine arguments are dropped; subscribers get this wrapper as sender and must
             // read Status themselves.
             if (StatusChanged != null) {
@@ -87,7 +89,7 @@ namespace TorbeRo.Backup.API {
                 plan.Start(false, false);
             } else {
                 // Runs as a user-initiated start against the configured profile folder.
-                plan.Start(BackupProvider.profile, true, PlanRunFlags.Manual);
+                plan.Start(BackupProvider.profile, true, StartMode.User);
             }
         }
 

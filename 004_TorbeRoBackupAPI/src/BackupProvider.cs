@@ -7,6 +7,9 @@ using TorbeRo.Backup.Engine.Utils;
 using TorbeRo.Backup.Engine.Utils.Schedule;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using PlanManager = PlanRepository;
+using PlanChangeEventArgs = PlanEventArgs;
+using NamedLogger = WindowsServerClient;
 
 namespace TorbeRo.Backup.API {
 
@@ -20,7 +23,7 @@ namespace TorbeRo.Backup.API {
         /// before any plan is loaded.
         /// </summary>
         static BackupProvider() {
-            PlanRepository.AddPlanChanged(new EventHandler<PlanEventArgs>(PlanManager_PlanChanged));
+            PlanManager.PlanChanged += new EventHandler<PlanChangeEventArgs>(PlanManager_PlanChanged);
             PlanRepository.AddPlanChanged(new EventHandler<PayloadEventArgs<BasePlan>>(PlanManager_PlanRemoved));
             EngineSettings.Instance.Proxer.Restore();
         }
@@ -51,14 +54,14 @@ namespace TorbeRo.Backup.API {
         /// Only already-wrapped plans produce PlanChanged; a newly added plan appears only on the
         /// next GetBackupPlans call.
         /// </summary>
-        static void PlanManager_PlanChanged(object sender, PlanEventArgs e) {
-            if (plans.ContainsKey(e.Plan)) {
+        static void PlanManager_PlanChanged(object sender, PlanChangeEventArgs e) {
+            if (plans.ContainsKey(e.Id)) {
                 // Any engine action other than Added or Removed is reported as Changed.
                 var action = e.Action == EnumPlanAction.Added ? EnumAction.Added
                                 : e.Action == EnumPlanAction.Removed ? EnumAction.Removed
                                     : EnumAction.Changed;
                 if (PlanChanged != null) {
-                    PlanChanged(null, new ChangedEventArgs(action, plans[e.Plan]));
+                    PlanChanged(null, new ChangedEventArgs(action, plans[e.Id]));
                 }
             }
         }
@@ -76,13 +79,12 @@ namespace TorbeRo.Backup.API {
         static bool initialized = false;
 
         /// <summary>
-        /// Loads plans once, then attaches the scheduler's client, named for the scheduler's log,
-        /// through which plans start, stop and pause and their statuses come; initialized is set
-        /// only after both calls succeed, so a throwing load is retried on the next call.
+        /// Loads plans once; initialized is set only after both calls succeed, so a throwing load
+        /// is retried on the next call.
         /// </summary>
         static void init() {
-            PlanRepository.ReloadPlans();
-            PlanRepository.Initialize(new WindowsServerClient("Backup Provider"));
+            PlanManager.Load();
+            PlanManager.SetLogger(new NamedLogger("Backup Provider"));
             initialized = true;
         }
 
@@ -96,7 +98,7 @@ namespace TorbeRo.Backup.API {
 
             // Wrappers are only ever added here; stale entries leave the cache through
             // PlanRemoved.
-            foreach (Plan plan in PlanRepository.AllPlans) {
+            foreach (Plan plan in PlanManager.AllPlans) {
                 if (!plans.ContainsKey(plan)) {
                     plans.Add(plan, new BackupPlan(plan));
                 }

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 
 /// <summary>
 /// How the scheduler starts a run of a plan; BasePlan.Start turns it into the worker's switches.
+/// User is the API's name for Manual.
 /// </summary>
 public enum PlanRunFlags
 {
@@ -13,7 +14,8 @@ public enum PlanRunFlags
     ForceFullRunCycle,
     Differential,
     TransactionLog,
-    NoRestart
+    NoRestart,
+    User = Manual
 }
 
 /// <summary>

@@ -40,4 +40,7 @@ public class PlanEventArgs : EventArgs
         get { return plan; }
         private set { plan = value; }
     }
+
+    /// <summary>The plan, by which the API keys its plans.</summary>
+    public BasePlan Id { get { return Plan; } }
 }

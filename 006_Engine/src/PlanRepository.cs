@@ -823,4 +823,10 @@ public static class PlanRepository
     public static BasePlan Load(string configFilePath) { return LoadPlan(configFilePath); }
 
     public static BasePlan Load(string configPath, Guid planID) { return LoadPlanFromFolder(configPath, planID); }
+
+    public static event EventHandler<PlanEventArgs> PlanChanged { add { AddPlanChanged(value); } remove { RemovePlanChanged(value); } }
+
+    public static void Load() { ReloadPlans(); }
+
+    public static void SetLogger(PlanMonitorBase monitor) { Initialize(monitor); }
 }

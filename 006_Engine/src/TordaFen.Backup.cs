@@ -503,4 +503,6 @@ public class CloudHistoryDatabase : DatabaseBase
       yield return file;
     }
   }
+
+  public long GetFolderSize() { return GetTotalCompressedSize(); }
 }
