@@ -4,6 +4,10 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Status;
 using M = Localization.Messages;
+using FileItem = BackupVersionList;
+using FolderItem = FolderNode;
+using CopyTask = RestoreTask;
+using SizeFormatter = BackupConvert;
 
 /// <summary>
 /// Backs up chosen files and folders of one stored account. The static handlers share the static
@@ -124,7 +128,7 @@ public class BackupCommand : CommandBase {
 
         try {
             // A storage that reports invalid is not an error. Only an exception stops the run.
-            if (((DatabaseBase)session).GetConnection().IsValid()) {
+            if (session.Storage().IsValid()) {
                 Print(M.StorageIsValid());
             }
         } catch (Exception ex) {
@@ -132,11 +136,11 @@ public class BackupCommand : CommandBase {
             return;
         }
 
-        var includeFiles = new List<BackupVersionList>();
+        var includeFiles = new List<FileItem>();
 
         if (files.IsFound()) {
             foreach (string path in files.Values()) {
-                BackupVersionList file = session.FindFileByPath(path);
+                FileItem file = session.FindFile(path);
                 if (file != null) {
                     includeFiles.Add(file);
                     Print(M.FileAdded(), new object[] { path });
@@ -148,11 +152,11 @@ public class BackupCommand : CommandBase {
             }
         }
 
-        var includeFolders = new List<FolderNode>();
+        var includeFolders = new List<FolderItem>();
 
         if (folders.IsFound()) {
             foreach (string path in folders.Values()) {
-                FolderNode folder = session.FindFolderByPath(path);
+                FolderItem folder = session.FindFolder(path);
                 if (folder != null) {
                     includeFolders.Add(folder);
                     Print(M.FolderAdded(), new object[] { path });
@@ -162,35 +166,35 @@ public class BackupCommand : CommandBase {
             }
         }
 
-        var task = new RestoreTask();
-        task.AddEntries(includeFolders);
-        task.AddEntries(includeFiles);
+        var task = new CopyTask();
+        task.AddFolders(includeFolders);
+        task.AddFiles(includeFiles);
 
         using (task) {
-            task.FileError += new EventHandler<FailureEventArgs>(OnCopyError);
+            task.AddErrorHandler(new EventHandler<ExceptionEventArgs>(OnCopyError));
             // Unchanged files are skipped by default, and both the full copy and force copy
             // options turn that off.
-            task.SkipExisting = true;
+            task.SetSkipUnchanged(true);
 
             if (fullCopy.IsFound()) {
-                task.SkipExisting = false;
-                // The flag printed here is the negation of SkipExisting, so it reads true once
+                task.SetSkipUnchanged(false);
+                // The flag printed here is the negation of SkipUnchanged, so it reads true once
                 // full copy is on.
-                Print(M.FullCopyEnabled(), new object[] { !task.SkipExisting });
+                Print(M.FullCopyEnabled(), new object[] { !task.SkipUnchanged() });
             }
 
             if (forceCopy.IsFound()) {
-                task.SkipExisting = false;
+                task.SetSkipUnchanged(false);
                 task.SetForceCopy(true);
                 Print(M.ForceCopyEnabled());
             }
 
             if (fileMask.IsFound()) {
-                task.FileMask = fileMask.Value();
+                task.SetFileMask(fileMask.Value());
                 Print(M.FileMaskApplied());
             }
 
-            task.UseOriginalPaths = true;
+            task.SetUseDefaultDestination(true);
 
             if (destinationPath.IsFound()) {
                 if (destinationPath.ValueIsOneOf(new string[] { M.DestinationDefaultKeyword(), M.DefaultKeyword() })) {
@@ -207,22 +211,22 @@ public class BackupCommand : CommandBase {
                         }
                     }
 
-                    task.UseOriginalPaths = false;
-                    task.DestinationPath = destinationPath.Value();
+                    task.SetUseDefaultDestination(false);
+                    task.SetDestination(destinationPath.Value());
                     Print(M.UsingDestination(), new object[] { destinationPath.Value() });
                 }
             }
 
             // DateTime.MaxValue stands for the latest version, the same value the latest and
             // default keywords give.
-            task.PointInTime = DateTime.MaxValue;
+            task.SetTimestamp(DateTime.MaxValue);
 
             if (startDateTime.IsFound()) {
                 DateTime timeStampStart;
                 if (startDateTime.ValueIsOneOf(new string[] { M.LatestKeyword(), M.DefaultKeyword() })) {
-                    task.PointInTime = DateTime.MaxValue;
+                    task.SetTimestamp(DateTime.MaxValue);
                 } else if (DateTime.TryParse(startDateTime.Value(), out timeStampStart)) {
-                    task.PointInTime = timeStampStart;
+                    task.SetTimestamp(timeStampStart);
                 } else {
                     ConsoleLog.Error(M.InvalidTimestamp() + startDateTime.Name(), new string[0]);
                     return;
@@ -237,25 +241,25 @@ public class BackupCommand : CommandBase {
             }
 
             task.StatusChanged += new EventHandler<PayloadEventArgs<PlanStatus>>(OrderStatus);
-            task.Run();
+            task.Execute();
 
             Console.WriteLine(M.BackupCompleted());
-            Print(M.BackupSize(), new object[] { BackupConvert.FormatByteSize(task.PlanStatus.DataSize) });
-            Print(M.BackupSpeed(), new object[] { BackupConvert.FormatByteSize(task.PlanStatus.Speed) });
-            Print(M.UploadedFiles(), new object[] { task.PlanStatus.UploadedFileCount });
+            Print(M.BackupSize(), new object[] { SizeFormatter.Format(task.Status().DataSize) });
+            Print(M.BackupSpeed(), new object[] { SizeFormatter.Format(task.Status().Speed) });
+            Print(M.UploadedFiles(), new object[] { task.Status().UploadedFileCount });
 
             // The skipped count is printed only when it is above zero, while the failed count is
             // always printed.
-            if (task.PlanStatus.ExistingFilesSkipCount > 0) {
-                Print(M.SkippedFiles(), new object[] { task.PlanStatus.ExistingFilesSkipCount });
+            if (task.Status().ExistingFilesSkipCount > 0) {
+                Print(M.SkippedFiles(), new object[] { task.Status().ExistingFilesSkipCount });
             }
 
-            Print(M.FailedFiles(), new object[] { task.PlanStatus.FailedFileCount });
+            Print(M.FailedFiles(), new object[] { task.Status().FailedFileCount });
         }
     }
 
-    private static void OnCopyError(object sender, FailureEventArgs e) {
-        ConsoleLog.Error(M.CopyFailed(), new string[] { e.Message, e.Error.Message });
+    private static void OnCopyError(object sender, ExceptionEventArgs e) {
+        ConsoleLog.Error(M.CopyFailed(), new string[] { e.Item().Name(), e.Exception().Message });
     }
 
     /// <summary>

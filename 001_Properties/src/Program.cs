@@ -4,6 +4,8 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Base;
 using L = TorbeRo.Backup.CommandLine.Properties.Resources;
 using M = Localization.Messages;
+using EventHub = ServiceEventHub;
+using EventSink = WindowsServerClient;
 
 /// <summary>
 /// The console entry point. It returns 1 on invalid arguments or an unhandled exception, and 0
@@ -36,7 +38,7 @@ internal class Program {
             Diagnostics2.Info(M.StartupTrace(), new object[0]);
             Diagnostics2.Debug(M.StartupMessage());
 
-            ServiceEventHub.Attach(new WindowsServerClient(M.SupportContact()));
+            EventHub.Register(new EventSink(M.SupportContact()));
 
             // The arguments are joined with no separator, so the quiet marker can also be matched
             // across the edge of two arguments.

@@ -489,4 +489,6 @@ public class BackupConvert
 		}
 	}
 	#endregion
+
+	public static string Format(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
 }

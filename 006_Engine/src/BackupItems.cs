@@ -105,6 +105,9 @@ public abstract class BackupItem2 {
             return this.isDifferential;
         }
     }
+
+    /// <summary>The item's name where a failure is reported: its RemotePath.</summary>
+    public string Name() { return RemotePath; }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {

@@ -35,4 +35,13 @@ public class ExceptionEventArgs : EventArgs
     ///     Gets the flag passed with the exception
     /// </summary>
     public bool Handled { get; private set; }
+
+    private BackupItem2 item;
+
+    /// <summary>The exception of a failed item (RestoreTask.AddErrorHandler).</summary>
+    public ExceptionEventArgs(Exception exception, BackupItem2 item) : this(exception) { this.item = item; }
+
+    public BackupItem2 Item() { return item; }
+
+    public Exception Exception() { return Error; }
 }

@@ -807,4 +807,26 @@ public class RestoreTask : IDisposable
         _transferer.Dispose();
         _completed.Set();
     }
+
+    public void AddFolders(IEnumerable<FolderNode> folders) { AddEntries(folders); }
+
+    public void AddFiles(IEnumerable<BackupVersionList> files) { AddEntries(files); }
+
+    public void AddErrorHandler(EventHandler<ExceptionEventArgs> handler) { FileError += (s, e) => handler(s, new ExceptionEventArgs(e.Error, e.Context)); }
+
+    public void SetSkipUnchanged(bool value) { SkipExisting = value; }
+
+    public bool SkipUnchanged() { return SkipExisting; }
+
+    public void SetFileMask(string value) { FileMask = value; }
+
+    public void SetUseDefaultDestination(bool value) { UseOriginalPaths = value; }
+
+    public void SetDestination(string value) { DestinationPath = value; }
+
+    public void SetTimestamp(DateTime value) { PointInTime = value; }
+
+    public void Execute() { Run(); }
+
+    public PlanStatus Status() { return PlanStatus; }
 }

@@ -254,4 +254,6 @@ public static class ServiceEventHub
     public static void SetMonitor(PlanMonitorBase planner) { Attach(planner); }
 
     public static void AddPlanRequestHandler(EventHandler<PlanFlagChangedEventArgs> handler) { PlanFlagChanged += handler; }
+
+    public static void Register(PlanMonitorBase planner) { Attach(planner); }
 }

@@ -505,4 +505,10 @@ public class CloudHistoryDatabase : DatabaseBase
   }
 
   public long GetFolderSize() { return GetTotalCompressedSize(); }
+
+  public BaseConnection Storage() { return base.GetConnection(); }
+
+  public BackupVersionList FindFile(string path) { return FindFileByPath(path); }
+
+  public FolderNode FindFolder(string path) { return FindFolderByPath(path); }
 }
