@@ -147,12 +147,12 @@ public class BackupConvert
 		{
 			purgedFileInfo = new BackupHistoryEntry
 			{
-				Operation = ParseOperationType(elems[0]),
-				Path = elems[1],
-				AgeSeconds = Int32.Parse(elems[2]),
-				StartTime = dt,
-				Size = Int64.Parse(elems[4]),
-				Title = elems.Length > 6 ? elems[6] : string.Empty
+				PlanType = ParseOperationType(elems[0]),
+				PlanName = elems[1],
+				RetentionCoefficientDays = Int32.Parse(elems[2]),
+				Date = dt,
+				DataSize = Int64.Parse(elems[4]),
+				FullRemotePath = elems.Length > 6 ? elems[6] : string.Empty
 			};
 		}
 		catch (Exception)
@@ -163,9 +163,9 @@ public class BackupConvert
 
 		try
 		{
-			purgedFileInfo.EndTime = ParseUtcDate(elems[5]);
+			purgedFileInfo.ExpireDate = ParseUtcDate(elems[5]);
 		}
-		catch (Exception) { purgedFileInfo.EndTime = DateTime.MaxValue; }
+		catch (Exception) { purgedFileInfo.ExpireDate = DateTime.MaxValue; }
 
 		return purgedFileInfo;
 	}
@@ -187,25 +187,25 @@ public class BackupConvert
 		{
 			purgedFileInfo = new BackupHistoryEntry()
 			{
-				Operation = ParseOperationType(arrSplit[0]),
-				Path = arrSplit[1],
-				AgeSeconds = Int32.Parse(arrSplit[2]),
-				StartTime = dt,
-				Size = Int64.Parse(arrSplit[4]),
-				Title = arrSplit.Length > 6 ? arrSplit[6] : string.Empty
+				PlanType = ParseOperationType(arrSplit[0]),
+				PlanName = arrSplit[1],
+				RetentionCoefficientDays = Int32.Parse(arrSplit[2]),
+				Date = dt,
+				DataSize = Int64.Parse(arrSplit[4]),
+				FullRemotePath = arrSplit.Length > 6 ? arrSplit[6] : string.Empty
 			};
 
 			DateTime expireTimespan;
 			if (DateTime.TryParse(arrSplit[5], out expireTimespan))
-				purgedFileInfo.EndTime = expireTimespan.ToUniversalTime();
+				purgedFileInfo.ExpireDate = expireTimespan.ToUniversalTime();
 			else
-				purgedFileInfo.EndTime = BackupConvert.ParseUtcDate(arrSplit[5]);
+				purgedFileInfo.ExpireDate = BackupConvert.ParseUtcDate(arrSplit[5]);
 		}
 		catch
 		{
 			if(purgedFileInfo == null)
 				Log2.ErrorFormat5("Failed to create purged files info. File: {0}", itemStr);
-			else purgedFileInfo.EndTime = DateTime.MinValue;
+			else purgedFileInfo.ExpireDate = DateTime.MinValue;
 		}
 
 		return purgedFileInfo;
@@ -222,23 +222,23 @@ public class BackupConvert
 		}
 	    BackupHistoryEntry purgedFileInfo = new BackupHistoryEntry()
 	    {
-	        Operation = ParseOperationType(arrSplit[0]),
-	        Path = arrSplit[1],
-	        AgeSeconds = Int32.Parse(arrSplit[2]),
-	        StartTime = dt,
-	        Size = Int64.Parse(arrSplit[4]),
-	        Title = arrSplit.Length > 6 ? arrSplit[6] : string.Empty
+	        PlanType = ParseOperationType(arrSplit[0]),
+	        PlanName = arrSplit[1],
+	        RetentionCoefficientDays = Int32.Parse(arrSplit[2]),
+	        Date = dt,
+	        DataSize = Int64.Parse(arrSplit[4]),
+	        FullRemotePath = arrSplit.Length > 6 ? arrSplit[6] : string.Empty
 	    };
 
 	    try
 		{
 			DateTime timespan;
 			if (DateTime.TryParse(arrSplit[5], out timespan))
-				purgedFileInfo.EndTime = timespan;
+				purgedFileInfo.ExpireDate = timespan;
 			else
-				purgedFileInfo.EndTime = ParseLocalDate(arrSplit[5]);
+				purgedFileInfo.ExpireDate = ParseLocalDate(arrSplit[5]);
 		}
-		catch { purgedFileInfo.EndTime = DateTime.MinValue; }
+		catch { purgedFileInfo.ExpireDate = DateTime.MinValue; }
 
 		return purgedFileInfo;
 	}

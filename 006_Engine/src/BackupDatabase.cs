@@ -13,6 +13,7 @@ using TorbeRo.Backup.Engine.Status;
 using TorbeRo.Backup.Engine.Status.Error;
 using TorbeRo.Backup.Engine.Utils.Report;
 using Obfuscated.Strings;
+using MessageEventArgs2 = MessageEventArgs;
 
 // ReSharper disable once CheckNamespace
 public class BackupDatabase {
@@ -1478,7 +1479,6 @@ public class BackupDatabase {
 
     #region Paths caching
 
-    /// <summary>Clears folder, database and host caches</summary>
     /// <summary>
     /// Where the mapped network drives of the plans point (drive letter to share), as last set.
     /// </summary>
@@ -1499,6 +1499,7 @@ public class BackupDatabase {
         return 0;
     }
 
+    /// <summary>Clears folder, database and host caches</summary>
     public virtual void ClearCaches()
     {
         lock (FolderCacheLock)
@@ -2754,14 +2755,14 @@ public class BackupDatabase {
         {
             accountId,
             entry.PlanId,
-            (int)entry.Operation,
-            entry.AgeSeconds < 0 ? 0 : entry.AgeSeconds,
-            ValueConverter.FormatDateTime(entry.StartTime),
-            ValueConverter.FormatDateTime(entry.StartTimeUtc),
+            (int)entry.OperationType,
+            entry.Duration < 0 ? 0 : entry.Duration,
+            ValueConverter.FormatDateTime(entry.Date),
+            ValueConverter.FormatDateTime(entry.DateUtc),
             entry.Account,
-            entry.Connection.Bucket,
+            entry.Bucket,
             instanceId.ToString(),
-            entry.HistoryId,
+            entry.StorageId,
             entry.Size
         };
     }
@@ -2775,20 +2776,20 @@ public class BackupDatabase {
             {
                 // A single entry with a storage id gets Retries set to the stored count plus one.
                 // For example, a stored 2 gives 3, and a null value gives 2.
-                if (entries.Count == 1 && entries[0].HistoryId != 0)
+                if (entries.Count == 1 && entries[0].StorageId != 0)
                 {
                     using (var command = connection.CreateCommand(AppStrings.StringTable.Gh(),
-                        new object[] { entries[0].PlanId, entries[0].HistoryId, (int)entries[0].Operation, ValueConverter.FormatDateTime(entries[0].StartTimeUtc) }))
+                        new object[] { entries[0].PlanId, entries[0].StorageId, (int)entries[0].OperationType, ValueConverter.FormatDateTime(entries[0].DateUtc) }))
                     using (SQLiteDataReader reader = command.ExecuteReader())
                     {
                         if (reader.Read())
                         {
-                            entries[0].Revision = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1) + 1;
+                            entries[0].Retries = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1) + 1;
                         }
                     }
 
                     using (var command = connection.CreateCommand(AppStrings.StringTable.Gi(),
-                        BuildExecutionParameters(GetOrCreateAccountId(connection, entries[0].Connection), entries[0], entries[0].Id)))
+                        BuildExecutionParameters(GetOrCreateAccountId(connection, entries[0].Connection), entries[0], entries[0].InstanceId)))
                     {
                         command.ExecuteNonQuery();
                     }
@@ -2798,7 +2799,7 @@ public class BackupDatabase {
                     foreach (BackupHistoryEntry entry in entries)
                     {
                         using (var command = connection.CreateCommand(AppStrings.StringTable.Gi(),
-                            BuildExecutionParameters(GetOrCreateAccountId(connection, entry.Connection), entry, entry.Id)))
+                            BuildExecutionParameters(GetOrCreateAccountId(connection, entry.Connection), entry, entry.InstanceId)))
                         {
                             command.ExecuteNonQuery();
                         }
@@ -2945,19 +2946,19 @@ public class BackupDatabase {
                 while (reader.Read())
                 {
                     var report = new ExecutionReport();
-                    report.TotalFiles(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Ec()], 0));
-                    report.StatusText(reader[AppStrings.StringTable.Gp()].ToString());
-                    report.StartTime(ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.GQ()], DateTime.MinValue).ToLocalTime());
-                    report.ElapsedTime(ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.Gq()]));
-                    report.Status((ExecutionStatus)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GR()], 0));
-                    report.FailedCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gr()], 0));
-                    report.TotalBytes(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GS()], 0L));
-                    report.SkippedCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gs()], 0));
-                    report.BytesTransferred(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GT()], 0L));
-                    report.RetryCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gt()], 0));
-                    report.BytesRemaining(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GU()], 0L));
-                    report.ConflictCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gu()], 0));
-                    report.SuccessCount(ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GV()], 0));
+                    report.TotalFiles = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Ec()], 0);
+                    report.StatusText = reader[AppStrings.StringTable.Gp()].ToString();
+                    report.StartTime = ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.GQ()], DateTime.MinValue).ToLocalTime();
+                    report.ElapsedTime = ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.Gq()]);
+                    report.Status = (ExecutionStatus)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GR()], 0);
+                    report.FailedCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gr()], 0);
+                    report.TotalBytes = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GS()], 0L);
+                    report.SkippedCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gs()], 0);
+                    report.BytesTransferred = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GT()], 0L);
+                    report.RetryCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gt()], 0);
+                    report.BytesRemaining = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.GU()], 0L);
+                    report.ConflictCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gu()], 0);
+                    report.SuccessCount = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GV()], 0);
                     string error = reader[AppStrings.StringTable.Gv()].ToString();
                     if (!string.IsNullOrEmpty(error))
                     {
@@ -2970,8 +2971,8 @@ public class BackupDatabase {
                             report.Error(new ExpectedError(error));
                         }
                     }
-                    report.EstimatedRemaining(ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.GW()]));
-                    report.ChunkSize(ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.Gw()], 0L));
+                    report.EstimatedRemaining = ValueConverter.ToTimeSpan(reader[AppStrings.StringTable.GW()]);
+                    report.ChunkSize = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.Gw()], 0L);
 
                     list.Add(report);
                 }
@@ -3090,17 +3091,17 @@ public class BackupDatabase {
                         }
 
                         var item = new BackupHistoryEntry();
-                        item.Operation = (OperationTypes)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gC()], 0);
-                        item.AgeSeconds = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gq()], int.MinValue);
+                        item.OperationType = (OperationTypes)ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gC()], 0);
+                        item.Duration = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.Gq()], int.MinValue);
                         item.Path = string.Format(AppStrings.StringTable.DX(), reader[AppStrings.StringTable.eD()]);
                         item.Size = ValueConverter.ToLongOrDefault(reader[AppStrings.StringTable.fc()], 0L);
-                        item.StartTime = ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.gc()], DateTime.MinValue);
-                        item.StartTimeLocal = DateTime.SpecifyKind(
+                        item.Date = ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.gc()], DateTime.MinValue);
+                        item.DateUtc = DateTime.SpecifyKind(
                             ValueConverter.ToDateTimeOrDefault(reader[AppStrings.StringTable.gD()], DateTime.MinValue), DateTimeKind.Utc);
                         item.Account = string.Format(AppStrings.StringTable.DX(), reader[AppStrings.StringTable.gd()]);
-                        item.HistoryId = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gE()], int.MinValue);
-                        item.Revision = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1);
-                        item.Id = logTaskId;
+                        item.StorageId = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.gE()], int.MinValue);
+                        item.Retries = ValueConverter.ToIntOrDefault(reader[AppStrings.StringTable.GI()], 1);
+                        item.InstanceId = logTaskId;
 
                         result.Add(item);
                     }
@@ -3213,13 +3214,13 @@ public class BackupDatabase {
     /// <summary>
     /// Removes data of unknown accounts and downsizes the SQLite database file
     /// </summary>
-    public void ShrinkDatabase(EventHandler<MessageEventArgs> shrinkDatabaseNotify)
+    public void ShrinkDatabase(EventHandler<MessageEventArgs2> shrinkDatabaseNotify)
     {
         try
         {
             long dbSize = new DatabaseFile(DatabaseFilePath).GetSize();
             Log2.InfoFormat4(AppStrings.StringTable.gH(), BackupConvert.FormatByteSize(dbSize));
-            shrinkDatabaseNotify.Invoke(this, new MessageEventArgs(Resources.shrinkDatabase_clearing));
+            shrinkDatabaseNotify.Invoke(this, new MessageEventArgs2(Resources.shrinkDatabase_clearing));
             using (DatabaseConnection connection = OpenConnection())
             {
                 var accountIds = new List<int>();
@@ -3242,7 +3243,7 @@ public class BackupDatabase {
                                 ValueConverter.ToStringOrEmpty(reader[3]));
                             shrinkDatabaseNotify.Invoke(
                                 this,
-                                new MessageEventArgs(
+                                new MessageEventArgs2(
                                     Resources.shrinkDatabase_removingAccountData,
                                     new object[]
                                     {
@@ -3261,7 +3262,7 @@ public class BackupDatabase {
                     }
                 }
 
-                shrinkDatabaseNotify.Invoke(this, new MessageEventArgs(Resources.shrinkDatabase_starting));
+                shrinkDatabaseNotify.Invoke(this, new MessageEventArgs2(Resources.shrinkDatabase_starting));
                 using (var command = connection.CreateCommand(AppStrings.StringTable.gJ(), new object[0]))
                 {
                     command.ExecuteNonQuery();
@@ -3272,7 +3273,7 @@ public class BackupDatabase {
             Log2.InfoFormat4(AppStrings.StringTable.gj(), BackupConvert.FormatByteSize(resultSize));
             shrinkDatabaseNotify.Invoke(
                 this,
-                new MessageEventArgs(Resources.shrinkDatabase_completed, new object[]
+                new MessageEventArgs2(Resources.shrinkDatabase_completed, new object[]
                 {
                     BackupConvert.FormatByteSize(dbSize - resultSize)
                 }));
@@ -3774,4 +3775,12 @@ public class BackupDatabase {
 
     public delegate void CancelRequestHandler(int progress, out bool cancel);
     #endregion
+
+    public ExecutionReport GetLastPlanResult(Guid planId) { return GetExecution(planId); }
+
+    internal string GetDatabaseVersion() { return GetEngineVersion(); }
+
+    public DateTime GetDatabaseCreationDateTime() { return GetLastUpdated(); }
+
+    internal IEnumerable<ExecutionReport> GetBackupHistory(int count) { return GetRecentExecutions(count); }
 }

@@ -428,4 +428,33 @@ public class BackupHistoryEntry : IComparable<BackupHistoryEntry>, IComparable
             return -1;
         return CompareTo((BackupHistoryEntry) obj);
     }
+
+    // The history database's and the purge list's names of the members above.
+    public OperationTypes OperationType { get { return Operation; } set { Operation = value; } }
+
+    public OperationTypes PlanType { get { return Operation; } set { Operation = value; } }
+
+    public string PlanName { get { return Path; } set { Path = value; } }
+
+    public int Duration { get { return AgeSeconds; } set { AgeSeconds = value; } }
+
+    public int RetentionCoefficientDays { get { return AgeSeconds; } set { AgeSeconds = value; } }
+
+    public DateTime Date { get { return StartTime; } set { StartTime = value; } }
+
+    public DateTime DateUtc { get { return StartTimeUtc; } set { StartTimeLocal = value; } }
+
+    public DateTime ExpireDate { get { return EndTime; } set { EndTime = value; } }
+
+    public long DataSize { get { return Size; } set { Size = value; } }
+
+    public string FullRemotePath { get { return Title; } set { Title = value; } }
+
+    public string Bucket { get { return Connection.Bucket; } }
+
+    public int StorageId { get { return HistoryId; } set { HistoryId = value; } }
+
+    public int Retries { get { return Revision; } set { Revision = value; } }
+
+    public Guid InstanceId { get { return Id; } set { Id = value; } }
 }

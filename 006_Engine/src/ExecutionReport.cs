@@ -40,134 +40,160 @@ public class ExecutionReport
 
 	private long chunkSize;
 
-	public int TotalFiles()
+	public int TotalFiles
 	{
-		return totalFiles;
+		get
+		{
+			return totalFiles;
+		}
+		set
+		{
+			totalFiles = value;
+		}
 	}
 
-	public void TotalFiles(int value)
+	public TimeSpan ElapsedTime
 	{
-		totalFiles = value;
+		get
+		{
+			return elapsedTime;
+		}
+		set
+		{
+			elapsedTime = value;
+		}
 	}
 
-	public TimeSpan ElapsedTime()
+	public string StatusText
 	{
-		return elapsedTime;
+		get
+		{
+			return statusText;
+		}
+		set
+		{
+			statusText = value;
+		}
 	}
 
-	public void ElapsedTime(TimeSpan value)
+	public DateTime StartTime
 	{
-		elapsedTime = value;
+		get
+		{
+			return startTime;
+		}
+		set
+		{
+			startTime = value;
+		}
 	}
 
-	public string StatusText()
+	public ExecutionStatus Status
 	{
-		return statusText;
+		get
+		{
+			return status;
+		}
+		set
+		{
+			status = value;
+		}
 	}
 
-	public void StatusText(string value)
+	public int FailedCount
 	{
-		statusText = value;
+		get
+		{
+			return failedCount;
+		}
+		set
+		{
+			failedCount = value;
+		}
 	}
 
-	public DateTime StartTime()
+	public long TotalBytes
 	{
-		return startTime;
+		get
+		{
+			return totalBytes;
+		}
+		set
+		{
+			totalBytes = value;
+		}
 	}
 
-	public void StartTime(DateTime value)
+	public int SkippedCount
 	{
-		startTime = value;
+		get
+		{
+			return skippedCount;
+		}
+		set
+		{
+			skippedCount = value;
+		}
 	}
 
-	public ExecutionStatus Status()
+	public long BytesTransferred
 	{
-		return status;
+		get
+		{
+			return bytesTransferred;
+		}
+		set
+		{
+			bytesTransferred = value;
+		}
 	}
 
-	public void Status(ExecutionStatus value)
+	public int RetryCount
 	{
-		status = value;
+		get
+		{
+			return retryCount;
+		}
+		set
+		{
+			retryCount = value;
+		}
 	}
 
-	public int FailedCount()
+	public long BytesRemaining
 	{
-		return failedCount;
+		get
+		{
+			return bytesRemaining;
+		}
+		set
+		{
+			bytesRemaining = value;
+		}
 	}
 
-	public void FailedCount(int value)
+	public int ConflictCount
 	{
-		failedCount = value;
+		get
+		{
+			return conflictCount;
+		}
+		set
+		{
+			conflictCount = value;
+		}
 	}
 
-	public long TotalBytes()
+	public int SuccessCount
 	{
-		return totalBytes;
-	}
-
-	public void TotalBytes(long value)
-	{
-		totalBytes = value;
-	}
-
-	public int SkippedCount()
-	{
-		return skippedCount;
-	}
-
-	public void SkippedCount(int value)
-	{
-		skippedCount = value;
-	}
-
-	public long BytesTransferred()
-	{
-		return bytesTransferred;
-	}
-
-	public void BytesTransferred(long value)
-	{
-		bytesTransferred = value;
-	}
-
-	public int RetryCount()
-	{
-		return retryCount;
-	}
-
-	public void RetryCount(int value)
-	{
-		retryCount = value;
-	}
-
-	public long BytesRemaining()
-	{
-		return bytesRemaining;
-	}
-
-	public void BytesRemaining(long value)
-	{
-		bytesRemaining = value;
-	}
-
-	public int ConflictCount()
-	{
-		return conflictCount;
-	}
-
-	public void ConflictCount(int value)
-	{
-		conflictCount = value;
-	}
-
-	public int SuccessCount()
-	{
-		return successCount;
-	}
-
-	public void SuccessCount(int value)
-	{
-		successCount = value;
+		get
+		{
+			return successCount;
+		}
+		set
+		{
+			successCount = value;
+		}
 	}
 
 	/// <summary>
@@ -192,23 +218,27 @@ public class ExecutionReport
 		error = value;
 	}
 
-	public TimeSpan EstimatedRemaining()
+	public TimeSpan EstimatedRemaining
 	{
-		return estimatedRemaining;
+		get
+		{
+			return estimatedRemaining;
+		}
+		set
+		{
+			estimatedRemaining = value;
+		}
 	}
 
-	public void EstimatedRemaining(TimeSpan value)
+	public long ChunkSize
 	{
-		estimatedRemaining = value;
-	}
-
-	public long ChunkSize()
-	{
-		return chunkSize;
-	}
-
-	public void ChunkSize(long value)
-	{
-		chunkSize = value;
+		get
+		{
+			return chunkSize;
+		}
+		set
+		{
+			chunkSize = value;
+		}
 	}
 }

@@ -66,7 +66,7 @@ public abstract class PlanMonitorBase
 
         // Reached when the service returned null or threw. Returns null when no run has been
         // recorded either.
-        var r = BaseDatabaseUtil.GetExecution(planGuid);
+        var r = BaseDatabaseUtil.GetLastPlanResult(planGuid);
 
         if (r != null) 
         {
@@ -74,19 +74,19 @@ public abstract class PlanMonitorBase
             // follow the recorded result as stored and must be kept in step with it.
             st = new PlanStatus 
             {
-                LastRunTime = r.StartTime(),
-                DataSize = r.BytesRemaining(),
-                FileCount = r.RetryCount(),
+                LastRunTime = r.StartTime,
+                DataSize = r.BytesRemaining,
+                FileCount = r.RetryCount,
                 Progress = 100,
-                UploadedFileCount = r.FailedCount(),
-                UploadedFileSize = r.TotalBytes(),
-                FailedFileCount = r.SuccessCount(),
-                Mode = r.Status(),
-                ElapsedTime = r.ElapsedTime(),
+                UploadedFileCount = r.FailedCount,
+                UploadedFileSize = r.TotalBytes,
+                FailedFileCount = r.SuccessCount,
+                Mode = r.Status,
+                ElapsedTime = r.ElapsedTime,
                 PlanID = planGuid,
-                ScannedFileCount = r.SkippedCount(),
-                ScannedFileSize = r.BytesTransferred(),
-                DeletedFileCount = r.ConflictCount(),
+                ScannedFileCount = r.SkippedCount,
+                ScannedFileSize = r.BytesTransferred,
+                DeletedFileCount = r.ConflictCount,
                 Error = r.Error(),
                 PlanFolder = planFolder
             };

@@ -651,9 +651,9 @@ public class ReportSubmitter
                     report.AppendLine();
                     report.AppendFormat(ResourcesEngine.BackupReportCommon.DBSchemaVersion, BaseDatabaseUtil.SchemaVersion);
                     report.AppendLine();
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.ClientDBVersion, BaseDatabaseUtil.GetEngineVersion());
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.ClientDBVersion, BaseDatabaseUtil.GetDatabaseVersion());
                     report.AppendLine();
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.DBCreationDateTime, BaseDatabaseUtil.GetLastUpdated().ToLocalTime());
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.DBCreationDateTime, BaseDatabaseUtil.GetDatabaseCreationDateTime().ToLocalTime());
                     report.AppendLine();
                     report.AppendFormat(ResourcesEngine.BackupReportCommon.DBPath, EngineSettings.CurrentDatabaseFilePath);
                     report.AppendLine();
@@ -818,23 +818,23 @@ public class ReportSubmitter
             {
                 report.AppendLine(ResourcesEngine.BackupReportCommon.BackupHistory);
                 // Only the latest 10 runs are included.
-                var backupHistories = BaseDatabaseUtil.GetRecentExecutions(10);
+                var backupHistories = BaseDatabaseUtil.GetBackupHistory(10);
                 foreach (ExecutionReport history in backupHistories)
                 {
                     // StatusText is parsed as a plan Guid. A value that is not a Guid throws here,
                     // and the catch below then ends the whole history section, not just this
                     // entry.
-                    BasePlan plan = PlanRepository.FindPlanById(new Guid(history.StatusText()));
+                    BasePlan plan = PlanRepository.FindPlanById(new Guid(history.StatusText));
                     var planName = plan == null ? string.Empty : plan.Name;
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.ConnectionFormatDisplayName, planName, history.StatusText(), history.StartTime(), history.Status());
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.ConnectionFormatDisplayName, planName, history.StatusText, history.StartTime, history.Status);
                     report.AppendLine();
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryProcessInfo, BackupConvert.FormatDuration(history.ElapsedTime()));
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryProcessInfo, BackupConvert.FormatDuration(history.ElapsedTime));
                     report.AppendLine();
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryTransferInfo, history.FailedCount(), BackupConvert.FormatByteSize(history.TotalBytes()), history.ConflictCount());
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryTransferInfo, history.FailedCount, BackupConvert.FormatByteSize(history.TotalBytes), history.ConflictCount);
                     report.AppendLine();
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryDiagnosticsInfo, history.SkippedCount(), BackupConvert.FormatByteSize(history.BytesTransferred()));
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryDiagnosticsInfo, history.SkippedCount, BackupConvert.FormatByteSize(history.BytesTransferred));
                     report.AppendLine();
-                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryCopmressionInfo, BackupConvert.FormatDuration(history.EstimatedRemaining()), BackupConvert.FormatByteSize(history.ChunkSize()));
+                    report.AppendFormat(ResourcesEngine.BackupReportCommon.HistoryCopmressionInfo, BackupConvert.FormatDuration(history.EstimatedRemaining), BackupConvert.FormatByteSize(history.ChunkSize));
                     report.AppendLine();
                     report.AppendLine();
                 }
