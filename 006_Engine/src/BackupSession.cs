@@ -30,7 +30,7 @@ public class BackupSession : IDisposable
 	{
 		internalPlanID = ServiceEventHub.CreateWindowsServerInstance();
 
-		ServiceEventHub.BackupFeatureInstallationFinished += OnPlanStatus;
+		ServiceEventHub.MessageReceived += OnPlanStatus;
 		ServiceEventHub.BackupFeatureInstallationFinished += OnCloseProgram;
 	}
 
@@ -98,7 +98,7 @@ public class BackupSession : IDisposable
 				ItemListEventArgs result = null;
 				// The handler is attached after the request is sent, but a reply can only pulse
 				// after Wait releases the lock.
-				ServiceEventHub.GetVolumesValidForBackupSubjectsFinished += (o, e) =>
+				ServiceEventHub.ValidVolumesReceived += (o, e) =>
 					{
 						result = e;
 						lock (syncLock)
@@ -147,7 +147,7 @@ public class BackupSession : IDisposable
 				};
 
 		ErrorEventArgs2 result = null;
-		ServiceEventHub.GetEstimatedBackupSizeFinished += (o, e) =>
+		ServiceEventHub.EstimatedSizeReceived += (o, e) =>
 			{
 				result = e;
 				lock (syncLock)

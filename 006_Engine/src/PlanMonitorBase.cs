@@ -328,4 +328,19 @@ public abstract class PlanMonitorBase
     {
         return GetMonitor().GetServiceRunningAccount();
     }
+
+    // ServiceEventHub subscribes to the events above through these overloads.
+    public void AddErrorRaised(EventHandler<PlanStatusChangedEventArgs> handler) { PlanChanged += handler; }
+
+    public void AddErrorRaised(EventHandler<PlanFlagChangedEventArgs> handler) { PlanFlagChanged += handler; }
+
+    public void AddErrorRaised(EventHandler<MessageEventArgs> handler) { MessageReceived += handler; }
+
+    public void AddErrorRaised(EventHandler<ItemListEventArgs> handler) { FileListReceived += handler; }
+
+    public void AddErrorRaised(EventHandler<ErrorEventArgs2> handler) { ErrorRaised += handler; }
+
+    public void AddErrorRaised(EventHandler handler) { Started += handler; }
+
+    public void AddStopped(EventHandler handler) { Stopped += handler; }
 }

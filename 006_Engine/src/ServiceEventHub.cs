@@ -102,16 +102,16 @@ public static class ServiceEventHub
     public static void Attach(PlanMonitorBase planner)
     {
         _Planner = planner;
-        _Planner.PlanChanged += new EventHandler<PlanStatusChangedEventArgs>(Planner_PlanStatusRefreshRequired);
-        _Planner.PlanFlagChanged += new EventHandler<PlanFlagChangedEventArgs>(Planner_PlanFlagChanged);
+        _Planner.AddErrorRaised(new EventHandler<PlanStatusChangedEventArgs>(Planner_PlanStatusRefreshRequired));
+        _Planner.AddErrorRaised(new EventHandler<PlanFlagChangedEventArgs>(Planner_PlanFlagChanged));
 
-        _Planner.MessageReceived += new EventHandler<MessageEventArgs>(Planner_BackupFeatureInstallationFinished);
-        _Planner.FileListReceived += new EventHandler<ItemListEventArgs>(Planner_GetVolumesValidForBackupSubjectsFinished);
-        _Planner.ErrorRaised += new EventHandler<ErrorEventArgs2>(_Planner_GetEstimatedBackupSizeFinished);
-        // Disconnected is tied to the started notification, and ServiceNotified to the stopped
-        // notification.
-        _Planner.Started += new EventHandler(Planner_Disconnected);
-        _Planner.Stopped += new EventHandler(Planner_ServiceNotified);
+        _Planner.AddErrorRaised(new EventHandler<MessageEventArgs>(Planner_BackupFeatureInstallationFinished));
+        _Planner.AddErrorRaised(new EventHandler<ItemListEventArgs>(Planner_GetVolumesValidForBackupSubjectsFinished));
+        _Planner.AddErrorRaised(new EventHandler<ErrorEventArgs2>(_Planner_GetEstimatedBackupSizeFinished));
+        // Disconnected uses the plain EventHandler overload of AddErrorRaised, and ServiceNotified
+        // is tied to the stopped notification.
+        _Planner.AddErrorRaised(new EventHandler(Planner_Disconnected));
+        _Planner.AddStopped(new EventHandler(Planner_ServiceNotified));
     }
 
     /// <summary>
@@ -256,4 +256,10 @@ public static class ServiceEventHub
     public static void AddPlanRequestHandler(EventHandler<PlanFlagChangedEventArgs> handler) { PlanFlagChanged += handler; }
 
     public static void Register(PlanMonitorBase planner) { Attach(planner); }
+
+    public static event EventHandler<MessageEventArgs> MessageReceived { add { BackupFeatureInstallationFinished += value; } remove { BackupFeatureInstallationFinished -= value; } }
+
+    public static event EventHandler<ItemListEventArgs> ValidVolumesReceived { add { GetVolumesValidForBackupSubjectsFinished += value; } remove { GetVolumesValidForBackupSubjectsFinished -= value; } }
+
+    public static event EventHandler<ErrorEventArgs2> EstimatedSizeReceived { add { GetEstimatedBackupSizeFinished += value; } remove { GetEstimatedBackupSizeFinished -= value; } }
 }
