@@ -723,4 +723,17 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		// now, measured in local time.
 		return this.Connection.GetSignedUrl(CachedCloudPath.Name + CachedCloudPath.Path, DateTime.Now.AddYears(2), null);
 	}
+
+	// The engine's other names for the members above.
+	internal bool SkippedSinceExisting { get { return IsFinalized; } set { IsFinalized = value; } }
+
+	internal void SetImportSettings(ImportSettings value) { ImportOptions = value; }
+
+	internal bool PrepareSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
+
+	internal bool TryUseSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
+
+	internal bool TryOpenSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
+
+	public byte[] InitVector { get { return EncryptionIV; } set { EncryptionIV = value; } }
 }

@@ -65,4 +65,6 @@ public class BackupFolder2 : BackupItem2
 			return base.ModifyDate;
 		}
 	}
+
+	public FileRecord CloudPath { get { return HistoryDirectory; } set { HistoryDirectory = value; } }
 }

@@ -277,8 +277,8 @@ public abstract class BackupJob : IDisposable
         // The VSS manager reports snapshot progress through these handlers, which switch the plan
         // status between snapshot creation and file search.
         VssSnapshotManager.SetVssInitialized(backupFileSettings.UseVSSFullMode);
-        VssSnapshotManager.StatusChanged += OnAllowRetryOperation;
-        VssSnapshotManager.StatusCleared += OnMoveForward;
+        VssSnapshotManager.AddStatusChangedHandler(OnAllowRetryOperation);
+        VssSnapshotManager.AddStatusClearedHandler(OnMoveForward);
     }
 
     #endregion
@@ -607,7 +607,7 @@ public abstract class BackupJob : IDisposable
                     if (!String.IsNullOrEmpty(currentStorageId) && string.CompareOrdinal(currentStorageId, file.DriveID) != 0)
                     {
                         file.DriveID = currentStorageId;
-                        ((DatabaseBase)GetContext()).GetDatabase().AddOrUpdate(file);
+                        ((DatabaseBase)GetContext()).GetDatabase().Save(file);
                     }
                 }
 
@@ -664,7 +664,7 @@ public abstract class BackupJob : IDisposable
                                 {
                                     file.LastVersion.IsCompressed = dummyFile.isCompressed();
                                     file.LastVersion.IsEncrypted = dummyFile.isEncrypted();
-                                    ((DatabaseBase)GetContext()).GetDatabase().AddOrUpdate(file, file.LastVersion);
+                                    ((DatabaseBase)GetContext()).GetDatabase().Save(file, file.LastVersion);
                                     if (file.LastVersion.IsCompressed == true)
                                     {
                                         Log2.InfoFormat4("Check file perform in not simple mode as now compression. File considered as version is already changed: {0}", targetHistoryPath);
@@ -768,11 +768,11 @@ public abstract class BackupJob : IDisposable
                                         {
                                             Log2.InfoFormat4("File already uploaded to S3 Bucket: {0}", entry.Path);
                                             backupItem.IsImported = true;
-                                            backupItem.IsFinalized = true;
+                                            backupItem.SkippedSinceExisting = true;
                                             ((BackupItem2)backupItem).Status = FileSystemEvent.Changed;
                                         }
                                     }
-                                    backupItem.ImportOptions = BackupFileSettings.ImportSettings;
+                                    backupItem.SetImportSettings(BackupFileSettings.ImportSettings);
                                 }
                                 else if (((BackupItem2)backupItem).IsSimple)
                                 {
@@ -862,7 +862,7 @@ public abstract class BackupJob : IDisposable
             {
                 try
                 {
-                    if (!backupFile.OpenStream(Cancelable))
+                    if (!backupFile.PrepareSnapshot(Cancelable))
                         return null;
                 }
                 catch (Exception e)
@@ -892,7 +892,7 @@ public abstract class BackupJob : IDisposable
     protected virtual BackupFolder2 CreateCloudFolder(string historyPath, string fullPath)
     {
         BackupFolder2 folder = new BackupFolder2(historyPath, fullPath, Connection);
-        folder.HistoryDirectory = Connection.GetCloudPath(historyPath, DateTime.UtcNow, true, BackupFileSettings.UseFileNameEncryption,
+        folder.CloudPath = Connection.GetCloudPath(historyPath, DateTime.UtcNow, true, BackupFileSettings.UseFileNameEncryption,
             BackupFileSettings.EncryptionPassword, string.Empty, TransferDirection.Upload, null);
         return folder;
     }

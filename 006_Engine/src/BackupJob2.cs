@@ -605,7 +605,7 @@ public partial class BackupJob2 : IDisposable
 						((ContinuableUpload)e.Target).AddUploadCompleted(new EventHandler<UploadCompletedEventArgs>(OnUploadCompleted));
 						file.EncryptionKey = ((ContinuableUpload)e.Target).GetEncryptionKey();
 						file.KdfSalt = ((IContinueUploadState)e.Target).GetKdfSalt();
-						file.EncryptionIV = ((IContinueUploadState)e.Target).GetInitVector();
+						file.InitVector = ((IContinueUploadState)e.Target).GetInitVector();
 						return;
 					}
 					AttachToSet(file);
@@ -620,7 +620,7 @@ public partial class BackupJob2 : IDisposable
 		BackupFile2 file = ToFileItem((IItemReference)sender);
 		file.EncryptionKey = e.EncryptionKey;
 		file.KdfSalt = ((IContinueUploadState)upload).GetKdfSalt();
-		file.EncryptionIV = ((IContinueUploadState)upload).GetInitVector();
+		file.InitVector = ((IContinueUploadState)upload).GetInitVector();
 		upload.RemoveUploadCompleted(new EventHandler<UploadCompletedEventArgs>(OnUploadCompleted));
 		AttachToSet(file);
 	}
@@ -813,7 +813,7 @@ public partial class BackupJob2 : IDisposable
 					{
 						// When no snapshot can be used the item is dropped from the pending list
 						// without being counted as failed.
-						if (!file.OpenStream(cancelable))
+						if (!file.TryUseSnapshot(cancelable))
 						{
 							OnFileProcessed(file);
 							RemovePending(file);

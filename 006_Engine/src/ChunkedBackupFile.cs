@@ -97,7 +97,7 @@ public class ChunkedBackupFile : BackupFile2
 	/// <summary>
 	/// Indentification that all hasheblock to be computed
 	/// </summary>
-	internal bool IsFull
+	internal bool IsFullHashed
 	{
 		// The file counts as fully hashed when every initial block has a hash. When it isn't, the
 		// upload is differential.
@@ -198,7 +198,7 @@ public class ChunkedBackupFile : BackupFile2
 	{
 		// A fully hashed file uploads like a normal file. Otherwise, diff commands are built
 		// against the previous version.
-		if (IsFull)
+		if (IsFullHashed)
 			return Connection.GetUploadCommands(this);
 		else
 		{
@@ -209,7 +209,7 @@ public class ChunkedBackupFile : BackupFile2
 
 	public override string GetDescription()
 	{
-		if (IsFull)
+		if (IsFullHashed)
 			return base.GetDescription();
 		else
 			return String.Format(StringTable.FormatMessageFileUploadDifferential(),
@@ -222,7 +222,7 @@ public class ChunkedBackupFile : BackupFile2
 		{
 			if (CachedCloudPath != null) return CachedCloudPath;
 			// A differential name needs PreviousVersion, and it must be non-null on this path.
-			if (!IsFull && !IsSimple)
+			if (!IsFullHashed && !IsSimple)
 			{
 				CachedCloudPath = Connection.GetCloudPath(HistoryPath, PreviousVersion.ModifyDateUTC, ModifyDate, UsesFileNameEncryption, HistoryPath, this.FileNameIV);
 				return CachedCloudPath;
@@ -234,7 +234,7 @@ public class ChunkedBackupFile : BackupFile2
 
 	public override bool IsDifferential
 	{
-		get { return !IsFull; }
+		get { return !IsFullHashed; }
 	}
 
 	#endregion
@@ -272,6 +272,8 @@ public class ChunkedBackupFile : BackupFile2
 	{
 		// Differential uploads use merged matching, so existing differential versions count as
 		// candidates.
-		UpdateVersionRecord(files, needRetry, !IsFull);
+		UpdateVersionRecord(files, needRetry, !IsFullHashed);
 	}
+
+	internal bool IsFull { get { return IsFullHashed; } }
 }

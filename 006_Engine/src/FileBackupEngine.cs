@@ -741,8 +741,8 @@ public class FileBackupEngine : BackupJob
         // if cancel requested stop hashing
         if (Cancelled)
         {
-            // Marking the event args completed stops the hasher in the middle of the file.
-            status.IsCompleted = true;
+            // Setting Cancel on the event args stops the hasher in the middle of the file.
+            status.Cancel = true;
         }
     }
 
@@ -759,7 +759,7 @@ public class FileBackupEngine : BackupJob
             using (LocalFileHasher fileBaseCalculator = new LocalFileHasher(filePath, rootPath, 0))
             {
                 fileBaseCalculator.SetCancelToken(GetCancelable());
-                fileBaseCalculator.Progress += new EventHandler<ProgressEventArgs>(UpdateMd5Status);
+                fileBaseCalculator.AddProgressHandler(new EventHandler<ProgressEventArgs>(UpdateMd5Status));
 
                 differentialFileSize = fileBaseCalculator.ChunkCount;
 
@@ -815,7 +815,7 @@ public class FileBackupEngine : BackupJob
             {
                 if (useVss && BackupFileSettings.UseVSSForDifferentialUpload)
                 {
-                    if (!((BackupFile2)item).OpenStream(Cancelable))
+                    if (!((BackupFile2)item).TryOpenSnapshot(Cancelable))
                     {
                         return null;
                     }
@@ -858,7 +858,7 @@ public class FileBackupEngine : BackupJob
         try
         {
             options.SetCancelToken(GetCancelable());
-            options.Progress += new EventHandler<ProgressEventArgs>(UpdateMd5Status);
+            options.AddProgressHandler(new EventHandler<ProgressEventArgs>(UpdateMd5Status));
             uint differentialCalculatorVersionId = options.CurrentChunkIndex;
 
             bool isRebuildChunks = false;

@@ -237,4 +237,6 @@ public abstract class FileChunkHasher : IDisposable
             cancelToken = null;
         }
     }
+
+    public void AddProgressHandler(EventHandler<ProgressEventArgs> handler) { Progress += handler; }
 }

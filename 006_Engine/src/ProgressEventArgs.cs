@@ -68,4 +68,7 @@ public class ProgressEventArgs : EventArgs
 	{
 		return cancel;
 	}
+
+	/// <summary>Set to stop the hasher in the middle of the file (IsCompleted).</summary>
+	public bool Cancel { get { return IsCompleted; } set { IsCompleted = value; } }
 }

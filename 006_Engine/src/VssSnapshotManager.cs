@@ -603,4 +603,8 @@ public static class VssSnapshotManager
 
         return exp.Drive.Share.Address.ToLower();
     }
+
+    public static void AddStatusChangedHandler(EventHandler<StatusEventArgs> handler) { StatusChanged += handler; }
+
+    public static void AddStatusClearedHandler(EventHandler<StatusEventArgs> handler) { StatusCleared += handler; }
 }

@@ -1095,5 +1095,9 @@ public class DatabaseUtil : BackupDatabase
     }
 
     #endregion
+
+    public void Save(File file) { AddOrUpdate(file); }
+
+    public void Save(File file, FileVersion version) { AddOrUpdate(file, version); }
 }
 
