@@ -736,4 +736,8 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	internal bool TryOpenSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
 
 	public byte[] InitVector { get { return EncryptionIV; } set { EncryptionIV = value; } }
+
+	public FileVersion Prev { get { return HistoryVersion; } set { HistoryVersion = value; } }
+
+	public event EventHandler<PayloadEventArgs<File>> AddFile { add { OnSmallFileFinished += value; } remove { OnSmallFileFinished -= value; } }
 }

@@ -67,4 +67,6 @@ public class BackupFolder2 : BackupItem2
 	}
 
 	public FileRecord CloudPath { get { return HistoryDirectory; } set { HistoryDirectory = value; } }
+
+	public string FullPath { get { return HistoryPath; } }
 }

@@ -24,7 +24,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     {
         // The session is reset before the database utility is closed.
         Session.Reset();
-        databaseUtil.SetKeepConnectionOpen(false);
+        databaseUtil.co();
     }
 
     /// <summary>
@@ -32,7 +32,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     /// </summary>
     public override IEnumerable<BackupFolder3> EnumerateRootFolders()
     {
-        var schemesFromDb = databaseUtil.GetVMHosts();
+        var schemesFromDb = databaseUtil.h();
         foreach (var raw in schemesFromDb)
         {
             yield return new BackupFolder3(this, raw, null);

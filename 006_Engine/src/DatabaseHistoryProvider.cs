@@ -28,7 +28,7 @@ class DatabaseHistoryProvider : BackupSource
     public override void Initialize()
     {
         connection.Reset();
-        _historyHelper.ClearCaches();
+        _historyHelper.DeleteHistoryLocalCopies();
     }
 
     public override IEnumerable<BackupRoot> GetRootItems()

@@ -25,7 +25,7 @@ public class FileListCollector : BackupJob2
 	{
 		try
 		{
-			backupSet.CalculateBackupMode(e.Record.HistoryPath);
+			backupSet.CalculateBackupMode(e.Record.FullPath);
 		}
 		catch (Exception ex)
 		{
@@ -40,7 +40,7 @@ public class FileListCollector : BackupJob2
 		{
 			backupSet.ShadowFile(((BackupItem2)file).HistoryPath, file.ModifyDate, ((BackupItem2)file).IsSimple, file.IsDifferential);
 			file.CompressedSize = backupSet.GetCompressedSize(((BackupItem2)file).HistoryPath);
-			file.HistoryVersion = null;
+			file.Prev = null;
 		}
 	}
 
@@ -122,7 +122,7 @@ public class FileListCollector : BackupJob2
 	{
 		if (item is BackupFile2)
 		{
-			((BackupFile2)item).OnSmallFileFinished += PlanHistory_OnAddFile;
+			((BackupFile2)item).AddFile += PlanHistory_OnAddFile;
 		}
 
 		// Finalized files are counted and queued for upload here instead of in the base class.

@@ -13,7 +13,7 @@ public class HistoryScanner : VersionProviderBase
     protected readonly IPlanPathSettings settings;
 
     public HistoryScanner(IPlanPathSettings plan, CloudHistoryDatabase progress, Mutex backupMutex)
-        : base((IRetentionSettings)plan, progress, backupMutex)
+        : base(plan, progress, backupMutex)
     {
         settings = plan;
     }
@@ -214,7 +214,7 @@ public class HistoryScanner : VersionProviderBase
                 yield break;
             }
 
-            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().GetFileById(fileHistoryId);
+            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().b(fileHistoryId);
             // A file ID that no longer resolves to a record is skipped.
             if (historyFile == null)
             {
@@ -231,13 +231,13 @@ public class HistoryScanner : VersionProviderBase
             }
         }
 
-        int[] selectedBrokenHistories = ((DatabaseBase) context).GetDatabase().GetBrokenFileIds();
+        int[] selectedBrokenHistories = ((DatabaseBase) context).GetDatabase().D();
 
         for (int j = 0; j < selectedBrokenHistories.Length; j++)
         {
             int fileHistoryId = selectedBrokenHistories[j];
 
-            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().GetFileById(fileHistoryId);
+            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().b(fileHistoryId);
             if (historyFile == null)
             {
                 continue;

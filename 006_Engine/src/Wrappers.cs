@@ -418,6 +418,8 @@ public abstract partial class VersionProviderBase
             return new FileVersionItem(version, Connection);
         }
     }
+
+    public VersionProviderBase(IPlanPathSettings plan, CloudHistoryDatabase context, Mutex mutex) : this((IRetentionSettings)plan, context, mutex) { }
 }
 
 public class PathVersionSource : VersionProviderBase

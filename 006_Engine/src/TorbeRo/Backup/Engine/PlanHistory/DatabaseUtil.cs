@@ -1099,5 +1099,24 @@ public class DatabaseUtil : BackupDatabase
     public void Save(File file) { AddOrUpdate(file); }
 
     public void Save(File file, FileVersion version) { AddOrUpdate(file, version); }
+
+    // The short names that the history scanner, the VM backup source and the transfer queue call.
+    public File b(int id) { return GetFileById(id); }
+
+    public int[] D() { return GetBrokenFileIds(); }
+
+    public void co() { SetKeepConnectionOpen(false); }
+
+    public List<string> h() { return GetVMHosts(); }
+
+    public List<string> D(string host) { return GetVirtualMachines(host); }
+
+    public void DeleteHistoryLocalCopies() { ClearCaches(); }
+
+    public void c(int id) { DeleteSQLBackup(id); }
+
+    public File[] C(int folderId) { return GetFolderFiles(folderId); }
+
+    internal FileRange[] A(int folderId) { return GetSubFolders(folderId); }
 }
 
