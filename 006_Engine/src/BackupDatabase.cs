@@ -3783,4 +3783,14 @@ public class BackupDatabase {
     public DateTime GetDatabaseCreationDateTime() { return GetLastUpdated(); }
 
     internal IEnumerable<ExecutionReport> GetBackupHistory(int count) { return GetRecentExecutions(count); }
+
+    public DateTime GetDatabaseTimestamp(BaseConnection account) { return GetLastBackupTime(account); }
+
+    public void FlushDatabase(BaseConnection account) { UpdateLastBackupTime(account); }
+
+    public void DeleteImportStatus(string dbKey) { DeleteImport(dbKey); }
+
+    public int GetDBJobId(ImportSettings settings) { return RegisterImportJob(settings); }
+
+    public void ClearCache() { ClearCaches(); }
 }

@@ -740,4 +740,6 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	public FileVersion Prev { get { return HistoryVersion; } set { HistoryVersion = value; } }
 
 	public event EventHandler<PayloadEventArgs<File>> AddFile { add { OnSmallFileFinished += value; } remove { OnSmallFileFinished -= value; } }
+
+	internal bool IsCompressed { get { return Compress; } }
 }

@@ -172,7 +172,7 @@ public class CloudHistoryDatabase : DatabaseBase
   {
     // Without an enabled database, the local clock's current time is returned.
     if (base.GetEnabled())
-      return BaseDatabaseUtil.GetLastBackupTime(base.GetConnection());
+      return BaseDatabaseUtil.GetDatabaseTimestamp(base.GetConnection());
     return DateTime.Now;
   }
 
@@ -180,7 +180,7 @@ public class CloudHistoryDatabase : DatabaseBase
   {
     if (!base.GetEnabled())
       return;
-    BaseDatabaseUtil.UpdateLastBackupTime(base.GetConnection());
+    BaseDatabaseUtil.FlushDatabase(base.GetConnection());
   }
 
   public long GetTotalCompressedSize()
@@ -345,7 +345,7 @@ public class CloudHistoryDatabase : DatabaseBase
     if (this.rootFolder != null)
       this.rootFolder.Load();
     if (base.GetEnabled())
-      base.GetDatabase().ClearCaches();
+      base.GetDatabase().ClearCache();
     // Cleared so the next lookup searches the reloaded folders.
     this.trialFolder = null;
   }

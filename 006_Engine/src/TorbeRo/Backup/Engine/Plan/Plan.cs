@@ -420,7 +420,7 @@ namespace TorbeRo.Backup.Engine.Plan
 				Log2.InfoFormat4("Cancelling import job.ID: {0}", ImportSettings.JobID);
 				// The local status is removed before the remote job is deleted. If the remote
 				// delete throws, the plan keeps its import settings and is not saved.
-				BaseDatabaseUtil.DeleteImport(ImportSettings.JobID);
+				BaseDatabaseUtil.DeleteImportStatus(ImportSettings.JobID);
 				((S3Connection)GetActualConnection()).DeleteJob(ImportSettings.JobID);
 				ImportSettings = null;
 

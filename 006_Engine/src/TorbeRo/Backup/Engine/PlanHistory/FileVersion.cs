@@ -124,7 +124,7 @@ namespace TorbeRo.Backup.Engine.PlanHistory
             this.OriginalSize = op.CompressedSize;
             this.isSimple = op.IsSimple;
 
-            this.IsCompressed = op.Compress;
+            this.IsCompressed = op.IsCompressed;
             this.IsEncrypted = op.HasEncryption;
             this.Attributes = op.Attributes;
 
@@ -147,7 +147,7 @@ namespace TorbeRo.Backup.Engine.PlanHistory
                 this.DifferentialPageSize = ((ChunkedBackupFile)op).DifferentialPageSize;
 
             if (op.IsImported)
-                DBJobID = SqliteDatabaseAccessor.BaseDatabaseUtil.RegisterImportJob(op.ImportOptions);
+                DBJobID = SqliteDatabaseAccessor.BaseDatabaseUtil.GetDBJobId(op.ImportOptions);
 
             UploadID = op.UploadId;
             EncrpyptionIV = op.EncryptionIV;
