@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 using TorbeRo.Base.StreamImpl;
+using eo = ProcessBackupProvider;
+using em = EmptyReleasable;
 
 /// <summary>
 /// Base for backup providers. Dispose calls ReleaseResources; enumerated items are cached until
@@ -65,7 +67,7 @@ public abstract class BackupProvider : IDisposable
     /// </summary>
     public static BackupProvider CreateDefault()
     {
-        return new ProcessBackupProvider(new EmptyReleasable());
+        return new eo(new em());
     }
 
     public BackupSubjectFactory GetSubjectFactory()

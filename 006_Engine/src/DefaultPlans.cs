@@ -79,7 +79,7 @@ public class DefaultPlans
                 {
                     if (f.EndsWith(Product.Resources.placesFileName) || f.EndsWith(Product.Resources.places3FileName))
                     {
-                        plan.Items.Add(new PlanItem(f));
+                        plan.Items.Add(f);
                         Added = true;
                     }
                 }
@@ -91,7 +91,7 @@ public class DefaultPlans
             var files = FileSystemHelper2.GetFiles(folderName, Product.Resources.bookmarksFileName);
             foreach (var f in files)
             {
-                plan.Items.Add(new PlanItem(f));
+                plan.Items.Add(f);
                 Added = true;
             }
 
@@ -102,14 +102,14 @@ public class DefaultPlans
             var files = FileSystemHelper2.GetFiles(folderName, Product.Resources.bookmarksFileName);
             foreach (var f in files)
             {
-                plan.Items.Add(new PlanItem(f));
+                plan.Items.Add(f);
                 Added = true;
             }
         }
         string pathToFavorites = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
         if (FileSystemHelper2.Exists(pathToFavorites))
         {
-            plan.Items.Add(new PlanItem(pathToFavorites));
+            plan.Items.Add(pathToFavorites);
             Added = true;
         }
 
@@ -200,7 +200,7 @@ public class DefaultPlans
     public static Plan.Plan CreateDefaultPlan()
     {
         var plan = new Plan.Plan();
-        plan.Items.AddPath(Product.Resources.InstallerNameX64);
+        plan.Items.Add(Product.Resources.InstallerNameX64);
         plan.ID = DefaultPlanId;
         plan.Name = Product.Resources.StrDefaultSetupPlan;
         plan.Actions.Post = new BackupActionPost();

@@ -101,5 +101,7 @@ namespace TorbeRo.Backup.Engine.Plan
             }
             return list;
         }
+
+        public void Add(string path) { AddPath(path); }
     }
 }
