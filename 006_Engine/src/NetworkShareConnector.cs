@@ -23,4 +23,6 @@ public static class NetworkShareConnector
             }
         }
     }
+
+    public static void SetNetworkShares(List<NetworkCredentialsSettings> shares) { AssignSharedDrives(shares); }
 }

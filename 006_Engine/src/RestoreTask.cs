@@ -9,6 +9,7 @@ using TorbeRo.Backup.Engine.Utils.Report;
 using Obfuscated.Strings;
 using TorbeRo.Client.Options;
 using Resources = TorbeRo.Backup.Engine.Properties.Resources;
+using ItemReference = NetworkShareConnector;
 
 public class RestoreTask : IDisposable
 {
@@ -173,7 +174,7 @@ public class RestoreTask : IDisposable
     public void RestorePlan(ScanRequest request)
     {
         request.Database().Reset();
-        foreach (var path in request.Paths())
+        foreach (var path in request.LocalPaths)
         {
             Log2.DebugFormat5(StringTable.jt(), path);
             if (_cancelled)
@@ -282,9 +283,9 @@ public class RestoreTask : IDisposable
         // Completion is signalled only after Run has finished queueing and the queue, the active
         // transfers and the thread limit are all zero; before that the event is only logged, so an
         // early empty queue cannot release the wait.
-        if (_waitingForCompletion && _transferer.QueueLength == 0 &&
-            _transferer.ActiveCount == 0 &&
-            _transferer.ThreadLimit == 0)
+        if (_waitingForCompletion && _transferer.GetQueueLength() == 0 &&
+            _transferer.GetActiveCount() == 0 &&
+            _transferer.GetThreadLimit() == 0)
         {
             Log2.Info3("Finishing restore");
 
@@ -377,7 +378,7 @@ public class RestoreTask : IDisposable
         Log2.InfoFormat4(StringTable.jy(), SkipExisting);
         PlanStatus.Save(ExecutionStatus.Preparing);
 
-        NetworkShareConnector.AssignSharedDrives(EngineSettings.Instance.GetSortedNetworkShares());
+        ItemReference.SetNetworkShares(EngineSettings.Instance.GetSortedNetworkShares());
 
         EngineSettings.Instance.FindShareAndConnect(DestinationPath);
         foreach (var folder in _folders)

@@ -38,4 +38,6 @@ public class ScanRequest
 
         Paths(new List<string>());
     }
+
+    public List<string> LocalPaths { get { return Paths(); } }
 }
