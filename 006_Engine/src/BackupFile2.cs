@@ -11,6 +11,7 @@ using TorbeRo.Base.StreamImpl;
 using Obfuscated.Strings;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
 using TorbeRo.Client.Command;
+using CloudPathInfo = TorbeRo.Client.Glacier.GlacierUploadOptions;
 
 /// <summary>
 /// Represents backup file upload operation
@@ -322,7 +323,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		this.EncryptionKey = filePlanSettings.EncryptionPassword;
 
 		if (filePlanSettings.UseCompression)
-			this.Compress = filePlanSettings.CompressionFilter.ShouldInclude(machineName, true);
+			this.Compress = filePlanSettings.CompressionFilter.Apply(machineName);
 		else
 			this.Compress = false;
 		// HistoryVersion always starts null, even when fileVersion is given. Only its IVs, salt
@@ -622,11 +623,11 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 
 				if (this.Connection is GlacierConnection && this.Status == FileSystemEvent.Changed)
 				{
-					if (this.Tag is TorbeRo.Client.Glacier.GlacierUploadOptions)
+					if (this.Tag is CloudPathInfo)
 					{
-						var nodeInfo = (TorbeRo.Client.Glacier.GlacierUploadOptions)this.Tag;
+						var nodeInfo = (CloudPathInfo)this.Tag;
 						this.HistoryVersion.CloudPath = nodeInfo.ArchivePath;
-						this.HistoryVersion.CompressedSize = nodeInfo.StoredSize;
+						this.HistoryVersion.CompressedSize = nodeInfo.CompressedSize;
 					}
 					else
 					{

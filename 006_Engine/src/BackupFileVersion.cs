@@ -48,7 +48,7 @@ public class BackupFileVersion : BackupItem
         }
 
         // The version found for CreateDateUTC is cast to FileVersionNode.
-        FileVersion fileVersion = ((FileVersionNode)versions.FindVersionAt(CreateDateUTC)).Id();
+        FileVersion fileVersion = ((FileVersionNode)versions.FindVersionAt(CreateDateUTC)).FileVersion;
         if (fileVersion == null)
         {
             return null;

@@ -130,7 +130,7 @@ public abstract class BackupVersion3 : VersionedBackupItem {
     /// argument, so the argument always wins. HasEncryption is true only for a non-empty key.
     /// </summary>
     public BackupVersion3(string historyPath, string encryptionKey, StoredVersion version)
-        : base(historyPath, version.HistoryPath, ((BackupItem)version).Database.GetConnection(), version.ModifyDateUTC, version.isSimple, version.IsDifferential) {
+        : base(historyPath, version.HistoryPath, ((BackupItem)version).Database.Connection, version.ModifyDateUTC, version.isSimple, version.IsDifferential) {
         this.Version = version;
         this.EncryptionKey = ((BackupItem)version).Id;
         this.EncryptionKey = encryptionKey;

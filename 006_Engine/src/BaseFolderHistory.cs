@@ -65,6 +65,8 @@ public class DatabaseBase
         SetEnabled(enabled);
         SetConnection(connection);
     }
+
+    public BaseConnection Connection { get { return GetConnection(); } }
 }
 
 public class ConfigurationLoader

@@ -176,4 +176,6 @@ public class FileVersionNode : StoredVersion
             }
         }
     }
+
+    public PlanHistory.FileVersion FileVersion { get { return Id(); } }
 }

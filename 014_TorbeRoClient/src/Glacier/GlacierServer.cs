@@ -632,6 +632,8 @@ namespace TorbeRo.Client.Glacier
 
         /// <summary>Bytes stored.</summary>
         public long StoredSize { get; set; }
+
+        public long CompressedSize { get { return StoredSize; } set { StoredSize = value; } }
     }
 
     /// <summary>Region names of the settings and connections, to the region.</summary>

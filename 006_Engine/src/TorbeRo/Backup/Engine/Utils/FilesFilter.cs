@@ -198,5 +198,8 @@ namespace TorbeRo.Backup.Engine.Utils
                 IncludeSystemAndHidden = IncludeSystemAndHidden
             };
         }
+
+        /// <summary>Whether the filter takes the path (system and hidden files too).</summary>
+        internal bool Apply(string pathToCheck) { return ShouldInclude(pathToCheck, true); }
     }
 }
