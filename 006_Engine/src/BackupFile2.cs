@@ -743,4 +743,6 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	public event EventHandler<PayloadEventArgs<File>> AddFile { add { OnSmallFileFinished += value; } remove { OnSmallFileFinished -= value; } }
 
 	internal bool IsCompressed { get { return Compress; } }
+
+	internal bool IsImportMode { get { return IsImported; } set { IsImported = value; } }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TorbeRo.Backup.Engine.Cloud.Connection;
+using MsSql = LocalizationProvider.Strings;
 
 /// <summary>
 /// Catalog of database backup roots, loaded lazily from the database or the cloud depending on the
@@ -34,7 +35,7 @@ public class ConnectionBackupCatalog : DatabaseBase
 		}
 		catch (Exception e)
 		{
-			Log2.Error2(LocalizationProvider.Strings.EnumerationError, e);
+			Log2.Error2(MsSql.EnumerationError, e);
 			_isL = false;
 			throw;
 		}

@@ -133,7 +133,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 			var fileFactory = BaseConnection.GetLocalPhysicalFileInstance();
 			var importFolderPath = fileFactory.GetFolder(importFolderPathInfo, true);
 			// Set before the base call so the base builds its arguments for import mode.
-			source.IsImported = true;
+			source.IsImportMode = true;
 			var result = base.GetUploadCommandEventArgs(source);
 			result.TargetFolder = importFolderPath;
 			// Uses a file-system context because the target is a local folder, not the bucket.
@@ -163,7 +163,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 			var result = getUploadDiffCommandEventArgs(source);
 			var importFolderPath = GetImportFolderPath(source.ResolveCloudPath,source.ImportOptions);
 			result.TargetFolder = BaseConnection.GetLocalPhysicalFileInstance().GetFolder(importFolderPath, true);
-			source.IsImported = true;
+			source.IsImportMode = true;
 			return result;
 		}
 
