@@ -59,7 +59,7 @@ public class FileVersionNode : StoredVersion
                 }
                 else
                 {
-                    foreach (string filePass in PasswordProvider.EnumeratePasswords(true))
+                    foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
                     {
                         remotePath =
                             ((BackupItem) this).Database
@@ -115,7 +115,7 @@ public class FileVersionNode : StoredVersion
                 else
                 {
                     // if fileNameIV exists than file was encrypted with any password
-                    foreach (string filePass in PasswordProvider.EnumeratePasswords(true))
+                    foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
                     {
                         remoteFile = ((BackupItem) this).Database.GetConnection().GetFile(Id(), true, filePass);
                         if (((CloudFile) remoteFile).CQ())

@@ -138,7 +138,7 @@ public static class PasswordProvider
         rememberedPasswords.Clear();
     }
 
-    public static IEnumerable EnumeratePasswords(bool requireValidKey = true)
+    public static IEnumerable<string> EnumeratePasswords(bool requireValidKey = true)
     {
         foreach (string password in rememberedPasswords)
         {
