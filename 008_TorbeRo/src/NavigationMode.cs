@@ -1,9 +1,13 @@
 /// <summary>
-/// COMPLETED is 0, so an unset NavigationMode property equals COMPLETED.
+/// Default is 0, so an unset NavigationMode property equals Default.
 /// </summary>
-public enum NAV_MODE
+public enum NavigationMode
 {
-    COMPLETED = 0,
-    AVAILABLE = 1,
-    UNAVAILABLE = 2,
+    Default = 0,
+    Forward = 1,
+    Backward = 2,
+    // BaseWizardForm's names (NAV_MODE) for the same values.
+    COMPLETED = Default,
+    AVAILABLE = Forward,
+    UNAVAILABLE = Backward,
 }

@@ -1,3 +1,4 @@
+using NAV_MODE = NavigationMode;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;

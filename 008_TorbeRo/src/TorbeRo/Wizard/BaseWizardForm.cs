@@ -6,6 +6,7 @@ using System.ComponentModel;
 using log4net;
 using System.Drawing;
 using TorbeRo.Wizard.Properties;
+using NAV_MODE = NavigationMode;
 
 namespace TorbeRo.Wizard
 {

@@ -146,8 +146,8 @@ namespace TorbeRo.Wizard
         [DefaultValue( false )]
         public bool IsSelected { get; set; }
 
-        [DefaultValue( NAV_MODE.COMPLETED )]
-        public NAV_MODE NavigationMode { get; set; }
+        [DefaultValue( NavigationMode.Default )]
+        public NavigationMode NavigationMode { get; set; }
 
         [Obfuscation( Exclude = true )]
         [Localizable( true )]
@@ -213,7 +213,7 @@ namespace TorbeRo.Wizard
             }
         }
 
-        public void MovedBackward( CancelEventArgs e )
+        public void RaiseCloseFromBack( CancelEventArgs e )
         {
             if (CloseFromBack != null)
                 CloseFromBack( e );
@@ -293,7 +293,7 @@ namespace TorbeRo.Wizard
         /// Falls back to Title when NavigationText is null or empty. For example, NavigationText ""
         /// with Title "Setup" gives "Setup".
         /// </summary>
-        internal string GetTitle()
+        internal string GetNavigationLabel()
         {
             if (string.IsNullOrEmpty( NavigationText ))
                 return Title;
@@ -323,5 +323,9 @@ namespace TorbeRo.Wizard
             this.ResumeLayout( false );
 
         }
+
+        public void MovedBackward( CancelEventArgs e ) { RaiseCloseFromBack( e ); }
+
+        internal string GetTitle() { return GetNavigationLabel(); }
     }
 }
