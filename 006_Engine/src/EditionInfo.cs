@@ -284,4 +284,6 @@ public static class EditionInfo
         SystemImage = ProductFeatures.ProductEdition.TypeI,
         Basic = ProductFeatures.ProductEdition.TypeH
     }
+
+    public static LicenseState GetState() { return LicenseManager.GetLicenseState(); }
 }

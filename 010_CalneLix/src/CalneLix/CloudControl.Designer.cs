@@ -6,6 +6,7 @@ using TorbeRo.Backup.Console.Controls;
 using TorbeRo.Backup.Console.Controls.TabControl;
 using LocalStrings;
 using Microsoft.HomeServer.Controls;
+using ControlEventArgs = SelectedTabChangedEventArgs;
 
 namespace CalneLix
 {
@@ -47,7 +48,7 @@ namespace CalneLix
 
             btnPlans = new ConsoleToolBarButton(Properties.Resources.strBackupPlans);
             btnPlans.Image = Properties.Resources.plan;
-            btnPlans.Tag = MainControlTab.BackupPlans;
+            btnPlans.Tag = MainControlTab.Backups;
             btnPlans.Click += GoTo_Click;
             topBar.Items.Add(btnPlans);
 
@@ -79,16 +80,16 @@ namespace CalneLix
             topBar.Dock = DockStyle.Top;
 
             AccountManager.SetMainControl(mainControl);
-            mainControl.AddSelectedTabChangedHandler(mainControl_StateChanged);
+            mainControl.StateChanged += mainControl_StateChanged;
             mainControl.AddOnlineLinkClicked(mainControl_OnlineLinkClicked);
         }
 
         public void ReloadContent()
         {
-            mainControl.RefreshCurrentPage();
+            mainControl.Init();
         }
 
-        void mainControl_StateChanged(object sender, SelectedTabChangedEventArgs e)
+        void mainControl_StateChanged(object sender, ControlEventArgs e)
         {
         }
 
@@ -135,7 +136,7 @@ namespace CalneLix
 
         void btnRefresh_Click(object sender, EventArgs e)
         {
-            mainControl.RefreshCurrentPage();
+            mainControl.RefreshPage();
         }
 
         /// <summary> 

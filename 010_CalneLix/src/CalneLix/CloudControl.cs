@@ -48,5 +48,11 @@ namespace CalneLix
                 return null;
             return historyPage.SelectedPlan.Plan;
         }
+
+        public event EventHandler<SelectedTabChangedEventArgs> StateChanged { add { AddSelectedTabChangedHandler(value); } remove { RemoveSelectedTabChangedHandler(value); } }
+
+        public void Init() { RefreshCurrentPage(); }
+
+        public void RefreshPage() { RefreshCurrentPage(); }
     }
 }

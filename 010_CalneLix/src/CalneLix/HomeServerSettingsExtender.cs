@@ -5,6 +5,7 @@ using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Product;
 using LocalStrings;
 using Microsoft.HomeServer.Extensibility;
+using Initializer = StartupInitializer;
 
 namespace CalneLix
 {
@@ -18,7 +19,7 @@ namespace CalneLix
         /// </summary>
         public HomeServerSettingsExtender()
         {
-            StartupInitializer.Initialize();
+            Initializer.Initialize();
             StartupLog.LogMessage(Strings.Text2());
 
             var tabControl = new SettingsControl();

@@ -221,5 +221,7 @@ namespace TorbeRo.Backup.Console
         }
 
         private void btnGoPremiumClick (object sender, EventArgs a) { GetPremiumViaWeb(); }
+
+        public void AutoCheck(bool isSilentMode) { CheckForUpdates(isSilentMode); }
     }
 }

@@ -7,6 +7,9 @@ using TorbeRo.Backup.Console.Dialogs;
 using TorbeRo.Backup.Engine;
 using Microsoft.HomeServer.Extensibility;
 using Resources=TorbeRo.Backup.Product.Resources;
+using Initializer = StartupInitializer;
+using LicenseChecker = EditionInfo;
+using NewVersion = TorbeRo.Backup.Console.NewVersion;
 
 namespace Microsoft.HomeServer.HomeServerConsoleTab
 {
@@ -16,7 +19,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
 
         public HomeServerTabExtender()
         {
-            StartupInitializer.Initialize();
+            Initializer.Initialize();
             StartupLog.LogMessage("tabextender");
 
             var tabControl = new CloudControl();
@@ -105,7 +108,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
 
                     CalneLix.Logger.Info3("HomeServerTab: first refresh");
 
-                    if(!EditionInfo.IsRegistered())
+                    if(!LicenseChecker.IsRegistered())
                     {
                         var frmSelectWizard = new UnregisteredForm();
                         if (frmSelectWizard.ShowDialog() != DialogResult.OK)
@@ -116,7 +119,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
 
                         // Even when the dialog returns OK, an unregistered trial whose state is
                         // not Valid keeps the tab disabled.
-                        if (EditionInfo.IsTrial() && LicenseManager.GetLicenseState() != LicenseState.Valid && !EditionInfo.IsRegistered())
+                        if (LicenseChecker.IsTrial() && LicenseChecker.GetState() != LicenseState.Valid && !LicenseChecker.IsRegistered())
                         {
                             tab.Enabled = false;
                             return;
@@ -126,8 +129,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab
                     m_first = false;
 
                     tab.Enabled = true;
-                    var nv = new TorbeRo.Backup.Console.NewVersion(TabControl);
-                    nv.CheckForUpdates(true);
+                    var nv = new NewVersion(TabControl);
+                    nv.AutoCheck(true);
                 }
             }
             catch (Exception ex)

@@ -10,6 +10,8 @@ namespace TorbeRo.Backup.Console.Controls.TabControl
         BackupPlans,
         RestorePlans,
         Storage,
-        History
+        History,
+        // The home-server tab's name for the plans page.
+        Backups = BackupPlans
     }
 }
