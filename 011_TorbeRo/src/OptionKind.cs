@@ -4,13 +4,21 @@
 /// </summary>
 public enum OptionKind
 {
-	Default = 0,
-	Basic = 1,
-	Negotiate = 2,
-	NegotiateWithImplicitCredential = 3,
-	CredSsp = 4,
-	Digest = 5,
-	Kerberos = 6
+	Option0 = 0,
+	Option1 = 1,
+	Option2 = 2,
+	Option3 = 3,
+	Option4 = 4,
+	Option5 = 5,
+	Option6 = 6,
+	// RemoteExchangeConnection's names, those of the remote session's authentication mechanisms.
+	Default = Option0,
+	Basic = Option1,
+	Negotiate = Option2,
+	NegotiateWithImplicitCredential = Option3,
+	CredSsp = Option4,
+	Digest = Option5,
+	Kerberos = Option6
 }
 
 internal static class FrameworkNotes
