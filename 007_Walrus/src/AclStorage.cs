@@ -259,7 +259,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text152(), bucketName);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, null, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.SendHead(bucketName);
+            return requestFactory.HeadBucket(bucketName);
         }, null);
 
 
@@ -563,7 +563,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text179(), bucketName, prefix, keyMarker, maxKeys, delimiter);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, null, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetBucketVersions(reqStyle, bucketName, query, options);
+            return requestFactory.ListVersions(reqStyle, bucketName, query, options);
         }, null);
 
         // A null response is treated as 204, which falls through to the cancellation or error
@@ -672,7 +672,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text229(), bucketName, prefix, marker, maxKeys, delimiter);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, null, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetBucket(reqStyle, bucketName, query, options);
+            return requestFactory.ListObjects(reqStyle, bucketName, query, options);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text230(), bucketName, prefix, marker, maxKeys, delimiter, response.Status.Code);
@@ -824,7 +824,7 @@ public class AclStorage : ChunkStoreClient
         }
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetObject(reqStyle, bucketName, objectKey, versionId);
+            return requestFactory.GetObjectHead(reqStyle, bucketName, objectKey, versionId);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text187(), bucketName, objectKey, response.Status.Code);
@@ -867,7 +867,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text189(), bucketName, objectKey);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetObject(reqStyle, bucketName, objectKey, versionId);
+            return requestFactory.GetObjectHead(reqStyle, bucketName, objectKey, versionId);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text190(), bucketName, objectKey, response.Status.Code);
@@ -936,7 +936,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text198(), bucketName, objectKey, fullObject);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate(StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.DownloadObject(reqStyle, bucketName, objectKey, versionId, fullObject, options);
+            return requestFactory.GetObjectStream(reqStyle, bucketName, objectKey, versionId, fullObject, options);
         }, options);
 
         ErrorLogger.Debug(StringTable.Text199(), bucketName, objectKey, fullObject, response.Status.Code);
@@ -1617,7 +1617,7 @@ public class AclStorage : ChunkStoreClient
             && metadata == null)
         {
             StorageResponse response = DoWithFallbackToCNAME(srcBucketName, srcObjectKey, delegate (StorageClient requestFactory, RequestStyle reqStyle) {
-                return requestFactory.GetObject(reqStyle, srcBucketName, srcObjectKey, srcVersionId);
+                return requestFactory.GetObjectHead(reqStyle, srcBucketName, srcObjectKey, srcVersionId);
             }, options);
 
             // A null response is turned into an exception by ToException as well.
@@ -1909,7 +1909,7 @@ public class AclStorage : ChunkStoreClient
         ErrorLogger.Debug(StringTable.Text237(), bucketName, objectKey);
 
         StorageResponse response = DoWithFallbackToCNAME(bucketName, objectKey, delegate (StorageClient requestFactory, RequestStyle reqStyle) {
-            return requestFactory.GetObjectAcl(reqStyle, bucketName, objectKey);
+            return requestFactory.GetAcl(reqStyle, bucketName, objectKey);
         }, null);
 
         ErrorLogger.Debug(StringTable.Text238(), bucketName, objectKey, response.Status.Code);
@@ -2040,8 +2040,8 @@ public class AclStorage : ChunkStoreClient
                 mstream.Position = (long)writer.Settings.Encoding.GetPreamble().Length;
                 // A null or empty key sets the bucket ACL.
                 if (string.IsNullOrEmpty(objectKey))
-                    return requestFactory.SetBucketAcl(reqStyle, bucketName, mstream);
-                return requestFactory.SetObjectAcl(reqStyle, bucketName, objectKey, mstream);
+                    return requestFactory.SetAcl(reqStyle, bucketName, mstream);
+                return requestFactory.SetAcl(reqStyle, bucketName, objectKey, mstream);
             }, null);
 
             ErrorLogger.Debug(StringTable.Text256(), bucketName, objectKey, response.Status.Code);
@@ -2175,4 +2175,51 @@ public class AclStorage : ChunkStoreClient
     }
 
     #endregion //private methods
+
+    // The items', sync strategy's and ACL editor's names for the operations above.
+    public AclContainer GetBucketAcl(string bucketName) { return GetAcl(bucketName); }
+
+    public AclContainer GetObjectAcl(string bucketName, string objectKey, string versionId) { return GetAclWithVersion(bucketName, objectKey, versionId); }
+
+    public void SetBucketAcl(string bucketName, AclContainer acl) { SetAcl(bucketName, acl); }
+
+    public void PutBucketAcl(string bucketName, AclContainer acl) { SetAcl(bucketName, acl); }
+
+    public void SetObjectAcl(string bucketName, string objectKey, string versionId, AclContainer acl) { SetAclWithVersion(bucketName, objectKey, versionId, acl); }
+
+    public void PutObjectAcl(string bucketName, string objectKey, string versionId, AclContainer acl) { SetAclWithVersion(bucketName, objectKey, versionId, acl); }
+
+    public static string GetBucketOwner(string permission) { return ResolvePermission(permission); }
+
+    public ACLPrincipal GetCurrentPrincipal() { return Owner; }
+
+    public AclDocument CheckAccount() { return FetchAcl(); }
+
+    public bool CheckBucketAccess(string bucketName) { return VerifyBucketAccess(bucketName); }
+
+    public void CreateBucket(string bucketName, Datacenter datacenter) { CreateBucketInDatacenter(bucketName, datacenter); }
+
+    public Datacenter GetBucketLocation(string bucketName) { return GetDatacenter(bucketName); }
+
+    public bool FolderExists(string bucketName, string prefix) { return ObjectExists(bucketName, prefix); }
+
+    public ReadOnlyList<ItemInfo, string> ListAll(string bucketName, string prefix, ListingFilter filter, RequestOptions options) { return ListObjectsInFolder(bucketName, prefix, filter, options); }
+
+    public VersionListResult ListObjects(string bucketName, string prefix, string delimiter, ListingFilter filter, ListingContext context, RequestOptions options) { return ListAllVersions(bucketName, prefix, delimiter, filter, context, options); }
+
+    public HeaderMap GetHeaders(string bucketName, string objectKey, string versionId) { return GetMetadata(bucketName, objectKey, versionId); }
+
+    public bool TryGetHeaders(string bucketName, string objectKey, string versionId, out HeaderMap headers) { return TryGetObjectMetadata(bucketName, objectKey, versionId, out headers); }
+
+    public void SetHeaders(string bucketName, string objectKey, HeaderMap metadata) { CopyObject(bucketName, objectKey, metadata); }
+
+    public Stream OpenObject(string bucketName, string objectKey, string versionId, bool fullObject, string password, RequestOptions options) { return OpenReadStream(bucketName, objectKey, versionId, fullObject, password, options); }
+
+    public void PutObject(string bucketName, string objectKey, HeaderMap metadata, byte[] data, RequestOptions options) { UploadBytes(bucketName, objectKey, metadata, data, options); }
+
+    public void PutObject(string bucketName, string objectKey, HeaderMap metadata, Stream stream, long length, RequestOptions options) { UploadStream(bucketName, objectKey, metadata, stream, length, options); }
+
+    public CopyResult CopyObject(string srcBucketName, string srcObjectkey, string srcVersionId, string dstBucketName, string dstObjectKey, string etag, HeaderMap metadata) { return CopyObjectFull(srcBucketName, srcObjectkey, srcVersionId, dstBucketName, dstObjectKey, etag, metadata); }
+
+    public CopyResult CopyObject(string srcBucketName, string srcObjectkey, string srcVersionId, string dstBucketName, string dstObjectKey, HeaderMap metadata) { return CopyObjectWithHeadersAndDirective(srcBucketName, srcObjectkey, srcVersionId, dstBucketName, dstObjectKey, metadata); }
 }

@@ -18,8 +18,8 @@ public class SharedItemCommand : CommandBase
 
         // The context is created before base.Execute and completed after it. Complete is skipped
         // when no context was created.
-        ActionContext context = CommandHelper.BuildAcl((ConfigurableCommand)this);
-        CommandHelper.MergeKeepHeaders(this);
+        ActionContext context = CommandHelper.CreateContext((ConfigurableCommand)this);
+        CommandHelper.Prepare(this);
 
         base.Execute();
 

@@ -26,7 +26,7 @@ internal static class CommandHelper
 		HH hH = command.F() as HH ?? new HH();
 		if (command.d() is WalrusItem)
 		{
-			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.PermissionsInheritance;
+			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.A().a().CopyMoveOptions.b();
 			bool flag;
 			bool defaultToNewFolderOverride;
 			bool inheritPermissions;
@@ -38,8 +38,8 @@ internal static class CommandHelper
 			}
 			else
 			{
-				flag = AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.C();
-				defaultToNewFolderOverride = AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.c();
+				flag = AppConfiguration.A().a().CopyMoveOptions.C();
+				defaultToNewFolderOverride = AppConfiguration.A().a().CopyMoveOptions.c();
 				// Any non-zero inheritance setting counts as inheriting.
 				inheritPermissions = permissionsInheritance != 0;
 			}
@@ -106,7 +106,7 @@ internal static class CommandHelper
 		// A missing header set or SDKDefault falls back to the configured option.
 		if (command.f() == null || command.f().A() == KeepHeadersType.SDKDefault)
 		{
-			keepHeadersType = ((!AppConfiguration.GetInstance().GetOptions().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
+			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
 		}
 		else
 		{
@@ -148,4 +148,13 @@ internal static class CommandHelper
 			}
 		}
 	}
+
+	// The commands' names for the steps above.
+	public static ActionContext CreateContext(ConfigurableCommand command) { return BuildAcl(command); }
+
+	public static ActionContext BeginAction(ConfigurableCommand command, bool forceSourceAcl) { return BuildAcl(command, forceSourceAcl); }
+
+	public static void Prepare(ConfigurableCommand command) { MergeKeepHeaders(command); }
+
+	public static void ApplySettings(ConfigurableCommand command) { MergeKeepHeaders(command); }
 }

@@ -17,8 +17,8 @@ public class NodeOperationStrategy : OperationStrategyBase
     protected override void Complete()
     {
         ActionContext context;
-        context = CommandHelper.BuildAcl((ConfigurableCommand)this, true);
-        CommandHelper.MergeKeepHeaders(this);
+        context = CommandHelper.BeginAction((ConfigurableCommand)this, true);
+        CommandHelper.ApplySettings(this);
         base.Complete();
         // BeginAction may return null, in which case there is no context to finish.
         if (context != null)

@@ -44,7 +44,7 @@ public class SharedItemsProvider : ItemWrapperFactory
         var client = ClientFactory.GetClient(m_settings, isS3);
         try
         {
-            return client.VerifyBucketAccess(bucketName);
+            return client.CheckBucketAccess(bucketName);
         }
         catch (Exception ex)
         {

@@ -503,7 +503,7 @@ public class StorageClient : StorageClientBase
 		// also requires an alphanumeric first character, lower case and no match of the naming
 		// pattern. Strict adds the 3–63 limit and the remaining substring and trailing-hyphen
 		// bans.
-		if (rule <= BucketNaming.Allowed)
+		if (rule <= BucketNaming.None)
 			return true;
 		//Name must start with alphanumeric char
 		if (!Char.IsLetterOrDigit(bucketName[0]))
@@ -517,7 +517,7 @@ public class StorageClient : StorageClientBase
 			return false;
 
 
-		if (rule <= BucketNaming.Valid)
+		if (rule <= BucketNaming.Relaxed)
 			return true;
 
 		//Strict naming conditions below
@@ -1018,7 +1018,7 @@ public class StorageClient : StorageClientBase
 
 	private static IStorageOptions CreateDefaultOptions()
 	{
-		return new DefaultStorageOptions(AppConfiguration.GetInstance().GetOptions().GeneralOptions.RetryAttempts, AppConfiguration.GetInstance().GetOptions().GeneralOptions.RetryInterval);
+		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.B(), AppConfiguration.A().a().GeneralOptions.b());
 	}
 
 	private static class RequestParameters
@@ -1034,4 +1034,21 @@ public class StorageClient : StorageClientBase
 			AclSubResource, ObjectSubResource, BucketSubResource, VersioningSubResource, BucketConfigSubResource, ReservedSubResource, VersionIdParameter
 		};
 	}
+
+	// AclStorage's names for the requests above.
+	public StorageResponse HeadBucket(string bucketName) { return SendHead(bucketName); }
+
+	public StorageResponse ListVersions(RequestStyle style, string bucketName, HeaderMap query, RequestOptions options) { return GetBucketVersions(style, bucketName, query, options); }
+
+	public StorageResponse ListObjects(RequestStyle style, string bucketName, HeaderMap query, RequestOptions options) { return GetBucket(style, bucketName, query, options); }
+
+	public StorageResponse GetObjectHead(RequestStyle style, string bucketName, string key, string versionId) { return GetObject(style, bucketName, key, versionId); }
+
+	public StorageResponse GetObjectStream(RequestStyle style, string bucketName, string key, string versionId, bool processResponse, RequestOptions options) { return DownloadObject(style, bucketName, key, versionId, processResponse, options); }
+
+	public StorageResponse GetAcl(RequestStyle style, string bucketName, string key) { return GetObjectAcl(style, bucketName, key); }
+
+	public StorageResponse SetAcl(RequestStyle style, string bucketName, Stream acl) { return SetBucketAcl(style, bucketName, acl); }
+
+	public StorageResponse SetAcl(RequestStyle style, string bucketName, string key, Stream acl) { return SetObjectAcl(style, bucketName, key, acl); }
 }

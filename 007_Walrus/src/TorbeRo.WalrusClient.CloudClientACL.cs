@@ -54,11 +54,11 @@ public class AclEditor : CloudClientACL
         // it.
         if (string.IsNullOrEmpty(bucketKey))
         {
-            acl = webServiceClient.GetAcl(bucketName);
+            acl = webServiceClient.GetBucketAcl(bucketName);
         }
         else
         {
-            acl = webServiceClient.GetAclWithVersion(bucketName, bucketKey, null);
+            acl = webServiceClient.GetObjectAcl(bucketName, bucketKey, null);
         }
         m_acl = acl;
 
@@ -241,7 +241,7 @@ public class AclEditor : CloudClientACL
         if (string.IsNullOrEmpty(settings.UserID))
         {
             var client = ClientFactory.GetClient(m_settings);
-            var owner = client.GetAclWithVersion(m_bucketName, m_bucketKey, null);
+            var owner = client.GetObjectAcl(m_bucketName, m_bucketKey, null);
 
             settings.UserID = owner.Owner.ID;
         }
@@ -276,7 +276,7 @@ public class AclEditor : CloudClientACL
             }
         }
 
-        var bucketAcl = client.GetAcl(m_bucketName);
+        var bucketAcl = client.GetBucketAcl(m_bucketName);
         // When the edited list's owner is not the bucket owner, the bucket owner is granted every
         // permission. Errors from adding one are ignored so that the other permissions are still
         // added.
@@ -304,11 +304,11 @@ public class AclEditor : CloudClientACL
         // The target, bucket or object, is chosen the same way as in the constructor.
         if (string.IsNullOrEmpty(m_bucketKey))
         {
-            client.SetAcl(m_bucketName, m_acl);
+            client.PutBucketAcl(m_bucketName, m_acl);
         }
         else
         {
-            client.SetAclWithVersion(m_bucketName, m_bucketKey, null, m_acl);
+            client.PutObjectAcl(m_bucketName, m_bucketKey, null, m_acl);
         }
     }
 
@@ -352,7 +352,7 @@ public class AclEditor : CloudClientACL
 
         var isIAMUser = m_acl.IsIAMUser;
         var owner = m_acl.Owner;
-        m_acl = new AclContainer(isIAMUser, owner, AclStorage.ResolvePermission);
+        m_acl = new AclContainer(isIAMUser, owner, AclStorage.GetBucketOwner);
         for (int i = m_acl.ToList().Count - 1; i >= 0; --i)
         {
             m_acl.RemoveAcl(m_acl.ToList()[i]);

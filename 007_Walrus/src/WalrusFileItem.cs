@@ -45,7 +45,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
         // Splits the key into name and folder; e.g. "a/b/c.txt" gives name "c.txt" and folder
         // "a/b". A leading separator in the key is kept on the folder path.
         string[] parts = key.Split('/');
-        base.SetObjectType(TorbeRo.Client.IO.ObjectType.File);
+        base.SetObjectType(TorbeRo.Client.IO.ObjectType.file);
         this.itemName = parts[parts.Length - 1];
         this.bucketName = bucket;
         this.folderPath = string.Join(StringTables.StringTable.Text47(), parts, 0, parts.Length - 1).TrimEnd('/');
@@ -145,7 +145,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
             {
                 WalrusItem item = this.GetItemData();
                 AclStorage storage = ClientFactory.CreateStorage(this.GetSettings(), item.IsExternalBucket());
-                result = storage.TryGetObjectMetadata(this.bucketName, this.objectKey, this.versionId, out found);
+                result = storage.TryGetHeaders(this.bucketName, this.objectKey, this.versionId, out found);
             }
             catch (System.Exception)
             {
@@ -167,7 +167,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
         AclStorage storage = ClientFactory.CreateStorage(this.GetSettings(), this.GetItemData().IsExternalBucket());
         // The stream is wrapped so content is decrypted with the configured password; the content
         // length is passed for the wrapper.
-        return new DecryptingStream(storage.OpenReadStream(this.bucketName, this.objectKey, this.versionId, false, AppConfiguration.GetInstance().GetOptions().AdvancedOptions.DecryptionPassword, options), this.GetContentLength());
+        return new DecryptingStream(storage.OpenObject(this.bucketName, this.objectKey, this.versionId, false, AppConfiguration.GetInstance().GetOptions().AdvancedOptions.DecryptionPassword, options), this.GetContentLength());
     }
     private void AddCustomHeaders(HeaderMap target, HeaderCollection source)
     {
@@ -197,7 +197,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
         }
         // Removes an encryption header that carries the marked value so it is not sent on upload.
         this.AdjustEncryptionHeaders(ref headerMap, false);
-        storage.UploadStream(this.GetBucket(), this.objectKey, headerMap, stream, length, (RequestOptions)listener);
+        storage.PutObject(this.GetBucket(), this.objectKey, headerMap, stream, length, (RequestOptions)listener);
     }
     private void CheckUploadLimit(long length)
     {
@@ -259,12 +259,12 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
                 // map is passed as the other argument.
                 if (this.versionId != null || !copyHeaders || !copy.Exists())
                 {
-                    storage.CopyObjectFull(this.bucketName, this.objectKey, this.versionId, ((WalrusItem)target).GetBucketName(), copy.GetPath(), null, headerMap);
+                    storage.CopyObject(this.bucketName, this.objectKey, this.versionId, ((WalrusItem)target).GetBucketName(), copy.GetPath(), null, headerMap);
                 }
                 else
                 {
                     this.AdjustEncryptionHeaders(ref headerMap, true);
-                    storage.CopyObjectWithHeadersAndDirective(this.bucketName, this.objectKey, this.versionId, ((WalrusItem)target).GetBucketName(), copy.GetPath(), headerMap);
+                    storage.CopyObject(this.bucketName, this.objectKey, this.versionId, ((WalrusItem)target).GetBucketName(), copy.GetPath(), headerMap);
                 }
             }
             else
@@ -381,7 +381,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
         // and a suffix; permanent takes precedence over shortened.
         if (permanent == false && shortened == false)
         {
-            if (TorbeRo.Client.IO.ObjectType.RootFolder == this.GetObjectType())
+            if (TorbeRo.Client.IO.ObjectType.root == this.GetObjectType())
             {
                 return ClientFactory.BuildUrl(this.GetSettings(), this.bucketName, this.objectKey, domain, urlType, null);
             }
@@ -414,7 +414,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
         ItemBase current = this;
         // Walks up to the nearest bucket or hybrid ancestor; with none, a root folder for this
         // bucket is created once and reused.
-        while ((current != null) && ((current.GetObjectType() != TorbeRo.Client.IO.ObjectType.ExternalBucket) && (current.GetObjectType() != TorbeRo.Client.IO.ObjectType.Bucket)))
+        while ((current != null) && ((current.GetObjectType() != TorbeRo.Client.IO.ObjectType.hybrid) && (current.GetObjectType() != TorbeRo.Client.IO.ObjectType.bucket)))
         {
             current = current.GetParent();
         }
@@ -429,7 +429,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
         // A bucket shared to this account is forced to bucket type so it is handled as a bucket.
         if ((this.GetSettings() is TorbeRo.Client.Options.WalrusSettings) && (((TorbeRo.Client.Options.WalrusSettings)this.GetSettings()).SharedBuckets.Contains(current.GetDisplayName())))
         {
-            current.ChangeObjectType(TorbeRo.Client.IO.ObjectType.Bucket);
+            current.ChangeObjectType(TorbeRo.Client.IO.ObjectType.bucket);
         }
         return (current as WalrusItem);
     }
@@ -468,7 +468,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
                 headerMap.Add(item.Key, item.Value.Value);
             }
         }
-        storage.CopyObject(this.bucketName, this.objectKey, headerMap);
+        storage.SetHeaders(this.bucketName, this.objectKey, headerMap);
     }
     [System.Runtime.CompilerServices.SpecialName]
     public override System.DateTime GetModifiedDate()
@@ -534,7 +534,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
             }
         }
         AclStorage storage = ClientFactory.CreateStorage(this.GetSettings());
-        storage.ListAllVersions(this.bucketName, this.objectKey, StringTables.StringTable.Text47(), new TorbeRo.Base.Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>(this.OnVersionsListed), null, options);
+        storage.ListObjects(this.bucketName, this.objectKey, StringTables.StringTable.Text47(), new TorbeRo.Base.Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>(this.OnVersionsListed), null, options);
         return null;
     }
     [System.Runtime.CompilerServices.SpecialName]

@@ -228,7 +228,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
                 var versions = new Dictionary<string, List<ItemBase>>();
                 // With chunk transparency on, chunk files are gathered under one pseudo folder
                 // instead of showing as separate files.
-                bool useT = AppConfiguration.GetInstance().GetOptions().AdvancedOptions.ChunkTransparency;
+                bool useT = AppConfiguration.GetInstance().GetSettings().AdvancedOptions.ChunkTransparency;
                 var fakeDirchilds = new Dictionary<string, PseudoFolderItem>();
                 foreach (ItemInfo i in items)
                 {
@@ -384,7 +384,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
                 // full-name path.
                 string prefix = Prefix ?? string.Empty;
                 int lenToRemove = prefix.Length;
-                bool useT = AppConfiguration.GetInstance().GetOptions().AdvancedOptions.ChunkTransparency;
+                bool useT = AppConfiguration.GetInstance().GetSettings().AdvancedOptions.ChunkTransparency;
                 var fakeDirchilds = new Dictionary<string, PseudoFolderItem>();
                 foreach (ItemInfo i in items)
                 {
@@ -654,7 +654,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
         AclStorage client = ClientFactory.CreateClient(GetSettings(), GetItemData().IsExternalBucket());
         // Creates the folder as a zero-byte marker object; trailing slashes are trimmed first so
         // the key ends in exactly one suffix.
-        client.UploadBytes(BucketName, Prefix.TrimEnd('/') + StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
+        client.PutObject(BucketName, Prefix.TrimEnd('/') + StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
     }
 
     public void ExecuteInLocation(BucketLocation location, TransferListener listener)
@@ -665,7 +665,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             return;
         }
         AclStorage client = ClientFactory.CreateClient(GetSettings(), GetItemData().IsExternalBucket());
-        client.UploadBytes(BucketName, StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
+        client.PutObject(BucketName, StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
     }
 
     public override Folder ExecuteOnChild(string name, TransferListener listener)
@@ -682,7 +682,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
         // The new folder key is this folder's prefix path, the name and the folder suffix, stored
         // as an empty object.
         string key = GetPrefixPath() + name + StringTable.Text47();
-        client.UploadBytes(BucketName, key, new HeaderMap(), new byte[0], (RequestOptions)listener);
+        client.PutObject(BucketName, key, new HeaderMap(), new byte[0], (RequestOptions)listener);
         WalrusItem dir = new WalrusItem(GetSettings(), BucketName, key);
         return dir;
     }
@@ -697,15 +697,15 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
         switch (location)
         {
             case BucketLocation.EU:
-                client.CreateBucketInDatacenter(bucketName, TorbeRo.WalrusClient.Walrus.Datacenter.EU);
+                client.CreateBucket(bucketName, TorbeRo.WalrusClient.Walrus.Datacenter.EU);
                 break;
 
             case BucketLocation.US:
-                client.CreateBucketInDatacenter(bucketName, TorbeRo.WalrusClient.Walrus.Datacenter.US);
+                client.CreateBucket(bucketName, TorbeRo.WalrusClient.Walrus.Datacenter.US);
                 break;
 
             case BucketLocation.US_WEST_1:
-                client.CreateBucketInDatacenter(bucketName, TorbeRo.WalrusClient.Walrus.Datacenter.US_WEST_1);
+                client.CreateBucket(bucketName, TorbeRo.WalrusClient.Walrus.Datacenter.US_WEST_1);
                 break;
         }
 
@@ -1035,7 +1035,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             m_parameterCollection = new Dictionary<string, string>();
             AclStorage client = ClientFactory.CreateClient(GetSettings(), GetItemData().IsExternalBucket());
             string marker = Prefix;
-            ReadOnlyList<ItemInfo, string> entries = client.ListObjectsInFolder(BucketName, marker, (Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>)null, options);
+            ReadOnlyList<ItemInfo, string> entries = client.ListAll(BucketName, marker, (Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>)null, options);
             TotalSize = 0;
             FileCount = 0;
             FolderCount = 0;
@@ -1072,7 +1072,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             m_metadata.Add(StringTable.Text77(), BucketName);
             if (Exists())
             {
-                HeaderMap headers = client.GetMetadata(BucketName, marker, null);
+                HeaderMap headers = client.GetHeaders(BucketName, marker, null);
                 foreach (string key in headers.Keys)
                 {
                     m_metadata.Add(key, headers[key]);
@@ -1085,7 +1085,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
                 }
                 m_metadata.Add(StringTable.Text78(), GetAclEditor().CurrentOwner.Name);
                 m_metadata.Add(StringTable.Text79(), GetAclEditor().CurrentOwner.ID);
-                m_metadata.Add(StringTable.Text80(), string.Format(StringTable.Text73(), RegionNames.GetDisplayName(client.GetDatacenter(BucketName))));
+                m_metadata.Add(StringTable.Text80(), string.Format(StringTable.Text73(), RegionNames.GetDisplayName(client.GetBucketLocation(BucketName))));
             }
         }
         return m_metadata;
@@ -1297,7 +1297,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             {
                 // The account check only records a not-signed-up state; any other failure is
                 // ignored so that resolving the item still succeeds.
-                ClientFactory.CreateClient(GetSettings()).FetchAcl();
+                ClientFactory.CreateClient(GetSettings()).CheckAccount();
             }
             catch (NotSignedUpException)
             {
@@ -1327,7 +1327,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
 
             AclStorage client = ClientFactory.CreateClient(GetSettings(), base.GetObjectType() != ObjectType.RootFolder && GetItemData().IsExternalBucket());
             var item = (WalrusItem)folder;
-            if (!client.ObjectExists(item.BucketName, item.Prefix))
+            if (!client.FolderExists(item.BucketName, item.Prefix))
                 throw new Exception(string.Format(Resources.strFolderDoesNotExist, name));
         }
         return folder;

@@ -154,7 +154,7 @@ public class WalrusSyncStrategy : CommandStrategyBase
         if (this.grantWithoutAsking || choice.GetResponse() == TorbeRo.Client.Command.UserResponse.YES)
         {
             WalrusItem parentItem = this.command.GetSource().GetParent() as WalrusItem;
-            ACLPrincipal principal = ClientFactory.CreateStorage(destinationSettings).Owner;
+            ACLPrincipal principal = ClientFactory.CreateStorage(destinationSettings).GetCurrentPrincipal();
             // The storage client is built for an external bucket when either the source parent or
             // the destination bucket is external or public, since both sides must reach the same
             // bucket.
@@ -200,11 +200,11 @@ public class WalrusSyncStrategy : CommandStrategyBase
             // the bucket.
             try
             {
-                acl = sourceStorage.GetAcl(this.bucketName);
+                acl = sourceStorage.GetBucketAcl(this.bucketName);
             }
             catch (Exception)
             {
-                acl = destinationStorage.GetAcl(this.bucketName);
+                acl = destinationStorage.GetBucketAcl(this.bucketName);
             }
             // Each of the two bucket permissions is added only if the principal lacks it; the
             // second write repeats the first change because both go onto the same ACL object.
@@ -214,11 +214,11 @@ public class WalrusSyncStrategy : CommandStrategyBase
                 acl.AddPermission(principal, StringTables.StringTable.Text3());
                 try
                 {
-                    sourceStorage.SetAcl(this.bucketName, acl);
+                    sourceStorage.SetBucketAcl(this.bucketName, acl);
                 }
                 catch (Exception)
                 {
-                    destinationStorage.SetAcl(this.bucketName, acl);
+                    destinationStorage.SetBucketAcl(this.bucketName, acl);
                 }
             }
             if (!permissions.Contains(StringTables.StringTable.Text2()))
@@ -226,18 +226,18 @@ public class WalrusSyncStrategy : CommandStrategyBase
                 acl.AddPermission(principal, StringTables.StringTable.Text2());
                 try
                 {
-                    sourceStorage.SetAcl(this.bucketName, acl);
+                    sourceStorage.SetBucketAcl(this.bucketName, acl);
                 }
                 catch (Exception)
                 {
-                    destinationStorage.SetAcl(this.bucketName, acl);
+                    destinationStorage.SetBucketAcl(this.bucketName, acl);
                 }
             }
             // The bucket permissions have already been widened when the root and missing-object
             // checks below return, and those changes are not undone because accessGranted stays
             // false.
             this.objectKey = this.command.GetSource().GetPath();
-            if (TorbeRo.Client.IO.ObjectType.RootFolder == this.command.GetSource().GetObjectType())
+            if (TorbeRo.Client.IO.ObjectType.root == this.command.GetSource().GetObjectType())
             {
                 this.accessGranted = false;
                 return;
@@ -247,7 +247,7 @@ public class WalrusSyncStrategy : CommandStrategyBase
                 this.accessGranted = false;
                 return;
             }
-            if (TorbeRo.Client.IO.ObjectType.Folder == this.command.GetSource().GetObjectType())
+            if (TorbeRo.Client.IO.ObjectType.folder == this.command.GetSource().GetObjectType())
             {
                 // A folder's ACL lives on its marker object, so the key is normalised to exactly
                 // one trailing separator.
@@ -255,12 +255,12 @@ public class WalrusSyncStrategy : CommandStrategyBase
             }
             try
             {
-                acl = objectAclStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
+                acl = objectAclStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
             }
             catch (Exception)
             {
                 objectAclStorage = ClientFactory.CreateStorage(sourceSettings, external);
-                acl = objectAclStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
+                acl = objectAclStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
             }
             permissions = acl.GetPermissions(principal);
             // The original object ACL is saved only when a permission is added, so RestoreAccess
@@ -269,20 +269,20 @@ public class WalrusSyncStrategy : CommandStrategyBase
             {
                 try
                 {
-                    this.originalObjectAcl = sourceStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
+                    this.originalObjectAcl = sourceStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
                 }
                 catch (Exception)
                 {
-                    this.originalObjectAcl = destinationStorage.GetAclWithVersion(this.bucketName, this.objectKey, this.versionId);
+                    this.originalObjectAcl = destinationStorage.GetObjectAcl(this.bucketName, this.objectKey, this.versionId);
                 }
                 acl.AddPermission(principal, StringTables.StringTable.Text3());
                 try
                 {
-                    sourceStorage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, acl);
+                    sourceStorage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, acl);
                 }
                 catch (Exception)
                 {
-                    destinationStorage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, acl);
+                    destinationStorage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, acl);
                 }
             }
             // Keeps a copy of the source settings and then points the source at the destination
@@ -316,12 +316,12 @@ public class WalrusSyncStrategy : CommandStrategyBase
             {
                 try
                 {
-                    storage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
+                    storage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
                 }
                 catch (Exception)
                 {
                     storage = ClientFactory.CreateStorage(((ItemBase)this.command.GetDestination()).GetSettings());
-                    storage.SetAclWithVersion(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
+                    storage.SetObjectAcl(this.bucketName, this.objectKey, this.versionId, this.originalObjectAcl);
                 }
             }
             catch (Exception)

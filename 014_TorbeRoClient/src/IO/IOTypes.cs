@@ -44,7 +44,13 @@ namespace TorbeRo.Client.IO
         /// <summary>A network share ("\\server\share").</summary>
         Share,
         /// <summary>A server that holds shares ("\\server").</summary>
-        ShareGroup
+        ShareGroup,
+        // The Walrus client's names for the same values.
+        file = File,
+        folder = Folder,
+        root = RootFolder,
+        bucket = Bucket,
+        hybrid = ExternalBucket
     }
 
     public static class BucketLocationNames

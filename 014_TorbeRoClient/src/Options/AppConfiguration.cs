@@ -54,6 +54,13 @@ namespace TorbeRo.Client.Options
         {
             return options;
         }
+
+        // The Walrus client's names: the instance and its options.
+        public static AppConfiguration A() { return instance; }
+
+        public ClientOptions a() { return options; }
+
+        public ClientOptions GetSettings() { return options; }
     }
 
     public class ClientOptions
@@ -102,6 +109,10 @@ namespace TorbeRo.Client.Options
         public void SetTransferBufferSize(long value) { TransferBufferSize = (int)Math.Min(int.MaxValue, value); }
 
         public void SetCheckFileConsistency(bool value) { CheckFileConsistency = value; }
+
+        public int B() { return RetryAttempts; }
+
+        public int b() { return RetryInterval; }
     }
 
     public class CopyMoveOptions
@@ -153,6 +164,8 @@ namespace TorbeRo.Client.Options
         public bool IsServerSideCopy() { return ServerSideCopy; }
 
         public bool ShouldCopyHeaders() { return CopyHeaders; }
+
+        public PermissionsInheritance b() { return PermissionsInheritance; }
     }
 
     public class AdvancedOptions

@@ -7,7 +7,10 @@ namespace TorbeRo.WalrusClient.Walrus
     {
         Allowed,
         Valid,
-        ValidDNS
+        ValidDNS,
+        // StorageClient's names for the two looser rules.
+        None = Allowed,
+        Relaxed = Valid
     }
 
     [Obfuscation]
