@@ -11,6 +11,7 @@ using TorbeRo.Base.StreamImpl;
 using Obfuscated.Strings;
 using File = TorbeRo.Backup.Engine.PlanHistory.File;
 using TorbeRo.Client.Command;
+using CloudPathInfo = TorbeRo.Client.Glacier.GlacierUploadOptions;
 
 /// <summary>
 /// Represents backup file upload operation
@@ -322,7 +323,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		this.EncryptionKey = filePlanSettings.EncryptionPassword;
 
 		if (filePlanSettings.UseCompression)
-			this.Compress = filePlanSettings.CompressionFilter.ShouldInclude(machineName, true);
+			this.Compress = filePlanSettings.CompressionFilter.Apply(machineName);
 		else
 			this.Compress = false;
 		// HistoryVersion always starts null, even when fileVersion is given. Only its IVs, salt
@@ -622,11 +623,11 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 
 				if (this.Connection is GlacierConnection && this.Status == FileSystemEvent.Changed)
 				{
-					if (this.Tag is TorbeRo.Client.Glacier.GlacierUploadOptions)
+					if (this.Tag is CloudPathInfo)
 					{
-						var nodeInfo = (TorbeRo.Client.Glacier.GlacierUploadOptions)this.Tag;
+						var nodeInfo = (CloudPathInfo)this.Tag;
 						this.HistoryVersion.CloudPath = nodeInfo.ArchivePath;
-						this.HistoryVersion.CompressedSize = nodeInfo.StoredSize;
+						this.HistoryVersion.CompressedSize = nodeInfo.CompressedSize;
 					}
 					else
 					{
@@ -736,4 +737,24 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	/// <summary>The stored size: of the version written to the history, or the item's own.</summary>
 	public long i() { return HistoryVersion != null ? HistoryVersion.CompressedSize : ((BackupItem2)this).CompressedSize; }
 	public FileVersion GetVersion() { return HistoryVersion; }
+	// The engine's other names for the members above.
+	internal bool SkippedSinceExisting { get { return IsFinalized; } set { IsFinalized = value; } }
+
+	internal void SetImportSettings(ImportSettings value) { ImportOptions = value; }
+
+	internal bool PrepareSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
+
+	internal bool TryUseSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
+
+	internal bool TryOpenSnapshot(ICancelable cancelableToken) { return OpenStream(cancelableToken); }
+
+	public byte[] InitVector { get { return EncryptionIV; } set { EncryptionIV = value; } }
+
+	public FileVersion Prev { get { return HistoryVersion; } set { HistoryVersion = value; } }
+
+	public event EventHandler<PayloadEventArgs<File>> AddFile { add { OnSmallFileFinished += value; } remove { OnSmallFileFinished -= value; } }
+
+	internal bool IsCompressed { get { return Compress; } }
+
+	internal bool IsImportMode { get { return IsImported; } set { IsImported = value; } }
 }

@@ -116,6 +116,8 @@ public abstract class BackupItem2 {
     public Exception GetException() { return Error; }
     public void SetException(Exception error) { Error = error; }
     public DateTime ModifyDateUTC { get { return ModifyDate; } }
+    /// <summary>The item's name where a failure is reported: its RemotePath.</summary>
+    public string Name() { return RemotePath; }
 }
 
 public abstract class VersionedBackupItem : BackupItem2 {
@@ -138,7 +140,7 @@ public abstract class BackupVersion3 : VersionedBackupItem {
     /// argument, so the argument always wins. HasEncryption is true only for a non-empty key.
     /// </summary>
     public BackupVersion3(string historyPath, string encryptionKey, StoredVersion version)
-        : base(historyPath, version.HistoryPath, ((BackupItem)version).Database.GetConnection(), version.ModifyDateUTC, version.isSimple, version.IsDifferential) {
+        : base(historyPath, version.HistoryPath, ((BackupItem)version).Database.Connection, version.ModifyDateUTC, version.isSimple, version.IsDifferential) {
         this.Version = version;
         this.EncryptionKey = ((BackupItem)version).Id;
         this.EncryptionKey = encryptionKey;

@@ -42,4 +42,6 @@ public class PlanEventArgs : EventArgs
     }
 
     public EnumPlanAction GetAction() => Action;
+    /// <summary>The plan, by which the API keys its plans.</summary>
+    public BasePlan Id { get { return Plan; } }
 }

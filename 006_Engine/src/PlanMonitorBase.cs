@@ -66,7 +66,7 @@ public abstract class PlanMonitorBase
 
         // Reached when the service returned null or threw. Returns null when no run has been
         // recorded either.
-        var r = BaseDatabaseUtil.GetExecution(planGuid);
+        var r = BaseDatabaseUtil.GetLastPlanResult(planGuid);
 
         if (r != null) 
         {
@@ -74,19 +74,19 @@ public abstract class PlanMonitorBase
             // follow the recorded result as stored and must be kept in step with it.
             st = new PlanStatus 
             {
-                LastRunTime = r.StartTime(),
-                DataSize = r.BytesRemaining(),
-                FileCount = r.RetryCount(),
+                LastRunTime = r.StartTime,
+                DataSize = r.BytesRemaining,
+                FileCount = r.RetryCount,
                 Progress = 100,
-                UploadedFileCount = r.FailedCount(),
-                UploadedFileSize = r.TotalBytes(),
-                FailedFileCount = r.SuccessCount(),
-                Mode = r.Status(),
-                ElapsedTime = r.ElapsedTime(),
+                UploadedFileCount = r.FailedCount,
+                UploadedFileSize = r.TotalBytes,
+                FailedFileCount = r.SuccessCount,
+                Mode = r.Status,
+                ElapsedTime = r.ElapsedTime,
                 PlanID = planGuid,
-                ScannedFileCount = r.SkippedCount(),
-                ScannedFileSize = r.BytesTransferred(),
-                DeletedFileCount = r.ConflictCount(),
+                ScannedFileCount = r.SkippedCount,
+                ScannedFileSize = r.BytesTransferred,
+                DeletedFileCount = r.ConflictCount,
                 Error = r.Error(),
                 PlanFolder = planFolder
             };
@@ -328,4 +328,19 @@ public abstract class PlanMonitorBase
     {
         return GetMonitor().GetServiceRunningAccount();
     }
+
+    // ServiceEventHub subscribes to the events above through these overloads.
+    public void AddErrorRaised(EventHandler<PlanStatusChangedEventArgs> handler) { PlanChanged += handler; }
+
+    public void AddErrorRaised(EventHandler<PlanFlagChangedEventArgs> handler) { PlanFlagChanged += handler; }
+
+    public void AddErrorRaised(EventHandler<MessageEventArgs> handler) { MessageReceived += handler; }
+
+    public void AddErrorRaised(EventHandler<ItemListEventArgs> handler) { FileListReceived += handler; }
+
+    public void AddErrorRaised(EventHandler<ErrorEventArgs2> handler) { ErrorRaised += handler; }
+
+    public void AddErrorRaised(EventHandler handler) { Started += handler; }
+
+    public void AddStopped(EventHandler handler) { Stopped += handler; }
 }

@@ -620,4 +620,7 @@ public static class VssSnapshotManager
     public static string ExpandPath(string path, ICancelable cancelable) { return GetSnapshotPath(path, cancelable); }
     public static Exception AbortException { get { return GetLastException(); } }
     public static void Release() { DisposeActiveOperations(); }
+    public static void AddStatusChangedHandler(EventHandler<StatusEventArgs> handler) { StatusChanged += handler; }
+
+    public static void AddStatusClearedHandler(EventHandler<StatusEventArgs> handler) { StatusCleared += handler; }
 }
