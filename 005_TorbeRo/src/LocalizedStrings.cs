@@ -15,7 +15,7 @@ internal static class LocalizedStrings
     public static string ExceptionMessage { get { return "ExceptionMessage"; } }
     public static string ExceptionStackTrace { get { return "ExceptionStackTrace"; } }
     public static string FacadeCallbackChannel { get { return "FacadeCallbackChannel"; } }
-    public static string FileMask { get { return "*{0}"; } }  // the plan-file mask, as 005_TorbeRo/src/SchedulerService.cs:833 states it with ProjectFileExtension
+    public static string FileMask { get { return "*{0}"; } }  // the plan-file mask, as 005_TorbeRo/src/SchedulerService.cs:837 states it with ProjectFileExtension
     public static string FolderMonitor_OnFileObserved { get { return "FolderMonitor_OnFileObserved"; } }
     public static string intBackupTaskCleanup { get { return "intBackupTaskCleanup"; } }
     public static string intBackupTaskInc { get { return "intBackupTaskInc"; } }

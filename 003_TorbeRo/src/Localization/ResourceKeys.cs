@@ -40,7 +40,7 @@ namespace Localization
         public static string cH() { return "cH~01"; }
         public static string ChangePasswordName() { return "ChangePasswordName"; }
         public static string CheckImageColumnName { get { return "CheckImageColumnName"; } }
-        public static string CheckImagePropertyName { get { return "CheckImage"; } }  // Dialogs/DeletedFiles.cs:26 DeletedFileRow.CheckImage
+        public static string CheckImagePropertyName { get { return "CheckImage"; } }  // Dialogs/DeletedFiles.cs:33 DeletedFileRow.CheckImage
         public static string Cj() { return "Cj"; }
         public static string CK() { return "CK~11"; }
         public static string Ck() { return "Ck~10"; }
@@ -110,7 +110,7 @@ namespace Localization
         public static string dq() { return "dq~00"; }
         public static string dR() { return "dR~01"; }
         public static string dr() { return "dr~00"; }
-        public static string DS() { return "\\"; }  // BrowserTree.cs:739/748 and EllipsisLabel.cs:41 trim the same separator as '\\'
+        public static string DS() { return "\\"; }  // BrowserTree.cs:746/755 and EllipsisLabel.cs:41 trim the same separator as '\\'
         public static string dS() { return "dS~01"; }
         public static string ds() { return "ds~00"; }
         public static string DT() { return "DT~11"; }
@@ -173,13 +173,13 @@ namespace Localization
         public static string ExportFailedMessage() { return "ExportFailedMessage"; }
         public static string ExportFileExtension() { return "ExportFileExtension"; }
         public static string ExportFormName() { return "ExportFormName"; }
-        public static string ez() { return "Name"; }  // DisplayMember: Monthly.cs:18 and :43, WeekNumberItem.Name and DayOfWeekItem.Name
+        public static string ez() { return "Name"; }  // DisplayMember: Monthly.cs:19 and :44, WeekNumberItem.Name and DayOfWeekItem.Name
         public static string Fe() { return "Fe"; }
         public static string FeedbackErrorMessage() { return "FeedbackErrorMessage"; }
         public static string fg() { return "fg"; }
         public static string fH() { return "fH"; }
         public static string FileNameColumnName { get { return "FileNameColumnName"; } }
-        public static string FileNamePropertyName { get { return "FileName"; } }  // Dialogs/DeletedFiles.cs:43 DeletedFileRow.FileName
+        public static string FileNamePropertyName { get { return "FileName"; } }  // Dialogs/DeletedFiles.cs:50 DeletedFileRow.FileName
         public static string FilesBackupControl() { return "FilesBackupControl"; }
         public static string fO() { return "fO"; }
         public static string FolderNameMarker() { return "FolderNameMarker"; }
@@ -312,7 +312,7 @@ namespace Localization
         public static string Lo() { return "Lo"; }
         public static string LoadingLabelName { get { return "LoadingLabelName"; } }
         public static string LocalPathColumnName { get { return "LocalPathColumnName"; } }
-        public static string LocalPathPropertyName { get { return "LocalPath"; } }  // Dialogs/DeletedFiles.cs:47 DeletedFileRow.LocalPath
+        public static string LocalPathPropertyName { get { return "LocalPath"; } }  // Dialogs/DeletedFiles.cs:54 DeletedFileRow.LocalPath
         public static string LogAssertAwsExportFail() { return "LogAssertAwsExportFail"; }
         public static string LogAssertUnexpectedConnection() { return "LogAssertUnexpectedConnection"; }
         public static string LogAssertUnexpectedImportStatus() { return "LogAssertUnexpectedImportStatus"; }
@@ -368,9 +368,9 @@ namespace Localization
         public static string nR() { return "nR~01"; }
         public static string nr() { return "nr~00"; }
         public static string nS() { return "nS"; }
-        public static string oA() { return "/startservice"; }  // Launcher.cs:30 StartServiceCommand
+        public static string oA() { return "/startservice"; }  // Launcher.cs:34 StartServiceCommand
         public static string oa() { return "oa~00"; }
-        public static string oB() { return "/editaccountname"; }  // Launcher.cs:33 EditAccountNameCommand
+        public static string oB() { return "/editaccountname"; }  // Launcher.cs:37 EditAccountNameCommand
         public static string ob() { return "ob~00"; }
         public static string Oc() { return "Oc~10"; }
         public static string oC() { return "oC~01"; }
@@ -397,25 +397,25 @@ namespace Localization
         public static string OperatingSystemQuery() { return "OperatingSystemQuery"; }
         public static string OptionsPanel() { return "OptionsPanel"; }
         public static string Oq() { return "Oq"; }
-        public static string OR() { return "/releaselicense"; }  // Launcher.cs:28 ReleaseLicenseCommand
+        public static string OR() { return "/releaselicense"; }  // Launcher.cs:32 ReleaseLicenseCommand
         public static string Or() { return "Or~10"; }
         public static string OS() { return "OS~11"; }
-        public static string Os() { return "/createeventsource"; }  // Launcher.cs:34 CreateEventSourceCommand
+        public static string Os() { return "/createeventsource"; }  // Launcher.cs:38 CreateEventSourceCommand
         public static string OsNameProperty() { return "OsNameProperty"; }
         public static string OsVersionProperty() { return "OsVersionProperty"; }
         public static string OT() { return "OT~11"; }
-        public static string Ot() { return "/mainwindow"; }  // Launcher.cs:25 MainWindowCommand
+        public static string Ot() { return "/mainwindow"; }  // Launcher.cs:29 MainWindowCommand
         public static string OU() { return "OU~11"; }
         public static string Ou() { return "Ou~10"; }
-        public static string OV() { return "/removediskdriver"; }  // Launcher.cs:26 RemoveDiskDriverCommand
+        public static string OV() { return "/removediskdriver"; }  // Launcher.cs:30 RemoveDiskDriverCommand
         public static string Ov() { return "Ov~10"; }
         public static string OW() { return "OW~11"; }
-        public static string Ow() { return "/installdiskdriver"; }  // Launcher.cs:27 InstallDiskDriverCommand
+        public static string Ow() { return "/installdiskdriver"; }  // Launcher.cs:31 InstallDiskDriverCommand
         public static string OX() { return "OX~11"; }
         public static string Ox() { return "Ox~10"; }
-        public static string OY() { return "/serviceaccount"; }  // Launcher.cs:32 ServiceAccountCommand
+        public static string OY() { return "/serviceaccount"; }  // Launcher.cs:36 ServiceAccountCommand
         public static string Oy() { return "Oy~10"; }
-        public static string OZ() { return "/restartservice"; }  // Launcher.cs:31 RestartServiceCommand
+        public static string OZ() { return "/restartservice"; }  // Launcher.cs:35 RestartServiceCommand
         public static string Oz() { return "Oz~10"; }
         public static string P() { return "P"; }
         public static string PanelName() { return "PanelName"; }
@@ -434,16 +434,16 @@ namespace Localization
         public static string PlansPanel() { return "PlansPanel"; }
         public static string Pn() { return "Pn"; }
         public static string PP() { return "PP~11"; }
-        public static string Pp() { return "StateImage"; }  // DataPropertyName: NetworkSharesStep.cs:167 ShareRowItem.StateImage
+        public static string Pp() { return "StateImage"; }  // DataPropertyName: NetworkSharesStep.cs:168 ShareRowItem.StateImage
         public static string PQ() { return "PQ~11"; }
-        public static string Pq() { return "Image"; }  // DataPropertyName: NetworkSharesStep.cs:173 ShareRowItem.Image
+        public static string Pq() { return "Image"; }  // DataPropertyName: NetworkSharesStep.cs:174 ShareRowItem.Image
         public static string PR() { return "PR~11"; }
-        public static string Pr() { return "Path"; }  // DataPropertyName: NetworkSharesStep.cs:178 ShareRowItem.Path
+        public static string Pr() { return "Path"; }  // DataPropertyName: NetworkSharesStep.cs:179 ShareRowItem.Path
         public static string PreserveToolButtonName { get { return "PreserveToolButtonName"; } }
         public static string ProductNameReplacement() { return "ProductNameReplacement"; }
         public static string ProductNameToken() { return "ProductNameToken"; }
         public static string PS() { return "PS~11"; }
-        public static string Ps() { return "Creds"; }  // DataPropertyName: NetworkSharesStep.cs:185 ShareRowItem.Creds
+        public static string Ps() { return "Creds"; }  // DataPropertyName: NetworkSharesStep.cs:186 ShareRowItem.Creds
         public static string PT() { return "PT~11"; }
         public static string Pt() { return "Pt~10"; }
         public static string pt() { return "pt~00"; }
@@ -478,7 +478,7 @@ namespace Localization
         public static string ShowPlanError() { return "ShowPlanError"; }
         public static string ShowRequestCountersEnabled() { return "ShowRequestCountersEnabled"; }
         public static string SizeColumnName { get { return "SizeColumnName"; } }
-        public static string SizePropertyName { get { return "Size"; } }  // Dialogs/DeletedFiles.cs:54 DeletedFileRow.Size
+        public static string SizePropertyName { get { return "Size"; } }  // Dialogs/DeletedFiles.cs:61 DeletedFileRow.Size
         public static string SmartRestoreCloudType() { return "SmartRestoreCloudType"; }
         public static string Space() { return "Space"; }
         public static string SplitContainerV() { return "SplitContainerV"; }
@@ -488,7 +488,7 @@ namespace Localization
         public static string StartPlanError() { return "StartPlanError"; }
         public static string StatusChangedError() { return "StatusChangedError"; }
         public static string StatusImageColumnName { get { return "StatusImageColumnName"; } }
-        public static string StatusImagePropertyName { get { return "StatusImage"; } }  // Dialogs/DeletedFiles.cs:38 DeletedFileRow.StatusImage
+        public static string StatusImagePropertyName { get { return "StatusImage"; } }  // Dialogs/DeletedFiles.cs:45 DeletedFileRow.StatusImage
         public static string StatusStripName { get { return "StatusStripName"; } }
         public static string strAccountIsNotAvailable { get { return "strAccountIsNotAvailable"; } }
         public static string strCanNotRestoreFile { get { return "strCanNotRestoreFile"; } }
@@ -505,7 +505,7 @@ namespace Localization
         public static string ThisResources() { return "ThisResources"; }
         public static string ThreadCountFormat() { return "ThreadCountFormat"; }
         public static string TimeLeftColumnName { get { return "TimeLeftColumnName"; } }
-        public static string TimeLeftPropertyName { get { return "TimeLeft"; } }  // Dialogs/DeletedFiles.cs:63 DeletedFileRow.TimeLeft
+        public static string TimeLeftPropertyName { get { return "TimeLeft"; } }  // Dialogs/DeletedFiles.cs:70 DeletedFileRow.TimeLeft
         public static string ToolStripBeforeDelete() { return "ToolStripBeforeDelete"; }
         public static string ToolStripName { get { return "ToolStripName"; } }
         public static string ToolStripSeparator1() { return "ToolStripSeparator1"; }
