@@ -138,9 +138,8 @@ public abstract class BackupVersionList : BackupItem
 		}
 	}
 
-	// The console's names for LatestVersion and GetVersions.
+	// The console's name for LatestVersion.
 	public StoredVersion GetLastVersion() { return LatestVersion; }
-	public List<StoredVersion> SubVersions { get { return GetVersions(); } }
 
 	internal BackupVersionList(string fullPath, string historyPath, DatabaseBase provider)
 		: base(fullPath, historyPath, provider)

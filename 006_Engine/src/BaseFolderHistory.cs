@@ -68,7 +68,6 @@ public class DatabaseBase
 
     // The console's names for the account and the database flag.
     public BaseConnection Account { get { return GetConnection(); } }
-    public BaseConnection GetAccount() { return GetConnection(); }
     public Guid GetId() { return GetConnection().ID; }
     public BaseConnection Connection { get { return GetConnection(); } }
     public bool Tag { get { return GetEnabled(); } }

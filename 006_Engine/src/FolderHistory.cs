@@ -121,13 +121,11 @@ public class StoredVersion : BackupItem, IComparable<StoredVersion>, IFileVersio
         return false;
     }
 
-    // The console's names: the local modify time (Id), the file (DisplayName), the later
-    // differentials (Label).
+    // The console's names: the local modify time (Id) and the file (DisplayName).
     public DateTime GetDate() { return Id(); }
     public DateTime A() { return Id(); }
     public DateTime ModificationDate { get { return Id(); } }
     public BackupVersionList GetItem() { return DisplayName(); }
-    public StoredVersion[] Dependants { get { return Label(); } }
     public BackupVersionList GetEntity() => DisplayName();
     public DateTime GetBackupDate() => ModifyDateUTC;
 
