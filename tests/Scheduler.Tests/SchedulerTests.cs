@@ -24,6 +24,7 @@ public class RunningScheduler : IDisposable
 {
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "schedtest-" + Guid.NewGuid().ToString("n")) + "/";
     public readonly Guid PlanId = Guid.NewGuid();
+    public readonly Guid ContinuousPlanId = Guid.NewGuid();
     readonly SchedulerService scheduler = new SchedulerService();
 
     public RunningScheduler()
@@ -37,6 +38,9 @@ public class RunningScheduler : IDisposable
         var plan = new RestorePlan { ID = PlanId, Name = "once" };
         plan.Schedule = new ScheduleSettings { RecurType = RecurType.Once, OnceDate = DateTime.Now.AddSeconds(4) };
         plan.ToXml(Path.Combine(Folder, PlanId + ".plan"));
+        // A continuous backup plan as the console's wizard saves it.
+        var continuous = new Plan { ID = ContinuousPlanId, Name = "continuous", Schedule = new ScheduleSettings { RecurType = RecurType.RealTime } };
+        continuous.ToXml(Path.Combine(Folder, ContinuousPlanId + ".plan"));
         scheduler = new SchedulerService();
         // No remoting setting left from an earlier run: the scheduler takes its own default channel.
         if (File.Exists(TorbeRo.Backup.Engine.Remote.RemotingSettings.FileName))
@@ -71,18 +75,30 @@ public class SchedulerTests : IClassFixture<RunningScheduler>
         this.service = service;
     }
 
-    [Fact]
-    public void PlanIsStartedWhenItsScheduleComes()
+    XmlStatus WaitForStatus(Guid planId)
     {
         // A start pushes the plan's status for its folder to the monitor, then starts the worker.
         XmlStatus status = null;
         for (int i = 0; i < 150 && status == null; i++)
         {
             Thread.Sleep(100);
-            status = PlanStatusHost.GetMonitor().GetPlanStatus(service.PlanId, service.Folder);
+            status = PlanStatusHost.GetMonitor().GetPlanStatus(planId, service.Folder);
         }
+        return status;
+    }
+
+    [Fact]
+    public void PlanIsStartedWhenItsScheduleComes()
+    {
+        XmlStatus status = WaitForStatus(service.PlanId);
         Assert.NotNull(status);
         Assert.Equal(service.PlanId, status.PlanID);
+    }
+
+    [Fact]
+    public void SavedContinuousPlanIsStartedByTheSchedulersStart()
+    {
+        Assert.NotNull(WaitForStatus(service.ContinuousPlanId));
     }
 
     [Fact]
@@ -248,7 +264,7 @@ public class ApiProgram : MarshalByRefObject
         var plan = new Plan { ID = Guid.NewGuid(), Name = "files", ConnectionID = account.ID };
         plan.ToXml(Path.Combine(folder, plan.ID + "." + EngineSettings.ProjectFileExtension));
 
-        TorbeRo.Backup.API.BackupPlan backupPlan = TorbeRo.Backup.API.BackupProvider.GetBackupPlans()[0];
+        TorbeRo.Backup.API.BackupPlan backupPlan = TorbeRo.Backup.API.BackupProvider.GetBackupPlans().First(p => p.Name == "files");
         string before = backupPlan.Status.LastRunResult.ToString();
         var changed = new ManualResetEvent(false);
         backupPlan.StatusChanged += delegate { changed.Set(); };

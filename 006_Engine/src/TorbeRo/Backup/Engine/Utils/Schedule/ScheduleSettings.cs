@@ -7,8 +7,9 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
 {
     /// <summary>
     /// Kind of a schedule. The parts name some kinds in several spellings (Daily and RecurDaily, ...;
-    /// the continuous kind RealTime, InstantBackup, Instantly and StartBackupTracker); each spelling
-    /// is the same value, so a kind written under one name is found under the others.
+    /// the continuous kind RealTime, InstantBackup, Instantly, StartBackupTracker, Forward and
+    /// Cumulative); each spelling is the same value, so a kind written under one name is found under
+    /// the others.
     /// </summary>
     public enum RecurType
     {
@@ -26,9 +27,10 @@ namespace TorbeRo.Backup.Engine.Utils.Schedule
         InstantBackup = RealTime,
         Instantly = RealTime,
         StartBackupTracker = RealTime,
-        /// <summary>Started by the scheduler when it starts and after each run.</summary>
-        Forward,
-        Cumulative,
+        /// <summary>The continuous kind as the scheduler reads it: started when it starts and after each run.</summary>
+        Forward = RealTime,
+        /// <summary>The continuous kind as the worker reads it: no pre or post actions.</summary>
+        Cumulative = RealTime,
         /// <summary>Only started by hand.</summary>
         Manually,
         RecurOnce = Once,
