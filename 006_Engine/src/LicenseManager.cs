@@ -365,7 +365,7 @@ public static class LicenseManager
     public static string GetLicenseUser(string key) => LicenseManager2.GetLicenseValue(key);
     public static DateTime GetLicenseExpireDate() => LicenseManager2.GetExpirationDate();
     public static void Parse(string licenseFilePath) => LicenseManager2.InstallLicenseFile(licenseFilePath);
-    public static string GetUserEmail() => LicenseManager2.GetLicenseValue("Email");
+    public static string GetUserEmail() => LicenseManager2.GetLicenseValue(ResourcesEngine.Backup.VLicensingEmail);
     public static string GetLicenseField(string name) => LicenseManager2.GetLicenseValue(name);
     // The worker's names (LicenseChecker) for the checks above.
     public static bool ValidateLicense(out string validationMessage, out bool showRenewOption) { return CheckLicense(out validationMessage, out showRenewOption); }
