@@ -93,6 +93,8 @@ namespace CalneLix
 			{
 				link.Dock = DockStyle.Top;
 				link.LinkText = link.Name;
+				// Mono draws link text only where a whole line fits; its font for Segoe UI is taller than the 16 px label.
+				((Label)link.Controls["lkName"]).AutoSize = true;
 			}
 		}
 
