@@ -1029,7 +1029,7 @@ internal abstract class BackupJob : BackupPlanRunner {
         // The report is built only when a report is requested and the connection can sign URLs. It
         // is also skipped when file names are encrypted or when nothing was uploaded, deleted or
         // failed.
-        if (Plan.Notification.GenerateReport && Connection.IsSupportSignedUrl) {
+        if (Plan != null && Connection != null && Plan.Notification.GenerateReport && Connection.IsSupportSignedUrl) {
             try {
                 string tempFileName = string.Empty;
                 if (!operationPlan.UseFileNameEncryption && planStatus != null) {
