@@ -900,6 +900,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Log2.LogMessage(Localization.LogMessages.InterruptingBySchedule());
                 if (IsPaused)
                 {
+                    set_paused(false);
+                    if (handlerResume != null)
+                        handlerResume(this, EventArgs.Empty);
                     Log2.LogInfo(Localization.LogMessages.Resumed());
                     ReleaseLock();
                 }
@@ -910,6 +913,9 @@ internal abstract class BackupPlanRunner2 : IDisposable
                 Log2.LogMessage(Localization.LogMessages.InterruptingForced());
                 if (IsPaused)
                 {
+                    set_paused(false);
+                    if (handlerResume != null)
+                        handlerResume(this, EventArgs.Empty);
                     Log2.LogInfo(Localization.LogMessages.Resumed());
                     ReleaseLock();
                 }
@@ -1181,8 +1187,8 @@ internal abstract class BackupPlanRunner2 : IDisposable
             return ExecutionStatus.Failed;
         }
 
-        // Plan.Actions is not checked for null here, unlike the post command check below.
-        if (Plan.Actions.Pre != null && Plan.Actions.Pre.Executed &&
+        // Plan.Actions is checked for null here, as in the post command check below.
+        if (Plan.Actions != null && Plan.Actions.Pre != null && Plan.Actions.Pre.Executed &&
             Plan.Actions.Pre.Failed && !Plan.Actions.Pre.TerminateOnFailure)
         {
             failureReason = new ExpectedError(Plan.Actions.Pre.ErrorMessage);
@@ -1298,15 +1304,16 @@ internal abstract class BackupPlanRunner2 : IDisposable
 
     /// <summary>
     /// Polls every 500 ms and keeps asking the operation to stop on each poll after an interrupt,
-    /// until it reports not running. This expects _fileOperation to be set.
+    /// until it reports not running. It waits on the operation referenced when the call begins.
     /// </summary>
     protected void WaitForFileOperation()
     {
-        while (_fileOperation.IsRunning())
+        var fileOperation = _fileOperation;
+        while (fileOperation != null && fileOperation.IsRunning())
         {
             if (InterruptReason != EngineInterruptedReason.None)
             {
-                _fileOperation.Stop();
+                fileOperation.Stop();
             }
             Thread.Sleep(500);
         }
