@@ -493,10 +493,10 @@ class DatabaseRestoreTask : RestoreExecutionBase
 										OperationTypes.RestoringMSSQL, string.Format(Localization.LogMessages.ProcessedFileFormat(),
 											newDatabaseName, backupFile.Type), backupFile.Size, Plan.ID,
 										backupFile.Date, (int)DateTime.Now.Subtract(start).TotalSeconds));
-									// The status is set after each file, so a database counts as
+									// The status is set after the last file, so a database counts as
 									// succeeded once all its files are done; an exception later
 									// changes it to Failed.
-									db.Status = EventKind.Succeeded;
+									if (isLast) db.Status = EventKind.Succeeded;
 								}
 							}
 							catch (Exception databaseProcessException)
