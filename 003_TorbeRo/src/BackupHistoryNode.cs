@@ -18,7 +18,7 @@ public class BackupHistoryNode : BackupNodeBase
 	{
 		// The sorter is created once and reused, so the chosen column and order survive repeated
 		// calls.
-		return sorter ?? (sorter = new VirtualListViewManager());
+		return sorter ?? (sorter = new BackupItemComparer());
 	}
 
 	public override VirtualListItem CreateLoadingItem()
