@@ -73,14 +73,18 @@ internal class CloudToCloudBackupPlanWizard : CreateCloudBackupPlanWizard
     // A Glacier target hides the backup mode step; a null connection leaves everything as it is.
     if (this.TargetStorageStep.Connection is GlacierConnection)
     {
-      this.backupModeStep.ShowStep = false;
+      if (this.backupModeStep != null)
+        this.backupModeStep.ShowStep = false;
     }
     else
     {
       if (this.TargetStorageStep.Connection == null)
         return;
-      this.backupModeStep.ShowStep = true;
-      this.backupModeStep.SelectedConnection = this.TargetStorageStep.Connection;
+      if (this.backupModeStep != null)
+      {
+        this.backupModeStep.ShowStep = true;
+        this.backupModeStep.SelectedConnection = this.TargetStorageStep.Connection;
+      }
       this.filesForBackupStep.ApplyConnectionCapabilities(this.TargetStorageStep.Connection);
     }
   }
@@ -105,6 +109,6 @@ internal class CloudToCloudBackupPlanWizard : CreateCloudBackupPlanWizard
 
   protected override void UpdatePurgeStep(object e, EventArgs f)
   {
-    this.PurgeStep.IsSimpleMode = this.backupModeStep.IsSimpleMode;
+    this.PurgeStep.IsSimpleMode = this.backupModeStep != null && this.backupModeStep.IsSimpleMode;
   }
 }

@@ -275,7 +275,8 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     StringBuilder stringBuilder = new StringBuilder();
     stringBuilder.AppendLine(this.planNameStep.SummaryText);
     stringBuilder.AppendLine();
-    stringBuilder.AppendLine(this.backupModeStep.SummaryText);
+    if (this.backupModeStep != null)
+      stringBuilder.AppendLine(this.backupModeStep.SummaryText);
     stringBuilder.AppendFormat(Resources.strLocalStorageSummaryText, (object) this.TargetStorageStep.Connection.DisplayName);
     stringBuilder.AppendLine();
     stringBuilder.AppendLine();
@@ -314,8 +315,11 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.BackupPlan.SavePlanInCloud = this.planNameStep.SavePlanInCloud;
     this.BackupPlan.SourceConnectionID = base.SelectedConnection.ID;
     this.BackupPlan.ConnectionID = this.TargetStorageStep.Connection.ID;
-    this.BackupPlan.IsSimple = this.backupModeStep.IsSimpleMode;
-    this.BackupPlan.CustomPath = this.backupModeStep.CustomPath;
+    if (this.backupModeStep != null)
+    {
+      this.BackupPlan.IsSimple = this.backupModeStep.IsSimpleMode;
+      this.BackupPlan.CustomPath = this.backupModeStep.CustomPath;
+    }
     this.BackupPlan.Items = this.backupSourceStep.SelectedItems;
     this.BackupPlan.ExcludedItems = this.backupSourceStep.ExcludedItems;
     this.BackupPlan.BackupFilter = this.filesForBackupStep.Filter;
