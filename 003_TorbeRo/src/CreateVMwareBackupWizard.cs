@@ -296,7 +296,7 @@ internal class VMwareBackupPlanWizard : BackupPlanWizardBase
 			plan.Actions = m_prePostActionsStep.Actions;
 		}
 
-		if (notificationStep.Visible)
+		if (notificationStep.ShowStep)
 		{
 			plan.Notification = notificationStep.NotificationObject;
 			plan.WindowsEventLogNotification = notificationStep.WindowsEventLogNotificationSettings;
