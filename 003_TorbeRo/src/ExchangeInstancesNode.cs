@@ -32,9 +32,9 @@ public class ExchangeInstancesNode : BackupTreeNode
 
 	public override void LoadChildren(object s, TreeViewEventArgs ev)
 	{
-		// Loaded state comes from the shared source info, not from the cache, so the cached rows
-		// are assumed to be set by then.
-		if (exchangeConnectionInfo.IsLoaded)
+		// Loaded state comes from the shared source info and from this node's own cache, since the
+		// source info may have been loaded by another node.
+		if (exchangeConnectionInfo.IsLoaded && cachedElements != null)
 		{
 			listView.Elements = cachedElements;
 			return;
