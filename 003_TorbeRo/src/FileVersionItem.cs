@@ -108,6 +108,9 @@ public class FileVersionItem : VirtualListItem
     private void OnVersionsLoaded(object sender, RunWorkerCompletedEventArgs e)
     {
         m_loading = false;
+        if (e.Error != null)
+            throw new System.Reflection.TargetInvocationException(e.Error);
+        m_versions = (List<FileVersionListItem>)e.Result;
         var control = (FilesBackupControl)parentNode.GetOwnerControl();
         // The versions are shown only if this item is still the single selected item, so a late
         // result cannot replace another file's versions.
@@ -124,16 +127,17 @@ public class FileVersionItem : VirtualListItem
     private void LoadVersions(object sender, DoWorkEventArgs e)
     {
         StartupInitializer.Initialize();
-        // The list is built on the worker thread and published to m_versions for OnVersionsLoaded
-        // to show.
-        m_versions = new List<FileVersionListItem>(GetParentNode().GetVersions().Count);
+        // The list is built on the worker thread and passed as the result; OnVersionsLoaded
+        // publishes it to m_versions and shows it.
+        var versions = new List<FileVersionListItem>(GetParentNode().GetVersions().Count);
         foreach (StoredVersion version in GetParentNode().GetVersions())
         {
             var item = new FileVersionListItem();
             item.SetVersion(version);
             item.SetVersionInfo(this);
-            m_versions.Add(item);
+            versions.Add(item);
         }
+        e.Result = versions;
     }
 
     public BackupVersionList VersionFile => GetParentNode();
