@@ -83,8 +83,8 @@ public class NetworkSharesStep : WizardStep
             return true;
 
         // While the question is showing, the worker stays held at its next gate. Set is always
-        // called again below, whatever the answer, or the worker and RunWorkerCompleted would wait
-        // forever.
+        // called again below, whatever the answer, or the worker would wait forever. A completion
+        // that arrived while the question was open is handled after Set.
         cancelCheckingShareResetEvent.Reset();
         var result = MessageBox.Show(this, Resources.strDoYouWantStopCheckingShares, Title,
             MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
@@ -96,6 +96,13 @@ public class NetworkSharesStep : WizardStep
         }
 
         cancelCheckingShareResetEvent.Set();
+        if (pendingCompletedArgs != null)
+        {
+            RunWorkerCompletedEventArgs pending = pendingCompletedArgs;
+            pendingCompletedArgs = null;
+            bkgCheckNetworkShares_RunWorkerCompleted(bkgCheckNetworkShares,
+                new RunWorkerCompletedEventArgs(null, pending.Error, pending.Cancelled || result == DialogResult.Yes));
+        }
         // Closing is never allowed while a check runs. A confirmed cancel only asks the worker to
         // stop, and Cancel stays disabled until RunWorkerCompleted turns it back on.
         return false;
@@ -376,6 +383,8 @@ public class NetworkSharesStep : WizardStep
 
     private readonly ManualResetEvent cancelCheckingShareResetEvent = new ManualResetEvent(true);
 
+    private RunWorkerCompletedEventArgs pendingCompletedArgs;
+
     private void bkgCheckNetworkShares_DoWork(object sender, DoWorkEventArgs e)
     {
         BackgroundWorker backgroundWorker = sender as BackgroundWorker;
@@ -443,9 +452,13 @@ public class NetworkSharesStep : WizardStep
 
     private void bkgCheckNetworkShares_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-        // Blocks the UI thread until any open ConfirmClose question is answered, so the cancelled
-        // or finished result reflects the user's choice.
-        cancelCheckingShareResetEvent.WaitOne();
+        // While a ConfirmClose question is open, the result is kept and handled once it is
+        // answered, so the cancelled or finished result reflects the user's choice.
+        if (!cancelCheckingShareResetEvent.WaitOne(0))
+        {
+            pendingCompletedArgs = e;
+            return;
+        }
 
         bool isAllSharesChecking = true;
         // The cancel path sets the flag here and turns the controls back on. The loop below then
