@@ -96,6 +96,7 @@ PointInTimeSelector.PointInTime = RestorePlan.PointInTime;
             // Runs after the editing constructor, so the generated name replaces the one copied
             // into the name page from the plan object.
             plan.Name = string.Format(Resources.strPlanName, DateTime.Now);
+            PlanNameStep.PlanName = plan.Name;
             // Without a backup plan the connection already on the plan is kept.
             if (backupPlan != null)
             {
