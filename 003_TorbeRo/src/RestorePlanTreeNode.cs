@@ -76,8 +76,8 @@ public class RestorePlanTreeNode : TreeNode
 
     /// <summary>
     /// Items whose path starts with this node's path are applied here and taken out of the caller's
-    /// list, so each item is claimed by one node only. Prefix matching means a path like C:\Data
-    /// also matches C:\Database.
+    /// list, so each item is claimed by one node only. A match must end at a path separator, so a
+    /// path like C:\Data does not match C:\Database.
     /// </summary>
     public void FilterPlanItems(ref PlanItems _selectedItems)
     {
@@ -85,7 +85,7 @@ public class RestorePlanTreeNode : TreeNode
         
         foreach (var item in _selectedItems)
         {
-            if (item.Path.StartsWith(NodeInfo.GetPath(), StringComparison.InvariantCultureIgnoreCase))
+            if (IsSameOrBelowPath(item.Path, NodeInfo.GetPath()))
             {
                 ApplyPlanItem(item);
                 filtered.Add(item);
@@ -123,7 +123,7 @@ public class RestorePlanTreeNode : TreeNode
 
         foreach (var item in _selectedVersions)
         {
-            if (item.Path.StartsWith(NodeInfo.GetPath(), StringComparison.InvariantCultureIgnoreCase))
+            if (IsSameOrBelowPath(item.Path, NodeInfo.GetPath()))
             {
                 ApplyVersionInfo(item);
                 filtered.Add(item);
@@ -336,6 +336,18 @@ public class RestorePlanTreeNode : TreeNode
             returnItems.AddRange(node.GetSelectedRestoredVirtualMachines());
         }
         return returnItems;
+    }
+
+    private static bool IsSameOrBelowPath(string path, string nodePath)
+    {
+        if (!path.StartsWith(nodePath, StringComparison.InvariantCultureIgnoreCase))
+            return false;
+        if (path.Length == nodePath.Length || nodePath.Length == 0)
+            return true;
+        if (nodePath.EndsWith("\\") || nodePath.EndsWith("/"))
+            return true;
+        char next = path[nodePath.Length];
+        return next == '\\' || next == '/';
     }
 
     private void RaiseStateChanged()
