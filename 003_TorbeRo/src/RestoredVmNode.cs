@@ -74,11 +74,11 @@ internal class RestoredVmNode : PlanTreeNode
         {
             RestoredVirtualMachine vm = new RestoredVirtualMachine();
             // The path is split at the last separator, so the VM name follows it and the host name
-            // precedes it. If no separator is found, the index is -1, the host Substring throws.
+            // precedes it. If no separator is found, the whole path is the VM name and the host is empty.
             string path = Item.GetPath().Trim('\\');
             int separatorIndex = path.LastIndexOf(Localization.ResourceKeys.VmNameSeparator(), StringComparison.OrdinalIgnoreCase);
             vm.VMName = path.Substring(separatorIndex + 1);
-            vm.HostName = path.Substring(0, separatorIndex);
+            vm.HostName = separatorIndex >= 0 ? path.Substring(0, separatorIndex) : string.Empty;
             vm.NewVMName = m_newVmName;
             result.Add(vm);
             return result;
