@@ -285,6 +285,10 @@ public partial class SqlServerLoginStep : WizardStep
             cbInstanceHost.UseWindowsAuthentication = false;
             _updateAuthContols();
         }
+        else
+        {
+            cbInstanceHost.UseWindowsAuthentication = true;
+        }
 
         OnChanged();
     }
