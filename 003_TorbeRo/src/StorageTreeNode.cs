@@ -141,15 +141,18 @@ class StorageTreeNode : TreeNode
     }
 
     /// <summary>
-    /// Matches on a plain case-insensitive prefix, unlike ExtractItemsWithin, so "a\\bc" counts as
-    /// under "a\\b".
+    /// Matches on a case-insensitive prefix that ends at a separator, unlike ExtractItemsWithin, so
+    /// "a\\bc" is not taken as under "a\\b".
     /// </summary>
     public void ExtractItemsByPrefix(ref PlanItems currentExcluded)
     {
         PlanItems itemsToRemove = new PlanItems();
+        string path = GetPath();
         foreach (PlanItem excluded in currentExcluded)
         {
-            if (excluded.Path.StartsWith(GetPath(), StringComparison.InvariantCultureIgnoreCase))
+            if (excluded.Path.StartsWith(path, StringComparison.InvariantCultureIgnoreCase)
+                && (excluded.Path.Length == path.Length || path.EndsWith("\\") || path.EndsWith("/")
+                    || excluded.Path[path.Length] == '\\' || excluded.Path[path.Length] == '/'))
             {
                 TrackExcludedItem(excluded);
                 itemsToRemove.Add(excluded);
@@ -302,7 +305,7 @@ class StorageTreeNode : TreeNode
             return;
 
         ClearSelectedItems();
-        ClearSelectedItems();
+        ExcludedItems.Clear();
 
         // Any state other than fully checked toggles to checked.
         SetState(StateImageIndex == 1 ? 0 : 1);
