@@ -230,9 +230,9 @@ namespace TorbeRo.Backup.Console.Controls.Account
                 // Only the first stored account is loaded into the step.
                 Connection = EngineSettings.Instance.Accounts[0];
             }
-            else
+            if (m_connection == null)
             {
-                // With no stored account, a new connection is still created, so the Connection
+                // With no stored SGConnection account, a new connection is still created, so the Connection
                 // getter and the virtual disk link always have an object to work on.
                 m_connection = new SGConnection();
             }
