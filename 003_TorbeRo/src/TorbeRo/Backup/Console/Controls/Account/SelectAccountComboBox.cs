@@ -125,6 +125,9 @@ namespace TorbeRo.Backup.Console.Controls.Account
             if( 0 < Items.Count && Items[ 0 ].ToString() == SelectString )
             {
                 Items.RemoveAt( 0 );
+
+                if( m_prevSelectedIndex > 0 )
+                    m_prevSelectedIndex--;
             }
 
             base.OnDropDown( e );
