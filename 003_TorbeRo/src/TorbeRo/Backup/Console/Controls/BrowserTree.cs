@@ -105,7 +105,8 @@ namespace TorbeRo.Backup.Console.Controls
                 // Reading this property also rebuilds m_excludedItems as a side effect, so
                 // ExcludedItems is current only after SelectedItems has been read.
                 m_excludedItems = new PlanItems();
-                GetCheckedElements(navigateTree.Nodes, ref foldersToBackup, true, false);
+                lock (m_reserved)
+                    GetCheckedElements(navigateTree.Nodes, ref foldersToBackup, true, false);
                 return foldersToBackup;
             }
             set
@@ -114,12 +115,14 @@ namespace TorbeRo.Backup.Console.Controls
                 // A copy goes into m_reserved, which the tree uses up as nodes load; the caller's
                 // list stays as m_originalSelectedPlanItems and only RemoveFromReserved changes
                 // it.
-                m_reserved.Clear();
+                lock (m_reserved)
+                    m_reserved.Clear();
 
                 if (value == null) return;
 
                 if (value.Count < 1) return;
 
+                lock (m_reserved)
                 foreach (var planItem in value)
                 {
                     m_reserved.Add(planItem);
@@ -141,12 +144,14 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 // Replaced, not cleared, so a null or empty value leaves an empty list rather than
                 // null; GetCheckedElements walks this list without checking it.
-                m_reservedExcluded = new PlanItems();
+                lock (m_reserved)
+                    m_reservedExcluded = new PlanItems();
 
                 if (value == null) return;
 
                 if (value.Count < 1) return;
 
+                lock (m_reserved)
                 foreach (var planItem in value)
                 {
                     m_reservedExcluded.Add(planItem);
@@ -310,6 +315,7 @@ namespace TorbeRo.Backup.Console.Controls
             node.Checked = !node.Checked;            
             node.StateImageIndex = node.Checked ? 1 : 0;
 
+            lock (m_reserved)
             if (!node.Checked)
             {
                 if (m_reserved != null)
@@ -319,10 +325,12 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         var path = m_reserved[i].Path;
 
-                        // A plain prefix match. Besides real children it also matches siblings
-                        // whose names share the prefix (for example, a path ending in "Data" also
-                        // matches "Data2").
-                        if (path.StartsWith(((StorageObject)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
+                        // Matches the node's own path and paths below it; the separator keeps
+                        // siblings whose names share the prefix (for example, "Data2" for "Data")
+                        // from matching.
+                        var nodePath = ((StorageObject)node.Tag).CR().TrimEnd('\\');
+                        if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
+                            || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             m_reserved.RemoveAt(i);
                         }
@@ -337,7 +345,9 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         var path = m_reservedExcluded[i].Path;
 
-                        if (path.StartsWith(((StorageObject)node.Tag).CR(), StringComparison.InvariantCultureIgnoreCase))
+                        var nodePath = ((StorageObject)node.Tag).CR().TrimEnd('\\');
+                        if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
+                            || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             m_reservedExcluded.RemoveAt(i);
                         }
@@ -579,6 +589,7 @@ namespace TorbeRo.Backup.Console.Controls
                 // local share name; a path on another host becomes \\host\share, so saved
                 // selections on shares stay reachable after a reload. Both lists skip duplicates
                 // because the Dictionary.Add calls below throw on a repeated key.
+                lock (m_reserved)
                 foreach (PlanItem path in m_reserved)
                 {
                     if (PathHelper.a(path.Path))
@@ -735,6 +746,7 @@ namespace TorbeRo.Backup.Console.Controls
             preserved = new PlanItems();
 
             //set state at reconstructing ft
+            lock (m_reserved)
             if (isChecked == false)
             {
                 if (m_reserved != null)
@@ -1165,6 +1177,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 //-- save current state if any
                 SelectedItems = SelectedItems;
+                ExcludedItems = ExcludedItems;
 
                 SetRootFolder(chkShowDrives.Checked, false);
             }
