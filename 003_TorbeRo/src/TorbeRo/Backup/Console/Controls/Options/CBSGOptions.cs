@@ -33,11 +33,13 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     m_errorMessage = Resources.strEmailNotSetted;
                     m_actionIfInvalid = Constants.strActionFocusEmail;
                 }
-                else
+                else if (String.IsNullOrEmpty(BackupPrefix))
                 {
                     m_errorMessage = Resources.strBackupPrefixIsNotSpecified;
                     m_actionIfInvalid = Constants.strActionFocusBackupPrefix;
                 }
+                else
+                    m_isValid = true;
 
                 return m_isValid;
             }
@@ -268,7 +270,12 @@ namespace TorbeRo.Backup.Console.Controls.Options
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // This runs on the UI thread, so the combo box can be changed here.
-            if (e.Result is string[])
+            m_loadingPrefix = false;
+            if (e.Error != null)
+            {
+                MessageBox.Show(this.FindForm(), e.Error.Message, EngineSettings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else if (e.Result is string[])
             {
                 m_initPrefix = true;
                 m_loadingPrefix = false;
