@@ -32,7 +32,9 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
 		public EasyStorageOptions()
 		{
+			bool importVisible = lnkImport.Visible;
 			InitializeComponent();
+			lnkImport.Visible = importVisible;
 		}
 
 		protected override void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
