@@ -195,7 +195,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 					return m_isValid;
 				}
 				// Check if account with specified dysplay name exists
-				BaseConnection conn = TorbeRo.Backup.Engine.EngineSettings.Instance.GetAccountByDisplayName(txtDisplayName.Text);
+				BaseConnection conn = TorbeRo.Backup.Engine.EngineSettings.Instance.GetAccountByDisplayName(txtDisplayName.Text.Trim());
 				// A name that matches only the account being edited (same ID) is not a duplicate.
 				if (conn != null && Connection.ID != conn.ID)
 				{

@@ -64,8 +64,8 @@ namespace TorbeRo.Backup.Console.Controls.Options
             get
             {
                 // Order matters: an empty name fails before the duplicate lookup, so the lookup
-                // never runs on a blank name. The trimmed text is tested here, but the lookup
-                // below uses the untrimmed text.
+                // never runs on a blank name. The trimmed text is tested here, and the lookup
+                // below uses the trimmed text as well.
                 if (txtDisplayName.Text.Trim() == string.Empty)
                 {
                     m_errorMessage = Resources.strDisplayNameIsNotSpecified;
@@ -77,7 +77,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                 // A saved account with the same display name is accepted only when it is this same
                 // connection, so the panel can edit an existing account without clashing with
                 // itself.
-                BaseConnection savedAccount = EngineSettings.Instance.GetAccountByDisplayName(txtDisplayName.Text);
+                BaseConnection savedAccount = EngineSettings.Instance.GetAccountByDisplayName(txtDisplayName.Text.Trim());
                 if (savedAccount != null && Connection.ID != savedAccount.ID)
                 {
                     m_errorMessage = Resources.strAccountIsAlreadyRegistered;
@@ -309,7 +309,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void txtDisplayName_TextChanged(object sender, EventArgs e)
         {
-            // The display name is stored trimmed, while IsValid looks it up untrimmed.
+            // The display name is stored trimmed, and IsValid looks it up trimmed.
             m_connection.DisplayName = txtDisplayName.Text.Trim();
             m_changed = true;
         }

@@ -179,7 +179,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     return m_isValid = false;
                 }
 
-                BaseConnection accountWithSameDisplayName = EngineSettings.Instance.GetAccountByDisplayName(tbBucket.Text);
+                BaseConnection accountWithSameDisplayName = EngineSettings.Instance.GetAccountByDisplayName(tbBucket.Text.Trim());
 
                 // A matching name is allowed only when it belongs to this same account (same ID),
                 // so an existing account can be saved under its own name.
