@@ -220,7 +220,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
             // Binds by property name, so renaming DisplayName breaks the list text.
             cmbLanguage.DisplayMember = "DisplayName";
             // This selection is used when no language is stored; PreInit replaces it when one is.
-            cmbLanguage.SelectedItem = displayedLanguages.Find(new LanguageComboboxItem(EngineSettings.Languages.French).MatchesName);
+            cmbLanguage.SelectedItem = displayedLanguages.Find(new LanguageComboboxItem(EngineSettings.Languages.English).MatchesName);
         }
 
         private void CbxProtectOnCheckedChanged(object sender, EventArgs e)
