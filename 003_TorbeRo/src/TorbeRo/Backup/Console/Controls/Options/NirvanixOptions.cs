@@ -157,10 +157,13 @@ namespace TorbeRo.Backup.Console.Controls.Options
             if (m_connection == null)
 				return;
 
+			string applicationKey = m_connection.ApplicationKey;
+			string password = m_connection.Password;
+			string userName = m_connection.UserName;
 			txtDisplayName.Text = Connection.DisplayName;
-			txtApplicationKey.Text = m_connection.ApplicationKey;
-			txtPassword.Text = m_connection.Password;
-			txtUserName.Text = m_connection.UserName;
+			txtApplicationKey.Text = applicationKey;
+			txtPassword.Text = password;
+			txtUserName.Text = userName;
 			nirvanixSelectBucketAndPath.Init(Connection);
 		}
 
@@ -197,6 +200,10 @@ namespace TorbeRo.Backup.Console.Controls.Options
 		/// </summary>
 		private void ValueChanged(object sender, EventArgs e)
 		{
+			if (m_connection == null)
+			{
+				m_connection = new Engine.Cloud.Connection.NirvanixConnection();
+			}
 			m_connection.UserName = txtUserName.Text;
 			m_connection.ApplicationKey = txtApplicationKey.Text;
 			m_connection.Password = txtPassword.Text;
