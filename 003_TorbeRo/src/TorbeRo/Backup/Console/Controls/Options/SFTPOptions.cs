@@ -103,6 +103,9 @@ namespace TorbeRo.Backup.Console.Controls.Options
             tbUser.TextChanged += OnInfoTextBoxTextChanged;
             tbSecret.TextChanged += OnInfoTextBoxTextChanged;
             chbKeepAlive.CheckedChanged += OnInfoTextBoxTextChanged;
+            nudPort.ValueChanged += OnInfoTextBoxTextChanged;
+            rbUsePublicKey.CheckedChanged += OnInfoTextBoxTextChanged;
+            tbPrivateKeyPath.TextChanged += OnInfoTextBoxTextChanged;
 
             tbBucket.TextChanged += OnNameTextBoxTextChanged;
         }
@@ -115,6 +118,9 @@ namespace TorbeRo.Backup.Console.Controls.Options
             tbUser.TextChanged -= OnInfoTextBoxTextChanged;
             tbSecret.TextChanged -= OnInfoTextBoxTextChanged;
             chbKeepAlive.CheckedChanged -= OnInfoTextBoxTextChanged;
+            nudPort.ValueChanged -= OnInfoTextBoxTextChanged;
+            rbUsePublicKey.CheckedChanged -= OnInfoTextBoxTextChanged;
+            tbPrivateKeyPath.TextChanged -= OnInfoTextBoxTextChanged;
 
             tbBucket.TextChanged -= OnNameTextBoxTextChanged;
         }
