@@ -125,10 +125,10 @@ namespace TorbeRo.Backup.Console.Controls.Overview
 				SyncEventHub.Subscribe(new EventHandler<SyncStatus>(OnFreeSpaceDataReceived));
 
 				long size = stats.TotalSize();
-				// DoWorkEventArgs.Cancel starts false and nothing in this method sets it, so this
-				// early return does not fire after CancelAsync.
-				if (e.Cancel)
+				// A newer refresh cancels this worker, so its result is dropped instead of stored.
+				if (((BackgroundWorker)sender).CancellationPending)
 				{
+					e.Cancel = true;
 					return;
 				}
 
@@ -180,6 +180,11 @@ namespace TorbeRo.Backup.Console.Controls.Overview
 
 		private void sizeWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (e.Cancelled)
+			{
+				return;
+			}
+
 			// Clearing the field lets RefreshSize start a new worker without cancelling one that
 			// has already finished.
 			sizeWorker = null;
