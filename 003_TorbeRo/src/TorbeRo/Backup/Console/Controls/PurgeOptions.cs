@@ -189,6 +189,11 @@ namespace TorbeRo.Backup.Console.Controls
 			this.PurgeOptionsChanged(this, EventArgs.Empty);
 		}
 
+		private void udAge_ValueChanged(object sender, EventArgs e)
+		{
+			this.PurgeOptionsChanged(this, EventArgs.Empty);
+		}
+
 		private void udAgeMeasure_SelectedItemChanged(object sender, EventArgs e)
 		{
 			this.PurgeOptionsChanged(this, EventArgs.Empty);
@@ -228,6 +233,7 @@ namespace TorbeRo.Backup.Console.Controls
 			this.udAge.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
 			this.udAge.Name = Localization.ResourceKeys.iH();
 			this.udAge.Value = new decimal(new int[] { 1, 0, 0, 0 });
+			this.udAge.ValueChanged += this.udAge_ValueChanged;
 			this.udAgeMeasure.BackColor = System.Drawing.SystemColors.Window;
 			componentResourceManager.ApplyResources(this.udAgeMeasure, Localization.ResourceKeys.ie());
 			this.udAgeMeasure.Items.Add(componentResourceManager.GetString(Localization.ResourceKeys.iF()));
