@@ -61,6 +61,7 @@ namespace TorbeRo.Backup.Console.Controls
         public SpecifyActionControl()
         {
             InitializeComponent();
+            checkBox_CheckedChanged(checkBox, EventArgs.Empty);
         }
 
         private void OnChanged()
