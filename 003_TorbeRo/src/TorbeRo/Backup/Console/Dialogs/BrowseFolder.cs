@@ -135,7 +135,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			// BrowseFolder
 			// 
 			resources.ApplyResources(this, "$this");
-			this.CancelButton = this.btnOK;
+			this.CancelButton = this.btnCancel;
 			this.Controls.Add(this.browserTree);
 			this.Controls.Add(this.lblDescription);
 			this.Controls.Add(this.line);
