@@ -182,7 +182,7 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
           return false;
         }
 
-        if (m_regex.Match(BucketName).Success)
+        if (m_regex.Match(BucketName).Value == BucketName)
         {
           message = string.Format(Properties.Resources.strValidBucketIpStyle, m_storageItemName);
           return false;
