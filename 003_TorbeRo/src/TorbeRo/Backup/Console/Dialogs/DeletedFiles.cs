@@ -153,10 +153,12 @@ namespace TorbeRo.Backup.Console.Dialogs
 		/// <summary>
 		/// With recover true, checked files get IsInBin false; with false, they are put in the bin.
 		/// The checks are then cleared, and one UndeleteFiles call sends the whole batch. Errors
-		/// are logged, not shown.
+		/// are logged and shown, and the local flags and checks are put back.
 		/// </summary>
 		void FinallyRemoveFiles(bool recover)
 		{
+			var changedRows = new List<DeletedFileRow>();
+			var previousInBin = new List<bool>();
 			try
 			{
 				var filesToOperate = new List<BackupFile>();
@@ -164,6 +166,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 				{
 					if (dr.IsChecked)
 					{
+						changedRows.Add(dr);
+						previousInBin.Add(dr.BackupFile.IsInBin);
 						dr.BackupFile.IsInBin = !recover;
 						dr.IsChecked = false;
 						filesToOperate.Add(dr.BackupFile);
@@ -179,7 +183,14 @@ namespace TorbeRo.Backup.Console.Dialogs
 			}
 			catch (Exception exc)
 			{
+				for (int i = 0; i < changedRows.Count; i++)
+				{
+					changedRows[i].BackupFile.IsInBin = previousInBin[i];
+					changedRows[i].IsChecked = true;
+				}
+				dataGridView.Invalidate();
 				Log.ErrorWithException(Localization.ResourceKeys.strCanNotRestoreFile, exc);
+				MessageBox.Show(this, Localization.ResourceKeys.strCanNotRestoreFile, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
@@ -346,7 +357,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		private void dataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
 		{
-			if (e.ColumnIndex != clmCheckImage.Index) return;
+			if (e.ColumnIndex != clmCheckImage.Index || e.RowIndex < 0) return;
 			// RowIndex indexes m_dataSource directly, which assumes the grid rows stay in list
 			// order.
 			m_dataSource[e.RowIndex].IsChecked = !m_dataSource[e.RowIndex].IsChecked;
