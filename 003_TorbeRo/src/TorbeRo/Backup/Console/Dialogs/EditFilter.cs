@@ -195,6 +195,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				}
 
 				listView.Items[e.Item].Remove();
+				m_isNewItem = false;
 
 				ResizeColumns();
 				listView_SelectedIndexChanged(null, null);
@@ -234,6 +235,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 				}
 			}
 
+			m_isNewItem = false;
 			listView_SelectedIndexChanged(null, null);
 		}
 
