@@ -103,7 +103,7 @@ namespace TorbeRo.Backup.Console.Dialogs.Import
                 // The display name is quoted by ToXPathLiteral, so names containing quotes still
                 // form a valid query. A null result here is not checked before the child lookups
                 // below.
-                XmlNode nodeByDisplayName = doc.SelectSingleNode(string.Format("//Account/DisplayName[. ={0}]/.", ToXPathLiteral(Convert.ToString(cbxSelectAccount.SelectedItem))));
+                XmlNode nodeByDisplayName = doc.SelectSingleNode(string.Format("//Account/DisplayName[. ={0}]/..", ToXPathLiteral(Convert.ToString(cbxSelectAccount.SelectedItem))));
 
                 XmlNode elememtAccessKeyID = nodeByDisplayName.SelectSingleNode("AccessKeyID");
                 if (elememtAccessKeyID != null)
