@@ -35,8 +35,21 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
                 Cursor = Cursors.WaitCursor;
                 // Import replaces rather than merges: all current plans are removed before the
                 // file is read.
+                List<BasePlan> previousPlans = PlanStore.GetPlans().Cast<BasePlan>().ToList();
                 AppSettingsStore.RemoveAllPlans();
-                Importer.ReadFile(dOpen.FileName, false);
+                try
+                {
+                    Importer.ReadFile(dOpen.FileName, false);
+                }
+                catch
+                {
+                    AppSettingsStore.RemoveAllPlans();
+                    foreach (BasePlan previousPlan in previousPlans)
+                    {
+                        PlanStore.AddPlan(previousPlan);
+                    }
+                    throw;
+                }
                 Cursor = Cursors.Default;
                 List<BasePlan> plansList = new List<BasePlan>();
                 foreach (BasePlan plan in PlanStore.GetPlans())
