@@ -255,8 +255,8 @@ namespace TorbeRo.Backup.Console.Dialogs
 		}
 
 		/// <summary>
-		/// Runs on the UI thread. After a cancel from closing it does nothing, because the form is
-		/// already going away.
+		/// Runs on the UI thread. After a cancel from closing it only locks the plans again, because
+		/// the form is already going away.
 		/// </summary>
 		private void restorePlanWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
@@ -264,6 +264,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 			{
 				if (m_cancelled)
 				{
+					PlanStore.SetPlansLockedEx(true);
 					return;
 				}
 				btnOK.Enabled = true;
