@@ -50,10 +50,14 @@ namespace TorbeRo.Backup.Console.Dialogs
             // cleared when a new search starts; such requests get no item.
             var localSerachResults = m_searchResult;
 
-            if (e.ItemIndex >= localSerachResults.Count)
-                return;
+            BackupEntity path;
+            lock (m_searchResult)
+            {
+                if (e.ItemIndex >= localSerachResults.Count)
+                    return;
 
-            BackupEntity path = localSerachResults[e.ItemIndex];
+                path = localSerachResults[e.ItemIndex];
+            }
             var item = new ListViewItem(path.GetName());
             item.SubItems.Add(path.GetConnection().GetSettings().DisplayName);
             e.Item = item;
@@ -68,7 +72,8 @@ namespace TorbeRo.Backup.Console.Dialogs
             var searchString = (string) e.Argument;
             // Results are cleared here as well as in btnFind_Click, so each run starts with an
             // empty list.
-            m_searchResult.Clear();
+            lock (m_searchResult)
+                m_searchResult.Clear();
             foreach (BaseConnection baseConnection in EngineSettings.Instance.Accounts)
             {
                 // Cancellation is checked before and after creating the plan for each account, and
@@ -90,7 +95,8 @@ namespace TorbeRo.Backup.Console.Dialogs
                 // and not only the loop between results.
                 foreach (BackupEntity path in connection.Find(string.Empty, searchString, m_cancelSearch))
                 {
-                    m_searchResult.Add(path);
+                    lock (m_searchResult)
+                        m_searchResult.Add(path);
                     if (bw.CancellationPending)
                     {
                         e.Cancel = true;
@@ -111,6 +117,8 @@ namespace TorbeRo.Backup.Console.Dialogs
             txtFind.Enabled = true;
             btnFind.Enabled = true;
             btnStop.Enabled = false;
+            if (e.Error != null)
+                MessageBox.Show(this, e.Error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         /// <summary>
