@@ -126,6 +126,8 @@ namespace TorbeRo.Backup.Console.Dialogs
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             base.OnClosing(e);
+            if (DialogResult == DialogResult.Cancel)
+                return;
             if (!IsLocalSystem)
             {
                 // The typed account is read at closing time, so Account reflects edits made after
