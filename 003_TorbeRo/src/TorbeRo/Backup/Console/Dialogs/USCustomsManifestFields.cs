@@ -87,12 +87,12 @@ namespace TorbeRo.Backup.Console.Dialogs
 		}
 
 		/// <summary>
-		/// Convert.ToDecimal throws on empty or unparseable text; the TextChanged handlers can
-		/// leave this box empty.
+		/// Empty text reads as zero; Convert.ToDecimal throws on unparseable text. The TextChanged
+		/// handlers can leave this box empty.
 		/// </summary>
 		public decimal GetWeight()
 		{
-			return Convert.ToDecimal(this.tbExportFee.Text);
+			return string.IsNullOrEmpty(this.tbExportFee.Text) ? 0m : Convert.ToDecimal(this.tbExportFee.Text);
 		}
 
 		public void SetWeight(decimal value)
@@ -102,7 +102,7 @@ namespace TorbeRo.Backup.Console.Dialogs
 
 		public decimal GetValue()
 		{
-			return Convert.ToDecimal(this.tbValueOfGoods.Text);
+			return string.IsNullOrEmpty(this.tbValueOfGoods.Text) ? 0m : Convert.ToDecimal(this.tbValueOfGoods.Text);
 		}
 
 		public void SetValue(decimal value)
