@@ -157,8 +157,16 @@ namespace TorbeRo.Backup.Console
             if (!m_isSilentMode) {
                 // Setting DialogResult on the shown modal form closes it and returns this value
                 // from ShowDialog in CheckForUpdates.
-                m_progressForm.DialogResult = UpdateChecker.Instance.IsUpdateAvailable ?
+                // The call is marshalled to the parent's thread, whose posted messages are only
+                // processed once the modal loop of ShowDialog is running.
+                var checkResult = UpdateChecker.Instance.IsUpdateAvailable ?
                                                   DialogResult.Yes : DialogResult.No;
+                MethodInvoker closeProgress = () => { m_progressForm.DialogResult = checkResult; };
+                if (m_parent.InvokeRequired) {
+                    m_parent.Invoke(closeProgress);
+                } else {
+                    closeProgress();
+                }
             }
             
             if (!UpdateChecker.Instance.IsUpdateAvailable) return;
