@@ -20,8 +20,8 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
     [System.Reflection.Obfuscation]
     public partial class SelectExchangeDatabases : TorbeRo.Wizard.WizardStep {
         /// <summary>
-        /// Stays null until the first background load has run, which is why OnShowFromNext starts a
-        /// load only then.
+        /// Stays null until a background load has run, and is reset after a failed one, which is why
+        /// OnShowFromNext starts a load only then.
         /// </summary>
         private ExchangeInstance m_exchInstance;
         public ExchangeInstance ExchInstance {
@@ -243,6 +243,7 @@ namespace TorbeRo.Backup.Console.Wizard.BackupExchange {
             // invalid step.
             if (null != e.Error) {
                 Log.ErrorWithException("SelectDatabases step error", e.Error);
+                m_exchInstance = null;
                 lstDatabases.Items.Clear();
                 ConsoleActions.ShowErrorMessageFor(m_wizardForm, e.Error.Message);
                 return;
