@@ -152,8 +152,8 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
                 m_isCloudBackup = value;
                 // Cloud backup always hides the shadow-copy option, even where the product allows
                 // it.
-                chkUseVSS.Visible = !m_isCloudBackup;
-                noteForceUsingVSS.Visible = !m_isCloudBackup;
+                chkUseVSS.Visible = ProductResources.AllowVSS && !m_isCloudBackup;
+                noteForceUsingVSS.Visible = ProductResources.AllowVSS && !m_isCloudBackup;
             }
         }
 
