@@ -133,6 +133,8 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
                 string result = Resources.strGlacierSmartRestoreOptions + Environment.NewLine;
                 if (rdbSpecifyPeakRetrievalRate.Checked)
                     result += string.Format("\t{0} {1} {2}", lnkUsePeakRetrievalRate.Text, numPeakRR.Value, lblMBHr.Text);
+                else if (SkipGlacierFiles)
+                    result += "\t" + rdbSkipGlacierFiles.Text.Replace("&", string.Empty);
                 else
                     result += "\t" + rdbDoNotLimit.Text.Replace("&", string.Empty);
                 return result;
