@@ -81,8 +81,7 @@ internal class VersionColumnSorter : IComparer
                 break;
             case 4:
                 // Equal known values compare as 0. Otherwise an encrypted first item sorts after,
-                // an unencrypted one before, and an unknown first item sorts before a known second
-                // one.
+                // an unencrypted one before, and an unknown item sorts before any known one.
                 if (!first.IsEncrypted.HasValue)
                 {
                     result = second.IsEncrypted.HasValue ? -1 : 0;
@@ -90,7 +89,9 @@ internal class VersionColumnSorter : IComparer
                 else
                 {
                     result = first.IsEncrypted.Value ? 1 : -1;
-                    if (second.IsEncrypted.HasValue && first.IsEncrypted == second.IsEncrypted)
+                    if (!second.IsEncrypted.HasValue)
+                        result = 1;
+                    else if (first.IsEncrypted == second.IsEncrypted)
                         result = 0;
                 }
                 break;
