@@ -27,9 +27,9 @@ public class VirtualListViewManager : ItemSorter
             return 0;
         // Checked items always go after unchecked ones whatever the direction, because these
         // returns skip the reversal below.
-        if (x.IsChecked())
+        if (x.IsChecked() && !y.IsChecked())
             return 1;
-        if (y.IsChecked())
+        if (y.IsChecked() && !x.IsChecked())
             return -1;
 
         int result;
