@@ -99,21 +99,26 @@ public static class PlanStatusHost
 
     internal static void PublishPlanFlag(PlanFlag planFlag)
     {
-        if (null != PlanFlagChanged)
+        EventHandler<PlanFlagEventArgs> handlers = PlanFlagChanged;
+        if (null != handlers)
         {
             // Handlers run on a thread-pool thread. A handler's exception is logged here and never
             // reaches the caller of UpdatePlanFlag. The sender passed is the current monitor.
-            PlanFlagChanged.BeginInvoke(GetMonitor(), new PlanFlagEventArgs(planFlag), ar =>
+            foreach (EventHandler<PlanFlagEventArgs> handler in handlers.GetInvocationList())
+            {
+            EventHandler<PlanFlagEventArgs> current = handler;
+            current.BeginInvoke(GetMonitor(), new PlanFlagEventArgs(planFlag), ar =>
             {
                 try
                 {
-                    PlanFlagChanged.EndInvoke(ar);
+                    current.EndInvoke(ar);
                 }
                 catch (Exception exception)
                 {
                     LogFacade.LogError(string.Format("Failed to process plan status changed event [{0}]", planFlag.PlanID), exception);
                 }
             }, null);
+            }
         }
     }
 
