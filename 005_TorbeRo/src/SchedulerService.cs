@@ -64,15 +64,21 @@ internal class SchedulerService
     static readonly RunnerCollection<TrackedProcess> startedPlans = new RunnerCollection<TrackedProcess>();
 
     /// <summary>
-    /// Called once per refreshPlans call, so a folder that is rescanned gets another watcher on top
-    /// of the ones already in the list.
+    /// Called once per refreshPlans call. A folder that already has a watcher is not given another.
     /// </summary>
     static void runPlanWatcher(string path)
     {
-        var watcher = new ProjectWatcher(path);
-        watcher.AddPlanChanged(new EventHandler<PlanChangedEventArgs>(autoStartPlansFileSystemWatcher_Changed));
-        autoStartPlanWatchers.Add(watcher);
+        lock (autoStartPlanWatchers)
+        {
+            if (!watchedPlanFolders.Add(path))
+                return;
+            var watcher = new ProjectWatcher(path);
+            watcher.AddPlanChanged(new EventHandler<PlanChangedEventArgs>(autoStartPlansFileSystemWatcher_Changed));
+            autoStartPlanWatchers.Add(watcher);
+        }
     }
+
+    static readonly HashSet<string> watchedPlanFolders = new HashSet<string>();
 
     /// <summary>
     /// Handles a start request from the command channel. A request with Start unset can still clear
@@ -443,7 +449,7 @@ internal class SchedulerService
             // the lower bound for missed-run catch-up. It is read before the logger is pointed at
             // that file, because logging would update the timestamp.
             if (FileSystemLock.TryCreate(EngineSettings.TaskSchedulerLogFileName))
-                lastEnterDate = ((IFileEntry)new FileEntry(EngineSettings.TaskSchedulerLogFileName)).GetUtcModificationTime();
+                lastEnterDate = ((IFileEntry)new FileEntry(EngineSettings.TaskSchedulerLogFileName)).GetUtcModificationTime().ToLocalTime();
 
             TordaFenLogger.InMemoryEventListSize = 200;
 
@@ -873,13 +879,17 @@ internal class SchedulerService
 
                 LogFacade.LogInfoFormat("Got plan {0} {1} with scheduler {2}, scheduling it", plan.Name, plan.ID, plan.Schedule.GetNextExecutionTime());
 
+                foreach (var schedulerTask in taskScheduler.GetTasks(folderPath, plan.ID))
+                    if (!(schedulerTask is RetryingTask))
+                        taskScheduler.DeleteTask(schedulerTask);
+
                 createSchedulerTasks(folderPath, plan);
 
 
                 if (autoStart && plan.ForceMissedSchedule)
                 {
                     var lastEnterDate = this.lastEnterDate;
-                    var missedTaskLastEnterDate = ((IFileEntry)new FileEntry(filePath)).GetUtcModificationTime();
+                    var missedTaskLastEnterDate = ((IFileEntry)new FileEntry(filePath)).GetUtcModificationTime().ToLocalTime();
 
                     // The later of the last service run and the plan file's modification time is
                     // used, so a newly saved plan does not replay runs from before it existed.
