@@ -394,7 +394,7 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
         {
             try
             {
-                return SchedulerService.GetSettingsFolder();
+                return System.Security.Principal.WindowsIdentity.GetCurrent().Name;
             }
             catch (Exception exception)
             {
