@@ -1875,7 +1875,7 @@ public class BackupDatabase {
                 {
                     var fullPath = BuildFolderPath(connection, record.GetSequence()).TrimEnd('\\').ToLower();
                     var storedPath = record.GetPath()
-                        .Substring(0, record.GetPath().LastIndexOf('\\')).ToLower();
+                        .Substring(0, Math.Max(0, record.GetPath().LastIndexOf('\\'))).ToLower();
 
                     if (string.Compare(fullPath, storedPath, true) != 0)
                     {
@@ -1932,7 +1932,7 @@ public class BackupDatabase {
             {
                 var fullPath = BuildFolderPath(connection, record.GetSequence()).TrimEnd('\\').ToLower();
                 var storedPath = record.GetPath()
-                    .Substring(0, record.GetPath().LastIndexOf('\\')).ToLower();
+                    .Substring(0, Math.Max(0, record.GetPath().LastIndexOf('\\'))).ToLower();
 
                 if (string.Compare(fullPath, storedPath, true) != 0)
                 {
