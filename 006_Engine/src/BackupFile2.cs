@@ -319,11 +319,11 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		this.HistoryName = targetPath;
 		this.Settings = filePlanSettings;
 		this.HasEncryption = filePlanSettings.UseEncryption;
-		// Compression is decided by applying the filter to machineName, not to the file path.
+		// Compression is decided by applying the filter to the source path, or a stream's history path.
 		this.EncryptionKey = filePlanSettings.EncryptionPassword;
 
 		if (filePlanSettings.UseCompression)
-			this.Compress = filePlanSettings.CompressionFilter.Apply(machineName);
+			this.Compress = filePlanSettings.CompressionFilter.Apply(string.IsNullOrEmpty(machineName) ? fullPath : machineName);
 		else
 			this.Compress = false;
 		// HistoryVersion always starts null, even when fileVersion is given. Only its IVs, salt
