@@ -63,19 +63,22 @@ public class BackupFileVersion : BackupItem
         else
         {
             // Tries each known password until the built path names an existing file. If none
-            // matches, cloudPath keeps the last candidate's path.
+            // matches, cloudPath is null.
+            string matchedPath = null;
             foreach (string candidate in PasswordProvider.EnumeratePasswords(true))
             {
                 cloudPath = Database.GetConnection().GetCloudPath(filePath, CreateDateUTC, false, true, candidate, string.Empty, TransferDirection.Upload, fileVersion.FileNameIV).Path;
                 if (((CloudFile)Database.GetConnection().GetFile(cloudPath)).Exists())
                 {
+                    matchedPath = cloudPath;
                     break;
                 }
             }
+            cloudPath = matchedPath;
         }
 
-        // Only a null returned by GetCloudPath stops here; a missing file is not caught by this
-        // check.
+        // A null returned by GetCloudPath, or left when no password matches, stops here; a
+        // missing unencrypted file is not caught by this check.
         if (cloudPath == null)
         {
             return null;

@@ -122,6 +122,7 @@ public class FileVersionNode : StoredVersion
                         {
                             break;
                         }
+                        remoteFile = null;
                     }
                 }
 
