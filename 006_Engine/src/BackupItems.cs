@@ -133,7 +133,7 @@ public abstract class VersionedBackupItem : BackupItem2 {
 public abstract class BackupVersion3 : VersionedBackupItem {
     public StoredVersion Version { get; private set; }
 
-    public new DateTime EndTime { get; set; }
+    public new DateTime EndTime { get { return base.EndTime; } set { base.EndTime = value; } }
 
     /// <summary>
     /// EncryptionKey is first set to the version id and then overwritten by the encryptionKey
