@@ -264,6 +264,8 @@ public abstract class BackupJob : IDisposable
 
         this.Status = planStatus;
         Cancelable = cancel;
+        if (cancel != null)
+            Cancelable.WasCancelled += OnOperationCancelled;
         PlanMutex = planMutex;
         BackupFileSettings = backupFileSettings;
         // The context must derive from DatabaseBase, or this cast throws.
