@@ -28,7 +28,7 @@ public static class BackupPaths
     /// </summary>
     static public string GetFirstPathSegment(string dirName)
     {
-        if (dirName.StartsWith(HistoryPathHelper.ExchangeFolderName))
+        if (dirName.StartsWith(HistoryPathHelper.ExchangeFolderName) && dirName.Length > HistoryPathHelper.ExchangeFolderName.Length)
         {
             // The extra 1 skips the slash after the exchange folder name.
             dirName = dirName.Substring(HistoryPathHelper.ExchangeFolderName.Length + 1);
