@@ -84,7 +84,6 @@ public class BackupSession : IDisposable
 			// Monitor.Wait releases the lock and starts listening.
 			lock (syncLock)
 			{
-			ServiceEventHub.GetVolumesValidForBackupSubjects(internalPlanID, backupSubjects.ToArray());
 
 
 				if (cancelable != null)
@@ -96,7 +95,7 @@ public class BackupSession : IDisposable
 
 
 				ItemListEventArgs result = null;
-				// The handler is attached after the request is sent, but a reply can only pulse
+				// The handler is attached before the request is sent, and a reply can only pulse
 				// after Wait releases the lock.
 				ServiceEventHub.ValidVolumesReceived += (o, e) =>
 					{
@@ -104,6 +103,8 @@ public class BackupSession : IDisposable
 						lock (syncLock)
 							Monitor.Pulse(syncLock);
 					};
+
+				ServiceEventHub.GetVolumesValidForBackupSubjects(internalPlanID, backupSubjects.ToArray());
 
 				// Wakes on either the service reply or cancellation; cancellation is checked first
 				// because result stays null in that case.
@@ -136,7 +137,6 @@ public class BackupSession : IDisposable
 		object syncLock = new object();
 		lock (syncLock)
 		{
-		ServiceEventHub.GetEstimatedBackupSize(internalPlanID, backupSubjects.ToArray());
 
 
 			if (cancelable != null)
@@ -154,6 +154,8 @@ public class BackupSession : IDisposable
 					Monitor.Pulse(syncLock);
 			};
 
+		ServiceEventHub.GetEstimatedBackupSize(internalPlanID, backupSubjects.ToArray());
+
 			Monitor.Wait(syncLock);
 
 			if (cancelable != null && cancelable.Cancelled)
@@ -169,6 +171,8 @@ public class BackupSession : IDisposable
 
 	public void Dispose()
 	{
+		ServiceEventHub.MessageReceived -= OnPlanStatus;
+		ServiceEventHub.BackupFeatureInstallationFinished -= OnCloseProgram;
 		ServiceEventHub.DestroyWindowsServerInstance(internalPlanID);
 	}
 
