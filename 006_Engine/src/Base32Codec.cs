@@ -208,11 +208,41 @@ internal class Base32Codec
 
         var index = 0;
         // The last eight significant characters are kept back for DecodeBlock, which handles
-        // padding. Input with fewer than eight of them makes the indexing after the loop throw.
-        var length = padIndex - 8;
+        // padding. Input with fewer than eight of them is completed with padding characters.
+        var length = padIndex;
+        var count = 0;
+        while (length > 0 && count < 8)
+        {
+            length--;
+            if (!this.IsIgnorable(base32[length]))
+            {
+                count++;
+            }
+        }
+
+        if (count == 0)
+        {
+            return output.ToArray();
+        }
+
+        var block = new char[8];
+        var blockIndex = 0;
+        for (var i = length; i < padIndex; i++)
+        {
+            if (!this.IsIgnorable(base32[i]))
+            {
+                block[blockIndex++] = base32[i];
+            }
+        }
+
+        while (blockIndex < 8)
+        {
+            block[blockIndex++] = this.padChar;
+        }
+
         index = this.SkipWhitespace(base32, index, length);
-        // Whitespace is skipped only between characters before the final block; an ignorable
-        // character inside the final eight is taken as data.
+        // Whitespace is skipped between characters before the final block; ignorable characters
+        // inside the final block are dropped when it is collected above.
         while (index < length)
         {
             // Full blocks; the last block holding the padding is parsed after the loop
@@ -241,9 +271,8 @@ internal class Base32Codec
             index = this.SkipWhitespace(base32, index, length);
         }
 
-        // The final block always yields one to five bytes, so an empty input cannot decode to an
-        // empty array.
-        this.DecodeBlock(output, base32[padIndex - 8], base32[padIndex - 7], base32[padIndex - 6], base32[padIndex - 5], base32[padIndex - 4], base32[padIndex - 3], base32[padIndex - 2], base32[padIndex - 1]);
+        // The final block always yields one to five bytes; an empty input returns above.
+        this.DecodeBlock(output, block[0], block[1], block[2], block[3], block[4], block[5], block[6], block[7]);
 
         return output.ToArray();
     }
