@@ -55,10 +55,10 @@ class DatabaseHistoryProvider : BackupSource
         {
             var version = new BackupFile(folder, ExchageVersion.CreateDateUTC, (ConnectionBackupCatalog)folder.Id().Database);
             version.SetCompressedSize(ExchageVersion.CompressedSize);
-            // The encrypted setter takes the Compressed value and the compressed setter takes
-            // Encrypted.
-            version.SetIsEncrypted(ExchageVersion.Compressed);
-            version.SetIsCompressed(ExchageVersion.Encrypted);
+            // The encrypted setter takes the Encrypted value and the compressed setter takes
+            // Compressed.
+            version.SetIsEncrypted(ExchageVersion.Encrypted);
+            version.SetIsCompressed(ExchageVersion.Compressed);
             yield return version;
         }
     }
