@@ -108,7 +108,7 @@ public static class DrivePathResolver
 
 	private static void LoadDiskInfoUNC(string diskLetter)
 	{
-		lock (_sUNCDictAccess)
+		lock (_sDictAccess)
 		{
 			if (!driveDetailsDict.ContainsKey(diskLetter))
 			{
@@ -211,29 +211,32 @@ public static class DrivePathResolver
 
 	public static string GetVolumeSerial(string diskLetter)
 	{
-		if (HistoryPathHelper.IsLocalShare(diskLetter))
+		lock (_sDictAccess)
 		{
-			string localShareFolder = HistoryPathHelper.GetLocalShareNameFromHistoryPath(diskLetter).ToLower();
-			LoadDiskInfoUNC(localShareFolder);
-			return driveDetailsDict[localShareFolder].VolumeSerial;
-		}
-
-		if (diskLetter.Contains(":\\"))
-		{
-			string lDriveLetter = GetDriveRoot(diskLetter);
-
-			if (!driveDetailsDict.ContainsKey(lDriveLetter))
+			if (HistoryPathHelper.IsLocalShare(diskLetter))
 			{
-				return string.Empty;
+				string localShareFolder = HistoryPathHelper.GetLocalShareNameFromHistoryPath(diskLetter).ToLower();
+				LoadDiskInfoUNC(localShareFolder);
+				return driveDetailsDict[localShareFolder].VolumeSerial;
 			}
-			if (driveDetailsDict[lDriveLetter] == null)
-			{
-				LoadDiskInfo(lDriveLetter);
-			}
-			return driveDetailsDict[lDriveLetter].VolumeSerial;
-		}
 
-		return string.Empty;
+			if (diskLetter.Contains(":\\"))
+			{
+				string lDriveLetter = GetDriveRoot(diskLetter);
+
+				if (!driveDetailsDict.ContainsKey(lDriveLetter))
+				{
+					return string.Empty;
+				}
+				if (driveDetailsDict[lDriveLetter] == null)
+				{
+					LoadDiskInfo(lDriveLetter);
+				}
+				return driveDetailsDict[lDriveLetter].VolumeSerial;
+			}
+
+			return string.Empty;
+		}
 	}
 
 	public static string GetDriveRoot(string fileName)
