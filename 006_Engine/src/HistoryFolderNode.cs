@@ -56,6 +56,7 @@ public class HistoryFolderNode : FolderNode
     {
         // syncRoot only stops two threads loading the same node at once. The shared list below has
         // its own lock, taken inside this one.
+        HistoryFolderNode evictedNode = null;
         lock (syncRoot)
         {
             if (isLoaded)
@@ -80,9 +81,7 @@ public class HistoryFolderNode : FolderNode
                     // Its next GetFiles or GetFolders call then reloads it from the database.
                     if (loadedNodes.Count > 10)
                     {
-                        loadedNodes[0].folders.Clear();
-                        loadedNodes[0].files.Clear();
-                        loadedNodes[0].isLoaded = false;
+                        evictedNode = loadedNodes[0];
                         loadedNodes.RemoveAt(0);
                     }
                 }
@@ -339,6 +338,16 @@ public class HistoryFolderNode : FolderNode
             }
             // This is set only after every child has been added without error.
             isLoaded = true;
+        }
+
+        if (evictedNode != null)
+        {
+            lock (evictedNode.syncRoot)
+            {
+                evictedNode.folders.Clear();
+                evictedNode.files.Clear();
+                evictedNode.isLoaded = false;
+            }
         }
     }
 
