@@ -70,9 +70,9 @@ public class NotificationReporter
         {
             Log2.WarnFormat2(StringTable.OO(), new object[0]);
             System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage();
-            // EmailFrom falls back to Email; if Email lists several recipients, that whole list
+            // EmailFrom falls back to Email; if Email lists several recipients, the first one
             // becomes the sender string.
-            message.From = new System.Net.Mail.MailAddress(settings.EmailFrom ?? settings.Email);
+            message.From = new System.Net.Mail.MailAddress(settings.EmailFrom ?? settings.Email.Split(new char[]{',', ';'}, StringSplitOptions.RemoveEmptyEntries)[0].Trim());
             // Email may hold several addresses separated by commas or semicolons; "a@x;;b@x"
             // yields an empty piece, which is skipped.
             string[] recipients = settings.Email.Split(new char[]{',', ';'});
