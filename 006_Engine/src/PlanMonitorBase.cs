@@ -126,20 +126,23 @@ public abstract class PlanMonitorBase
 
         if (async)
         {
-            // Asynchronous delegate invocation works only for a single subscriber; with several
-            // handlers it throws. EndInvoke in the callback surfaces handler exceptions, which are
+            // Asynchronous delegate invocation works only for a single target, so each subscriber
+            // is invoked on its own. EndInvoke in the callback surfaces handler exceptions, which are
             // logged with the message and plan ID instead of being lost.
-            PlanFlagChanged.BeginInvoke(this, new PlanFlagChangedEventArgs(planFlag), ar =>
+            foreach (EventHandler<PlanFlagChangedEventArgs> handler in PlanFlagChanged.GetInvocationList())
             {
-                try
+                handler.BeginInvoke(this, new PlanFlagChangedEventArgs(planFlag), ar =>
                 {
-                    PlanFlagChanged.EndInvoke(ar);
-                }
-                catch (Exception ex)
-                {
-                    Log2.Error2(String.Format(StringTable.CN(), message, planFlag.PlanID), ex);
-                }
-            }, planFlag);
+                    try
+                    {
+                        handler.EndInvoke(ar);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log2.Error2(String.Format(StringTable.CN(), message, planFlag.PlanID), ex);
+                    }
+                }, planFlag);
+            }
         }
         else
         {
@@ -159,11 +162,12 @@ public abstract class PlanMonitorBase
         if (async)
         {
             if (PlanChanged != null)
-                PlanChanged.BeginInvoke(this, new PlanStatusChangedEventArgs(planId, planFolder), ar =>
+                foreach (EventHandler<PlanStatusChangedEventArgs> handler in PlanChanged.GetInvocationList())
+                handler.BeginInvoke(this, new PlanStatusChangedEventArgs(planId, planFolder), ar =>
                 {
                     try
                     {
-                        PlanChanged.EndInvoke(ar);
+                        handler.EndInvoke(ar);
                     }
                     catch (Exception ex)
                     {
