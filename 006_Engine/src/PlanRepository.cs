@@ -405,23 +405,32 @@ public static class PlanRepository
     {
         Log2.InfoFormat4("PlanManager.RefreshPlan", plan.Name);
 
-        // The old instance leaves the cache before the file is read, so on a read failure the plan
-        // is no longer cached and null is returned.
-        plans.Remove(plan);
-        string fileName = String.Format(Resources.SystemPlanPath, EngineSettings.DefaultSettingsFolder, plan.ID,
-            EngineSettings.ProjectFileExtension);
-        try
+        lock (lockObj)
         {
-            BasePlan newPlan = BasePlan.FromXml(fileName);
-            plans.Add(newPlan);
-            return newPlan;
-        }
-        catch (Exception ex)
-        {
-            Log2.Error2(String.Format(Resources.ErrLoadPlanFileFailedFormat, plan), ex);
-        }
+            if (plans == null)
+            {
+                ReloadPlans();
+                return FindPlanById(plan.ID);
+            }
 
-        return null;
+            // The old instance leaves the cache before the file is read, so on a read failure the plan
+            // is no longer cached and null is returned.
+            plans.Remove(plan);
+            string fileName = String.Format(Resources.SystemPlanPath, EngineSettings.DefaultSettingsFolder, plan.ID,
+                EngineSettings.ProjectFileExtension);
+            try
+            {
+                BasePlan newPlan = BasePlan.FromXml(fileName);
+                plans.Add(newPlan);
+                return newPlan;
+            }
+            catch (Exception ex)
+            {
+                Log2.Error2(String.Format(Resources.ErrLoadPlanFileFailedFormat, plan), ex);
+            }
+
+            return null;
+        }
     }
 
     /// <summary>
@@ -611,7 +620,10 @@ public static class PlanRepository
                     return;
                 }
 
-                plans.Remove(plan);
+                lock (lockObj)
+                {
+                    plans.Remove(plan);
+                }
                 plan.OnChanged(EnumPlanAction.Removed);
                 if (onPlanRemoved != null)
                 {
@@ -625,7 +637,10 @@ public static class PlanRepository
                 // for one plan.
                 if (FindPlanById(plan.ID) == null)
                 {
-                    plans.Add(plan);
+                    lock (lockObj)
+                    {
+                        plans.Add(plan);
+                    }
                 }
                 else
                 {
