@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Threading;
 
 using TorbeRo.Backup.Engine.WindowsServer;
@@ -103,6 +104,8 @@ internal class ProcessBackupProvider : BackupProvider
         }
 
         var processLock = new object();
+        var errorBuilder = new StringBuilder();
+        var outputBuilder = new StringBuilder();
 
         lock (processLock)
         {
@@ -112,6 +115,7 @@ internal class ProcessBackupProvider : BackupProvider
                 {
                     lock (processLock)
                     {
+                        if (e.Data != null) errorBuilder.AppendLine(e.Data);
                         OnOutputReceived(this, new RetryEventArgs(e.Data));
                     }
                 };
@@ -120,12 +124,15 @@ internal class ProcessBackupProvider : BackupProvider
                 {
                     lock (processLock)
                     {
+                        if (e.Data != null) outputBuilder.AppendLine(e.Data);
                         OnOutputReceived(this, new RetryEventArgs(e.Data));
                     }
                 };
 
                 // The lock is released during the wait and taken back in finally, so the lock
                 // statement's own exit still finds it held.
+                process.BeginErrorReadLine();
+                process.BeginOutputReadLine();
                 Monitor.Exit(processLock);
                 try
                 {
@@ -140,8 +147,8 @@ internal class ProcessBackupProvider : BackupProvider
                 // new line.
                 if (process.ExitCode != 0)
                 {
-                    var errorMessage = process.StandardError.ReadToEnd();
-                    var outputMessage = process.StandardOutput.ReadToEnd();
+                    var errorMessage = errorBuilder.ToString();
+                    var outputMessage = outputBuilder.ToString();
 
                     var exceptionMessage = StringTable.CH() + process.ExitCode;
 
@@ -182,7 +189,7 @@ internal class ProcessBackupProvider : BackupProvider
             // IsReady is tested first because DriveFormat throws on a drive that is not ready.
             // FAT32 drives are listed but not included.
             yield return new SimpleBackupItem(drive.Name, drive.IsReady && drive.DriveFormat.ToLower() != "fat32",
-                drive.AvailableFreeSpace, drive.TotalSize);
+                drive.IsReady ? drive.AvailableFreeSpace : 0, drive.IsReady ? drive.TotalSize : 0);
         }
     }
 
