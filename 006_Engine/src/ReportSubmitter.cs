@@ -906,16 +906,15 @@ public class ReportSubmitter
         helper.AddFile(EngineSettings.TaskSchedulerLogFileName);
         helper.AddFile(PathHelper.CombineMulti(PathHelper.GetDirectoryName(EngineSettings.TaskSchedulerLogFileName), ResourcesEngine.Backup.IISLogFileName), ResourcesEngine.Backup.IISLogFileName);
 
-        // Crash dumps go through AddFile, so each is read as text and redacted before being
-        // zipped.
+        // Crash dumps are binary, so each is zipped as it stands under its bare file name.
         foreach (var fileName in FileSystemHelper2.ListFiles(EngineSettings.DefaultSettingsFolder, "*.dmp"))
         {
-            AddFile(fileName, helper, addedFiles);
+            helper.AddFile(fileName, PathHelper.GetFileNameWithoutDir(fileName));
         }
 
         foreach (var fileName in FileSystemHelper2.ListFiles(EngineSettings.DefaultSettingsFolder, "*.mdmp"))
         {
-            AddFile(fileName, helper, addedFiles);
+            helper.AddFile(fileName, PathHelper.GetFileNameWithoutDir(fileName));
         }
 
         // Each file has its own try, so one unreadable log is logged and skipped without aborting
