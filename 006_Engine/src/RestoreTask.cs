@@ -458,7 +458,15 @@ public class RestoreTask : IDisposable
         // Pending files are handed straight to the queue with no exists, skip or rename checks.
         foreach (var element in _pendingFiles)
         {
-            HandleFile(element);
+            try
+            {
+                HandleFile(element);
+            }
+            catch (Exception)
+            {
+                FailedFileCount = FailedFileCount + 1;
+                continue;
+            }
             PlanStatus.DataSize += element.CompressedSize;
             PlanStatus.FileCount = ++CompletedFileCount;
             PlanStatus.Save();
@@ -559,6 +567,10 @@ public class RestoreTask : IDisposable
         }
         PlanStatus.Save(ExecutionStatus.Downloading);
         Log2.InfoFormat4(StringTable.Kc(), CompletedFileCount);
+        // Reset drops any Set left over from an earlier Cancel or completion so the wait lasts
+        // until the next signal; Cancel and Dispose also Set the event, so a cancelled or
+        // disposed task does not leave this wait hanging.
+        _completed.Reset();
         _waitingForCompletion = true;
         // Run blocks on _completed only in this branch; otherwise it returns at once and the final
         // status is written while downloads may still be running.
@@ -569,10 +581,6 @@ public class RestoreTask : IDisposable
                 return;
             }
             Log2.Info3(StringTable.KD());
-            // Reset drops any Set left over from an earlier Cancel or completion so the wait lasts
-            // until the next signal; Cancel and Dispose also Set the event, so a cancelled or
-            // disposed task does not leave this wait hanging.
-            _completed.Reset();
             _completed.WaitOne();
         }
         else
