@@ -34,7 +34,7 @@ public class ServiceAccountManager
     private static extern int GetLastError();
 
     [DllImport("advapi32.dll", SetLastError = true,PreserveSig = true)]
-    private static extern long LsaAddAccountRights(IntPtr policyHandle, IntPtr accountSid, UnicodeString[] userRights, long countOfRights);
+    private static extern uint LsaAddAccountRights(IntPtr policyHandle, IntPtr accountSid, UnicodeString[] userRights, uint countOfRights);
 
     [DllImport("advapi32.dll")]
     private static extern long LsaClose(IntPtr policyHandle);
@@ -43,7 +43,7 @@ public class ServiceAccountManager
     private static extern uint LsaOpenPolicy(ref UnicodeString systemName, ref ObjectAttributes objectAttributes, int desiredAccess, out IntPtr policyHandle);
 
     [DllImport("advapi32.dll")]
-    private static extern long LsaNtStatusToWinError(long status);
+    private static extern uint LsaNtStatusToWinError(uint status);
 
     [Flags]
     private enum LsaPolicyAccess : long
@@ -618,7 +618,7 @@ public class ServiceAccountManager
         // passed in by the caller is not what the second lookup receives.
         domainName2 = new StringBuilder(cbDomainName);
 
-        // This buffer is released through FreeSid only on the success path; when the second lookup
+        // This buffer is released through Marshal.FreeHGlobal only on the success path; when the second lookup
         // fails it is not freed here.
         accountSid = Marshal.AllocHGlobal(sidLength);
 
@@ -669,7 +669,7 @@ public class ServiceAccountManager
                 // StringToHGlobalUni.
                 rightsunicodearray[0].Length = (ushort)(StringTable.lG().Length * 2);
                 rightsunicodearray[0].MaximumLength = (ushort)((StringTable.lG().Length + 1) * 2);
-                long pp = LsaAddAccountRights(lsaPolicyHandle, accountSid, rightsunicodearray, 1);
+                uint pp = LsaAddAccountRights(lsaPolicyHandle, accountSid, rightsunicodearray, 1);
 
                 winErrorCode = LsaNtStatusToWinError(pp);
                 if (winErrorCode != 0)
@@ -680,7 +680,7 @@ public class ServiceAccountManager
                 LsaClose(lsaPolicyHandle);
             }
 
-            FreeSid(accountSid);
+            Marshal.FreeHGlobal(accountSid);
         }
 
         // winErrorCode is set on every path, either from GetLastError after a failed lookup or
