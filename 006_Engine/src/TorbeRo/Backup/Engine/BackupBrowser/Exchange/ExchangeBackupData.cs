@@ -120,9 +120,11 @@ namespace TorbeRo.Backup.Engine.BackupBrowser.Exchange
         /// </summary>
         public void AddDataFile(ExchangeFile file)
         {
-            // The data file is appended like any other file, but its size is not added to the
-            // totals, unlike log files.
+            // The data file is appended like any other file, and its sizes start the database
+            // totals that log files then add to.
             this.DataFileHistoryPath = file.HistoryPath;
+            this.OriginalSize = file.OriginalSize;
+            this.CompressedSize += file.Size;
             Files.Add(file);
         }
 
