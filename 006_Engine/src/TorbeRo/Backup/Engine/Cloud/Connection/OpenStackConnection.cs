@@ -291,15 +291,17 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
         public override FileRecord GetCloudPath(string historyPath, DateTime fullBackupModifiedDate, DateTime modifiedDate, bool encryptFileName, string password, byte[] iv = null)
         {            
             FileRecord cpb = base.GetCloudPath(historyPath, fullBackupModifiedDate, modifiedDate, encryptFileName, password, iv);
-            // The label gets the region prefix here even when auth is Swauth.
-            cpb.Label = GetKeyStonePath(cpb.Label);
+            // The label gets the region prefix here only for KeyStone auth.
+            if (IsKeyStone)
+                cpb.Label = GetKeyStonePath(cpb.Label);
             return cpb;
         }
 
         public override FileRecord GetCloudPath(string historyPath, DateTime modifiedDate, bool isSimple, bool encryptFileName, string password, string cloudPath, TransferDirection fileType = TransferDirection.Upload, byte[] iv = null)
         {
             FileRecord cpb = base.GetCloudPath(historyPath, modifiedDate, isSimple, encryptFileName, password, cloudPath, fileType, iv);
-            cpb.Label = GetKeyStonePath(cpb.Label);
+            if (IsKeyStone)
+                cpb.Label = GetKeyStonePath(cpb.Label);
             return cpb;
         }
     }
