@@ -90,6 +90,16 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
                 css.StorageClass = StorageClassType.ReducedRedundancyStorage;
                 settings.AddContainerSettings(css);
             }
+            else
+            {
+                // An existing entry for this bucket goes back to the storage class of a new entry.
+                foreach (ContainerSettings cs in settings.ContainerSettingsCollection)
+                {
+                    S3ContainerSettings ss = cs as S3ContainerSettings;
+                    if (ss != null && String.CompareOrdinal(cs.Name, Bucket) == 0)
+                        ss.StorageClass = new S3ContainerSettings().StorageClass;
+                }
+            }
         }
 
         public override CommandEventArgs GetUploadDiffCommandEventArgs(ChunkedBackupFile source)
