@@ -477,7 +477,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 
 		/// <summary>
 		/// Adds an enabled rule with transition 0, so objects under path move to archival storage
-		/// straight away. It does not check for duplicates, and the cache is left as it was.
+		/// straight away. It does not check for duplicates, and the cache is updated once the rules are put.
 		/// </summary>
 		public void AddMoveToGlacierRule(string path, CancelToken cancel = null)
 		{
@@ -491,6 +491,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
 				config.Rules.Add(newRule);
 				var client = S3ClientFactory.Create(GetServer());
 				client.PutLifecycleConfiguration(Bucket, config, cancel);
+				m_rules = config;
 			}
 			catch (Exception e)
 			{
