@@ -198,7 +198,7 @@ namespace TorbeRo.Backup.Engine.Plan
 
             BackupDatabasePlan dbPlan = (BackupDatabasePlan)plan;
             dbPlan.DatabaseSelectionType = this.DatabaseSelectionType;
-            dbPlan.Databases = new List<string>(this.Databases);
+            dbPlan.Databases = this.Databases == null ? null : new List<string>(this.Databases);
             dbPlan.InstanceName = this.InstanceName;
             // Goes through the Password property, so it is decrypted and re-encrypted; under
             // Windows authentication an empty password is copied.
