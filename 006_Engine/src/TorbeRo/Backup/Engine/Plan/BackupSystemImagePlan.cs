@@ -92,6 +92,7 @@ namespace TorbeRo.Backup.Engine.Plan
             // Goes through the setter, so the copy gets its own subject list.
             pathPlan.SystemImageBackupKind = SystemImageBackupKind;
             pathPlan.TargetPath = TargetPath;
+            pathPlan.RemoveFilesFromTarget = RemoveFilesFromTarget;
         }
 
         public override BasePlan CreatePlanCopy()
