@@ -104,7 +104,7 @@ namespace TorbeRo.Backup.Engine.Plan
 		}
 
 		/// <summary>
-		/// RestoreType is not copied here, so a copy keeps its own default of LatestVersion.
+		/// RestoreType is copied here along with the other restore settings.
 		/// </summary>
 		public override void CopyTo(BasePlan plan)
 		{
@@ -116,6 +116,7 @@ namespace TorbeRo.Backup.Engine.Plan
 			restorePlan.PeakRetrievalRateLimit = PeakRetrievalRateLimit;
 			restorePlan.PointInTime = PointInTime;
 			restorePlan.RestoreSourcePrefix = RestoreSourcePrefix;
+			restorePlan.RestoreType = RestoreType;
 		}
 	}
 }
