@@ -189,6 +189,7 @@ namespace TorbeRo.Backup.Engine.Plan.Exchange
 			var result = new Database( this.Name, this.DatabaseType );
 			result.DataFilePath = this.DataFilePath;
 			result.LogFolderPath = this.LogFolderPath;
+			result.StorageGroupName = this.StorageGroupName;
 
 			return result;
 		}
