@@ -352,7 +352,7 @@ namespace TorbeRo.Backup.Engine.Plan
 					{
 						// Prefix matching is case-insensitive and uses the current culture. The
 						// longest match wins, despite the variable name.
-						if (path.StartsWith(item.Path, true, System.Globalization.CultureInfo.CurrentCulture) && item.Path.Length > shortestPathAllowed.Length)
+						if (StartsWithFolder(path, item.Path) && item.Path.Length > shortestPathAllowed.Length)
 						{
 							shortestPathAllowed = item.Path;
 						}
@@ -364,7 +364,7 @@ namespace TorbeRo.Backup.Engine.Plan
 				{
 					foreach (PlanItem item in excluded)
 					{
-						if (path.StartsWith(item.Path, true, System.Globalization.CultureInfo.CurrentCulture) && item.Path.Length > shortestPathDenied.Length)
+						if (StartsWithFolder(path, item.Path) && item.Path.Length > shortestPathDenied.Length)
 						{
 							shortestPathDenied = item.Path;
 						}
@@ -399,6 +399,16 @@ namespace TorbeRo.Backup.Engine.Plan
 			}
 
 			return false;
+		}
+
+		private static bool StartsWithFolder(string path, string prefix)
+		{
+			if (!path.StartsWith(prefix, true, System.Globalization.CultureInfo.CurrentCulture))
+				return false;
+			if (prefix.Length == 0 || path.Length == prefix.Length || prefix.EndsWith("\\") || prefix.EndsWith("/"))
+				return true;
+			char next = path[prefix.Length];
+			return next == '\\' || next == '/';
 		}
 
 		#endregion
