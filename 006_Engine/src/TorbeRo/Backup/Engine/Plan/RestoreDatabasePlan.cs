@@ -235,6 +235,7 @@ namespace TorbeRo.Backup.Engine.Plan
 			// Windows authentication.
 			restorePlan.Password = Password;
 			restorePlan.Recovery = Recovery;
+			restorePlan.RemoveFiles = RemoveFiles;
 			// UserName and Password are assigned before WindowsAuthentication, so their stored
 			// values are copied. The getters still return empty while Windows authentication is
 			// on.
