@@ -57,6 +57,10 @@ namespace TorbeRo.Backup.Engine.Plan.VM
             var plan = new RestoreVirtualMachinesESXiPlan();
             // This calls base.CopyTo, which skips any CopyTo override in this class.
             base.CopyTo(plan);
+            plan.VCenter = VCenter;
+            plan.Datastore = Datastore;
+            plan.UserName = UserName;
+            plan.PowerOnAfterRestore = PowerOnAfterRestore;
             plan.Name = PlanRepository.CreateCopyName(this);
             return plan;
         }
