@@ -176,7 +176,7 @@ namespace TorbeRo.Backup.Engine.PlanHistory
 
         public override int GetHashCode()
         {
-            return HistoryPath.GetHashCode();
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(HistoryPath);
         }
 
         #region IComparable<File> Members
