@@ -16,7 +16,7 @@ namespace TorbeRo.Backup.Engine.TwitterAPI.Results
                 return null;
 
             T result = new T();
-            if (!reader.Read())
+            if (reader.IsEmptyElement || !reader.Read())
                 return result;
             while (!(reader.Name == tagName && reader.NodeType == XmlNodeType.EndElement))
             {
