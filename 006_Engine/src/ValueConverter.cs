@@ -24,7 +24,7 @@ internal static class ValueConverter
 		}
 		if (value != null && !string.IsNullOrEmpty(value.ToString()))
 		{
-			int.TryParse(value.ToString(), out result);
+			if (!int.TryParse(value.ToString(), out result)) { result = defaultValue; }
 		}
 		return result;
 	}
@@ -75,7 +75,7 @@ internal static class ValueConverter
 		uint result = defaultValue;
 		if (value != null && !string.IsNullOrEmpty(value.ToString()))
 		{
-			uint.TryParse(value.ToString(), out result);
+			if (!uint.TryParse(value.ToString(), out result)) { result = defaultValue; }
 		}
 		return result;
 	}
@@ -106,7 +106,7 @@ internal static class ValueConverter
 		long result = defaultValue;
 		if (value != null && !string.IsNullOrEmpty(value.ToString()))
 		{
-			long.TryParse(value.ToString(), out result);
+			if (!long.TryParse(value.ToString(), out result)) { result = defaultValue; }
 		}
 		return result;
 	}
@@ -152,7 +152,7 @@ internal static class ValueConverter
 		double result = defaultValue;
 		if (value != null && !string.IsNullOrEmpty(value.ToString()))
 		{
-			double.TryParse(value.ToString(), out result);
+			if (!double.TryParse(value.ToString(), out result)) { result = defaultValue; }
 		}
 		return result;
 	}
@@ -280,7 +280,7 @@ internal static class ValueConverter
 		}
 		else if (value != null && !string.IsNullOrEmpty(value.ToString()))
 		{
-			int.TryParse(value.ToString(), out flag);
+			if (!int.TryParse(value.ToString(), out flag)) { flag = -1; }
 		}
 		if (flag == -1)
 		{
