@@ -139,6 +139,14 @@ public static class VssSnapshotManager
 
         return sb.ToString();
     }
+
+    private static VssBackupSession[] GetSnapshotCreatorsCopy()
+    {
+        lock (vssSnapshotCreatorsCreationLock)
+        {
+            return _snapshotCreators.ToArray();
+        }
+    }
     #endregion
 
     /// <summary>
@@ -149,7 +157,7 @@ public static class VssSnapshotManager
         try
         {
             Log2.WarnFormat2(StringTable.Pi(), new object[0]);
-            foreach (VssBackupSession snapshotCreator in _snapshotCreators)
+            foreach (VssBackupSession snapshotCreator in GetSnapshotCreatorsCopy())
             {
                 snapshotCreator.CompleteBackup(succeeded);
             }
@@ -409,7 +417,7 @@ public static class VssSnapshotManager
                 WriterComponent task = DBFilesCollections[key];
                 if (task.HasWriterComponent)
                 {
-                    foreach (var eventSink in _snapshotCreators)
+                    foreach (var eventSink in GetSnapshotCreatorsCopy())
                     {
                         Log2.DebugFormat5(Resources.eventSinkExistsMessage, eventSink.GetType());
                         if (eventSink is VssComponentSelector)
@@ -432,7 +440,9 @@ public static class VssSnapshotManager
         List<VolumeSnapshotState> drives = new List<VolumeSnapshotState>();
         foreach (string path in paths)
         {
-            drives.Add(GetCachedDriveInfoByPath(path));
+            VolumeSnapshotState drive = GetCachedDriveInfoByPath(path);
+            if (drive != null)
+                drives.Add(drive);
         }
         CreateSnapshots(drives, cancelable);
     }
@@ -494,7 +504,10 @@ public static class VssSnapshotManager
 
                 // The session is stored before the snapshot is created, so a failed session is
                 // still disposed later by DisposeActiveOperations.
-                _snapshotCreators.Add(creator);
+                lock (vssSnapshotCreatorsCreationLock)
+                {
+                    _snapshotCreators.Add(creator);
+                }
                 creator.CreateSnapshots(cancelable);
             }
             catch (Exception ex)
@@ -552,39 +565,36 @@ public static class VssSnapshotManager
             return null;
         }
 
-        if (!driveInfoCacheCollection.ContainsKey(drive))
+        // The key is checked, filled and read under one lock, so two threads do not create two
+        // states for one volume and no read meets a write or a clear.
+        lock (vssSnapshotCreatorsCreationLock)
         {
-            // Double-checked lookup: the key is checked again under the lock so two threads do not
-            // create two states for one volume.
-            lock (vssSnapshotCreatorsCreationLock)
+            if (!driveInfoCacheCollection.ContainsKey(drive))
             {
-                if (!driveInfoCacheCollection.ContainsKey(drive))
+                driveInfoCacheCollection[drive] = new VolumeSnapshotState(drive);
+                // Paths under the local storage folder are always marked unsupported, without
+                // querying the drive.
+                if (path.StartsWith(EngineSettings.LocalStorageFolder))
                 {
-                    driveInfoCacheCollection[drive] = new VolumeSnapshotState(drive);
-                    // Paths under the local storage folder are always marked unsupported, without
-                    // querying the drive.
-                    if (path.StartsWith(EngineSettings.LocalStorageFolder))
+                    driveInfoCacheCollection[drive].SetIsSupported(false);
+                }
+                else
+                {
+                    try
                     {
-                        driveInfoCacheCollection[drive].SetIsSupported(false);
-                    }
-                    else
-                    {
-                        try
-                        {
-                            var di = new DriveInfo(drive);
-                            driveInfoCacheCollection[drive].SetIsSupported(IsSupportedDrive(di));
+                        var di = new DriveInfo(drive);
+                        driveInfoCacheCollection[drive].SetIsSupported(IsSupportedDrive(di));
 
-                        }
-                        catch (Exception ex)
-                        {
-                            Log2.Error2(string.Format(Resources.unableToGetDriveInfoErrorMessage, path), ex);
-                            driveInfoCacheCollection[drive].SetIsSupported(false);
-                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Log2.Error2(string.Format(Resources.unableToGetDriveInfoErrorMessage, path), ex);
+                        driveInfoCacheCollection[drive].SetIsSupported(false);
                     }
                 }
             }
+            return driveInfoCacheCollection[drive];
         }
-        return driveInfoCacheCollection[drive];
     }
 
     /// <summary>
