@@ -316,8 +316,8 @@ public class WindowsServerClient : PlanMonitorBase
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread. Unsubscribe there is a remote call and can
-        /// fail or block if the channel is already gone.
+        /// The finalizer runs on the finalizer thread. It only aborts the proxy locally and makes
+        /// no remote call there.
         /// </summary>
         ~PlanStatusMonitorChannel()
         {
@@ -325,7 +325,7 @@ public class WindowsServerClient : PlanMonitorBase
             {
                 if (m_remoteMonitor != null)
                 {
-                    m_remoteMonitor.Unsubscribe();
+                    ((ICommunicationObject)m_remoteMonitor).Abort();
                 }
             }
         }
