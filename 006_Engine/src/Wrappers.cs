@@ -167,7 +167,7 @@ public class BackupWalker : BackupJob
         beginPath = HistoryPathHelper.ReplaceSlashToBackSlash(beginPath);
         fileName = HistoryPathHelper.ReplaceSlashToBackSlash(fileName);
 
-        if (ArrayHelper.IsAny(direction, new object[] { TransferDirection.Download, TransferDirection.Both }) || BackupFileSettings.CustomPath != null)
+        if (ArrayHelper.IsAny(direction, new object[] { TransferDirection.Download, TransferDirection.Both }) || BackupFileSettings.CustomPath == null)
         {
             return base.GetHistoryPath(beginPath, fileName, direction);
         }
