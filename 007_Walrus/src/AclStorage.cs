@@ -131,7 +131,7 @@ public class AclStorage : ChunkStoreClient
     }
 
     public string Host {
-        get { return m_requestFactory.AccessKeyId; }
+        get { return ((StorageClientBase)m_requestFactory).Endpoint.Host; }
     }
 
     public bool UseHttps {
@@ -251,8 +251,8 @@ public class AclStorage : ChunkStoreClient
         }, null);
         ErrorLogger.Debug(StringTable.Text151(), bucketName, response.Status.Code);
 
-        // The result is true only for a 404 status.
-        return response.Status == Status.NotFound;
+        // The result is true only for a 200 status.
+        return response.Status == Status.OK;
     }
 
     public bool VerifyBucketAccess(string bucketName) {
@@ -505,10 +505,10 @@ public class AclStorage : ChunkStoreClient
             keyMarker = page.NextMarker;
             versionMarker = page.EncodingType;
             // When a truncated page has no NextMarker, the next page continues after the last key
-            // of this page. If nothing has been collected yet, it continues after the last common
+            // of this page. If this page has no items, it continues after the last common
             // prefix.
             if (page.IsTruncated && keyMarker == null) {
-                if (items.Count > 0) {
+                if (page.Contents.Count > 0) {
                     keyMarker = page.Contents[page.Contents.Count - 1].Key;
                 }
                 else if (prefixes.Count > 0) {
@@ -634,7 +634,7 @@ public class AclStorage : ChunkStoreClient
             // This uses the same marker fallback as the version listing: the last key of the page,
             // else the last common prefix.
             if (page.IsTruncated && marker == null) {
-                if (items.Count > 0) {
+                if (page.Contents.Count > 0) {
                     marker = page.Contents[page.Contents.Count - 1].Key;
                 }
                 else if (prefixes.Count > 0) {
@@ -1089,7 +1089,16 @@ public class AclStorage : ChunkStoreClient
                             using (Stream tempFile = FileUtil.Create(tempPath))
                             {
                                 compressor = new CompressionStream(tempFile);
-                                HttpHelper.CopyStream(source(), compressor, 65536, progress, null);
+                                Stream input = source();
+                                try
+                                {
+                                    HttpHelper.CopyStream(input, compressor, 65536, progress, null);
+                                }
+                                finally
+                                {
+                                    if (closeSource)
+                                        input.Close();
+                                }
                                 compressor.Finish();
                             }
                         }
@@ -1121,7 +1130,16 @@ public class AclStorage : ChunkStoreClient
                     {
                         buffer = new MemoryStream();
                         compressor = new CompressionStream(buffer);
-                        HttpHelper.CopyStream(source(), compressor, 65536, progress, null);
+                        Stream input = source();
+                        try
+                        {
+                            HttpHelper.CopyStream(input, compressor, 65536, progress, null);
+                        }
+                        finally
+                        {
+                            if (closeSource)
+                                input.Close();
+                        }
                         compressor.Finish();
                         // The buffer is rewound because compression left its position at the end.
                         // Without this, zero bytes would be sent.
@@ -1189,6 +1207,7 @@ public class AclStorage : ChunkStoreClient
                     CompressionStream compressor = null;
                     EncryptionStream encryptor = null;
                     StringCollection uploadedKeys = new StringCollection();
+                    Stream input = null;
                     try
                     {
                         // Data flows source, then compressor, then encryptor, then chunkBuffer.
@@ -1221,14 +1240,15 @@ public class AclStorage : ChunkStoreClient
                             output = encrypted;
                         }
 
+                        input = source();
                         int percent = 0;
                         ProgressEvents progress = new ProgressEvents();
                         progress.AddProgressHandler(delegate (object sender, ProgressInfo e) {
                             if (options != null)
                             {
                                 long position = 0L;
-                                if (source().CanSeek)
-                                    position = source().Position;
+                                if (input.CanSeek)
+                                    position = input.Position;
                                 else
                                     position = length - remaining;
 
@@ -1252,7 +1272,7 @@ public class AclStorage : ChunkStoreClient
                         {
                             // Each pass copies at most one chunk size of the remaining bytes. The
                             // loop ends once remaining reaches zero.
-                            long read = ChunkWriter.CopyChunk(source(), output, m_chunkSettings.Size, remaining, progress);
+                            long read = ChunkWriter.CopyChunk(input, output, m_chunkSettings.Size, remaining, progress);
                             remaining -= read;
                             if (remaining <= 0L)
                                 finished = true;
@@ -1377,6 +1397,8 @@ public class AclStorage : ChunkStoreClient
                             compressor.Dispose();
                         if (encryptor != null)
                             encryptor.Dispose();
+                        if (closeSource && input != null)
+                            input.Close();
 
                         // On cancellation, every key recorded so far is deleted. A failed delete
                         // is only logged, so the remaining keys are still attempted.
@@ -1447,6 +1469,7 @@ public class AclStorage : ChunkStoreClient
             else
             {
                 Stream stream = source();
+                source = delegate () { return stream; };
                 // A non-seekable stream is uploaded without Content-MD5. Hashing it would consume
                 // the data before it could be sent.
                 if (!stream.CanSeek)
@@ -1601,7 +1624,7 @@ public class AclStorage : ChunkStoreClient
                 return mapStream;
             }, true, mapStream.Length, options);
 
-            m_requestFactory.CopyObject(this.Style, null, dstBucketName, dstObjectKey, dstBucketName, dstObjectKey, MetadataDirective.Copy, metadata, options);
+            m_requestFactory.CopyObject(this.Style, dstBucketName, dstObjectKey, null, dstBucketName, dstObjectKey, MetadataDirective.Copy, metadata, options);
         }
 
         return response;
