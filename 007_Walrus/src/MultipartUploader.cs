@@ -51,8 +51,8 @@ public static class MultipartUploader
 				catch (Exception ex)
 				{
 					ErrorLogger.b(StringTable.Text301(), item.A(), ex.Message);
-					// A failed download drops that part and the loop continues.
-					continue;
+					// A failed download stops the merge, since a missing part would corrupt the result.
+					throw;
 				}
 				VerifyMd5(storage, bucket, item.A(), text3);
 				list.Add(text3);
