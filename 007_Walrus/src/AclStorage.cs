@@ -1253,7 +1253,7 @@ public class AclStorage : ChunkStoreClient
                                     position = length - remaining;
 
                                 if (length * position > 0L)
-                                    percent += Convert.ToInt32(Math.Round(100d / (2L * length * position), 0));
+                                    percent = Convert.ToInt32(Math.Round(100d * position / length, 0));
                                 if (0 < percent)
                                     percent--;
 

@@ -314,7 +314,7 @@ public class PseudoFolderItem : WalrusFileItem
 
                                 if (length * position > 0)
                                 {
-                                    percent += Convert.ToInt32(Math.Round(100d / (2L * length * position), 0));
+                                    percent = Convert.ToInt32(Math.Round(100d * position / length, 0));
                                 }
 
                                 if (0 < percent)
@@ -355,7 +355,13 @@ public class PseudoFolderItem : WalrusFileItem
                             // The buffer is reset on every step, so it holds only the latest
                             // step's output.
                             buffer.Position = 0;
-                            skipped += ChunkWriter.CopyBytes(sourceStream, target, step);
+                            Int64 copied = ChunkWriter.CopyBytes(sourceStream, target, step);
+                            if (copied <= 0)
+                            {
+                                break;
+                            }
+
+                            skipped += copied;
                             toSkip -= buffer.Position;
                         }
 
