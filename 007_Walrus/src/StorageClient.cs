@@ -837,7 +837,10 @@ public class StorageClient : StorageClientBase
 		{
 			foreach (string header in headers.Keys)
 			{
-				if (!header.Equals(HeaderNames.aih, StringComparison.InvariantCultureIgnoreCase))
+				if (!header.Equals(HeaderNames.aih, StringComparison.InvariantCultureIgnoreCase) &&
+					!header.Equals(HeaderNames.aiH, StringComparison.InvariantCultureIgnoreCase) &&
+					!header.Equals(HeaderNames.aiG, StringComparison.InvariantCultureIgnoreCase) &&
+					!header.ToLowerInvariant().StartsWith(StringTable.Text24()))
 				{
 					if (!HttpHelper.A(header.ToLowerInvariant(), new object[] { AclConstants.ResourceHeaderNames.BucketVersioningKey, AclConstants.ResourceHeaderNames.BucketWebsiteKey }))
 						continue;
