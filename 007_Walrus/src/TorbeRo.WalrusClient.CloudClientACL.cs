@@ -16,6 +16,7 @@ public class AclEditor : CloudClientACL
     private readonly Settings m_settings;
     private readonly string m_bucketName;
     private readonly string m_bucketKey;
+    private readonly bool m_isS3;
 
     #region .ctor
 
@@ -44,6 +45,7 @@ public class AclEditor : CloudClientACL
         m_settings = settings;
         m_bucketName = bucketName;
         m_bucketKey = bucketKey;
+        m_isS3 = isS3;
 
         m_internalList = new Dictionary<string, CloudClientACE>();
 
@@ -232,7 +234,7 @@ public class AclEditor : CloudClientACL
     }
 
     /// <summary>
-    /// When no user id is stored yet, it is taken from the owner of the object's access list and
+    /// When no user id is stored yet, it is taken from the owner of the edited access list and
     /// kept in the settings for later calls.
     /// </summary>
     public override void SubstituteOwner()
@@ -240,8 +242,10 @@ public class AclEditor : CloudClientACL
         var settings  = ((WalrusSettings) m_settings);
         if (string.IsNullOrEmpty(settings.UserID))
         {
-            var client = ClientFactory.GetClient(m_settings);
-            var owner = client.GetObjectAcl(m_bucketName, m_bucketKey, null);
+            var client = ClientFactory.GetClient(m_settings, m_isS3);
+            var owner = string.IsNullOrEmpty(m_bucketKey)
+                ? client.GetBucketAcl(m_bucketName)
+                : client.GetObjectAcl(m_bucketName, m_bucketKey, null);
 
             settings.UserID = owner.Owner.ID;
         }
@@ -257,7 +261,7 @@ public class AclEditor : CloudClientACL
     /// </summary>
     public override void Save()
     {
-        var client = ClientFactory.GetClient(m_settings);
+        var client = ClientFactory.GetClient(m_settings, m_isS3);
 
         // ToList gives the principals to walk while their permissions are removed.
         foreach (var principal in this.m_acl.ToList())
