@@ -130,8 +130,8 @@ namespace TorbeRo.WalrusClient.Walrus
 
             // Date and time are read as separate fields and joined here, so a record missing
             // either field fails to parse. With AssumeUniversal, "2012-03-05 14:07:09" is taken as
-            // UTC, so the result is adjusted to local time.
-            bool parsed = DateTime.TryParseExact(date + " " + time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out record._time);
+            // UTC, and AdjustToUniversal keeps the result in UTC.
+            bool parsed = DateTime.TryParseExact(date + " " + time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out record._time);
             if (!parsed)
             {
                 // A missing or malformed date or time never throws; it leaves Time at
