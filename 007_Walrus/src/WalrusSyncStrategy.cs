@@ -86,6 +86,9 @@ public class WalrusSyncStrategy : CommandStrategyBase
     public override void Execute(ConfigurableCommand cmd, TorbeRo.Client.Command.Strategy.StrategyMethod<ConfigurableCommand> method)
     {
         WalrusFileItem file = cmd.GetSource() as WalrusFileItem;
+        this.versionId = null;
+        this.accessGranted = false;
+        this.originalObjectAcl = null;
         if (file != null)
         {
             this.versionId = file.GetVersion();
