@@ -88,11 +88,11 @@ public class WizardTests
         form.AddStep(second);
         form.AddStep(third);
         form.GoToStep(first);
-        Assert.Equal(NAV_MODE.COMPLETED, third.NavigationMode);
+        Assert.Equal(NAV_MODE.AVAILABLE, third.NavigationMode);
 
         second.SetValid(false);
 
-        Assert.Equal(NAV_MODE.COMPLETED, second.NavigationMode);
+        Assert.Equal(NAV_MODE.AVAILABLE, second.NavigationMode);
         Assert.Equal(NAV_MODE.UNAVAILABLE, third.NavigationMode);
     }
 }

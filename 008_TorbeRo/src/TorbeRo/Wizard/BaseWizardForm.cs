@@ -130,7 +130,7 @@ namespace TorbeRo.Wizard
         }
 
         /// <summary>
-        /// The field starts as false no matter what this attribute says. It has to be set before
+        /// The field starts as true, matching this attribute. It has to be set before
         /// steps are added, because CreateNavigationRow checks it once per step.
         /// </summary>
         [DefaultValue(true)]
@@ -149,7 +149,7 @@ namespace TorbeRo.Wizard
         #endregion
 
         private bool m_closeByFinish = false;
-        private bool m_useNavigation;
+        private bool m_useNavigation = true;
         private WizardStep m_currentStep;
         private StepCollection m_steps;
         private Dictionary<WizardStep, LinkLabel> m_navigation;
@@ -340,6 +340,7 @@ namespace TorbeRo.Wizard
             }
 
             m_currentStep = step;
+            m_currentStep.IsSelected = true;
             // The step stays hidden while it is docked, reparented and its panels change, and is
             // made visible only at the end.
             m_currentStep.Visible = false;
