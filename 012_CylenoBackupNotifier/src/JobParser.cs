@@ -82,6 +82,13 @@ namespace Cyleno.Backup.Notifier
 
                 string text = Console.In.ReadLine();
 
+                if (text == null)
+                {
+                    Log.Message("[NOTIFIER] Input stream is closed");
+
+                    break;
+                }
+
                 if (string.IsNullOrEmpty(text))
                 {
                     continue;
