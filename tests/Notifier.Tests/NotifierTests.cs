@@ -31,7 +31,7 @@ public class NotifierTests : IDisposable
         if (Directory.Exists(data)) Directory.Delete(data, true);
     }
 
-    string Run(string job)
+    string Run(string job, bool stop = true)
     {
         string bin = Path.Combine(Path.GetDirectoryName(typeof(NotifierTests).Assembly.Location), "..", "bin");
         var start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Cyleno.Backup.Notifier.exe") + "\"")
@@ -46,13 +46,15 @@ public class NotifierTests : IDisposable
             var errorText = process.StandardError.ReadToEndAsync();
             process.StandardInput.WriteLine(job);
             process.StandardInput.WriteLine("(exec)");
-            process.StandardInput.WriteLine("(stop)");
+            if (stop) process.StandardInput.WriteLine("(stop)");
             process.StandardInput.Close();
-            string output = process.StandardOutput.ReadToEnd();
-            Assert.True(process.WaitForExit(60000));
+            var output = process.StandardOutput.ReadToEndAsync();
+            bool exited = process.WaitForExit(60000);
+            if (!exited) process.Kill();
+            Assert.True(exited);
             Assert.Equal(0, process.ExitCode);
             error = errorText.Result;
-            return output;
+            return output.Result;
         }
     }
 
@@ -75,6 +77,14 @@ public class NotifierTests : IDisposable
                      new[] { (string)session.Attribute("jobName"), (string)session.Attribute("jobType"), (string)session.Attribute("result") });
         Assert.Equal(new[] { "ESucceeded:Uploaded 3 files (1.2 KB) of 3", "EWarning:Deleted 1 of 2 files" },
                      session.Element("log").Elements("record").Select(r => (string)r.Attribute("status") + ":" + r.Value));
+    }
+
+    [Fact]
+    public void ClosedInputWithoutStopEndsTheNotifierAfterTheJob()
+    {
+        Run(CreateSessionJob, stop: false);
+
+        Assert.Single(Sessions());
     }
 
     [Fact]
