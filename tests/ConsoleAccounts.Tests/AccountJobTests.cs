@@ -59,6 +59,27 @@ public class AccountJobTests : IDisposable
         Assert.Single(EngineSettings.Instance.Accounts);
     }
 
+    // Edit, SFTP: a new port entered for the saved account and confirmed with OK is saved with it.
+    [Fact]
+    public void EditSavesTheNewPortOfAnSftpAccount()
+    {
+        var saved = new SFTPConnection { DisplayName = "Ada sftp", Server = "127.0.0.1", UserName = "ada", Password = "secret", Port = 22 };
+        EngineSettings.Instance.UpdateAccounts(saved);
+
+        // (CloudType)35: the SFTP tab, as ProviderRegistry lists it
+        List<string> unexpected = Drive(() => new StorageAccounts(),
+            Step<StorageAccounts>(dialog => Click(SelectAccount(dialog, saved, (CloudType)35), "btnEdit")),
+            Step<EditStorageAccount>(editor => Ui(editor, () =>
+            {
+                Field<NumericUpDown>(editor.GeneralOptions, "nudPort").Value = 2222;
+                Click(editor, "btnOK");
+            })));
+
+        Assert.Empty(unexpected);
+        EngineSettings.Load();
+        Assert.Equal(2222, Assert.IsType<SFTPConnection>(EngineSettings.Instance.GetAccountByID(saved.ID)).Port);
+    }
+
     // Delete: the saved folder account, selected and deleted, with Yes to the question the
     // dialog asks, is gone from the engine's accounts and from the saved settings file.
     [Fact]
