@@ -131,6 +131,38 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
         Assert.Equal(source, selected);
     }
 
+    // Ticking and unticking a file in the source tree keeps the plan's folder under the file's
+    // sibling folder whose name starts with the file's (report; reports/2019, not opened in the tree).
+    [Fact]
+    public void UntickingAFileKeepsTheSavedFolderOfItsSibling()
+    {
+        string source = Directory.CreateDirectory(Path.Combine(folder, "source")).FullName;
+        File.WriteAllText(Path.Combine(source, "report"), "Ada");
+        string saved = Directory.CreateDirectory(Path.Combine(source, "reports", "2019")).FullName;
+        var account = new FileSystemConnection { DisplayName = "Ada report disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+        var plan = new Plan { Name = "Ada reports" };
+        plan.Items.Add(new PlanItem(saved));
+        BaseWizardForm wizard = Next(Next(Next(EditFromPlansPage(account, plan), "PlanNameStep"), "BackupModeFolderBrowser"), "BackupSource");
+        TreeView tree = Ui(() => Controls(wizard.CurrentStep).OfType<TreeView>().Single());
+        TreeNode node = null;
+        foreach (string name in new[] { "" }.Concat(source.Split('/').Skip(1)).Concat(new[] { "report" }))
+        {
+            TreeNodeCollection nodes = node == null ? tree.Nodes : node.Nodes;
+            for (DateTime end = DateTime.Now.AddSeconds(10); Ui(() => (node = nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name)) == null) && DateTime.Now < end; )
+                Thread.Sleep(100);
+            Assert.True(node != null, "no item " + name + " in the tree");
+            Ui(node.Expand);
+        }
+        Ui(() =>
+        {
+            tree.SelectedNode = node;
+            Handler(tree.Parent, "NavigateTreeKeyDown", tree, new KeyEventArgs(Keys.Space));
+            Handler(tree.Parent, "NavigateTreeKeyDown", tree, new KeyEventArgs(Keys.Space));
+        });
+        var step = (TorbeRo.Backup.Console.Wizard.CreateBackupPlan.BackupSource)Ui(() => wizard.CurrentStep);
+        Assert.Equal(saved, Ui(() => string.Join(";", step.SelectedItems.Select(i => i.Path))));
+    }
+
     // The plans page's Edit on a system image plan: the scheduler installs the backup feature, then
     // the subjects, a network share as target, a purge rule, a date and an e-mail; Finish saves them.
     [Fact]
