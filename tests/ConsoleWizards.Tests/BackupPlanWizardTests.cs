@@ -392,6 +392,33 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
         Next(wizard, null);
     }
 
+    // Import of settings removes every plan before it reads the file: where the file is no settings
+    // archive, the read fails and the plans are put back, so the saved plan outlives the import.
+    [Fact]
+    public void FailedImportKeepsThePlans()
+    {
+        Assert.True(scheduler.Value);
+        var plan = new Plan { ID = Guid.NewGuid(), Name = "Ada letters", ConnectionID = Guid.NewGuid() };
+        Ui(() => { PlanRepository.SavePlan(plan); PlanRepository.ReloadPlans(); });
+        string notAnArchive = Path.Combine(folder, "settings.zip");
+        File.WriteAllText(notAnArchive, "Ada's letters, not an archive");
+        MainWindow.Context.Post(_ => new TorbeRo.Backup.Console.Dialogs.ImportSettings.ImportForm().ShowDialog(main), null);
+        Form import = WaitFor<Form>(f => f.GetType().Name == "ImportForm");
+        Ui(() =>
+        {
+            Field<OpenFileDialog>(import, "dOpen").FileName = notAnArchive;
+            Field<Button>(import, "btnOK").Enabled = true;
+        });
+        import.BeginInvoke(new MethodInvoker(Field<Button>(import, "btnOK").PerformClick));
+        Form box = WaitFor<Form>(f => f.GetType().Name == "MessageBoxForm");
+        Ui(box.Close);
+        Closed(box);
+        Ui(import.Close);
+        Closed(import);
+
+        Assert.True(File.Exists(PlanRepository.GetPlanFilePath(plan)));
+    }
+
     // The scheduler service as the README starts it, on a free port, from the first test that needs it
     // to the end of the run (after the console's client has unsubscribed as the process ends).
     private static readonly Lazy<bool> scheduler = new Lazy<bool>(() =>
