@@ -3,6 +3,7 @@ using System.IO;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Utils.Schedule;
+using TorbeRo.Backup.Engine.WindowsServer;
 using Xunit;
 
 public class PlanRepositoryTests : IDisposable
@@ -39,5 +40,15 @@ public class PlanRepositoryTests : IDisposable
         Assert.Equal(RecurType.Daily, loaded.Schedule.RecurType);
         Assert.Equal(22, loaded.Schedule.Hour);
         Assert.Equal(30, loaded.Schedule.Minutes);
+    }
+
+    [Fact]
+    public void ClonedSystemImagePlanKeepsItsTargetFiles()
+    {
+        var plan = new BackupSystemImagePlan { ID = Guid.NewGuid(), Name = "Image", SystemImageBackupKind = SystemImageBackupKinds.BareMetal, RemoveFilesFromTarget = false };
+
+        var copy = (BackupSystemImagePlan)plan.CreatePlanCopy();
+
+        Assert.False(copy.RemoveFilesFromTarget);
     }
 }
