@@ -48,4 +48,22 @@ public class LocalFolderAccountTests : IDisposable
         Assert.Single(listed.GetAllFiles());
         Assert.Equal("/" + historyPath.Split('\\')[0], ((BackupItem)Assert.Single(listed.GetFolders())).Id);
     }
+
+    [Fact]
+    public void CancelledJobCollectsNoFile()
+    {
+        string source = Path.Combine(folder, "data");
+        Directory.CreateDirectory(source);
+        File.WriteAllText(Path.Combine(source, "a.txt"), "hello");
+        var account = new FileSystemConnection { Path = Path.Combine(folder, "store"), BackupPath = "host" };
+        var cancel = new CancelToken();
+        var job = new FileBackupEngine(new Plan(), new CloudHistoryDatabase(account, false, false), cancel);
+        var items = new List<BackupItem2>();
+        job.AddTaskFinished((EventHandler<PayloadEventArgs<BackupItem2>>)((sender, e) => items.Add(e.Value)));
+
+        cancel.Cancel();
+        job.AddFile(source, source);
+
+        Assert.Empty(items);
+    }
 }
