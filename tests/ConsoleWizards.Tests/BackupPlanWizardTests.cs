@@ -131,6 +131,38 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
         Assert.Equal(source, selected);
     }
 
+    // Ticking and unticking a file in the source tree keeps the plan's folder under the file's
+    // sibling folder whose name starts with the file's (report; reports/2019, not opened in the tree).
+    [Fact]
+    public void UntickingAFileKeepsTheSavedFolderOfItsSibling()
+    {
+        string source = Directory.CreateDirectory(Path.Combine(folder, "source")).FullName;
+        File.WriteAllText(Path.Combine(source, "report"), "Ada");
+        string saved = Directory.CreateDirectory(Path.Combine(source, "reports", "2019")).FullName;
+        var account = new FileSystemConnection { DisplayName = "Ada report disk", Path = Directory.CreateDirectory(Path.Combine(folder, "storage")).FullName };
+        var plan = new Plan { Name = "Ada reports" };
+        plan.Items.Add(new PlanItem(saved));
+        BaseWizardForm wizard = Next(Next(Next(EditFromPlansPage(account, plan), "PlanNameStep"), "BackupModeFolderBrowser"), "BackupSource");
+        TreeView tree = Ui(() => Controls(wizard.CurrentStep).OfType<TreeView>().Single());
+        TreeNode node = null;
+        foreach (string name in new[] { "" }.Concat(source.Split('/').Skip(1)).Concat(new[] { "report" }))
+        {
+            TreeNodeCollection nodes = node == null ? tree.Nodes : node.Nodes;
+            for (DateTime end = DateTime.Now.AddSeconds(10); Ui(() => (node = nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name)) == null) && DateTime.Now < end; )
+                Thread.Sleep(100);
+            Assert.True(node != null, "no item " + name + " in the tree");
+            Ui(node.Expand);
+        }
+        Ui(() =>
+        {
+            tree.SelectedNode = node;
+            Handler(tree.Parent, "NavigateTreeKeyDown", tree, new KeyEventArgs(Keys.Space));
+            Handler(tree.Parent, "NavigateTreeKeyDown", tree, new KeyEventArgs(Keys.Space));
+        });
+        var step = (TorbeRo.Backup.Console.Wizard.CreateBackupPlan.BackupSource)Ui(() => wizard.CurrentStep);
+        Assert.Equal(saved, Ui(() => string.Join(";", step.SelectedItems.Select(i => i.Path))));
+    }
+
     // The plans page's Edit on a system image plan: the scheduler installs the backup feature, then
     // the subjects, a network share as target, a purge rule, a date and an e-mail; Finish saves them.
     [Fact]
@@ -358,6 +390,33 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
         Next(wizard, "Finish");
         Ui(() => Field<CheckBox>(wizard.CurrentStep, "checkBox").Checked = false);
         Next(wizard, null);
+    }
+
+    // Import of settings removes every plan before it reads the file: where the file is no settings
+    // archive, the read fails and the plans are put back, so the saved plan outlives the import.
+    [Fact]
+    public void FailedImportKeepsThePlans()
+    {
+        Assert.True(scheduler.Value);
+        var plan = new Plan { ID = Guid.NewGuid(), Name = "Ada letters", ConnectionID = Guid.NewGuid() };
+        Ui(() => { PlanRepository.SavePlan(plan); PlanRepository.ReloadPlans(); });
+        string notAnArchive = Path.Combine(folder, "settings.zip");
+        File.WriteAllText(notAnArchive, "Ada's letters, not an archive");
+        MainWindow.Context.Post(_ => new TorbeRo.Backup.Console.Dialogs.ImportSettings.ImportForm().ShowDialog(main), null);
+        Form import = WaitFor<Form>(f => f.GetType().Name == "ImportForm");
+        Ui(() =>
+        {
+            Field<OpenFileDialog>(import, "dOpen").FileName = notAnArchive;
+            Field<Button>(import, "btnOK").Enabled = true;
+        });
+        import.BeginInvoke(new MethodInvoker(Field<Button>(import, "btnOK").PerformClick));
+        Form box = WaitFor<Form>(f => f.GetType().Name == "MessageBoxForm");
+        Ui(box.Close);
+        Closed(box);
+        Ui(import.Close);
+        Closed(import);
+
+        Assert.True(File.Exists(PlanRepository.GetPlanFilePath(plan)));
     }
 
     // The scheduler service as the README starts it, on a free port, from the first test that needs it

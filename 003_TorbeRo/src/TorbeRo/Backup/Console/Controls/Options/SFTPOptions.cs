@@ -103,6 +103,9 @@ namespace TorbeRo.Backup.Console.Controls.Options
             tbUser.TextChanged += OnInfoTextBoxTextChanged;
             tbSecret.TextChanged += OnInfoTextBoxTextChanged;
             chbKeepAlive.CheckedChanged += OnInfoTextBoxTextChanged;
+            nudPort.ValueChanged += OnInfoTextBoxTextChanged;
+            rbUsePublicKey.CheckedChanged += OnInfoTextBoxTextChanged;
+            tbPrivateKeyPath.TextChanged += OnInfoTextBoxTextChanged;
 
             tbBucket.TextChanged += OnNameTextBoxTextChanged;
         }
@@ -115,6 +118,9 @@ namespace TorbeRo.Backup.Console.Controls.Options
             tbUser.TextChanged -= OnInfoTextBoxTextChanged;
             tbSecret.TextChanged -= OnInfoTextBoxTextChanged;
             chbKeepAlive.CheckedChanged -= OnInfoTextBoxTextChanged;
+            nudPort.ValueChanged -= OnInfoTextBoxTextChanged;
+            rbUsePublicKey.CheckedChanged -= OnInfoTextBoxTextChanged;
+            tbPrivateKeyPath.TextChanged -= OnInfoTextBoxTextChanged;
 
             tbBucket.TextChanged -= OnNameTextBoxTextChanged;
         }
@@ -179,7 +185,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
                     return m_isValid = false;
                 }
 
-                BaseConnection accountWithSameDisplayName = EngineSettings.Instance.GetAccountByDisplayName(tbBucket.Text);
+                BaseConnection accountWithSameDisplayName = EngineSettings.Instance.GetAccountByDisplayName(tbBucket.Text.Trim());
 
                 // A matching name is allowed only when it belongs to this same account (same ID),
                 // so an existing account can be saved under its own name.
