@@ -61,13 +61,13 @@ internal class CommandLineRunner {
             }
 
             if (arguments.Count == 0) {
-                Log2.C(Localization.LogMessages.cJ());
+                Log2.Error(Localization.LogMessages.cJ());
                 Console.WriteLine(Localization.LogMessages.cj());
                 result = false;
             } else {
-                SettingsLoader.A();
+                SettingsLoader.Load();
                 if (arguments.Count > 1) {
-                    // The settings folder override is set after SettingsLoader.A(); an override
+                    // The settings folder override is set after SettingsLoader.Load(); an override
                     // given on the command line replaces the default folder.
                     EngineSettings.DefaultSettingsFolder = arguments[1];
                 }
@@ -79,33 +79,33 @@ internal class CommandLineRunner {
                 System.Windows.Forms.Application.ThreadException += OnThreadException;
                 // Exception handlers are attached before the plan loads, so a crash during the run
                 // can interrupt the worker.
-                no.A(OnThreadException);
-                plan = ConnectionInfo.B(arguments[0]);
-                EngineRunner.A(new PlanStatusMessage(String.Format(Localization.LogMessages.cK(), plan.ID)));
+                ThreadExceptionHandlers.Add(OnThreadException);
+                plan = ConnectionInfo.LoadPlan(arguments[0]);
+                EngineRunner.AttachMonitor(new PlanStatusMessage(String.Format(Localization.LogMessages.cK(), plan.ID)));
                 // The log file switches from the global name to the plan's own file once the plan
                 // is known; the earlier lines go to the global log.
-                TordaFenLogger.LogFileName = ConnectionInfo.a(plan);
+                TordaFenLogger.LogFileName = ConnectionInfo.GetLogFileName(plan);
                 TordaFenLogger.LoggingLevel = EngineSettings.Instance.LoggingLevel;
-                Log2.a(Localization.LogMessages.ck());
-                Log2.a(Localization.LogMessages.cL(), EngineSettings.ProductName,
+                Log2.Info(Localization.LogMessages.ck());
+                Log2.Info(Localization.LogMessages.cL(), EngineSettings.ProductName,
                     FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion);
                 if (forceFull) {
                     if (plan is BaseBackupPlan) {
                         (plan as BaseBackupPlan).RuntimeForceFullBackup = true;
                     }
 
-                    Log2.B(Localization.LogMessages.cl());
+                    Log2.Info(Localization.LogMessages.cl());
                 }
 
                 // When another instance of this plan holds the lock, this run stops with a failure
                 // and nothing starts.
-                if (InstanceLock.C(plan.GetPlanIsRunningMutexPath())) {
-                    Log2.b((object) Localization.LogMessages.cM());
+                if (InstanceLock.IsHeldElsewhere(plan.GetPlanIsRunningMutexPath())) {
+                    Log2.Warn((object) Localization.LogMessages.cM());
                     result = false;
                 } else {
                     BackupPlanRunner2.SetPlanFlag(plan);
                     if (plan is BaseCloudBackupPlan) {
-                        runner = new D(plan as BaseCloudBackupPlan);
+                        runner = new CloudBackupRunner(plan as BaseCloudBackupPlan);
                     } else if (plan is BackupVirtualMachinesESXiPlan) {
                         runner = new VmBackupJob(plan as BackupVirtualMachinesESXiPlan);
                     } else if (plan is Plan) {
@@ -122,7 +122,7 @@ internal class CommandLineRunner {
                     } else if (plan is RestoreDatabaseFilesPlan || plan is RestoreDatabasePlan) {
                         runner = new DatabaseRestoreTask(plan as DatabaseRestorePlan);
                     } else if (plan is RestoreVirtualMachinesESXiPlan) {
-                        runner = new e(plan as RestoreVirtualMachinesESXiPlan);
+                        runner = new VmRestoreRunner(plan as RestoreVirtualMachinesESXiPlan);
                     } else {
                         throw new NotImplementedException(Localization.LogMessages.cm());
                     }
@@ -149,7 +149,7 @@ internal class CommandLineRunner {
             }
 
             Console.WriteLine(Localization.LogMessages.cn());
-            Log2.C((object) Localization.LogMessages.cO(), error);
+            Log2.Error((object) Localization.LogMessages.cO(), error);
             result = false;
         } finally {
             // The worker is disposed and memory is cleaned up even after a failure; runner is null
@@ -158,7 +158,7 @@ internal class CommandLineRunner {
                 runner.Dispose();
             }
 
-            MemoryManager.A().D();
+            MemoryManager.Instance().DeleteAllTemporaryFiles();
         }
 
         return result;
@@ -170,9 +170,9 @@ internal class CommandLineRunner {
     /// </summary>
     private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e) {
         if (e.ExceptionObject is Exception) {
-            Log2.C((object) String.Format(Localization.LogMessages.co(), e.IsTerminating), (Exception) e.ExceptionObject);
+            Log2.Error((object) String.Format(Localization.LogMessages.co(), e.IsTerminating), (Exception) e.ExceptionObject);
         } else {
-            Log2.C(Localization.LogMessages.cP(), e.ExceptionObject, e.IsTerminating);
+            Log2.Error(Localization.LogMessages.cP(), e.ExceptionObject, e.IsTerminating);
         }
 
         if (runner != null) {
@@ -181,7 +181,7 @@ internal class CommandLineRunner {
     }
 
     private void OnThreadException(object sender, ThreadExceptionEventArgs e) {
-        Log2.C((object) Localization.LogMessages.cp(), e.Exception);
+        Log2.Error((object) Localization.LogMessages.cp(), e.Exception);
         if (runner != null) {
             runner.Interrupt(EngineInterruptedReason.FatalError);
         }

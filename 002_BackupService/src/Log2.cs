@@ -3,7 +3,7 @@ using TorbeRo.Base;
 
 /// <summary>
 /// The worker's logging front. The engine's Log2 is internal to the engine, and the worker's files
-/// call it under the names of several generations (a/b/B/C, Log/LogError/LogNotice/LogMessage/LogInfo,
+/// call it under several names (Log/LogError/LogNotice/LogMessage/LogInfo,
 /// Write/WriteError, Message/Warning/Critical, Info/Warn/Error/Debug and their Format forms); every
 /// name goes to one shared logger at its level. A message with arguments is a format.
 /// </summary>
@@ -32,10 +32,6 @@ internal static class Log2
     public static void VerboseFormat(string format, params object[] args) { logger.Debug(Text(format, args)); }
 
     // information
-    public static void a(object message, params object[] args) { logger.Info(Text(message, args)); }
-    public static void a(object message, Exception error) { logger.Info(message, error); }
-    public static void B(object message, params object[] args) { logger.Info(Text(message, args)); }
-    public static void B(object message, Exception error) { logger.Info(message, error); }
     public static void Info(object message, params object[] args) { logger.Info(Text(message, args)); }
     public static void Info(object message, Exception error) { logger.Info(message, error); }
     public static void InfoFormat(string format, params object[] args) { logger.Info(Text(format, args)); }
@@ -51,16 +47,12 @@ internal static class Log2
     public static void Write(object message, params object[] args) { logger.Info(Text(message, args)); }
 
     // warning
-    public static void b(object message, params object[] args) { logger.Warn(Text(message, args)); }
-    public static void b(object message, Exception error) { logger.Warn(message, error); }
     public static void Warn(object message, params object[] args) { logger.Warn(Text(message, args)); }
     public static void Warn(object message, Exception error) { logger.Warn(message, error); }
     public static void Warning(object message, params object[] args) { logger.Warn(Text(message, args)); }
     public static void Warning(object message, Exception error) { logger.Warn(message, error); }
 
     // error
-    public static void C(object message, params object[] args) { logger.Error(Text(message, args)); }
-    public static void C(object message, Exception error) { logger.Error(message, error); }
     public static void Error(object message, params object[] args) { logger.Error(Text(message, args)); }
     public static void Error(object message, Exception error) { logger.Error(message, error); }
     public static void ErrorFormat(string format, params object[] args) { logger.Error(Text(format, args)); }

@@ -192,7 +192,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
     /// notification time is always stamped, even on the early returns.
     /// </summary>
     protected override void OnCompleted() {
-        Log2.a((object) Localization.LogMessages.af());
+        Log2.Info((object) Localization.LogMessages.af());
         // The error message is taken up front so that both notification paths report the same
         // text.
         string errorMessage = ((BackupPlanRunner2)this).Status != null && ((CopyStatus) ((BackupPlanRunner2)this).Status).Error != null
@@ -213,11 +213,11 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                 long diffDataSize = -1L;
                 if (ShouldSendNotification()) {
                     try {
-                        Log2.a((object) Localization.LogMessages.aG());
+                        Log2.Info((object) Localization.LogMessages.aG());
                         // SMTP mail is used only when the environment check passes and SMTP is
                         // turned on; otherwise a files notification goes through the notification
                         // service.
-                        if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer) {
+                        if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer) {
                             BackupNotification mailNotification = BuildNotification(errorMessage, false);
                             mailNotification.A(Status4.TotalUploadedFileCount, Status4.TotalFailedFileCount,
                                 Status4.TotalScannedFileCount, Status4.TotalFileCount, Status4.TotalUploadedFileSize,
@@ -242,13 +242,13 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                             Notifications.BackupFilesNotification(filesNotification);
                         }
                     } catch (Exception notificationError) {
-                        Log2.b((object) Localization.LogMessages.ag(), notificationError);
+                        Log2.Warn((object) Localization.LogMessages.ag(), notificationError);
                     }
                 }
 
                 try {
                     if (Plan.WindowsEventLogNotification != null && Plan.WindowsEventLogNotification.SendNotification) {
-                        Log2.a((object) Localization.LogMessages.aH());
+                        Log2.Info((object) Localization.LogMessages.aH());
                         // The summary is written when OnlyOnFailure is off, or when it is on and
                         // the status is Failed.
                         if (Plan.WindowsEventLogNotification.OnlyOnFailure && GetBackupStatus() == BackupStatuses.Failed ||
@@ -334,7 +334,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                                 }
                             }
 
-                            Log2.a((object) Localization.LogMessages.at());
+                            Log2.Info((object) Localization.LogMessages.at());
                             try {
                                 EventLog.WriteEntry(EngineSettings.ProductName, report.ToString(), ToEventLogType(GetBackupStatus()));
                             } catch (Exception writeError) {
@@ -343,20 +343,20 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                                 // the outer handler.
                                 if (writeError is ArgumentException || writeError is InvalidOperationException ||
                                     writeError is Win32Exception) {
-                                    Log2.a((object) Localization.LogMessages.aU(), writeError);
+                                    Log2.Info((object) Localization.LogMessages.aU(), writeError);
                                 } else {
                                     throw;
                                 }
                             }
 
-                            Log2.a((object) Localization.LogMessages.cG());
+                            Log2.Info((object) Localization.LogMessages.cG());
                         }
                     }
                 } catch (Exception eventLogError) {
-                    Log2.b((object) Localization.LogMessages.aV(), eventLogError);
+                    Log2.Warn((object) Localization.LogMessages.aV(), eventLogError);
                 }
             } catch (Exception completionError) {
-                Log2.b((object) Localization.LogMessages.av(), completionError);
+                Log2.Warn((object) Localization.LogMessages.av(), completionError);
             }
         } finally {
             SetLastNotificationTime(DateTime.Now);

@@ -150,10 +150,10 @@ internal class SystemImageBackupEngine : BackupPlanRunner
         {
             // Only one system-image plan may run on a machine at a time. The wait timeout of 0
             // fails at once instead of queuing behind another run, and Dispose releases the lock.
-            // The lock file (InstanceLock.C: true when another process holds it) is what other
+            // The lock file (InstanceLock.IsHeldElsewhere: true when another process holds it) is what other
             // processes see under Mono, whose named mutex is seen only inside this process.
             _backupMutex = InstanceLock.GetMutex(LogMessages.SystemImageBackupPlan());
-            if (InstanceLock.C(LogMessages.SystemImageBackupPlan()) || !_backupMutex.WaitOne(0))
+            if (InstanceLock.IsHeldElsewhere(LogMessages.SystemImageBackupPlan()) || !_backupMutex.WaitOne(0))
             {
                 throw new Exception(TorbeRo.Backup.Engine.Properties.Resources.errorAnotherSystemImageBackupPlanIsRunning);
             }

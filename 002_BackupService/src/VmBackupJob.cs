@@ -173,7 +173,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 }
                 catch (Exception ex)
                 {
-                    Log2.b((object)Localization.LogMessages.bU(), ex);
+                    Log2.Warn((object)Localization.LogMessages.bU(), ex);
                 }
             }
 
@@ -292,7 +292,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 CheckCancellation();
 
-                Log2.B(Localization.LogMessages.bP(), new object[] { vm, file.a(), snapshotName, file.A() });
+                Log2.Info(Localization.LogMessages.bP(), new object[] { vm, file.a(), snapshotName, file.A() });
 
                 var easyStream = new uq(EsxiPlan.ConnectionHost,
                                         EsxiPlan.Login,
@@ -418,13 +418,13 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ((PlanStatus)((BackupPlanRunner2)this).Status).FilesToDeleteCount = filesToDeleteList.Count;
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
-            Log2.a(Localization.LogMessages.bp(), (object)filesToDeleteList.Count);
+            Log2.Info(Localization.LogMessages.bp(), (object)filesToDeleteList.Count);
             using (FileOperation fileOperation = CreateFileOperation(Snapshot, true))
             {
                 fileOperation.A(filesToDeleteList);
                 WaitForFileOperation();
             }
-            Log2.a((object)Localization.LogMessages.bQ());
+            Log2.Info((object)Localization.LogMessages.bQ());
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
 
@@ -501,7 +501,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         catch (Exception ex)
         {
             vmSession.Name = ex.Message;
-            Log2.b((object)String.Format(Localization.LogMessages.bq(), machine), ex);
+            Log2.Warn((object)String.Format(Localization.LogMessages.bq(), machine), ex);
 
             ReportEntry errorEntry = new ReportEntry(Connection, ex.Message,
                                                      OperationTypes.Backup,
@@ -637,7 +637,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             foreach (var erroneousMachine in erroneous)
             {
-                Log2.b(Localization.LogMessages.bR(), (object)erroneousMachine);
+                Log2.Warn(Localization.LogMessages.bR(), (object)erroneousMachine);
 
                 ReportService.A(new ReportEntry(Connection, Resources.strErrorVMwareNotFound,
                                                 OperationTypes.Backup,
@@ -660,7 +660,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ArchiveWriter.I();
             var serializedPlan = ConnectionPathBuilder.A(Plan, true);
 
-            ((BackupRunner)FileBackup).A(serializedPlan, ConnectionInfo.A(Plan));
+            ((BackupRunner)FileBackup).A(serializedPlan, ConnectionInfo.GetPlanFileName(Plan));
 
             var backupHistoryFilesPlanID = ConnectionPathBuilder.A(new List<Guid>());
             if (backupHistoryFilesPlanID != null)
@@ -693,7 +693,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             if (notBackuped > 0)
             {
                 if (error)
-                    Log2.b(Localization.LogMessages.br(), (object)notBackuped);
+                    Log2.Warn(Localization.LogMessages.br(), (object)notBackuped);
                 er = null;
                 return ExecutionStatus.InProcessWithErrors;
             }
@@ -747,7 +747,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+                if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
                     var notifyMixed = BuildNotification(fatalError, true);
                     // The scanned total equals machines not found plus machines attempted; for
@@ -775,7 +775,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 if (Plan.WindowsEventLogNotification != null && Plan.WindowsEventLogNotification.SendNotification)
                 {
-                    Log2.a((object)Localization.LogMessages.aH());
+                    Log2.Info((object)Localization.LogMessages.aH());
 
                     if ((Plan.WindowsEventLogNotification.OnlyOnFailure && GetBackupStatus() == BackupStatuses.Fail) || (!Plan.WindowsEventLogNotification.OnlyOnFailure))
                     {
@@ -867,7 +867,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                             }
                         }
 
-                        Log2.a((object)Localization.LogMessages.at());
+                        Log2.Info((object)Localization.LogMessages.at());
 
                         try
                         {
@@ -879,7 +879,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                             // swallowed; any other exception is rethrown to the outer handler.
                             if (ex is ArgumentException || ex is InvalidOperationException || ex is Win32Exception)
                             {
-                                Log2.a((object)Localization.LogMessages.aU(), ex);
+                                Log2.Info((object)Localization.LogMessages.aU(), ex);
                             }
                             else
                             {
@@ -887,18 +887,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                             }
                         }
 
-                        Log2.a((object)Localization.LogMessages.au());
+                        Log2.Info((object)Localization.LogMessages.au());
                     }
                 }
             }
             catch (Exception ex)
             {
-                Log2.b((object)Localization.LogMessages.aV(), ex);
+                Log2.Warn((object)Localization.LogMessages.aV(), ex);
             }
         }
         catch (Exception ex)
         {
-            Log2.b((object)Localization.LogMessages.bt(), ex);
+            Log2.Warn((object)Localization.LogMessages.bt(), ex);
         }
     }
     #endregion

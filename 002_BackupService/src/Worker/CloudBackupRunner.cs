@@ -11,12 +11,12 @@ using TorbeRo.Backup.Engine.Plan;
 /// cloud folder of the history. Scan, upload, purge, reports and actions are those of a file backup
 /// plan (BackupJob).
 /// </summary>
-internal class D : BackupJob
+internal class CloudBackupRunner : BackupJob
 {
     private readonly BaseCloudBackupPlan plan;
     private BaseConnection source;
 
-    public D(BaseCloudBackupPlan plan)
+    public CloudBackupRunner(BaseCloudBackupPlan plan)
         : base(plan)
     {
         this.plan = plan;

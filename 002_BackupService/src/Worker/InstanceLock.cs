@@ -50,7 +50,7 @@ internal static class InstanceLock
     /// Takes the lock for the rest of this process when it is free; true when another process
     /// holds it (the plan is already running).
     /// </summary>
-    public static bool C(string name)
+    public static bool IsHeldElsewhere(string name)
     {
         lock (sync)
         {

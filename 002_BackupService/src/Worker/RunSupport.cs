@@ -8,7 +8,7 @@ using TorbeRo.Backup.Engine.Plan;
 /// <summary>
 /// Temporary files of the run: their folder and limits come from the engine settings
 /// (Configure); files registered by a thread are deleted when the thread releases them, and
-/// everything left is deleted when the worker ends (D).
+/// everything left is deleted when the worker ends (DeleteAllTemporaryFiles).
 /// </summary>
 internal class MemoryManager
 {
@@ -19,11 +19,6 @@ internal class MemoryManager
     private string temporaryFolder;
 
     public static MemoryManager Instance()
-    {
-        return instance;
-    }
-
-    public static MemoryManager A()
     {
         return instance;
     }
@@ -76,7 +71,7 @@ internal class MemoryManager
     }
 
     /// <summary>Deletes the temporary files of every thread.</summary>
-    public void D()
+    public void DeleteAllTemporaryFiles()
     {
         var files = new List<string>();
         lock (temporaryFiles)
@@ -137,9 +132,6 @@ internal static class EnvironmentChecks
     /// <summary>E-mail reports go through the SMTP server of the notification settings.</summary>
     public static bool CanSendSmtpNotification() { return true; }
 
-    /// <summary>The restore worker's name of CanSendSmtpNotification.</summary>
-    public static bool i() { return CanSendSmtpNotification(); }
-
     public static bool CanSendDirectly() { return CanSendSmtpNotification(); }
     public static bool IsEmailRequired() { return CanSendSmtpNotification(); }
     public static bool IsNotificationServerEnabled() { return CanSendSmtpNotification(); }
@@ -161,7 +153,7 @@ internal static class EnvironmentChecks
 /// </summary>
 internal static class EngineRunner
 {
-    public static void A(PlanMonitorBase monitor)
+    public static void AttachMonitor(PlanMonitorBase monitor)
     {
         ServiceEventHub.Attach(monitor);
     }
@@ -184,13 +176,13 @@ internal static class EngineRunner
 internal static class ConnectionInfo
 {
     /// <summary>Reads the plan file.</summary>
-    public static BasePlan B(string planFile)
+    public static BasePlan LoadPlan(string planFile)
     {
         return PlanRepository.LoadPlan(planFile);
     }
 
     /// <summary>The log file of the plan's runs.</summary>
-    public static string a(BasePlan plan)
+    public static string GetLogFileName(BasePlan plan)
     {
         return plan.GetLogFileName();
     }
@@ -201,7 +193,6 @@ internal static class ConnectionInfo
         return string.Concat(plan.ID, ".", EngineSettings.ProjectFileExtension);
     }
 
-    public static string A(BasePlan plan) { return GetPlanFileName(plan); }
     public static string GetFileName(BasePlan plan) { return GetPlanFileName(plan); }
 
     /// <summary>
@@ -217,7 +208,7 @@ internal static class ConnectionInfo
 /// <summary>Reads the engine settings of the settings folder before the run.</summary>
 internal static class SettingsLoader
 {
-    public static void A()
+    public static void Load()
     {
         EngineSettings.Load();
     }
@@ -227,11 +218,11 @@ internal static class SettingsLoader
 /// Handlers for exceptions of the worker's background threads, registered next to WinForms'
 /// ThreadException so that such an exception interrupts the run as well.
 /// </summary>
-internal static class no
+internal static class ThreadExceptionHandlers
 {
     private static System.Threading.ThreadExceptionEventHandler handlers;
 
-    public static void A(System.Threading.ThreadExceptionEventHandler handler)
+    public static void Add(System.Threading.ThreadExceptionEventHandler handler)
     {
         handlers += handler;
     }

@@ -12,11 +12,11 @@ using TorbeRo.Backup.Engine.Status;
 /// restored machine back on a host (upload to a datastore and registering it) is no part of this
 /// runner: TorbeRo.Backup.VM has no call for it.
 /// </summary>
-internal class e : RestoreExecutionBase
+internal class VmRestoreRunner : RestoreExecutionBase
 {
     private readonly RestoreVirtualMachinesESXiPlan vmPlan;
 
-    public e(RestoreVirtualMachinesESXiPlan plan)
+    public VmRestoreRunner(RestoreVirtualMachinesESXiPlan plan)
         : base(plan)
     {
         vmPlan = plan;
