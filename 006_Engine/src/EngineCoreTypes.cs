@@ -32,7 +32,7 @@ public enum BackupType
 }
 
 /// <summary>
-/// Kind of a node of the history tree (FolderHistory.2.cs, HistoryFolderNode.cs).
+/// Kind of a node of the history tree (FolderNode.cs, HistoryFolderNode.cs).
 /// </summary>
 public enum ProductType2
 {
