@@ -511,7 +511,7 @@ public class CloudHistoryDatabase : DatabaseBase
   public FolderNode PlanHistoryInfo(string i) { return this.FindFolderByPath(i); }
   public void SetExchangeMode(bool value) { this.IsExchangeFolderIncluded(value); }
   public void Refresh() { this.Reset(); }
-  // The names the console's first-commit files call.
+  // The names the console's files call.
   public void D(bool value) => IsDatabaseFolderIncluded(value);
   public void c(bool value) => IsExchangeFolderIncluded(value);
   public void C(bool value) => IsVmFolderIncluded(value);

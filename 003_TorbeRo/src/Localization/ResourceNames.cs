@@ -1,4 +1,4 @@
-// The console's hidden strings under the other names the first commit's files give them
+// The console's hidden strings under the other names that its files give them
 // (UiText.ResourceNames, nx.ny): each is Localization.ResourceKeys.
 namespace UiText
 {

@@ -7,7 +7,7 @@ namespace TorbeRo.Backup.BackupService
         /// Zero means the run was not interrupted; callers compare against None.
         /// </summary>
         None = 0,
-        // The runners of the other naming generation compare against these for "not interrupted".
+        // Other runners compare against these for "not interrupted".
         Undefined = 0,
         Unknown = 0,
         Ok = 0,

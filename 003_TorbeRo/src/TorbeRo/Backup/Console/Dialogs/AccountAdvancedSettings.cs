@@ -124,7 +124,7 @@ namespace TorbeRo.Backup.Console.Dialogs
                 s3.GovCloud = UseGovCloud();
         }
 
-        // The names the first commit's callers use.
+        // The names the callers use.
         public void A(BaseConnection connection) => Init(connection);
         public void Initialize(BaseConnection connection) => Init(connection);
         public void FillControls(BaseConnection connection) => Init(connection);

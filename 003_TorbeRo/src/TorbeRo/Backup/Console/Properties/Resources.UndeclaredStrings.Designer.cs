@@ -1,5 +1,5 @@
 // Properties of strings the console reads from Resources.resx that no Designer slice declares.
-// Same form as the generated slices (Resources.Designer.cs … Resources.7.Designer.cs).
+// Same form as the generated slices (Resources.Designer.cs and the Resources.<first>To<last>.Designer.cs files).
 namespace TorbeRo.Backup.Console.Properties {
     
     

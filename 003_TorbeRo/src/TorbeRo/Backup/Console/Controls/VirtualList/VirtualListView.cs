@@ -140,7 +140,7 @@ namespace TorbeRo.Backup.Console.Controls.VirtualList
         public ListView InnerListView { get { return listView; } }
         public VirtualListItem GetRow(int index) { return GetElementAt(index); }
         public VirtualListItem GetItem(int index) { return GetElementAt(index); }
-        // The names the first commit's panels call.
+        // The names the panels call.
         public ListView ListView => listView;
         public VirtualListItem GetItemByIndex(int index) => GetElementAt(index);
         public VirtualListItem GetItemById(int index) => GetElementAt(index);
