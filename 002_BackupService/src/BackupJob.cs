@@ -70,17 +70,17 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// <summary>
     /// Creates the runner that scans and transfers the plan files
     /// </summary>
-    protected abstract new BackupRunner GetLastNotificationTime();
+    protected abstract BackupRunner CreateTransferRunner();
 
     /// <summary>
     /// Starts watching for changes of a real-time plan
     /// </summary>
-    protected abstract new void MarkPlanRunning();
+    protected abstract void StartWatchingChanges();
 
     /// <summary>
     /// Runs the real-time backup loop after the first pass
     /// </summary>
-    protected abstract new void IsPaused();
+    protected abstract void RunInstantBackupLoop();
 
     /// <summary>
     /// The run's status (BackupPlanRunner2.Status), where BackupPlanRunner.Status() gives the copy
@@ -709,9 +709,9 @@ internal abstract class BackupJob : BackupPlanRunner {
         }
 
         // This real-time check is repeated after the upload, with the same condition, before
-        // IsPaused is called. A disk import or a forced full backup skips both calls.
+        // RunInstantBackupLoop is called. A disk import or a forced full backup skips both calls.
         if (InterruptReason == EngineInterruptedReason.Undefined && !importToDisk && Plan.Schedule.RecurType == RecurType.RealTime && !operationPlan.RuntimeForceFullBackup) {
-            MarkPlanRunning();
+            StartWatchingChanges();
         }
 
         if (InterruptReason == EngineInterruptedReason.Undefined) {
@@ -735,7 +735,7 @@ internal abstract class BackupJob : BackupPlanRunner {
 
             Connection.SetBackupOptions(!operationPlan.IsSimple, operationPlan);
 
-            transferJob = GetLastNotificationTime();
+            transferJob = CreateTransferRunner();
             transferJob.SetSizeLimit(RemainingCostBytes);
             transferJob.AddItemFoundHandler(OnItemFound);
             transferJob.Run(operationPlan.Items, operationPlan.ExcludedItems, operationPlan.ID);
@@ -781,7 +781,7 @@ internal abstract class BackupJob : BackupPlanRunner {
         }
 
         if (InterruptReason == EngineInterruptedReason.Undefined && !importToDisk && Plan.Schedule.RecurType == RecurType.RealTime && !operationPlan.RuntimeForceFullBackup) {
-            IsPaused();
+            RunInstantBackupLoop();
         }
 
         ((CopyStatus)Status()).Description = string.Empty;

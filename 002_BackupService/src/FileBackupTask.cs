@@ -21,14 +21,14 @@ class FileBackupTask : BackupJob
 		this.plan = plan;
 	}
 
-	protected override void MarkPlanRunning()
+	protected override void StartWatchingChanges()
 	{
 		Log2.Log(Localization.LogMessages.PlannerStarting());
 		planner = new BackupPlanner(plan);
 		planner.Start();
 	}
 
-	protected override BackupRunner GetLastNotificationTime()
+	protected override BackupRunner CreateTransferRunner()
 	{
 		session = new BackupSession((IBackupFileSettings)plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
 		return session;
@@ -38,7 +38,7 @@ class FileBackupTask : BackupJob
 	/// Runs instant backups in a loop, one pass for each interval since LastRunTime, until an
 	/// interrupt is requested.
 	/// </summary>
-	protected override void IsPaused()
+	protected override void RunInstantBackupLoop()
 	{
 		if (planner == null)
 		{

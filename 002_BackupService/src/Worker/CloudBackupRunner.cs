@@ -38,7 +38,7 @@ internal class CloudBackupRunner : BackupJob
     }
 
     /// <summary>The scan of the source account.</summary>
-    protected override Engine::BackupJob GetLastNotificationTime()
+    protected override Engine::BackupJob CreateTransferRunner()
     {
         return new BackupWalker(source, plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
     }
@@ -47,12 +47,12 @@ internal class CloudBackupRunner : BackupJob
     /// A storage account raises no change events, so a real-time schedule watches nothing; each
     /// run scans the source again.
     /// </summary>
-    protected override void MarkPlanRunning()
+    protected override void StartWatchingChanges()
     {
     }
 
-    /// <summary>No instant backup loop follows the run (see MarkPlanRunning).</summary>
-    protected override void IsPaused()
+    /// <summary>No instant backup loop follows the run (see StartWatchingChanges).</summary>
+    protected override void RunInstantBackupLoop()
     {
     }
 }
