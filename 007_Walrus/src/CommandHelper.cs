@@ -23,7 +23,7 @@ internal static class CommandHelper
 	public static ActionContext BuildAcl(ConfigurableCommand command, bool forceSourceAcl)
 	{
 		ActionContext aclCommand = null;
-		HH hH = command.F() as HH ?? new HH();
+		CopyParameters copyParameters = command.F() as CopyParameters ?? new CopyParameters();
 		if (command.d() is WalrusItem)
 		{
 			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.A().a().CopyMoveOptions.b();
@@ -48,15 +48,15 @@ internal static class CommandHelper
 			// the source's own name when no rename is set.
 			if (command.D() is ItemSummary)
 			{
-				string key = string.IsNullOrEmpty(hH.a()) ? command.D().E() : hH.a();
+				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.D().E() : copyParameters.GetNewName();
 				target = command.d().A(key);
 			}
 			// This rule outranks the others. When the target exists, its ACL is cloned now, before
 			// the transfer replaces the object.
 			if (defaultToNewFolderOverride)
 			{
-				hH.A((target.f() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
-				if (hH.A() == ExistState.OverwriteExisting)
+				copyParameters.SetState((target.f() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
+				if (copyParameters.GetState() == ExistState.OverwriteExisting)
 				{
 					aclCommand = new AclSetCommand(target, null);
 					aclCommand.A(FakeCloudClientACL.Clone(target.c()));
@@ -71,7 +71,7 @@ internal static class CommandHelper
 			}
 			if (inheritPermissions)
 			{
-				Folder parent = hH.B();
+				Folder parent = copyParameters.GetInheritFrom();
 				if (command.D() is ItemSummary && command.d().f())
 				{
 					parent = command.d();
@@ -116,16 +116,16 @@ internal static class CommandHelper
 		{
 			if (command.d() is WalrusItem && command.D() is ItemSummary)
 			{
-				HH hH = command.F() as HH ?? new HH();
-				string key = string.IsNullOrEmpty(hH.a()) ? command.D().E() : hH.a();
+				CopyParameters copyParameters = command.F() as CopyParameters ?? new CopyParameters();
+				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.D().E() : copyParameters.GetNewName();
 				// The cast throws when the destination child is not a WalrusFileItem.
 				WalrusFileItem fileItem = (WalrusFileItem)command.d().A(key);
 				// DefAppType means undecided and is resolved by checking whether the file exists.
-				if (hH.A() == ExistState.DefAppType)
+				if (copyParameters.GetState() == ExistState.DefAppType)
 				{
-					hH.A((fileItem.Exists() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
+					copyParameters.SetState((fileItem.Exists() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
 				}
-				if (hH.A() == ExistState.OverwriteExisting)
+				if (copyParameters.GetState() == ExistState.OverwriteExisting)
 				{
 					if (command.f() == null)
 					{

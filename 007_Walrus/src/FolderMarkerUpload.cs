@@ -1,7 +1,7 @@
 using TorbeRo.Client;
 using StringTables;
 
-public class FolderMarkerUpload : gX
+public class FolderMarkerUpload : ChunkedUploadTask
 {
 	public FolderMarkerUpload(ItemBase item, Folder folder, CommandArgs args) : base(item, folder, args)
 	{

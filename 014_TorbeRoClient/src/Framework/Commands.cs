@@ -277,8 +277,8 @@ public class ChunkedTaskBase : CommandBase
     protected override void A()
     {
         ItemSummary file = Source as ItemSummary;
-        HH parameters = F() as HH;
-        string name = parameters == null || string.IsNullOrEmpty(parameters.a()) ? null : parameters.a();
+        CopyParameters parameters = F() as CopyParameters;
+        string name = parameters == null || string.IsNullOrEmpty(parameters.GetNewName()) ? null : parameters.GetNewName();
         if (file != null)
             file.CopyTo(GetDestination(), name, this);
         else
@@ -301,9 +301,9 @@ public class ChunkedTaskCore : ChunkedTaskBase
 }
 
 /// <summary>An upload of a folder marker or a file into the destination folder (see <see cref="ChunkedTaskBase"/>).</summary>
-public class gX : ChunkedTaskBase
+public class ChunkedUploadTask : ChunkedTaskBase
 {
-    public gX(ItemBase item, Folder folder, CommandArgs args)
+    public ChunkedUploadTask(ItemBase item, Folder folder, CommandArgs args)
         : base(item, folder, args)
     {
     }
@@ -421,41 +421,41 @@ namespace TorbeRo.Client.Command.Parameters
     }
 
     /// <summary>
-    /// Parameters of a copy: the new name (a), whether the destination exists (A, A(state)), and the
-    /// folder whose access list the copy inherits (B).
+    /// Parameters of a copy: the new name, whether the destination exists, and the folder whose
+    /// access list the copy inherits.
     /// </summary>
-    public class HH
+    public class CopyParameters
     {
         private string newName;
         private ExistState state;
         private Folder inheritFrom;
 
-        public HH()
+        public CopyParameters()
         {
         }
 
-        public HH(string newName, Folder inheritFrom)
+        public CopyParameters(string newName, Folder inheritFrom)
         {
             this.newName = newName;
             this.inheritFrom = inheritFrom;
         }
 
-        public string a()
+        public string GetNewName()
         {
             return newName;
         }
 
-        public ExistState A()
+        public ExistState GetState()
         {
             return state;
         }
 
-        public void A(ExistState value)
+        public void SetState(ExistState value)
         {
             state = value;
         }
 
-        public Folder B()
+        public Folder GetInheritFrom()
         {
             return inheritFrom;
         }
