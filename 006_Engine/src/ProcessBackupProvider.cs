@@ -84,7 +84,7 @@ internal class ProcessBackupProvider : BackupProvider
         var jprov = cancelArgs as ScanOptions;
         if (jprov != null)
         {
-            jprov.Eu(new jN((long)currentPercent, 100));
+            jprov.ReportProgress(new ScanProgressEventArgs((long)currentPercent, 100));
         }
 
         var backupArguments = StringTable.Cg();
@@ -174,7 +174,7 @@ internal class ProcessBackupProvider : BackupProvider
         currentPercent = 100;
         if (jprov != null)
         {
-            jprov.Eu(new jN((long)currentPercent, 100));
+            jprov.ReportProgress(new ScanProgressEventArgs((long)currentPercent, 100));
         }
     }
 

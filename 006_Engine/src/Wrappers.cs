@@ -23,7 +23,7 @@ using TorbeRo.Client;
 public class BackupWalker : BackupJob
 {
     private readonly BaseConnection conn;
-    protected readonly ScanOptions selectionFilter = new kQ();
+    protected readonly ScanOptions selectionFilter = new CloudScanOptions();
 
     public BackupWalker(BaseConnection conn, IBackupFileSettings backupOptions, CloudHistoryDatabase history, ICancelable cs, Mutex signalFinished, TorbeRo.Backup.Engine.Status.PlanStatus status)
         : base(backupOptions, history, cs, signalFinished, status)

@@ -3,9 +3,9 @@ using System;
 namespace TorbeRo.Base.StreamImpl
 {
     /// <summary>Progress of a scan or stream: Done of Total units.</summary>
-    public class jN : EventArgs
+    public class ScanProgressEventArgs : EventArgs
     {
-        public jN(long done, long total)
+        public ScanProgressEventArgs(long done, long total)
         {
             Done = done;
             Total = total;
@@ -17,7 +17,7 @@ namespace TorbeRo.Base.StreamImpl
     }
 
     /// <summary>
-    /// Options of a folder scan or stream read that is also its cancel token; Eu reports progress
+    /// Options of a folder scan or stream read that is also its cancel token; ReportProgress reports progress
     /// to <see cref="ProgressChanged"/>. Storage clients and the engine derive their own options.
     /// </summary>
     public class ScanOptions : ICancelable
@@ -41,11 +41,11 @@ namespace TorbeRo.Base.StreamImpl
 
         public event EventHandler CancelReady;
 
-        public event EventHandler<jN> ProgressChanged;
+        public event EventHandler<ScanProgressEventArgs> ProgressChanged;
 
-        public void Eu(jN progress)
+        public void ReportProgress(ScanProgressEventArgs progress)
         {
-            EventHandler<jN> handler = ProgressChanged;
+            EventHandler<ScanProgressEventArgs> handler = ProgressChanged;
             if (handler != null)
                 handler(this, progress);
         }

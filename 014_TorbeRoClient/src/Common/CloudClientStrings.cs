@@ -32,7 +32,7 @@ namespace TorbeRo.Client.Common
     }
 
     /// <summary>Selection of a cloud-to-cloud scan: every object, no filter.</summary>
-    public class kQ : ScanOptions
+    public class CloudScanOptions : ScanOptions
     {
     }
 }
