@@ -13,9 +13,9 @@ public class AclUpdateCommand : ConfigurableCommand
 
 	protected override void A()
 	{
-		ItemSummary item = base.d().A(base.D().E());
+		ItemSummary item = base.GetDestination().A(base.GetSource().E());
 		// The cast throws unless the source is a PseudoFolderItem.
-		PseudoFolderItem folder = (PseudoFolderItem)base.D();
+		PseudoFolderItem folder = (PseudoFolderItem)base.GetSource();
 		folder.RepairChunks(item, this);
 	}
 }

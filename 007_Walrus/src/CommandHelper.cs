@@ -23,8 +23,8 @@ internal static class CommandHelper
 	public static ActionContext BuildAcl(ConfigurableCommand command, bool forceSourceAcl)
 	{
 		ActionContext aclCommand = null;
-		CopyParameters copyParameters = command.F() as CopyParameters ?? new CopyParameters();
-		if (command.d() is WalrusItem)
+		CopyParameters copyParameters = command.GetParameters() as CopyParameters ?? new CopyParameters();
+		if (command.GetDestination() is WalrusItem)
 		{
 			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.A().a().CopyMoveOptions.b();
 			bool flag;
@@ -43,13 +43,13 @@ internal static class CommandHelper
 				// Any non-zero inheritance setting counts as inheriting.
 				inheritPermissions = permissionsInheritance != 0;
 			}
-			ItemBase target = command.d();
+			ItemBase target = command.GetDestination();
 			// For a single item, the target is the destination child named by the rename, or by
 			// the source's own name when no rename is set.
-			if (command.D() is ItemSummary)
+			if (command.GetSource() is ItemSummary)
 			{
-				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.D().E() : copyParameters.GetNewName();
-				target = command.d().A(key);
+				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.GetSource().E() : copyParameters.GetNewName();
+				target = command.GetDestination().A(key);
 			}
 			// This rule outranks the others. When the target exists, its ACL is cloned now, before
 			// the transfer replaces the object.
@@ -63,18 +63,18 @@ internal static class CommandHelper
 					inheritPermissions = false;
 				}
 			}
-			else if (flag && command.D() is WalrusFileItem)
+			else if (flag && command.GetSource() is WalrusFileItem)
 			{
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(FakeCloudClientACL.Clone(command.D().c()));
+				aclCommand.A(FakeCloudClientACL.Clone(command.GetSource().c()));
 				inheritPermissions = false;
 			}
 			if (inheritPermissions)
 			{
 				Folder parent = copyParameters.GetInheritFrom();
-				if (command.D() is ItemSummary && command.d().f())
+				if (command.GetSource() is ItemSummary && command.GetDestination().f())
 				{
-					parent = command.d();
+					parent = command.GetDestination();
 				}
 				if (parent == null)
 				{
@@ -104,22 +104,22 @@ internal static class CommandHelper
 	{
 		KeepHeadersType keepHeadersType;
 		// A missing header set or SDKDefault falls back to the configured option.
-		if (command.f() == null || command.f().A() == KeepHeadersType.SDKDefault)
+		if (command.GetHeaders() == null || command.GetHeaders().A() == KeepHeadersType.SDKDefault)
 		{
 			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
 		}
 		else
 		{
-			keepHeadersType = command.f().A();
+			keepHeadersType = command.GetHeaders().A();
 		}
 		if (keepHeadersType == KeepHeadersType.LeaveExisting || keepHeadersType == KeepHeadersType.KeepBoth)
 		{
-			if (command.d() is WalrusItem && command.D() is ItemSummary)
+			if (command.GetDestination() is WalrusItem && command.GetSource() is ItemSummary)
 			{
-				CopyParameters copyParameters = command.F() as CopyParameters ?? new CopyParameters();
-				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.D().E() : copyParameters.GetNewName();
+				CopyParameters copyParameters = command.GetParameters() as CopyParameters ?? new CopyParameters();
+				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.GetSource().E() : copyParameters.GetNewName();
 				// The cast throws when the destination child is not a WalrusFileItem.
-				WalrusFileItem fileItem = (WalrusFileItem)command.d().A(key);
+				WalrusFileItem fileItem = (WalrusFileItem)command.GetDestination().A(key);
 				// DefAppType means undecided and is resolved by checking whether the file exists.
 				if (copyParameters.GetState() == ExistState.DefAppType)
 				{
@@ -127,21 +127,21 @@ internal static class CommandHelper
 				}
 				if (copyParameters.GetState() == ExistState.OverwriteExisting)
 				{
-					if (command.f() == null)
+					if (command.GetHeaders() == null)
 					{
 						// With no command headers, the file's whole set is taken.
-						command.A(new HeaderCollection(fileItem.Headers, keepHeadersType));
+						command.SetHeaders(new HeaderCollection(fileItem.Headers, keepHeadersType));
 						return;
 					}
 					foreach (HttpFileHeader value in fileItem.Headers.Values)
 					{
-						if (!command.f().ContainsKey(value.Name))
+						if (!command.GetHeaders().ContainsKey(value.Name))
 						{
-							command.f().Add(value.Name, value);
+							command.GetHeaders().Add(value.Name, value);
 						}
 						else if (keepHeadersType == KeepHeadersType.LeaveExisting)
 						{
-							command.f()[value.Name] = value;
+							command.GetHeaders()[value.Name] = value;
 						}
 					}
 				}

@@ -13,29 +13,29 @@ public class FolderMarkerUpload : ChunkedUploadTask
 	/// </summary>
 	protected override void A()
 	{
-		fZ file = new fZ(base.D().d());
+		fZ file = new fZ(base.GetSource().d());
 		if (file.a())
 		{
-			((ItemSummary)base.D()).A(file.h());
+			((ItemSummary)base.GetSource()).A(file.h());
 		}
 		ActionContext aclCommand;
 		{
 			aclCommand = null;
-			if (base.d() is WalrusItem)
+			if (base.GetDestination() is WalrusItem)
 			{
-				ItemBase target = base.d();
-				if (base.D() is ItemSummary)
+				ItemBase target = base.GetDestination();
+				if (base.GetSource() is ItemSummary)
 				{
 					WalrusFileItem marker;
 					string name;
 					{
-						name = string.Format(StringTable.Text84(), target.d(), base.D().b());
-						marker = new WalrusFileItem(base.d().A(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
+						name = string.Format(StringTable.Text84(), target.d(), base.GetSource().b());
+						marker = new WalrusFileItem(base.GetDestination().A(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
 					}
 					target = marker;
 				}
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(base.e());
+				aclCommand.A(base.GetAcl());
 			}
 		}
 		base.A();

@@ -117,9 +117,7 @@ public class CommandArgs
 
 /// <summary>
 /// A command on items: a source item, a destination folder and its arguments; G runs it (Execute,
-/// which by default runs A, the command's own work). The short names stand for readable ones: D
-/// the source, d the destination, F the parameters, f the headers (A(headers) sets them), e the
-/// access list to apply.
+/// which by default runs A, the command's own work).
 /// </summary>
 public class ConfigurableCommand : ActionContext
 {
@@ -178,17 +176,7 @@ public class ConfigurableCommand : ActionContext
         get { return source; }
     }
 
-    public ItemBase D()
-    {
-        return source;
-    }
-
-    public Folder d()
-    {
-        return destination;
-    }
-
-    public object F()
+    public object GetParameters()
     {
         return args.Parameters;
     }
@@ -198,17 +186,12 @@ public class ConfigurableCommand : ActionContext
         return args.Headers;
     }
 
-    public HeaderCollection f()
-    {
-        return args.Headers;
-    }
-
-    public void A(HeaderCollection headers)
+    public void SetHeaders(HeaderCollection headers)
     {
         args.Headers = headers;
     }
 
-    public CloudClientACL e()
+    public CloudClientACL GetAcl()
     {
         return args.Acl;
     }
@@ -277,7 +260,7 @@ public class ChunkedTaskBase : CommandBase
     protected override void A()
     {
         ItemSummary file = Source as ItemSummary;
-        CopyParameters parameters = F() as CopyParameters;
+        CopyParameters parameters = GetParameters() as CopyParameters;
         string name = parameters == null || string.IsNullOrEmpty(parameters.GetNewName()) ? null : parameters.GetNewName();
         if (file != null)
             file.CopyTo(GetDestination(), name, this);
