@@ -753,13 +753,13 @@ public class StorageClient : StorageClientBase
 		// time is read from the error body. iClockSkew is reset from it and the whole request is
 		// sent again. storageOptions.b() is called before recursing, so the retries are bounded by
 		// what the options permit.
-		if (response != null && response.a().Equals(Status.akd) && storageOptions.A())
+		if (response != null && response.Status.Equals(Status.akd) && storageOptions.A())
 		{
 			// A plain stream has already been consumed by the first send, so the retry is only
 			// made when there was no body or the caller asked to replay it through the getter.
 			if (stream == null || retryWithStream)
 			{
-				string responseBody = response.c();
+				string responseBody = response.Content;
 				Match match = Regex.Match(responseBody, StringTable.Text124(), RegexOptions.Singleline);
 				if (match.Success)
 				{

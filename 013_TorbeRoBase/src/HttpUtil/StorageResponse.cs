@@ -7,7 +7,7 @@ namespace TorbeRo.Base.HttpUtil
     /// <summary>
     /// A storage server's answer: status, headers and body. The body can be taken once as a stream
     /// (<see cref="ResponseStream"/>), or read as text (<see cref="Content"/>, read once and kept)
-    /// or XML. a and c are Status and Content under their other names.
+    /// or XML.
     /// </summary>
     public class StorageResponse
     {
@@ -28,11 +28,6 @@ namespace TorbeRo.Base.HttpUtil
         public Status Status
         {
             get { return status; }
-        }
-
-        public Status a()
-        {
-            return status;
         }
 
         public HeaderMap Headers
@@ -70,11 +65,6 @@ namespace TorbeRo.Base.HttpUtil
                 }
                 return content;
             }
-        }
-
-        public string c()
-        {
-            return Content;
         }
 
         /// <summary>A reader over the body's XML; DTDs are ignored and nothing outside is resolved.</summary>
