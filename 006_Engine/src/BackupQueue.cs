@@ -342,13 +342,13 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            int percents = queue.G();
+            int percents = queue.GetPercentDone();
             // Out-of-range engine values are logged with the counters for diagnosis, then clamped
             // to 0..100. For example, 130 reports as 100 and -5 as 0.
             if (percents <0 || percents >100) {
                 // The engine is queried a second time, so the logged value can differ from the
                 // checked one.
-                Log2.FatalFormat3(StringTable.KN(), new object[] { percents, RetryCount, InitialItemCount, ErrorCount, queue.G() });
+                Log2.FatalFormat3(StringTable.KN(), new object[] { percents, RetryCount, InitialItemCount, ErrorCount, queue.GetPercentDone() });
                 if (percents <0) {
                     percents = 0;
                 }
@@ -364,7 +364,7 @@ public class BackupQueue : IDisposable {
             if(queue == null) {
                 return 0;
             }
-            return queue.D();
+            return queue.GetWaitingCount();
         }
     }
     public long BytesTotal {
@@ -372,7 +372,7 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            return queue.M();
+            return queue.GetTotalBytes();
         }
     }
     public long BytesRemaining {
@@ -380,7 +380,7 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            return queue.m();
+            return queue.GetBytesLeft();
         }
     }
     
@@ -389,7 +389,7 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            return queue.e();
+            return queue.GetFailedCount();
         }
     }
     
@@ -398,7 +398,7 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            return queue.E();
+            return queue.GetRunningCount();
         }
     }
     
@@ -407,7 +407,7 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            return queue.d();
+            return queue.GetSkippedCount();
         }
     }
     
@@ -422,7 +422,7 @@ public class BackupQueue : IDisposable {
             if (queue == null) {
                 return 0;
             }
-            return queue.F();
+            return queue.GetDoneCount();
         }
     }
     /// <summary>
@@ -444,7 +444,7 @@ public class BackupQueue : IDisposable {
         // With no queue yet, only the flag is set, and later ProcessItem calls skip setting
         // IsPaused.
         if (queue != null) {
-            queue.j();
+            queue.CancelRunning();
         }
     }
 
@@ -512,7 +512,7 @@ public class BackupQueue : IDisposable {
     public void Pause() {
         if (queue != null) {
             Log2.Info3(StringTable.KO());
-            queue.k();
+            queue.Pause();
         }        
     }
 
@@ -520,7 +520,7 @@ public class BackupQueue : IDisposable {
     public void Resume() {
         if(queue != null) {
             Log2.Info3(StringTable.Ko());
-            queue.L();
+            queue.Resume();
         }        
     }
 
@@ -530,14 +530,14 @@ public class BackupQueue : IDisposable {
             // The engine's item collection serves as the lock, the same one StartBackupSet holds
             // while adding. Removing inside foreach is allowed only because the loop breaks right
             // after.
-            lock(queue.c()) {
+            lock(queue.GetItems()) {
                 found = false;
-                foreach (QueuedItem item in queue.c()) {
+                foreach (QueuedItem item in queue.GetItems()) {
                     // Ordinal comparison, so case and culture matter. Only the first match is
                     // removed.
                     if (string.CompareOrdinal(item.b().eb().CR(), backupSetId) == 0) {
                         Log2.InfoFormat4(StringTable.KP(), item.b().eb().CR());
-                        queue.c().Remove(item);
+                        queue.GetItems().Remove(item);
                         found = true;
                         break;
                     }
@@ -576,7 +576,7 @@ public class BackupQueue : IDisposable {
                     }
                 }                
             }
-            queue.K();
+            queue.RetryFailed();
         }        
     }
     /// <summary>
@@ -736,8 +736,8 @@ public class BackupQueue : IDisposable {
     /// folders through ConnectionRequested, every other item through CloseConnectionRequested.
     /// </summary>
     private void BackupSetProcessed(BackupItem2 backupSet, BaseCommandArgs backupSetId) {
-        lock (queue.c()) {
-            foreach (QueuedItem item in queue.c()) {
+        lock (queue.GetItems()) {
+            foreach (QueuedItem item in queue.GetItems()) {
                 if (Equals(item.b().ea(), backupSetId) && item.a() != QueueItemStatus.Done) {
                     return;
                 }
@@ -798,13 +798,13 @@ public class BackupQueue : IDisposable {
         // The engine is created and wired on first use. Dispose detaches the same handlers.
         if (queue == null) {
             queue = QueueManager.A().A(true, true);
-            queue.h();            
-            queue.A(new QueueEventHandler(OperationRestarted));
-            queue.A(new ItemStatusHandler(StartOperations));
+            queue.Start();            
+            queue.AddRestartedHandler(new QueueEventHandler(OperationRestarted));
+            queue.AddStatusChangedHandler(new ItemStatusHandler(StartOperations));
             // The same handler is subscribed to both item status and item exception events.
-            queue.A(new ItemExceptionHandler(StartOperations));
-            queue.B(new ItemExceptionHandler(UpdateQueue));           
-            queue.B(new EventHandler(NotifyOperationToPerform));
+            queue.AddItemFailedHandler(new ItemExceptionHandler(StartOperations));
+            queue.AddQueueUpdatedHandler(new ItemExceptionHandler(UpdateQueue));           
+            queue.AddIdleHandler(new EventHandler(NotifyOperationToPerform));
         }      
         // Returns after the queue has been created, so the counters report from it even when
         // nothing was enqueued.
@@ -822,8 +822,8 @@ public class BackupQueue : IDisposable {
 
         // Held on the same collection RemoveItem locks, so enqueueing and removal do not
         // interleave.
-        lock(queue.c()) {
-            queue.A(queuedItems);
+        lock(queue.GetItems()) {
+            queue.AddAndRun(queuedItems);
             queuedAt = null;
         }
     }
@@ -875,11 +875,11 @@ public class BackupQueue : IDisposable {
     public void Dispose() {
         try {
             if (queue != null) {
-                queue.a(new QueueEventHandler(OperationRestarted));
-                queue.a(new ItemStatusHandler(StartOperations));
-                queue.a(new ItemExceptionHandler(StartOperations));
-                queue.b(new ItemExceptionHandler(UpdateQueue));
-                queue.b(new EventHandler(NotifyOperationToPerform));               
+                queue.RemoveRestartedHandler(new QueueEventHandler(OperationRestarted));
+                queue.RemoveStatusChangedHandler(new ItemStatusHandler(StartOperations));
+                queue.RemoveItemFailedHandler(new ItemExceptionHandler(StartOperations));
+                queue.RemoveQueueUpdatedHandler(new ItemExceptionHandler(UpdateQueue));
+                queue.RemoveIdleHandler(new EventHandler(NotifyOperationToPerform));               
             }
             
             // The dictionary is read without itemsLock. Exceptions from engine unsubscription or

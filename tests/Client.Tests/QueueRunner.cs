@@ -16,12 +16,12 @@ namespace Client.Tests
             List<BackupCommand> commands = factory.CreateTransferCommands(request);
             QueueEngine queue = QueueManager.A().A(true, true);
             var idle = new ManualResetEvent(false);
-            queue.h();
-            queue.B(new EventHandler((s, e) => idle.Set()));
+            queue.Start();
+            queue.AddIdleHandler(new EventHandler((s, e) => idle.Set()));
             var items = commands.Select(c => new QueuedItem(c, false)).ToList();
-            lock (queue.c())
+            lock (queue.GetItems())
             {
-                queue.A(items);
+                queue.AddAndRun(items);
             }
             Assert.True(idle.WaitOne(TimeSpan.FromMinutes(2)), "queue did not finish");
             return items;

@@ -36,30 +36,30 @@ namespace TorbeRo.Client.Command.CommandQueue
 
         #region events
 
-        public void A(QueueEventHandler handler) { restarted += handler; }
-        public void a(QueueEventHandler handler) { restarted -= handler; }
-        public void A(ItemStatusHandler handler) { statusChanged += handler; }
-        public void a(ItemStatusHandler handler) { statusChanged -= handler; }
+        public void AddRestartedHandler(QueueEventHandler handler) { restarted += handler; }
+        public void RemoveRestartedHandler(QueueEventHandler handler) { restarted -= handler; }
+        public void AddStatusChangedHandler(ItemStatusHandler handler) { statusChanged += handler; }
+        public void RemoveStatusChangedHandler(ItemStatusHandler handler) { statusChanged -= handler; }
         /// <summary>Adds a handler for an item that failed.</summary>
-        public void A(ItemExceptionHandler handler) { itemFailed += handler; }
-        public void a(ItemExceptionHandler handler) { itemFailed -= handler; }
+        public void AddItemFailedHandler(ItemExceptionHandler handler) { itemFailed += handler; }
+        public void RemoveItemFailedHandler(ItemExceptionHandler handler) { itemFailed -= handler; }
         /// <summary>Adds a handler for any change of the queue.</summary>
-        public void B(ItemExceptionHandler handler) { queueUpdated += handler; }
-        public void b(ItemExceptionHandler handler) { queueUpdated -= handler; }
+        public void AddQueueUpdatedHandler(ItemExceptionHandler handler) { queueUpdated += handler; }
+        public void RemoveQueueUpdatedHandler(ItemExceptionHandler handler) { queueUpdated -= handler; }
         /// <summary>Adds a handler for "nothing left to run".</summary>
-        public void B(EventHandler handler) { idle += handler; }
-        public void b(EventHandler handler) { idle -= handler; }
+        public void AddIdleHandler(EventHandler handler) { idle += handler; }
+        public void RemoveIdleHandler(EventHandler handler) { idle -= handler; }
 
         #endregion
 
         /// <summary>The queued items; lock it while changing it.</summary>
-        public List<QueuedItem> c()
+        public List<QueuedItem> GetItems()
         {
             return items;
         }
 
         /// <summary>Starts running items.</summary>
-        public void h()
+        public void Start()
         {
             lock (items)
             {
@@ -69,7 +69,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Adds items and runs them.</summary>
-        public void A(List<QueuedItem> newItems)
+        public void AddAndRun(List<QueuedItem> newItems)
         {
             lock (items)
             {
@@ -124,7 +124,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Percent of the bytes (or, without bytes, of the items) that are done.</summary>
-        public int G()
+        public int GetPercentDone()
         {
             lock (counterLock)
             {
@@ -145,10 +145,10 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Items waiting to run.</summary>
-        public int D() { return Count(QueueItemStatus.Waiting); }
+        public int GetWaitingCount() { return Count(QueueItemStatus.Waiting); }
 
         /// <summary>Bytes of all items.</summary>
-        public long M()
+        public long GetTotalBytes()
         {
             lock (counterLock)
             {
@@ -157,7 +157,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Bytes not moved yet.</summary>
-        public long m()
+        public long GetBytesLeft()
         {
             lock (counterLock)
             {
@@ -166,19 +166,19 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Items that failed.</summary>
-        public int e() { return Count(QueueItemStatus.Error); }
+        public int GetFailedCount() { return Count(QueueItemStatus.Error); }
 
         /// <summary>Items running now.</summary>
-        public int E() { return Count(QueueItemStatus.Processing) + Count(QueueItemStatus.Preparing); }
+        public int GetRunningCount() { return Count(QueueItemStatus.Processing) + Count(QueueItemStatus.Preparing); }
 
         /// <summary>Items skipped.</summary>
-        public int d() { return Count(QueueItemStatus.Skipped); }
+        public int GetSkippedCount() { return Count(QueueItemStatus.Skipped); }
 
         /// <summary>Items done.</summary>
-        public int F() { return Count(QueueItemStatus.Done); }
+        public int GetDoneCount() { return Count(QueueItemStatus.Done); }
 
         /// <summary>Cancels running items; waiting items are cancelled too when the engine stops on cancel.</summary>
-        public void j()
+        public void CancelRunning()
         {
             List<QueuedItem> dropped = new List<QueuedItem>();
             lock (items)
@@ -204,7 +204,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Pauses: running items finish, no new ones start.</summary>
-        public void k()
+        public void Pause()
         {
             lock (items)
             {
@@ -213,7 +213,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Resumes after a pause.</summary>
-        public void L()
+        public void Resume()
         {
             lock (items)
             {
@@ -223,7 +223,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Runs the failed and cancelled items again.</summary>
-        public void K()
+        public void RetryFailed()
         {
             int count = 0;
             lock (items)
