@@ -99,7 +99,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             }
         }
 
-        public string SaveVmConfig(um snapshot)
+        public string SaveVmConfig(VMwareSnapshot snapshot)
         {
             VMConfigESXi vmConfig = snapshot.C();
 
@@ -213,7 +213,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
     }
 
-    private string GetOrderIdVmFilter(uO connection)
+    private string GetOrderIdVmFilter(VMwareConnection connection)
     {
         string result = null;
         // Uses the host-provided snapshot name when one is available, otherwise a name built from
@@ -236,7 +236,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// <param name="connection">Connection to the host</param>
     /// <param name="vm">VM</param>
     /// <param name="vmSession">Information about vmware backup</param>
-    private void BackupVMApplyChanges(uO connection, uR vm, VmBackupSession vmSession)
+    private void BackupVMApplyChanges(VMwareConnection connection, IVMwareVirtualMachine vm, VmBackupSession vmSession)
     {
         var cancelable = CancelToken as IBackupCancellation;
         EventHandler<TorbeRo.Backup.VM.ProgressEventArgs2> progressChanged = ChangedHandler;
@@ -247,21 +247,21 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
         ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
 
-        ur virtualMachine = (ur)vm;
+        VMwareVirtualMachine virtualMachine = (VMwareVirtualMachine)vm;
         String orderId = GetOrderIdVmFilter(connection);
-        string vmName = ((uR)virtualMachine).hD();
+        string vmName = ((IVMwareVirtualMachine)virtualMachine).hD();
 
         // A snapshot with this orderId can survive from an earlier run that stopped before
         // cleanup; it is removed first so only one snapshot with the name exists when a new one is
         // created.
-        um snapshot = (um)((uR)virtualMachine).hg(orderId);
+        VMwareSnapshot snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).hg(orderId);
 
         if (snapshot != null)
         {
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strDeletingSnapshot, orderId);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-            ((uR)virtualMachine).hG((uM)snapshot, false, CancelToken);
+            ((IVMwareVirtualMachine)virtualMachine).hG((IVMwareSnapshot)snapshot, false, CancelToken);
         }
         CheckCancellation();
 
@@ -269,19 +269,19 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
         // Created after the old snapshot is removed; everything from here to the end of the try is
         // covered by the finally that removes it again.
-        snapshot = (um)((uR)virtualMachine).hF(orderId, CancelToken);
+        snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).hF(orderId, CancelToken);
 
         try
         {
             string snapshotName = virtualMachine.b();
 
-            var vmSnapshotFiles = new List<uk>();
+            var vmSnapshotFiles = new List<DiskToBackup>();
 
             CheckCancellation();
 
-            foreach (uK snapshotFile in snapshot.b())
+            foreach (ISnapshotDiskFile snapshotFile in snapshot.b())
             {
-                vmSnapshotFiles.Add(new uk(((uj)snapshotFile).HX(), ((uj)snapshotFile).Hx()));
+                vmSnapshotFiles.Add(new DiskToBackup(((SnapshotDiskFile)snapshotFile).HX(), ((SnapshotDiskFile)snapshotFile).Hx()));
             }
 
             var vmConfigTmpFile = vmSession.SaveVmConfig(snapshot);
@@ -294,7 +294,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                 Log2.Info(Localization.LogMessages.bP(), new object[] { vm, file.a(), snapshotName, file.A() });
 
-                var easyStream = new uq(EsxiPlan.ConnectionHost,
+                var easyStream = new SnapshotDiskStream(EsxiPlan.ConnectionHost,
                                         EsxiPlan.Login,
                                         EsxiPlan.Password,
                                         EsxiPlan.Port,
@@ -439,8 +439,8 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strConnectingTo, EsxiPlan.ConnectionHost);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-            un connDel = new un();
-            ui connectionDel = (ui)((uN)connDel).ha();
+            VMwareConnectionFactory connDel = new VMwareConnectionFactory();
+            VMwareConnectionSettings connectionDel = (VMwareConnectionSettings)((IVMwareConnectionFactory)connDel).ha();
             connectionDel.A(EsxiPlan.ConnectionHost);
             connectionDel.a(EsxiPlan.Login);
             connectionDel.B(EsxiPlan.Password);
@@ -454,18 +454,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // The snapshot is removed over a new connection because the one passed in may be stale
             // or broken after a long upload or a failure; the orderId-named snapshot is looked up
             // again rather than reusing the earlier reference.
-            using (uO connectionDel2 = ((uN)connDel).hA((uI)connectionDel))
+            using (VMwareConnection connectionDel2 = ((IVMwareConnectionFactory)connDel).hA((IVMwareConnectionSettings)connectionDel))
             {
-                ul conn = (ul)connectionDel2.A(EsxiPlan.Host, CancelToken);
+                EsxiHost conn = (EsxiHost)connectionDel2.A(EsxiPlan.Host, CancelToken);
 
-                List<uR> virtualMachinesDel = ((uL)conn).HY((ICancelable)c);
+                List<IVMwareVirtualMachine> virtualMachinesDel = ((IEsxiHost)conn).HY((ICancelable)c);
 
                 // Single throws if the fresh connection lists no machine with this name or more
                 // than one, so a renamed or duplicated VM fails here inside finally and replaces
                 // any exception from the backup body.
-                ur v = (ur)virtualMachinesDel.Single(machine => machine.hD() == vmName);
+                VMwareVirtualMachine v = (VMwareVirtualMachine)virtualMachinesDel.Single(machine => machine.hD() == vmName);
 
-                snapshot = (um)((uR)v).hg(orderId);
+                snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)v).hg(orderId);
 
                 if (snapshot != null)
                 {
@@ -475,9 +475,9 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                     // When the plan was cancelled a different removal call is taken than on the
                     // normal path, and both use the fresh controller, never the cancelled token.
                     if (CancelToken != null && CancelToken.Cancelled)
-                        v.A((uM)snapshot, false, (ICancelable)c);
+                        v.A((IVMwareSnapshot)snapshot, false, (ICancelable)c);
                     else
-                        ((uR)v).hG((uM)snapshot, false, (ICancelable)c);
+                        ((IVMwareVirtualMachine)v).hG((IVMwareSnapshot)snapshot, false, (ICancelable)c);
                 }
             }
 
@@ -490,7 +490,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// Errors are caught per machine so one failing VM does not stop the others; the message is
     /// stored as the session Name, which later marks the machine as failed in the report.
     /// </summary>
-    private void BackupVirtualMachine(uO connection, uR machine)
+    private void BackupVirtualMachine(VMwareConnection connection, IVMwareVirtualMachine machine)
     {
         VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), FormatHelper.B(DateTime.UtcNow), CancelToken);
         _vmSnapshots.Add(vmSession);
@@ -519,10 +519,10 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// machines remain. A new connection is opened for every call, so the host's machine list is
     /// read again each pass and a name is never backed up twice in one run.
     /// </summary>
-    private uR FindMachine(uO connection, List<string> backupedMachines)
+    private IVMwareVirtualMachine FindMachine(VMwareConnection connection, List<string> backupedMachines)
     {
-        ul esxi = (ul)connection.A(EsxiPlan.Host, CancelToken);
-        foreach (uR machine in ((uL)esxi).HY(CancelToken))
+        EsxiHost esxi = (EsxiHost)connection.A(EsxiPlan.Host, CancelToken);
+        foreach (IVMwareVirtualMachine machine in ((IEsxiHost)esxi).HY(CancelToken))
         {
             bool add = false;
             if (EsxiPlan.VMBackupType == VMBackupTypes.All)
@@ -585,14 +585,14 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             // Get connection for backup pass
             #region Get connection
-            un connectionFactory = new un();
-            ui connectionSettings = (ui)((uN)connectionFactory).ha();
+            VMwareConnectionFactory connectionFactory = new VMwareConnectionFactory();
+            VMwareConnectionSettings connectionSettings = (VMwareConnectionSettings)((IVMwareConnectionFactory)connectionFactory).ha();
             connectionSettings.A(EsxiPlan.ConnectionHost);
             connectionSettings.a(EsxiPlan.Login);
             connectionSettings.B(EsxiPlan.Password);
             #endregion
 
-            using (uO connection = ((uN)connectionFactory).hA((uI)connectionSettings))
+            using (VMwareConnection connection = ((IVMwareConnectionFactory)connectionFactory).hA((IVMwareConnectionSettings)connectionSettings))
             {
                 if (String.IsNullOrEmpty(_vmwareVersion))
                 {

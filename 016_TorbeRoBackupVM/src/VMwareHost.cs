@@ -12,25 +12,25 @@ using TorbeRo.Base.StreamImpl;
 namespace TorbeRo.Backup.VM
 {
     /// <summary>Creates connections to VMware hosts.</summary>
-    public interface uN
+    public interface IVMwareConnectionFactory
     {
         /// <summary>New, empty connection settings.</summary>
-        uI ha();
+        IVMwareConnectionSettings ha();
 
         /// <summary>Opens a connection with the settings (the host answers the login).</summary>
-        uO hA(uI settings);
+        VMwareConnection hA(IVMwareConnectionSettings settings);
     }
 
     /// <summary>Settings of a connection to a VMware host.</summary>
-    public interface uI
+    public interface IVMwareConnectionSettings
     {
     }
 
     /// <summary>A VMware host of a connection.</summary>
-    public interface uL
+    public interface IEsxiHost
     {
         /// <summary>The virtual machines of the host.</summary>
-        List<uR> HY(ICancelable cancelable);
+        List<IVMwareVirtualMachine> HY(ICancelable cancelable);
 
         /// <summary>The names of the host's datastores.</summary>
         List<string> GetDatastores();
@@ -40,7 +40,7 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A virtual machine.</summary>
-    public interface uR
+    public interface IVMwareVirtualMachine
     {
         /// <summary>The machine's name.</summary>
         string hD();
@@ -48,37 +48,37 @@ namespace TorbeRo.Backup.VM
         VMPowerStates he();
 
         /// <summary>The machine's snapshot of that name, or null.</summary>
-        uM hg(string name);
+        IVMwareSnapshot hg(string name);
 
         /// <summary>Takes a snapshot of the machine under that name and returns it.</summary>
-        uM hF(string name, ICancelable cancelable);
+        IVMwareSnapshot hF(string name, ICancelable cancelable);
 
         /// <summary>Removes the snapshot (with its children when removeChildren is set).</summary>
-        void hG(uM snapshot, bool removeChildren, ICancelable cancelable);
+        void hG(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable);
     }
 
     /// <summary>A snapshot of a virtual machine.</summary>
-    public interface uM
+    public interface IVMwareSnapshot
     {
     }
 
     /// <summary>A file of a snapshot.</summary>
-    public interface uK
+    public interface ISnapshotDiskFile
     {
     }
 
     /// <summary>The connection factory.</summary>
-    public class un : uN
+    public class VMwareConnectionFactory : IVMwareConnectionFactory
     {
-        public uI ha()
+        public IVMwareConnectionSettings ha()
         {
-            return new ui();
+            return new VMwareConnectionSettings();
         }
 
-        public uO hA(uI settings)
+        public VMwareConnection hA(IVMwareConnectionSettings settings)
         {
-            var s = (ui)settings;
-            var connection = new uO(new HostClient(s.Host, s.Login, s.Password), s.Host);
+            var s = (VMwareConnectionSettings)settings;
+            var connection = new VMwareConnection(new HostClient(s.Host, s.Login, s.Password), s.Host);
             // The login is checked at once, so a wrong host or password fails here.
             connection.a();
             return connection;
@@ -86,7 +86,7 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>Host, login and password of a connection.</summary>
-    public class ui : uI
+    public class VMwareConnectionSettings : IVMwareConnectionSettings
     {
         internal string Host { get; private set; }
         internal string Login { get; private set; }
@@ -109,12 +109,12 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>What a host says about itself: its name and its VMware version.</summary>
-    public class up
+    public class VMwareHostInfo
     {
         private readonly string name;
         private readonly string version;
 
-        internal up(string name, string version)
+        internal VMwareHostInfo(string name, string version)
         {
             this.name = name;
             this.version = version;
@@ -133,22 +133,22 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>An open connection to a VMware host (ESXi, or vCenter with its ESXi hosts).</summary>
-    public class uO : IDisposable
+    public class VMwareConnection : IDisposable
     {
         private readonly HostClient client;
         private readonly string server;
 
-        internal uO(HostClient client, string server)
+        internal VMwareConnection(HostClient client, string server)
         {
             this.client = client;
             this.server = server;
         }
 
         /// <summary>About the host: its name and version.</summary>
-        public up a()
+        public VMwareHostInfo a()
         {
             string[] fields = client.Read("GET", "about")[0];
-            return new up(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
+            return new VMwareHostInfo(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
         }
 
         /// <summary>True when the server is a vCenter (its about names the API type VirtualCenter).</summary>
@@ -171,10 +171,10 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The ESXi host of that name behind this connection.</summary>
-        public uL A(string host, ICancelable cancelable)
+        public IEsxiHost A(string host, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
-            return new ul(client, host);
+            return new EsxiHost(client, host);
         }
 
         /// <summary>
@@ -202,22 +202,22 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>An ESXi host.</summary>
-    public class ul : uL
+    public class EsxiHost : IEsxiHost
     {
         private readonly HostClient client;
         private readonly string host;
 
-        internal ul(HostClient client, string host)
+        internal EsxiHost(HostClient client, string host)
         {
             this.client = client;
             this.host = host;
         }
 
-        public List<uR> HY(ICancelable cancelable)
+        public List<IVMwareVirtualMachine> HY(ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             return client.Read("GET", "vms" + HostClient.Query("host", host))
-                .Select(f => (uR)new ur(client, f[0], f[1], (VMPowerStates)Enum.Parse(typeof(VMPowerStates), f[2], true)))
+                .Select(f => (IVMwareVirtualMachine)new VMwareVirtualMachine(client, f[0], f[1], (VMPowerStates)Enum.Parse(typeof(VMPowerStates), f[2], true)))
                 .ToList();
         }
 
@@ -233,14 +233,14 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A virtual machine of a host.</summary>
-    public class ur : uR
+    public class VMwareVirtualMachine : IVMwareVirtualMachine
     {
         private readonly HostClient client;
         private readonly string id;
         private readonly string name;
         private readonly VMPowerStates powerState;
 
-        internal ur(HostClient client, string id, string name, VMPowerStates powerState)
+        internal VMwareVirtualMachine(HostClient client, string id, string name, VMPowerStates powerState)
         {
             this.client = client;
             this.id = id;
@@ -264,21 +264,21 @@ namespace TorbeRo.Backup.VM
             return id;
         }
 
-        public uM hg(string snapshotName)
+        public IVMwareSnapshot hg(string snapshotName)
         {
             List<string[]> names = client.Read("GET", "vm/snapshots" + HostClient.Query("vm", id));
-            return names.Any(f => f[0] == snapshotName) ? new um(client, id, snapshotName) : null;
+            return names.Any(f => f[0] == snapshotName) ? new VMwareSnapshot(client, id, snapshotName) : null;
         }
 
-        public uM hF(string snapshotName, ICancelable cancelable)
+        public IVMwareSnapshot hF(string snapshotName, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             client.Read("POST", "vm/snapshot/create" + HostClient.Query("vm", id, "name", snapshotName));
             HostClient.ReportDone(cancelable);
-            return new um(client, id, snapshotName);
+            return new VMwareSnapshot(client, id, snapshotName);
         }
 
-        public void hG(uM snapshot, bool removeChildren, ICancelable cancelable)
+        public void hG(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             A(snapshot, removeChildren, cancelable);
@@ -287,9 +287,9 @@ namespace TorbeRo.Backup.VM
         /// <summary>
         /// Removes the snapshot whatever the state of cancelable (the removal after a cancelled run).
         /// </summary>
-        public void A(uM snapshot, bool removeChildren, ICancelable cancelable)
+        public void A(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
         {
-            client.Read("POST", "vm/snapshot/remove" + HostClient.Query("vm", id, "name", ((um)snapshot).Name, "children", removeChildren ? "1" : "0"));
+            client.Read("POST", "vm/snapshot/remove" + HostClient.Query("vm", id, "name", ((VMwareSnapshot)snapshot).Name, "children", removeChildren ? "1" : "0"));
             HostClient.ReportDone(cancelable);
         }
 
@@ -300,12 +300,12 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A snapshot of a virtual machine.</summary>
-    public class um : uM
+    public class VMwareSnapshot : IVMwareSnapshot
     {
         private readonly HostClient client;
         private readonly string vmId;
 
-        internal um(HostClient client, string vmId, string name)
+        internal VMwareSnapshot(HostClient client, string vmId, string name)
         {
             this.client = client;
             this.vmId = vmId;
@@ -334,21 +334,21 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The disk files of the snapshot.</summary>
-        public IEnumerable<uK> b()
+        public IEnumerable<ISnapshotDiskFile> b()
         {
             return client.Read("GET", "vm/snapshot/files" + HostClient.Query("vm", vmId, "name", Name))
-                .Select(f => (uK)new uj(f[0], f[1]))
+                .Select(f => (ISnapshotDiskFile)new SnapshotDiskFile(f[0], f[1]))
                 .ToList();
         }
     }
 
     /// <summary>A disk file of a snapshot: its file name and its path on the datastore.</summary>
-    public class uj : uK
+    public class SnapshotDiskFile : ISnapshotDiskFile
     {
         private readonly string fileName;
         private readonly string datastorePath;
 
-        internal uj(string fileName, string datastorePath)
+        internal SnapshotDiskFile(string fileName, string datastorePath)
         {
             this.fileName = fileName;
             this.datastorePath = datastorePath;
@@ -368,12 +368,12 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A disk to back up: the name it is stored under and its path on the datastore.</summary>
-    public class uk
+    public class DiskToBackup
     {
         private readonly string localPath;
         private readonly string remotePath;
 
-        public uk(string localPath, string remotePath)
+        public DiskToBackup(string localPath, string remotePath)
         {
             this.localPath = localPath;
             this.remotePath = remotePath;

@@ -46,10 +46,10 @@ public class VMwareHostTests : IDisposable
         return port;
     }
 
-    private uO Connect(string password)
+    private VMwareConnection Connect(string password)
     {
-        uN factory = new un();
-        var settings = (ui)factory.ha();
+        IVMwareConnectionFactory factory = new VMwareConnectionFactory();
+        var settings = (VMwareConnectionSettings)factory.ha();
         settings.A("127.0.0.1:" + webPort);
         settings.a("root");
         settings.B(password);
@@ -59,19 +59,19 @@ public class VMwareHostTests : IDisposable
     [Fact]
     public void SnapshotDisksAreReadWholeAndTheSnapshotIsRemoved()
     {
-        using (uO connection = Connect("vmware"))
+        using (VMwareConnection connection = Connect("vmware"))
         {
             Assert.Equal("6.7.0", connection.a().A());
-            var vm = (ur)((uL)connection.A("127.0.0.1", null)).HY(null).Single(m => m.hD() == "web01");
-            Assert.Equal(VMPowerStates.PoweredOn, ((uR)vm).he());
+            var vm = (VMwareVirtualMachine)((IEsxiHost)connection.A("127.0.0.1", null)).HY(null).Single(m => m.hD() == "web01");
+            Assert.Equal(VMPowerStates.PoweredOn, ((IVMwareVirtualMachine)vm).he());
 
-            var snapshot = (um)((uR)vm).hF("backup", new CancellationController());
+            var snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)vm).hF("backup", new CancellationController());
             VMConfigESXi config = snapshot.C();
             Assert.Equal(2, config.Disks.Count);
 
-            foreach (uj file in snapshot.b())
+            foreach (SnapshotDiskFile file in snapshot.b())
             {
-                using (var disk = new uq("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.b(), file.Hx(), 65536, null))
+                using (var disk = new SnapshotDiskStream("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.b(), file.Hx(), 65536, null))
                 {
                     var copy = new MemoryStream();
                     disk.CopyTo(copy);
@@ -80,21 +80,21 @@ public class VMwareHostTests : IDisposable
                 }
             }
 
-            ((uR)vm).hG(snapshot, false, null);
-            Assert.Null(((uR)vm).hg("backup"));
+            ((IVMwareVirtualMachine)vm).hG(snapshot, false, null);
+            Assert.Null(((IVMwareVirtualMachine)vm).hg("backup"));
         }
     }
 
     [Fact]
     public void ACancelledReadStops()
     {
-        using (uO connection = Connect("vmware"))
+        using (VMwareConnection connection = Connect("vmware"))
         {
-            var vm = (ur)((uL)connection.A("127.0.0.1", null)).HY(null).First();
-            var snapshot = (um)((uR)vm).hF("backup", null);
-            uj file = snapshot.b().Cast<uj>().First();
+            var vm = (VMwareVirtualMachine)((IEsxiHost)connection.A("127.0.0.1", null)).HY(null).First();
+            var snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)vm).hF("backup", null);
+            SnapshotDiskFile file = snapshot.b().Cast<SnapshotDiskFile>().First();
             var cancel = new CancellationController();
-            using (var disk = new uq("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.b(), file.Hx(), 65536, cancel))
+            using (var disk = new SnapshotDiskStream("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.b(), file.Hx(), 65536, cancel))
             {
                 cancel.Cancel();
                 Assert.Throws<OperationCanceledException>(() => disk.Read(new byte[10], 0, 10));

@@ -13,17 +13,17 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
     /// </summary>
     internal class VmInstance : IDisposable
     {
-        private readonly uO _connection;
+        private readonly VMwareConnection _connection;
 
-        private VmInstance(uO connection)
+        private VmInstance(VMwareConnection connection)
         {
             _connection = connection;
         }
 
         public static VmInstance Create(string host, string login, string password)
         {
-            uN factory = new un();
-            ui settings = (ui)factory.ha();
+            IVMwareConnectionFactory factory = new VMwareConnectionFactory();
+            VMwareConnectionSettings settings = (VMwareConnectionSettings)factory.ha();
             settings.A(host);
             settings.a(login);
             settings.B(password);

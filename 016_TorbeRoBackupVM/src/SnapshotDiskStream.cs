@@ -11,7 +11,7 @@ namespace TorbeRo.Backup.VM
     /// with OperationCanceledException once cancelable is cancelled; progress of the read goes to
     /// cancelable when it is an IBackupCancellation.
     /// </summary>
-    public class uq : Stream
+    public class SnapshotDiskStream : Stream
     {
         private readonly ICancelable cancelable;
         private readonly int bufferSize;
@@ -20,7 +20,7 @@ namespace TorbeRo.Backup.VM
         private readonly long length;
         private long position;
 
-        public uq(string host, string login, string password, int port, string vmId, string datastorePath, int bufferSize, ICancelable cancelable)
+        public SnapshotDiskStream(string host, string login, string password, int port, string vmId, string datastorePath, int bufferSize, ICancelable cancelable)
         {
             this.cancelable = cancelable;
             this.bufferSize = bufferSize;
