@@ -101,7 +101,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
         public string SaveVmConfig(VMwareSnapshot snapshot)
         {
-            VMConfigESXi vmConfig = snapshot.C();
+            VMConfigESXi vmConfig = snapshot.GetConfig();
 
             var tmpFileName = PathBuilder.b();
 
@@ -218,7 +218,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         string result = null;
         // Uses the host-provided snapshot name when one is available, otherwise a name built from
         // the plan ID, so the same plan always finds its own snapshot.
-        if (connection.hB(ref result))
+        if (connection.TryGetSnapshotName(ref result))
         {
             return result;
         }
@@ -245,67 +245,67 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             cancelable.B(progressChanged);
         }
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.GetName());
 
         VMwareVirtualMachine virtualMachine = (VMwareVirtualMachine)vm;
         String orderId = GetOrderIdVmFilter(connection);
-        string vmName = ((IVMwareVirtualMachine)virtualMachine).hD();
+        string vmName = ((IVMwareVirtualMachine)virtualMachine).GetName();
 
         // A snapshot with this orderId can survive from an earlier run that stopped before
         // cleanup; it is removed first so only one snapshot with the name exists when a new one is
         // created.
-        VMwareSnapshot snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).hg(orderId);
+        VMwareSnapshot snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).FindSnapshot(orderId);
 
         if (snapshot != null)
         {
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strDeletingSnapshot, orderId);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-            ((IVMwareVirtualMachine)virtualMachine).hG((IVMwareSnapshot)snapshot, false, CancelToken);
+            ((IVMwareVirtualMachine)virtualMachine).RemoveSnapshot((IVMwareSnapshot)snapshot, false, CancelToken);
         }
         CheckCancellation();
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.GetName());
 
         // Created after the old snapshot is removed; everything from here to the end of the try is
         // covered by the finally that removes it again.
-        snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).hF(orderId, CancelToken);
+        snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).CreateSnapshot(orderId, CancelToken);
 
         try
         {
-            string snapshotName = virtualMachine.b();
+            string snapshotName = virtualMachine.GetId();
 
             var vmSnapshotFiles = new List<DiskToBackup>();
 
             CheckCancellation();
 
-            foreach (ISnapshotDiskFile snapshotFile in snapshot.b())
+            foreach (ISnapshotDiskFile snapshotFile in snapshot.GetDiskFiles())
             {
-                vmSnapshotFiles.Add(new DiskToBackup(((SnapshotDiskFile)snapshotFile).HX(), ((SnapshotDiskFile)snapshotFile).Hx()));
+                vmSnapshotFiles.Add(new DiskToBackup(((SnapshotDiskFile)snapshotFile).GetFileName(), ((SnapshotDiskFile)snapshotFile).GetDatastorePath()));
             }
 
             var vmConfigTmpFile = vmSession.SaveVmConfig(snapshot);
 
             // Called once before the disk uploads start, and not again per file.
-            connection.hb();
+            connection.KeepSessionAlive();
             foreach (var file in vmSnapshotFiles)
             {
                 CheckCancellation();
 
-                Log2.Info(Localization.LogMessages.bP(), new object[] { vm, file.a(), snapshotName, file.A() });
+                Log2.Info(Localization.LogMessages.bP(), new object[] { vm, file.GetStoredName(), snapshotName, file.GetDatastorePath() });
 
                 var easyStream = new SnapshotDiskStream(EsxiPlan.ConnectionHost,
                                         EsxiPlan.Login,
                                         EsxiPlan.Password,
                                         EsxiPlan.Port,
                                         snapshotName,
-                                        file.A(),
+                                        file.GetDatastorePath(),
                                         EngineSettings.Instance.VMBufferSize,
                                         CancelToken);
 
                 ParentFolder parentFolder = null;
-                var localPath = file.a();
-                var fileVersionHistoryPath = dg.A(true, EsxiPlan.Host, vm.hD(), localPath);
+                var localPath = file.GetStoredName();
+                var fileVersionHistoryPath = dg.A(true, EsxiPlan.Host, vm.GetName(), localPath);
 
                 VmRestoreEvent fileItem;
                 // If the upload call throws, the ESXi stream is closed here because nothing else
@@ -313,7 +313,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 try
                 {
                     parentFolder = BackupJob2.b(fileVersionHistoryPath);
-                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.a(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(Ge));
+                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.GetStoredName(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(Ge));
                 }
                 catch
                 {
@@ -348,7 +348,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             // The VM configuration goes through Context, not FileBackup, and is stored under the
             // host and VM path without a disk name.
-            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, dg.A(true, EsxiPlan.Host, vm.hD()), false);
+            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, dg.A(true, EsxiPlan.Host, vm.GetName()), false);
             vmSession.AddVmFile(fileItemVM);
 
             if (!IsInterrupted())
@@ -440,10 +440,10 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
             VMwareConnectionFactory connDel = new VMwareConnectionFactory();
-            VMwareConnectionSettings connectionDel = (VMwareConnectionSettings)((IVMwareConnectionFactory)connDel).ha();
-            connectionDel.A(EsxiPlan.ConnectionHost);
-            connectionDel.a(EsxiPlan.Login);
-            connectionDel.B(EsxiPlan.Password);
+            VMwareConnectionSettings connectionDel = (VMwareConnectionSettings)((IVMwareConnectionFactory)connDel).CreateSettings();
+            connectionDel.SetHost(EsxiPlan.ConnectionHost);
+            connectionDel.SetLogin(EsxiPlan.Login);
+            connectionDel.SetPassword(EsxiPlan.Password);
 
             // A separate cancellation controller is used so snapshot removal still runs after the
             // plan's token has been cancelled; passing CancelToken here would abort the cleanup
@@ -454,18 +454,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // The snapshot is removed over a new connection because the one passed in may be stale
             // or broken after a long upload or a failure; the orderId-named snapshot is looked up
             // again rather than reusing the earlier reference.
-            using (VMwareConnection connectionDel2 = ((IVMwareConnectionFactory)connDel).hA((IVMwareConnectionSettings)connectionDel))
+            using (VMwareConnection connectionDel2 = ((IVMwareConnectionFactory)connDel).Connect((IVMwareConnectionSettings)connectionDel))
             {
-                EsxiHost conn = (EsxiHost)connectionDel2.A(EsxiPlan.Host, CancelToken);
+                EsxiHost conn = (EsxiHost)connectionDel2.GetHost(EsxiPlan.Host, CancelToken);
 
-                List<IVMwareVirtualMachine> virtualMachinesDel = ((IEsxiHost)conn).HY((ICancelable)c);
+                List<IVMwareVirtualMachine> virtualMachinesDel = ((IEsxiHost)conn).GetVirtualMachines((ICancelable)c);
 
                 // Single throws if the fresh connection lists no machine with this name or more
                 // than one, so a renamed or duplicated VM fails here inside finally and replaces
                 // any exception from the backup body.
-                VMwareVirtualMachine v = (VMwareVirtualMachine)virtualMachinesDel.Single(machine => machine.hD() == vmName);
+                VMwareVirtualMachine v = (VMwareVirtualMachine)virtualMachinesDel.Single(machine => machine.GetName() == vmName);
 
-                snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)v).hg(orderId);
+                snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)v).FindSnapshot(orderId);
 
                 if (snapshot != null)
                 {
@@ -475,9 +475,9 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                     // When the plan was cancelled a different removal call is taken than on the
                     // normal path, and both use the fresh controller, never the cancelled token.
                     if (CancelToken != null && CancelToken.Cancelled)
-                        v.A((IVMwareSnapshot)snapshot, false, (ICancelable)c);
+                        v.RemoveSnapshotEvenIfCancelled((IVMwareSnapshot)snapshot, false, (ICancelable)c);
                     else
-                        ((IVMwareVirtualMachine)v).hG((IVMwareSnapshot)snapshot, false, (ICancelable)c);
+                        ((IVMwareVirtualMachine)v).RemoveSnapshot((IVMwareSnapshot)snapshot, false, (ICancelable)c);
                 }
             }
 
@@ -492,7 +492,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private void BackupVirtualMachine(VMwareConnection connection, IVMwareVirtualMachine machine)
     {
-        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), FormatHelper.B(DateTime.UtcNow), CancelToken);
+        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.GetName(), FormatHelper.B(DateTime.UtcNow), CancelToken);
         _vmSnapshots.Add(vmSession);
         try
         {
@@ -506,7 +506,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ReportEntry errorEntry = new ReportEntry(Connection, ex.Message,
                                                      OperationTypes.Backup,
                                                      String.Format(Localization.LogMessages.bd(),
-                                                                   connection.A(), machine.hD()), 0,
+                                                                   connection.GetServer(), machine.GetName()), 0,
                                                      Plan.ID,
                                                      DateTime.UtcNow, 0);
 
@@ -521,26 +521,26 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private IVMwareVirtualMachine FindMachine(VMwareConnection connection, List<string> backupedMachines)
     {
-        EsxiHost esxi = (EsxiHost)connection.A(EsxiPlan.Host, CancelToken);
-        foreach (IVMwareVirtualMachine machine in ((IEsxiHost)esxi).HY(CancelToken))
+        EsxiHost esxi = (EsxiHost)connection.GetHost(EsxiPlan.Host, CancelToken);
+        foreach (IVMwareVirtualMachine machine in ((IEsxiHost)esxi).GetVirtualMachines(CancelToken))
         {
             bool add = false;
             if (EsxiPlan.VMBackupType == VMBackupTypes.All)
             {
                 add = true;
             }
-            else if (EsxiPlan.VMBackupType == VMBackupTypes.Selected && EsxiPlan.VirtualMachines.Contains(machine.hD()))
+            else if (EsxiPlan.VMBackupType == VMBackupTypes.Selected && EsxiPlan.VirtualMachines.Contains(machine.GetName()))
             {
                 add = true;
             }
             else if (EsxiPlan.VMBackupType == VMBackupTypes.PoweredOn &&
-                machine.he() == VMPowerStates.PoweredOn)
+                machine.GetPowerState() == VMPowerStates.PoweredOn)
             {
                 add = true;
             }
-            if (add && !backupedMachines.Contains(machine.hD()))
+            if (add && !backupedMachines.Contains(machine.GetName()))
             {
-                backupedMachines.Add(machine.hD());
+                backupedMachines.Add(machine.GetName());
                 return machine;
             }
         }
@@ -586,17 +586,17 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // Get connection for backup pass
             #region Get connection
             VMwareConnectionFactory connectionFactory = new VMwareConnectionFactory();
-            VMwareConnectionSettings connectionSettings = (VMwareConnectionSettings)((IVMwareConnectionFactory)connectionFactory).ha();
-            connectionSettings.A(EsxiPlan.ConnectionHost);
-            connectionSettings.a(EsxiPlan.Login);
-            connectionSettings.B(EsxiPlan.Password);
+            VMwareConnectionSettings connectionSettings = (VMwareConnectionSettings)((IVMwareConnectionFactory)connectionFactory).CreateSettings();
+            connectionSettings.SetHost(EsxiPlan.ConnectionHost);
+            connectionSettings.SetLogin(EsxiPlan.Login);
+            connectionSettings.SetPassword(EsxiPlan.Password);
             #endregion
 
-            using (VMwareConnection connection = ((IVMwareConnectionFactory)connectionFactory).hA((IVMwareConnectionSettings)connectionSettings))
+            using (VMwareConnection connection = ((IVMwareConnectionFactory)connectionFactory).Connect((IVMwareConnectionSettings)connectionSettings))
             {
                 if (String.IsNullOrEmpty(_vmwareVersion))
                 {
-                    _vmwareVersion = connection.a().A();
+                    _vmwareVersion = connection.GetHostInfo().GetVersion();
                 }
 
                 #region Get machine

@@ -7,18 +7,17 @@ using TorbeRo.Base.StreamImpl;
 // The VMware side of the worker's VMware backup (002 VmBackupJob): a connection factory and its
 // settings, the connection to a host (ESXi or vCenter), the host's machines, their snapshots and
 // the files of a snapshot; for the scheduler's VMware session (005 VmInstance) also the hosts, their
-// datastores and sockets. Every call is a request to the host (HostClient). The names are the
-// ones the worker calls.
+// datastores and sockets. Every call is a request to the host (HostClient).
 namespace TorbeRo.Backup.VM
 {
     /// <summary>Creates connections to VMware hosts.</summary>
     public interface IVMwareConnectionFactory
     {
         /// <summary>New, empty connection settings.</summary>
-        IVMwareConnectionSettings ha();
+        IVMwareConnectionSettings CreateSettings();
 
         /// <summary>Opens a connection with the settings (the host answers the login).</summary>
-        VMwareConnection hA(IVMwareConnectionSettings settings);
+        VMwareConnection Connect(IVMwareConnectionSettings settings);
     }
 
     /// <summary>Settings of a connection to a VMware host.</summary>
@@ -30,7 +29,7 @@ namespace TorbeRo.Backup.VM
     public interface IEsxiHost
     {
         /// <summary>The virtual machines of the host.</summary>
-        List<IVMwareVirtualMachine> HY(ICancelable cancelable);
+        List<IVMwareVirtualMachine> GetVirtualMachines(ICancelable cancelable);
 
         /// <summary>The names of the host's datastores.</summary>
         List<string> GetDatastores();
@@ -43,18 +42,18 @@ namespace TorbeRo.Backup.VM
     public interface IVMwareVirtualMachine
     {
         /// <summary>The machine's name.</summary>
-        string hD();
+        string GetName();
 
-        VMPowerStates he();
+        VMPowerStates GetPowerState();
 
         /// <summary>The machine's snapshot of that name, or null.</summary>
-        IVMwareSnapshot hg(string name);
+        IVMwareSnapshot FindSnapshot(string name);
 
         /// <summary>Takes a snapshot of the machine under that name and returns it.</summary>
-        IVMwareSnapshot hF(string name, ICancelable cancelable);
+        IVMwareSnapshot CreateSnapshot(string name, ICancelable cancelable);
 
         /// <summary>Removes the snapshot (with its children when removeChildren is set).</summary>
-        void hG(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable);
+        void RemoveSnapshot(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable);
     }
 
     /// <summary>A snapshot of a virtual machine.</summary>
@@ -70,17 +69,17 @@ namespace TorbeRo.Backup.VM
     /// <summary>The connection factory.</summary>
     public class VMwareConnectionFactory : IVMwareConnectionFactory
     {
-        public IVMwareConnectionSettings ha()
+        public IVMwareConnectionSettings CreateSettings()
         {
             return new VMwareConnectionSettings();
         }
 
-        public VMwareConnection hA(IVMwareConnectionSettings settings)
+        public VMwareConnection Connect(IVMwareConnectionSettings settings)
         {
             var s = (VMwareConnectionSettings)settings;
             var connection = new VMwareConnection(new HostClient(s.Host, s.Login, s.Password), s.Host);
             // The login is checked at once, so a wrong host or password fails here.
-            connection.a();
+            connection.GetHostInfo();
             return connection;
         }
     }
@@ -92,17 +91,17 @@ namespace TorbeRo.Backup.VM
         internal string Login { get; private set; }
         internal string Password { get; private set; }
 
-        public void A(string host)
+        public void SetHost(string host)
         {
             Host = host;
         }
 
-        public void a(string login)
+        public void SetLogin(string login)
         {
             Login = login;
         }
 
-        public void B(string password)
+        public void SetPassword(string password)
         {
             Password = password;
         }
@@ -121,7 +120,7 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The VMware version of the host.</summary>
-        public string A()
+        public string GetVersion()
         {
             return version;
         }
@@ -145,7 +144,7 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>About the host: its name and version.</summary>
-        public VMwareHostInfo a()
+        public VMwareHostInfo GetHostInfo()
         {
             string[] fields = client.Read("GET", "about")[0];
             return new VMwareHostInfo(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
@@ -165,13 +164,13 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The server this connection talks to.</summary>
-        public string A()
+        public string GetServer()
         {
             return server;
         }
 
         /// <summary>The ESXi host of that name behind this connection.</summary>
-        public IEsxiHost A(string host, ICancelable cancelable)
+        public IEsxiHost GetHost(string host, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             return new EsxiHost(client, host);
@@ -181,7 +180,7 @@ namespace TorbeRo.Backup.VM
         /// The snapshot name the host sets for backups, when it sets one: true and the name in
         /// snapshotName; false when the host leaves the name to the caller.
         /// </summary>
-        public bool hB(ref string snapshotName)
+        public bool TryGetSnapshotName(ref string snapshotName)
         {
             List<string[]> lines = client.Read("GET", "settings/snapshotname", true);
             if (lines == null || lines.Count == 0)
@@ -191,7 +190,7 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>Keeps the session of this connection alive before a long transfer.</summary>
-        public void hb()
+        public void KeepSessionAlive()
         {
             client.Read("POST", "session");
         }
@@ -213,7 +212,7 @@ namespace TorbeRo.Backup.VM
             this.host = host;
         }
 
-        public List<IVMwareVirtualMachine> HY(ICancelable cancelable)
+        public List<IVMwareVirtualMachine> GetVirtualMachines(ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             return client.Read("GET", "vms" + HostClient.Query("host", host))
@@ -248,29 +247,29 @@ namespace TorbeRo.Backup.VM
             this.powerState = powerState;
         }
 
-        public string hD()
+        public string GetName()
         {
             return name;
         }
 
-        public VMPowerStates he()
+        public VMPowerStates GetPowerState()
         {
             return powerState;
         }
 
         /// <summary>The machine's id on the host, by which its snapshot disks are read.</summary>
-        public string b()
+        public string GetId()
         {
             return id;
         }
 
-        public IVMwareSnapshot hg(string snapshotName)
+        public IVMwareSnapshot FindSnapshot(string snapshotName)
         {
             List<string[]> names = client.Read("GET", "vm/snapshots" + HostClient.Query("vm", id));
             return names.Any(f => f[0] == snapshotName) ? new VMwareSnapshot(client, id, snapshotName) : null;
         }
 
-        public IVMwareSnapshot hF(string snapshotName, ICancelable cancelable)
+        public IVMwareSnapshot CreateSnapshot(string snapshotName, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             client.Read("POST", "vm/snapshot/create" + HostClient.Query("vm", id, "name", snapshotName));
@@ -278,16 +277,16 @@ namespace TorbeRo.Backup.VM
             return new VMwareSnapshot(client, id, snapshotName);
         }
 
-        public void hG(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
+        public void RemoveSnapshot(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
-            A(snapshot, removeChildren, cancelable);
+            RemoveSnapshotEvenIfCancelled(snapshot, removeChildren, cancelable);
         }
 
         /// <summary>
         /// Removes the snapshot whatever the state of cancelable (the removal after a cancelled run).
         /// </summary>
-        public void A(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
+        public void RemoveSnapshotEvenIfCancelled(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
         {
             client.Read("POST", "vm/snapshot/remove" + HostClient.Query("vm", id, "name", ((VMwareSnapshot)snapshot).Name, "children", removeChildren ? "1" : "0"));
             HostClient.ReportDone(cancelable);
@@ -315,7 +314,7 @@ namespace TorbeRo.Backup.VM
         internal string Name { get; private set; }
 
         /// <summary>The machine's configuration as it stands in the snapshot.</summary>
-        public VMConfigESXi C()
+        public VMConfigESXi GetConfig()
         {
             var config = new VMConfigESXi();
             foreach (string[] f in client.Read("GET", "vm/snapshot/config" + HostClient.Query("vm", vmId, "name", Name)))
@@ -334,7 +333,7 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The disk files of the snapshot.</summary>
-        public IEnumerable<ISnapshotDiskFile> b()
+        public IEnumerable<ISnapshotDiskFile> GetDiskFiles()
         {
             return client.Read("GET", "vm/snapshot/files" + HostClient.Query("vm", vmId, "name", Name))
                 .Select(f => (ISnapshotDiskFile)new SnapshotDiskFile(f[0], f[1]))
@@ -355,13 +354,13 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The file name.</summary>
-        public string HX()
+        public string GetFileName()
         {
             return fileName;
         }
 
         /// <summary>The path on the datastore ("[datastore] folder/file").</summary>
-        public string Hx()
+        public string GetDatastorePath()
         {
             return datastorePath;
         }
@@ -380,13 +379,13 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The name the disk is stored under.</summary>
-        public string a()
+        public string GetStoredName()
         {
             return localPath;
         }
 
         /// <summary>The disk's path on the datastore.</summary>
-        public string A()
+        public string GetDatastorePath()
         {
             return remotePath;
         }

@@ -49,11 +49,11 @@ public class VMwareHostTests : IDisposable
     private VMwareConnection Connect(string password)
     {
         IVMwareConnectionFactory factory = new VMwareConnectionFactory();
-        var settings = (VMwareConnectionSettings)factory.ha();
-        settings.A("127.0.0.1:" + webPort);
-        settings.a("root");
-        settings.B(password);
-        return factory.hA(settings);
+        var settings = (VMwareConnectionSettings)factory.CreateSettings();
+        settings.SetHost("127.0.0.1:" + webPort);
+        settings.SetLogin("root");
+        settings.SetPassword(password);
+        return factory.Connect(settings);
     }
 
     [Fact]
@@ -61,17 +61,17 @@ public class VMwareHostTests : IDisposable
     {
         using (VMwareConnection connection = Connect("vmware"))
         {
-            Assert.Equal("6.7.0", connection.a().A());
-            var vm = (VMwareVirtualMachine)((IEsxiHost)connection.A("127.0.0.1", null)).HY(null).Single(m => m.hD() == "web01");
-            Assert.Equal(VMPowerStates.PoweredOn, ((IVMwareVirtualMachine)vm).he());
+            Assert.Equal("6.7.0", connection.GetHostInfo().GetVersion());
+            var vm = (VMwareVirtualMachine)((IEsxiHost)connection.GetHost("127.0.0.1", null)).GetVirtualMachines(null).Single(m => m.GetName() == "web01");
+            Assert.Equal(VMPowerStates.PoweredOn, ((IVMwareVirtualMachine)vm).GetPowerState());
 
-            var snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)vm).hF("backup", new CancellationController());
-            VMConfigESXi config = snapshot.C();
+            var snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)vm).CreateSnapshot("backup", new CancellationController());
+            VMConfigESXi config = snapshot.GetConfig();
             Assert.Equal(2, config.Disks.Count);
 
-            foreach (SnapshotDiskFile file in snapshot.b())
+            foreach (SnapshotDiskFile file in snapshot.GetDiskFiles())
             {
-                using (var disk = new SnapshotDiskStream("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.b(), file.Hx(), 65536, null))
+                using (var disk = new SnapshotDiskStream("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.GetId(), file.GetDatastorePath(), 65536, null))
                 {
                     var copy = new MemoryStream();
                     disk.CopyTo(copy);
@@ -80,8 +80,8 @@ public class VMwareHostTests : IDisposable
                 }
             }
 
-            ((IVMwareVirtualMachine)vm).hG(snapshot, false, null);
-            Assert.Null(((IVMwareVirtualMachine)vm).hg("backup"));
+            ((IVMwareVirtualMachine)vm).RemoveSnapshot(snapshot, false, null);
+            Assert.Null(((IVMwareVirtualMachine)vm).FindSnapshot("backup"));
         }
     }
 
@@ -90,11 +90,11 @@ public class VMwareHostTests : IDisposable
     {
         using (VMwareConnection connection = Connect("vmware"))
         {
-            var vm = (VMwareVirtualMachine)((IEsxiHost)connection.A("127.0.0.1", null)).HY(null).First();
-            var snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)vm).hF("backup", null);
-            SnapshotDiskFile file = snapshot.b().Cast<SnapshotDiskFile>().First();
+            var vm = (VMwareVirtualMachine)((IEsxiHost)connection.GetHost("127.0.0.1", null)).GetVirtualMachines(null).First();
+            var snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)vm).CreateSnapshot("backup", null);
+            SnapshotDiskFile file = snapshot.GetDiskFiles().Cast<SnapshotDiskFile>().First();
             var cancel = new CancellationController();
-            using (var disk = new SnapshotDiskStream("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.b(), file.Hx(), 65536, cancel))
+            using (var disk = new SnapshotDiskStream("127.0.0.1:" + webPort, "root", "vmware", diskPort, vm.GetId(), file.GetDatastorePath(), 65536, cancel))
             {
                 cancel.Cancel();
                 Assert.Throws<OperationCanceledException>(() => disk.Read(new byte[10], 0, 10));

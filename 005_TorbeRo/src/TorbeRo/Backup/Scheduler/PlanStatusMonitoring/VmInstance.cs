@@ -23,11 +23,11 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
         public static VmInstance Create(string host, string login, string password)
         {
             IVMwareConnectionFactory factory = new VMwareConnectionFactory();
-            VMwareConnectionSettings settings = (VMwareConnectionSettings)factory.ha();
-            settings.A(host);
-            settings.a(login);
-            settings.B(password);
-            return new VmInstance(factory.hA(settings));
+            VMwareConnectionSettings settings = (VMwareConnectionSettings)factory.CreateSettings();
+            settings.SetHost(host);
+            settings.SetLogin(login);
+            settings.SetPassword(password);
+            return new VmInstance(factory.Connect(settings));
         }
 
         public List<LabelHolder> GetHosts()
@@ -37,17 +37,17 @@ namespace TorbeRo.Backup.Scheduler.PlanStatusMonitoring
 
         public List<TagHolder> GetVirtualMachines(string host)
         {
-            return _connection.A(host, null).HY(null).Select(m => new TagHolder(m.hD())).ToList();
+            return _connection.GetHost(host, null).GetVirtualMachines(null).Select(m => new TagHolder(m.GetName())).ToList();
         }
 
         public int GetSocketCount(string host)
         {
-            return _connection.A(host, null).GetSocketCount();
+            return _connection.GetHost(host, null).GetSocketCount();
         }
 
         public List<TextHolder> GetDatastores(string host)
         {
-            return _connection.A(host, null).GetDatastores().Select(d => new TextHolder(d)).ToList();
+            return _connection.GetHost(host, null).GetDatastores().Select(d => new TextHolder(d)).ToList();
         }
 
         public bool IsVcenter()
