@@ -16,7 +16,7 @@ public static class MultipartUploader
 	/// </summary>
 	public static void UploadFile(AclStorage storage, string bucket, string prefix, string localFolder, string fileName, bool includeWhole, bool deleteParts, int maxParts, RequestOptions options)
 	{
-		string text = ev.a(localFolder, StringTable.Text295());
+		string text = Path.Combine(localFolder, StringTable.Text295());
 		// A stale work folder is removed first so that leftover files never enter the merge.
 		if (dx.B(text))
 		{
@@ -42,7 +42,7 @@ public static class MultipartUploader
 			// listing order; with maxParts 3, the fourth match is skipped.
 			if ((Regex.IsMatch(text2, StringTable.Text299()) && num++ < maxParts) || (includeWhole && text2 == comparer.folderSuffix))
 			{
-				string text3 = ev.a(text, text2);
+				string text3 = Path.Combine(text, text2);
 				ErrorLogger.a(StringTable.Text300(), item.A());
 				try
 				{
@@ -63,12 +63,12 @@ public static class MultipartUploader
 			}
 		}
 		// With only the whole file present there is nothing to merge.
-		if (list.Count == 0 || (list.Count == 1 && ev.c(list[0]) == comparer.folderSuffix))
+		if (list.Count == 0 || (list.Count == 1 && Path.GetFileName(list[0]) == comparer.folderSuffix))
 		{
 			ErrorLogger.a(StringTable.Text298());
 			return;
 		}
-		string text4 = ev.a(text, comparer.folderSuffix + StringTable.Text303());
+		string text4 = Path.Combine(text, comparer.folderSuffix + StringTable.Text303());
 		ErrorLogger.a(StringTable.Text304(), text4);
 		using (Stream stream = FileUtil.a(text4))
 		{
@@ -104,9 +104,9 @@ public static class MultipartUploader
 			foreach (string item3 in list)
 			{
 				// The whole file is the upload target, so it is never deleted.
-				if (ev.c(item3) != comparer.folderSuffix)
+				if (Path.GetFileName(item3) != comparer.folderSuffix)
 				{
-					string text5 = prefix + ev.c(item3);
+					string text5 = prefix + Path.GetFileName(item3);
 					ErrorLogger.a(StringTable.Text307(), text5);
 					storage.DeleteObject(bucket, text5, null);
 				}
@@ -146,11 +146,11 @@ public static class MultipartUploader
 
 		public int Compare(string first, string second)
 		{
-			if (ev.c(first) == folderSuffix)
+			if (Path.GetFileName(first) == folderSuffix)
 			{
 				return -1;
 			}
-			if (ev.c(second) == folderSuffix)
+			if (Path.GetFileName(second) == folderSuffix)
 			{
 				return 1;
 			}

@@ -64,14 +64,6 @@ public static class FileUtil
     public static void Delete(string path) { File.Delete(path); }
 }
 
-/// <summary>Paths: a joins two, c gives the file name of one.</summary>
-public static class ev
-{
-    public static string a(string path1, string path2) { return Path.Combine(path1, path2); }
-
-    public static string c(string path) { return Path.GetFileName(path); }
-}
-
 /// <summary>Folders: B tells whether one exists, A(path) makes one, A(path, recursive) deletes one.</summary>
 public static class dx
 {
