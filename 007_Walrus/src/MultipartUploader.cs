@@ -18,13 +18,13 @@ public static class MultipartUploader
 	{
 		string text = Path.Combine(localFolder, StringTable.Text295());
 		// A stale work folder is removed first so that leftover files never enter the merge.
-		if (dx.B(text))
+		if (Directory.Exists(text))
 		{
 			ErrorLogger.a(StringTable.Text296(), text);
-			dx.A(text, true);
+			Directory.Delete(text, true);
 		}
 		ErrorLogger.a(StringTable.Text297(), text);
-		dx.A(text);
+		Directory.CreateDirectory(text);
 		List<string> list = new List<string>();
 		int num = 0;
 		PartNameComparer comparer = new PartNameComparer();

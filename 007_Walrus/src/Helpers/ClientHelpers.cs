@@ -64,16 +64,6 @@ public static class FileUtil
     public static void Delete(string path) { File.Delete(path); }
 }
 
-/// <summary>Folders: B tells whether one exists, A(path) makes one, A(path, recursive) deletes one.</summary>
-public static class dx
-{
-    public static bool B(string path) { return Directory.Exists(path); }
-
-    public static void A(string path) { Directory.CreateDirectory(path); }
-
-    public static void A(string path, bool recursive) { Directory.Delete(path, recursive); }
-}
-
 /// <summary>A local file: a tells whether it exists, h gives its length.</summary>
 public class fZ
 {
