@@ -1,3 +1,4 @@
+using System.IO;
 using TorbeRo.Client;
 using StringTables;
 
@@ -13,10 +14,10 @@ public class FolderMarkerUpload : ChunkedUploadTask
 	/// </summary>
 	protected override void A()
 	{
-		fZ file = new fZ(base.GetSource().d());
-		if (file.a())
+		FileInfo file = new FileInfo(base.GetSource().d());
+		if (file.Exists)
 		{
-			((ItemSummary)base.GetSource()).A(file.h());
+			((ItemSummary)base.GetSource()).A(file.Length);
 		}
 		ActionContext aclCommand;
 		{

@@ -87,7 +87,7 @@ public static class MultipartUploader
 		// The merged file must equal the sum of its inputs, for example 5+5+3 bytes gives 13.
 		List<long> list3 = list.ConvertAll<long>(GetFileLength);
 		long num2 = HttpHelper.Aggregate<long, long>(list3, AddLengths);
-		long num3 = new fZ(text4).h();
+		long num3 = new FileInfo(text4).Length;
 		if (num3 != num2)
 		{
 			throw ClientLibException.A(Resources.strFormatByteLenthMisMatch, num2, num3);
@@ -132,7 +132,7 @@ public static class MultipartUploader
 
 	private static long GetFileLength(string path)
 	{
-		return new fZ(path).h();
+		return new FileInfo(path).Length;
 	}
 
 	private static long AddLengths(long first, long second)

@@ -64,18 +64,6 @@ public static class FileUtil
     public static void Delete(string path) { File.Delete(path); }
 }
 
-/// <summary>A local file: a tells whether it exists, h gives its length.</summary>
-public class fZ
-{
-    private readonly FileInfo info;
-
-    public fZ(string path) { info = new FileInfo(path); }
-
-    public bool a() { return info.Exists; }
-
-    public long h() { return info.Length; }
-}
-
 /// <summary>
 /// HTTP header names the client sends and reads. EncryptionHeader is the encoding mark of stored
 /// data (Content-Encoding). aiK, aiH, aih, aiG, aic and aiI are hidden strings: each is its own name.
