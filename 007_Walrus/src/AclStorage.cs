@@ -980,7 +980,7 @@ public class AclStorage : ChunkStoreClient
         {
             // The file is created only after the object stream opens, so a failed open leaves no
             // empty file.
-            using (Stream fileStream = FileUtil.Create(path))
+            using (Stream fileStream = File.Create(path))
             {
                 HttpHelper.CopyStream(objContent, fileStream);
             }
@@ -1015,7 +1015,7 @@ public class AclStorage : ChunkStoreClient
         UploadInternal(bucketName, objectKey, metadata, delegate () {
             // ReadWrite sharing lets other processes keep the file open for writing. The length is
             // read once, before the upload.
-            return FileUtil.Open(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            return new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         }, true, new LongFileInfo(srcPath).Length, options);
         ErrorLogger.Debug(StringTable.Text203(), bucketName, objectKey, srcPath);
     }
@@ -1086,7 +1086,7 @@ public class AclStorage : ChunkStoreClient
                         string tempPath = TempPath.GetFileName();
                         try
                         {
-                            using (Stream tempFile = FileUtil.Create(tempPath))
+                            using (Stream tempFile = File.Create(tempPath))
                             {
                                 compressor = new CompressionStream(tempFile);
                                 Stream input = source();
@@ -1109,8 +1109,8 @@ public class AclStorage : ChunkStoreClient
                             // original error.
                             try
                             {
-                                if (FileUtil.Exists(tempPath))
-                                    FileUtil.Delete(tempPath);
+                                if (File.Exists(tempPath))
+                                    File.Delete(tempPath);
                             }
                             catch
                             {

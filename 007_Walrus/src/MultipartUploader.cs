@@ -70,7 +70,7 @@ public static class MultipartUploader
 		}
 		string text4 = Path.Combine(text, comparer.folderSuffix + StringTable.Text303());
 		ErrorLogger.a(StringTable.Text304(), text4);
-		using (Stream stream = FileUtil.a(text4))
+		using (Stream stream = File.Create(text4))
 		{
 			// The whole file goes first, then parts in CompareTo order. Part names must sort in
 			// merge order: "p10" sorts before "p2".
@@ -78,7 +78,7 @@ public static class MultipartUploader
 			foreach (string item2 in list)
 			{
 				ErrorLogger.a(StringTable.Text305(), item2);
-				using (Stream stream2 = FileUtil.H(item2))
+				using (Stream stream2 = File.OpenRead(item2))
 				{
 					HttpHelper.A(stream2, stream);
 				}
@@ -92,12 +92,12 @@ public static class MultipartUploader
 		{
 			throw ClientLibException.A(Resources.strFormatByteLenthMisMatch, num2, num3);
 		}
-		string headerValue = HttpHelper.C(HttpHelper.A(FileUtil.i(text4)));
+		string headerValue = HttpHelper.C(HttpHelper.A(File.OpenRead(text4)));
 		HeaderMap headers = new HeaderMap();
 		headers[HeaderNames.aiG] = headerValue;
 		headers[HeaderNames.aiH] = DefaultValues.agH;
 		ErrorLogger.a(StringTable.Text306(), text4, HttpHelper.A(num3));
-		storage.UploadStream(bucket, prefix + comparer.folderSuffix, headers, FileUtil.H(text4), num3, options);
+		storage.UploadStream(bucket, prefix + comparer.folderSuffix, headers, File.OpenRead(text4), num3, options);
 		VerifyMd5(storage, bucket, prefix + comparer.folderSuffix, text4);
 		if (deleteParts)
 		{
@@ -121,7 +121,7 @@ public static class MultipartUploader
 	/// </summary>
 	private static void VerifyMd5(AclStorage storage, string bucket, string key, string localPath)
 	{
-		string text = HttpHelper.B(HttpHelper.A(FileUtil.i(localPath)));
+		string text = HttpHelper.B(HttpHelper.A(File.OpenRead(localPath)));
 		string left = storage.GetMetadata(bucket, key, null)[HeaderNames.aiI];
 		string text2 = left.Trim('"');
 		if (text != text2)

@@ -46,24 +46,6 @@ public static class ErrorLogger
     public static void b(string format, params object[] args) { log.ErrorFormat(format, args); }
 }
 
-/// <summary>Files of the Walrus client: a and Create make a file, H and i open one to read.</summary>
-public static class FileUtil
-{
-    public static Stream Create(string path) { return File.Create(path); }
-
-    public static Stream a(string path) { return File.Create(path); }
-
-    public static Stream H(string path) { return File.OpenRead(path); }
-
-    public static Stream i(string path) { return File.OpenRead(path); }
-
-    public static Stream Open(string path, FileMode mode, FileAccess access, FileShare share) { return new FileStream(path, mode, access, share); }
-
-    public static bool Exists(string path) { return File.Exists(path); }
-
-    public static void Delete(string path) { File.Delete(path); }
-}
-
 /// <summary>
 /// HTTP header names the client sends and reads. EncryptionHeader is the encoding mark of stored
 /// data (Content-Encoding). aiK, aiH, aih, aiG, aic and aiI are hidden strings: each is its own name.
