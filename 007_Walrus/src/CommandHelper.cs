@@ -78,7 +78,7 @@ internal static class CommandHelper
 				}
 				if (parent == null)
 				{
-					ErrorLogger.B(StringTable.Text294());
+					ErrorLogger.Warning(StringTable.Text294());
 				}
 				else if (parent is IUrlItem)
 				{

@@ -20,10 +20,10 @@ public static class MultipartUploader
 		// A stale work folder is removed first so that leftover files never enter the merge.
 		if (Directory.Exists(text))
 		{
-			ErrorLogger.a(StringTable.Text296(), text);
+			ErrorLogger.Debug(StringTable.Text296(), text);
 			Directory.Delete(text, true);
 		}
-		ErrorLogger.a(StringTable.Text297(), text);
+		ErrorLogger.Debug(StringTable.Text297(), text);
 		Directory.CreateDirectory(text);
 		List<string> list = new List<string>();
 		int num = 0;
@@ -32,7 +32,7 @@ public static class MultipartUploader
 		ReadOnlyList<ItemInfo> readOnlyList = storage.ListObjectsInFolder(bucket, prefix, null, options);
 		if (readOnlyList.Count == 0 || (readOnlyList.Count == 1 && readOnlyList[0].A().Substring(prefix.Length) == comparer.folderSuffix))
 		{
-			ErrorLogger.a(StringTable.Text298());
+			ErrorLogger.Debug(StringTable.Text298());
 			return;
 		}
 		foreach (ItemInfo item in readOnlyList)
@@ -43,14 +43,14 @@ public static class MultipartUploader
 			if ((Regex.IsMatch(text2, StringTable.Text299()) && num++ < maxParts) || (includeWhole && text2 == comparer.folderSuffix))
 			{
 				string text3 = Path.Combine(text, text2);
-				ErrorLogger.a(StringTable.Text300(), item.A());
+				ErrorLogger.Debug(StringTable.Text300(), item.A());
 				try
 				{
 					storage.DownloadToFile(bucket, item.A(), null, text3, null, options);
 				}
 				catch (Exception ex)
 				{
-					ErrorLogger.b(StringTable.Text301(), item.A(), ex.Message);
+					ErrorLogger.Error(StringTable.Text301(), item.A(), ex.Message);
 					// A failed download stops the merge, since a missing part would corrupt the result.
 					throw;
 				}
@@ -59,17 +59,17 @@ public static class MultipartUploader
 			}
 			else
 			{
-				ErrorLogger.a(StringTable.Text302(), item.A());
+				ErrorLogger.Debug(StringTable.Text302(), item.A());
 			}
 		}
 		// With only the whole file present there is nothing to merge.
 		if (list.Count == 0 || (list.Count == 1 && Path.GetFileName(list[0]) == comparer.folderSuffix))
 		{
-			ErrorLogger.a(StringTable.Text298());
+			ErrorLogger.Debug(StringTable.Text298());
 			return;
 		}
 		string text4 = Path.Combine(text, comparer.folderSuffix + StringTable.Text303());
-		ErrorLogger.a(StringTable.Text304(), text4);
+		ErrorLogger.Debug(StringTable.Text304(), text4);
 		using (Stream stream = File.Create(text4))
 		{
 			// The whole file goes first, then parts in CompareTo order. Part names must sort in
@@ -77,7 +77,7 @@ public static class MultipartUploader
 			list.Sort(new Comparison<string>(comparer.Compare));
 			foreach (string item2 in list)
 			{
-				ErrorLogger.a(StringTable.Text305(), item2);
+				ErrorLogger.Debug(StringTable.Text305(), item2);
 				using (Stream stream2 = File.OpenRead(item2))
 				{
 					HttpHelper.A(stream2, stream);
@@ -96,7 +96,7 @@ public static class MultipartUploader
 		HeaderMap headers = new HeaderMap();
 		headers[HeaderNames.aiG] = headerValue;
 		headers[HeaderNames.aiH] = DefaultValues.agH;
-		ErrorLogger.a(StringTable.Text306(), text4, HttpHelper.A(num3));
+		ErrorLogger.Debug(StringTable.Text306(), text4, HttpHelper.A(num3));
 		storage.UploadStream(bucket, prefix + comparer.folderSuffix, headers, File.OpenRead(text4), num3, options);
 		VerifyMd5(storage, bucket, prefix + comparer.folderSuffix, text4);
 		if (deleteParts)
@@ -107,12 +107,12 @@ public static class MultipartUploader
 				if (Path.GetFileName(item3) != comparer.folderSuffix)
 				{
 					string text5 = prefix + Path.GetFileName(item3);
-					ErrorLogger.a(StringTable.Text307(), text5);
+					ErrorLogger.Debug(StringTable.Text307(), text5);
 					storage.DeleteObject(bucket, text5, null);
 				}
 			}
 		}
-		ErrorLogger.a(StringTable.Text308());
+		ErrorLogger.Debug(StringTable.Text308());
 	}
 
 	/// <summary>

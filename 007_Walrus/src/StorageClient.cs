@@ -993,7 +993,7 @@ public class StorageClient : StorageClientBase
 				// generic logging below.
 				if (string.Compare(signature, StringTable.Text130(), false) == 0)
 				{
-					ErrorLogger.b(StringTable.Text131());
+					ErrorLogger.Error(StringTable.Text131());
 					throw new SecurityGateway403Exception();
 				}
 			}
@@ -1003,7 +1003,7 @@ public class StorageClient : StorageClientBase
 			}
 			catch (Exception ex)
 			{
-				ErrorLogger.b(StringTable.Text132(), ex);
+				ErrorLogger.Error(StringTable.Text132(), ex);
 				throw;
 			}
 		}

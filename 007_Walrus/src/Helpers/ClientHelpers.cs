@@ -8,8 +8,7 @@ using TorbeRo.Client.Options;
 using TorbeRo.WalrusClient.Walrus;
 
 /// <summary>
-/// The Walrus client's log, over the product's log4net logger. a, b and B are Debug, Error and
-/// Warn under their other names; Warning is Warn.
+/// The Walrus client's log, over the product's log4net logger. Warning is Warn.
 /// </summary>
 public static class ErrorLogger
 {
@@ -21,15 +20,11 @@ public static class ErrorLogger
 
     public static void Debug(string format, params object[] args) { log.DebugFormat(format, args); }
 
-    public static void a(string format, params object[] args) { log.DebugFormat(format, args); }
-
     public static void Info(object message) { log.Info(message); }
 
     public static void Info(string format, params object[] args) { log.InfoFormat(format, args); }
 
     public static void Warn(object message) { log.Warn(message); }
-
-    public static void B(string format, params object[] args) { log.WarnFormat(format, args); }
 
     public static void Warning(string format, params object[] args) { log.WarnFormat(format, args); }
 
@@ -40,10 +35,6 @@ public static class ErrorLogger
     public static void Error(string message, Exception exception) { log.Error(message, exception); }
 
     public static void Error(string format, params object[] args) { log.ErrorFormat(format, args); }
-
-    public static void b(string message, Exception exception) { log.Error(message, exception); }
-
-    public static void b(string format, params object[] args) { log.ErrorFormat(format, args); }
 }
 
 /// <summary>
