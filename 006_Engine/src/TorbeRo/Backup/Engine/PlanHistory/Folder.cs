@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace TorbeRo.Backup.Engine.PlanHistory
 {
     public class Folder
@@ -9,15 +11,15 @@ namespace TorbeRo.Backup.Engine.PlanHistory
 
         public Folder()
         {
-            SubFolders = new CV<Folder>();
-            Files = new CV<File>();
+            SubFolders = new List<Folder>();
+            Files = new List<File>();
         }
 
         public string Name { get; set; }
 
-        public CV<Folder> SubFolders { get; set; }
+        public List<Folder> SubFolders { get; set; }
 
-        public CV<File> Files { get; set; }
+        public List<File> Files { get; set; }
 
     }
 
