@@ -19,7 +19,7 @@ using TorbeRo.WalrusClient.Walrus;
 using TorbeRo.WalrusClient.Properties;
 using StringTables;
 
-using ListingFilter = TorbeRo.Base.Fn<TorbeRo.Base.Collections.ReadOnlyList<string>, System.Collections.Generic.List<ItemInfo>, ListingContext, bool, bool>;
+using ListingFilter = System.Func<TorbeRo.Base.Collections.ReadOnlyList<string>, System.Collections.Generic.List<ItemInfo>, ListingContext, bool, bool>;
 
 public class AclStorage : ChunkStoreClient
 {
@@ -1025,11 +1025,11 @@ public class AclStorage : ChunkStoreClient
         UploadInternal(bucketName, objectKey, metadata, delegate () { return stream; }, false, length, options);
     }
 
-    public void UploadFromDelegate(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, long length, RequestOptions options) {
+    public void UploadFromDelegate(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, long length, RequestOptions options) {
         UploadInternal(bucketName, objectKey, metadata, source, true, length, options);
     }
 
-    private void UploadInternal(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, bool closeSource, long length, RequestOptions options)
+    private void UploadInternal(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, bool closeSource, long length, RequestOptions options)
     {
         if (options != null && options.IsCancelled)
             return;
@@ -1449,7 +1449,7 @@ public class AclStorage : ChunkStoreClient
         }
     }
 
-    private void PutSingleObject(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, bool closeSource, long length, RequestOptions options)
+    private void PutSingleObject(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, bool closeSource, long length, RequestOptions options)
     {
         ErrorLogger.Debug(StringTable.Text205(), bucketName, objectKey);
         // The headers below are set on a new HeaderMap built from the caller's map, so a null map
@@ -1502,7 +1502,7 @@ public class AclStorage : ChunkStoreClient
         throw exc;
     }
 
-    public void UploadSingleRequest(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, bool closeSource, long length, RequestOptions options)
+    public void UploadSingleRequest(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, bool closeSource, long length, RequestOptions options)
     {
         PutSingleObject(bucketName, objectKey, metadata, source, closeSource, length, options);
     }
@@ -1706,7 +1706,7 @@ public class AclStorage : ChunkStoreClient
     /// including one returned by the virtual host, is followed once to the host in its Location
     /// header. Any further redirect is returned as is, and callers read its status like any other.
     /// </summary>
-    internal StorageResponse DoWithFallbackToCNAME(string bucketName, string objectkey, Fn<StorageClient, RequestStyle, StorageResponse> action, RequestOptions callback) {
+    internal StorageResponse DoWithFallbackToCNAME(string bucketName, string objectkey, Func<StorageClient, RequestStyle, StorageResponse> action, RequestOptions callback) {
 
         StorageResponse classicResponse = null;
 

@@ -21,11 +21,11 @@ public class StorageClient : StorageClientBase
 {
 	private static readonly Regex BUCKET_NAMING_RULE = new Regex(StringTable.Text138());
 	private static readonly Regex FormatResourceRegex = new Regex(string.Concat(StringTable.Text139(), HttpHelper.Join<string>(StringTable.Text140(), RequestParameters.SubResources), StringTable.Text141()));
-	private static Fn<IStorageOptions> iDefaultClientFactory;
+	private static Func<IStorageOptions> iDefaultClientFactory;
 
 	private string iAccessKeyID;
 	private readonly string iSecretAccessKey;
-	private readonly Fn<IStorageOptions> iOptionsFactory;
+	private readonly Func<IStorageOptions> iOptionsFactory;
 	private readonly bool iIsHttps;
 
 	private string iHost;
@@ -82,7 +82,7 @@ public class StorageClient : StorageClientBase
 		set { iClockSkew = value; }
 	}
 
-	internal static Fn<IStorageOptions> DefaultClientFactory
+	internal static Func<IStorageOptions> DefaultClientFactory
 	{
 		get
 		{
@@ -137,7 +137,7 @@ public class StorageClient : StorageClientBase
 	/// <param name="resourceUrl">Resource URL</param>
 	/// <param name="isHttps">Is Https ?</param>
 	/// <param name="optionsFactory">Options factory</param>
-	public StorageClient(string accessKeyID, string secretAccessKey, string resourceUrl, bool isHttps, Fn<IStorageOptions> optionsFactory)
+	public StorageClient(string accessKeyID, string secretAccessKey, string resourceUrl, bool isHttps, Func<IStorageOptions> optionsFactory)
 		: this(accessKeyID, secretAccessKey, _getResourcesUrl(isHttps, resourceUrl), optionsFactory)
 	{
 	}
@@ -174,7 +174,7 @@ public class StorageClient : StorageClientBase
 	/// <param name="secretAccessKey">Secret Access key</param>
 	/// <param name="uri">URI</param>
 	/// <param name="optionsFactory">Options factory</param>
-	private StorageClient(string accessKeyID, string secretAccessKey, Uri uri, Fn<IStorageOptions> optionsFactory) : base(uri)
+	private StorageClient(string accessKeyID, string secretAccessKey, Uri uri, Func<IStorageOptions> optionsFactory) : base(uri)
 	{
 		// Both keys are required even when path-style signing later replaces the key id from the
 		// gateway.
@@ -448,7 +448,7 @@ public class StorageClient : StorageClientBase
 		return this.PutObject(style, bucketName, key, metadataHeaders, () => stream, false, options);
 	}
 
-	public StorageResponse PutObject(RequestStyle style, string bucketName, string key, HeaderMap metadataHeaders, Fn<Stream> streamGetter, bool processResponse, RequestOptions options)
+	public StorageResponse PutObject(RequestStyle style, string bucketName, string key, HeaderMap metadataHeaders, Func<Stream> streamGetter, bool processResponse, RequestOptions options)
 	{
 		return SendRequest(style, RequestMethods.aIW, bucketName, key, null, metadataHeaders, streamGetter == null ? null : streamGetter(), processResponse, options);
 	}
@@ -686,14 +686,14 @@ public class StorageClient : StorageClientBase
 		return SendRequest(style, method, bucketName, key, subResource, headers, () => stream, false, processResponse, options);
 	}
 
-	private StorageResponse SendRequest(RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Fn<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
+	private StorageResponse SendRequest(RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Func<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
 	{
 		// Each call asks the factory for a fresh options object, so the clock-skew retry state
 		// below is kept per top-level request and not shared across calls.
 		return ExecuteRequest(iOptionsFactory(), style, method, bucketName, key, subResource, headers, streamGetter, retryWithStream, processResponse, options);
 	}
 
-	public StorageResponse ExecuteRequest(IStorageOptions storageOptions, RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Fn<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
+	public StorageResponse ExecuteRequest(IStorageOptions storageOptions, RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Func<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
 	{
 		// When the configured host equals the default key, a bucket request is forced to path
 		// style and the default key is sent as the host header. Any other host is sent as it

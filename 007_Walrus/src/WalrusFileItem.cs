@@ -534,7 +534,7 @@ public class WalrusFileItem : ItemSummary, IUrlItem, TorbeRo.Client.IO.IWebItem
             }
         }
         AclStorage storage = ClientFactory.CreateStorage(this.GetSettings());
-        storage.ListObjects(this.bucketName, this.objectKey, StringTables.StringTable.Text47(), new TorbeRo.Base.Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>(this.OnVersionsListed), null, options);
+        storage.ListObjects(this.bucketName, this.objectKey, StringTables.StringTable.Text47(), new Func<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>(this.OnVersionsListed), null, options);
         return null;
     }
     [System.Runtime.CompilerServices.SpecialName]

@@ -35,7 +35,7 @@ public partial class WalrusItem
             else
             {
                 string prefix = Prefix ?? string.Empty;
-                Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool> filter = delegate(ReadOnlyList<string> names, List<ItemInfo> items, ListingContext listing, bool isLastPage)
+                Func<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool> filter = delegate(ReadOnlyList<string> names, List<ItemInfo> items, ListingContext listing, bool isLastPage)
                 {
                     // The server gives the common prefixes whole; the tree takes them below this prefix.
                     List<string> relative = new List<string>();

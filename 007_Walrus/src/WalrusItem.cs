@@ -1035,7 +1035,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             m_parameterCollection = new Dictionary<string, string>();
             AclStorage client = ClientFactory.CreateClient(GetSettings(), GetItemData().IsExternalBucket());
             string marker = Prefix;
-            ReadOnlyList<ItemInfo, string> entries = client.ListAll(BucketName, marker, (Fn<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>)null, options);
+            ReadOnlyList<ItemInfo, string> entries = client.ListAll(BucketName, marker, (Func<ReadOnlyList<string>, List<ItemInfo>, ListingContext, bool, bool>)null, options);
             TotalSize = 0;
             FileCount = 0;
             FolderCount = 0;

@@ -220,7 +220,7 @@ public static class HttpHelper
         return list;
     }
 
-    public static TResult Aggregate<T, TResult>(IEnumerable<T> items, Fn<TResult, T, TResult> add)
+    public static TResult Aggregate<T, TResult>(IEnumerable<T> items, Func<TResult, T, TResult> add)
     {
         TResult total = default(TResult);
         foreach (T item in items)
