@@ -33,7 +33,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 	/// </summary>
 	protected static readonly object SyncLock = new object();
 	private bool localAttributesLoaded;
-	private FileStream2 readStream;
+	private FileStream readStream;
 	private bool isFinished;
 	private File file;
 	private FileVersion fileVersion;

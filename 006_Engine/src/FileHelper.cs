@@ -67,29 +67,29 @@ public static class FileHelper
         return File.GetLastWriteTime(path);
     }
 
-    public static FileStream2 OpenFile(string path, FileMode mode, FileAccess access, FileShare share)
+    public static FileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share)
     {
-        return new FileStream2(path, mode, access, share);
+        return new FileStream(path, mode, access, share);
     }
 
-    public static FileStream2 OpenRead(string path)
+    public static FileStream OpenRead(string path)
     {
         return OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
     }
 
-    public static FileStream2 H(string path)
+    public static FileStream H(string path)
     {
         return OpenRead(path);
     }
 
-    public static FileStream2 a(string path)
+    public static FileStream a(string path)
     {
         return OpenFile(path, FileMode.Create, FileAccess.Write, FileShare.None);
     }
 
     public static byte[] GetFileContent(string path)
     {
-        using (FileStream2 stream = OpenRead(path))
+        using (FileStream stream = OpenRead(path))
         {
             byte[] content = new byte[stream.Length];
             int offset = 0;
@@ -104,7 +104,7 @@ public static class FileHelper
 
     public static string ReadAllText(string path)
     {
-        using (FileStream2 stream = OpenRead(path))
+        using (FileStream stream = OpenRead(path))
         using (StreamReader reader = new StreamReader(stream))
         {
             return reader.ReadToEnd();

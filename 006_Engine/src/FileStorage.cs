@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using Obfuscated.Strings;
 
@@ -67,7 +68,7 @@ internal class ZipArchiveBuilder
                         zipEntry.DateTime = entry.ModifiedTime;
                         zip.PutNextEntry(zipEntry);
 
-                        using (FileStream2 input = FileHelper.H(entry.SourcePath))
+                        using (FileStream input = FileHelper.H(entry.SourcePath))
                         {
                             int read;
                             do

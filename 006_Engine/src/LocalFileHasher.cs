@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 
 public class LocalFileHasher : FileChunkHasher
 {
@@ -16,7 +17,7 @@ public class LocalFileHasher : FileChunkHasher
     public override List<FileFingerprint> ReadChunks()
     {
         // The file is opened and closed on every pass.
-        using (FileStream2 stream = FileHelper.H(filePath))
+        using (FileStream stream = FileHelper.H(filePath))
         {
             return ComputeChunkHashes(stream);
         }

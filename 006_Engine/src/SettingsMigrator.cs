@@ -170,8 +170,8 @@ public class SettingsMigrator
                 // finally block restores it even if the copy fails.
                 FileLockHelper.RemoveReadOnly(sourcePath);
                 FileLockHelper.RemoveReadOnly(targetFilePath);
-                using (FileStream2 sourceFile = FileHelper.OpenRead(sourcePath))
-                using (FileStream2 targetFile = new FileStream2(targetFilePath, FileMode.Create, FileAccess.Write))
+                using (FileStream sourceFile = FileHelper.OpenRead(sourcePath))
+                using (FileStream targetFile = new FileStream(targetFilePath, FileMode.Create, FileAccess.Write))
                 {
                     int dataByte;
                     // The copy goes one byte at a time until ReadByte returns -1 at end of file.
