@@ -141,7 +141,7 @@ internal static class Launcher
 						// location.
 						EngineSettings.UpdateDefaultSettingsFolder();
 
-						EngineSettings.Instance.LogFileName = PathHelper2.a(EngineSettings.DefaultSettingsFolder, Localization.ResourceKeys.Op() + EngineSettings.CommonLogFileName);
+						EngineSettings.Instance.LogFileName = Path.Combine(EngineSettings.DefaultSettingsFolder, Localization.ResourceKeys.Op() + EngineSettings.CommonLogFileName);
 
 						EngineSettings.Save();
 					}
@@ -570,7 +570,7 @@ internal static class Launcher
 				if (!file.Name.Equals(Localization.ResourceKeys.Oo(), StringComparison.InvariantCultureIgnoreCase) || !skipSystemFolder)
 				{
 					Log.Info2(string.Format("CopyFileIntoFolder", output.FullName, file.Name));
-					file.CopyTo(PathHelper2.a(output.ToString(), file.Name), true);
+					file.CopyTo(Path.Combine(output.ToString(), file.Name), true);
 				}
 		}
 		foreach (DirectoryInfo directory in input.GetDirectories())

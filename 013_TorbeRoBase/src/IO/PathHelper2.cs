@@ -17,22 +17,6 @@ public static class PathHelper2
         return Combine(path1, path2);
     }
 
-    public static string BuildPath(string folder, string fileName)
-    {
-        return Combine(folder, fileName);
-    }
-
-    public static string GetFileName(string path)
-    {
-        return Path.GetFileName(path);
-    }
-
-    /// <summary>The folder of a file path (an assembly's location gives its install folder).</summary>
-    public static string GetCurrentPath(string filePath)
-    {
-        return Path.GetDirectoryName(filePath);
-    }
-
     /// <summary>
     /// A mutex name for a file in a folder: the full path, case-folded, with the characters a
     /// mutex name may not hold replaced, so every process locking that file uses the same name.

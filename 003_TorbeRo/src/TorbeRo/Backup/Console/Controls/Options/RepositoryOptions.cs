@@ -74,7 +74,7 @@ using ShrinkProgressEventArgs = MessageEventArgs;
             {
                 // The box shows the folder that holds the current settings database, not the file
                 // path.
-                tbPath.Text = PathHelper2.GetCurrentPath(EngineSettings.CurrentDatabaseFilePath);
+                tbPath.Text = Path.GetDirectoryName(EngineSettings.CurrentDatabaseFilePath);
             }
 
             public override bool Validate()
@@ -157,7 +157,7 @@ using ShrinkProgressEventArgs = MessageEventArgs;
                             // The new folder is written, quoted, into the config file beside the
                             // running assembly, then settings are reloaded so the path box shows
                             // the new location.
-                            helper.SetFilePath(PathHelper2.BuildPath(PathHelper2.GetCurrentPath(Assembly.GetExecutingAssembly().Location), EngineConstants.ConfigFileName));
+                            helper.SetFilePath(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), EngineConstants.ConfigFileName));
                             helper.SetOption(String.Format("\"{0}\"", folderBrowserDialog.SelectedPath, EngineSettings.DefaultSettingsFolder));
                             helper.SaveSettings();
                             EngineSettings.RefreshEngineSettings();

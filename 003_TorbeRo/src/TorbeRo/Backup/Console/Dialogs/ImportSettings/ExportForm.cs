@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Windows.Forms;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
@@ -94,7 +95,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 			// can be used without browsing.
 			string directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 			string filename = ResourceReleaser.GetDefaultFileName();
-			string fullPath = PathHelper2.Combine(directory, ResourceReleaser.GetDefaultFileName());
+			string fullPath = Path.Combine(directory, ResourceReleaser.GetDefaultFileName());
 			dlgOpen.FileName = filename;
 			dlgOpen.InitialDirectory = directory;
 			txtPath.Text = fullPath;
@@ -126,7 +127,7 @@ namespace TorbeRo.Backup.Console.Dialogs.ImportSettings
 				exporter.WriteToFile(txtPath.Text);
 				// The cursor is reset before the message box so it doesn't show a wait cursor.
 				Cursor = Cursors.Default;
-				MessageBox.Show(this, String.Format(Resources.message_ExportForm_ConfigurationSuccessfullyExported, PathHelper2.GetFileName(dlgOpen.FileName)), Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(this, String.Format(Resources.message_ExportForm_ConfigurationSuccessfullyExported, Path.GetFileName(dlgOpen.FileName)), Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			catch (Exception ex)
 			{
