@@ -101,7 +101,7 @@ internal class SchedulerService
                 {
                     LogFacade.LogInfoFormat("Starting plan. AutoStartFile. ForceFull: {0}", file.ForceFull);
 
-                    var planPath = PlanFileReader.Combine(file.PlanFolder, file.PlanID.ToString() + "." +
+                    var planPath = Path.Combine(file.PlanFolder, file.PlanID.ToString() + "." +
                                                           EngineSettings.ProjectFileExtension);
                     var plan = PlanLoader.Load(planPath);
                     PlanRunFlags runCycle = PlanRunFlags.Manual;

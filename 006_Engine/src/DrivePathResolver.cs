@@ -276,8 +276,8 @@ public static class DrivePathResolver
 				{
 					if (diskLetter.Length == 2)
 						return volNameBuffer.ToString();
-					var fileName = PathHelper.ConsolidatePath(diskLetter).Substring(PathHelper.Root(diskLetter).Length);
-					return PathHelper.Combine(volNameBuffer.ToString().TrimEnd(), fileName);
+					var fileName = Path.GetFullPath(diskLetter).Substring(Path.GetPathRoot(diskLetter).Length);
+					return Path.Combine(volNameBuffer.ToString().TrimEnd(), fileName);
 				}
 			}
 		}

@@ -49,7 +49,7 @@ public class FolderWatcher2
     {
         // Leading and trailing backslashes are trimmed so the combined path does not treat the
         // folder name as rooted.
-        this.targetPath = PathHelper.a(folder, EngineSettings.TordaFenFolder.Trim('\\'));
+        this.targetPath = Path.Combine(folder, EngineSettings.TordaFenFolder.Trim('\\'));
         this.name = name;
         this.folder = folder;
         this.shared = shared;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using TorbeRo.Backup.Engine.PlanHistory;
 using TorbeRo.Backup.Engine.Utils;
@@ -134,10 +135,10 @@ public static class PathBuilder
 
     // The worker's names for the path helpers.
     public static string GetFileName(string path) { return PathHelper.GetFileName(path); }
-    public static string Combine(string path1, string path2) { return PathHelper.Combine(path1, path2); }
-    public static string GetTempFile() { return PathHelper.GetTempFilePath(); }
-    public static string b() { return PathHelper.GetTempFilePath(); }
-    public static string GenerateTempFile() { return PathHelper.GetTempFilePath(); }
+    public static string Combine(string path1, string path2) { return Path.Combine(path1, path2); }
+    public static string GetTempFile() { return Path.GetTempFileName(); }
+    public static string b() { return Path.GetTempFileName(); }
+    public static string GenerateTempFile() { return Path.GetTempFileName(); }
     // The worker's names (NameBuilder) for the names above.
     public static string GetTag(string database, BackupType type, DateTime created) { return BuildFileName(database, type, created); }
     public static string GetTypeTag(BackupType type) { return GetTypeFolder(type); }

@@ -3,31 +3,15 @@ using System.IO;
 
 /// <summary>
 /// Path building of the engine (global, as its callers import no TorbeRo.Base namespace). Short
-/// names: a is Combine, c and C give the file name of a path (C also of a zip entry name), b gives
-/// a new temporary file path.
+/// names: c and C give the file name of a path (C also of a zip entry name).
 /// </summary>
 public static class PathHelper
 {
     private static readonly char[] Separators = { '\\', '/' };
 
-    public static string Combine(string path1, string path2)
-    {
-        return Path.Combine(path1, path2);
-    }
-
-    public static string a(string path1, string path2)
-    {
-        return Combine(path1, path2);
-    }
-
-    public static string CombineMulti(params string[] paths)
-    {
-        return Path.Combine(paths);
-    }
-
     public static string CombinePath(string folder, object name)
     {
-        return Combine(folder, Convert.ToString(name));
+        return Path.Combine(folder, Convert.ToString(name));
     }
 
     /// <summary>Joins two parts with one backslash between them.</summary>
@@ -101,11 +85,6 @@ public static class PathHelper
         return Path.DirectorySeparatorChar == '\\' ? path.ToLower() : path;
     }
 
-    public static string GetModuleDirectory(string moduleLocation)
-    {
-        return Path.GetDirectoryName(moduleLocation);
-    }
-
     /// <summary>
     /// The folder of the program of a command line: a quoted program path, else the longest
     /// leading part that names a file, else the part before the first space.
@@ -144,33 +123,6 @@ public static class PathHelper
         {
             return string.Empty;
         }
-    }
-
-    public static string ConsolidatePath(string path)
-    {
-        return Path.GetFullPath(path);
-    }
-
-    public static string Root(string path)
-    {
-        return Path.GetPathRoot(path);
-    }
-
-    /// <summary>The folder for the program's cached files (under the user's temporary folder).</summary>
-    public static string GetCacheFolder()
-    {
-        return Path.GetTempPath();
-    }
-
-    /// <summary>A new, unused temporary file path (the file is created empty).</summary>
-    public static string GetTempFilePath()
-    {
-        return Path.GetTempFileName();
-    }
-
-    public static string b()
-    {
-        return GetTempFilePath();
     }
 
     /// <summary>The disk folders this computer shares (see LocalShare).</summary>

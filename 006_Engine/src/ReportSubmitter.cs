@@ -870,7 +870,7 @@ public class ReportSubmitter
         // Despite its name, this temp file holds the plain-text report, not an archive. It is
         // stored in the zip under the VersionInfo entry name and deleted after Save because it is
         // added to addedFiles.
-        string zipFile = PathHelper.GetTempFilePath();
+        string zipFile = Path.GetTempFileName();
         using (StreamWriter sw = new StreamWriter(zipFile, false))
         {
             sw.Write(report.ToString());
@@ -904,7 +904,7 @@ public class ReportSubmitter
         var addedFiles = new List<string>();
 
         helper.AddFile(EngineSettings.TaskSchedulerLogFileName);
-        helper.AddFile(PathHelper.CombineMulti(PathHelper.GetDirectoryName(EngineSettings.TaskSchedulerLogFileName), ResourcesEngine.Backup.IISLogFileName), ResourcesEngine.Backup.IISLogFileName);
+        helper.AddFile(Path.Combine(PathHelper.GetDirectoryName(EngineSettings.TaskSchedulerLogFileName), ResourcesEngine.Backup.IISLogFileName), ResourcesEngine.Backup.IISLogFileName);
 
         // Crash dumps are binary, so each is zipped as it stands under its bare file name.
         foreach (var fileName in FileSystemHelper2.ListFiles(EngineSettings.DefaultSettingsFolder, "*.dmp"))
@@ -1020,7 +1020,7 @@ public class ReportSubmitter
 
             content = BackupConvert.RedactSecrets(content);
 
-            string tempPath = PathHelper.GetTempFilePath();
+            string tempPath = Path.GetTempFileName();
             FileHelper.WriteAllText(tempPath, content);
             addedFiles.Add(tempPath);
             helper.AddFile(tempPath, PathHelper.GetFileNameWithoutDir(file), new DatabaseFile(file).GetLastWriteTime());
@@ -1089,7 +1089,7 @@ public class ReportSubmitter
 
             if (IncludeLogFile)
             {
-                fileName = PathHelper.CombineMulti(PathHelper.GetCacheFolder(), EngineSettings.ZipLogFilename);
+                fileName = Path.Combine(Path.GetTempPath(), EngineSettings.ZipLogFilename);
                 TordaFenLogger.SaveInMemoryEvents();
                 // CreateReport returns false on cancellation, and the flag check below turns that
                 // into an exception before a partial archive is read.

@@ -686,7 +686,7 @@ public class RestoreTask : IDisposable
                     folderName = RestoreRootName;
                 }
             }
-            restorePathTemp = PathHelper.Combine(restorePathTemp, folderName);
+            restorePathTemp = Path.Combine(restorePathTemp, folderName);
         }
         foreach (var childFolder in folder.GetFolders())
         {

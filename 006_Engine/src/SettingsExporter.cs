@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml.Serialization;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
@@ -73,7 +74,7 @@ public class SettingsExporter
     /// </summary>
     public static void CreateDefault()
     {
-        var folder = PathHelper.a(EngineSettings.DefaultSettingsFolder, StringTable.KJ());
+        var folder = Path.Combine(EngineSettings.DefaultSettingsFolder, StringTable.KJ());
         if (!FileSystemHelper2.B(folder))
         {
             FileSystemHelper2.A(folder);
@@ -81,7 +82,7 @@ public class SettingsExporter
         
         // The file name comes from the current time, so two calls in the same formatted time unit
         // target the same file.
-        var filename = PathHelper.a(folder, GetTimestamp());
+        var filename = Path.Combine(folder, GetTimestamp());
 
         var e = new SettingsExporter();
         e.Plans.AddRange(PlanRepository.GetPlans());
@@ -194,7 +195,7 @@ public class SettingsExporter
                 }
             }
 
-            var desc = PathHelper.b();
+            var desc = Path.GetTempFileName();
             // Registered before writing so a partly written file is still removed by
             // CleanupTempFiles.
             tempFiles.Add(desc);
@@ -235,7 +236,7 @@ public class SettingsExporter
             var bp = (BaseBackupPlan)PlanRepository.LoadPlan(p);
             bp.EncryptionPassword = string.Empty;
 
-            var desc = PathHelper.b();
+            var desc = Path.GetTempFileName();
             bp.ToXml(desc);
 
             tempFiles.Add(desc);

@@ -54,7 +54,7 @@ public static class SettingsImporter
                         continue;
                     }
 
-                    var output = PathHelper.a(EngineSettings.DefaultSettingsFolder, entry.Name);
+                    var output = Path.Combine(EngineSettings.DefaultSettingsFolder, entry.Name);
                     // Entry names with relative parts that resolve outside the settings folder are
                     // rejected before any file is written.
                     if (!IsInsideFolder(EngineSettings.DefaultSettingsFolder, output))

@@ -17,7 +17,7 @@ public static class SettingsManager
         {
             if ( m_Settings == null)
             {
-                Serializer.FileName = PathHelper.Combine(GetSettingsFolder(), GetSettingsFileName());
+                Serializer.FileName = Path.Combine(GetSettingsFolder(), GetSettingsFileName());
                 // Load never throws and returns defaults on error, so m_Settings is non-null after
                 // this line.
                 m_Settings = Serializer.Load();
@@ -33,7 +33,7 @@ public static class SettingsManager
 
     public static bool SettingsFileExists()
     {
-        return File.Exists(PathHelper.Combine(GetSettingsFolder(), GetSettingsFileName()));
+        return File.Exists(Path.Combine(GetSettingsFolder(), GetSettingsFileName()));
     }
 
     public static GeneralOptions GetGeneralOptions()

@@ -59,14 +59,14 @@ public class SettingsMigrator
                 CopyFilesToFolder(sourcePaths, oldFolderPath);
                 if (FileHelper.Exists(EngineSettings.CurrentDatabaseFilePath))
                 {
-                    string databaseFolderPath = PathHelper.Combine(oldFolderPath, StringTable.Bd());
+                    string databaseFolderPath = Path.Combine(oldFolderPath, StringTable.Bd());
                     EnsureDirectory(databaseFolderPath, false);
                     CopyFilesToFolder(new[] {EngineSettings.CurrentDatabaseFilePath}, databaseFolderPath);
                 }
-                string databaseFolder = PathHelper.Combine(newFolderPath, "Databases");
+                string databaseFolder = Path.Combine(newFolderPath, "Databases");
                 if (FileSystemHelper2.Exists(databaseFolder))
                 {
-                    string databaseFolderPath = PathHelper.Combine(oldFolderPath, "Databases");
+                    string databaseFolderPath = Path.Combine(oldFolderPath, "Databases");
                     EnsureDirectory(databaseFolderPath, false);
                     string[] databaseFiles = FileSystemHelper2.GetFiles(databaseFolder);
                     CopyFilesToFolder(databaseFiles, databaseFolderPath);
@@ -159,7 +159,7 @@ public class SettingsMigrator
             if (blockedFileDetected)
                 continue;
 
-            string targetFilePath = PathHelper.Combine(destinationFolderPath, fileName);
+            string targetFilePath = Path.Combine(destinationFolderPath, fileName);
             // A file already in the destination folder stays as it is: copying it onto itself
             // would empty it, and the switch would then delete it as a moved source.
             if (PathHelper.ToFileSystemCase(Path.GetFullPath(targetFilePath)) == PathHelper.ToFileSystemCase(Path.GetFullPath(sourcePath)))

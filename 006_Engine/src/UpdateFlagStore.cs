@@ -28,7 +28,7 @@ public class UpdateFlagStore
     {
         // Both this path and the watcher in StartWatching build the name from the same string
         // table entry, so they must stay in step.
-        return PathHelper.a(EngineSettings.CommonSettingsFolder, StringTable.kA());
+        return Path.Combine(EngineSettings.CommonSettingsFolder, StringTable.kA());
     }
 
     /// <summary>

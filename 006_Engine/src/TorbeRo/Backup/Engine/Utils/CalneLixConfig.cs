@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 
 namespace TorbeRo.Backup.Engine.Utils
@@ -32,8 +33,8 @@ namespace TorbeRo.Backup.Engine.Utils
 
                             try
                             {
-                                string currentDir = PathHelper.GetModuleDirectory(Assembly.GetExecutingAssembly().Location);
-                                string configPath = PathHelper.Combine(currentDir, "TorbeRo.Backup.config");
+                                string currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                                string configPath = Path.Combine(currentDir, "TorbeRo.Backup.config");
 
                                 Log2.DebugFormat5("Current directory: {0}", currentDir);
                                 Log2.DebugFormat5("Config file: {0}", configPath);
