@@ -111,15 +111,15 @@ public class ConfigurationLoader
                 {
                     // Names are compared ignoring case; files that match no known kind are only
                     // logged.
-                    if (string.Compare(((BackupItem)file).Label, PathHelper.c(EngineSettings.FileName), StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.Compare(((BackupItem)file).Label, PathHelper.GetFileName(EngineSettings.FileName), StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         engineSettings = file;
                     }
-                    else if (string.Compare(((BackupItem)file).Label, PathHelper.c(EngineSettings.UISettings), StringComparison.OrdinalIgnoreCase) == 0)
+                    else if (string.Compare(((BackupItem)file).Label, PathHelper.GetFileName(EngineSettings.UISettings), StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         uiSettings = file;
                     }
-                    else if (string.Compare(PathHelper.C(file.HistoryPath), StringTable.r() + EngineSettings.ProjectFileExtension, StringComparison.OrdinalIgnoreCase) == 0)
+                    else if (string.Compare(PathHelper.GetFileName(file.HistoryPath), StringTable.r() + EngineSettings.ProjectFileExtension, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         projectFiles.Add(file);
                     }

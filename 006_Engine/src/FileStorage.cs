@@ -31,7 +31,7 @@ internal class ZipArchiveBuilder
 
     public void AddFile(string sourcePath)
     {
-        AddFile(sourcePath, PathHelper.c(sourcePath));
+        AddFile(sourcePath, PathHelper.GetFileName(sourcePath));
     }
 
     public void AddEntry(string sourcePath, string name, DateTime modifiedTime)

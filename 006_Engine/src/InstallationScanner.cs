@@ -139,7 +139,7 @@ public class InstallationScanner
                         // The data subfolder name is appended by plain concatenation, so the
                         // registry value must already end with a separator.
                         var i = par.ToString() + backupFolderName;
-                        folders.Add(new FolderWatcher2(PathHelper.c(par.ToString()), i, false));
+                        folders.Add(new FolderWatcher2(PathHelper.GetFileName(par.ToString()), i, false));
                     }
                 }
             }

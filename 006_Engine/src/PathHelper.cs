@@ -2,8 +2,7 @@ using System;
 using System.IO;
 
 /// <summary>
-/// Path building of the engine (global, as its callers import no TorbeRo.Base namespace). Short
-/// names: c and C give the file name of a path (C also of a zip entry name).
+/// Path building of the engine (global, as its callers import no TorbeRo.Base namespace).
 /// </summary>
 public static class PathHelper
 {
@@ -39,16 +38,6 @@ public static class PathHelper
     }
 
     public static string GetFileNameWithoutDir(string path)
-    {
-        return GetFileName(path);
-    }
-
-    public static string c(string path)
-    {
-        return GetFileName(path);
-    }
-
-    public static string C(string path)
     {
         return GetFileName(path);
     }
@@ -168,8 +157,6 @@ public static class PathHelper
 
     public static bool IsUncPath(string path) { return DrivePathParser.IsUncPath(path); }
     public static bool IsUnc(string path) { return DrivePathParser.IsUncPath(path); }
-    /// <summary>The share a path lies on (GetNetworkSharePath).</summary>
-    public static string b(string path) => GetNetworkSharePath(path);
 
     /// <summary>True for a UNC path.</summary>
     public static bool a(string path) => DrivePathParser.IsUncPath(path);

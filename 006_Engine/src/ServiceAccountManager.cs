@@ -738,7 +738,7 @@ public class ServiceAccountManager
 
                 serviceName = service.GetPropertyValue(StringTable.lh()).ToString();
 
-                if (String.Compare(PathHelper.c(pathName), StringTable.lI(), StringComparison.OrdinalIgnoreCase) == 0)
+                if (String.Compare(PathHelper.GetFileName(pathName), StringTable.lI(), StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     // Add throws on a duplicate service name, which ends the scan and goes to the
                     // error log.

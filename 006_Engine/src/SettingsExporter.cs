@@ -129,7 +129,7 @@ public class SettingsExporter
                 var globalSettingsFile = PruneAccounts(usedConnections);
                 if (globalSettingsFile != null)
                 {
-                    zip.AddFile(globalSettingsFile, PathHelper.c(EngineSettings.FileName));
+                    zip.AddFile(globalSettingsFile, PathHelper.GetFileName(EngineSettings.FileName));
                 }
 
                 // save the selected plans to settings file
@@ -142,13 +142,13 @@ public class SettingsExporter
 
                     var planSettings = ResolvePlanPath(p, this.GetSavedFlag());
 
-                    zip.AddFile(planSettings, PathHelper.c(PlanRepository.GetPlanFilePath(p)));
+                    zip.AddFile(planSettings, PathHelper.GetFileName(PlanRepository.GetPlanFilePath(p)));
                 }
                 
                 var currentUiSettings = EngineSettings.UISettings;
                 // The UI settings are added unconditionally, so a missing file fails the whole
                 // export.
-                zip.AddFile(currentUiSettings, PathHelper.c(currentUiSettings));
+                zip.AddFile(currentUiSettings, PathHelper.GetFileName(currentUiSettings));
 
                 zip.Save(settingsFile);
                 

@@ -44,7 +44,7 @@ public static class SettingsImporter
                         continue;
                     }
                     
-                    var file = PathHelper.C(name);
+                    var file = PathHelper.GetFileName(name);
                     // Only entries whose file name matches one of two names are extracted;
                     // everything else is logged and skipped.
                     if (string.Compare(file, StringTable.kK(), StringComparison.OrdinalIgnoreCase) != 0 &&

@@ -209,7 +209,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     // A node counts only if PathHelper.b yields a share for its path. The set is
                     // keyed on FullPath, so duplicate nodes count once.
-                    var share = PathHelper.b(node.FullPath);
+                    var share = PathHelper.GetNetworkSharePath(node.FullPath);
                     Log.Info2(string.Format(Localization.ResourceKeys.gI(), node.StateImageIndex, share, node.FullPath));
 
                     if (!string.IsNullOrEmpty(share))
@@ -239,7 +239,7 @@ namespace TorbeRo.Backup.Console.Controls
                 if (node.StateImageIndex == 0) //not selected
                     continue;
 
-                var share = PathHelper.b(node.FullPath);
+                var share = PathHelper.GetNetworkSharePath(node.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -251,7 +251,7 @@ namespace TorbeRo.Backup.Console.Controls
             // click before the state changes.
             if (selectedNode != null)
             {
-                var share = PathHelper.b(selectedNode.FullPath);
+                var share = PathHelper.GetNetworkSharePath(selectedNode.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
