@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Text;
@@ -238,7 +239,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     if (RemoteFolders.Exists(historyFolder))
                     {
                         Log2.Warn(LogMessages.AvailableBackupFolder(), historyFolder);
-                        foreach (var folder in RemoteFolders.GetSubDirs(historyFolder))
+                        foreach (var folder in Directory.GetDirectories(historyFolder))
                         {
                             Log2.Warn(LogMessages.FoundBackupFolder(), folder);
                         }
@@ -268,7 +269,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             }
             if (InterruptReason == EngineInterruptedReason.None)
             {
-                foreach (var backupDate in RemoteFolders.GetSubDirs(backupFolder))
+                foreach (var backupDate in Directory.GetDirectories(backupFolder))
                 {
                     // The info folder uploads only the image-information files. Every other dated
                     // folder uploads whole, under its own history name.
@@ -284,7 +285,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     }
                 }
 
-                foreach (var backupFile in RemoteFolders.GetFiles(backupFolder))
+                foreach (var backupFile in Directory.GetFiles(backupFolder))
                 {
                     _uploadStorage.AddFile(backupFolder, backupFile, FileFilters.Create(true, PathBuilder.GetHistoryFolderName(backupFile)), false);
                 }
@@ -369,7 +370,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     Log2.Info(LogMessages.RemovingFilesFromBackupTarget(), backupFolder);
                     try
                     {
-                        RemoteFolders.DeleteDirectory(backupFolder, true);
+                        Directory.Delete(backupFolder, true);
                     }
                     catch (Exception ex)
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using TorbeRo.Backup.Engine.Plan;
 using TorbeRo.Backup.Engine.Properties;
 using Plan = TorbeRo.Backup.Engine.Plan;
@@ -72,9 +73,9 @@ public class DefaultPlans
         if (FileSystemHelper2.Exists(folderName))
         {
 
-            foreach (var profilePath in FileSystemHelper2.GetDirectories(folderName))
+            foreach (var profilePath in Directory.GetDirectories(folderName))
             {
-                var files = FileSystemHelper2.GetFiles(profilePath);
+                var files = Directory.GetFiles(profilePath);
                 foreach (var f in files)
                 {
                     if (f.EndsWith(Product.Resources.placesFileName) || f.EndsWith(Product.Resources.places3FileName))
@@ -88,7 +89,7 @@ public class DefaultPlans
         folderName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Product.Resources.OperaBookmarksFolder;
         if (FileSystemHelper2.Exists(folderName))
         {
-            var files = FileSystemHelper2.GetFiles(folderName, Product.Resources.bookmarksFileName);
+            var files = Directory.GetFiles(folderName, Product.Resources.bookmarksFileName);
             foreach (var f in files)
             {
                 plan.Items.Add(f);
@@ -99,7 +100,7 @@ public class DefaultPlans
         folderName = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + Product.Resources.ChromeBookmarksFolder;
         if (FileSystemHelper2.Exists(folderName))
         {
-            var files = FileSystemHelper2.GetFiles(folderName, Product.Resources.bookmarksFileName);
+            var files = Directory.GetFiles(folderName, Product.Resources.bookmarksFileName);
             foreach (var f in files)
             {
                 plan.Items.Add(f);

@@ -269,7 +269,7 @@ public class FileBackupEngine : BackupJob
                 }
             }
 
-            foreach (string fullPath in FileSystemHelper2.GetDirectories(localPath))
+            foreach (string fullPath in Directory.GetDirectories(localPath))
             {
                 // Children are keyed by lower-cased name so the lookup matches history labels
                 // case-insensitively. Two names that differ only in case keep the first and log
@@ -595,7 +595,7 @@ public class FileBackupEngine : BackupJob
             // The unfiltered listing is used here so a file hidden by the filter still counts as
             // existing. Its history is then expired rather than deleted.
             Dictionary<string, string> currentFiles = new Dictionary<string, string>();
-            foreach (string fullPath in FileSystemHelper2.GetFiles(localPath))
+            foreach (string fullPath in Directory.GetFiles(localPath))
             {
                 try
                 {

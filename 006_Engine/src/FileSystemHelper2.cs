@@ -2,7 +2,6 @@ using System.IO;
 
 /// <summary>
 /// Folder operations of the engine (global, as its callers import no TorbeRo.Base namespace).
-/// B and A are DirectoryExists and CreateDirectory under their short names.
 /// </summary>
 public static class FileSystemHelper2
 {
@@ -14,21 +13,6 @@ public static class FileSystemHelper2
     public static bool Exists(string path)
     {
         return DirectoryExists(path);
-    }
-
-    public static bool B(string path)
-    {
-        return DirectoryExists(path);
-    }
-
-    public static DirectoryInfo CreateDirectory(string path)
-    {
-        return Directory.CreateDirectory(path);
-    }
-
-    public static DirectoryInfo A(string path)
-    {
-        return CreateDirectory(path);
     }
 
     /// <summary>
@@ -52,31 +36,6 @@ public static class FileSystemHelper2
         return DirectoryExists(path);
     }
 
-    public static string[] GetDirectories(string path)
-    {
-        return Directory.GetDirectories(path);
-    }
-
-    public static string[] GetFiles(string path)
-    {
-        return Directory.GetFiles(path);
-    }
-
-    public static string[] GetFiles(string path, string searchPattern)
-    {
-        return Directory.GetFiles(path, searchPattern);
-    }
-
-    public static string[] GetDirectoryFiles(string path, string searchPattern, SearchOption searchOption)
-    {
-        return Directory.GetFiles(path, searchPattern, searchOption);
-    }
-
-    public static string[] GetDirectoryFilesAll(string path)
-    {
-        return Directory.GetFiles(path);
-    }
-
     /// <summary>The files of a folder that match a pattern; none when the folder is missing.</summary>
     public static string[] ListFiles(string path, string searchPattern)
     {
@@ -90,7 +49,5 @@ public static class FileSystemHelper2
     // The worker's names (RemoteFolders) for the folder checks above.
     public static string[] GetFilesIfDirExists(string path, string searchPattern) { return ListFiles(path, searchPattern); }
     public static bool VerifyAccessToPath(string path) { return DirectoryExists(path); }
-    public static string[] GetSubDirs(string path) { return GetDirectories(path); }
     public static string[] GetMatchedFolders(string path, string suffix) { return Directory.GetDirectories(path, "*" + suffix); }
-    public static void DeleteDirectory(string path, bool recursive) { Directory.Delete(path, recursive); }
 }

@@ -17,5 +17,5 @@ public static class FileUtils
     public static void Copy(string sourcePath, string targetPath, bool overwrite) { File.Copy(sourcePath, targetPath, overwrite); }
 
     /// <summary>The files matching the mask in the folder and all its subfolders.</summary>
-    public static string[] GetFilesRecursive(string folderPath, string searchPattern) { return FileSystemHelper2.GetDirectoryFiles(folderPath, searchPattern, SearchOption.AllDirectories); }
+    public static string[] GetFilesRecursive(string folderPath, string searchPattern) { return Directory.GetFiles(folderPath, searchPattern, SearchOption.AllDirectories); }
 }

@@ -64,7 +64,7 @@ public class FolderWatcher2
 
             // A watcher is set up only when the base folder exists and the data folder does not;
             // otherwise no creation is ever reported.
-            if (FileSystemHelper2.B(folder))
+            if (FileSystemHelper2.DirectoryExists(folder))
             {
                 this.WatchFolder(folder);
             }
@@ -128,7 +128,7 @@ public class FolderWatcher2
     /// </summary>
     public bool Exists()
     {
-        return FileSystemHelper2.B(this.GetTargetPath());
+        return FileSystemHelper2.DirectoryExists(this.GetTargetPath());
     }
 
     /// <summary>

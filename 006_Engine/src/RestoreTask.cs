@@ -651,7 +651,7 @@ public class RestoreTask : IDisposable
         {
             try
             {
-                FileSystemHelper2.CreateDirectory(restorePathTemp);
+                Directory.CreateDirectory(restorePathTemp);
             }
             catch (IOException ex)
             {
@@ -709,7 +709,7 @@ public class RestoreTask : IDisposable
         // An empty backed-up folder is still created so the folder tree is restored exactly.
         if (folder.GetFolders().Length == 0 && folder.GetFiles().Length == 0 && !FileSystemHelper2.DirectoryExists(restorePathTemp))
         {
-            FileSystemHelper2.CreateDirectory(restorePathTemp);
+            Directory.CreateDirectory(restorePathTemp);
         }
     }
 
@@ -726,7 +726,7 @@ public class RestoreTask : IDisposable
 
             if (!FileSystemHelper2.DirectoryExists(restorePath))
             {
-                FileSystemHelper2.CreateDirectory(restorePath);
+                Directory.CreateDirectory(restorePath);
             }
 
             // A PointInTime of DateTime.MaxValue means "latest"; any earlier value selects the
@@ -786,7 +786,7 @@ public class RestoreTask : IDisposable
         Log2.DebugFormat4(StringTable.Kk(), ((BackupItem)zipInfoFile).Label, zipInfoFile.Id().ToString());
         if (!FileSystemHelper2.DirectoryExists(restorePathTemp))
         {
-            FileSystemHelper2.CreateDirectory(restorePathTemp);
+            Directory.CreateDirectory(restorePathTemp);
         }
 
         // Ensures exactly one trailing backslash, which RestorePathItem is given as the target

@@ -75,9 +75,9 @@ public class SettingsExporter
     public static void CreateDefault()
     {
         var folder = Path.Combine(EngineSettings.DefaultSettingsFolder, StringTable.KJ());
-        if (!FileSystemHelper2.B(folder))
+        if (!FileSystemHelper2.DirectoryExists(folder))
         {
-            FileSystemHelper2.A(folder);
+            Directory.CreateDirectory(folder);
         }
         
         // The file name comes from the current time, so two calls in the same formatted time unit

@@ -54,7 +54,7 @@ public class SettingsMigrator
         BackupDatabase.CloseAllConnections();
         try
         {
-            string[] sourcePaths = FileSystemHelper2.GetFiles(newFolderPath);
+            string[] sourcePaths = Directory.GetFiles(newFolderPath);
                 
                 CopyFilesToFolder(sourcePaths, oldFolderPath);
                 if (FileHelper.Exists(EngineSettings.CurrentDatabaseFilePath))
@@ -68,7 +68,7 @@ public class SettingsMigrator
                 {
                     string databaseFolderPath = Path.Combine(oldFolderPath, "Databases");
                     EnsureDirectory(databaseFolderPath, false);
-                    string[] databaseFiles = FileSystemHelper2.GetFiles(databaseFolder);
+                    string[] databaseFiles = Directory.GetFiles(databaseFolder);
                     CopyFilesToFolder(databaseFiles, databaseFolderPath);
                 }
             
@@ -206,7 +206,7 @@ public class SettingsMigrator
             if(commonUserMode)
                 Directory.CreateDirectory(path, FileSystemHelper.CreateDirectorySecurity());
             else
-                FileSystemHelper2.CreateDirectory(path);
+                Directory.CreateDirectory(path);
         }
         // force common dir permissions (Windows only: Mono has no access control lists)
         else if (commonUserMode && Environment.OSVersion.Platform == PlatformID.Win32NT)

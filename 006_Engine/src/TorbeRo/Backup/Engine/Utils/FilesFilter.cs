@@ -122,7 +122,7 @@ namespace TorbeRo.Backup.Engine.Utils
             HashSet<string> matchFiles = new HashSet<string>();
             foreach (string mask in filters)
             {
-                foreach (string file in FileSystemHelper2.GetDirectoryFiles(path, mask, SearchOption.TopDirectoryOnly))
+                foreach (string file in Directory.GetFiles(path, mask, SearchOption.TopDirectoryOnly))
                 {
                     matchFiles.Add(file);
                 }
@@ -135,7 +135,7 @@ namespace TorbeRo.Backup.Engine.Utils
 
             // The full listing is built only for the NoFilter and exclude modes.
             var allFiles = new HashSet<string>();
-            foreach (string file in FileSystemHelper2.GetDirectoryFilesAll(path))
+            foreach (string file in Directory.GetFiles(path))
             {
                 allFiles.Add(file);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 using TorbeRo.Backup.Engine.PlanHistory;
@@ -92,7 +93,7 @@ namespace TorbeRo.Backup.Engine.Cloud.Connection
                     {
                         for (; dir.Length > path.Length; dir = dir.Substring(0, dir.LastIndexOf('\\')))
                         {
-                            if (FileSystemHelper2.GetDirectories(dir).Length > 0)
+                            if (Directory.GetDirectories(dir).Length > 0)
                             {
                                 break;
                             }
