@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Backup.Engine.Status;
@@ -204,7 +205,7 @@ public class BackupCommand : CommandBase {
                     // remain even when the run is then refused.
                     if (!DirectoryHelper.Exists(destinationPath.Value())) {
                         try {
-                            DirectoryHelper.Create(destinationPath.Value());
+                            Directory.CreateDirectory(destinationPath.Value());
                         } catch (Exception ex) {
                             ConsoleLog.Error(M.CannotCreateDestination(), new string[] { destinationPath.Value(), ex.Message });
                             return;

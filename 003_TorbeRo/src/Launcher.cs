@@ -562,8 +562,8 @@ internal static class Launcher
 	// Copies the contents of input directory to the output directory.
 	static void CopyDir(DirectoryInfo input, DirectoryInfo output, bool skipSystemFolder)
 	{
-		if (!DirectoryHelper.B(output.FullName))
-			DirectoryHelper.A(output.FullName);
+		if (!DirectoryHelper.Exists(output.FullName))
+			Directory.CreateDirectory(output.FullName);
 		foreach (FileInfo file in input.GetFiles())
 		{
 			if (!file.Name.Equals(Localization.ResourceKeys.OO(), StringComparison.InvariantCultureIgnoreCase) || !skipSystemFolder)
