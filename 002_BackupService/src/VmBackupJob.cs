@@ -169,7 +169,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 try
                 {
-                    @if.b(tmpFile);
+                    File.Delete(tmpFile);
                 }
                 catch (Exception ex)
                 {
@@ -668,7 +668,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 ((BackupRunner)FileBackup).A(backupHistoryFilesPlanID, EngineSettings.FileName);
             }
 
-            if (@if.C(EngineSettings.UISettings))
+            if (@if.Exists(EngineSettings.UISettings))
             {
                 ((BackupRunner)FileBackup).A(EngineSettings.UISettings, EngineSettings.UISettings);
             }

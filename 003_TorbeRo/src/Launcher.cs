@@ -17,7 +17,6 @@ using ConsoleResources = TorbeRo.Backup.Console.Properties.Resources;
 using PlanStore = PlanRepository;
 using MessageLogger = WindowsServerClient;
 using AccountPrivileges = ServiceAccountManager;
-using InputFileReader = FileHelper;
 
 /// <summary>
 /// Entry point of the desktop console. A recognised command-line task runs and returns its own exit
@@ -464,8 +463,8 @@ internal static class Launcher
 				if (args.Length == 2 && args[0].Equals(Localization.ResourceKeys.oh()))
 				{
 					string path = args[1];
-					plan.InputParameters = InputFileReader.A(path, Encoding.Unicode);
-					InputFileReader.b(path);
+					plan.InputParameters = File.ReadAllLines(path, Encoding.Unicode);
+					File.Delete(path);
 				}
 				else
 				{

@@ -417,7 +417,7 @@ public class BackupFile2 : VersionedBackupItem, IDisposable
 		{
 			// Opens remotePath, which after OpenStream is the snapshot path, not the original
 			// source path.
-			this.readStream = FileHelper.OpenFile(this.remotePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+			this.readStream = new FileStream(this.remotePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		}
 		catch (Exception ex)
 		{

@@ -67,7 +67,7 @@ public class CsvExporter
             }
             builder.AppendLine();
         }
-        FileHelper.b(path, builder.ToString());
+        FileHelper.WriteAllText(path, builder.ToString());
     }
 
     private static IEnumerable<string> GetFields(BackupHistoryEntry entry)

@@ -152,7 +152,7 @@ public class FileChangeWatcher
             // Repeat notifications with an unchanged write time are suppressed. For example, two
             // Changed events for one save that carry the same timestamp raise only one event. A
             // Created event always passes: Mono may raise it after the Changed event of the same write.
-            DateTime currentTime = FileHelper.GetLastWriteTime(fullFilePath);
+            DateTime currentTime = File.GetLastWriteTime(fullFilePath);
 
             if (m_ChangedFiles.ContainsKey(fullFilePath))
             {

@@ -4,8 +4,7 @@ using System.Threading;
 
 /// <summary>
 /// File operations of the engine (global, as its callers import no TorbeRo.Base namespace).
-/// Some members are called under their short names: C is Exists, b deletes a file (or, with
-/// text, writes it), H opens a file for reading, a creates a file for writing.
+/// a creates a file for writing.
 /// </summary>
 public static class FileHelper
 {
@@ -26,65 +25,14 @@ public static class FileHelper
         return Exists(path);
     }
 
-    public static bool C(string path)
-    {
-        return Exists(path);
-    }
-
-    public static void Delete(string path)
-    {
-        File.Delete(path);
-    }
-
-    public static void DeleteFile(string path)
-    {
-        Delete(path);
-    }
-
-    /// <summary>The console's name for File.ReadAllLines (its plan-form input file).</summary>
-    public static string[] A(string path, System.Text.Encoding encoding)
-    {
-        return File.ReadAllLines(path, encoding);
-    }
-
-    public static void b(string path)
-    {
-        Delete(path);
-    }
-
-    public static void Move(string sourcePath, string targetPath)
-    {
-        File.Move(sourcePath, targetPath);
-    }
-
-    public static FileAttributes GetAttributes(string path)
-    {
-        return File.GetAttributes(path);
-    }
-
-    public static DateTime GetLastWriteTime(string path)
-    {
-        return File.GetLastWriteTime(path);
-    }
-
-    public static FileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share)
-    {
-        return new FileStream(path, mode, access, share);
-    }
-
     public static FileStream OpenRead(string path)
     {
-        return OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-    }
-
-    public static FileStream H(string path)
-    {
-        return OpenRead(path);
+        return new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
     }
 
     public static FileStream a(string path)
     {
-        return OpenFile(path, FileMode.Create, FileAccess.Write, FileShare.None);
+        return new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
     }
 
     public static byte[] GetFileContent(string path)
@@ -137,10 +85,5 @@ public static class FileHelper
     public static void WriteAllText(string path, string content)
     {
         File.WriteAllText(path, content);
-    }
-
-    public static void b(string path, string content)
-    {
-        WriteAllText(path, content);
     }
 }

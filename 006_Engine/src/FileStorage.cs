@@ -15,7 +15,7 @@ internal class ZipArchiveBuilder
 
     public void AddFile(string sourcePath, string name, DateTime modifiedTime)
     {
-        if (FileHelper.C(sourcePath))
+        if (FileHelper.Exists(sourcePath))
         {
             AddEntry(sourcePath, name, modifiedTime);
         }
@@ -23,7 +23,7 @@ internal class ZipArchiveBuilder
 
     public void AddFile(string sourcePath, string name)
     {
-        if (FileHelper.C(sourcePath))
+        if (FileHelper.Exists(sourcePath))
         {
             AddEntry(sourcePath, name);
         }
@@ -68,7 +68,7 @@ internal class ZipArchiveBuilder
                         zipEntry.DateTime = entry.ModifiedTime;
                         zip.PutNextEntry(zipEntry);
 
-                        using (FileStream input = FileHelper.H(entry.SourcePath))
+                        using (FileStream input = FileHelper.OpenRead(entry.SourcePath))
                         {
                             int read;
                             do

@@ -34,5 +34,5 @@ public static class FileSystemHelper
     }
 
     public static bool IsFileExists(string path) { return FileHelper.Exists(path); }
-    public static void Delete(string path) { FileHelper.Delete(path); }
+    public static void Delete(string path) { File.Delete(path); }
 }

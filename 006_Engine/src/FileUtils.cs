@@ -8,7 +8,7 @@ public static class FileUtils
 {
     public static bool Exists(string path) { return FileHelper.Exists(path); }
 
-    public static void Delete(string path) { FileHelper.Delete(path); }
+    public static void Delete(string path) { File.Delete(path); }
 
     public static void WriteStringToFile(string path, string content) { FileHelper.WriteAllText(path, content); }
 

@@ -17,7 +17,7 @@ public class LocalFileHasher : FileChunkHasher
     public override List<FileFingerprint> ReadChunks()
     {
         // The file is opened and closed on every pass.
-        using (FileStream stream = FileHelper.H(filePath))
+        using (FileStream stream = FileHelper.OpenRead(filePath))
         {
             return ComputeChunkHashes(stream);
         }

@@ -162,5 +162,5 @@ public static class PathHelper
     public static bool a(string path) => DrivePathParser.IsUncPath(path);
     // The worker's names for file calls.
     public static bool FileExists(string path) { return FileHelper.Exists(path); }
-    public static void DeleteFile(string path) { FileHelper.Delete(path); }
+    public static void DeleteFile(string path) { File.Delete(path); }
 }

@@ -229,7 +229,7 @@ public class ReportSubmitter
         // Any earlier archive at the output path is removed first so Save writes a fresh file.
         if (FileHelper.CheckIfFileExists(logFileName))
         {
-            FileHelper.DeleteFile(logFileName);
+            System.IO.File.Delete(logFileName);
         }
         // A set, so a log path reached by more than one route is zipped only once.
         var files = new HashSet<string>();
@@ -995,7 +995,7 @@ public class ReportSubmitter
         {
             try
             {
-                FileHelper.DeleteFile(file);
+                System.IO.File.Delete(file);
             }
             catch (Exception ex)
             {
@@ -1144,7 +1144,7 @@ public class ReportSubmitter
                 {
                     if (FileHelper.CheckIfFileExists(fileName))
                     {
-                        FileHelper.DeleteFile(fileName);
+                        System.IO.File.Delete(fileName);
                     }
                 }
                 catch (Exception ex)

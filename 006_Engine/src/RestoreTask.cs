@@ -522,9 +522,9 @@ public class RestoreTask : IDisposable
                 string renamedPath = path + StringTable.KB();
                 if (FileHelper.Exists(renamedPath))
                 {
-                    FileHelper.Delete(renamedPath);
+                    System.IO.File.Delete(renamedPath);
                 }
-                FileHelper.Move(path, renamedPath);
+                System.IO.File.Move(path, renamedPath);
             }
             HandleFile(item);
         }

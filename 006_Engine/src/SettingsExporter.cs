@@ -174,7 +174,7 @@ public class SettingsExporter
     /// <returns>Path to new settings file</returns>
     public static string PruneAccounts(List<Guid> self)
     {
-        if (!FileHelper.C(EngineSettings.FileName))
+        if (!FileHelper.Exists(EngineSettings.FileName))
         {
             return null;
         }
@@ -274,7 +274,7 @@ public class SettingsExporter
             {
                 // Failures are logged per file and the list is cleared anyway, so a file that
                 // could not be deleted is not retried.
-                FileHelper.b(f);
+                File.Delete(f);
             }
             catch (Exception ex)
             {

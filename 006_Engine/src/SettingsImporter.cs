@@ -31,7 +31,7 @@ public static class SettingsImporter
             // can be recovered.
             SettingsExporter.CreateDefault();
 
-            using (var srcStream = FileHelper.H(path))
+            using (var srcStream = FileHelper.OpenRead(path))
             using (var zr = new ZipInputStream(srcStream))
             {
                 ZipEntry entry;

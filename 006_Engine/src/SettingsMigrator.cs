@@ -100,7 +100,7 @@ public class SettingsMigrator
             {
                 try
                 {
-                    FileHelper.DeleteFile(path);
+                    File.Delete(path);
                 }
                 catch
                 {
@@ -116,7 +116,7 @@ public class SettingsMigrator
         {
             try
             {
-                FileHelper.DeleteFile(faultedPath);
+                File.Delete(faultedPath);
             }
             catch
             {

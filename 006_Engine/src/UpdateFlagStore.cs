@@ -59,9 +59,9 @@ public class UpdateFlagStore
     public static void Delete()
     {
         // The existence check keeps Delete from failing when the file is absent.
-        if (ProductFeatures.IsBasicOnly() && FileHelper.C(GetFlagPath()))
+        if (ProductFeatures.IsBasicOnly() && FileHelper.Exists(GetFlagPath()))
         {
-            FileHelper.b(GetFlagPath());
+            File.Delete(GetFlagPath());
         }
     }
 

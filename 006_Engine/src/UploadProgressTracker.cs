@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using TorbeRo.Backup.Engine.Status;
 using Obfuscated.Strings;
 
@@ -28,7 +29,7 @@ public class UploadProgressTracker : BackupJob2
             {
                 Log2.InfoFormat4(AppStrings.StringTable.Bs(), e.Item.RemotePath);
                 // A failed delete is only logged, so the upload still counts as done.
-                FileHelper.DeleteFile(e.Item.RemotePath);
+                File.Delete(e.Item.RemotePath);
             }
             catch (Exception ex)
             {

@@ -50,7 +50,7 @@ namespace TorbeRo.Backup.Engine.Utils
         public static bool IsHiddenOrSystem(string path)
         {
             // Either attribute alone is enough to count the file as hidden or system.
-            var fileAttributes = FileHelper.GetAttributes(path);
+            var fileAttributes = File.GetAttributes(path);
             return (fileAttributes & FileAttributes.Hidden) == FileAttributes.Hidden || (fileAttributes & FileAttributes.System) == FileAttributes.System;
         }
 
