@@ -1077,7 +1077,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                         }
 
                         if (FileUtils.Exists(tempFileName)) {
-                            FileUtils.Delete(tempFileName);
+                            System.IO.File.Delete(tempFileName);
                         }
                     }
                 }
@@ -1177,7 +1177,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                 xslt.Load(xslReader);
                 // The XML is built in memory, and the XSLT output overwrites the same temp file
                 // that is later uploaded.
-                using (StreamWriter sw = FileUtils.CreateText(tempFileName)) {
+                using (StreamWriter sw = System.IO.File.CreateText(tempFileName)) {
                     XPathDocument xpathDoc = new XPathDocument(inputReader);
                     XPathNavigator nav = xpathDoc.CreateNavigator();
                     XsltArgumentList arguments = new XsltArgumentList();

@@ -449,7 +449,7 @@ internal class ExchangeBackupRunner : BackupPlanRunner
                 // still deleted.
                 try
                 {
-                    FileUtils.Delete(file);
+                    System.IO.File.Delete(file);
                 }
                 catch (Exception ex)
                 {

@@ -511,7 +511,7 @@ internal class MssqlDatabaseBackup : BackupPlanRunner
                             if (!String.IsNullOrEmpty(databasePlan.CopyFullToAnotherLocation) &&
                                 backupType == BackupType.Full)
                             {
-                                FileUtils.Copy(filePath,
+                                System.IO.File.Copy(filePath,
                                     PathBuilder.Combine(databasePlan.CopyFullToAnotherLocation,
                                         string.Format(LogMessages.CopyFullFileNameFormat(),
                                             backupdb.GetName())), true);
