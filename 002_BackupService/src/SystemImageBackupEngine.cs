@@ -352,7 +352,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     //cleanup
                     try
                     {
-                        PathHelper.DeleteFile(tempFileName);
+                        System.IO.File.Delete(tempFileName);
                     }
                     catch (Exception e)
                     {

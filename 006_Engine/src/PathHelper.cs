@@ -160,7 +160,6 @@ public static class PathHelper
 
     /// <summary>True for a UNC path.</summary>
     public static bool a(string path) => DrivePathParser.IsUncPath(path);
-    // The worker's names for file calls.
+    // The worker's name for the file check.
     public static bool FileExists(string path) { return FileHelper.Exists(path); }
-    public static void DeleteFile(string path) { File.Delete(path); }
 }
