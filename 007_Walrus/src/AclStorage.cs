@@ -423,7 +423,7 @@ public class AclStorage : ChunkStoreClient
         {
             if (reader.NodeType == XmlNodeType.Element
                 && reader.Name == StringTable.Text267())
-                return HttpHelper.ReadString(reader);
+                return reader.ReadString();
         }
 
         Exception exc = ClientLibException.Create(Resources.strFaildParseLocationConstraint);
@@ -2127,7 +2127,7 @@ public class AclStorage : ChunkStoreClient
 
                 if (reader.Name == StringTable.Text254())
                 {
-                    permission = HttpHelper.ReadString(reader);
+                    permission = reader.ReadString();
                     acl.AddAuthority(grantee, permission);
                 }
             }

@@ -62,27 +62,27 @@ internal class CopyObjectResult
                 }
                 else if (reader.Name == StringTable.Text38())
                 {
-                    sourceId = HttpHelper.ReadString(reader);
+                    sourceId = reader.ReadString();
                 }
                 else if (reader.Name == StringTable.Text39())
                 {
-                    sourceName = HttpHelper.ReadString(reader);
+                    sourceName = reader.ReadString();
                 }
                 else if (reader.Name == StringTable.Text40())
                 {
-                    targetId = HttpHelper.ReadString(reader);
+                    targetId = reader.ReadString();
                 }
                 else if (reader.Name == StringTable.Text41())
                 {
-                    targetName = HttpHelper.ReadString(reader);
+                    targetName = reader.ReadString();
                 }
                 else if (reader.Name == StringTable.Text42())
                 {
-                    tag = HttpHelper.ReadString(reader);
+                    tag = reader.ReadString();
                 }
                 else if (reader.Name == StringTable.Text43())
                 {
-                    signature = HttpHelper.ReadString(reader);
+                    signature = reader.ReadString();
                 }
             }
             if (reader.NodeType == System.Xml.XmlNodeType.EndElement)

@@ -121,41 +121,41 @@ public class ListBucketResult
 			{
 				if (reader.Name == StringTable.Text281())
 				{
-					name = HttpHelper.A(reader);
+					name = reader.ReadString();
 				}
 				else if (reader.Name == StringTable.Text282())
 				{
-					prefix = HttpHelper.A(reader);
+					prefix = reader.ReadString();
 				}
 				else if (reader.Name == StringTable.Text283())
 				{
-					marker = HttpHelper.A(reader);
+					marker = reader.ReadString();
 				}
 				else if (reader.Name == StringTable.Text284())
 				{
-					nextMarker = HttpHelper.A(reader);
+					nextMarker = reader.ReadString();
 				}
 				else if (reader.Name == StringTable.Text285())
 				{
-					delimiters = HttpHelper.A(reader);
+					delimiters = reader.ReadString();
 				}
 				else if (reader.Name == StringTable.Text286())
 				{
-					state = HttpHelper.A(reader);
+					state = reader.ReadString();
 				}
 				else if (reader.Name == StringTable.Text287())
 				{
 					// int.Parse and bool.Parse throw FormatException on malformed text, and that
 					// exception escapes this method unwrapped.
-					maxKeys = int.Parse(HttpHelper.A(reader));
+					maxKeys = int.Parse(reader.ReadString());
 				}
 				else if (reader.Name == StringTable.Text288())
 				{
-					istruncated = bool.Parse(HttpHelper.A(reader));
+					istruncated = bool.Parse(reader.ReadString());
 				}
 				else if (reader.Name == StringTable.Text289())
 				{
-					encoding = HttpHelper.A(reader);
+					encoding = reader.ReadString();
 				}
 				else if (HttpHelper.A(reader.Name, StringTable.Text290(), StringTable.Text291()))
 				{
@@ -188,7 +188,7 @@ public class ListBucketResult
 		{
 			if (reader.NodeType == XmlNodeType.Element && reader.Name == StringTable.Text282())
 			{
-				yield return HttpHelper.A(reader);
+				yield return reader.ReadString();
 			}
 			if (reader.NodeType == XmlNodeType.EndElement && reader.Name == StringTable.Text292())
 				break;

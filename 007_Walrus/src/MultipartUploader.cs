@@ -92,7 +92,7 @@ public static class MultipartUploader
 		{
 			throw ClientLibException.A(Resources.strFormatByteLenthMisMatch, num2, num3);
 		}
-		string headerValue = HttpHelper.C(HttpHelper.A(File.OpenRead(text4)));
+		string headerValue = Convert.ToBase64String(HttpHelper.A(File.OpenRead(text4)));
 		HeaderMap headers = new HeaderMap();
 		headers[HeaderNames.aiG] = headerValue;
 		headers[HeaderNames.aiH] = DefaultValues.agH;

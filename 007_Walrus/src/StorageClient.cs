@@ -232,7 +232,7 @@ public class StorageClient : StorageClientBase
 
 		var iExpires = secondsSinceEpoch.ToString();
 		var canonicalString = BuildStringToSign(style, method, reqUrl, null, iExpires);
-		var iSignature = HttpHelper.C(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+		var iSignature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
 
 		HeaderMap parameters = new HeaderMap();
 		parameters[StringTable.Text91()] = iAccessKeyID;
@@ -629,8 +629,8 @@ public class StorageClient : StorageClientBase
 
 		// The policy document is base64-encoded and signed with the secret key. The form carries
 		// both, and the file field is written last, after the policy fields.
-		string postHelperJson = HttpHelper.C(Encoding.UTF8.GetBytes(objPostHelper.ToString()));
-		string signature = HttpHelper.C(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, postHelperJson));
+		string postHelperJson = Convert.ToBase64String(Encoding.UTF8.GetBytes(objPostHelper.ToString()));
+		string signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, postHelperJson));
 
 		var postData = new HeaderMap();
 		MemoryStream body = new MemoryStream();
@@ -1009,7 +1009,7 @@ public class StorageClient : StorageClientBase
 		}
 		else
 		{
-			signature = HttpHelper.C(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+			signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
 		}
 		req.Headers[HeaderNames.aic] = string.Format(StringTable.Text133(), iAccessKeyID, signature);
 

@@ -10,9 +10,9 @@ using TorbeRo.Base;
 /// <summary>
 /// Small helpers of the Walrus client's requests: query strings, URL encoding, XML text, hashes,
 /// Base64 and hex, stream copies. Several stand under two names (a short one and a readable one),
-/// as the client calls both: A(XmlReader)=ReadString, A(s, values)=AreEqual/IsOneOf,
+/// as the client calls both: A(s, values)=AreEqual/IsOneOf,
 /// A(Stream, Stream)=CopyStream, A(Stream)=ComputeMd5, A(char)=EncodeChar, B(byte[])=ToHexString,
-/// B(string)=StringToStream, C=Base64, a(encoding, key, data)=HMAC-SHA1, H=URL-encode a path,
+/// B(string)=StringToStream, a(encoding, key, data)=HMAC-SHA1, H=URL-encode a path,
 /// e=URL-encode a value.
 /// </summary>
 public static class HttpHelper
@@ -31,17 +31,6 @@ public static class HttpHelper
                 parts.Add(e(pair.Key) + "=" + e(pair.Value));
         }
         return string.Join("&", parts.ToArray());
-    }
-
-    /// <summary>The text of the element the reader is on.</summary>
-    public static string A(XmlReader reader)
-    {
-        return ReadString(reader);
-    }
-
-    public static string ReadString(XmlReader reader)
-    {
-        return reader.ReadString();
     }
 
     /// <summary>True when value equals one of the values.</summary>
@@ -176,11 +165,6 @@ public static class HttpHelper
     public static Stream StringToStream(string text)
     {
         return new MemoryStream(new UTF8Encoding(false).GetBytes(text ?? string.Empty));
-    }
-
-    public static string C(byte[] data)
-    {
-        return Convert.ToBase64String(data);
     }
 
     /// <summary>HMAC-SHA1 of the data with the key, both encoded with the encoding.</summary>
