@@ -157,7 +157,7 @@ public class ListBucketResult
 				{
 					encoding = reader.ReadString();
 				}
-				else if (HttpHelper.A(reader.Name, StringTable.Text290(), StringTable.Text291()))
+				else if (HttpHelper.AreEqual(reader.Name, StringTable.Text290(), StringTable.Text291()))
 				{
 					contents.Add(ListingRow.A(reader));
 				}

@@ -80,7 +80,7 @@ public static class MultipartUploader
 				ErrorLogger.Debug(StringTable.Text305(), item2);
 				using (Stream stream2 = File.OpenRead(item2))
 				{
-					HttpHelper.A(stream2, stream);
+					HttpHelper.CopyStream(stream2, stream);
 				}
 			}
 		}
@@ -92,7 +92,7 @@ public static class MultipartUploader
 		{
 			throw ClientLibException.A(Resources.strFormatByteLenthMisMatch, num2, num3);
 		}
-		string headerValue = Convert.ToBase64String(HttpHelper.A(File.OpenRead(text4)));
+		string headerValue = Convert.ToBase64String(HttpHelper.ComputeMd5(File.OpenRead(text4)));
 		HeaderMap headers = new HeaderMap();
 		headers[HeaderNames.aiG] = headerValue;
 		headers[HeaderNames.aiH] = DefaultValues.agH;
@@ -121,7 +121,7 @@ public static class MultipartUploader
 	/// </summary>
 	private static void VerifyMd5(AclStorage storage, string bucket, string key, string localPath)
 	{
-		string text = HttpHelper.B(HttpHelper.A(File.OpenRead(localPath)));
+		string text = HttpHelper.ToHexString(HttpHelper.ComputeMd5(File.OpenRead(localPath)));
 		string left = storage.GetMetadata(bucket, key, null)[HeaderNames.aiI];
 		string text2 = left.Trim('"');
 		if (text != text2)

@@ -300,7 +300,7 @@ public class StorageClient : StorageClientBase
 	public StorageResponse SetRequestPayer(RequestStyle style, string bucketName, bool enabled)
 	{
 		string body = string.Format(RequestPaymentBody, enabled ? RequestPaymentRequester : RequestPaymentOwner);
-		return SendRequest(style, RequestMethods.aIW, bucketName, null, RequestPaymentSubResource, HttpHelper.B(body), null);
+		return SendRequest(style, RequestMethods.aIW, bucketName, null, RequestPaymentSubResource, HttpHelper.StringToStream(body), null);
 	}
 
 	private const string RequestPaymentSubResource = "requestPayment";
@@ -347,7 +347,7 @@ public class StorageClient : StorageClientBase
 	{
 		string status = enabled ? StringTable.Text96() : StringTable.Text97();
 		string body = string.Format(StringTable.Text98(), status);
-		return SendRequest(style, RequestMethods.aIW, bucketName, null, StringTable.Text95(), HttpHelper.B(body), null);
+		return SendRequest(style, RequestMethods.aIW, bucketName, null, StringTable.Text95(), HttpHelper.StringToStream(body), null);
 	}
 
 	/// <summary>
@@ -375,7 +375,7 @@ public class StorageClient : StorageClientBase
 		if (body == null)
 			return SendRequest(RequestStyle.Default, RequestMethods.aIW, bucketName, null, null, null);
 		else
-			return SendRequest(RequestStyle.VirtualHosted, RequestMethods.aIW, bucketName, null, null, HttpHelper.B(body), null);
+			return SendRequest(RequestStyle.VirtualHosted, RequestMethods.aIW, bucketName, null, null, HttpHelper.StringToStream(body), null);
 	}
 
 	public StorageResponse DeleteBucket(RequestStyle style, string bucketName)
@@ -569,7 +569,7 @@ public class StorageClient : StorageClientBase
 					// Control characters below 32, apart from tab, LF and CR, are written as
 					// character references, as is 0xF7.
 					if ((n < 32 || n == 0xF7) && n != 9 && n != 10 && n != 13)
-						sb.Append(HttpHelper.A(ch));
+						sb.Append(HttpHelper.EncodeChar(ch));
 					else
 						sb.Append(ch);
 					break;
@@ -842,7 +842,7 @@ public class StorageClient : StorageClientBase
 					!header.Equals(HeaderNames.aiG, StringComparison.InvariantCultureIgnoreCase) &&
 					!header.ToLowerInvariant().StartsWith(StringTable.Text24()))
 				{
-					if (!HttpHelper.A(header.ToLowerInvariant(), new object[] { AclConstants.ResourceHeaderNames.BucketVersioningKey, AclConstants.ResourceHeaderNames.BucketWebsiteKey }))
+					if (!HttpHelper.AreEqual(header.ToLowerInvariant(), new object[] { AclConstants.ResourceHeaderNames.BucketVersioningKey, AclConstants.ResourceHeaderNames.BucketWebsiteKey }))
 						continue;
 				}
 				if (header.ToLowerInvariant().StartsWith(StringTable.Text24()))

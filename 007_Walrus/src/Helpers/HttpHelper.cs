@@ -9,10 +9,7 @@ using TorbeRo.Base;
 
 /// <summary>
 /// Small helpers of the Walrus client's requests: query strings, URL encoding, XML text, hashes,
-/// Base64 and hex, stream copies. Several stand under two names (a short one and a readable one),
-/// as the client calls both: A(s, values)=AreEqual/IsOneOf,
-/// A(Stream, Stream)=CopyStream, A(Stream)=ComputeMd5, A(char)=EncodeChar, B(byte[])=ToHexString,
-/// B(string)=StringToStream, a(encoding, key, data)=HMAC-SHA1, H=URL-encode a path,
+/// hex, stream copies. AreEqual is IsOneOf; a(encoding, key, data)=HMAC-SHA1, H=URL-encode a path,
 /// e=URL-encode a value.
 /// </summary>
 public static class HttpHelper
@@ -34,11 +31,6 @@ public static class HttpHelper
     }
 
     /// <summary>True when value equals one of the values.</summary>
-    public static bool A(object value, params object[] values)
-    {
-        return IsOneOf(value, values);
-    }
-
     public static bool AreEqual(object value, params object[] values)
     {
         return IsOneOf(value, values);
@@ -55,11 +47,6 @@ public static class HttpHelper
     }
 
     /// <summary>A character as an XML character reference.</summary>
-    public static string A(char ch)
-    {
-        return EncodeChar(ch);
-    }
-
     public static string EncodeChar(char ch)
     {
         return "&#" + ((int)ch).ToString(CultureInfo.InvariantCulture) + ";";
@@ -89,11 +76,6 @@ public static class HttpHelper
             unit++;
         }
         return value.ToString(unit == 0 ? "0" : "0.##", CultureInfo.InvariantCulture) + " " + units[unit];
-    }
-
-    public static void A(Stream source, Stream target)
-    {
-        CopyStream(source, target);
     }
 
     public static void CopyStream(Stream source, Stream target)
@@ -132,20 +114,10 @@ public static class HttpHelper
         buffer.Position = to + count;
     }
 
-    public static byte[] A(Stream stream)
-    {
-        return ComputeMd5(stream);
-    }
-
     public static byte[] ComputeMd5(Stream stream)
     {
         using (MD5 md5 = MD5.Create())
             return md5.ComputeHash(stream);
-    }
-
-    public static string B(byte[] data)
-    {
-        return ToHexString(data);
     }
 
     public static string ToHexString(byte[] data)
@@ -154,11 +126,6 @@ public static class HttpHelper
         foreach (byte b in data)
             text.Append(b.ToString("x2", CultureInfo.InvariantCulture));
         return text.ToString();
-    }
-
-    public static Stream B(string text)
-    {
-        return StringToStream(text);
     }
 
     /// <summary>The text as a UTF-8 stream (no byte order mark), at its start.</summary>
