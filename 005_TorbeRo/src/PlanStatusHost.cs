@@ -106,18 +106,17 @@ public static class PlanStatusHost
             // reaches the caller of UpdatePlanFlag. The sender passed is the current monitor.
             foreach (EventHandler<PlanFlagEventArgs> handler in handlers.GetInvocationList())
             {
-            EventHandler<PlanFlagEventArgs> current = handler;
-            current.BeginInvoke(GetMonitor(), new PlanFlagEventArgs(planFlag), ar =>
-            {
-                try
+                handler.BeginInvoke(GetMonitor(), new PlanFlagEventArgs(planFlag), ar =>
                 {
-                    current.EndInvoke(ar);
-                }
-                catch (Exception exception)
-                {
-                    LogFacade.LogError(string.Format("Failed to process plan status changed event [{0}]", planFlag.PlanID), exception);
-                }
-            }, null);
+                    try
+                    {
+                        handler.EndInvoke(ar);
+                    }
+                    catch (Exception exception)
+                    {
+                        LogFacade.LogError(string.Format("Failed to process plan status changed event [{0}]", planFlag.PlanID), exception);
+                    }
+                }, null);
             }
         }
     }

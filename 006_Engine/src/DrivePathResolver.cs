@@ -10,7 +10,6 @@ public static class DrivePathResolver
 {
 	private static readonly Dictionary<string, DriveDetails> driveDetailsDict;
 	private static readonly object _sDictAccess = new object();
-	private static readonly object _sUNCDictAccess = new object();
 	private static Dictionary<string, string> _historyPathList;
 
 	[Flags]
