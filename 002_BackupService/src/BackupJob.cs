@@ -222,7 +222,7 @@ internal abstract class BackupJob : BackupPlanRunner {
     protected void ExecuteBackup(bool deleteOldFiles) {
         // The report is uploaded before the error summary is built, because a report upload that
         // fails adds its item to the queue items and that item should appear in the summary.
-        GetTrialKey();
+        UploadDetailedReport();
         string errors = CollectErrorSummary();
         // The import info and remaining days are copied before the queue items are cleared.
         object objectToKeep = importPlanInfo;
@@ -1024,7 +1024,7 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// <summary>
     /// Creates and uploads the detailed report of the run
     /// </summary>
-    protected void GetTrialKey() {
+    protected void UploadDetailedReport() {
         detailedReportUrl = string.Empty;
         // The report is built only when a report is requested and the connection can sign URLs. It
         // is also skipped when file names are encrypted or when nothing was uploaded, deleted or

@@ -23,7 +23,6 @@ using TorbeRo.Backup.VM.ESXi.Config;
 using TorbeRo.Base.StreamImpl;
 using BackupRunner = Engine::BackupJob;
 using VmRestoreEvent = BackupFile2;
-using @if = FileHelper;
 using ParentFolder = BackupVersionList;
 using dg = BackupPaths2;
 using Ge = TorbeRo.Client.Command.TransferDirection;
@@ -668,7 +667,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 ((BackupRunner)FileBackup).A(backupHistoryFilesPlanID, EngineSettings.FileName);
             }
 
-            if (@if.Exists(EngineSettings.UISettings))
+            if (FileHelper.Exists(EngineSettings.UISettings))
             {
                 ((BackupRunner)FileBackup).A(EngineSettings.UISettings, EngineSettings.UISettings);
             }
