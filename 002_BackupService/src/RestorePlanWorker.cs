@@ -18,7 +18,6 @@ using TorbeRo.Backup.Engine.WebService;
 using TorbeRo.Backup.Engine.WindowsServer;
 using BackupConnection = CloudHistoryDatabase;
 using BackupEngine = CloudHistoryDatabase;
-using Am = TorbeRo.Backup.BackupService.EngineInterruptedReason;
 using ReportEntry = BackupHistoryEntry;
 using ReportService = HistoryQueue;
 using IFileItem = BackupItem;
@@ -69,12 +68,12 @@ internal class RestorePlanWorker : RestoreExecutionBase {
 
         // Each later step checks InterruptReason again, so an interrupt raised while connecting
         // skips the status reset and the whole restore.
-        if (InterruptReason == Am.Ok) {
+        if (InterruptReason == EngineInterruptedReason.Ok) {
             ((CopyStatus) ((BackupPlanRunner2)this).Status).Description = string.Empty;
             ((CopyStatus) ((BackupPlanRunner2)this).Status).Save(ExecutionStatus.Running);
         }
 
-        if (InterruptReason == Am.Ok) {
+        if (InterruptReason == EngineInterruptedReason.Ok) {
             Connection.SetRestoreOptions(RestorePlan.LimitRestore, RestorePlan.PeakRetrievalRateLimit);
             try {
                 // The result of this call is discarded.
@@ -177,7 +176,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
 
                 // Checked once more just before the run, so an interrupt raised while building the
                 // selection means no data is written.
-                if (InterruptReason == Am.Ok) {
+                if (InterruptReason == EngineInterruptedReason.Ok) {
                     Session.i();
                 }
             } finally {

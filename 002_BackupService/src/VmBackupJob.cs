@@ -24,13 +24,7 @@ using TorbeRo.Base.StreamImpl;
 using BackupRunner = Engine::BackupJob;
 using VmRestoreEvent = BackupFile2;
 using ParentFolder = BackupVersionList;
-using dg = BackupPaths2;
-using Ge = TorbeRo.Client.Command.TransferDirection;
-using eZ = FileVersionNode;
 using BackupEngine = CloudHistoryDatabase;
-using fk = FileVersionItem;
-using DI = PathVersionSource;
-using dq = IRetentionSettings;
 using FileOperation = TransferQueue;
 using FormatHelper = BackupConvert;
 using DurationFormatter = BackupConvert;
@@ -304,7 +298,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                 ParentFolder parentFolder = null;
                 var localPath = file.GetStoredName();
-                var fileVersionHistoryPath = dg.A(true, EsxiPlan.Host, vm.GetName(), localPath);
+                var fileVersionHistoryPath = BackupPaths2.A(true, EsxiPlan.Host, vm.GetName(), localPath);
 
                 VmRestoreEvent fileItem;
                 // If the upload call throws, the ESXi stream is closed here because nothing else
@@ -312,7 +306,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 try
                 {
                     parentFolder = BackupJob2.b(fileVersionHistoryPath);
-                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.GetStoredName(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(Ge));
+                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.GetStoredName(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(TorbeRo.Client.Command.TransferDirection));
                 }
                 catch
                 {
@@ -328,7 +322,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 if (fileItem == null)
                 {
                     VMFile vmFile = new VMFile();
-                    vmFile.FileVersionID = ((eZ)(object)parentFolder.a()).A().DBId;
+                    vmFile.FileVersionID = ((FileVersionNode)(object)parentFolder.a()).A().DBId;
                     vmFile.DateModifiedUTC = parentFolder.a().ModifyDateUTC;
                     vmFile.HistoryPath = fileVersionHistoryPath;
                     long? originalSize = parentFolder.a().OriginalSize;
@@ -347,7 +341,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             // The VM configuration goes through Context, not FileBackup, and is stored under the
             // host and VM path without a disk name.
-            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, dg.A(true, EsxiPlan.Host, vm.GetName()), false);
+            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, BackupPaths2.A(true, EsxiPlan.Host, vm.GetName()), false);
             vmSession.AddVmFile(fileItemVM);
 
             if (!IsInterrupted())
@@ -379,7 +373,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                     var vmHistoryTmpFile = vmSession.SaveBackupData();
 
-                    vmSession.AddVmFile(((BackupRunner)Context).A(vmHistoryTmpFile, vmHistoryTmpFile, dg.a(true, EsxiPlan.Host, vmSession.BackupData.MachineName), false));
+                    vmSession.AddVmFile(((BackupRunner)Context).A(vmHistoryTmpFile, vmHistoryTmpFile, BackupPaths2.a(true, EsxiPlan.Host, vmSession.BackupData.MachineName), false));
                     mixedFlushed = true;
                 }
 
@@ -405,11 +399,11 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             ((BackupEngine)BackupJob2).bR();
 
-            var filesToDeleteList = new List<fk>();
+            var filesToDeleteList = new List<FileVersionItem>();
 
             // Purging old versions is limited to this one VM on this host; the list is fully built
             // before deletion begins, and WaitForFileOperation blocks until it finishes.
-            var filter = new DI(EsxiPlan.Host, new[] { vmName }, (dq)Plan, Snapshot, BackupJob2, GetMutex());
+            var filter = new PathVersionSource(EsxiPlan.Host, new[] { vmName }, (IRetentionSettings)Plan, Snapshot, BackupJob2, GetMutex());
             filter.A(CancelToken);
 
             filesToDeleteList.AddRange(filter.bv());

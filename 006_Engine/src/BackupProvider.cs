@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using TorbeRo.Backup.Engine.WindowsServer;
 using TorbeRo.Backup.Engine.WindowsServer.BackupSubjects;
 using TorbeRo.Base.StreamImpl;
-using eo = ProcessBackupProvider;
-using em = EmptyReleasable;
 
 /// <summary>
 /// Base for backup providers. Dispose calls ReleaseResources; enumerated items are cached until
@@ -67,7 +65,7 @@ public abstract class BackupProvider : IDisposable
     /// </summary>
     public static BackupProvider CreateDefault()
     {
-        return new eo(new em());
+        return new ProcessBackupProvider(new EmptyReleasable());
     }
 
     public BackupSubjectFactory GetSubjectFactory()

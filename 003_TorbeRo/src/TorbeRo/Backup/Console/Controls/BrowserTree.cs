@@ -16,7 +16,6 @@ using StorageObject = TorbeRo.Client.CloudFile;
 using StorageFile = TorbeRo.Client.CloudFile2;
 using SettingsTreeSource = TorbeRo.Client.PhysicalFileClient;
 using IFileMetadata = FileMetadataBase;
-using gJ = VssSnapshotManager;
 
 namespace TorbeRo.Backup.Console.Controls
 {
@@ -541,7 +540,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         if (String.Compare(childFolder.fc(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
                         {
-                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, gJ.A(drive)));
+                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.A(drive)));
                             break;
                         }
                     }

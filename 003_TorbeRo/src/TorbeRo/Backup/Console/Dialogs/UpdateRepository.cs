@@ -8,7 +8,6 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 namespace TorbeRo.Backup.Console.Dialogs {
-  using fT = ConsoleDatabases;
   public partial class UpdateRepository : BaseDialog {
 
     bool m_updateInProgress = false;
@@ -103,7 +102,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void btnUpdate_Click(object sender, EventArgs e) {
       try {
-        fT.A(false);
+        ConsoleDatabases.A(false);
         m_syncHelper = new SyncEventHub(selectStorageAccount.SelectedAccount, null);
 
         BackgroundWorker backgroundWorker = new BackgroundWorker();

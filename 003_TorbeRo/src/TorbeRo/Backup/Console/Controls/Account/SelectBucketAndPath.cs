@@ -10,7 +10,6 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using Bucket = TorbeRo.Client.CloudFolder;
-using dl = TorbeRo.Client.IRegionalEndpoint;
 
 namespace TorbeRo.Backup.Console.Controls.Account
 {
@@ -263,8 +262,8 @@ namespace TorbeRo.Backup.Console.Controls.Account
             RefreshBuckets();
 
             BucketName = String.IsNullOrEmpty(backupConnection.Bucket) ? m_specifyBucketString : backupConnection.Bucket;
-            if(backupConnection is dl)
-                BucketRegion = ((dl)backupConnection).Region;
+            if(backupConnection is TorbeRo.Client.IRegionalEndpoint)
+                BucketRegion = ((TorbeRo.Client.IRegionalEndpoint)backupConnection).Region;
 
             // Only S3 lets the user type a bucket name. Other connections keep the DropDownList
             // style.
@@ -522,8 +521,8 @@ namespace TorbeRo.Backup.Console.Controls.Account
         {
             // change server setting for bucket
             m_backupConnection.Bucket = BucketName;
-            if (m_backupConnection is dl)
-                ((dl)m_backupConnection).Region = BucketRegion;
+            if (m_backupConnection is TorbeRo.Client.IRegionalEndpoint)
+                ((TorbeRo.Client.IRegionalEndpoint)m_backupConnection).Region = BucketRegion;
             m_advancedSettingsDialog.D();
         }
 

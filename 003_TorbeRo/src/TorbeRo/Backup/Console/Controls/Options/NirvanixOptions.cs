@@ -7,7 +7,6 @@ using TorbeRo.Backup.Console.Dialogs.Import;
 using TorbeRo.Backup.Console.Helpers;
 using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
-using cb = TorbeRo.Backup.Console.Dialogs.Options;
 
 namespace TorbeRo.Backup.Console.Controls.Options
 {
@@ -218,8 +217,8 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
         private void lnkProxySetting_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			cb dialog = new cb();
-			dialog.ActiveTab = cb.Tab.proxyServerSettings;
+			TorbeRo.Backup.Console.Dialogs.Options dialog = new TorbeRo.Backup.Console.Dialogs.Options();
+			dialog.ActiveTab = TorbeRo.Backup.Console.Dialogs.Options.Tab.proxyServerSettings;
 			dialog.ShowDialog(this);
 		}
 

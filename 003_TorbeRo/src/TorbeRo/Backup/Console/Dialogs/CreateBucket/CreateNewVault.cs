@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 using TorbeRo.Client.Glacier;
 using TorbeRo.Client.Options;
-using qE = TorbeRo.Client.CloudFolder;
-using Qd = TorbeRo.Client.Glacier.GlacierRegionConverter;
 
 namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
 {
@@ -93,8 +91,8 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
     /// </summary>
     protected override void CreateRoot()
     {
-      ((qE) m_connection.GetServer().a()).A(
-        Qd.A(BucketRegion),
+      ((TorbeRo.Client.CloudFolder) m_connection.GetServer().a()).A(
+        GlacierRegionConverter.A(BucketRegion),
         BucketName,
         null);
     }
