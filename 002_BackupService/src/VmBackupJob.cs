@@ -98,7 +98,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             var tmpFileName = PathBuilder.b();
 
-            JsonSerializer<VMConfigESXi>.A(tmpFileName, vmConfig, (Type[])null, false);
+            JsonSerializer<VMConfigESXi>.Serialize(tmpFileName, vmConfig, (Type[])null, false);
 
             System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
@@ -113,7 +113,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             var tmpFileName = PathBuilder.b();
 
-            JsonSerializer<VMBackupData>.A(tmpFileName, BackupData, (Type[])null, false);
+            JsonSerializer<VMBackupData>.Serialize(tmpFileName, BackupData, (Type[])null, false);
 
             System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
@@ -202,7 +202,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
     private void ChangedHandler(object sender, TorbeRo.Backup.VM.ProgressEventArgs2 e)
     {
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.B();
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.Percent;
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
     }
 
@@ -386,7 +386,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                 if (vmSession.AreAllFilesDone)
                 {
-                    Snapshot.B(vmSession.BackupData);
+                    Snapshot.NotifyBackupInMemory(vmSession.BackupData);
                     Snapshot.Archive(Plan.ID);
                 }
             }

@@ -254,12 +254,12 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 				if (storageGroupItem != null)
 				{
 					StorageGroupInfo storageGroupInfo = storageGroupItem.HT(null);
-					database.StorageGroupName = storageGroupInfo.A();
+					database.StorageGroupName = storageGroupInfo.Name;
 					// Several databases can share a storage group; the dictionary keeps one
 					// StorageGroup per group name.
-					if (!dictionary.ContainsKey(storageGroupInfo.A()))
+					if (!dictionary.ContainsKey(storageGroupInfo.Name))
 					{
-						dictionary[storageGroupInfo.A()] = new StorageGroup(storageGroupInfo.A(), storageGroupInfo.a());
+						dictionary[storageGroupInfo.Name] = new StorageGroup(storageGroupInfo.Name, storageGroupInfo.LogPath);
 					}
 				}
 				backupPlan.Databases.Add(database);

@@ -44,6 +44,4 @@ public static class ConsoleDatabases
     {
         s_suppressBackupRepositoryRefresh = value;
     }
-
-    public static void A(bool value) => SuppressBackupRepositoryRefresh(value);
 }

@@ -62,8 +62,7 @@ public class MssqlInstanceSource
         }
     }
 
-    // The restore wizard's names for GetInfo and Instances.
-    public static MssqlInstanceSource Get(BaseConnection connection, bool useSqlite) { return GetInfo(connection, useSqlite); }
+    // The restore wizard's name for Instances.
     public List<DatabaseInstanceSet> ItemList { get { return Instances; } }
 }
 

@@ -104,6 +104,4 @@ internal class RestoreDatabaseNode : PlanTreeNode
         return string.Equals(selected.InstanceName, GetInstanceName(database), StringComparison.OrdinalIgnoreCase)
             && string.Equals(selected.DatabaseName, ((BackupItem)database).Label, StringComparison.Ordinal);
     }
-
-    public void A(CloudHistoryDatabase source) => Bind(source);
 }

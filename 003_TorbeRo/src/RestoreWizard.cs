@@ -286,7 +286,7 @@ public class RestoreWizard : BackupPlanWizardBase
             allowMSSQL = true;
             if (optionsStep != null)
             {
-                MssqlInstanceSource source = MssqlInstanceSource.Get(optionsStep.Account, optionsStep.ConnectionOwner);
+                MssqlInstanceSource source = MssqlInstanceSource.GetInfo(optionsStep.Account, optionsStep.ConnectionOwner);
                 if (source != null && source.ItemList != null)
                 {
                     allowMSSQL = source.ItemList.Count > 0;

@@ -76,9 +76,6 @@ public class SyncStatus : EventArgs
 
     // The names the update repository dialog calls.
     public BaseConnection A() => GetConnection();
-    public SyncPhase b() => GetPhase();
-    public int B() => GetPercent();
-    public string C() => GetDescription();
 }
 
 /// <summary>
@@ -156,5 +153,4 @@ public class SyncEventHub
     public static void AddProgressChanged(EventHandler<SyncStatus> handler) => Subscribe(handler);
     public static void RemoveProgressChanged(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
     public static void A(EventHandler<SyncStatus> handler) => Subscribe(handler);
-    public static void a(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
 }

@@ -32,7 +32,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     /// </summary>
     public override IEnumerable<BackupFolder3> EnumerateRootFolders()
     {
-        var schemesFromDb = databaseUtil.h();
+        var schemesFromDb = databaseUtil.GetVMHosts();
         foreach (var raw in schemesFromDb)
         {
             yield return new BackupFolder3(this, raw, null);

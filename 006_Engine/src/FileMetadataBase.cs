@@ -120,7 +120,4 @@ public abstract class FileMetadataBase
             get { return this; }
         }
     }
-
-    public FileAttributes a() => Attributes;
-    public bool F() => IsMountPoint;
 }

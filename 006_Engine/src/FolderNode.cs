@@ -246,8 +246,6 @@ public abstract class FolderNode : BackupItem
         m_nodeKind = value;
     }
 
-    public BackupVersionList[] bd() => GetFiles();
-    public FolderNode[] bD() => GetFolders();
     public BackupVersionList[] RemoteFiles => GetFiles();
     public FolderNode[] FoldersInRemoteFolder => GetFolders();
 }

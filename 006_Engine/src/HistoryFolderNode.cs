@@ -94,8 +94,8 @@ public class HistoryFolderNode : FolderNode
             files.Clear();
             isModified = false;
 
-            PlanHistory.File[] allHistories = database.C(driveDbId);
-            FileRange[] driveHistories = database.A(driveDbId);
+            PlanHistory.File[] allHistories = database.GetFolderFiles(driveDbId);
+            FileRange[] driveHistories = database.GetSubFolders(driveDbId);
 
             try
             {

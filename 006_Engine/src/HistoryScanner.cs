@@ -214,7 +214,7 @@ public class HistoryScanner : VersionProviderBase
                 yield break;
             }
 
-            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().b(fileHistoryId);
+            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().GetFileById(fileHistoryId);
             // A file ID that no longer resolves to a record is skipped.
             if (historyFile == null)
             {
@@ -237,7 +237,7 @@ public class HistoryScanner : VersionProviderBase
         {
             int fileHistoryId = selectedBrokenHistories[j];
 
-            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().b(fileHistoryId);
+            PlanHistory.File historyFile = ((DatabaseBase) context).GetDatabase().GetFileById(fileHistoryId);
             if (historyFile == null)
             {
                 continue;

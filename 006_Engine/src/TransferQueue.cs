@@ -70,7 +70,7 @@ public class TransferQueue : IDisposable
 			// stop the completion event.
 			foreach (BackupNode node in args.State.Date.DisplayName)
 			{
-				database.c(node.GetId());
+				database.DeleteSQLBackup(node.GetId());
 			}
 		}
 		catch (Exception ex)
@@ -404,7 +404,7 @@ public class TransferQueue : IDisposable
 				Log2.ErrorFormat5(StringTable.DU(), (object)args.Message);
 				foreach (BackupNode node in ((BackupVersion)args.Context).Date.DisplayName)
 				{
-					database.c(node.GetId());
+					database.DeleteSQLBackup(node.GetId());
 				}
 			}
 			else

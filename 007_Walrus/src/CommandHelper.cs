@@ -38,8 +38,8 @@ internal static class CommandHelper
 			}
 			else
 			{
-				flag = AppConfiguration.A().a().CopyMoveOptions.C();
-				defaultToNewFolderOverride = AppConfiguration.A().a().CopyMoveOptions.c();
+				flag = AppConfiguration.A().a().CopyMoveOptions.CopySourceAcl;
+				defaultToNewFolderOverride = AppConfiguration.A().a().CopyMoveOptions.KeepDestinationAcl;
 				// Any non-zero inheritance setting counts as inheriting.
 				inheritPermissions = permissionsInheritance != 0;
 			}
@@ -106,7 +106,7 @@ internal static class CommandHelper
 		// A missing header set or SDKDefault falls back to the configured option.
 		if (command.GetHeaders() == null || command.GetHeaders().A() == KeepHeadersType.SDKDefault)
 		{
-			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.G()) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
+			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.KeepBothHeaders) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
 		}
 		else
 		{

@@ -175,7 +175,7 @@ public class ListBucketResult
 					contents, commonPrefixes);
 			}
 		}
-		throw ClientLibException.A(Language.strFailedParsListBucketResult);
+		throw ClientLibException.Create(Language.strFailedParsListBucketResult);
 	}
 
 	/// <summary>

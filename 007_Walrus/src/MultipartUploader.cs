@@ -90,7 +90,7 @@ public static class MultipartUploader
 		long num3 = new FileInfo(text4).Length;
 		if (num3 != num2)
 		{
-			throw ClientLibException.A(Resources.strFormatByteLenthMisMatch, num2, num3);
+			throw ClientLibException.Create(Resources.strFormatByteLenthMisMatch, num2, num3);
 		}
 		string headerValue = Convert.ToBase64String(HttpHelper.ComputeMd5(File.OpenRead(text4)));
 		HeaderMap headers = new HeaderMap();
@@ -126,7 +126,7 @@ public static class MultipartUploader
 		string text2 = left.Trim('"');
 		if (text != text2)
 		{
-			throw ClientLibException.A(Resources.strFormaMD5MisMatch, key, text2, text);
+			throw ClientLibException.Create(Resources.strFormaMD5MisMatch, key, text2, text);
 		}
 	}
 

@@ -1021,7 +1021,7 @@ public class StorageClient : StorageClientBase
 
 	private static IStorageOptions CreateDefaultOptions()
 	{
-		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.B(), AppConfiguration.A().a().GeneralOptions.b());
+		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.RetryAttempts, AppConfiguration.A().a().GeneralOptions.b());
 	}
 
 	private static class RequestParameters

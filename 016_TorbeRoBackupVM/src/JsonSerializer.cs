@@ -23,6 +23,4 @@ public static class JsonSerializer<T>
             writer.Flush();
         }
     }
-
-    public static void A(string path, T value, Type[] knownTypes, bool indent) { Serialize(path, value, knownTypes, indent); }
 }

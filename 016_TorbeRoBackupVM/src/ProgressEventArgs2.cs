@@ -32,7 +32,5 @@ namespace TorbeRo.Backup.VM
         {
             get { return total == 0 ? 0 : (int)((long)progress * 100 / total); }
         }
-
-        public int B() { return Percent; }
     }
 }

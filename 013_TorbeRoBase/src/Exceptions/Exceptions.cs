@@ -30,8 +30,6 @@ namespace TorbeRo.Base.Exceptions
             return new ClientLibException(args == null || args.Length == 0 ? format : string.Format(CultureInfo.CurrentCulture, format, args));
         }
 
-        public static ClientLibException A(string format, params object[] args) { return Create(format, args); }
-
         public static ClientLibException CreateException(string format, params object[] args) { return Create(format, args); }
     }
 

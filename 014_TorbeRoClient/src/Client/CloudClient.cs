@@ -235,7 +235,6 @@ namespace TorbeRo.Client
         #endregion
 
         /// <summary>The storage's root (GetRootFolder).</summary>
-        public CloudFolder a() => GetRootFolder();
         public CloudHome GetRootBuckets() => GetHome();
     }
 

@@ -110,7 +110,6 @@ namespace TorbeRo.Client.Options
 
         public void SetCheckFileConsistency(bool value) { CheckFileConsistency = value; }
 
-        public int B() { return RetryAttempts; }
 
         public int b() { return RetryInterval; }
     }
@@ -155,11 +154,8 @@ namespace TorbeRo.Client.Options
         /// <summary>A server-side copy takes the headers of its source.</summary>
         public bool CopyHeaders { get; set; }
 
-        public bool C() { return CopySourceAcl; }
 
-        public bool c() { return KeepDestinationAcl; }
 
-        public bool G() { return KeepBothHeaders; }
 
         public bool IsServerSideCopy() { return ServerSideCopy; }
 

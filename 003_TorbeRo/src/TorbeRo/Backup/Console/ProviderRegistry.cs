@@ -56,12 +56,9 @@ namespace TorbeRo.Backup.Console
             // The names the account dialogs read.
             public Type mt => OptionsType;
             public Image mu => CloudImage;
-            public string A() => EditorTitle;
-            public string a() => GeneralTabTitle;
             public bool B() => CostEstimates;
             public string mS => TabCaption;
             public CloudType ms => CloudType;
-            public Type C() => SettingsTabType;
         }
 
         static List<ProviderInfo> s_list;

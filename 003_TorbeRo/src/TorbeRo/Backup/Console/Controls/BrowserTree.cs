@@ -665,7 +665,7 @@ namespace TorbeRo.Backup.Console.Controls
                         if (folder.fc() != null)
                         {
                             IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
-                            if ((info.a() & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.F())
+                            if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
                                 continue;
                         }
 

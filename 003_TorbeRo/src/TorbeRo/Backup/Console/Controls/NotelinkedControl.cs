@@ -33,7 +33,5 @@ namespace TorbeRo.Backup.Console.Controls
         {
             lnkNote.LinkClicked += handler;
         }
-
-        public void A(LinkLabelLinkClickedEventHandler handler) => AddLinkClicked(handler);
     }
 }

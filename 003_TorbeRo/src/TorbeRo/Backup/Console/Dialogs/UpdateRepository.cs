@@ -42,9 +42,9 @@ namespace TorbeRo.Backup.Console.Dialogs {
     }
 
     void OnSyncMessageChanged(SyncStatus msg) {
-      lblCurrentStatus.Text = msg.C();
+      lblCurrentStatus.Text = msg.GetDescription();
 
-      switch (msg.b()) {
+      switch (msg.GetPhase()) {
         case SyncPhase.Initializing:
           progressBar.Style = ProgressBarStyle.Marquee;
           break;
@@ -56,7 +56,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
           }
 
           // Progress is treated as a percentage for the bar's default 0 to 100 range.
-          progressBar.Value = msg.B();
+          progressBar.Value = msg.GetPercent();
           break;
         default:
           // Other phases change only the status text and leave the bar as it is.
@@ -102,7 +102,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void btnUpdate_Click(object sender, EventArgs e) {
       try {
-        ConsoleDatabases.A(false);
+        ConsoleDatabases.SuppressBackupRepositoryRefresh(false);
         m_syncHelper = new SyncEventHub(selectStorageAccount.SelectedAccount, null);
 
         BackgroundWorker backgroundWorker = new BackgroundWorker();
@@ -195,7 +195,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         m_syncHelper = null;
       }
 
-      SyncEventHub.a(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.Unsubscribe(OnSynchronizerSyncMsgChanged);
 
     }
   }

@@ -1099,29 +1099,19 @@ public class DatabaseUtil : BackupDatabase
     public long GetTotalSize() { return GetTotalCompressedSize(); }
     public File FindFile(string historyPath) { return GetFile(historyPath); }
     public File GetFileInfo(string historyPath) { return GetFile(historyPath); }
-    public void B(TorbeRo.Backup.Engine.BackupBrowser.VM.VMBackupData backup) { NotifyBackupInMemory(backup); }
     public void MarkDeleted(File file, bool deleted) { RemoveRootInfo(file, deleted); }
     public void Save(File file) { AddOrUpdate(file); }
 
     public void Save(File file, FileVersion version) { AddOrUpdate(file, version); }
 
     // The short names that the history scanner, the VM backup source and the transfer queue call.
-    public File b(int id) { return GetFileById(id); }
 
     public int[] D() { return GetBrokenFileIds(); }
 
     public void co() { SetKeepConnectionOpen(false); }
 
-    public List<string> h() { return GetVMHosts(); }
-
     public List<string> D(string host) { return GetVirtualMachines(host); }
 
     public void DeleteHistoryLocalCopies() { ClearCaches(); }
-
-    public void c(int id) { DeleteSQLBackup(id); }
-
-    public File[] C(int folderId) { return GetFolderFiles(folderId); }
-
-    internal FileRange[] A(int folderId) { return GetSubFolders(folderId); }
 }
 

@@ -141,18 +141,18 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     private static List<ListViewItem> CollectItems(BackupFolder2 b)
     {
       List<ListViewItem> lvis = new List<ListViewItem>();
-      if (b.bd().Length > 0)
+      if (b.GetFiles().Length > 0)
         {
-          foreach (BackupFile v in b.bd())
+          foreach (BackupFile v in b.GetFiles())
             {
               RestoreFileItem vi = new RestoreFileItem();
               vi.FileItem = v;
               lvis.AddRange(vi.GetListItems());
             }
         }
-      if (b.bD().Length > 0)
+      if (b.GetFolders().Length > 0)
         {
-          foreach (BackupFolder2 dir in b.bD())
+          foreach (BackupFolder2 dir in b.GetFolders())
             lvis.AddRange(CollectItems(dir));
         }
       return lvis;

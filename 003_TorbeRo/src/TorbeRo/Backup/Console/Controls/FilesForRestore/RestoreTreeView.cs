@@ -384,7 +384,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               if (m_restorePlanType == RestorePlanType.MsSqlLogBackup || m_restorePlanType == RestorePlanType.MsSqlDifferentialBackup)
                 {
                   RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
-                  databaseNode.A(m_source);
+                  databaseNode.Bind(m_source);
                   databaseNode.FillRestoreDatabases(ref m_databases);
                   databaseNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   databaseNode.ImageIndex = 8;
@@ -480,7 +480,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                 else if (m_restorePlanType == RestorePlanType.MsSqlLogBackup || m_restorePlanType == RestorePlanType.MsSqlDifferentialBackup)
                   {
                     RestoreDatabaseNode databaseNode = new RestoreDatabaseNode();
-                    databaseNode.A(m_source);
+                    databaseNode.Bind(m_source);
                     databaseNode.FillRestoreDatabases(ref m_databases);
                     databaseNode.Expand();
                     ns.Add(databaseNode);

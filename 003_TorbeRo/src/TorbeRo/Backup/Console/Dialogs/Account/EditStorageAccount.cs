@@ -75,8 +75,8 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
             Type optionsType = ProviderRegistry.ProvidersByType()[connectionType].mt;
             editSA.GeneralOptions = (BaseOptions)Activator.CreateInstance(optionsType);
             editSA.GeneralOptions.LeftBannerImage = ProviderRegistry.ProvidersByType()[connectionType].mu;
-            editSA.Text = ProviderRegistry.ProvidersByType()[connectionType].A();
-            editSA.SetGeneralTabTitle(ProviderRegistry.ProvidersByType()[connectionType].a());
+            editSA.Text = ProviderRegistry.ProvidersByType()[connectionType].EditorTitle;
+            editSA.SetGeneralTabTitle(ProviderRegistry.ProvidersByType()[connectionType].GeneralTabTitle);
             // Must come after GeneralOptions is set, since the Connection setter below reads
             // through the options page.
             editSA.CostEstimates = ProviderRegistry.ProvidersByType()[connectionType].B();

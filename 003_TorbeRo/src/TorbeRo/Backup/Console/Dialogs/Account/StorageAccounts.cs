@@ -37,7 +37,7 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
             // the connection type.
             var tabPage = new TabPage(ProviderRegistry.ProvidersByType()[connectionType].mS);
             tabPage.Tag = ProviderRegistry.ProvidersByType()[connectionType].ms;
-            var connectionControlType = ProviderRegistry.ProvidersByType()[connectionType].C();
+            var connectionControlType = ProviderRegistry.ProvidersByType()[connectionType].SettingsTabType;
             // The settings control type comes from the registry and must have a constructor that
             // takes the connection Type; it must also derive from SettingsTab or the cast fails.
             var connControl = (SettingsTab)Activator.CreateInstance(connectionControlType, connectionType);

@@ -91,7 +91,7 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
     /// </summary>
     protected override void CreateRoot()
     {
-      ((TorbeRo.Client.CloudFolder) m_connection.GetServer().a()).A(
+      ((TorbeRo.Client.CloudFolder) m_connection.GetServer().GetRootFolder()).A(
         GlacierRegionConverter.A(BucketRegion),
         BucketName,
         null);

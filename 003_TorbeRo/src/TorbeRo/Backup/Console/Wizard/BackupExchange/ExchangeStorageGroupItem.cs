@@ -20,10 +20,6 @@ public class StorageGroupInfo
     public string Name { get; private set; }
 
     public string LogPath { get; private set; }
-
-    // The Exchange wizard's names for Name and LogPath.
-    public string A() { return Name; }
-    public string a() { return LogPath; }
 }
 
 public static class ExchangeStorageGroupItemExtensions

@@ -100,7 +100,7 @@ namespace TorbeRo.Backup.Console.Wizard.CreateBackupPlan
             c.ApplyResources(this.noteDesktopRemoteShare, "noteDesktopRemoteShare");
             this.noteDesktopRemoteShare.BackColor = System.Drawing.Color.Transparent;
             this.noteDesktopRemoteShare.Name = "noteDesktopRemoteShare";
-            this.noteDesktopRemoteShare.A(new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.noteDesktopRemoteShare_LinkClicked));
+            this.noteDesktopRemoteShare.AddLinkClicked(new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.noteDesktopRemoteShare_LinkClicked));
             // 
             // bottomPanel
             // 

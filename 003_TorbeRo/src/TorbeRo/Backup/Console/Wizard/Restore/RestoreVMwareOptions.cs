@@ -148,7 +148,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 				VMwareHost host = hosts.Find(h => h.A() == Host);
 				if (host == null) throw new Exception(String.Format(Resources.strHostNotFound, Host));
 
-				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.B(host.A(), new NeverCancelable());
+				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.GetDatastores(host.A(), new NeverCancelable());
 				e.Result = datastores;
 			}
 			catch { m_pauseWorker.WaitOne(); throw; }

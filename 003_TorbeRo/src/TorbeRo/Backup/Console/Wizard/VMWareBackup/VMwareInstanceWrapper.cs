@@ -100,7 +100,6 @@ public class VMwareInstanceWrapper : IDisposable
     // The names the restore wizard's VMware options step calls.
     public string A() => GetName();
     public List<VMwareHost> A(ICancelable cancel) => GetHosts(cancel);
-    public List<VMwareDatastore> B(string host, ICancelable cancel) => GetDatastores(host, cancel);
 }
 
 /// <summary>A host (hypervisor) of a VMware connection.</summary>
