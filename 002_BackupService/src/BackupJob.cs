@@ -70,17 +70,17 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// <summary>
     /// Creates the runner that scans and transfers the plan files
     /// </summary>
-    protected abstract new BackupRunner GetLastNotificationTime();
+    protected abstract BackupRunner CreateTransferRunner();
 
     /// <summary>
     /// Starts watching for changes of a real-time plan
     /// </summary>
-    protected abstract new void MarkPlanRunning();
+    protected abstract void StartWatchingChanges();
 
     /// <summary>
     /// Runs the real-time backup loop after the first pass
     /// </summary>
-    protected abstract new void IsPaused();
+    protected abstract void RunInstantBackupLoop();
 
     /// <summary>
     /// The run's status (BackupPlanRunner2.Status), where BackupPlanRunner.Status() gives the copy
@@ -222,7 +222,7 @@ internal abstract class BackupJob : BackupPlanRunner {
     protected void ExecuteBackup(bool deleteOldFiles) {
         // The report is uploaded before the error summary is built, because a report upload that
         // fails adds its item to the queue items and that item should appear in the summary.
-        GetTrialKey();
+        UploadDetailedReport();
         string errors = CollectErrorSummary();
         // The import info and remaining days are copied before the queue items are cleared.
         object objectToKeep = importPlanInfo;
@@ -709,9 +709,9 @@ internal abstract class BackupJob : BackupPlanRunner {
         }
 
         // This real-time check is repeated after the upload, with the same condition, before
-        // IsPaused is called. A disk import or a forced full backup skips both calls.
+        // RunInstantBackupLoop is called. A disk import or a forced full backup skips both calls.
         if (InterruptReason == EngineInterruptedReason.Undefined && !importToDisk && Plan.Schedule.RecurType == RecurType.RealTime && !operationPlan.RuntimeForceFullBackup) {
-            MarkPlanRunning();
+            StartWatchingChanges();
         }
 
         if (InterruptReason == EngineInterruptedReason.Undefined) {
@@ -735,7 +735,7 @@ internal abstract class BackupJob : BackupPlanRunner {
 
             Connection.SetBackupOptions(!operationPlan.IsSimple, operationPlan);
 
-            transferJob = GetLastNotificationTime();
+            transferJob = CreateTransferRunner();
             transferJob.SetSizeLimit(RemainingCostBytes);
             transferJob.AddItemFoundHandler(OnItemFound);
             transferJob.Run(operationPlan.Items, operationPlan.ExcludedItems, operationPlan.ID);
@@ -781,7 +781,7 @@ internal abstract class BackupJob : BackupPlanRunner {
         }
 
         if (InterruptReason == EngineInterruptedReason.Undefined && !importToDisk && Plan.Schedule.RecurType == RecurType.RealTime && !operationPlan.RuntimeForceFullBackup) {
-            IsPaused();
+            RunInstantBackupLoop();
         }
 
         ((CopyStatus)Status()).Description = string.Empty;
@@ -1024,7 +1024,7 @@ internal abstract class BackupJob : BackupPlanRunner {
     /// <summary>
     /// Creates and uploads the detailed report of the run
     /// </summary>
-    protected void GetTrialKey() {
+    protected void UploadDetailedReport() {
         detailedReportUrl = string.Empty;
         // The report is built only when a report is requested and the connection can sign URLs. It
         // is also skipped when file names are encrypted or when nothing was uploaded, deleted or
@@ -1077,7 +1077,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                         }
 
                         if (FileUtils.Exists(tempFileName)) {
-                            FileUtils.Delete(tempFileName);
+                            System.IO.File.Delete(tempFileName);
                         }
                     }
                 }
@@ -1177,7 +1177,7 @@ internal abstract class BackupJob : BackupPlanRunner {
                 xslt.Load(xslReader);
                 // The XML is built in memory, and the XSLT output overwrites the same temp file
                 // that is later uploaded.
-                using (StreamWriter sw = FileUtils.CreateText(tempFileName)) {
+                using (StreamWriter sw = System.IO.File.CreateText(tempFileName)) {
                     XPathDocument xpathDoc = new XPathDocument(inputReader);
                     XPathNavigator nav = xpathDoc.CreateNavigator();
                     XsltArgumentList arguments = new XsltArgumentList();

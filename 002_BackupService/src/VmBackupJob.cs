@@ -23,15 +23,8 @@ using TorbeRo.Backup.VM.ESXi.Config;
 using TorbeRo.Base.StreamImpl;
 using BackupRunner = Engine::BackupJob;
 using VmRestoreEvent = BackupFile2;
-using @if = FileHelper;
 using ParentFolder = BackupVersionList;
-using dg = BackupPaths2;
-using Ge = TorbeRo.Client.Command.TransferDirection;
-using eZ = FileVersionNode;
 using BackupEngine = CloudHistoryDatabase;
-using fk = FileVersionItem;
-using DI = PathVersionSource;
-using dq = IRetentionSettings;
 using FileOperation = TransferQueue;
 using FormatHelper = BackupConvert;
 using DurationFormatter = BackupConvert;
@@ -99,13 +92,13 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             }
         }
 
-        public string SaveVmConfig(um snapshot)
+        public string SaveVmConfig(VMwareSnapshot snapshot)
         {
-            VMConfigESXi vmConfig = snapshot.C();
+            VMConfigESXi vmConfig = snapshot.GetConfig();
 
             var tmpFileName = PathBuilder.b();
 
-            JsonSerializer<VMConfigESXi>.A(tmpFileName, vmConfig, (Type[])null, false);
+            JsonSerializer<VMConfigESXi>.Serialize(tmpFileName, vmConfig, (Type[])null, false);
 
             System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
@@ -120,7 +113,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             var tmpFileName = PathBuilder.b();
 
-            JsonSerializer<VMBackupData>.A(tmpFileName, BackupData, (Type[])null, false);
+            JsonSerializer<VMBackupData>.Serialize(tmpFileName, BackupData, (Type[])null, false);
 
             System.IO.File.SetLastWriteTimeUtc(tmpFileName, BackupData.CreateDateUTC);
 
@@ -169,11 +162,11 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 try
                 {
-                    @if.b(tmpFile);
+                    File.Delete(tmpFile);
                 }
                 catch (Exception ex)
                 {
-                    Log2.b((object)Localization.LogMessages.bU(), ex);
+                    Log2.Warn((object)Localization.LogMessages.bU(), ex);
                 }
             }
 
@@ -209,16 +202,16 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
     private void ChangedHandler(object sender, TorbeRo.Backup.VM.ProgressEventArgs2 e)
     {
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.B();
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = e.Percent;
         ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
     }
 
-    private string GetOrderIdVmFilter(uO connection)
+    private string GetOrderIdVmFilter(VMwareConnection connection)
     {
         string result = null;
         // Uses the host-provided snapshot name when one is available, otherwise a name built from
         // the plan ID, so the same plan always finds its own snapshot.
-        if (connection.hB(ref result))
+        if (connection.TryGetSnapshotName(ref result))
         {
             return result;
         }
@@ -236,7 +229,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// <param name="connection">Connection to the host</param>
     /// <param name="vm">VM</param>
     /// <param name="vmSession">Information about vmware backup</param>
-    private void BackupVMApplyChanges(uO connection, uR vm, VmBackupSession vmSession)
+    private void BackupVMApplyChanges(VMwareConnection connection, IVMwareVirtualMachine vm, VmBackupSession vmSession)
     {
         var cancelable = CancelToken as IBackupCancellation;
         EventHandler<TorbeRo.Backup.VM.ProgressEventArgs2> progressChanged = ChangedHandler;
@@ -245,67 +238,67 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             cancelable.B(progressChanged);
         }
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.GetName());
 
-        ur virtualMachine = (ur)vm;
+        VMwareVirtualMachine virtualMachine = (VMwareVirtualMachine)vm;
         String orderId = GetOrderIdVmFilter(connection);
-        string vmName = ((uR)virtualMachine).hD();
+        string vmName = ((IVMwareVirtualMachine)virtualMachine).GetName();
 
         // A snapshot with this orderId can survive from an earlier run that stopped before
         // cleanup; it is removed first so only one snapshot with the name exists when a new one is
         // created.
-        um snapshot = (um)((uR)virtualMachine).hg(orderId);
+        VMwareSnapshot snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).FindSnapshot(orderId);
 
         if (snapshot != null)
         {
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strDeletingSnapshot, orderId);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-            ((uR)virtualMachine).hG((uM)snapshot, false, CancelToken);
+            ((IVMwareVirtualMachine)virtualMachine).RemoveSnapshot((IVMwareSnapshot)snapshot, false, CancelToken);
         }
         CheckCancellation();
 
-        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.hD());
+        ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strCreatingSnapshotVM, vm.GetName());
 
         // Created after the old snapshot is removed; everything from here to the end of the try is
         // covered by the finally that removes it again.
-        snapshot = (um)((uR)virtualMachine).hF(orderId, CancelToken);
+        snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)virtualMachine).CreateSnapshot(orderId, CancelToken);
 
         try
         {
-            string snapshotName = virtualMachine.b();
+            string snapshotName = virtualMachine.GetId();
 
-            var vmSnapshotFiles = new List<uk>();
+            var vmSnapshotFiles = new List<DiskToBackup>();
 
             CheckCancellation();
 
-            foreach (uK snapshotFile in snapshot.b())
+            foreach (ISnapshotDiskFile snapshotFile in snapshot.GetDiskFiles())
             {
-                vmSnapshotFiles.Add(new uk(((uj)snapshotFile).HX(), ((uj)snapshotFile).Hx()));
+                vmSnapshotFiles.Add(new DiskToBackup(((SnapshotDiskFile)snapshotFile).GetFileName(), ((SnapshotDiskFile)snapshotFile).GetDatastorePath()));
             }
 
             var vmConfigTmpFile = vmSession.SaveVmConfig(snapshot);
 
             // Called once before the disk uploads start, and not again per file.
-            connection.hb();
+            connection.KeepSessionAlive();
             foreach (var file in vmSnapshotFiles)
             {
                 CheckCancellation();
 
-                Log2.B(Localization.LogMessages.bP(), new object[] { vm, file.a(), snapshotName, file.A() });
+                Log2.Info(Localization.LogMessages.bP(), new object[] { vm, file.GetStoredName(), snapshotName, file.GetDatastorePath() });
 
-                var easyStream = new uq(EsxiPlan.ConnectionHost,
+                var easyStream = new SnapshotDiskStream(EsxiPlan.ConnectionHost,
                                         EsxiPlan.Login,
                                         EsxiPlan.Password,
                                         EsxiPlan.Port,
                                         snapshotName,
-                                        file.A(),
+                                        file.GetDatastorePath(),
                                         EngineSettings.Instance.VMBufferSize,
                                         CancelToken);
 
                 ParentFolder parentFolder = null;
-                var localPath = file.a();
-                var fileVersionHistoryPath = dg.A(true, EsxiPlan.Host, vm.hD(), localPath);
+                var localPath = file.GetStoredName();
+                var fileVersionHistoryPath = BackupPaths2.A(true, EsxiPlan.Host, vm.GetName(), localPath);
 
                 VmRestoreEvent fileItem;
                 // If the upload call throws, the ESXi stream is closed here because nothing else
@@ -313,7 +306,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 try
                 {
                     parentFolder = BackupJob2.b(fileVersionHistoryPath);
-                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.a(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(Ge));
+                    fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.GetStoredName(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(TorbeRo.Client.Command.TransferDirection));
                 }
                 catch
                 {
@@ -329,7 +322,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 if (fileItem == null)
                 {
                     VMFile vmFile = new VMFile();
-                    vmFile.FileVersionID = ((eZ)(object)parentFolder.a()).A().DBId;
+                    vmFile.FileVersionID = ((FileVersionNode)(object)parentFolder.a()).A().DBId;
                     vmFile.DateModifiedUTC = parentFolder.a().ModifyDateUTC;
                     vmFile.HistoryPath = fileVersionHistoryPath;
                     long? originalSize = parentFolder.a().OriginalSize;
@@ -348,7 +341,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             // The VM configuration goes through Context, not FileBackup, and is stored under the
             // host and VM path without a disk name.
-            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, dg.A(true, EsxiPlan.Host, vm.hD()), false);
+            var fileItemVM = ((BackupRunner)Context).A(vmConfigTmpFile, vmConfigTmpFile, BackupPaths2.A(true, EsxiPlan.Host, vm.GetName()), false);
             vmSession.AddVmFile(fileItemVM);
 
             if (!IsInterrupted())
@@ -380,7 +373,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                     var vmHistoryTmpFile = vmSession.SaveBackupData();
 
-                    vmSession.AddVmFile(((BackupRunner)Context).A(vmHistoryTmpFile, vmHistoryTmpFile, dg.a(true, EsxiPlan.Host, vmSession.BackupData.MachineName), false));
+                    vmSession.AddVmFile(((BackupRunner)Context).A(vmHistoryTmpFile, vmHistoryTmpFile, BackupPaths2.a(true, EsxiPlan.Host, vmSession.BackupData.MachineName), false));
                     mixedFlushed = true;
                 }
 
@@ -393,7 +386,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                 if (vmSession.AreAllFilesDone)
                 {
-                    Snapshot.B(vmSession.BackupData);
+                    Snapshot.NotifyBackupInMemory(vmSession.BackupData);
                     Snapshot.Archive(Plan.ID);
                 }
             }
@@ -406,11 +399,11 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             ((BackupEngine)BackupJob2).bR();
 
-            var filesToDeleteList = new List<fk>();
+            var filesToDeleteList = new List<FileVersionItem>();
 
             // Purging old versions is limited to this one VM on this host; the list is fully built
             // before deletion begins, and WaitForFileOperation blocks until it finishes.
-            var filter = new DI(EsxiPlan.Host, new[] { vmName }, (dq)Plan, Snapshot, BackupJob2, GetMutex());
+            var filter = new PathVersionSource(EsxiPlan.Host, new[] { vmName }, (IRetentionSettings)Plan, Snapshot, BackupJob2, GetMutex());
             filter.A(CancelToken);
 
             filesToDeleteList.AddRange(filter.bv());
@@ -418,13 +411,13 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ((PlanStatus)((BackupPlanRunner2)this).Status).FilesToDeleteCount = filesToDeleteList.Count;
             ((CopyStatus)((BackupPlanRunner2)this).Status).Progress = 85;
 
-            Log2.a(Localization.LogMessages.bp(), (object)filesToDeleteList.Count);
+            Log2.Info(Localization.LogMessages.bp(), (object)filesToDeleteList.Count);
             using (FileOperation fileOperation = CreateFileOperation(Snapshot, true))
             {
                 fileOperation.A(filesToDeleteList);
                 WaitForFileOperation();
             }
-            Log2.a((object)Localization.LogMessages.bQ());
+            Log2.Info((object)Localization.LogMessages.bQ());
 
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Empty;
 
@@ -439,11 +432,11 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ((CopyStatus)((BackupPlanRunner2)this).Status).Description = string.Format(Resources.strConnectingTo, EsxiPlan.ConnectionHost);
             ((CopyStatus)((BackupPlanRunner2)this).Status).Save();
 
-            un connDel = new un();
-            ui connectionDel = (ui)((uN)connDel).ha();
-            connectionDel.A(EsxiPlan.ConnectionHost);
-            connectionDel.a(EsxiPlan.Login);
-            connectionDel.B(EsxiPlan.Password);
+            VMwareConnectionFactory connDel = new VMwareConnectionFactory();
+            VMwareConnectionSettings connectionDel = (VMwareConnectionSettings)((IVMwareConnectionFactory)connDel).CreateSettings();
+            connectionDel.SetHost(EsxiPlan.ConnectionHost);
+            connectionDel.SetLogin(EsxiPlan.Login);
+            connectionDel.SetPassword(EsxiPlan.Password);
 
             // A separate cancellation controller is used so snapshot removal still runs after the
             // plan's token has been cancelled; passing CancelToken here would abort the cleanup
@@ -454,18 +447,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // The snapshot is removed over a new connection because the one passed in may be stale
             // or broken after a long upload or a failure; the orderId-named snapshot is looked up
             // again rather than reusing the earlier reference.
-            using (uO connectionDel2 = ((uN)connDel).hA((uI)connectionDel))
+            using (VMwareConnection connectionDel2 = ((IVMwareConnectionFactory)connDel).Connect((IVMwareConnectionSettings)connectionDel))
             {
-                ul conn = (ul)connectionDel2.A(EsxiPlan.Host, CancelToken);
+                EsxiHost conn = (EsxiHost)connectionDel2.GetHost(EsxiPlan.Host, CancelToken);
 
-                List<uR> virtualMachinesDel = ((uL)conn).HY((ICancelable)c);
+                List<IVMwareVirtualMachine> virtualMachinesDel = ((IEsxiHost)conn).GetVirtualMachines((ICancelable)c);
 
                 // Single throws if the fresh connection lists no machine with this name or more
                 // than one, so a renamed or duplicated VM fails here inside finally and replaces
                 // any exception from the backup body.
-                ur v = (ur)virtualMachinesDel.Single(machine => machine.hD() == vmName);
+                VMwareVirtualMachine v = (VMwareVirtualMachine)virtualMachinesDel.Single(machine => machine.GetName() == vmName);
 
-                snapshot = (um)((uR)v).hg(orderId);
+                snapshot = (VMwareSnapshot)((IVMwareVirtualMachine)v).FindSnapshot(orderId);
 
                 if (snapshot != null)
                 {
@@ -475,9 +468,9 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                     // When the plan was cancelled a different removal call is taken than on the
                     // normal path, and both use the fresh controller, never the cancelled token.
                     if (CancelToken != null && CancelToken.Cancelled)
-                        v.A((uM)snapshot, false, (ICancelable)c);
+                        v.RemoveSnapshotEvenIfCancelled((IVMwareSnapshot)snapshot, false, (ICancelable)c);
                     else
-                        ((uR)v).hG((uM)snapshot, false, (ICancelable)c);
+                        ((IVMwareVirtualMachine)v).RemoveSnapshot((IVMwareSnapshot)snapshot, false, (ICancelable)c);
                 }
             }
 
@@ -490,9 +483,9 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// Errors are caught per machine so one failing VM does not stop the others; the message is
     /// stored as the session Name, which later marks the machine as failed in the report.
     /// </summary>
-    private void BackupVirtualMachine(uO connection, uR machine)
+    private void BackupVirtualMachine(VMwareConnection connection, IVMwareVirtualMachine machine)
     {
-        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.hD(), FormatHelper.B(DateTime.UtcNow), CancelToken);
+        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.GetName(), FormatHelper.B(DateTime.UtcNow), CancelToken);
         _vmSnapshots.Add(vmSession);
         try
         {
@@ -501,12 +494,12 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         catch (Exception ex)
         {
             vmSession.Name = ex.Message;
-            Log2.b((object)String.Format(Localization.LogMessages.bq(), machine), ex);
+            Log2.Warn((object)String.Format(Localization.LogMessages.bq(), machine), ex);
 
             ReportEntry errorEntry = new ReportEntry(Connection, ex.Message,
                                                      OperationTypes.Backup,
                                                      String.Format(Localization.LogMessages.bd(),
-                                                                   connection.A(), machine.hD()), 0,
+                                                                   connection.GetServer(), machine.GetName()), 0,
                                                      Plan.ID,
                                                      DateTime.UtcNow, 0);
 
@@ -519,28 +512,28 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// machines remain. A new connection is opened for every call, so the host's machine list is
     /// read again each pass and a name is never backed up twice in one run.
     /// </summary>
-    private uR FindMachine(uO connection, List<string> backupedMachines)
+    private IVMwareVirtualMachine FindMachine(VMwareConnection connection, List<string> backupedMachines)
     {
-        ul esxi = (ul)connection.A(EsxiPlan.Host, CancelToken);
-        foreach (uR machine in ((uL)esxi).HY(CancelToken))
+        EsxiHost esxi = (EsxiHost)connection.GetHost(EsxiPlan.Host, CancelToken);
+        foreach (IVMwareVirtualMachine machine in ((IEsxiHost)esxi).GetVirtualMachines(CancelToken))
         {
             bool add = false;
             if (EsxiPlan.VMBackupType == VMBackupTypes.All)
             {
                 add = true;
             }
-            else if (EsxiPlan.VMBackupType == VMBackupTypes.Selected && EsxiPlan.VirtualMachines.Contains(machine.hD()))
+            else if (EsxiPlan.VMBackupType == VMBackupTypes.Selected && EsxiPlan.VirtualMachines.Contains(machine.GetName()))
             {
                 add = true;
             }
             else if (EsxiPlan.VMBackupType == VMBackupTypes.PoweredOn &&
-                machine.he() == VMPowerStates.PoweredOn)
+                machine.GetPowerState() == VMPowerStates.PoweredOn)
             {
                 add = true;
             }
-            if (add && !backupedMachines.Contains(machine.hD()))
+            if (add && !backupedMachines.Contains(machine.GetName()))
             {
-                backupedMachines.Add(machine.hD());
+                backupedMachines.Add(machine.GetName());
                 return machine;
             }
         }
@@ -585,18 +578,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             // Get connection for backup pass
             #region Get connection
-            un connectionFactory = new un();
-            ui connectionSettings = (ui)((uN)connectionFactory).ha();
-            connectionSettings.A(EsxiPlan.ConnectionHost);
-            connectionSettings.a(EsxiPlan.Login);
-            connectionSettings.B(EsxiPlan.Password);
+            VMwareConnectionFactory connectionFactory = new VMwareConnectionFactory();
+            VMwareConnectionSettings connectionSettings = (VMwareConnectionSettings)((IVMwareConnectionFactory)connectionFactory).CreateSettings();
+            connectionSettings.SetHost(EsxiPlan.ConnectionHost);
+            connectionSettings.SetLogin(EsxiPlan.Login);
+            connectionSettings.SetPassword(EsxiPlan.Password);
             #endregion
 
-            using (uO connection = ((uN)connectionFactory).hA((uI)connectionSettings))
+            using (VMwareConnection connection = ((IVMwareConnectionFactory)connectionFactory).Connect((IVMwareConnectionSettings)connectionSettings))
             {
                 if (String.IsNullOrEmpty(_vmwareVersion))
                 {
-                    _vmwareVersion = connection.a().A();
+                    _vmwareVersion = connection.GetHostInfo().GetVersion();
                 }
 
                 #region Get machine
@@ -637,7 +630,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             foreach (var erroneousMachine in erroneous)
             {
-                Log2.b(Localization.LogMessages.bR(), (object)erroneousMachine);
+                Log2.Warn(Localization.LogMessages.bR(), (object)erroneousMachine);
 
                 ReportService.A(new ReportEntry(Connection, Resources.strErrorVMwareNotFound,
                                                 OperationTypes.Backup,
@@ -660,7 +653,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             ArchiveWriter.I();
             var serializedPlan = ConnectionPathBuilder.A(Plan, true);
 
-            ((BackupRunner)FileBackup).A(serializedPlan, ConnectionInfo.A(Plan));
+            ((BackupRunner)FileBackup).A(serializedPlan, ConnectionInfo.GetPlanFileName(Plan));
 
             var backupHistoryFilesPlanID = ConnectionPathBuilder.A(new List<Guid>());
             if (backupHistoryFilesPlanID != null)
@@ -668,7 +661,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 ((BackupRunner)FileBackup).A(backupHistoryFilesPlanID, EngineSettings.FileName);
             }
 
-            if (@if.C(EngineSettings.UISettings))
+            if (FileHelper.Exists(EngineSettings.UISettings))
             {
                 ((BackupRunner)FileBackup).A(EngineSettings.UISettings, EngineSettings.UISettings);
             }
@@ -693,7 +686,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             if (notBackuped > 0)
             {
                 if (error)
-                    Log2.b(Localization.LogMessages.br(), (object)notBackuped);
+                    Log2.Warn(Localization.LogMessages.br(), (object)notBackuped);
                 er = null;
                 return ExecutionStatus.InProcessWithErrors;
             }
@@ -747,7 +740,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
             if (ShouldSendNotification())
             {
-                if (EnvironmentChecks.i() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
+                if (EnvironmentChecks.CanSendSmtpNotification() && EngineSettings.Instance.NotificationSettings.UseSMTPServer)
                 {
                     var notifyMixed = BuildNotification(fatalError, true);
                     // The scanned total equals machines not found plus machines attempted; for
@@ -775,7 +768,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             {
                 if (Plan.WindowsEventLogNotification != null && Plan.WindowsEventLogNotification.SendNotification)
                 {
-                    Log2.a((object)Localization.LogMessages.aH());
+                    Log2.Info((object)Localization.LogMessages.aH());
 
                     if ((Plan.WindowsEventLogNotification.OnlyOnFailure && GetBackupStatus() == BackupStatuses.Fail) || (!Plan.WindowsEventLogNotification.OnlyOnFailure))
                     {
@@ -867,7 +860,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                             }
                         }
 
-                        Log2.a((object)Localization.LogMessages.at());
+                        Log2.Info((object)Localization.LogMessages.at());
 
                         try
                         {
@@ -879,7 +872,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                             // swallowed; any other exception is rethrown to the outer handler.
                             if (ex is ArgumentException || ex is InvalidOperationException || ex is Win32Exception)
                             {
-                                Log2.a((object)Localization.LogMessages.aU(), ex);
+                                Log2.Info((object)Localization.LogMessages.aU(), ex);
                             }
                             else
                             {
@@ -887,18 +880,18 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                             }
                         }
 
-                        Log2.a((object)Localization.LogMessages.au());
+                        Log2.Info((object)Localization.LogMessages.au());
                     }
                 }
             }
             catch (Exception ex)
             {
-                Log2.b((object)Localization.LogMessages.aV(), ex);
+                Log2.Warn((object)Localization.LogMessages.aV(), ex);
             }
         }
         catch (Exception ex)
         {
-            Log2.b((object)Localization.LogMessages.bt(), ex);
+            Log2.Warn((object)Localization.LogMessages.bt(), ex);
         }
     }
     #endregion

@@ -17,7 +17,6 @@ using ConsoleResources = TorbeRo.Backup.Console.Properties.Resources;
 using PlanStore = PlanRepository;
 using MessageLogger = WindowsServerClient;
 using AccountPrivileges = ServiceAccountManager;
-using InputFileReader = FileHelper;
 
 /// <summary>
 /// Entry point of the desktop console. A recognised command-line task runs and returns its own exit
@@ -141,7 +140,7 @@ internal static class Launcher
 						// location.
 						EngineSettings.UpdateDefaultSettingsFolder();
 
-						EngineSettings.Instance.LogFileName = PathHelper2.a(EngineSettings.DefaultSettingsFolder, Localization.ResourceKeys.Op() + EngineSettings.CommonLogFileName);
+						EngineSettings.Instance.LogFileName = Path.Combine(EngineSettings.DefaultSettingsFolder, Localization.ResourceKeys.Op() + EngineSettings.CommonLogFileName);
 
 						EngineSettings.Save();
 					}
@@ -464,8 +463,8 @@ internal static class Launcher
 				if (args.Length == 2 && args[0].Equals(Localization.ResourceKeys.oh()))
 				{
 					string path = args[1];
-					plan.InputParameters = InputFileReader.A(path, Encoding.Unicode);
-					InputFileReader.b(path);
+					plan.InputParameters = File.ReadAllLines(path, Encoding.Unicode);
+					File.Delete(path);
 				}
 				else
 				{
@@ -562,15 +561,15 @@ internal static class Launcher
 	// Copies the contents of input directory to the output directory.
 	static void CopyDir(DirectoryInfo input, DirectoryInfo output, bool skipSystemFolder)
 	{
-		if (!DirectoryHelper.B(output.FullName))
-			DirectoryHelper.A(output.FullName);
+		if (!DirectoryHelper.Exists(output.FullName))
+			Directory.CreateDirectory(output.FullName);
 		foreach (FileInfo file in input.GetFiles())
 		{
 			if (!file.Name.Equals(Localization.ResourceKeys.OO(), StringComparison.InvariantCultureIgnoreCase) || !skipSystemFolder)
 				if (!file.Name.Equals(Localization.ResourceKeys.Oo(), StringComparison.InvariantCultureIgnoreCase) || !skipSystemFolder)
 				{
 					Log.Info2(string.Format("CopyFileIntoFolder", output.FullName, file.Name));
-					file.CopyTo(PathHelper2.a(output.ToString(), file.Name), true);
+					file.CopyTo(Path.Combine(output.ToString(), file.Name), true);
 				}
 		}
 		foreach (DirectoryInfo directory in input.GetDirectories())

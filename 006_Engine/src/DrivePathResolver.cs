@@ -10,7 +10,6 @@ public static class DrivePathResolver
 {
 	private static readonly Dictionary<string, DriveDetails> driveDetailsDict;
 	private static readonly object _sDictAccess = new object();
-	private static readonly object _sUNCDictAccess = new object();
 	private static Dictionary<string, string> _historyPathList;
 
 	[Flags]
@@ -276,8 +275,8 @@ public static class DrivePathResolver
 				{
 					if (diskLetter.Length == 2)
 						return volNameBuffer.ToString();
-					var fileName = PathHelper.ConsolidatePath(diskLetter).Substring(PathHelper.Root(diskLetter).Length);
-					return PathHelper.Combine(volNameBuffer.ToString().TrimEnd(), fileName);
+					var fileName = Path.GetFullPath(diskLetter).Substring(Path.GetPathRoot(diskLetter).Length);
+					return Path.Combine(volNameBuffer.ToString().TrimEnd(), fileName);
 				}
 			}
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using Obfuscated.Strings;
 
@@ -14,7 +15,7 @@ internal class ZipArchiveBuilder
 
     public void AddFile(string sourcePath, string name, DateTime modifiedTime)
     {
-        if (FileHelper.C(sourcePath))
+        if (FileHelper.Exists(sourcePath))
         {
             AddEntry(sourcePath, name, modifiedTime);
         }
@@ -22,7 +23,7 @@ internal class ZipArchiveBuilder
 
     public void AddFile(string sourcePath, string name)
     {
-        if (FileHelper.C(sourcePath))
+        if (FileHelper.Exists(sourcePath))
         {
             AddEntry(sourcePath, name);
         }
@@ -30,7 +31,7 @@ internal class ZipArchiveBuilder
 
     public void AddFile(string sourcePath)
     {
-        AddFile(sourcePath, PathHelper.c(sourcePath));
+        AddFile(sourcePath, PathHelper.GetFileName(sourcePath));
     }
 
     public void AddEntry(string sourcePath, string name, DateTime modifiedTime)
@@ -67,7 +68,7 @@ internal class ZipArchiveBuilder
                         zipEntry.DateTime = entry.ModifiedTime;
                         zip.PutNextEntry(zipEntry);
 
-                        using (FileStream2 input = FileHelper.H(entry.SourcePath))
+                        using (FileStream input = FileHelper.OpenRead(entry.SourcePath))
                         {
                             int read;
                             do

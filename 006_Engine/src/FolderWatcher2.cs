@@ -49,7 +49,7 @@ public class FolderWatcher2
     {
         // Leading and trailing backslashes are trimmed so the combined path does not treat the
         // folder name as rooted.
-        this.targetPath = PathHelper.a(folder, EngineSettings.TordaFenFolder.Trim('\\'));
+        this.targetPath = Path.Combine(folder, EngineSettings.TordaFenFolder.Trim('\\'));
         this.name = name;
         this.folder = folder;
         this.shared = shared;
@@ -64,7 +64,7 @@ public class FolderWatcher2
 
             // A watcher is set up only when the base folder exists and the data folder does not;
             // otherwise no creation is ever reported.
-            if (FileSystemHelper2.B(folder))
+            if (FileSystemHelper2.DirectoryExists(folder))
             {
                 this.WatchFolder(folder);
             }
@@ -128,7 +128,7 @@ public class FolderWatcher2
     /// </summary>
     public bool Exists()
     {
-        return FileSystemHelper2.B(this.GetTargetPath());
+        return FileSystemHelper2.DirectoryExists(this.GetTargetPath());
     }
 
     /// <summary>

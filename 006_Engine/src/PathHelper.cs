@@ -2,32 +2,15 @@ using System;
 using System.IO;
 
 /// <summary>
-/// Path building of the engine (global, as its callers import no TorbeRo.Base namespace). Short
-/// names: a is Combine, c and C give the file name of a path (C also of a zip entry name), b gives
-/// a new temporary file path.
+/// Path building of the engine (global, as its callers import no TorbeRo.Base namespace).
 /// </summary>
 public static class PathHelper
 {
     private static readonly char[] Separators = { '\\', '/' };
 
-    public static string Combine(string path1, string path2)
-    {
-        return Path.Combine(path1, path2);
-    }
-
-    public static string a(string path1, string path2)
-    {
-        return Combine(path1, path2);
-    }
-
-    public static string CombineMulti(params string[] paths)
-    {
-        return Path.Combine(paths);
-    }
-
     public static string CombinePath(string folder, object name)
     {
-        return Combine(folder, Convert.ToString(name));
+        return Path.Combine(folder, Convert.ToString(name));
     }
 
     /// <summary>Joins two parts with one backslash between them.</summary>
@@ -55,16 +38,6 @@ public static class PathHelper
     }
 
     public static string GetFileNameWithoutDir(string path)
-    {
-        return GetFileName(path);
-    }
-
-    public static string c(string path)
-    {
-        return GetFileName(path);
-    }
-
-    public static string C(string path)
     {
         return GetFileName(path);
     }
@@ -99,11 +72,6 @@ public static class PathHelper
     public static string ToFileSystemCase(string path)
     {
         return Path.DirectorySeparatorChar == '\\' ? path.ToLower() : path;
-    }
-
-    public static string GetModuleDirectory(string moduleLocation)
-    {
-        return Path.GetDirectoryName(moduleLocation);
     }
 
     /// <summary>
@@ -144,33 +112,6 @@ public static class PathHelper
         {
             return string.Empty;
         }
-    }
-
-    public static string ConsolidatePath(string path)
-    {
-        return Path.GetFullPath(path);
-    }
-
-    public static string Root(string path)
-    {
-        return Path.GetPathRoot(path);
-    }
-
-    /// <summary>The folder for the program's cached files (under the user's temporary folder).</summary>
-    public static string GetCacheFolder()
-    {
-        return Path.GetTempPath();
-    }
-
-    /// <summary>A new, unused temporary file path (the file is created empty).</summary>
-    public static string GetTempFilePath()
-    {
-        return Path.GetTempFileName();
-    }
-
-    public static string b()
-    {
-        return GetTempFilePath();
     }
 
     /// <summary>The disk folders this computer shares (see LocalShare).</summary>
@@ -216,12 +157,9 @@ public static class PathHelper
 
     public static bool IsUncPath(string path) { return DrivePathParser.IsUncPath(path); }
     public static bool IsUnc(string path) { return DrivePathParser.IsUncPath(path); }
-    /// <summary>The share a path lies on (GetNetworkSharePath).</summary>
-    public static string b(string path) => GetNetworkSharePath(path);
 
     /// <summary>True for a UNC path.</summary>
     public static bool a(string path) => DrivePathParser.IsUncPath(path);
-    // The worker's names for file calls.
+    // The worker's name for the file check.
     public static bool FileExists(string path) { return FileHelper.Exists(path); }
-    public static void DeleteFile(string path) { FileHelper.Delete(path); }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml.Serialization;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Plan;
@@ -73,15 +74,15 @@ public class SettingsExporter
     /// </summary>
     public static void CreateDefault()
     {
-        var folder = PathHelper.a(EngineSettings.DefaultSettingsFolder, StringTable.KJ());
-        if (!FileSystemHelper2.B(folder))
+        var folder = Path.Combine(EngineSettings.DefaultSettingsFolder, StringTable.KJ());
+        if (!FileSystemHelper2.DirectoryExists(folder))
         {
-            FileSystemHelper2.A(folder);
+            Directory.CreateDirectory(folder);
         }
         
         // The file name comes from the current time, so two calls in the same formatted time unit
         // target the same file.
-        var filename = PathHelper.a(folder, GetTimestamp());
+        var filename = Path.Combine(folder, GetTimestamp());
 
         var e = new SettingsExporter();
         e.Plans.AddRange(PlanRepository.GetPlans());
@@ -128,7 +129,7 @@ public class SettingsExporter
                 var globalSettingsFile = PruneAccounts(usedConnections);
                 if (globalSettingsFile != null)
                 {
-                    zip.AddFile(globalSettingsFile, PathHelper.c(EngineSettings.FileName));
+                    zip.AddFile(globalSettingsFile, PathHelper.GetFileName(EngineSettings.FileName));
                 }
 
                 // save the selected plans to settings file
@@ -141,13 +142,13 @@ public class SettingsExporter
 
                     var planSettings = ResolvePlanPath(p, this.GetSavedFlag());
 
-                    zip.AddFile(planSettings, PathHelper.c(PlanRepository.GetPlanFilePath(p)));
+                    zip.AddFile(planSettings, PathHelper.GetFileName(PlanRepository.GetPlanFilePath(p)));
                 }
                 
                 var currentUiSettings = EngineSettings.UISettings;
                 // The UI settings are added unconditionally, so a missing file fails the whole
                 // export.
-                zip.AddFile(currentUiSettings, PathHelper.c(currentUiSettings));
+                zip.AddFile(currentUiSettings, PathHelper.GetFileName(currentUiSettings));
 
                 zip.Save(settingsFile);
                 
@@ -173,7 +174,7 @@ public class SettingsExporter
     /// <returns>Path to new settings file</returns>
     public static string PruneAccounts(List<Guid> self)
     {
-        if (!FileHelper.C(EngineSettings.FileName))
+        if (!FileHelper.Exists(EngineSettings.FileName))
         {
             return null;
         }
@@ -194,7 +195,7 @@ public class SettingsExporter
                 }
             }
 
-            var desc = PathHelper.b();
+            var desc = Path.GetTempFileName();
             // Registered before writing so a partly written file is still removed by
             // CleanupTempFiles.
             tempFiles.Add(desc);
@@ -235,7 +236,7 @@ public class SettingsExporter
             var bp = (BaseBackupPlan)PlanRepository.LoadPlan(p);
             bp.EncryptionPassword = string.Empty;
 
-            var desc = PathHelper.b();
+            var desc = Path.GetTempFileName();
             bp.ToXml(desc);
 
             tempFiles.Add(desc);
@@ -273,7 +274,7 @@ public class SettingsExporter
             {
                 // Failures are logged per file and the list is cleared anyway, so a file that
                 // could not be deleted is not retried.
-                FileHelper.b(f);
+                File.Delete(f);
             }
             catch (Exception ex)
             {

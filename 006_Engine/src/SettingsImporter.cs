@@ -31,7 +31,7 @@ public static class SettingsImporter
             // can be recovered.
             SettingsExporter.CreateDefault();
 
-            using (var srcStream = FileHelper.H(path))
+            using (var srcStream = FileHelper.OpenRead(path))
             using (var zr = new ZipInputStream(srcStream))
             {
                 ZipEntry entry;
@@ -44,7 +44,7 @@ public static class SettingsImporter
                         continue;
                     }
                     
-                    var file = PathHelper.C(name);
+                    var file = PathHelper.GetFileName(name);
                     // Only entries whose file name matches one of two names are extracted;
                     // everything else is logged and skipped.
                     if (string.Compare(file, StringTable.kK(), StringComparison.OrdinalIgnoreCase) != 0 &&
@@ -54,7 +54,7 @@ public static class SettingsImporter
                         continue;
                     }
 
-                    var output = PathHelper.a(EngineSettings.DefaultSettingsFolder, entry.Name);
+                    var output = Path.Combine(EngineSettings.DefaultSettingsFolder, entry.Name);
                     // Entry names with relative parts that resolve outside the settings folder are
                     // rejected before any file is written.
                     if (!IsInsideFolder(EngineSettings.DefaultSettingsFolder, output))

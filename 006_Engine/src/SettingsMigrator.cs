@@ -54,21 +54,21 @@ public class SettingsMigrator
         BackupDatabase.CloseAllConnections();
         try
         {
-            string[] sourcePaths = FileSystemHelper2.GetFiles(newFolderPath);
+            string[] sourcePaths = Directory.GetFiles(newFolderPath);
                 
                 CopyFilesToFolder(sourcePaths, oldFolderPath);
                 if (FileHelper.Exists(EngineSettings.CurrentDatabaseFilePath))
                 {
-                    string databaseFolderPath = PathHelper.Combine(oldFolderPath, StringTable.Bd());
+                    string databaseFolderPath = Path.Combine(oldFolderPath, StringTable.Bd());
                     EnsureDirectory(databaseFolderPath, false);
                     CopyFilesToFolder(new[] {EngineSettings.CurrentDatabaseFilePath}, databaseFolderPath);
                 }
-                string databaseFolder = PathHelper.Combine(newFolderPath, "Databases");
+                string databaseFolder = Path.Combine(newFolderPath, "Databases");
                 if (FileSystemHelper2.Exists(databaseFolder))
                 {
-                    string databaseFolderPath = PathHelper.Combine(oldFolderPath, "Databases");
+                    string databaseFolderPath = Path.Combine(oldFolderPath, "Databases");
                     EnsureDirectory(databaseFolderPath, false);
-                    string[] databaseFiles = FileSystemHelper2.GetFiles(databaseFolder);
+                    string[] databaseFiles = Directory.GetFiles(databaseFolder);
                     CopyFilesToFolder(databaseFiles, databaseFolderPath);
                 }
             
@@ -100,7 +100,7 @@ public class SettingsMigrator
             {
                 try
                 {
-                    FileHelper.DeleteFile(path);
+                    File.Delete(path);
                 }
                 catch
                 {
@@ -116,7 +116,7 @@ public class SettingsMigrator
         {
             try
             {
-                FileHelper.DeleteFile(faultedPath);
+                File.Delete(faultedPath);
             }
             catch
             {
@@ -159,7 +159,7 @@ public class SettingsMigrator
             if (blockedFileDetected)
                 continue;
 
-            string targetFilePath = PathHelper.Combine(destinationFolderPath, fileName);
+            string targetFilePath = Path.Combine(destinationFolderPath, fileName);
             // A file already in the destination folder stays as it is: copying it onto itself
             // would empty it, and the switch would then delete it as a moved source.
             if (PathHelper.ToFileSystemCase(Path.GetFullPath(targetFilePath)) == PathHelper.ToFileSystemCase(Path.GetFullPath(sourcePath)))
@@ -170,8 +170,8 @@ public class SettingsMigrator
                 // finally block restores it even if the copy fails.
                 FileLockHelper.RemoveReadOnly(sourcePath);
                 FileLockHelper.RemoveReadOnly(targetFilePath);
-                using (FileStream2 sourceFile = FileHelper.OpenRead(sourcePath))
-                using (FileStream2 targetFile = new FileStream2(targetFilePath, FileMode.Create, FileAccess.Write))
+                using (FileStream sourceFile = FileHelper.OpenRead(sourcePath))
+                using (FileStream targetFile = new FileStream(targetFilePath, FileMode.Create, FileAccess.Write))
                 {
                     int dataByte;
                     // The copy goes one byte at a time until ReadByte returns -1 at end of file.
@@ -206,7 +206,7 @@ public class SettingsMigrator
             if(commonUserMode)
                 Directory.CreateDirectory(path, FileSystemHelper.CreateDirectorySecurity());
             else
-                FileSystemHelper2.CreateDirectory(path);
+                Directory.CreateDirectory(path);
         }
         // force common dir permissions (Windows only: Mono has no access control lists)
         else if (commonUserMode && Environment.OSVersion.Platform == PlatformID.Win32NT)

@@ -28,7 +28,7 @@ public class UpdateFlagStore
     {
         // Both this path and the watcher in StartWatching build the name from the same string
         // table entry, so they must stay in step.
-        return PathHelper.a(EngineSettings.CommonSettingsFolder, StringTable.kA());
+        return Path.Combine(EngineSettings.CommonSettingsFolder, StringTable.kA());
     }
 
     /// <summary>
@@ -59,9 +59,9 @@ public class UpdateFlagStore
     public static void Delete()
     {
         // The existence check keeps Delete from failing when the file is absent.
-        if (ProductFeatures.IsBasicOnly() && FileHelper.C(GetFlagPath()))
+        if (ProductFeatures.IsBasicOnly() && FileHelper.Exists(GetFlagPath()))
         {
-            FileHelper.b(GetFlagPath());
+            File.Delete(GetFlagPath());
         }
     }
 

@@ -19,7 +19,7 @@ using TorbeRo.WalrusClient.Walrus;
 using TorbeRo.WalrusClient.Properties;
 using StringTables;
 
-using ListingFilter = TorbeRo.Base.Fn<TorbeRo.Base.Collections.ReadOnlyList<string>, System.Collections.Generic.List<ItemInfo>, ListingContext, bool, bool>;
+using ListingFilter = System.Func<TorbeRo.Base.Collections.ReadOnlyList<string>, System.Collections.Generic.List<ItemInfo>, ListingContext, bool, bool>;
 
 public class AclStorage : ChunkStoreClient
 {
@@ -423,7 +423,7 @@ public class AclStorage : ChunkStoreClient
         {
             if (reader.NodeType == XmlNodeType.Element
                 && reader.Name == StringTable.Text267())
-                return HttpHelper.ReadString(reader);
+                return reader.ReadString();
         }
 
         Exception exc = ClientLibException.Create(Resources.strFaildParseLocationConstraint);
@@ -980,7 +980,7 @@ public class AclStorage : ChunkStoreClient
         {
             // The file is created only after the object stream opens, so a failed open leaves no
             // empty file.
-            using (Stream fileStream = FileUtil.Create(path))
+            using (Stream fileStream = File.Create(path))
             {
                 HttpHelper.CopyStream(objContent, fileStream);
             }
@@ -1015,7 +1015,7 @@ public class AclStorage : ChunkStoreClient
         UploadInternal(bucketName, objectKey, metadata, delegate () {
             // ReadWrite sharing lets other processes keep the file open for writing. The length is
             // read once, before the upload.
-            return FileUtil.Open(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            return new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         }, true, new LongFileInfo(srcPath).Length, options);
         ErrorLogger.Debug(StringTable.Text203(), bucketName, objectKey, srcPath);
     }
@@ -1025,11 +1025,11 @@ public class AclStorage : ChunkStoreClient
         UploadInternal(bucketName, objectKey, metadata, delegate () { return stream; }, false, length, options);
     }
 
-    public void UploadFromDelegate(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, long length, RequestOptions options) {
+    public void UploadFromDelegate(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, long length, RequestOptions options) {
         UploadInternal(bucketName, objectKey, metadata, source, true, length, options);
     }
 
-    private void UploadInternal(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, bool closeSource, long length, RequestOptions options)
+    private void UploadInternal(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, bool closeSource, long length, RequestOptions options)
     {
         if (options != null && options.IsCancelled)
             return;
@@ -1086,7 +1086,7 @@ public class AclStorage : ChunkStoreClient
                         string tempPath = TempPath.GetFileName();
                         try
                         {
-                            using (Stream tempFile = FileUtil.Create(tempPath))
+                            using (Stream tempFile = File.Create(tempPath))
                             {
                                 compressor = new CompressionStream(tempFile);
                                 Stream input = source();
@@ -1109,8 +1109,8 @@ public class AclStorage : ChunkStoreClient
                             // original error.
                             try
                             {
-                                if (FileUtil.Exists(tempPath))
-                                    FileUtil.Delete(tempPath);
+                                if (File.Exists(tempPath))
+                                    File.Delete(tempPath);
                             }
                             catch
                             {
@@ -1449,7 +1449,7 @@ public class AclStorage : ChunkStoreClient
         }
     }
 
-    private void PutSingleObject(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, bool closeSource, long length, RequestOptions options)
+    private void PutSingleObject(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, bool closeSource, long length, RequestOptions options)
     {
         ErrorLogger.Debug(StringTable.Text205(), bucketName, objectKey);
         // The headers below are set on a new HeaderMap built from the caller's map, so a null map
@@ -1502,7 +1502,7 @@ public class AclStorage : ChunkStoreClient
         throw exc;
     }
 
-    public void UploadSingleRequest(string bucketName, string objectKey, HeaderMap metadata, Fn<Stream> source, bool closeSource, long length, RequestOptions options)
+    public void UploadSingleRequest(string bucketName, string objectKey, HeaderMap metadata, Func<Stream> source, bool closeSource, long length, RequestOptions options)
     {
         PutSingleObject(bucketName, objectKey, metadata, source, closeSource, length, options);
     }
@@ -1706,7 +1706,7 @@ public class AclStorage : ChunkStoreClient
     /// including one returned by the virtual host, is followed once to the host in its Location
     /// header. Any further redirect is returned as is, and callers read its status like any other.
     /// </summary>
-    internal StorageResponse DoWithFallbackToCNAME(string bucketName, string objectkey, Fn<StorageClient, RequestStyle, StorageResponse> action, RequestOptions callback) {
+    internal StorageResponse DoWithFallbackToCNAME(string bucketName, string objectkey, Func<StorageClient, RequestStyle, StorageResponse> action, RequestOptions callback) {
 
         StorageResponse classicResponse = null;
 
@@ -2127,7 +2127,7 @@ public class AclStorage : ChunkStoreClient
 
                 if (reader.Name == StringTable.Text254())
                 {
-                    permission = HttpHelper.ReadString(reader);
+                    permission = reader.ReadString();
                     acl.AddAuthority(grantee, permission);
                 }
             }

@@ -1,7 +1,8 @@
+using System.IO;
 using TorbeRo.Client;
 using StringTables;
 
-public class FolderMarkerUpload : gX
+public class FolderMarkerUpload : ChunkedUploadTask
 {
 	public FolderMarkerUpload(ItemBase item, Folder folder, CommandArgs args) : base(item, folder, args)
 	{
@@ -13,29 +14,29 @@ public class FolderMarkerUpload : gX
 	/// </summary>
 	protected override void A()
 	{
-		fZ file = new fZ(base.D().d());
-		if (file.a())
+		FileInfo file = new FileInfo(base.GetSource().d());
+		if (file.Exists)
 		{
-			((ItemSummary)base.D()).A(file.h());
+			((ItemSummary)base.GetSource()).A(file.Length);
 		}
 		ActionContext aclCommand;
 		{
 			aclCommand = null;
-			if (base.d() is WalrusItem)
+			if (base.GetDestination() is WalrusItem)
 			{
-				ItemBase target = base.d();
-				if (base.D() is ItemSummary)
+				ItemBase target = base.GetDestination();
+				if (base.GetSource() is ItemSummary)
 				{
 					WalrusFileItem marker;
 					string name;
 					{
-						name = string.Format(StringTable.Text84(), target.d(), base.D().b());
-						marker = new WalrusFileItem(base.d().A(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
+						name = string.Format(StringTable.Text84(), target.d(), base.GetSource().b());
+						marker = new WalrusFileItem(base.GetDestination().A(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
 					}
 					target = marker;
 				}
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(base.e());
+				aclCommand.A(base.GetAcl());
 			}
 		}
 		base.A();

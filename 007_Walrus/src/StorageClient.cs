@@ -21,11 +21,11 @@ public class StorageClient : StorageClientBase
 {
 	private static readonly Regex BUCKET_NAMING_RULE = new Regex(StringTable.Text138());
 	private static readonly Regex FormatResourceRegex = new Regex(string.Concat(StringTable.Text139(), HttpHelper.Join<string>(StringTable.Text140(), RequestParameters.SubResources), StringTable.Text141()));
-	private static Fn<IStorageOptions> iDefaultClientFactory;
+	private static Func<IStorageOptions> iDefaultClientFactory;
 
 	private string iAccessKeyID;
 	private readonly string iSecretAccessKey;
-	private readonly Fn<IStorageOptions> iOptionsFactory;
+	private readonly Func<IStorageOptions> iOptionsFactory;
 	private readonly bool iIsHttps;
 
 	private string iHost;
@@ -82,7 +82,7 @@ public class StorageClient : StorageClientBase
 		set { iClockSkew = value; }
 	}
 
-	internal static Fn<IStorageOptions> DefaultClientFactory
+	internal static Func<IStorageOptions> DefaultClientFactory
 	{
 		get
 		{
@@ -137,7 +137,7 @@ public class StorageClient : StorageClientBase
 	/// <param name="resourceUrl">Resource URL</param>
 	/// <param name="isHttps">Is Https ?</param>
 	/// <param name="optionsFactory">Options factory</param>
-	public StorageClient(string accessKeyID, string secretAccessKey, string resourceUrl, bool isHttps, Fn<IStorageOptions> optionsFactory)
+	public StorageClient(string accessKeyID, string secretAccessKey, string resourceUrl, bool isHttps, Func<IStorageOptions> optionsFactory)
 		: this(accessKeyID, secretAccessKey, _getResourcesUrl(isHttps, resourceUrl), optionsFactory)
 	{
 	}
@@ -174,7 +174,7 @@ public class StorageClient : StorageClientBase
 	/// <param name="secretAccessKey">Secret Access key</param>
 	/// <param name="uri">URI</param>
 	/// <param name="optionsFactory">Options factory</param>
-	private StorageClient(string accessKeyID, string secretAccessKey, Uri uri, Fn<IStorageOptions> optionsFactory) : base(uri)
+	private StorageClient(string accessKeyID, string secretAccessKey, Uri uri, Func<IStorageOptions> optionsFactory) : base(uri)
 	{
 		// Both keys are required even when path-style signing later replaces the key id from the
 		// gateway.
@@ -232,7 +232,7 @@ public class StorageClient : StorageClientBase
 
 		var iExpires = secondsSinceEpoch.ToString();
 		var canonicalString = BuildStringToSign(style, method, reqUrl, null, iExpires);
-		var iSignature = HttpHelper.C(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+		var iSignature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
 
 		HeaderMap parameters = new HeaderMap();
 		parameters[StringTable.Text91()] = iAccessKeyID;
@@ -300,7 +300,7 @@ public class StorageClient : StorageClientBase
 	public StorageResponse SetRequestPayer(RequestStyle style, string bucketName, bool enabled)
 	{
 		string body = string.Format(RequestPaymentBody, enabled ? RequestPaymentRequester : RequestPaymentOwner);
-		return SendRequest(style, RequestMethods.aIW, bucketName, null, RequestPaymentSubResource, HttpHelper.B(body), null);
+		return SendRequest(style, RequestMethods.aIW, bucketName, null, RequestPaymentSubResource, HttpHelper.StringToStream(body), null);
 	}
 
 	private const string RequestPaymentSubResource = "requestPayment";
@@ -347,7 +347,7 @@ public class StorageClient : StorageClientBase
 	{
 		string status = enabled ? StringTable.Text96() : StringTable.Text97();
 		string body = string.Format(StringTable.Text98(), status);
-		return SendRequest(style, RequestMethods.aIW, bucketName, null, StringTable.Text95(), HttpHelper.B(body), null);
+		return SendRequest(style, RequestMethods.aIW, bucketName, null, StringTable.Text95(), HttpHelper.StringToStream(body), null);
 	}
 
 	/// <summary>
@@ -375,7 +375,7 @@ public class StorageClient : StorageClientBase
 		if (body == null)
 			return SendRequest(RequestStyle.Default, RequestMethods.aIW, bucketName, null, null, null);
 		else
-			return SendRequest(RequestStyle.VirtualHosted, RequestMethods.aIW, bucketName, null, null, HttpHelper.B(body), null);
+			return SendRequest(RequestStyle.VirtualHosted, RequestMethods.aIW, bucketName, null, null, HttpHelper.StringToStream(body), null);
 	}
 
 	public StorageResponse DeleteBucket(RequestStyle style, string bucketName)
@@ -448,7 +448,7 @@ public class StorageClient : StorageClientBase
 		return this.PutObject(style, bucketName, key, metadataHeaders, () => stream, false, options);
 	}
 
-	public StorageResponse PutObject(RequestStyle style, string bucketName, string key, HeaderMap metadataHeaders, Fn<Stream> streamGetter, bool processResponse, RequestOptions options)
+	public StorageResponse PutObject(RequestStyle style, string bucketName, string key, HeaderMap metadataHeaders, Func<Stream> streamGetter, bool processResponse, RequestOptions options)
 	{
 		return SendRequest(style, RequestMethods.aIW, bucketName, key, null, metadataHeaders, streamGetter == null ? null : streamGetter(), processResponse, options);
 	}
@@ -569,7 +569,7 @@ public class StorageClient : StorageClientBase
 					// Control characters below 32, apart from tab, LF and CR, are written as
 					// character references, as is 0xF7.
 					if ((n < 32 || n == 0xF7) && n != 9 && n != 10 && n != 13)
-						sb.Append(HttpHelper.A(ch));
+						sb.Append(HttpHelper.EncodeChar(ch));
 					else
 						sb.Append(ch);
 					break;
@@ -629,8 +629,8 @@ public class StorageClient : StorageClientBase
 
 		// The policy document is base64-encoded and signed with the secret key. The form carries
 		// both, and the file field is written last, after the policy fields.
-		string postHelperJson = HttpHelper.C(Encoding.UTF8.GetBytes(objPostHelper.ToString()));
-		string signature = HttpHelper.C(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, postHelperJson));
+		string postHelperJson = Convert.ToBase64String(Encoding.UTF8.GetBytes(objPostHelper.ToString()));
+		string signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, postHelperJson));
 
 		var postData = new HeaderMap();
 		MemoryStream body = new MemoryStream();
@@ -686,14 +686,14 @@ public class StorageClient : StorageClientBase
 		return SendRequest(style, method, bucketName, key, subResource, headers, () => stream, false, processResponse, options);
 	}
 
-	private StorageResponse SendRequest(RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Fn<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
+	private StorageResponse SendRequest(RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Func<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
 	{
 		// Each call asks the factory for a fresh options object, so the clock-skew retry state
 		// below is kept per top-level request and not shared across calls.
 		return ExecuteRequest(iOptionsFactory(), style, method, bucketName, key, subResource, headers, streamGetter, retryWithStream, processResponse, options);
 	}
 
-	public StorageResponse ExecuteRequest(IStorageOptions storageOptions, RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Fn<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
+	public StorageResponse ExecuteRequest(IStorageOptions storageOptions, RequestStyle style, string method, string bucketName, string key, string subResource, HeaderMap headers, Func<Stream> streamGetter, bool retryWithStream, bool processResponse, RequestOptions options)
 	{
 		// When the configured host equals the default key, a bucket request is forced to path
 		// style and the default key is sent as the host header. Any other host is sent as it
@@ -753,13 +753,13 @@ public class StorageClient : StorageClientBase
 		// time is read from the error body. iClockSkew is reset from it and the whole request is
 		// sent again. storageOptions.b() is called before recursing, so the retries are bounded by
 		// what the options permit.
-		if (response != null && response.a().Equals(Status.akd) && storageOptions.A())
+		if (response != null && response.Status.Equals(Status.akd) && storageOptions.A())
 		{
 			// A plain stream has already been consumed by the first send, so the retry is only
 			// made when there was no body or the caller asked to replay it through the getter.
 			if (stream == null || retryWithStream)
 			{
-				string responseBody = response.c();
+				string responseBody = response.Content;
 				Match match = Regex.Match(responseBody, StringTable.Text124(), RegexOptions.Singleline);
 				if (match.Success)
 				{
@@ -842,7 +842,7 @@ public class StorageClient : StorageClientBase
 					!header.Equals(HeaderNames.aiG, StringComparison.InvariantCultureIgnoreCase) &&
 					!header.ToLowerInvariant().StartsWith(StringTable.Text24()))
 				{
-					if (!HttpHelper.A(header.ToLowerInvariant(), new object[] { AclConstants.ResourceHeaderNames.BucketVersioningKey, AclConstants.ResourceHeaderNames.BucketWebsiteKey }))
+					if (!HttpHelper.AreEqual(header.ToLowerInvariant(), new object[] { AclConstants.ResourceHeaderNames.BucketVersioningKey, AclConstants.ResourceHeaderNames.BucketWebsiteKey }))
 						continue;
 				}
 				if (header.ToLowerInvariant().StartsWith(StringTable.Text24()))
@@ -993,7 +993,7 @@ public class StorageClient : StorageClientBase
 				// generic logging below.
 				if (string.Compare(signature, StringTable.Text130(), false) == 0)
 				{
-					ErrorLogger.b(StringTable.Text131());
+					ErrorLogger.Error(StringTable.Text131());
 					throw new SecurityGateway403Exception();
 				}
 			}
@@ -1003,13 +1003,13 @@ public class StorageClient : StorageClientBase
 			}
 			catch (Exception ex)
 			{
-				ErrorLogger.b(StringTable.Text132(), ex);
+				ErrorLogger.Error(StringTable.Text132(), ex);
 				throw;
 			}
 		}
 		else
 		{
-			signature = HttpHelper.C(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+			signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
 		}
 		req.Headers[HeaderNames.aic] = string.Format(StringTable.Text133(), iAccessKeyID, signature);
 
@@ -1021,7 +1021,7 @@ public class StorageClient : StorageClientBase
 
 	private static IStorageOptions CreateDefaultOptions()
 	{
-		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.B(), AppConfiguration.A().a().GeneralOptions.b());
+		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.RetryAttempts, AppConfiguration.A().a().GeneralOptions.b());
 	}
 
 	private static class RequestParameters

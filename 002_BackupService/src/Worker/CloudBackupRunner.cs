@@ -11,12 +11,12 @@ using TorbeRo.Backup.Engine.Plan;
 /// cloud folder of the history. Scan, upload, purge, reports and actions are those of a file backup
 /// plan (BackupJob).
 /// </summary>
-internal class D : BackupJob
+internal class CloudBackupRunner : BackupJob
 {
     private readonly BaseCloudBackupPlan plan;
     private BaseConnection source;
 
-    public D(BaseCloudBackupPlan plan)
+    public CloudBackupRunner(BaseCloudBackupPlan plan)
         : base(plan)
     {
         this.plan = plan;
@@ -38,7 +38,7 @@ internal class D : BackupJob
     }
 
     /// <summary>The scan of the source account.</summary>
-    protected override Engine::BackupJob GetLastNotificationTime()
+    protected override Engine::BackupJob CreateTransferRunner()
     {
         return new BackupWalker(source, plan, BackupJob2, CancelToken, ((BackupPlanRunner2)this).GetMutex(), planStatus);
     }
@@ -47,12 +47,12 @@ internal class D : BackupJob
     /// A storage account raises no change events, so a real-time schedule watches nothing; each
     /// run scans the source again.
     /// </summary>
-    protected override void MarkPlanRunning()
+    protected override void StartWatchingChanges()
     {
     }
 
-    /// <summary>No instant backup loop follows the run (see MarkPlanRunning).</summary>
-    protected override void IsPaused()
+    /// <summary>No instant backup loop follows the run (see StartWatchingChanges).</summary>
+    protected override void RunInstantBackupLoop()
     {
     }
 }

@@ -8,8 +8,7 @@ using TorbeRo.Client.Options;
 using TorbeRo.WalrusClient.Walrus;
 
 /// <summary>
-/// The Walrus client's log, over the product's log4net logger. a, b and B are Debug, Error and
-/// Warn under their other names; Warning is Warn.
+/// The Walrus client's log, over the product's log4net logger. Warning is Warn.
 /// </summary>
 public static class ErrorLogger
 {
@@ -21,15 +20,11 @@ public static class ErrorLogger
 
     public static void Debug(string format, params object[] args) { log.DebugFormat(format, args); }
 
-    public static void a(string format, params object[] args) { log.DebugFormat(format, args); }
-
     public static void Info(object message) { log.Info(message); }
 
     public static void Info(string format, params object[] args) { log.InfoFormat(format, args); }
 
     public static void Warn(object message) { log.Warn(message); }
-
-    public static void B(string format, params object[] args) { log.WarnFormat(format, args); }
 
     public static void Warning(string format, params object[] args) { log.WarnFormat(format, args); }
 
@@ -40,58 +35,6 @@ public static class ErrorLogger
     public static void Error(string message, Exception exception) { log.Error(message, exception); }
 
     public static void Error(string format, params object[] args) { log.ErrorFormat(format, args); }
-
-    public static void b(string message, Exception exception) { log.Error(message, exception); }
-
-    public static void b(string format, params object[] args) { log.ErrorFormat(format, args); }
-}
-
-/// <summary>Files of the Walrus client: a and Create make a file, H and i open one to read.</summary>
-public static class FileUtil
-{
-    public static Stream Create(string path) { return File.Create(path); }
-
-    public static Stream a(string path) { return File.Create(path); }
-
-    public static Stream H(string path) { return File.OpenRead(path); }
-
-    public static Stream i(string path) { return File.OpenRead(path); }
-
-    public static Stream Open(string path, FileMode mode, FileAccess access, FileShare share) { return new FileStream(path, mode, access, share); }
-
-    public static bool Exists(string path) { return File.Exists(path); }
-
-    public static void Delete(string path) { File.Delete(path); }
-}
-
-/// <summary>Paths: a joins two, c gives the file name of one.</summary>
-public static class ev
-{
-    public static string a(string path1, string path2) { return Path.Combine(path1, path2); }
-
-    public static string c(string path) { return Path.GetFileName(path); }
-}
-
-/// <summary>Folders: B tells whether one exists, A(path) makes one, A(path, recursive) deletes one.</summary>
-public static class dx
-{
-    public static bool B(string path) { return Directory.Exists(path); }
-
-    public static void A(string path) { Directory.CreateDirectory(path); }
-
-    public static void A(string path, bool recursive) { Directory.Delete(path, recursive); }
-}
-
-/// <summary>A local file: a tells whether it exists, h gives its length.</summary>
-public class fZ
-{
-    private readonly FileInfo info;
-
-    public fZ(string path) { info = new FileInfo(path); }
-
-    public bool a() { return info.Exists; }
-
-    public long h() { return info.Length; }
 }
 
 /// <summary>

@@ -117,9 +117,7 @@ public class CommandArgs
 
 /// <summary>
 /// A command on items: a source item, a destination folder and its arguments; G runs it (Execute,
-/// which by default runs A, the command's own work). The short names stand for readable ones: D
-/// the source, d the destination, F the parameters, f the headers (A(headers) sets them), e the
-/// access list to apply.
+/// which by default runs A, the command's own work).
 /// </summary>
 public class ConfigurableCommand : ActionContext
 {
@@ -178,17 +176,7 @@ public class ConfigurableCommand : ActionContext
         get { return source; }
     }
 
-    public ItemBase D()
-    {
-        return source;
-    }
-
-    public Folder d()
-    {
-        return destination;
-    }
-
-    public object F()
+    public object GetParameters()
     {
         return args.Parameters;
     }
@@ -198,17 +186,12 @@ public class ConfigurableCommand : ActionContext
         return args.Headers;
     }
 
-    public HeaderCollection f()
-    {
-        return args.Headers;
-    }
-
-    public void A(HeaderCollection headers)
+    public void SetHeaders(HeaderCollection headers)
     {
         args.Headers = headers;
     }
 
-    public CloudClientACL e()
+    public CloudClientACL GetAcl()
     {
         return args.Acl;
     }
@@ -277,8 +260,8 @@ public class ChunkedTaskBase : CommandBase
     protected override void A()
     {
         ItemSummary file = Source as ItemSummary;
-        HH parameters = F() as HH;
-        string name = parameters == null || string.IsNullOrEmpty(parameters.a()) ? null : parameters.a();
+        CopyParameters parameters = GetParameters() as CopyParameters;
+        string name = parameters == null || string.IsNullOrEmpty(parameters.GetNewName()) ? null : parameters.GetNewName();
         if (file != null)
             file.CopyTo(GetDestination(), name, this);
         else
@@ -301,9 +284,9 @@ public class ChunkedTaskCore : ChunkedTaskBase
 }
 
 /// <summary>An upload of a folder marker or a file into the destination folder (see <see cref="ChunkedTaskBase"/>).</summary>
-public class gX : ChunkedTaskBase
+public class ChunkedUploadTask : ChunkedTaskBase
 {
-    public gX(ItemBase item, Folder folder, CommandArgs args)
+    public ChunkedUploadTask(ItemBase item, Folder folder, CommandArgs args)
         : base(item, folder, args)
     {
     }
@@ -421,41 +404,41 @@ namespace TorbeRo.Client.Command.Parameters
     }
 
     /// <summary>
-    /// Parameters of a copy: the new name (a), whether the destination exists (A, A(state)), and the
-    /// folder whose access list the copy inherits (B).
+    /// Parameters of a copy: the new name, whether the destination exists, and the folder whose
+    /// access list the copy inherits.
     /// </summary>
-    public class HH
+    public class CopyParameters
     {
         private string newName;
         private ExistState state;
         private Folder inheritFrom;
 
-        public HH()
+        public CopyParameters()
         {
         }
 
-        public HH(string newName, Folder inheritFrom)
+        public CopyParameters(string newName, Folder inheritFrom)
         {
             this.newName = newName;
             this.inheritFrom = inheritFrom;
         }
 
-        public string a()
+        public string GetNewName()
         {
             return newName;
         }
 
-        public ExistState A()
+        public ExistState GetState()
         {
             return state;
         }
 
-        public void A(ExistState value)
+        public void SetState(ExistState value)
         {
             state = value;
         }
 
-        public Folder B()
+        public Folder GetInheritFrom()
         {
             return inheritFrom;
         }

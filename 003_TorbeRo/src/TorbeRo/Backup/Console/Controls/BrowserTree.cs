@@ -16,7 +16,6 @@ using StorageObject = TorbeRo.Client.CloudFile;
 using StorageFile = TorbeRo.Client.CloudFile2;
 using SettingsTreeSource = TorbeRo.Client.PhysicalFileClient;
 using IFileMetadata = FileMetadataBase;
-using gJ = VssSnapshotManager;
 
 namespace TorbeRo.Backup.Console.Controls
 {
@@ -209,7 +208,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     // A node counts only if PathHelper.b yields a share for its path. The set is
                     // keyed on FullPath, so duplicate nodes count once.
-                    var share = PathHelper.b(node.FullPath);
+                    var share = PathHelper.GetNetworkSharePath(node.FullPath);
                     Log.Info2(string.Format(Localization.ResourceKeys.gI(), node.StateImageIndex, share, node.FullPath));
 
                     if (!string.IsNullOrEmpty(share))
@@ -239,7 +238,7 @@ namespace TorbeRo.Backup.Console.Controls
                 if (node.StateImageIndex == 0) //not selected
                     continue;
 
-                var share = PathHelper.b(node.FullPath);
+                var share = PathHelper.GetNetworkSharePath(node.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -251,7 +250,7 @@ namespace TorbeRo.Backup.Console.Controls
             // click before the state changes.
             if (selectedNode != null)
             {
-                var share = PathHelper.b(selectedNode.FullPath);
+                var share = PathHelper.GetNetworkSharePath(selectedNode.FullPath);
 
                 if (!string.IsNullOrEmpty(share))
                 {
@@ -541,7 +540,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         if (String.Compare(childFolder.fc(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
                         {
-                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, gJ.A(drive)));
+                            treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.A(drive)));
                             break;
                         }
                     }
@@ -666,7 +665,7 @@ namespace TorbeRo.Backup.Console.Controls
                         if (folder.fc() != null)
                         {
                             IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
-                            if ((info.a() & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.F())
+                            if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
                                 continue;
                         }
 

@@ -8,7 +8,6 @@ using TorbeRo.Backup.Console.Properties;
 using TorbeRo.Backup.Engine;
 using TorbeRo.Backup.Engine.Cloud.Connection;
 namespace TorbeRo.Backup.Console.Dialogs {
-  using fT = ConsoleDatabases;
   public partial class UpdateRepository : BaseDialog {
 
     bool m_updateInProgress = false;
@@ -43,9 +42,9 @@ namespace TorbeRo.Backup.Console.Dialogs {
     }
 
     void OnSyncMessageChanged(SyncStatus msg) {
-      lblCurrentStatus.Text = msg.C();
+      lblCurrentStatus.Text = msg.GetDescription();
 
-      switch (msg.b()) {
+      switch (msg.GetPhase()) {
         case SyncPhase.Initializing:
           progressBar.Style = ProgressBarStyle.Marquee;
           break;
@@ -57,7 +56,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
           }
 
           // Progress is treated as a percentage for the bar's default 0 to 100 range.
-          progressBar.Value = msg.B();
+          progressBar.Value = msg.GetPercent();
           break;
         default:
           // Other phases change only the status text and leave the bar as it is.
@@ -103,7 +102,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void btnUpdate_Click(object sender, EventArgs e) {
       try {
-        fT.A(false);
+        ConsoleDatabases.SuppressBackupRepositoryRefresh(false);
         m_syncHelper = new SyncEventHub(selectStorageAccount.SelectedAccount, null);
 
         BackgroundWorker backgroundWorker = new BackgroundWorker();
@@ -196,7 +195,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         m_syncHelper = null;
       }
 
-      SyncEventHub.a(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.Unsubscribe(OnSynchronizerSyncMsgChanged);
 
     }
   }

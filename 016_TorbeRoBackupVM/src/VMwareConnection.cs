@@ -7,30 +7,29 @@ using TorbeRo.Base.StreamImpl;
 // The VMware side of the worker's VMware backup (002 VmBackupJob): a connection factory and its
 // settings, the connection to a host (ESXi or vCenter), the host's machines, their snapshots and
 // the files of a snapshot; for the scheduler's VMware session (005 VmInstance) also the hosts, their
-// datastores and sockets. Every call is a request to the host (HostClient). The names are the
-// ones the worker calls.
+// datastores and sockets. Every call is a request to the host (HostClient).
 namespace TorbeRo.Backup.VM
 {
     /// <summary>Creates connections to VMware hosts.</summary>
-    public interface uN
+    public interface IVMwareConnectionFactory
     {
         /// <summary>New, empty connection settings.</summary>
-        uI ha();
+        IVMwareConnectionSettings CreateSettings();
 
         /// <summary>Opens a connection with the settings (the host answers the login).</summary>
-        uO hA(uI settings);
+        VMwareConnection Connect(IVMwareConnectionSettings settings);
     }
 
     /// <summary>Settings of a connection to a VMware host.</summary>
-    public interface uI
+    public interface IVMwareConnectionSettings
     {
     }
 
     /// <summary>A VMware host of a connection.</summary>
-    public interface uL
+    public interface IEsxiHost
     {
         /// <summary>The virtual machines of the host.</summary>
-        List<uR> HY(ICancelable cancelable);
+        List<IVMwareVirtualMachine> GetVirtualMachines(ICancelable cancelable);
 
         /// <summary>The names of the host's datastores.</summary>
         List<string> GetDatastores();
@@ -40,88 +39,88 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A virtual machine.</summary>
-    public interface uR
+    public interface IVMwareVirtualMachine
     {
         /// <summary>The machine's name.</summary>
-        string hD();
+        string GetName();
 
-        VMPowerStates he();
+        VMPowerStates GetPowerState();
 
         /// <summary>The machine's snapshot of that name, or null.</summary>
-        uM hg(string name);
+        IVMwareSnapshot FindSnapshot(string name);
 
         /// <summary>Takes a snapshot of the machine under that name and returns it.</summary>
-        uM hF(string name, ICancelable cancelable);
+        IVMwareSnapshot CreateSnapshot(string name, ICancelable cancelable);
 
         /// <summary>Removes the snapshot (with its children when removeChildren is set).</summary>
-        void hG(uM snapshot, bool removeChildren, ICancelable cancelable);
+        void RemoveSnapshot(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable);
     }
 
     /// <summary>A snapshot of a virtual machine.</summary>
-    public interface uM
+    public interface IVMwareSnapshot
     {
     }
 
     /// <summary>A file of a snapshot.</summary>
-    public interface uK
+    public interface ISnapshotDiskFile
     {
     }
 
     /// <summary>The connection factory.</summary>
-    public class un : uN
+    public class VMwareConnectionFactory : IVMwareConnectionFactory
     {
-        public uI ha()
+        public IVMwareConnectionSettings CreateSettings()
         {
-            return new ui();
+            return new VMwareConnectionSettings();
         }
 
-        public uO hA(uI settings)
+        public VMwareConnection Connect(IVMwareConnectionSettings settings)
         {
-            var s = (ui)settings;
-            var connection = new uO(new HostClient(s.Host, s.Login, s.Password), s.Host);
+            var s = (VMwareConnectionSettings)settings;
+            var connection = new VMwareConnection(new HostClient(s.Host, s.Login, s.Password), s.Host);
             // The login is checked at once, so a wrong host or password fails here.
-            connection.a();
+            connection.GetHostInfo();
             return connection;
         }
     }
 
     /// <summary>Host, login and password of a connection.</summary>
-    public class ui : uI
+    public class VMwareConnectionSettings : IVMwareConnectionSettings
     {
         internal string Host { get; private set; }
         internal string Login { get; private set; }
         internal string Password { get; private set; }
 
-        public void A(string host)
+        public void SetHost(string host)
         {
             Host = host;
         }
 
-        public void a(string login)
+        public void SetLogin(string login)
         {
             Login = login;
         }
 
-        public void B(string password)
+        public void SetPassword(string password)
         {
             Password = password;
         }
     }
 
     /// <summary>What a host says about itself: its name and its VMware version.</summary>
-    public class up
+    public class VMwareHostInfo
     {
         private readonly string name;
         private readonly string version;
 
-        internal up(string name, string version)
+        internal VMwareHostInfo(string name, string version)
         {
             this.name = name;
             this.version = version;
         }
 
         /// <summary>The VMware version of the host.</summary>
-        public string A()
+        public string GetVersion()
         {
             return version;
         }
@@ -133,22 +132,22 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>An open connection to a VMware host (ESXi, or vCenter with its ESXi hosts).</summary>
-    public class uO : IDisposable
+    public class VMwareConnection : IDisposable
     {
         private readonly HostClient client;
         private readonly string server;
 
-        internal uO(HostClient client, string server)
+        internal VMwareConnection(HostClient client, string server)
         {
             this.client = client;
             this.server = server;
         }
 
         /// <summary>About the host: its name and version.</summary>
-        public up a()
+        public VMwareHostInfo GetHostInfo()
         {
             string[] fields = client.Read("GET", "about")[0];
-            return new up(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
+            return new VMwareHostInfo(fields[0], fields.Length > 1 ? fields[1] : string.Empty);
         }
 
         /// <summary>True when the server is a vCenter (its about names the API type VirtualCenter).</summary>
@@ -165,23 +164,23 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The server this connection talks to.</summary>
-        public string A()
+        public string GetServer()
         {
             return server;
         }
 
         /// <summary>The ESXi host of that name behind this connection.</summary>
-        public uL A(string host, ICancelable cancelable)
+        public IEsxiHost GetHost(string host, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
-            return new ul(client, host);
+            return new EsxiHost(client, host);
         }
 
         /// <summary>
         /// The snapshot name the host sets for backups, when it sets one: true and the name in
         /// snapshotName; false when the host leaves the name to the caller.
         /// </summary>
-        public bool hB(ref string snapshotName)
+        public bool TryGetSnapshotName(ref string snapshotName)
         {
             List<string[]> lines = client.Read("GET", "settings/snapshotname", true);
             if (lines == null || lines.Count == 0)
@@ -191,7 +190,7 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>Keeps the session of this connection alive before a long transfer.</summary>
-        public void hb()
+        public void KeepSessionAlive()
         {
             client.Read("POST", "session");
         }
@@ -202,22 +201,22 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>An ESXi host.</summary>
-    public class ul : uL
+    public class EsxiHost : IEsxiHost
     {
         private readonly HostClient client;
         private readonly string host;
 
-        internal ul(HostClient client, string host)
+        internal EsxiHost(HostClient client, string host)
         {
             this.client = client;
             this.host = host;
         }
 
-        public List<uR> HY(ICancelable cancelable)
+        public List<IVMwareVirtualMachine> GetVirtualMachines(ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             return client.Read("GET", "vms" + HostClient.Query("host", host))
-                .Select(f => (uR)new ur(client, f[0], f[1], (VMPowerStates)Enum.Parse(typeof(VMPowerStates), f[2], true)))
+                .Select(f => (IVMwareVirtualMachine)new VMwareVirtualMachine(client, f[0], f[1], (VMPowerStates)Enum.Parse(typeof(VMPowerStates), f[2], true)))
                 .ToList();
         }
 
@@ -233,14 +232,14 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A virtual machine of a host.</summary>
-    public class ur : uR
+    public class VMwareVirtualMachine : IVMwareVirtualMachine
     {
         private readonly HostClient client;
         private readonly string id;
         private readonly string name;
         private readonly VMPowerStates powerState;
 
-        internal ur(HostClient client, string id, string name, VMPowerStates powerState)
+        internal VMwareVirtualMachine(HostClient client, string id, string name, VMPowerStates powerState)
         {
             this.client = client;
             this.id = id;
@@ -248,48 +247,48 @@ namespace TorbeRo.Backup.VM
             this.powerState = powerState;
         }
 
-        public string hD()
+        public string GetName()
         {
             return name;
         }
 
-        public VMPowerStates he()
+        public VMPowerStates GetPowerState()
         {
             return powerState;
         }
 
         /// <summary>The machine's id on the host, by which its snapshot disks are read.</summary>
-        public string b()
+        public string GetId()
         {
             return id;
         }
 
-        public uM hg(string snapshotName)
+        public IVMwareSnapshot FindSnapshot(string snapshotName)
         {
             List<string[]> names = client.Read("GET", "vm/snapshots" + HostClient.Query("vm", id));
-            return names.Any(f => f[0] == snapshotName) ? new um(client, id, snapshotName) : null;
+            return names.Any(f => f[0] == snapshotName) ? new VMwareSnapshot(client, id, snapshotName) : null;
         }
 
-        public uM hF(string snapshotName, ICancelable cancelable)
+        public IVMwareSnapshot CreateSnapshot(string snapshotName, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
             client.Read("POST", "vm/snapshot/create" + HostClient.Query("vm", id, "name", snapshotName));
             HostClient.ReportDone(cancelable);
-            return new um(client, id, snapshotName);
+            return new VMwareSnapshot(client, id, snapshotName);
         }
 
-        public void hG(uM snapshot, bool removeChildren, ICancelable cancelable)
+        public void RemoveSnapshot(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
         {
             HostClient.ThrowIfCancelled(cancelable);
-            A(snapshot, removeChildren, cancelable);
+            RemoveSnapshotEvenIfCancelled(snapshot, removeChildren, cancelable);
         }
 
         /// <summary>
         /// Removes the snapshot whatever the state of cancelable (the removal after a cancelled run).
         /// </summary>
-        public void A(uM snapshot, bool removeChildren, ICancelable cancelable)
+        public void RemoveSnapshotEvenIfCancelled(IVMwareSnapshot snapshot, bool removeChildren, ICancelable cancelable)
         {
-            client.Read("POST", "vm/snapshot/remove" + HostClient.Query("vm", id, "name", ((um)snapshot).Name, "children", removeChildren ? "1" : "0"));
+            client.Read("POST", "vm/snapshot/remove" + HostClient.Query("vm", id, "name", ((VMwareSnapshot)snapshot).Name, "children", removeChildren ? "1" : "0"));
             HostClient.ReportDone(cancelable);
         }
 
@@ -300,12 +299,12 @@ namespace TorbeRo.Backup.VM
     }
 
     /// <summary>A snapshot of a virtual machine.</summary>
-    public class um : uM
+    public class VMwareSnapshot : IVMwareSnapshot
     {
         private readonly HostClient client;
         private readonly string vmId;
 
-        internal um(HostClient client, string vmId, string name)
+        internal VMwareSnapshot(HostClient client, string vmId, string name)
         {
             this.client = client;
             this.vmId = vmId;
@@ -315,7 +314,7 @@ namespace TorbeRo.Backup.VM
         internal string Name { get; private set; }
 
         /// <summary>The machine's configuration as it stands in the snapshot.</summary>
-        public VMConfigESXi C()
+        public VMConfigESXi GetConfig()
         {
             var config = new VMConfigESXi();
             foreach (string[] f in client.Read("GET", "vm/snapshot/config" + HostClient.Query("vm", vmId, "name", Name)))
@@ -334,59 +333,59 @@ namespace TorbeRo.Backup.VM
         }
 
         /// <summary>The disk files of the snapshot.</summary>
-        public IEnumerable<uK> b()
+        public IEnumerable<ISnapshotDiskFile> GetDiskFiles()
         {
             return client.Read("GET", "vm/snapshot/files" + HostClient.Query("vm", vmId, "name", Name))
-                .Select(f => (uK)new uj(f[0], f[1]))
+                .Select(f => (ISnapshotDiskFile)new SnapshotDiskFile(f[0], f[1]))
                 .ToList();
         }
     }
 
     /// <summary>A disk file of a snapshot: its file name and its path on the datastore.</summary>
-    public class uj : uK
+    public class SnapshotDiskFile : ISnapshotDiskFile
     {
         private readonly string fileName;
         private readonly string datastorePath;
 
-        internal uj(string fileName, string datastorePath)
+        internal SnapshotDiskFile(string fileName, string datastorePath)
         {
             this.fileName = fileName;
             this.datastorePath = datastorePath;
         }
 
         /// <summary>The file name.</summary>
-        public string HX()
+        public string GetFileName()
         {
             return fileName;
         }
 
         /// <summary>The path on the datastore ("[datastore] folder/file").</summary>
-        public string Hx()
+        public string GetDatastorePath()
         {
             return datastorePath;
         }
     }
 
     /// <summary>A disk to back up: the name it is stored under and its path on the datastore.</summary>
-    public class uk
+    public class DiskToBackup
     {
         private readonly string localPath;
         private readonly string remotePath;
 
-        public uk(string localPath, string remotePath)
+        public DiskToBackup(string localPath, string remotePath)
         {
             this.localPath = localPath;
             this.remotePath = remotePath;
         }
 
         /// <summary>The name the disk is stored under.</summary>
-        public string a()
+        public string GetStoredName()
         {
             return localPath;
         }
 
         /// <summary>The disk's path on the datastore.</summary>
-        public string A()
+        public string GetDatastorePath()
         {
             return remotePath;
         }
