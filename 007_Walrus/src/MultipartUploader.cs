@@ -96,7 +96,7 @@ public static class MultipartUploader
 		HeaderMap headers = new HeaderMap();
 		headers[HeaderNames.aiG] = headerValue;
 		headers[HeaderNames.aiH] = DefaultValues.agH;
-		ErrorLogger.Debug(StringTable.Text306(), text4, HttpHelper.A(num3));
+		ErrorLogger.Debug(StringTable.Text306(), text4, HttpHelper.FormatSize(num3));
 		storage.UploadStream(bucket, prefix + comparer.folderSuffix, headers, File.OpenRead(text4), num3, options);
 		VerifyMd5(storage, bucket, prefix + comparer.folderSuffix, text4);
 		if (deleteParts)

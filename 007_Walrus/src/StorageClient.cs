@@ -232,7 +232,7 @@ public class StorageClient : StorageClientBase
 
 		var iExpires = secondsSinceEpoch.ToString();
 		var canonicalString = BuildStringToSign(style, method, reqUrl, null, iExpires);
-		var iSignature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+		var iSignature = Convert.ToBase64String(HttpHelper.HmacSha1(Encoding.UTF8, iSecretAccessKey, canonicalString));
 
 		HeaderMap parameters = new HeaderMap();
 		parameters[StringTable.Text91()] = iAccessKeyID;
@@ -244,7 +244,7 @@ public class StorageClient : StorageClientBase
 		var signingUrl = serverName
 			+ uriString
 			+ StringTable.Text53()
-			+ HttpHelper.Join<string>(StringTable.Text94(), parameters.ConvertAll<string>(pair => pair.Key + StringTable.Text135() + HttpHelper.e(pair.Value)));
+			+ HttpHelper.Join<string>(StringTable.Text94(), parameters.ConvertAll<string>(pair => pair.Key + StringTable.Text135() + HttpHelper.EscapeDataString(pair.Value)));
 
 		return signingUrl;
 	}
@@ -330,12 +330,12 @@ public class StorageClient : StorageClientBase
 
 	public StorageResponse GetBucket(RequestStyle style, string bucketName, HeaderMap query, RequestOptions options)
 	{
-		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.A(query), options);
+		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.BuildQueryString(query), options);
 	}
 
 	public StorageResponse GetBucketVersions(RequestStyle style, string bucketName, HeaderMap query, RequestOptions options)
 	{
-		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.A(query), options);
+		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.BuildQueryString(query), options);
 	}
 
 	public StorageResponse GetBucketVersioning(RequestStyle style, string bucketName)
@@ -395,7 +395,7 @@ public class StorageClient : StorageClientBase
 		{
 			HeaderMap parameters = new HeaderMap();
 			parameters[RequestParameters.VersionIdParameter] = versionId;
-			query = HttpHelper.A(parameters);
+			query = HttpHelper.BuildQueryString(parameters);
 		}
 		return SendRequest(style, RequestMethods.aIv, bucketName, key, query, null);
 	}
@@ -407,7 +407,7 @@ public class StorageClient : StorageClientBase
 		{
 			HeaderMap parameters = new HeaderMap();
 			parameters[RequestParameters.VersionIdParameter] = versionId;
-			query = HttpHelper.A(parameters);
+			query = HttpHelper.BuildQueryString(parameters);
 		}
 		return SendRequest(style, RequestMethods.aIw, bucketName, key, query, null);
 	}
@@ -424,7 +424,7 @@ public class StorageClient : StorageClientBase
 		{
 			HeaderMap parameters = new HeaderMap();
 			parameters[RequestParameters.VersionIdParameter] = versionId;
-			query = HttpHelper.A(parameters);
+			query = HttpHelper.BuildQueryString(parameters);
 		}
 		return SendRequest(style, RequestMethods.aIV, bucketName, key, query, null, null, processResponse, options);
 	}
@@ -471,7 +471,7 @@ public class StorageClient : StorageClientBase
 		// The caller's metadata map is copied, so the copy-source and directive headers added here
 		// never change it.
 		var copyData = new HeaderMap(metadataHeaders ?? new HeaderMap());
-		copyData[AclConstants.ResourceHeaderNames.BucketVersioningKey] = StringTable.Text47() + HttpHelper.H(sourceBucket) + StringTable.Text47() + HttpHelper.H(sourceKey);
+		copyData[AclConstants.ResourceHeaderNames.BucketVersioningKey] = StringTable.Text47() + HttpHelper.EscapePath(sourceBucket) + StringTable.Text47() + HttpHelper.EscapePath(sourceKey);
 		// Sets the copy directive
 		copyData[AclConstants.ResourceHeaderNames.BucketWebsiteKey] = directive.ToString().ToUpper();
 
@@ -596,7 +596,7 @@ public class StorageClient : StorageClientBase
 
 		using (objPostHelper.a())
 		{
-			objPostHelper.A(StringTable.Text109(), HttpHelper.a(expires));
+			objPostHelper.A(StringTable.Text109(), HttpHelper.ToIso8601(expires));
 			objPostHelper.A(StringTable.Text110());
 			using (objPostHelper.B())
 			{
@@ -630,7 +630,7 @@ public class StorageClient : StorageClientBase
 		// The policy document is base64-encoded and signed with the secret key. The form carries
 		// both, and the file field is written last, after the policy fields.
 		string postHelperJson = Convert.ToBase64String(Encoding.UTF8.GetBytes(objPostHelper.ToString()));
-		string signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, postHelperJson));
+		string signature = Convert.ToBase64String(HttpHelper.HmacSha1(Encoding.UTF8, iSecretAccessKey, postHelperJson));
 
 		var postData = new HeaderMap();
 		MemoryStream body = new MemoryStream();
@@ -812,7 +812,7 @@ public class StorageClient : StorageClientBase
 			{
 				uri.Append('/');
 			}
-			uri.Append(HttpHelper.H(key));
+			uri.Append(HttpHelper.EscapePath(key));
 		}
 
 		//Append sub-resource as needed
@@ -876,7 +876,7 @@ public class StorageClient : StorageClientBase
 		Comparison<string> comparer = (string l, string r) => String.Compare(l, r, StringComparison.Ordinal);
 		foreach (string key in HttpHelper.Sort<string>(headersMap.Keys, comparer))
 		{
-			if (CaseInsensitiveComparer.A(key, AclConstants.ResourceHeaderNames.BucketAclKey, StringComparison.InvariantCultureIgnoreCase))
+			if (CaseInsensitiveComparer.StartsWith(key, AclConstants.ResourceHeaderNames.BucketAclKey, StringComparison.InvariantCultureIgnoreCase))
 			{
 				canonicalString.Append(key.ToLower());
 				canonicalString.Append(StringTable.Text122());
@@ -932,7 +932,7 @@ public class StorageClient : StorageClientBase
 		RequestContext objArgs = (RequestContext)fnx.G();
 		RequestStyle style = objArgs.C();
 		DateTime curDateTime = DateTime.Now;
-		HttpHelper.A(curDateTime.Add(iClockSkew));
+		HttpHelper.ToHttpDate(curDateTime.Add(iClockSkew));
 
 		string resource = objArgs.c();
 		// collect the headers
@@ -1009,7 +1009,7 @@ public class StorageClient : StorageClientBase
 		}
 		else
 		{
-			signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+			signature = Convert.ToBase64String(HttpHelper.HmacSha1(Encoding.UTF8, iSecretAccessKey, canonicalString));
 		}
 		req.Headers[HeaderNames.aic] = string.Format(StringTable.Text133(), iAccessKeyID, signature);
 

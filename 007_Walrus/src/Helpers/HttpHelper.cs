@@ -9,23 +9,22 @@ using TorbeRo.Base;
 
 /// <summary>
 /// Small helpers of the Walrus client's requests: query strings, URL encoding, XML text, hashes,
-/// hex, stream copies. AreEqual is IsOneOf; a(encoding, key, data)=HMAC-SHA1, H=URL-encode a path,
-/// e=URL-encode a value.
+/// hex, stream copies. AreEqual is IsOneOf.
 /// </summary>
 public static class HttpHelper
 {
     private const int DefaultBufferSize = 65536;
 
     /// <summary>The query string of the fields: name=value joined by '&amp;', a field without value as its name alone.</summary>
-    public static string A(HeaderMap query)
+    public static string BuildQueryString(HeaderMap query)
     {
         List<string> parts = new List<string>();
         foreach (KeyValuePair<string, string> pair in query)
         {
             if (pair.Value == null)
-                parts.Add(e(pair.Key));
+                parts.Add(EscapeDataString(pair.Key));
             else
-                parts.Add(e(pair.Key) + "=" + e(pair.Value));
+                parts.Add(EscapeDataString(pair.Key) + "=" + EscapeDataString(pair.Value));
         }
         return string.Join("&", parts.ToArray());
     }
@@ -53,19 +52,19 @@ public static class HttpHelper
     }
 
     /// <summary>The time as an HTTP date (RFC 1123, UTC).</summary>
-    public static string A(DateTime time)
+    public static string ToHttpDate(DateTime time)
     {
         return time.ToUniversalTime().ToString("r", CultureInfo.InvariantCulture);
     }
 
     /// <summary>The time as the expiry of a form-upload policy (ISO 8601, UTC).</summary>
-    public static string a(DateTime time)
+    public static string ToIso8601(DateTime time)
     {
         return time.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
     }
 
     /// <summary>A byte count as text for the log (e.g. "1.5 MB").</summary>
-    public static string A(long bytes)
+    public static string FormatSize(long bytes)
     {
         string[] units = { "B", "KB", "MB", "GB", "TB" };
         double value = bytes;
@@ -135,14 +134,14 @@ public static class HttpHelper
     }
 
     /// <summary>HMAC-SHA1 of the data with the key, both encoded with the encoding.</summary>
-    public static byte[] a(Encoding encoding, string key, string data)
+    public static byte[] HmacSha1(Encoding encoding, string key, string data)
     {
         using (HMACSHA1 hmac = new HMACSHA1(encoding.GetBytes(key)))
             return hmac.ComputeHash(encoding.GetBytes(data));
     }
 
     /// <summary>A path URL-encoded segment by segment; '/' stays.</summary>
-    public static string H(string path)
+    public static string EscapePath(string path)
     {
         string[] parts = path.Split('/');
         for (int i = 0; i < parts.Length; i++)
@@ -151,7 +150,7 @@ public static class HttpHelper
     }
 
     /// <summary>A query value URL-encoded.</summary>
-    public static string e(string value)
+    public static string EscapeDataString(string value)
     {
         return Uri.EscapeDataString(value ?? string.Empty);
     }
@@ -186,10 +185,10 @@ public static class HttpHelper
     }
 }
 
-/// <summary>Compares strings with a chosen comparison; A tells whether a text starts with a prefix.</summary>
+/// <summary>Compares strings with a chosen comparison; StartsWith tells whether a text starts with a prefix.</summary>
 public static class CaseInsensitiveComparer
 {
-    public static bool A(string text, string prefix, StringComparison comparison)
+    public static bool StartsWith(string text, string prefix, StringComparison comparison)
     {
         return text != null && prefix != null && text.StartsWith(prefix, comparison);
     }
