@@ -212,7 +212,7 @@ public class StorageClient : StorageClientBase
 
 	public string BuildSignedQueryString(RequestStyle style, string method, string bucketName, string key, DateTime dateTime)
 	{
-		RequestMethods.A(method);
+		RequestMethods.Validate(method);
 		string uriString = BuildCanonicalPath(bucketName, key, null, style, true);
 		string reqUrl = uriString;
 		string serverName = base.B().ToString();
@@ -369,7 +369,7 @@ public class StorageClient : StorageClientBase
 		switch (datacenter)
 		{    //If default (US), do not specify body
 			case Datacenter.US: body = null; break;
-			default: body = string.Format(StringTable.Text99(), RegionNames.A(datacenter)); break;
+			default: body = string.Format(StringTable.Text99(), RegionNames.GetLocationConstraint(datacenter)); break;
 		}
 
 		if (body == null)

@@ -63,7 +63,7 @@ public static class HeaderNames
     public static readonly string aiI = "aiI";
 }
 
-/// <summary>HTTP methods (hidden strings: each is its own name). A checks that a method is one of them.</summary>
+/// <summary>HTTP methods (hidden strings: each is its own name). Validate checks that a method is one of them.</summary>
 public static class RequestMethods
 {
     public static readonly string aIV = "aIV";
@@ -71,7 +71,7 @@ public static class RequestMethods
     public static readonly string aIw = "aIw";
     public static readonly string aIv = "aIv";
 
-    public static void A(string method)
+    public static void Validate(string method)
     {
         if (method != aIV && method != aIW && method != aIw && method != aIv)
             throw new ArgumentException(method, "method");
@@ -85,12 +85,12 @@ public static class DefaultValues
 }
 
 /// <summary>
-/// The location constraint of each datacenter: A gives the one a new bucket is created with, Parse
+/// The location constraint of each datacenter: GetLocationConstraint gives the one a new bucket is created with, Parse
 /// reads the one the server reports (none is US), GetDisplayName the text shown for it.
 /// </summary>
 public static class RegionNames
 {
-    public static string A(Datacenter datacenter)
+    public static string GetLocationConstraint(Datacenter datacenter)
     {
         switch (datacenter)
         {
@@ -107,7 +107,7 @@ public static class RegionNames
             return Datacenter.US;
         foreach (Datacenter datacenter in new[] { Datacenter.US, Datacenter.EU, Datacenter.US_WEST_1 })
         {
-            if (string.Equals(A(datacenter), location, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(GetLocationConstraint(datacenter), location, StringComparison.OrdinalIgnoreCase))
                 return datacenter;
         }
         return Datacenter.Unknown;
