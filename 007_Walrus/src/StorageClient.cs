@@ -649,7 +649,7 @@ public class StorageClient : StorageClientBase
 		// writer left it.
 		body.Position = 0;
 
-		base.A((ResponseHandler)RequestFactory.A(StringTable.Text121(), postData, body, options), callback);
+		base.A((ResponseHandler)RequestFactory.Create(StringTable.Text121(), postData, body, options), callback);
 	}
 
 	public void CreatePresignedUrl(string bucket, string key, Action<StorageResponse> callback, RequestOptions options)
@@ -666,7 +666,7 @@ public class StorageClient : StorageClientBase
 		// BuildSignedQueryString starts with that same base.
 		string requestUri = uri.Substring(base.B().ToString().Length);
 
-		base.A((ResponseHandler)ResponseLoader.A(requestUri, options), callback);
+		base.A((ResponseHandler)ResponseLoader.Create(requestUri, options), callback);
 	}
 
 	#endregion OBJECT
@@ -722,9 +722,9 @@ public class StorageClient : StorageClientBase
 		}
 
 		Stream stream = streamGetter();
-		ResponseHandler handler = ResponseHandler.A(method, resource, headers, stream, options, iOptionsFactory());
-		handler.A((object)context);
-		handler.A(processResponse);
+		ResponseHandler handler = ResponseHandler.CreateSigned(method, resource, headers, stream, options, iOptionsFactory());
+		handler.SetContext((object)context);
+		handler.SetProcessResponse(processResponse);
 
 		Uri requestUri = null;
 		// A port is appended to the host header only when it is not the scheme's standard one (80
@@ -751,9 +751,9 @@ public class StorageClient : StorageClientBase
 		StorageResponse response = base.A(handler, requestUri, (Action<StorageResponse>)null);
 		// On that failure status, and only while the options allow another attempt, the server
 		// time is read from the error body. iClockSkew is reset from it and the whole request is
-		// sent again. storageOptions.b() is called before recursing, so the retries are bounded by
+		// sent again. storageOptions.PrepareRetry() is called before recursing, so the retries are bounded by
 		// what the options permit.
-		if (response != null && response.Status.Equals(Status.akd) && storageOptions.A())
+		if (response != null && response.Status.Equals(Status.akd) && storageOptions.CanRetry())
 		{
 			// A plain stream has already been consumed by the first send, so the retry is only
 			// made when there was no body or the caller asked to replay it through the getter.
@@ -768,7 +768,7 @@ public class StorageClient : StorageClientBase
 					// ahead gives +00:05:00, which SignRequest then adds to the clock it signs
 					// with.
 					iClockSkew = DateTime.Parse(serverTime) - DateTime.Now;
-					storageOptions.b();
+					storageOptions.PrepareRetry();
 					return ExecuteRequest(storageOptions, style, method, bucketName, key, subResource, headers, streamGetter, retryWithStream, processResponse, options);
 				}
 			}
@@ -929,12 +929,12 @@ public class StorageClient : StorageClientBase
 	}
 	public override void SignRequest(HttpWebRequest req, ResponseHandler fnx)
 	{
-		RequestContext objArgs = (RequestContext)fnx.G();
-		RequestStyle style = objArgs.C();
+		RequestContext objArgs = (RequestContext)fnx.GetContext();
+		RequestStyle style = objArgs.GetStyle();
 		DateTime curDateTime = DateTime.Now;
 		HttpHelper.ToHttpDate(curDateTime.Add(iClockSkew));
 
-		string resource = objArgs.c();
+		string resource = objArgs.GetSignedResource();
 		// collect the headers
 		HeaderMap headers = new HeaderMap();
 
@@ -987,7 +987,7 @@ public class StorageClient : StorageClientBase
 				else
 					gateway = new SecurityGateway(CustomPath);
 
-				signature = gateway.GetResourceString(DefaultRegion, ClientIdentity, ProxyHost, canonicalString, objArgs.b(), out iAccessKeyID);
+				signature = gateway.GetResourceString(DefaultRegion, ClientIdentity, ProxyHost, canonicalString, objArgs.GetBucket(), out iAccessKeyID);
 				// The gateway reports a refusal as a sentinel string and not as an exception. That
 				// string is turned into SecurityGateway403Exception, which is rethrown without the
 				// generic logging below.

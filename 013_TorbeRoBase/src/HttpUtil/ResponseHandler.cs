@@ -6,8 +6,8 @@ namespace TorbeRo.Base.HttpUtil
 {
     /// <summary>
     /// One request to send: method, resource (the path after the endpoint, with its query),
-    /// headers, body, the caller's options and the storage options. A(object) keeps the caller's
-    /// context and G gives it back; A(bool) tells whether the answer's body is read at once
+    /// headers, body, the caller's options and the storage options. SetContext keeps the caller's
+    /// context and GetContext gives it back; SetProcessResponse tells whether the answer's body is read at once
     /// (true, the default) or left open as a stream for the caller.
     /// </summary>
     public class ResponseHandler
@@ -34,22 +34,22 @@ namespace TorbeRo.Base.HttpUtil
         }
 
         /// <summary>A request that the client signs before it is sent.</summary>
-        public static ResponseHandler A(string method, string resource, HeaderMap headers, Stream body, RequestOptions options, IStorageOptions storageOptions)
+        public static ResponseHandler CreateSigned(string method, string resource, HeaderMap headers, Stream body, RequestOptions options, IStorageOptions storageOptions)
         {
             return new ResponseHandler(method, resource, headers, body, options, storageOptions, true);
         }
 
-        public void A(object requestContext)
+        public void SetContext(object requestContext)
         {
             context = requestContext;
         }
 
-        public object G()
+        public object GetContext()
         {
             return context;
         }
 
-        public void A(bool readBody)
+        public void SetProcessResponse(bool readBody)
         {
             processResponse = readBody;
         }
@@ -68,7 +68,7 @@ namespace TorbeRo.Base.HttpUtil
     public static class RequestFactory
     {
         /// <summary>A request to the endpoint itself, with the given headers and body.</summary>
-        public static ResponseHandler A(string method, HeaderMap headers, Stream body, RequestOptions options)
+        public static ResponseHandler Create(string method, HeaderMap headers, Stream body, RequestOptions options)
         {
             return new ResponseHandler(method, string.Empty, headers, body, options, null, false);
         }
@@ -77,18 +77,18 @@ namespace TorbeRo.Base.HttpUtil
     /// <summary>Reads a presigned address: a plain GET of a resource whose query holds the signature.</summary>
     public static class ResponseLoader
     {
-        public static ResponseHandler A(string resource, RequestOptions options)
+        public static ResponseHandler Create(string resource, RequestOptions options)
         {
             return new ResponseHandler("GET", resource, null, null, options, null, false);
         }
     }
 
-    /// <summary>How often a failed request may be sent again: A tells whether once more is allowed, b counts it.</summary>
+    /// <summary>How often a failed request may be sent again: CanRetry tells whether once more is allowed, PrepareRetry counts it.</summary>
     public interface IStorageOptions
     {
-        bool A();
+        bool CanRetry();
 
-        void b();
+        void PrepareRetry();
     }
 
     /// <summary>
@@ -107,12 +107,12 @@ namespace TorbeRo.Base.HttpUtil
             this.retryInterval = retryInterval;
         }
 
-        public bool A()
+        public bool CanRetry()
         {
             return retries < retryAttempts;
         }
 
-        public void b()
+        public void PrepareRetry()
         {
             retries++;
             if (retryInterval > 0)
@@ -122,8 +122,8 @@ namespace TorbeRo.Base.HttpUtil
 
     /// <summary>
     /// Where a request goes: its addressing style, the endpoint's base path, bucket, key and
-    /// sub-resource. C is the style; c is the resource as it is signed (base path, bucket, key and
-    /// sub-resource, whatever the style); b is the bucket.
+    /// sub-resource. GetStyle is the style; GetSignedResource is the resource as it is signed (base path, bucket, key and
+    /// sub-resource, whatever the style); GetBucket is the bucket.
     /// </summary>
     public class RequestContext
     {
@@ -142,12 +142,12 @@ namespace TorbeRo.Base.HttpUtil
             this.subResource = subResource;
         }
 
-        public RequestStyle C()
+        public RequestStyle GetStyle()
         {
             return style;
         }
 
-        public string c()
+        public string GetSignedResource()
         {
             string resource = basePath;
             if (bucket != null)
@@ -159,7 +159,7 @@ namespace TorbeRo.Base.HttpUtil
             return resource;
         }
 
-        public string b()
+        public string GetBucket()
         {
             return bucket;
         }

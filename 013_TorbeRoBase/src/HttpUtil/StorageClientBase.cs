@@ -68,14 +68,14 @@ namespace TorbeRo.Base.HttpUtil
                 {
                     bool replayable = handler.Body == null || handler.Body.CanSeek;
                     if (ex.Status == WebExceptionStatus.RequestCanceled || !replayable
-                        || handler.StorageOptions == null || !handler.StorageOptions.A())
+                        || handler.StorageOptions == null || !handler.StorageOptions.CanRetry())
                     {
                         Exception translated = Translate(ex);
                         if (translated == ex)
                             throw;
                         throw translated;
                     }
-                    handler.StorageOptions.b();
+                    handler.StorageOptions.PrepareRetry();
                     if (handler.Body != null)
                         handler.Body.Position = bodyStart;
                 }
