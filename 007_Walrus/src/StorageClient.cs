@@ -215,7 +215,7 @@ public class StorageClient : StorageClientBase
 		RequestMethods.Validate(method);
 		string uriString = BuildCanonicalPath(bucketName, key, null, style, true);
 		string reqUrl = uriString;
-		string serverName = base.B().ToString();
+		string serverName = base.Endpoint.ToString();
 
 		// For virtual-hosted URLs the signature covers the path-style resource, but the URL is
 		// addressed to the bucket's own host. That is why the signed path and the server name
@@ -625,7 +625,7 @@ public class StorageClient : StorageClientBase
 
 		// Retargets the shared base URI at the bucket's host. Later calls through this client see
 		// that change.
-		base.A(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
+		base.SetEndpoint(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
 
 		// The policy document is base64-encoded and signed with the secret key. The form carries
 		// both, and the file field is written last, after the policy fields.
@@ -649,7 +649,7 @@ public class StorageClient : StorageClientBase
 		// writer left it.
 		body.Position = 0;
 
-		base.A((ResponseHandler)RequestFactory.Create(StringTable.Text121(), postData, body, options), callback);
+		base.Send((ResponseHandler)RequestFactory.Create(StringTable.Text121(), postData, body, options), callback);
 	}
 
 	public void CreatePresignedUrl(string bucket, string key, Action<StorageResponse> callback, RequestOptions options)
@@ -658,15 +658,15 @@ public class StorageClient : StorageClientBase
 		// not applied here.
 		TimeSpan expiresIn = TimeSpan.FromMinutes(30);
 
-		base.A(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
+		base.SetEndpoint(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
 
 		string uri = BuildSignedQueryString(RequestStyle.VirtualHosted, RequestMethods.aIV, bucket, key, DateTime.Now.Add(expiresIn));
 
 		// The signed URL is cut down to the part after the base URI just set above. This assumes
 		// BuildSignedQueryString starts with that same base.
-		string requestUri = uri.Substring(base.B().ToString().Length);
+		string requestUri = uri.Substring(base.Endpoint.ToString().Length);
 
-		base.A((ResponseHandler)ResponseLoader.Create(requestUri, options), callback);
+		base.Send((ResponseHandler)ResponseLoader.Create(requestUri, options), callback);
 	}
 
 	#endregion OBJECT
@@ -712,7 +712,7 @@ public class StorageClient : StorageClientBase
 		}
 
 		string resource = BuildCanonicalPath(bucketName, key, subResource, style);
-		RequestContext context = new RequestContext(style, base.B().AbsolutePath.TrimStart('/'), bucketName, key, subResource);
+		RequestContext context = new RequestContext(style, base.Endpoint.AbsolutePath.TrimStart('/'), bucketName, key, subResource);
 
 		headers = headers ?? new HeaderMap();
 		headers[HeaderNames.aiK] = host;
@@ -734,21 +734,21 @@ public class StorageClient : StorageClientBase
 		{
 			if (!headers[HeaderNames.aiK].Contains(StringTable.Text122()))
 			{
-				if (!iIsHttps && base.B().Port != 80)
+				if (!iIsHttps && base.Endpoint.Port != 80)
 				{
-					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.B().Port.ToString();
+					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.Endpoint.Port.ToString();
 				}
-				else if (iIsHttps && base.B().Port != 443)
+				else if (iIsHttps && base.Endpoint.Port != 443)
 				{
-					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.B().Port.ToString();
+					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.Endpoint.Port.ToString();
 				}
 			}
-			requestUri = new Uri((iIsHttps ? StringTable.Text123() : StringTable.Text82()) + headers[HeaderNames.aiK] + base.B().PathAndQuery);
+			requestUri = new Uri((iIsHttps ? StringTable.Text123() : StringTable.Text82()) + headers[HeaderNames.aiK] + base.Endpoint.PathAndQuery);
 		}
 
 		// Sends the request. SignRequest runs on it before it goes out, so the signature and the
 		// date header are built from the skew in effect now.
-		StorageResponse response = base.A(handler, requestUri, (Action<StorageResponse>)null);
+		StorageResponse response = base.Send(handler, requestUri, (Action<StorageResponse>)null);
 		// On that failure status, and only while the options allow another attempt, the server
 		// time is read from the error body. iClockSkew is reset from it and the whole request is
 		// sent again. storageOptions.PrepareRetry() is called before recursing, so the retries are bounded by

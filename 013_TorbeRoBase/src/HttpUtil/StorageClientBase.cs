@@ -9,8 +9,8 @@ namespace TorbeRo.Base.HttpUtil
     /// Sends the requests of a storage client to its endpoint over HTTP and gives back the
     /// server's answer. A subclass signs each request (<see cref="SignRequest"/>); requests made by
     /// <see cref="RequestFactory"/> or <see cref="ResponseLoader"/> carry their own signature and are
-    /// sent as they are. Redirects are returned, not followed. B and A(Uri) read and change the
-    /// endpoint; A(handler, …) sends.
+    /// sent as they are. Redirects are returned, not followed. Endpoint and SetEndpoint read and change the
+    /// endpoint; Send(handler, …) sends.
     /// </summary>
     public abstract class StorageClientBase
     {
@@ -28,12 +28,7 @@ namespace TorbeRo.Base.HttpUtil
             get { return endpoint; }
         }
 
-        protected Uri B()
-        {
-            return endpoint;
-        }
-
-        protected void A(Uri newEndpoint)
+        protected void SetEndpoint(Uri newEndpoint)
         {
             endpoint = newEndpoint;
         }
@@ -42,9 +37,9 @@ namespace TorbeRo.Base.HttpUtil
         public abstract void SignRequest(HttpWebRequest req, ResponseHandler handler);
 
         /// <summary>Sends to the endpoint, then passes the answer to the callback (when given).</summary>
-        protected void A(ResponseHandler handler, Action<StorageResponse> callback)
+        protected void Send(ResponseHandler handler, Action<StorageResponse> callback)
         {
-            A(handler, null, callback);
+            Send(handler, null, callback);
         }
 
         /// <summary>
@@ -52,7 +47,7 @@ namespace TorbeRo.Base.HttpUtil
         /// returns the answer, also passing it to the callback when one is given. A connection that
         /// fails before any answer is tried again as long as the handler's storage options allow.
         /// </summary>
-        protected StorageResponse A(ResponseHandler handler, Uri requestUri, Action<StorageResponse> callback)
+        protected StorageResponse Send(ResponseHandler handler, Uri requestUri, Action<StorageResponse> callback)
         {
             Uri target = new Uri((requestUri ?? endpoint).ToString() + handler.Resource);
             long bodyStart = handler.Body != null && handler.Body.CanSeek ? handler.Body.Position : 0L;
