@@ -594,31 +594,31 @@ public class StorageClient : StorageClientBase
 	{
 		XmlBuilder objPostHelper = new XmlBuilder();
 
-		using (objPostHelper.a())
+		using (objPostHelper.OpenObject())
 		{
-			objPostHelper.A(StringTable.Text109(), HttpHelper.ToIso8601(expires));
-			objPostHelper.A(StringTable.Text110());
-			using (objPostHelper.B())
+			objPostHelper.WriteField(StringTable.Text109(), HttpHelper.ToIso8601(expires));
+			objPostHelper.WriteName(StringTable.Text110());
+			using (objPostHelper.OpenArray())
 			{
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text111(), bucket);
+					objPostHelper.WriteField(StringTable.Text111(), bucket);
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text112(), key);
+					objPostHelper.WriteField(StringTable.Text112(), key);
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text113(), acl);
+					objPostHelper.WriteField(StringTable.Text113(), acl);
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text114(), StringTable.Text115());
+					objPostHelper.WriteField(StringTable.Text114(), StringTable.Text115());
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text116(), contentType);
+					objPostHelper.WriteField(StringTable.Text116(), contentType);
 				}
 			}
 		}
@@ -636,14 +636,14 @@ public class StorageClient : StorageClientBase
 		MemoryStream body = new MemoryStream();
 		using (MultipartWriter postHelper = new MultipartWriter(new BinaryWriter(body), postData))
 		{
-			postHelper.A(StringTable.Text112(), key);
-			postHelper.A(StringTable.Text113(), acl);
-			postHelper.A(StringTable.Text116(), contentType);
-			postHelper.A(StringTable.Text114(), StringTable.Text115());
-			postHelper.A(StringTable.Text91(), AccessKeyId);
-			postHelper.A(StringTable.Text118(), postHelperJson);
-			postHelper.A(StringTable.Text93(), signature);
-			postHelper.A(StringTable.Text119(), StringTable.Text120(), contentType, stream);
+			postHelper.WriteField(StringTable.Text112(), key);
+			postHelper.WriteField(StringTable.Text113(), acl);
+			postHelper.WriteField(StringTable.Text116(), contentType);
+			postHelper.WriteField(StringTable.Text114(), StringTable.Text115());
+			postHelper.WriteField(StringTable.Text91(), AccessKeyId);
+			postHelper.WriteField(StringTable.Text118(), postHelperJson);
+			postHelper.WriteField(StringTable.Text93(), signature);
+			postHelper.WriteFile(StringTable.Text119(), StringTable.Text120(), contentType, stream);
 		}
 		// The body is rewound so the request is sent from its start and not from the end where the
 		// writer left it.

@@ -5,7 +5,7 @@ using System.Text;
 namespace TorbeRo.Base.HttpUtil
 {
     /// <summary>
-    /// Writes a multipart/form-data body: A(name, value) a field, A(name, fileName, contentType,
+    /// Writes a multipart/form-data body: WriteField(name, value) a field, WriteFile(name, fileName, contentType,
     /// stream) a file. The form's Content-Type (with its boundary) is put into the given headers at
     /// once; disposing writes the closing boundary and leaves the stream open.
     /// </summary>
@@ -22,14 +22,14 @@ namespace TorbeRo.Base.HttpUtil
             headers["Content-Type"] = "multipart/form-data; boundary=" + boundary;
         }
 
-        public void A(string name, string value)
+        public void WriteField(string name, string value)
         {
             WriteText("--" + boundary + "\r\n");
             WriteText("Content-Disposition: form-data; name=\"" + name + "\"\r\n\r\n");
             WriteText((value ?? string.Empty) + "\r\n");
         }
 
-        public void A(string name, string fileName, string contentType, Stream content)
+        public void WriteFile(string name, string fileName, string contentType, Stream content)
         {
             WriteText("--" + boundary + "\r\n");
             WriteText("Content-Disposition: form-data; name=\"" + name + "\"; filename=\"" + fileName + "\"\r\n");

@@ -5,9 +5,9 @@ using System.Text;
 namespace TorbeRo.Base.HttpUtil
 {
     /// <summary>
-    /// Writes the policy document of a browser-form upload (JSON). a opens an object and B an
-    /// array, each closed when the returned handle is disposed; A(name, value) writes a text field
-    /// and A(name) a field whose value is the object or array opened next. ToString gives the text.
+    /// Writes the policy document of a browser-form upload (JSON). OpenObject opens an object and OpenArray an
+    /// array, each closed when the returned handle is disposed; WriteField writes a text field
+    /// and WriteName a field whose value is the object or array opened next. ToString gives the text.
     /// </summary>
     public class XmlBuilder
     {
@@ -15,17 +15,17 @@ namespace TorbeRo.Base.HttpUtil
         private readonly Stack<bool> hasItems = new Stack<bool>();
         private bool afterName;
 
-        public IDisposable a()
+        public IDisposable OpenObject()
         {
             return Open('{', '}');
         }
 
-        public IDisposable B()
+        public IDisposable OpenArray()
         {
             return Open('[', ']');
         }
 
-        public void A(string name, string value)
+        public void WriteField(string name, string value)
         {
             Separate();
             AppendString(name);
@@ -33,7 +33,7 @@ namespace TorbeRo.Base.HttpUtil
             AppendString(value);
         }
 
-        public void A(string name)
+        public void WriteName(string name)
         {
             Separate();
             AppendString(name);
