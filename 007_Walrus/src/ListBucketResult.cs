@@ -159,7 +159,7 @@ public class ListBucketResult
 				}
 				else if (HttpHelper.AreEqual(reader.Name, StringTable.Text290(), StringTable.Text291()))
 				{
-					contents.Add(ListingRow.A(reader));
+					contents.Add(ListingRow.Parse(reader));
 				}
 				else if (reader.Name == StringTable.Text292())
 				{

@@ -30,36 +30,36 @@ public static class MultipartUploader
 		PartNameComparer comparer = new PartNameComparer();
 		comparer.folderSuffix = fileName;
 		ReadOnlyList<ItemInfo> readOnlyList = storage.ListObjectsInFolder(bucket, prefix, null, options);
-		if (readOnlyList.Count == 0 || (readOnlyList.Count == 1 && readOnlyList[0].A().Substring(prefix.Length) == comparer.folderSuffix))
+		if (readOnlyList.Count == 0 || (readOnlyList.Count == 1 && readOnlyList[0].GetKey().Substring(prefix.Length) == comparer.folderSuffix))
 		{
 			ErrorLogger.Debug(StringTable.Text298());
 			return;
 		}
 		foreach (ItemInfo item in readOnlyList)
 		{
-			string text2 = item.A().Substring(prefix.Length);
+			string text2 = item.GetKey().Substring(prefix.Length);
 			// num++ runs only when the pattern matches. So maxParts counts matching parts in
 			// listing order; with maxParts 3, the fourth match is skipped.
 			if ((Regex.IsMatch(text2, StringTable.Text299()) && num++ < maxParts) || (includeWhole && text2 == comparer.folderSuffix))
 			{
 				string text3 = Path.Combine(text, text2);
-				ErrorLogger.Debug(StringTable.Text300(), item.A());
+				ErrorLogger.Debug(StringTable.Text300(), item.GetKey());
 				try
 				{
-					storage.DownloadToFile(bucket, item.A(), null, text3, null, options);
+					storage.DownloadToFile(bucket, item.GetKey(), null, text3, null, options);
 				}
 				catch (Exception ex)
 				{
-					ErrorLogger.Error(StringTable.Text301(), item.A(), ex.Message);
+					ErrorLogger.Error(StringTable.Text301(), item.GetKey(), ex.Message);
 					// A failed download stops the merge, since a missing part would corrupt the result.
 					throw;
 				}
-				VerifyMd5(storage, bucket, item.A(), text3);
+				VerifyMd5(storage, bucket, item.GetKey(), text3);
 				list.Add(text3);
 			}
 			else
 			{
-				ErrorLogger.Debug(StringTable.Text302(), item.A());
+				ErrorLogger.Debug(StringTable.Text302(), item.GetKey());
 			}
 		}
 		// With only the whole file present there is nothing to merge.

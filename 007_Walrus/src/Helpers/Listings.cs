@@ -168,7 +168,7 @@ public class VersionListPage
                     case DelimiterElement: delimiter = reader.ReadString(); break;
                     case MaxKeysElement: maxKeys = int.Parse(reader.ReadString(), CultureInfo.InvariantCulture); break;
                     case IsTruncatedElement: isTruncated = bool.Parse(reader.ReadString()); break;
-                    case ContentsElement: contents.Add(ListingRow.A(reader)); break;
+                    case ContentsElement: contents.Add(ListingRow.Parse(reader)); break;
                     case CommonPrefixesElement: prefixes.AddRange(ReadPrefixes(reader)); break;
                 }
             }

@@ -4,7 +4,7 @@ using System.Xml;
 using TorbeRo.Base.Data;
 
 /// <summary>
-/// One object of a bucket listing: key (also A, GetKey, GetName), size, time of last change
+/// One object of a bucket listing: key (also GetKey, GetName), size, time of last change
 /// (GetModified, GetModifiedDate) and owner. Global, as a using alias of its caller names it.
 /// </summary>
 public class ItemInfo
@@ -30,11 +30,6 @@ public class ItemInfo
     public ACLPrincipal Owner
     {
         get { return owner; }
-    }
-
-    public string A()
-    {
-        return key;
     }
 
     public string GetKey()
@@ -104,7 +99,7 @@ public class ListingRow : ItemInfo
     }
 
     /// <summary>Reads the entry the reader is on, up to its end tag.</summary>
-    public static ListingRow A(XmlReader reader)
+    public static ListingRow Parse(XmlReader reader)
     {
         string endElement = reader.Name;
         string key = null, versionId = null;
