@@ -258,7 +258,7 @@ public class StorageClient : StorageClientBase
 	public StorageResponse UploadObject(string bucketName, ObjectSource source)
 	{
 		StorageResponse response = null;
-		using (Stream stream = source.b())
+		using (Stream stream = source.GetBody())
 		{
 			response = SendRequest(RequestStyle.VirtualHosted, RequestMethods.aIW, bucketName, null, RequestParameters.BucketConfigSubResource, null, stream, false, null);
 		}

@@ -6,7 +6,7 @@ namespace TorbeRo.Base.HttpUtil
 {
     /// <summary>
     /// A bucket's versioning configuration: read from the server's answer (Parse) or made to be
-    /// sent (Enabled, Suspended; b gives the body). A bucket never configured has neither status.
+    /// sent (Enabled, Suspended; GetBody gives the body). A bucket never configured has neither status.
     /// </summary>
     public class ObjectSource
     {
@@ -60,7 +60,7 @@ namespace TorbeRo.Base.HttpUtil
         }
 
         /// <summary>The configuration as the XML body of a request.</summary>
-        public Stream b()
+        public Stream GetBody()
         {
             MemoryStream body = new MemoryStream();
             XmlWriterSettings settings = new XmlWriterSettings();
