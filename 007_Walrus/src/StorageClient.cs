@@ -753,7 +753,7 @@ public class StorageClient : StorageClientBase
 		// time is read from the error body. iClockSkew is reset from it and the whole request is
 		// sent again. storageOptions.PrepareRetry() is called before recursing, so the retries are bounded by
 		// what the options permit.
-		if (response != null && response.Status.Equals(Status.akd) && storageOptions.CanRetry())
+		if (response != null && response.Status.Equals(Status.Forbidden) && storageOptions.CanRetry())
 		{
 			// A plain stream has already been consumed by the first send, so the retry is only
 			// made when there was no body or the caller asked to replay it through the getter.

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 namespace TorbeRo.Base.HttpUtil
 {
     /// <summary>
-    /// The HTTP status of a storage response. Two statuses are equal when their codes are. akd is
-    /// the refusal of a request signed with a clock too far from the server's (403).
+    /// The HTTP status of a storage response. Two statuses are equal when their codes are.
     /// </summary>
     public sealed class Status
     {
@@ -23,7 +22,6 @@ namespace TorbeRo.Base.HttpUtil
         public static readonly Status BadGateway = Known(502, "Bad Gateway");
         public static readonly Status ServiceUnavailable = Known(503, "Service Unavailable");
         public static readonly Status GatewayTimeout = Known(504, "Gateway Timeout");
-        public static readonly Status akd = new Status(403, "Forbidden");
 
         private readonly int code;
         private readonly string text;
