@@ -491,7 +491,7 @@ internal static class Launcher
 			// and cleanup always happens.
 			if (EngineSettings.Instance.LogRequestCountersOnExit == true)
 			{
-				Dictionary<string, RequestCounter> rcDict = RequestCounterRegistry.A().b();
+				Dictionary<string, RequestCounter> rcDict = RequestCounterRegistry.Instance().Dump();
 				foreach (KeyValuePair<string, RequestCounter> entry in rcDict)
 				{
 					Log.NoticeFormat("ProcRequestCounter", new object[] { entry.Key, entry.Value.avE, entry.Value.ave });

@@ -14,7 +14,7 @@ namespace TorbeRo.Base
 
     /// <summary>
     /// Process-wide request counters by name, written to the log on exit and shown in diagnostics.
-    /// A() and Instance() are the same single registry; b() is a snapshot of the counters.
+    /// Instance() is the single registry; Dump() is a snapshot of the counters.
     /// </summary>
     public class RequestCounterRegistry
     {
@@ -26,12 +26,7 @@ namespace TorbeRo.Base
             return instance;
         }
 
-        public static RequestCounterRegistry A()
-        {
-            return instance;
-        }
-
-        public Dictionary<string, RequestCounter> b()
+        public Dictionary<string, RequestCounter> Dump()
         {
             lock (counters)
             {
@@ -47,7 +42,5 @@ namespace TorbeRo.Base
             lock (counters)
                 counters.Clear();
         }
-
-        public Dictionary<string, RequestCounter> Dump() { return b(); }
     }
 }

@@ -187,7 +187,7 @@ namespace TorbeRo.Base
             if (includeRequestCounters)
             {
                 sb.AppendLine("Request counters:");
-                foreach (KeyValuePair<string, RequestCounter> pair in RequestCounterRegistry.Instance().b())
+                foreach (KeyValuePair<string, RequestCounter> pair in RequestCounterRegistry.Instance().Dump())
                     sb.AppendLine("  " + pair.Key + ": " + pair.Value.avE + " requests, " + pair.Value.ave + " failed");
             }
             return sb.ToString();
