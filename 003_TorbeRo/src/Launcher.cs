@@ -64,7 +64,7 @@ internal static class Launcher
 				Log.NoticeFormat("Version", new object[] { EngineSettings.ProductName, FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion });
 
 				// move settings and log files of an earlier installation before the default settings folder is used
-				if (FeatureFlags.l() && DirectoryHelper.a(EngineSettings.DefaultSettingsFolder, Localization.ResourceKeys.Om()).Length == 0)
+				if (FeatureFlags.l() && DirectoryHelper.GetFiles(EngineSettings.DefaultSettingsFolder, Localization.ResourceKeys.Om()).Length == 0)
 				{
 					DirectoryInfo appUserFolder;
 					DirectoryInfo appFolder;

@@ -2,7 +2,7 @@ using System.IO;
 
 /// <summary>
 /// Folder checks of the console and command line. Global, as most callers import no TorbeRo.Base
-/// namespace. a lists the files of a folder that match a pattern (none when the folder is
+/// namespace. GetFiles lists the files of a folder that match a pattern (none when the folder is
 /// missing).
 /// </summary>
 public static class DirectoryHelper
@@ -12,7 +12,7 @@ public static class DirectoryHelper
         return !string.IsNullOrEmpty(path) && Directory.Exists(path);
     }
 
-    public static string[] a(string path, string searchPattern)
+    public static string[] GetFiles(string path, string searchPattern)
     {
         if (!Exists(path))
             return new string[0];
