@@ -649,7 +649,7 @@ public class StorageClient : StorageClientBase
 		// writer left it.
 		body.Position = 0;
 
-		base.Send((ResponseHandler)RequestFactory.Create(StringTable.Text121(), postData, body, options), callback);
+		base.Send(RequestFactory.Create(StringTable.Text121(), postData, body, options), callback);
 	}
 
 	public void CreatePresignedUrl(string bucket, string key, Action<StorageResponse> callback, RequestOptions options)
@@ -666,7 +666,7 @@ public class StorageClient : StorageClientBase
 		// BuildSignedQueryString starts with that same base.
 		string requestUri = uri.Substring(base.Endpoint.ToString().Length);
 
-		base.Send((ResponseHandler)ResponseLoader.Create(requestUri, options), callback);
+		base.Send(ResponseLoader.Create(requestUri, options), callback);
 	}
 
 	#endregion OBJECT
@@ -723,7 +723,7 @@ public class StorageClient : StorageClientBase
 
 		Stream stream = streamGetter();
 		ResponseHandler handler = ResponseHandler.CreateSigned(method, resource, headers, stream, options, iOptionsFactory());
-		handler.SetContext((object)context);
+		handler.SetContext(context);
 		handler.SetProcessResponse(processResponse);
 
 		Uri requestUri = null;
