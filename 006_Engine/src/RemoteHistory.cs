@@ -24,7 +24,7 @@ internal class FolderVersionEntry : BackupVersionList
     {
         // A loaded folder that holds version subfolders but produced no versions is rebuilt once
         // from the already fetched listing before anything is returned.
-        if (IsLoaded && versions.Count == 0 && ((CloudFolder)_folder).C().Length > 0) LoadVersions_OneAtTime();
+        if (IsLoaded && versions.Count == 0 && ((CloudFolder)_folder).Folders.Length > 0) LoadVersions_OneAtTime();
         if (!IsLoaded)
             Load();
 
@@ -39,14 +39,14 @@ internal class FolderVersionEntry : BackupVersionList
         get {
             if (_folder is CloudFolder)
             {
-                if (((CloudFolder)_folder).dF() == false)
+                if (((CloudFolder)_folder).IsLoaded() == false)
                 {
                     return false;
                 }
-                CloudFolder[] subFolders = ((CloudFolder)_folder).C();
+                CloudFolder[] subFolders = ((CloudFolder)_folder).Folders;
                 foreach (CloudFolder folder in subFolders)
                 {
-                    if (folder.dF() == false)
+                    if (folder.IsLoaded() == false)
                         return false;
                 }
             }
@@ -66,13 +66,13 @@ internal class FolderVersionEntry : BackupVersionList
     {
         versions.Clear();
         //load folder file version
-        foreach (CloudFolder version in ((CloudFolder)_folder).C())
+        foreach (CloudFolder version in ((CloudFolder)_folder).Folders)
         {
             // Any failure inside one version subfolder is swallowed, so that version is dropped
             // while the others still load.
             try
             {
-                CloudFile2[] packageFiles = version.c();
+                CloudFile2[] packageFiles = version.GetFiles();
                 FileEntryVersion versionHistory = null;
                 foreach (CloudFile2 info in packageFiles)
                 {
@@ -90,7 +90,7 @@ internal class FolderVersionEntry : BackupVersionList
                 }
 
                 //load subfolders
-                CloudFolder[] subversions = version.C();
+                CloudFolder[] subversions = version.Folders;
                 // A nested subfolder becomes a differential version built from the file data of
                 // its package files.
                 foreach (CloudFolder subversion in subversions)
@@ -99,7 +99,7 @@ internal class FolderVersionEntry : BackupVersionList
                     CloudFile2 lastFile = null;
                     DateTime lastModified = DateTime.MinValue;
                     bool isVersionBroken = false;
-                    foreach (CloudFile2 subfolderFile in subversion.c())
+                    foreach (CloudFile2 subfolderFile in subversion.GetFiles())
                     {
                         BackupVersion2 fileData = _connection.GetFileData(subfolderFile);
                         // Package files without readable data are logged and skipped, so they add
@@ -152,7 +152,7 @@ internal class FolderVersionEntry : BackupVersionList
             Monitor.Enter(this, ref lockTaken);
             if (_folder is CloudFolder)
             {
-                ((CloudFolder)_folder).dH(null, null);
+                ((CloudFolder)_folder).LoadSubtree(null, null);
                 LoadVersions_OneAtTime();
             }else
             {
@@ -201,7 +201,7 @@ internal class CloudFolderNode : FolderNode
         {
             // A node that counts as loaded but has no entries although subfolders exist is scanned
             // again; Id returns at once when the node is already scanned.
-            if (CanLoad && folders.Count == 0 && files.Count == 0 && sourceItem.C().Length > 0)
+            if (CanLoad && folders.Count == 0 && files.Count == 0 && sourceItem.Folders.Length > 0)
             {
                 Id();
             }
@@ -226,7 +226,7 @@ internal class CloudFolderNode : FolderNode
             {
                 return true;
             }
-            return sourceItem.dF();
+            return sourceItem.IsLoaded();
         }
     }
 
@@ -255,7 +255,7 @@ internal class CloudFolderNode : FolderNode
         }
         files.Clear();
         folders.Clear();
-        foreach (CloudFolder folder in sourceItem.C())
+        foreach (CloudFolder folder in sourceItem.Folders)
         {
             if (((CloudHistoryDatabase)Database).IsAllowedHistoryFolder(folder.Cq()))
             {
@@ -350,7 +350,7 @@ internal class CloudFolderNode : FolderNode
         }
         // Every file in the listing becomes a single-version entry; a duplicate display name makes
         // the dictionary throw.
-        foreach (CloudFile2 file in sourceItem.c())
+        foreach (CloudFile2 file in sourceItem.GetFiles())
         {
             BackupVersionList entry = new SingleFileEntry(connection, file,
                 string.Format(StringTable.n(), ((BackupItem)this).Id, file.Cq()), (CloudHistoryDatabase)Database);
@@ -380,11 +380,11 @@ internal class CloudFolderNode : FolderNode
         List<BackupVersionList> ret = new List<BackupVersionList>();
         if (progressChanged != null)
         {
-            folder.B(new ProgressCallback(RaiseProgress));
+            folder.AddProgressHandler(new ProgressCallback(RaiseProgress));
         }
         try
         {
-            folder.dH(null, null);
+            folder.LoadSubtree(null, null);
         }
         finally
         {
@@ -392,7 +392,7 @@ internal class CloudFolderNode : FolderNode
             // leave this node attached to the folder.
             if (progressChanged != null)
             {
-                folder.b(new ProgressCallback(RaiseProgress));
+                folder.RemoveProgressHandler(new ProgressCallback(RaiseProgress));
             }
         }
         Queue<CloudFolderNode> queue = new Queue<CloudFolderNode>();
@@ -433,7 +433,7 @@ internal class CloudFolderNode : FolderNode
         try
         {
             Monitor.Enter(this, ref lockTaken);
-            sourceItem.de();
+            sourceItem.RefreshItems();
             Id();
         }
         finally

@@ -58,19 +58,13 @@ namespace TorbeRo.Client
         private ProgressCallback progress;
 
         /// <summary>True once the folder was listed.</summary>
-        public bool dF()
+        public bool IsLoaded()
         {
             return children != null;
         }
 
-        /// <summary>Subfolders.</summary>
-        public CloudFolder[] C()
-        {
-            return Folders;
-        }
-
         /// <summary>Files directly in the folder.</summary>
-        public CloudFile2[] c()
+        public CloudFile2[] GetFiles()
         {
             var result = new List<CloudFile2>();
             foreach (CloudFile item in GetChildrenList())
@@ -83,14 +77,8 @@ namespace TorbeRo.Client
             return result.ToArray();
         }
 
-        /// <summary>Lists again.</summary>
-        public void de()
-        {
-            Load();
-        }
-
-        /// <summary>Lists the folder and every folder below it, reporting progress to the handlers added with B.</summary>
-        public void dH(object filter, object cancel)
+        /// <summary>Lists the folder and every folder below it, reporting progress to the handlers added with AddProgressHandler.</summary>
+        public void LoadSubtree(object filter, object cancel)
         {
             var counter = new OperationProgress();
             LoadTree(this, counter);
@@ -119,26 +107,26 @@ namespace TorbeRo.Client
             }
         }
 
-        /// <summary>Adds a progress handler of dH.</summary>
-        public void B(ProgressCallback handler)
+        /// <summary>Adds a progress handler of LoadSubtree.</summary>
+        public void AddProgressHandler(ProgressCallback handler)
         {
             progress += handler;
         }
 
-        /// <summary>Removes a progress handler of dH.</summary>
-        public void b(ProgressCallback handler)
+        /// <summary>Removes a progress handler of LoadSubtree.</summary>
+        public void RemoveProgressHandler(ProgressCallback handler)
         {
             progress -= handler;
         }
 
         /// <summary>Path of the folder; null for the top (the console's tree lists the drives there).</summary>
-        public string fc()
+        public string GetPathOrNull()
         {
             return string.IsNullOrEmpty(Path) ? null : Path;
         }
 
         /// <summary>Subfolders of the folder at path.</summary>
-        public CloudFolder[] a(string path)
+        public CloudFolder[] GetSubFolders(string path)
         {
             return string.Equals(Server.EnsureFolderPath(path), Path, StringComparison.Ordinal) ? Folders : Server.CreateFolderObject(path).Folders;
         }
@@ -148,11 +136,7 @@ namespace TorbeRo.Client
             return Folders;
         }
 
-        public CloudFile2[] GetFiles()
-        {
-            return c();
-        }
-
+        /// <summary>Lists again.</summary>
         public void RefreshItems()
         {
             Load();

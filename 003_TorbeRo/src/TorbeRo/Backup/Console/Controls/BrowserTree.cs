@@ -496,15 +496,15 @@ namespace TorbeRo.Backup.Console.Controls
         {
             var childNodes = new List<TreeNode>();
 
-            EngineSettings.Instance.FindShareAndConnect(folder.fc());
-            Bucket[] childFolders = folder.a(folder.fc());
+            EngineSettings.Instance.FindShareAndConnect(folder.GetPathOrNull());
+            Bucket[] childFolders = folder.GetSubFolders(folder.GetPathOrNull());
 
             var treeNodeProperties = new Dictionary<Bucket, TreeNodeTypeAndVssProps>();
 
 
             // A null path means the root: the node lists are rebuilt from scratch, so the clears
             // must come before any node is added below.
-            if (folder.fc() == null)
+            if (folder.GetPathOrNull() == null)
             {
                 ShareDriveNodes.Clear();
                 NetworkShareAndMappedNodes.Clear();
@@ -538,7 +538,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     foreach (Bucket childFolder in childFolders)
                     {
-                        if (String.Compare(childFolder.fc(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
+                        if (String.Compare(childFolder.GetPathOrNull(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
                         {
                             treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.A(drive)));
                             break;
@@ -549,7 +549,7 @@ namespace TorbeRo.Backup.Console.Controls
                 // Drive names are captured before the m_showDrives clear below, so shared folders
                 // can still be matched to existing drives even when the drives themselves are
                 // hidden.
-                var lstOfServers = treeNodeProperties.Keys.Select(folder1 => folder1.fc().ToUpper()).ToList();
+                var lstOfServers = treeNodeProperties.Keys.Select(folder1 => folder1.GetPathOrNull().ToUpper()).ToList();
                 
                 //new lets check what we add - if m_showDrives == false then we do not want to see local drives
                 //so remove the'm
@@ -662,9 +662,9 @@ namespace TorbeRo.Backup.Console.Controls
                         // Reparse points are skipped only below the root, because root entries are
                         // drives and shares, not directories. Whether a reparse point is shown
                         // depends on info.F().
-                        if (folder.fc() != null)
+                        if (folder.GetPathOrNull() != null)
                         {
-                            IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
+                            IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].GetPathOrNull()));
                             if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
                                 continue;
                         }
@@ -718,12 +718,12 @@ namespace TorbeRo.Backup.Console.Controls
                     }
                     catch (Exception ed)
                     {
-                        Log.ErrorWithException("Failed to scan folder " + childFolders[i].fc(), ed);
+                        Log.ErrorWithException("Failed to scan folder " + childFolders[i].GetPathOrNull(), ed);
                     }
                 }
 
 
-            StorageFile[] childFilesUn = folder.c();
+            StorageFile[] childFilesUn = folder.GetFiles();
             if (childFilesUn != null)
             {
                 var childFiles = new List<StorageFile>(childFilesUn);
@@ -1367,7 +1367,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 navigateTree.EndUpdate();
                 node.Nodes.Clear();
-                Log.ErrorWithException("Failed to read folder " + ((CloudFolder)node.Tag).fc(), ex);
+                Log.ErrorWithException("Failed to read folder " + ((CloudFolder)node.Tag).GetPathOrNull(), ex);
                 MessageBox.Show(this, ex.Message, StrProductName ?? EngineSettings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -1375,7 +1375,7 @@ namespace TorbeRo.Backup.Console.Controls
         private void NavigateTreeAfterSelect(object sender, TreeViewEventArgs e)
         {
             m_selectedFolder = e.Node == null ? null : e.Node.Tag as CloudFolder;
-            m_selectedPath = m_selectedFolder == null ? String.Empty : m_selectedFolder.fc();
+            m_selectedPath = m_selectedFolder == null ? String.Empty : m_selectedFolder.GetPathOrNull();
             if (SelectedPathChanged != null)
                 SelectedPathChanged(this, EventArgs.Empty);
         }

@@ -468,7 +468,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
             try
             {
-                foreach (Bucket bucket in m_backupConnection.GetServer().GetRootFolder().C())
+                foreach (Bucket bucket in m_backupConnection.GetServer().GetRootFolder().Folders)
                 {
                     buckets.Add(new BucketItem(bucket));
                 }
