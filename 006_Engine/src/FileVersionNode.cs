@@ -140,9 +140,9 @@ public class FileVersionNode : StoredVersion
                                                                  IsDifferential);
                         if (version != null)
                         {
-                            remoteFile.A(version.CompressedSize);
-                            IsCompressed = version.IsCompressed = remoteFile.fp();
-                            IsEncrypted = version.IsEncrypted = remoteFile.fQ();
+                            remoteFile.SetCompressedSize(version.CompressedSize);
+                            IsCompressed = version.IsCompressed = remoteFile.isCompressed();
+                            IsEncrypted = version.IsEncrypted = remoteFile.isEncrypted();
 
                             if (IsCompressed == false && IsEncrypted == false)
                             {
@@ -150,7 +150,7 @@ public class FileVersionNode : StoredVersion
                             }
                             else
                             {
-                                OriginalSize = version.OriginalSize = remoteFile.fR();
+                                OriginalSize = version.OriginalSize = remoteFile.GetOriginalSize();
                             }
 
                             ((BackupItem) this).Database.GetDatabase().AddOrUpdate(fileHistory, version);

@@ -150,7 +150,7 @@ internal class FileEntryVersion : StoredVersion
     {
         get
         {
-            return m_packageFile.fs();
+            return m_packageFile.IsIncomplete();
         }
     }
     public override CloudFile GetRootNode()
@@ -197,9 +197,9 @@ internal class SingleFileEntry : BackupVersionList
         versions.Clear();
         long compressedSize = m_mdbFile.CS();
         FileEntryVersion versionHistory = new FileEntryVersion(this, m_connection.GetHistoryPath(m_mdbFile),
-            m_mdbFile.fS(), m_mdbFile, compressedSize, (CloudHistoryDatabase)Database);
+            m_mdbFile.ModifyDate, m_mdbFile, compressedSize, (CloudHistoryDatabase)Database);
         versionHistory.CompressedSize = compressedSize;
-        versionHistory.IsBroken = m_mdbFile.fs();
+        versionHistory.IsBroken = m_mdbFile.IsIncomplete();
         versionHistory.isSimple = true;
         versions.Add(versionHistory);
     }
@@ -209,7 +209,7 @@ internal class SingleFileEntry : BackupVersionList
         try
         {
             Monitor.Enter(this, ref lockTaken);
-            m_mdbFile.dm(); //reload folder
+            m_mdbFile.Reload(); //reload folder
             LoadVersion();
         }
         finally

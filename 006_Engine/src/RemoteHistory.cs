@@ -80,10 +80,10 @@ internal class FolderVersionEntry : BackupVersionList
                     {
                         long compressedSize = info.CS();
                         versionHistory = new FileEntryVersion(this, _connection.GetHistoryPath(info),
-                            BackupConvert.ParseUtcDate(info.fF().Cq()), info,
+                            BackupConvert.ParseUtcDate(info.ParentFolder.Cq()), info,
                             compressedSize, (CloudHistoryDatabase)Database);
                         versionHistory.CompressedSize = compressedSize;
-                        versionHistory.IsBroken = info.fs();
+                        versionHistory.IsBroken = info.IsIncomplete();
                         versions.Add(versionHistory);
                         break;
                     }

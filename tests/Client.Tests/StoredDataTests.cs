@@ -41,9 +41,9 @@ namespace Client.Tests
 
             var stored = (CloudFile2)client.GetFileOrDirectory(Path.Combine(root, "store", "plain.txt"), true);
             Assert.True(stored.Size < data.Length);
-            Assert.True(stored.fp());
-            Assert.True(stored.fQ());
-            Assert.Equal(data.Length, stored.fR());
+            Assert.True(stored.isCompressed());
+            Assert.True(stored.isEncrypted());
+            Assert.Equal(data.Length, stored.GetOriginalSize());
 
             options.DecryptionPassword = "wrong";
             QueuedItem failed = Assert.Single(QueueRunner.Run(factory, Download(client, stored, "bad")));

@@ -23,7 +23,7 @@ namespace TorbeRo.Client
         private StoredDataHeader header;
 
         /// <summary>Sets the stored (compressed) size the engine recorded for the file.</summary>
-        public void A(long storedSize)
+        public void SetCompressedSize(long storedSize)
         {
             compressedSize = storedSize;
         }
@@ -40,63 +40,41 @@ namespace TorbeRo.Client
             }
         }
 
+        /// <summary>Size of the data before compression and encryption.</summary>
+        public long GetOriginalSize()
+        {
+            return Header.Compressed || Header.Encrypted ? Header.OriginalSize : (compressedSize >= 0 ? compressedSize : Size);
+        }
+
         /// <summary>The stored data is compressed.</summary>
-        public bool fp()
+        public bool isCompressed()
         {
             return Header.Compressed;
         }
 
         /// <summary>The stored data is encrypted.</summary>
-        public bool fQ()
+        public bool isEncrypted()
         {
             return Header.Encrypted;
         }
 
-        /// <summary>Size of the data before compression and encryption.</summary>
-        public long fR()
-        {
-            return Header.Compressed || Header.Encrypted ? Header.OriginalSize : (compressedSize >= 0 ? compressedSize : Size);
-        }
-
-        public bool isCompressed()
-        {
-            return fp();
-        }
-
-        public bool isEncrypted()
-        {
-            return fQ();
-        }
-
         /// <summary>True when the file is an unfinished upload (no data stored yet).</summary>
-        public bool fs()
+        public bool IsIncomplete()
         {
             return !Exists();
         }
 
-        /// <summary>Same as fs(): the file's data is incomplete.</summary>
+        /// <summary>Same as IsIncomplete(): the file's data is incomplete.</summary>
         public bool FileSizeForDiff
         {
-            get { return fs(); }
-        }
-
-        /// <summary>Last modification (UTC).</summary>
-        public DateTime fS()
-        {
-            return ModifyDate;
+            get { return IsIncomplete(); }
         }
 
         /// <summary>Reads the file's size and date again.</summary>
-        public void dm()
+        public void Reload()
         {
             header = null;
             Load();
-        }
-
-        /// <summary>The folder that holds the file.</summary>
-        public CloudFolder fF()
-        {
-            return ParentFolder;
         }
 
         /// <summary>Path of the folder that holds the file.</summary>
