@@ -535,8 +535,8 @@ public class BackupQueue : IDisposable {
                 foreach (QueuedItem item in queue.GetItems()) {
                     // Ordinal comparison, so case and culture matter. Only the first match is
                     // removed.
-                    if (string.CompareOrdinal(item.b().eb().CR(), backupSetId) == 0) {
-                        Log2.InfoFormat4(StringTable.KP(), item.b().eb().CR());
+                    if (string.CompareOrdinal(item.b().eb().GetDataId(), backupSetId) == 0) {
+                        Log2.InfoFormat4(StringTable.KP(), item.b().eb().GetDataId());
                         queue.GetItems().Remove(item);
                         found = true;
                         break;

@@ -68,7 +68,7 @@ public class FileVersionNode : StoredVersion
                                                    ModifyDateUTC, true, filePass, Id().FileNameIV)
                                      .Path;
 
-                        if (((CloudFile)((BackupItem) this).Database.GetConnection().GetFile(remotePath)).CQ())
+                        if (((CloudFile)((BackupItem) this).Database.GetConnection().GetFile(remotePath)).DataExists())
                         {
                             break;
                         }
@@ -118,7 +118,7 @@ public class FileVersionNode : StoredVersion
                     foreach (var filePass in PasswordProvider.EnumeratePasswords(true))
                     {
                         remoteFile = ((BackupItem) this).Database.GetConnection().GetFile(Id(), true, filePass);
-                        if (((CloudFile) remoteFile).CQ())
+                        if (((CloudFile) remoteFile).DataExists())
                         {
                             break;
                         }

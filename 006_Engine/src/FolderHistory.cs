@@ -195,7 +195,7 @@ internal class SingleFileEntry : BackupVersionList
     private void LoadVersion()
     {
         versions.Clear();
-        long compressedSize = m_mdbFile.CS();
+        long compressedSize = m_mdbFile.GetDataLength();
         FileEntryVersion versionHistory = new FileEntryVersion(this, m_connection.GetHistoryPath(m_mdbFile),
             m_mdbFile.ModifyDate, m_mdbFile, compressedSize, (CloudHistoryDatabase)Database);
         versionHistory.CompressedSize = compressedSize;

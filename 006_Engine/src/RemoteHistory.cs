@@ -76,11 +76,11 @@ internal class FolderVersionEntry : BackupVersionList
                 FileEntryVersion versionHistory = null;
                 foreach (CloudFile2 info in packageFiles)
                 {
-                    if (info.Cq().Equals(((BackupItem)this).Label))
+                    if (info.GetListedName().Equals(((BackupItem)this).Label))
                     {
-                        long compressedSize = info.CS();
+                        long compressedSize = info.GetDataLength();
                         versionHistory = new FileEntryVersion(this, _connection.GetHistoryPath(info),
-                            BackupConvert.ParseUtcDate(info.ParentFolder.Cq()), info,
+                            BackupConvert.ParseUtcDate(info.ParentFolder.GetListedName()), info,
                             compressedSize, (CloudHistoryDatabase)Database);
                         versionHistory.CompressedSize = compressedSize;
                         versionHistory.IsBroken = info.IsIncomplete();
@@ -106,7 +106,7 @@ internal class FolderVersionEntry : BackupVersionList
                         // nothing to the size or the date.
                         if (fileData == null)
                         {
-                            Log2.WarnFormat5(StringTable.N(), subfolderFile.CR());
+                            Log2.WarnFormat5(StringTable.N(), subfolderFile.GetDataId());
                             continue;
                         }
                         // Checked addition, so a size total past long.MaxValue throws and drops
@@ -234,7 +234,7 @@ internal class CloudFolderNode : FolderNode
         : base(connection.GetHistoryPath(folder), name, database)
     {
         this.connection = connection;
-        ((BackupItem)this).Label = folder.Cq();
+        ((BackupItem)this).Label = folder.GetListedName();
         sourceItem = folder;
     }
 
@@ -257,13 +257,13 @@ internal class CloudFolderNode : FolderNode
         folders.Clear();
         foreach (CloudFolder folder in sourceItem.Folders)
         {
-            if (((CloudHistoryDatabase)Database).IsAllowedHistoryFolder(folder.Cq()))
+            if (((CloudHistoryDatabase)Database).IsAllowedHistoryFolder(folder.GetListedName()))
             {
                 // A splitter after the first character marks a folder that holds the versions of
                 // one file, named by the text before the splitter, unless this node is populated.
-                if (folder.Cq().IndexOf(connection.FolderSplitter) > 0 && !Label())
+                if (folder.GetListedName().IndexOf(connection.FolderSplitter) > 0 && !Label())
                 {
-                    string name = folder.Cq().Substring(0, folder.Cq().IndexOf(connection.FolderSplitter));
+                    string name = folder.GetListedName().Substring(0, folder.GetListedName().IndexOf(connection.FolderSplitter));
                     BackupVersionList entry = new FolderVersionEntry(connection, folder,
                         string.Format(StringTable.n(), ((BackupItem)this).Id, name), (CloudHistoryDatabase)Database);
                     entry.HistoryPath = string.Format(StringTable.n(), HistoryPath, name);
@@ -282,9 +282,9 @@ internal class CloudFolderNode : FolderNode
                 {
                     // In a populated node, names that end with the splitter or do not contain it
                     // are plain top-level folders.
-                    if (folder.Cq().EndsWith(connection.FolderSplitterString) || !folder.Cq().Contains(connection.FolderSplitterString))
+                    if (folder.GetListedName().EndsWith(connection.FolderSplitterString) || !folder.GetListedName().Contains(connection.FolderSplitterString))
                     {
-                        string historyPath = folder.Cq();
+                        string historyPath = folder.GetListedName();
                         // With any splitter other than ':' the splitter in the path is replaced so
                         // the history path takes a single form.
                         if (connection.FolderSplitter != ':')
@@ -292,7 +292,7 @@ internal class CloudFolderNode : FolderNode
                             historyPath = historyPath.Replace(connection.FolderSplitterString, StringTable.o());
                         }
                         FolderNode child = new CloudFolderNode(connection, folder,
-                            HistoryPathHelper.GetLocalPathFromHistory(folder.Cq()), Database);
+                            HistoryPathHelper.GetLocalPathFromHistory(folder.GetListedName()), Database);
                         child.HistoryPath = historyPath;
                         child.SetParent(this);
                         AddFolderIfMissing(child);
@@ -301,10 +301,10 @@ internal class CloudFolderNode : FolderNode
                     {
                         // Other names are split into a root part and a child part; more than two
                         // parts is only logged, and only the first two are used.
-                        string[] parts = folder.Cq().Split(connection.FolderSplitter);
+                        string[] parts = folder.GetListedName().Split(connection.FolderSplitter);
                         if (parts.Length != 2)
                         {
-                            Log2.ErrorFormat5(StringTable.P(), folder.Cq());
+                            Log2.ErrorFormat5(StringTable.P(), folder.GetListedName());
                         }
                         // Roots are matched ignoring case so that entries sharing a root part are
                         // grouped under one synthetic root node.
@@ -332,7 +332,7 @@ internal class CloudFolderNode : FolderNode
                         string childPath = string.Format(StringTable.Q(), parts[0], parts[1]);
                         CloudFolderNode child = new CloudFolderNode(connection, folder, childPath, Database);
                         ((BackupItem)child).Label = childName;
-                        child.HistoryPath = folder.Cq();
+                        child.HistoryPath = folder.GetListedName();
                         child.SetParent(root);
                         child.SetNodeKind(ProductType2.Professional);
                         ((CloudFolderNode)root).AddFolderIfMissing(child);
@@ -341,8 +341,8 @@ internal class CloudFolderNode : FolderNode
                 else
                 {
                     FolderNode child = new CloudFolderNode(connection, folder,
-                        string.Format(StringTable.n(), ((BackupItem)this).Id, folder.Cq()), Database);
-                    child.HistoryPath = string.Format(StringTable.n(), HistoryPath, folder.Cq());
+                        string.Format(StringTable.n(), ((BackupItem)this).Id, folder.GetListedName()), Database);
+                    child.HistoryPath = string.Format(StringTable.n(), HistoryPath, folder.GetListedName());
                     child.SetParent(this);
                     AddFolderIfMissing(child);
                 }
@@ -353,8 +353,8 @@ internal class CloudFolderNode : FolderNode
         foreach (CloudFile2 file in sourceItem.GetFiles())
         {
             BackupVersionList entry = new SingleFileEntry(connection, file,
-                string.Format(StringTable.n(), ((BackupItem)this).Id, file.Cq()), (CloudHistoryDatabase)Database);
-            entry.HistoryPath = string.Format(StringTable.n(), HistoryPath, file.Cq());
+                string.Format(StringTable.n(), ((BackupItem)this).Id, file.GetListedName()), (CloudHistoryDatabase)Database);
+            entry.HistoryPath = string.Format(StringTable.n(), HistoryPath, file.GetListedName());
             AddFile(entry);
         }
         isScanned = true;
@@ -457,7 +457,7 @@ internal class GatedFolderNode : CloudFolderNode
 
     public override FolderNode[] GetFolders()
     {
-        if (!sourceItem.CQ())
+        if (!sourceItem.DataExists())
         {
             return new FolderNode[0];
         }
@@ -466,7 +466,7 @@ internal class GatedFolderNode : CloudFolderNode
 
     public override BackupVersionList[] GetFiles()
     {
-        if (!sourceItem.CQ())
+        if (!sourceItem.DataExists())
         {
             return new BackupVersionList[0];
         }
@@ -475,7 +475,7 @@ internal class GatedFolderNode : CloudFolderNode
 
     protected override void EnsureLoaded()
     {
-        if (sourceItem.CQ())
+        if (sourceItem.DataExists())
         {
             base.EnsureLoaded();
         }
@@ -497,14 +497,14 @@ internal class SafeGatedFolderNode : GatedFolderNode
     {
         try
         {
-            if (!sourceItem.CQ())
+            if (!sourceItem.DataExists())
             {
                 return new FolderNode[0];
             }
         }
         catch (FtpLightWebException)
         {
-            Log2.ErrorFormat5(StringTable.T(), sourceItem.Cp());
+            Log2.ErrorFormat5(StringTable.T(), sourceItem.GetDataName());
             return new FolderNode[0];
         }
         return base.GetFolders();
@@ -514,14 +514,14 @@ internal class SafeGatedFolderNode : GatedFolderNode
     {
         try
         {
-            if (!sourceItem.CQ())
+            if (!sourceItem.DataExists())
             {
                 return new BackupVersionList[0];
             }
         }
         catch (FtpLightWebException)
         {
-            Log2.ErrorFormat5(StringTable.T(), sourceItem.Cp());
+            Log2.ErrorFormat5(StringTable.T(), sourceItem.GetDataName());
             return new BackupVersionList[0];
         }
         return base.GetFiles();

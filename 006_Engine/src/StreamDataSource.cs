@@ -18,33 +18,33 @@ internal class StreamDataSource : CloudFile2
         id = Guid.NewGuid().ToString();
     }
 
-    public override string Cp()
+    public override string GetDataName()
     {
         return id;
     }
 
-    public override bool CQ()
+    public override bool DataExists()
     {
         return true;
     }
 
-    public override string Cq()
+    public override string GetListedName()
     {
         return id;
     }
 
-    public override string CR()
+    public override string GetDataId()
     {
         return id;
     }
 
-    public override Stream Cr(ScanOptions options)
+    public override Stream OpenData(ScanOptions options)
     {
         // Returns the same stream instance each time, so reads share its position.
         return stream;
     }
 
-    public override long CS()
+    public override long GetDataLength()
     {
         return stream.Length;
     }

@@ -66,7 +66,7 @@ namespace TorbeRo.Client
 
         /// <summary>Kind of the object as a local file tree shows it: a drive root, a network share,
         /// a server of shares, else ObjectType.</summary>
-        public virtual TorbeRo.Client.IO.ObjectType b()
+        public virtual TorbeRo.Client.IO.ObjectType GetFileSystemObjectType()
         {
             string path = Path.TrimEnd('\\', '/');
             if (IsFolder && path.Length == 2 && path[1] == ':')
@@ -222,39 +222,39 @@ namespace TorbeRo.Client
         }
 
         /// <summary>Name of the data (the file name).</summary>
-        public virtual string Cp()
+        public virtual string GetDataName()
         {
             return Name;
         }
 
         /// <summary>Name of the item as its folder lists it (the engine's history nodes and the console's
         /// tree name items by it).</summary>
-        public virtual string Cq()
+        public virtual string GetListedName()
         {
             return Name;
         }
 
         /// <summary>Identity of the data: its full path.</summary>
-        public virtual string CR()
+        public virtual string GetDataId()
         {
             return FullPath;
         }
 
         /// <summary>True when the item is on the server (the engine checks a found file or a listed
         /// folder with it).</summary>
-        public virtual bool CQ()
+        public virtual bool DataExists()
         {
             return Server == null || Server.GetInfo(Path) != null;
         }
 
-        /// <summary>Opens the data for reading (a subclass that is a data source overrides Cr).</summary>
+        /// <summary>Opens the data for reading (a subclass that is a data source overrides OpenData(ScanOptions)).</summary>
         public Stream OpenData()
         {
-            return Cr(null);
+            return OpenData(null);
         }
 
         /// <summary>Opens the data for reading.</summary>
-        public virtual Stream Cr(ScanOptions options)
+        public virtual Stream OpenData(ScanOptions options)
         {
             if (IsFolder)
             {
@@ -264,7 +264,7 @@ namespace TorbeRo.Client
         }
 
         /// <summary>Length of the data in bytes.</summary>
-        public virtual long CS()
+        public virtual long GetDataLength()
         {
             return Size;
         }

@@ -128,7 +128,7 @@ namespace TorbeRo.Client.Command
 
         public override long TotalBytes
         {
-            get { return Source.IsFolder ? 0 : Source.CS(); }
+            get { return Source.IsFolder ? 0 : Source.GetDataLength(); }
         }
 
         public override void Execute(TransferContext context)
@@ -156,7 +156,7 @@ namespace TorbeRo.Client.Command
                 if (upload != null)
                 {
                     // Upload: stored compressed/encrypted as the options say.
-                    long length = Source.CS();
+                    long length = Source.GetDataLength();
                     byte[] iv;
                     using (Stream stored = TransferCodec.Encode(input, length, out iv))
                     {

@@ -111,7 +111,7 @@ namespace TorbeRo.Client.Command
                 int index = Math.Max(name.LastIndexOf('\\'), name.LastIndexOf('/'));
                 return index >= 0 ? name.Substring(index + 1) : name;
             }
-            return source.Cp();
+            return source.GetDataName();
         }
     }
 }

@@ -126,7 +126,7 @@ namespace TorbeRo.Client.Command
 
         public override long TotalBytes
         {
-            get { return Source.CS(); }
+            get { return Source.GetDataLength(); }
         }
 
         public override void Execute(TransferContext context)
@@ -138,7 +138,7 @@ namespace TorbeRo.Client.Command
             }
             CloudClient target = folder.Server;
             string targetPath = target.Combine(folder.Path, Args.GetTargetName(Source));
-            long length = Source.CS();
+            long length = Source.GetDataLength();
             using (Stream input = Source.OpenData())
             {
                 if (Args.CommandType == CommandType.DifferentialUploadAdvanced)
@@ -181,7 +181,7 @@ namespace TorbeRo.Client.Command
 
         public override long TotalBytes
         {
-            get { return options.StoredSize > 0 ? options.StoredSize : Source.CS(); }
+            get { return options.StoredSize > 0 ? options.StoredSize : Source.GetDataLength(); }
         }
 
         public override void Execute(TransferContext context)
@@ -224,7 +224,7 @@ namespace TorbeRo.Client.Command
 
         public override long TotalBytes
         {
-            get { return Source.CS(); }
+            get { return Source.GetDataLength(); }
         }
 
         public override void Execute(TransferContext context)

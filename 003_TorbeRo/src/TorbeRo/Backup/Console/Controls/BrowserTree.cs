@@ -327,7 +327,7 @@ namespace TorbeRo.Backup.Console.Controls
                         // Matches the node's own path and paths below it; the separator keeps
                         // siblings whose names share the prefix (for example, "Data2" for "Data")
                         // from matching.
-                        var nodePath = ((StorageObject)node.Tag).CR().TrimEnd('\\');
+                        var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
                         if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
                             || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -344,7 +344,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         var path = m_reservedExcluded[i].Path;
 
-                        var nodePath = ((StorageObject)node.Tag).CR().TrimEnd('\\');
+                        var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
                         if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
                             || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -649,7 +649,7 @@ namespace TorbeRo.Backup.Console.Controls
             else if (childFolders != null)
             {
                 var childFoldersSorted = new List<Bucket>(childFolders);
-                childFoldersSorted.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                childFoldersSorted.Sort((x, y) => x.GetListedName().CompareTo(y.GetListedName()));
                 childFolders = childFoldersSorted.ToArray();
             }
 
@@ -669,7 +669,7 @@ namespace TorbeRo.Backup.Console.Controls
                                 continue;
                         }
 
-                        var tn = new TreeNode(childFolders[i].Cq());
+                        var tn = new TreeNode(childFolders[i].GetListedName());
                         tn.Tag = childFolders[i];
                         tn.Checked = isChecked;
 
@@ -698,7 +698,7 @@ namespace TorbeRo.Backup.Console.Controls
                                 case NodeKind.MappedDrive:
                                     tn.ImageIndex = 5;
                                     tn.SelectedImageIndex = 5;
-                                    tn.Text = childFolders[i].CR();
+                                    tn.Text = childFolders[i].GetDataId();
                                     NetworkShareAndMappedNodes.Add(tn);
                                     break;
                             }
@@ -727,11 +727,11 @@ namespace TorbeRo.Backup.Console.Controls
             if (childFilesUn != null)
             {
                 var childFiles = new List<StorageFile>(childFilesUn);
-                childFiles.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                childFiles.Sort((x, y) => x.GetListedName().CompareTo(y.GetListedName()));
             
                 foreach (var f in childFiles)
                 {
-                    var tn = new TreeNode(f.Cq())
+                    var tn = new TreeNode(f.GetListedName())
                     {
                         Tag = f,
                         Checked = isChecked,
@@ -760,7 +760,7 @@ namespace TorbeRo.Backup.Console.Controls
                         {
                             foreach (TreeNode subNode in childNodes)
                             {
-                                string nodePath = ((StorageObject)subNode.Tag).CR();
+                                string nodePath = ((StorageObject)subNode.Tag).GetDataId();
                                 if (!nodePath.EndsWith(Localization.ResourceKeys.DS())) nodePath += Localization.ResourceKeys.DS();
 
                                 if (path.Equals(nodePath.TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase))
@@ -819,7 +819,7 @@ namespace TorbeRo.Backup.Console.Controls
                     if (path.StartsWith(mask, StringComparison.InvariantCultureIgnoreCase))
                         foreach (TreeNode subNode in childNodes)
                         {
-                            string nodePath = ((StorageObject)subNode.Tag).CR();
+                            string nodePath = ((StorageObject)subNode.Tag).GetDataId();
 
                             if (path.Equals(nodePath, StringComparison.InvariantCultureIgnoreCase))
                             {
@@ -876,10 +876,10 @@ namespace TorbeRo.Backup.Console.Controls
         private static int GetNodeTypeFromFilesystemItem(StorageObject container)
         {
             int imageIndex;
-            switch (container.b())
+            switch (container.GetFileSystemObjectType())
             {
                case ObjectType.Drive:
-                    imageIndex = IconProvider.a(container.Cq());
+                    imageIndex = IconProvider.a(container.GetListedName());
                     break;
                case ObjectType.Share:
                     imageIndex = 2;
@@ -948,14 +948,14 @@ namespace TorbeRo.Backup.Console.Controls
                     var mDrive = node.Tag as StorageObject;
                     if (mDrive != null)
                     {
-                        m_excludedItems.A(mDrive.CR());
+                        m_excludedItems.A(mDrive.GetDataId());
                     }
                 }
                 else if (node.StateImageIndex == 1
                          && addChildIfChecked)
                 {
                     var mDrive = node.Tag as StorageObject;
-                    if (mDrive != null) foldersToBackup.A(mDrive.CR());
+                    if (mDrive != null) foldersToBackup.A(mDrive.GetDataId());
                 }
                 else if (node.StateImageIndex == 2)
                 {
@@ -964,12 +964,12 @@ namespace TorbeRo.Backup.Console.Controls
                         var mDrive = node.Tag as StorageObject;
                         if (mDrive != null)
                         {
-                            m_excludedItems.A(mDrive.CR());
+                            m_excludedItems.A(mDrive.GetDataId());
                         }
                     }
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((Bucket)node.Tag).CR();
+                        var path = ((Bucket)node.Tag).GetDataId();
 
                         foreach (var plannedPath in m_reserved)
                         {
@@ -999,7 +999,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((Bucket)node.Tag).CR();
+                        var path = ((Bucket)node.Tag).GetDataId();
 
                         foreach (var plannedPath in m_reserved)
                         {
@@ -1021,14 +1021,14 @@ namespace TorbeRo.Backup.Console.Controls
                         }
 
                         var mDrive = node.Tag as StorageObject;
-                        if (mDrive != null) foldersToBackup.A(mDrive.CR());
+                        if (mDrive != null) foldersToBackup.A(mDrive.GetDataId());
                     }
                     else
                     {
                         if (addChildIfChecked)
                         {
                             var mDrive = node.Tag as StorageObject;
-                            if (mDrive != null) foldersToBackup.A(mDrive.CR()); 
+                            if (mDrive != null) foldersToBackup.A(mDrive.GetDataId()); 
                         }
                         // Below a state 3 node the ancestor path already covers the children, so
                         // checked children are not added again and only unchecked ones are
@@ -1123,7 +1123,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 // The mask always ends in exactly one separator, so a reserved path has to lie
                 // strictly under this folder to match.
-                string parentDirectoryName = folder.CR().TrimEnd('\\') + Localization.ResourceKeys.DS();
+                string parentDirectoryName = folder.GetDataId().TrimEnd('\\') + Localization.ResourceKeys.DS();
 
                 PlanItems preserved;
                 TreeNode[] childs = GetFolderChilds(folder, expandedNode.Checked, parentDirectoryName, out preserved);
@@ -1321,7 +1321,7 @@ namespace TorbeRo.Backup.Console.Controls
 
             navigateTree.BeginUpdate();
             navigateTree.Nodes.Clear();
-            var rootNode = new TreeNode(root.Cq(), 6, 6) { Tag = root };
+            var rootNode = new TreeNode(root.GetListedName(), 6, 6) { Tag = root };
             rootNode.Nodes.Add(new TreeNode(StrRetrievingData ?? m_retievingData, 3, 3));
             navigateTree.Nodes.Add(rootNode);
             navigateTree.EndUpdate();
@@ -1333,7 +1333,7 @@ namespace TorbeRo.Backup.Console.Controls
                 TreeNode next = null;
                 foreach (TreeNode child in current.Nodes)
                 {
-                    if (child.Tag is CloudFolder && String.Equals(((CloudFolder)child.Tag).Cq().TrimEnd('\\', '/'), name, StringComparison.OrdinalIgnoreCase))
+                    if (child.Tag is CloudFolder && String.Equals(((CloudFolder)child.Tag).GetListedName().TrimEnd('\\', '/'), name, StringComparison.OrdinalIgnoreCase))
                     {
                         next = child;
                         break;
@@ -1352,12 +1352,12 @@ namespace TorbeRo.Backup.Console.Controls
             try
             {
                 var subFolders = new List<CloudFolder>(((CloudFolder)node.Tag).Folders);
-                subFolders.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                subFolders.Sort((x, y) => x.GetListedName().CompareTo(y.GetListedName()));
                 navigateTree.BeginUpdate();
                 node.Nodes.Clear();
                 foreach (CloudFolder sub in subFolders)
                 {
-                    var tn = new TreeNode(sub.Cq(), 0, 0) { Tag = sub };
+                    var tn = new TreeNode(sub.GetListedName(), 0, 0) { Tag = sub };
                     tn.Nodes.Add(new TreeNode(StrRetrievingData ?? m_retievingData, 3, 3));
                     node.Nodes.Add(tn);
                 }
@@ -1396,7 +1396,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                 Bucket share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
 
-                var tronNode = new TreeNode(share.CR());
+                var tronNode = new TreeNode(share.GetDataId());
                 tronNode.Tag = share;
                 tronNode.Checked = false;
                 tronNode.ImageIndex = 5;
