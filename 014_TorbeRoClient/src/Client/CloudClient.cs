@@ -158,17 +158,12 @@ namespace TorbeRo.Client
             return folder;
         }
 
-        /// <summary>The folder at path.</summary>
-        public CloudFolder A(string path)
-        {
-            return GetFolder(path, false);
-        }
-
         public CloudFolder GetFullPath(string path, bool create)
         {
             return GetFolder(path, create);
         }
 
+        /// <summary>The folder at path.</summary>
         public CloudFolder GetCloudFolder(string path)
         {
             return GetFolder(path, false);

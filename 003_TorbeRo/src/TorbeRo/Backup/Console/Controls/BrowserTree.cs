@@ -569,7 +569,7 @@ namespace TorbeRo.Backup.Console.Controls
                             // names taken above.
                             if (lstOfServers.Contains(sharedFolder.b()))
                             {
-                                treeNodeProperties.Add(CreateMyFtpServer().A(HistoryPathHelper.GetLocalPathFromHistory(sharedFolder.a())), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
+                                treeNodeProperties.Add(CreateMyFtpServer().GetCloudFolder(HistoryPathHelper.GetLocalPathFromHistory(sharedFolder.a())), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
                             }
 
                         }
@@ -629,13 +629,13 @@ namespace TorbeRo.Backup.Console.Controls
                     //add local shared folders
                     foreach (string localFolder in localFolders)
                     {
-                        treeNodeProperties.Add(CreateMyFtpServer().A(HistoryPathHelper.GetLocalPathFromHistory(localFolder)), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
+                        treeNodeProperties.Add(CreateMyFtpServer().GetCloudFolder(HistoryPathHelper.GetLocalPathFromHistory(localFolder)), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
                     }    
                 }
 
                 foreach (var hostRemoteShare in hostRemoteShares)
                 {
-                    Bucket mappedDrive = CreateMyFtpServer().A(Localization.ResourceKeys.gJ() + hostRemoteShare);
+                    Bucket mappedDrive = CreateMyFtpServer().GetCloudFolder(Localization.ResourceKeys.gJ() + hostRemoteShare);
                     treeNodeProperties.Add(mappedDrive, new TreeNodeTypeAndVssProps(NodeKind.MappedDrive, false));
                 }
 
@@ -1394,7 +1394,7 @@ namespace TorbeRo.Backup.Console.Controls
                 var addFolderDlg = new Dialogs.AddSharedFolder();
                 if (addFolderDlg.ShowDialog(this) != DialogResult.OK) return;
 
-                Bucket share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
+                Bucket share = CreateMyFtpServer().GetCloudFolder(addFolderDlg.SharedLocation);
 
                 var tronNode = new TreeNode(share.GetDataId());
                 tronNode.Tag = share;
