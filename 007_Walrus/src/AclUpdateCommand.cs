@@ -13,7 +13,7 @@ public class AclUpdateCommand : ConfigurableCommand
 
 	protected override void A()
 	{
-		ItemSummary item = base.GetDestination().A(base.GetSource().E());
+		ItemSummary item = base.GetDestination().CreateChildFile(base.GetSource().GetName());
 		// The cast throws unless the source is a PseudoFolderItem.
 		PseudoFolderItem folder = (PseudoFolderItem)base.GetSource();
 		folder.RepairChunks(item, this);

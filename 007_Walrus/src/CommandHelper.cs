@@ -48,31 +48,31 @@ internal static class CommandHelper
 			// the source's own name when no rename is set.
 			if (command.GetSource() is ItemSummary)
 			{
-				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.GetSource().E() : copyParameters.GetNewName();
-				target = command.GetDestination().A(key);
+				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.GetSource().GetName() : copyParameters.GetNewName();
+				target = command.GetDestination().CreateChildFile(key);
 			}
 			// This rule outranks the others. When the target exists, its ACL is cloned now, before
 			// the transfer replaces the object.
 			if (defaultToNewFolderOverride)
 			{
-				copyParameters.SetState((target.f() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
+				copyParameters.SetState((target.Exists() ? ExistState.OverwriteExisting : ExistState.LeaveExisting));
 				if (copyParameters.GetState() == ExistState.OverwriteExisting)
 				{
 					aclCommand = new AclSetCommand(target, null);
-					aclCommand.A(FakeCloudClientACL.Clone(target.c()));
+					aclCommand.A(FakeCloudClientACL.Clone(target.GetClientAcl()));
 					inheritPermissions = false;
 				}
 			}
 			else if (flag && command.GetSource() is WalrusFileItem)
 			{
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(FakeCloudClientACL.Clone(command.GetSource().c()));
+				aclCommand.A(FakeCloudClientACL.Clone(command.GetSource().GetClientAcl()));
 				inheritPermissions = false;
 			}
 			if (inheritPermissions)
 			{
 				Folder parent = copyParameters.GetInheritFrom();
-				if (command.GetSource() is ItemSummary && command.GetDestination().f())
+				if (command.GetSource() is ItemSummary && command.GetDestination().Exists())
 				{
 					parent = command.GetDestination();
 				}
@@ -82,7 +82,7 @@ internal static class CommandHelper
 				}
 				else if (parent is IUrlItem)
 				{
-					FakeCloudClientACL fakeCloudClientACL = FakeCloudClientACL.Clone(parent.D());
+					FakeCloudClientACL fakeCloudClientACL = FakeCloudClientACL.Clone(parent.GetClientAcl());
 					// A default ACL produces no command, so the result stays null.
 					if (!fakeCloudClientACL.IsDefault)
 					{
@@ -117,9 +117,9 @@ internal static class CommandHelper
 			if (command.GetDestination() is WalrusItem && command.GetSource() is ItemSummary)
 			{
 				CopyParameters copyParameters = command.GetParameters() as CopyParameters ?? new CopyParameters();
-				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.GetSource().E() : copyParameters.GetNewName();
+				string key = string.IsNullOrEmpty(copyParameters.GetNewName()) ? command.GetSource().GetName() : copyParameters.GetNewName();
 				// The cast throws when the destination child is not a WalrusFileItem.
-				WalrusFileItem fileItem = (WalrusFileItem)command.GetDestination().A(key);
+				WalrusFileItem fileItem = (WalrusFileItem)command.GetDestination().CreateChildFile(key);
 				// DefAppType means undecided and is resolved by checking whether the file exists.
 				if (copyParameters.GetState() == ExistState.DefAppType)
 				{

@@ -14,10 +14,10 @@ public class FolderMarkerUpload : ChunkedUploadTask
 	/// </summary>
 	protected override void A()
 	{
-		FileInfo file = new FileInfo(base.GetSource().d());
+		FileInfo file = new FileInfo(base.GetSource().GetPath());
 		if (file.Exists)
 		{
-			((ItemSummary)base.GetSource()).A(file.Length);
+			((ItemSummary)base.GetSource()).SetLength(file.Length);
 		}
 		ActionContext aclCommand;
 		{
@@ -30,8 +30,8 @@ public class FolderMarkerUpload : ChunkedUploadTask
 					WalrusFileItem marker;
 					string name;
 					{
-						name = string.Format(StringTable.Text84(), target.d(), base.GetSource().b());
-						marker = new WalrusFileItem(base.GetDestination().A(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
+						name = string.Format(StringTable.Text84(), target.GetPath(), base.GetSource().GetName());
+						marker = new WalrusFileItem(base.GetDestination().GetSettings(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
 					}
 					target = marker;
 				}

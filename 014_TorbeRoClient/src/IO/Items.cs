@@ -14,9 +14,7 @@ using TorbeRo.ShortUrl.Api;
 
 /// <summary>
 /// An item of a storage account: its settings, kind (ObjectType), parent, access list (created on
-/// first use by CreateAclInstance/CreateNativeItem) and the last listing of its children. The short
-/// names stand for readable ones: A the settings, b and E the name, d the path, c the access list,
-/// f whether it exists.
+/// first use by CreateAclInstance/CreateNativeItem) and the last listing of its children.
 /// </summary>
 public abstract class ItemBase
 {
@@ -83,11 +81,6 @@ public abstract class ItemBase
         settings = value;
     }
 
-    public Settings A()
-    {
-        return settings;
-    }
-
     public ObjectType GetObjectType()
     {
         return objectType;
@@ -108,16 +101,6 @@ public abstract class ItemBase
         return CachedName;
     }
 
-    public string b()
-    {
-        return GetName();
-    }
-
-    public string E()
-    {
-        return GetName();
-    }
-
     public virtual string GetFileName()
     {
         return GetName();
@@ -131,11 +114,6 @@ public abstract class ItemBase
     public virtual string GetPath()
     {
         return GetDisplayPath();
-    }
-
-    public string d()
-    {
-        return GetPath();
     }
 
     public virtual string GetDisplayPath()
@@ -183,11 +161,6 @@ public abstract class ItemBase
         return true;
     }
 
-    public bool f()
-    {
-        return Exists();
-    }
-
     public virtual bool IsLoaded()
     {
         return IsInitialized;
@@ -204,11 +177,6 @@ public abstract class ItemBase
         if (aclObject == null)
             CreateAclInstance();
         return aclObject;
-    }
-
-    public CloudClientACL c()
-    {
-        return GetClientAcl();
     }
 
     public CloudClientACL EnsureAcl()
@@ -401,16 +369,6 @@ public abstract class Folder : ItemBase
         return ListChildren(null);
     }
 
-    public ItemSummary A(string name)
-    {
-        return CreateChildFile(name);
-    }
-
-    public CloudClientACL D()
-    {
-        return GetClientAcl();
-    }
-
     public virtual Folder GetChildByPath(string[] path)
     {
         Folder folder = this;
@@ -490,7 +448,7 @@ public abstract class ItemSummary : ItemBase
         return string.IsNullOrEmpty(folderPath) ? itemName : folderPath + "/" + itemName;
     }
 
-    public void A(long size)
+    public void SetLength(long size)
     {
         length = size;
     }
