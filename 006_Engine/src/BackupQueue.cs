@@ -449,7 +449,7 @@ public class BackupQueue : IDisposable {
     }
 
     public int ThreadLimit {
-        get { return QueueManager.A().g(); }
+        get { return QueueManager.Instance.GetUnfinishedCount(); }
     }
 
     /// <summary>
@@ -797,7 +797,7 @@ public class BackupQueue : IDisposable {
     private void StartBackupSet(BackupItem2 backupSet, List<BackupCommand> connectionConfigs) {
         // The engine is created and wired on first use. Dispose detaches the same handlers.
         if (queue == null) {
-            queue = QueueManager.A().A(true, true);
+            queue = QueueManager.Instance.CreateEngine(true, true);
             queue.Start();            
             queue.AddRestartedHandler(new QueueEventHandler(OperationRestarted));
             queue.AddStatusChangedHandler(new ItemStatusHandler(StartOperations));

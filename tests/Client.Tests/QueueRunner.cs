@@ -14,7 +14,7 @@ namespace Client.Tests
         public static List<QueuedItem> Run(CommandFactory factory, CommandEventArgs request)
         {
             List<BackupCommand> commands = factory.CreateTransferCommands(request);
-            QueueEngine queue = QueueManager.A().A(true, true);
+            QueueEngine queue = QueueManager.Instance.CreateEngine(true, true);
             var idle = new ManualResetEvent(false);
             queue.Start();
             queue.AddIdleHandler(new EventHandler((s, e) => idle.Set()));

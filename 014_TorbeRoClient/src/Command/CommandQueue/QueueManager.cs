@@ -11,11 +11,6 @@ namespace TorbeRo.Client.Command.CommandQueue
         private readonly List<QueueEngine> engines = new List<QueueEngine>();
 
         /// <summary>The one manager.</summary>
-        public static QueueManager A()
-        {
-            return instance;
-        }
-
         public static QueueManager Instance
         {
             get { return instance; }
@@ -24,7 +19,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         /// <summary>A new engine.</summary>
         /// <param name="autoStart">The engine starts items as soon as they are added.</param>
         /// <param name="stopOnCancel">After a cancel, items still waiting are dropped.</param>
-        public QueueEngine A(bool autoStart, bool stopOnCancel)
+        public QueueEngine CreateEngine(bool autoStart, bool stopOnCancel)
         {
             var engine = new QueueEngine(this, autoStart, stopOnCancel);
             lock (engines)
@@ -43,7 +38,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Number of items that are waiting or running in all engines (0 when all is done).</summary>
-        public int g()
+        public int GetUnfinishedCount()
         {
             int count = 0;
             lock (engines)
