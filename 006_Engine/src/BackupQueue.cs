@@ -535,8 +535,8 @@ public class BackupQueue : IDisposable {
                 foreach (QueuedItem item in queue.GetItems()) {
                     // Ordinal comparison, so case and culture matter. Only the first match is
                     // removed.
-                    if (string.CompareOrdinal(item.b().eb().GetDataId(), backupSetId) == 0) {
-                        Log2.InfoFormat4(StringTable.KP(), item.b().eb().GetDataId());
+                    if (string.CompareOrdinal(item.Command.eb().GetDataId(), backupSetId) == 0) {
+                        Log2.InfoFormat4(StringTable.KP(), item.Command.eb().GetDataId());
                         queue.GetItems().Remove(item);
                         found = true;
                         break;
@@ -663,34 +663,34 @@ public class BackupQueue : IDisposable {
 
     private void StartOperations(object sender, StatusChange e) {
         // Processing updates are ignored, and null args are tolerated.
-        if (e == null || e.A().a() == QueueItemStatus.Processing ) {
+        if (e == null || e.GetItem().Status == QueueItemStatus.Processing ) {
             return;
         }
         BackupItem2 backupSet = null;
         try {
-            backupSet = FindItem(e.A().b().ea());
+            backupSet = FindItem(e.GetItem().Command.ea());
             if (backupSet == null) {
                 return;
             }
             // EndTime == MaxValue marks a set that has not yet been started. Stamping it with the
             // current time ensures StartBackupSet runs once per start or retry.
-            if (e.A().a() != QueueItemStatus.Preparing
-                && e.A().a() != QueueItemStatus.Warning
+            if (e.GetItem().Status != QueueItemStatus.Preparing
+                && e.GetItem().Status != QueueItemStatus.Warning
                 && backupSet.EndTime == DateTime.MaxValue) { // just start processing
                 backupSet.EndTime = DateTime.Now;
                 // Only a default (unset) status is replaced, so a status assigned earlier is kept.
                 if (backupSet.Status == default(FileSystemEvent))
                     backupSet.Status = FileSystemEvent.Created;
-                StartBackupSet(backupSet, e.A().b());
+                StartBackupSet(backupSet, e.GetItem().Command);
             }
 
-            if (QueueItemStatus.Error == e.A().a()) {
-                StartingBackupSetProcessed(backupSet, e.A().b().ed());
+            if (QueueItemStatus.Error == e.GetItem().Status) {
+                StartingBackupSetProcessed(backupSet, e.GetItem().Command.ed());
             }
-            else if (QueueItemStatus.Done == e.A().a()) {
-                BackupSetProcessed(backupSet, e.A().b().ea());
+            else if (QueueItemStatus.Done == e.GetItem().Status) {
+                BackupSetProcessed(backupSet, e.GetItem().Command.ea());
             }
-            else if (QueueItemStatus.Warning == e.A().a()) {                             
+            else if (QueueItemStatus.Warning == e.GetItem().Status) {                             
                 // A Warning status is reported to listeners as a cancellation.
                 StartingBackupSetProcessed(backupSet, new OperationCanceledException());
             }
@@ -738,7 +738,7 @@ public class BackupQueue : IDisposable {
     private void BackupSetProcessed(BackupItem2 backupSet, BaseCommandArgs backupSetId) {
         lock (queue.GetItems()) {
             foreach (QueuedItem item in queue.GetItems()) {
-                if (Equals(item.b().ea(), backupSetId) && item.a() != QueueItemStatus.Done) {
+                if (Equals(item.Command.ea(), backupSetId) && item.Status != QueueItemStatus.Done) {
                     return;
                 }
             }

@@ -67,9 +67,9 @@ namespace Client.Tests
 
             QueuedItem item = Assert.Single(QueueRunner.Run(factory, upload));
 
-            Assert.Equal(QueueItemStatus.Error, item.a());
-            Assert.IsAssignableFrom<IOException>(item.b().ed());
-            Assert.Same(upload, item.b().ea());
+            Assert.Equal(QueueItemStatus.Error, item.Status);
+            Assert.IsAssignableFrom<IOException>(item.Command.ed());
+            Assert.Same(upload, item.Command.ea());
         }
     }
 }

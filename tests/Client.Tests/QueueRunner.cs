@@ -31,7 +31,7 @@ namespace Client.Tests
         {
             foreach (QueuedItem item in items)
             {
-                Assert.True(item.a() == QueueItemStatus.Done, item.b() + ": " + item.a() + " " + item.b().ed());
+                Assert.True(item.Status == QueueItemStatus.Done, item.Command + ": " + item.Status + " " + item.Command.ed());
             }
         }
     }

@@ -47,8 +47,8 @@ namespace Client.Tests
 
             options.DecryptionPassword = "wrong";
             QueuedItem failed = Assert.Single(QueueRunner.Run(factory, Download(client, stored, "bad")));
-            Assert.Equal(QueueItemStatus.Error, failed.a());
-            Assert.IsType<InvalidKeyException>(failed.b().ed());
+            Assert.Equal(QueueItemStatus.Error, failed.Status);
+            Assert.IsType<InvalidKeyException>(failed.Command.ed());
 
             // As RestoreTask does before a restore.
             options.DecryptionPassword = "secret";

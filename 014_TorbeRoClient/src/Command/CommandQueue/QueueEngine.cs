@@ -236,7 +236,7 @@ namespace TorbeRo.Client.Command.CommandQueue
                 {
                     if (item.Status == QueueItemStatus.Error || item.Status == QueueItemStatus.Cancelled)
                     {
-                        item.b().SetError(null);
+                        item.Command.SetError(null);
                         item.Status = QueueItemStatus.Waiting;
                         count++;
                     }
@@ -307,17 +307,17 @@ namespace TorbeRo.Client.Command.CommandQueue
                 item.Status = QueueItemStatus.Processing;
                 RaiseStatus(item);
                 token.ThrowIfCancellationRequested();
-                item.b().Execute(context);
+                item.Command.Execute(context);
                 item.Status = QueueItemStatus.Done;
             }
             catch (OperationCanceledException ex)
             {
-                item.b().SetError(ex);
+                item.Command.SetError(ex);
                 item.Status = QueueItemStatus.Cancelled;
             }
             catch (Exception ex)
             {
-                item.b().SetError(ex);
+                item.Command.SetError(ex);
                 item.Status = QueueItemStatus.Error;
             }
             lock (items)

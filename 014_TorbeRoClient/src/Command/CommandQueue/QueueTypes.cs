@@ -34,23 +34,13 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>Status of the item.</summary>
-        public QueueItemStatus a()
-        {
-            return status;
-        }
-
-        /// <summary>The command.</summary>
-        public BackupCommand b()
-        {
-            return command;
-        }
-
         public QueueItemStatus Status
         {
             get { return status; }
             internal set { status = value; }
         }
 
+        /// <summary>The command.</summary>
         public BackupCommand Command
         {
             get { return command; }
@@ -71,7 +61,7 @@ namespace TorbeRo.Client.Command.CommandQueue
         }
 
         /// <summary>The item.</summary>
-        public QueuedItem A()
+        public QueuedItem GetItem()
         {
             return item;
         }
