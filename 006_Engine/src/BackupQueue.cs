@@ -301,7 +301,7 @@ public class BackupQueue : IDisposable {
                 
                 // Registration must come before enqueueing, because engine callbacks look the set
                 // up by this key and are ignored when FindItem returns null.
-                ConfigureNewBackupSet(bset, connectionConfigs[0].ea());
+                ConfigureNewBackupSet(bset, connectionConfigs[0].GetRequest());
                 StartBackupSet(bset, connectionConfigs);
 
                 // A cancelled queue is not marked paused. NotifyOperationToPerform clears the flag
@@ -535,8 +535,8 @@ public class BackupQueue : IDisposable {
                 foreach (QueuedItem item in queue.GetItems()) {
                     // Ordinal comparison, so case and culture matter. Only the first match is
                     // removed.
-                    if (string.CompareOrdinal(item.Command.eb().GetDataId(), backupSetId) == 0) {
-                        Log2.InfoFormat4(StringTable.KP(), item.Command.eb().GetDataId());
+                    if (string.CompareOrdinal(item.Command.Source.GetDataId(), backupSetId) == 0) {
+                        Log2.InfoFormat4(StringTable.KP(), item.Command.Source.GetDataId());
                         queue.GetItems().Remove(item);
                         found = true;
                         break;
@@ -668,7 +668,7 @@ public class BackupQueue : IDisposable {
         }
         BackupItem2 backupSet = null;
         try {
-            backupSet = FindItem(e.GetItem().Command.ea());
+            backupSet = FindItem(e.GetItem().Command.GetRequest());
             if (backupSet == null) {
                 return;
             }
@@ -685,10 +685,10 @@ public class BackupQueue : IDisposable {
             }
 
             if (QueueItemStatus.Error == e.GetItem().Status) {
-                StartingBackupSetProcessed(backupSet, e.GetItem().Command.ed());
+                StartingBackupSetProcessed(backupSet, e.GetItem().Command.GetError());
             }
             else if (QueueItemStatus.Done == e.GetItem().Status) {
-                BackupSetProcessed(backupSet, e.GetItem().Command.ea());
+                BackupSetProcessed(backupSet, e.GetItem().Command.GetRequest());
             }
             else if (QueueItemStatus.Warning == e.GetItem().Status) {                             
                 // A Warning status is reported to listeners as a cancellation.
@@ -738,7 +738,7 @@ public class BackupQueue : IDisposable {
     private void BackupSetProcessed(BackupItem2 backupSet, BaseCommandArgs backupSetId) {
         lock (queue.GetItems()) {
             foreach (QueuedItem item in queue.GetItems()) {
-                if (Equals(item.Command.ea(), backupSetId) && item.Status != QueueItemStatus.Done) {
+                if (Equals(item.Command.GetRequest(), backupSetId) && item.Status != QueueItemStatus.Done) {
                     return;
                 }
             }

@@ -68,8 +68,8 @@ namespace Client.Tests
             QueuedItem item = Assert.Single(QueueRunner.Run(factory, upload));
 
             Assert.Equal(QueueItemStatus.Error, item.Status);
-            Assert.IsAssignableFrom<IOException>(item.Command.ed());
-            Assert.Same(upload, item.Command.ea());
+            Assert.IsAssignableFrom<IOException>(item.Command.GetError());
+            Assert.Same(upload, item.Command.GetRequest());
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Client.Tests
         {
             foreach (QueuedItem item in items)
             {
-                Assert.True(item.Status == QueueItemStatus.Done, item.Command + ": " + item.Status + " " + item.Command.ed());
+                Assert.True(item.Status == QueueItemStatus.Done, item.Command + ": " + item.Status + " " + item.Command.GetError());
             }
         }
     }

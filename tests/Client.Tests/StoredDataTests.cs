@@ -48,7 +48,7 @@ namespace Client.Tests
             options.DecryptionPassword = "wrong";
             QueuedItem failed = Assert.Single(QueueRunner.Run(factory, Download(client, stored, "bad")));
             Assert.Equal(QueueItemStatus.Error, failed.Status);
-            Assert.IsType<InvalidKeyException>(failed.Command.ed());
+            Assert.IsType<InvalidKeyException>(failed.Command.GetError());
 
             // As RestoreTask does before a restore.
             options.DecryptionPassword = "secret";

@@ -24,7 +24,7 @@ namespace TorbeRo.Client.Chunks
 
         public BaseCommandArgs GetKey()
         {
-            return ea();
+            return GetRequest();
         }
 
         /// <summary>Shares (with credentials) that commands connect to before they touch paths on them.</summary>

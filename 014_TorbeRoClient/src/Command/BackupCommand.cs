@@ -60,7 +60,7 @@ namespace TorbeRo.Client.Command
 {
     /// <summary>
     /// One unit of storage work that the queue runs: a copy of one object, a delete, ... All
-    /// commands made from one CommandEventArgs share it as their BaseCommandArgs (ea()).
+    /// commands made from one CommandEventArgs share it as their BaseCommandArgs (GetRequest()).
     /// </summary>
     public abstract class BackupCommand
     {
@@ -84,19 +84,13 @@ namespace TorbeRo.Client.Command
         }
 
         /// <summary>The request this command was made from.</summary>
-        public BaseCommandArgs ea()
+        public BaseCommandArgs GetRequest()
         {
             return Args;
         }
 
-        /// <summary>The object the command works on.</summary>
-        public CloudFile eb()
-        {
-            return Source;
-        }
-
         /// <summary>The error the command ended with, or null.</summary>
-        public Exception ed()
+        public Exception GetError()
         {
             return error;
         }
