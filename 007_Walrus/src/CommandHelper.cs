@@ -26,7 +26,7 @@ internal static class CommandHelper
 		CopyParameters copyParameters = command.GetParameters() as CopyParameters ?? new CopyParameters();
 		if (command.GetDestination() is WalrusItem)
 		{
-			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.A().a().CopyMoveOptions.b();
+			TorbeRo.Base.Options.PermissionsInheritance permissionsInheritance = AppConfiguration.Instance.Options.CopyMoveOptions.PermissionsInheritance;
 			bool flag;
 			bool defaultToNewFolderOverride;
 			bool inheritPermissions;
@@ -38,8 +38,8 @@ internal static class CommandHelper
 			}
 			else
 			{
-				flag = AppConfiguration.A().a().CopyMoveOptions.CopySourceAcl;
-				defaultToNewFolderOverride = AppConfiguration.A().a().CopyMoveOptions.KeepDestinationAcl;
+				flag = AppConfiguration.Instance.Options.CopyMoveOptions.CopySourceAcl;
+				defaultToNewFolderOverride = AppConfiguration.Instance.Options.CopyMoveOptions.KeepDestinationAcl;
 				// Any non-zero inheritance setting counts as inheriting.
 				inheritPermissions = permissionsInheritance != 0;
 			}
@@ -106,7 +106,7 @@ internal static class CommandHelper
 		// A missing header set or SDKDefault falls back to the configured option.
 		if (command.GetHeaders() == null || command.GetHeaders().A() == KeepHeadersType.SDKDefault)
 		{
-			keepHeadersType = ((!AppConfiguration.A().a().CopyMoveOptions.KeepBothHeaders) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
+			keepHeadersType = ((!AppConfiguration.Instance.Options.CopyMoveOptions.KeepBothHeaders) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
 		}
 		else
 		{

@@ -1021,7 +1021,7 @@ public class StorageClient : StorageClientBase
 
 	private static IStorageOptions CreateDefaultOptions()
 	{
-		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.RetryAttempts, AppConfiguration.A().a().GeneralOptions.b());
+		return new DefaultStorageOptions(AppConfiguration.Instance.Options.GeneralOptions.RetryAttempts, AppConfiguration.Instance.Options.GeneralOptions.RetryInterval);
 	}
 
 	private static class RequestParameters

@@ -55,11 +55,6 @@ namespace TorbeRo.Client.Options
             return options;
         }
 
-        // The Walrus client's names: the instance and its options.
-        public static AppConfiguration A() { return instance; }
-
-        public ClientOptions a() { return options; }
-
         public ClientOptions GetSettings() { return options; }
     }
 
@@ -109,9 +104,6 @@ namespace TorbeRo.Client.Options
         public void SetTransferBufferSize(long value) { TransferBufferSize = (int)Math.Min(int.MaxValue, value); }
 
         public void SetCheckFileConsistency(bool value) { CheckFileConsistency = value; }
-
-
-        public int b() { return RetryInterval; }
     }
 
     public class CopyMoveOptions
@@ -160,8 +152,6 @@ namespace TorbeRo.Client.Options
         public bool IsServerSideCopy() { return ServerSideCopy; }
 
         public bool ShouldCopyHeaders() { return CopyHeaders; }
-
-        public PermissionsInheritance b() { return PermissionsInheritance; }
     }
 
     public class AdvancedOptions
