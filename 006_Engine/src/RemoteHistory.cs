@@ -418,11 +418,11 @@ internal class CloudFolderNode : FolderNode
     {
         if (progressChanged != null)
         {
-            ProgressEventArgs2 args = new ProgressEventArgs2(progress.C(), progress.c());
+            ProgressEventArgs2 args = new ProgressEventArgs2(progress.GetEntryCount(), progress.GetByteCount());
             progressChanged(this, args);
             if (args.IsCancelled)
             {
-                progress.a(true);
+                progress.SetCancelled(true);
             }
         }
     }

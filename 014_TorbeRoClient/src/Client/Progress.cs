@@ -19,19 +19,19 @@ namespace TorbeRo.Client
         }
 
         /// <summary>Entries seen.</summary>
-        public int C()
+        public int GetEntryCount()
         {
             return count;
         }
 
         /// <summary>Bytes seen.</summary>
-        public long c()
+        public long GetByteCount()
         {
             return size;
         }
 
         /// <summary>Asks the operation to stop.</summary>
-        public void a(bool cancel)
+        public void SetCancelled(bool cancel)
         {
             IsCancelled = cancel;
         }
