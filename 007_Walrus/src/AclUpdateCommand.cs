@@ -11,7 +11,7 @@ public class AclUpdateCommand : ConfigurableCommand
 	{
 	}
 
-	protected override void A()
+	protected override void ExecuteCore()
 	{
 		ItemSummary item = base.GetDestination().CreateChildFile(base.GetSource().GetName());
 		// The cast throws unless the source is a PseudoFolderItem.

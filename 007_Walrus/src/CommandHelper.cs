@@ -59,14 +59,14 @@ internal static class CommandHelper
 				if (copyParameters.GetState() == ExistState.OverwriteExisting)
 				{
 					aclCommand = new AclSetCommand(target, null);
-					aclCommand.A(FakeCloudClientACL.Clone(target.GetClientAcl()));
+					aclCommand.SetAclToApply(FakeCloudClientACL.Clone(target.GetClientAcl()));
 					inheritPermissions = false;
 				}
 			}
 			else if (flag && command.GetSource() is WalrusFileItem)
 			{
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(FakeCloudClientACL.Clone(command.GetSource().GetClientAcl()));
+				aclCommand.SetAclToApply(FakeCloudClientACL.Clone(command.GetSource().GetClientAcl()));
 				inheritPermissions = false;
 			}
 			if (inheritPermissions)
@@ -87,7 +87,7 @@ internal static class CommandHelper
 					if (!fakeCloudClientACL.IsDefault)
 					{
 						aclCommand = new AclSetCommand(target, null);
-						aclCommand.A(fakeCloudClientACL);
+						aclCommand.SetAclToApply(fakeCloudClientACL);
 					}
 				}
 			}
@@ -104,13 +104,13 @@ internal static class CommandHelper
 	{
 		KeepHeadersType keepHeadersType;
 		// A missing header set or SDKDefault falls back to the configured option.
-		if (command.GetHeaders() == null || command.GetHeaders().A() == KeepHeadersType.SDKDefault)
+		if (command.GetHeaders() == null || command.GetHeaders().GetKeepMode() == KeepHeadersType.SDKDefault)
 		{
 			keepHeadersType = ((!AppConfiguration.Instance.Options.CopyMoveOptions.KeepBothHeaders) ? KeepHeadersType.LeaveExisting : KeepHeadersType.KeepBoth);
 		}
 		else
 		{
-			keepHeadersType = command.GetHeaders().A();
+			keepHeadersType = command.GetHeaders().GetKeepMode();
 		}
 		if (keepHeadersType == KeepHeadersType.LeaveExisting || keepHeadersType == KeepHeadersType.KeepBoth)
 		{

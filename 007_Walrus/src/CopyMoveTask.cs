@@ -6,14 +6,14 @@ public class CopyMoveTask : ChunkedTaskCore
 	{
 	}
 
-	protected override void A()
+	protected override void ExecuteCore()
 	{
 		// Built before the transfer and applied only after it completes.
 		ActionContext aclCommand = CommandHelper.BuildAcl(this);
-		base.A();
+		base.ExecuteCore();
 		if (aclCommand != null)
 		{
-			aclCommand.G();
+			aclCommand.Run();
 		}
 	}
 }

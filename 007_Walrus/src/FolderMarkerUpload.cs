@@ -9,10 +9,10 @@ public class FolderMarkerUpload : ChunkedUploadTask
 	}
 
 	/// <summary>
-	/// The ACL targets the marker object. It is built before base.A() uploads the marker and is run
+	/// The ACL targets the marker object. It is built before base.ExecuteCore() uploads the marker and is run
 	/// only afterwards, so the object exists by then.
 	/// </summary>
-	protected override void A()
+	protected override void ExecuteCore()
 	{
 		FileInfo file = new FileInfo(base.GetSource().GetPath());
 		if (file.Exists)
@@ -36,13 +36,13 @@ public class FolderMarkerUpload : ChunkedUploadTask
 					target = marker;
 				}
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(base.GetAcl());
+				aclCommand.SetAclToApply(base.GetAcl());
 			}
 		}
-		base.A();
+		base.ExecuteCore();
 		if (aclCommand != null)
 		{
-			aclCommand.G();
+			aclCommand.Run();
 		}
 	}
 }

@@ -21,8 +21,8 @@ public class TransferListener : RequestOptions
 }
 
 /// <summary>
-/// Something a command does as one step, and follows as a transfer: G runs it (Reset, Complete and
-/// Finish are G under their other names; Finish also raises the finished handlers). A(acl) gives it
+/// Something a command does as one step, and follows as a transfer: Run runs it (Reset, Complete and
+/// Finish are Run under their other names; Finish also raises the finished handlers). SetAclToApply gives it
 /// the access list it applies. ReportUploaded/SetTransferred report the bytes done.
 /// </summary>
 public abstract class ActionContext : TransferListener
@@ -34,29 +34,29 @@ public abstract class ActionContext : TransferListener
         get { return acl; }
     }
 
-    public void A(CloudClientACL value)
+    public void SetAclToApply(CloudClientACL value)
     {
         acl = value;
     }
 
-    public void G()
+    public void Run()
     {
         Execute();
     }
 
     public void Reset()
     {
-        G();
+        Run();
     }
 
     public void Complete()
     {
-        G();
+        Run();
     }
 
     public new void Finish()
     {
-        G();
+        Run();
         base.Finish();
     }
 
@@ -116,8 +116,8 @@ public class CommandArgs
 }
 
 /// <summary>
-/// A command on items: a source item, a destination folder and its arguments; G runs it (Execute,
-/// which by default runs A, the command's own work).
+/// A command on items: a source item, a destination folder and its arguments; Run runs it (Execute,
+/// which by default runs ExecuteCore, the command's own work).
 /// </summary>
 public class ConfigurableCommand : ActionContext
 {
@@ -203,11 +203,11 @@ public class ConfigurableCommand : ActionContext
 
     protected override void Execute()
     {
-        A();
+        ExecuteCore();
     }
 
     /// <summary>The command's own work.</summary>
-    protected virtual void A()
+    protected virtual void ExecuteCore()
     {
     }
 }
@@ -236,7 +236,7 @@ public class OperationStrategyBase : CommandBase
 
     protected virtual void Complete()
     {
-        A();
+        ExecuteCore();
     }
 }
 
@@ -257,7 +257,7 @@ public class ChunkedTaskBase : CommandBase
         get { return GetSource(); }
     }
 
-    protected override void A()
+    protected override void ExecuteCore()
     {
         ItemSummary file = Source as ItemSummary;
         CopyParameters parameters = GetParameters() as CopyParameters;
@@ -294,7 +294,7 @@ public class ChunkedUploadTask : ChunkedTaskBase
 
 /// <summary>
 /// HTTP headers of a stored file by name, with how a copy treats the headers already stored at the
-/// destination (the keep mode; A gives it too).
+/// destination (the keep mode).
 /// </summary>
 public class HeaderCollection : Dictionary<string, HttpFileHeader>
 {
@@ -312,11 +312,6 @@ public class HeaderCollection : Dictionary<string, HttpFileHeader>
     }
 
     public KeepHeadersType GetKeepMode()
-    {
-        return keepMode;
-    }
-
-    public KeepHeadersType A()
     {
         return keepMode;
     }
