@@ -656,8 +656,6 @@ namespace TorbeRo.Client.Glacier
             }
             return GlacierRegion.USEast;
         }
-
-        public static GlacierRegion A(string text) => FromString(text);
     }
 
     /// <summary>Commands of Glacier accounts: uploads carry GlacierUploadOptions with the upload's parameters.</summary>
@@ -710,7 +708,7 @@ namespace TorbeRo.Client.Glacier
     public static class GlacierRootFolder
     {
         /// <summary>Creates a vault: its path is its region and its name.</summary>
-        public static void A(this CloudFolder root, GlacierRegion region, string name, object options) => root.CreateFolder(region + "/" + name);
+        public static void CreateVault(this CloudFolder root, GlacierRegion region, string name, object options) => root.CreateFolder(region + "/" + name);
     }
 
     /// <summary>A vault of a region.</summary>

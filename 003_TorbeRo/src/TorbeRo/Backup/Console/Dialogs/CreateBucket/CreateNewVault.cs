@@ -91,8 +91,8 @@ namespace TorbeRo.Backup.Console.Dialogs.CreateBucket
     /// </summary>
     protected override void CreateRoot()
     {
-      ((TorbeRo.Client.CloudFolder) m_connection.GetServer().GetRootFolder()).A(
-        GlacierRegionConverter.A(BucketRegion),
+      ((TorbeRo.Client.CloudFolder) m_connection.GetServer().GetRootFolder()).CreateVault(
+        GlacierRegionConverter.FromString(BucketRegion),
         BucketName,
         null);
     }
