@@ -24,7 +24,7 @@ internal class DatabaseBackupSource : BackupSourceBase
     {
         // The session is reset before the database utility is closed.
         Session.Reset();
-        databaseUtil.co();
+        databaseUtil.SetKeepConnectionOpen(false);
     }
 
     /// <summary>

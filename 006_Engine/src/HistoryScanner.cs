@@ -231,7 +231,7 @@ public class HistoryScanner : VersionProviderBase
             }
         }
 
-        int[] selectedBrokenHistories = ((DatabaseBase) context).GetDatabase().D();
+        int[] selectedBrokenHistories = ((DatabaseBase) context).GetDatabase().GetBrokenFileIds();
 
         for (int j = 0; j < selectedBrokenHistories.Length; j++)
         {

@@ -1104,14 +1104,6 @@ public class DatabaseUtil : BackupDatabase
 
     public void Save(File file, FileVersion version) { AddOrUpdate(file, version); }
 
-    // The short names that the history scanner, the VM backup source and the transfer queue call.
-
-    public int[] D() { return GetBrokenFileIds(); }
-
-    public void co() { SetKeepConnectionOpen(false); }
-
-    public List<string> D(string host) { return GetVirtualMachines(host); }
-
     public void DeleteHistoryLocalCopies() { ClearCaches(); }
 }
 
