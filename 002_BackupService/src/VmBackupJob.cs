@@ -96,7 +96,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             VMConfigESXi vmConfig = snapshot.GetConfig();
 
-            var tmpFileName = PathBuilder.b();
+            var tmpFileName = Path.GetTempFileName();
 
             JsonSerializer<VMConfigESXi>.Serialize(tmpFileName, vmConfig, (Type[])null, false);
 
@@ -111,7 +111,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             UpdateSizes();
 
-            var tmpFileName = PathBuilder.b();
+            var tmpFileName = Path.GetTempFileName();
 
             JsonSerializer<VMBackupData>.Serialize(tmpFileName, BackupData, (Type[])null, false);
 

@@ -137,7 +137,6 @@ public static class PathBuilder
     public static string GetFileName(string path) { return PathHelper.GetFileName(path); }
     public static string Combine(string path1, string path2) { return Path.Combine(path1, path2); }
     public static string GetTempFile() { return Path.GetTempFileName(); }
-    public static string b() { return Path.GetTempFileName(); }
     public static string GenerateTempFile() { return Path.GetTempFileName(); }
     // The worker's names (NameBuilder) for the names above.
     public static string GetTag(string database, BackupType type, DateTime created) { return BuildFileName(database, type, created); }
