@@ -485,7 +485,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private void BackupVirtualMachine(VMwareConnection connection, IVMwareVirtualMachine machine)
     {
-        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.GetName(), FormatHelper.B(DateTime.UtcNow), CancelToken);
+        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.GetName(), FormatHelper.RemoveMilliseconds(DateTime.UtcNow), CancelToken);
         _vmSnapshots.Add(vmSession);
         try
         {
@@ -791,7 +791,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                         sb.Append(Environment.NewLine);
                         sb.Append(Localization.LogMessages.aK());
-                        sb.Append(DurationFormatter.A(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                        sb.Append(DurationFormatter.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                         sb.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))

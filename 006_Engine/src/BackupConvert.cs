@@ -497,13 +497,11 @@ public class BackupConvert
 	public static string GetStringFromFileSize(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
 	public static string ToRoundedFileSize(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
 	public static string Format(TimeSpan progress) { return FormatDuration(progress); }
-	public static string A(TimeSpan progress) { return FormatDuration(progress); }
 	public static string ToProgressString(TimeSpan progress) { return FormatDuration(progress); }
 	public static string FormatTimeInterval(TimeSpan progress) { return FormatDuration(progress); }
 	public static ImportDeviceLocationStatuses ToDeviceLocationStatus(DeviceLocationStatus status) { return ToImportDeviceLocationStatus(status); }
 	public static ImportJobProgressStatuses ToJobProgressStatus(JobProgressStatus status) { return ToImportJobProgressStatus(status); }
 	/// <summary>The time without its fraction of a second.</summary>
 	public static DateTime RemoveMilliseconds(DateTime dt) { return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerSecond, dt.Kind); }
-	public static DateTime B(DateTime dt) { return RemoveMilliseconds(dt); }
 	public static string Format(Int64 bytesCnt) { return FormatByteSize(bytesCnt); }
 }
