@@ -64,16 +64,6 @@ public static class SizeFormatter
         return FormatSize(bytes);
     }
 
-    public static string A(long? bytes)
-    {
-        return Format(bytes);
-    }
-
-    public static string A(long bytes)
-    {
-        return FormatSize(bytes);
-    }
-
     /// <summary>Bytes per second.</summary>
     public static string ByteTransferSpeed(long bytesPerSecond)
     {
@@ -117,7 +107,7 @@ public static class SizeFormatter
         return value.HasValue ? LocalizeBoolean(value.Value) : Resources.strUnknown;
     }
 
-    public static string A(LoggingLevel level)
+    public static string ToLocalizedString(LoggingLevel level)
     {
         switch (level)
         {
@@ -138,7 +128,7 @@ public static class SizeFormatter
         }
     }
 
-    public static string A(WeekNumber weekNumber)
+    public static string ToLocalizedString(WeekNumber weekNumber)
     {
         switch (weekNumber)
         {
@@ -151,7 +141,7 @@ public static class SizeFormatter
         }
     }
 
-    public static string A(DayOfWeek dayOfWeek)
+    public static string ToLocalizedString(DayOfWeek dayOfWeek)
     {
         switch (dayOfWeek)
         {
@@ -215,12 +205,6 @@ public static class BackupTypeNames
     public static string GetName(BackupType backupType)
     {
         return backupType.ToString();
-    }
-
-    /// <summary>Bytes per second as the progress panel shows them under the speed.</summary>
-    public static string a(long bytesPerSecond)
-    {
-        return SizeFormatter.ByteTransferSpeed(bytesPerSecond);
     }
 
     public static bool TryParseGuid(string text, out Guid guid)

@@ -33,7 +33,7 @@ public class VersionListItem2 : ListViewItem
 			// Sub-items are added, not replaced, so assigning Version twice to the same row adds a
 			// second set of columns.
 			SubItems.Add(this.version.A().ToShortDateString() + ' ' + this.version.A().ToShortTimeString());
-			SubItems.Add(SizeFormatter.A(this.version.OriginalSize));
+			SubItems.Add(SizeFormatter.FormatSizeToString(this.version.OriginalSize));
 			SubItems.Add(Localization.ResourceKeys.CO());
 		}
 	}

@@ -59,9 +59,9 @@ namespace TorbeRo.Backup.Console.Controls
             // Zero or a negative value clears both labels instead of formatting an empty speed.
             if(value > 0)
             {
-                var speed = SizeFormatter.A(value);
+                var speed = SizeFormatter.FormatSize(value);
                 lblSpeed.Text = string.Format(Properties.Resources.strSpeed, speed);
-                lblSource.Text = BackupTypeNames.a(value);
+                lblSource.Text = SizeFormatter.ByteTransferSpeed(value);
             }
             else
             {

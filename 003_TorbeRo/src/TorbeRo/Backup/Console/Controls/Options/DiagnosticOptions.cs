@@ -210,7 +210,7 @@ namespace TorbeRo.Backup.Console.Controls.Options
 
 			public LogLevelItem(LoggingLevel level)
 			{
-				this.displayName = SizeFormatter.A(level);
+				this.displayName = SizeFormatter.ToLocalizedString(level);
 				this.level = level;
 			}
 

@@ -20,7 +20,7 @@ namespace TorbeRo.Backup.Console.Controls.Schedule.Recurrence
 
             public WeekNumberItem(WeekNumber weekNumber)
             {
-                this.Name = SizeFormatter.A(weekNumber);
+                this.Name = SizeFormatter.ToLocalizedString(weekNumber);
                 this.WeekNumber = weekNumber;
             }
 
@@ -45,7 +45,7 @@ namespace TorbeRo.Backup.Console.Controls.Schedule.Recurrence
 
             public DayOfWeekItem(DayOfWeek dayOfWeek)
             {
-                Name = SizeFormatter.A(dayOfWeek);
+                Name = SizeFormatter.ToLocalizedString(dayOfWeek);
                 DayOfWeek = dayOfWeek;
             }
 
