@@ -73,9 +73,6 @@ public class SyncStatus : EventArgs
     {
         return m_message;
     }
-
-    // The names the update repository dialog calls.
-    public BaseConnection A() => GetConnection();
 }
 
 /// <summary>
@@ -117,7 +114,7 @@ public class SyncEventHub
     }
 
     /// <summary>Runs the update; returns when it has finished.</summary>
-    public void c()
+    public void Synchronize()
     {
         System.Threading.Interlocked.Increment(ref s_running);
         try
@@ -132,7 +129,7 @@ public class SyncEventHub
     }
 
     /// <summary>Releases the update; the engine's DatabaseSync holds nothing between runs.</summary>
-    public void d()
+    public void Release()
     {
         m_sync = null;
     }
@@ -152,5 +149,4 @@ public class SyncEventHub
     // The names the storage browser and the update repository dialog call.
     public static void AddProgressChanged(EventHandler<SyncStatus> handler) => Subscribe(handler);
     public static void RemoveProgressChanged(EventHandler<SyncStatus> handler) => Unsubscribe(handler);
-    public static void A(EventHandler<SyncStatus> handler) => Subscribe(handler);
 }

@@ -38,7 +38,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
       selectStorageAccount.Select();
       // Subscribes to a static hub; the FormClosing handler unsubscribes, so the handler must stay
       // a named method for removal to match.
-      SyncEventHub.A(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.Subscribe(OnSynchronizerSyncMsgChanged);
     }
 
     void OnSyncMessageChanged(SyncStatus msg) {
@@ -132,7 +132,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
       try {
         StartupInitializer.A();
 
-        m_syncHelper.c();
+        m_syncHelper.Synchronize();
         e.Result = null;
       } catch (Exception ex) {
         Log.ErrorWithException("backgroundWorkerDoWork", ex);
@@ -166,7 +166,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         } else {
           // Only updates tagged with no account or with the selected account reach the UI on this
           // path; the marshalled path above skips this filter.
-          if (e.A() == null || selectStorageAccount.SelectedAccount.IsEqual(e.A())) {
+          if (e.GetConnection() == null || selectStorageAccount.SelectedAccount.IsEqual(e.GetConnection())) {
             OnSyncMessageChanged(e);
           }
         }
@@ -191,7 +191,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         return;
       }
       if (null != m_syncHelper) {
-        m_syncHelper.d();
+        m_syncHelper.Release();
         m_syncHelper = null;
       }
 
