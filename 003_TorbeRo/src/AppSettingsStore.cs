@@ -15,11 +15,6 @@ public static class AppSettingsStore
         get { return SettingsManager.GetGeneralOptions(); }
     }
 
-    public static GeneralOptions b()
-    {
-        return SettingsManager.GetGeneralOptions();
-    }
-
     public static GeneralOptions Current()
     {
         return SettingsManager.GetGeneralOptions();
@@ -61,11 +56,6 @@ public static class AppSettingsStore
         SettingsManager.SaveSettings();
     }
 
-    public static void I()
-    {
-        SettingsManager.SaveSettings();
-    }
-
     public static void SaveConsoleSettings()
     {
         SettingsManager.SaveSettings();
@@ -77,7 +67,7 @@ public static class AppSettingsStore
     }
 
     /// <summary>Puts the proxy of the settings in force for this process (before any web request).</summary>
-    public static void H()
+    public static void ApplyProxySettings()
     {
         SettingsManager.ApplyProxySettings();
     }
@@ -86,7 +76,7 @@ public static class AppSettingsStore
     /// True when no settings file exists yet (first start): the background quota check and the
     /// plan preload are then skipped (Launcher.RunMainForm).
     /// </summary>
-    public static bool B()
+    public static bool IsFirstStart()
     {
         return !SettingsManager.SettingsFileExists();
     }

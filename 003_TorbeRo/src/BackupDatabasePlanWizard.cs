@@ -74,7 +74,7 @@ public class BackupDatabasePlanWizard: BackupPlanWizardBase
 		storageStep = new SelectStorage();
 		// Preselects the account stored as default. The edit subclass overwrites this with the
 		// plan's own connection.
-		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
+		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.DefaultStorageAccount);
 
 		storageStep.AddStorageChanged(UpdateSummary);
 		storageStep.B(new StepEventHandler(UpdateSummary));

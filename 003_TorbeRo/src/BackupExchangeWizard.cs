@@ -68,7 +68,7 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 			wizardForm.A(accountStep);
 		}
 		storageStep = new SelectStorage();
-		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
+		storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.DefaultStorageAccount);
 		storageStep.AddStorageChanged(OnStorageChanged);
 		storageStep.B(OnStorageStepLeaving);
 		wizardForm.A(storageStep);

@@ -66,7 +66,7 @@ public class BackupPlanWizardBase
 		wizardForm = new TorbeRo.Backup.Console.Wizard.Base.WizardForm();
 		// ShowExitMessage is read from the stored app settings when the wizard is built. Changing
 		// the setting later does not affect an open wizard.
-		wizardForm.ShowExitMessage = AppSettingsStore.b().ShowConfirmationMessage;
+		wizardForm.ShowExitMessage = AppSettingsStore.Instance.ShowConfirmationMessage;
 		wizardForm.UseNavigation = FeatureFlags.c();
 
 		welcomeStep = new TorbeRo.Backup.Console.Wizard.Common.Welcome();
@@ -129,8 +129,8 @@ public class BackupPlanWizardBase
 		{
 			// The account only becomes the default when the user ticked the option, and it is
 			// persisted right away.
-			AppSettingsStore.b().DefaultStorageAccount = storageStep.Connection.ID;
-			AppSettingsStore.I();
+			AppSettingsStore.Instance.DefaultStorageAccount = storageStep.Connection.ID;
+			AppSettingsStore.Save();
 		}
 
 		// Notification settings are saved on every finish, even when the plan is unchanged.

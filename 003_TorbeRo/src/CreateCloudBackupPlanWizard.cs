@@ -123,7 +123,7 @@ internal class CreateCloudBackupPlanWizard : BackupPlanWizardBase
     this.storageStep.ShowCheckBoxUseAsDefault = false;
     // Starts from the default storage account; the edit wizard later replaces it with the plan's
     // source connection.
-    this.storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().DefaultStorageAccount);
+    this.storageStep.Connection = EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.DefaultStorageAccount);
     this.storageStep.HideLocalBackupItem();
     this.storageStep.HideOptionalStorageItem();
     this.wizardForm.A((WizardStep) this.storageStep);

@@ -165,7 +165,7 @@ internal static class Launcher
 							return 0;
 						}
 
-				AppSettingsStore.H();
+				AppSettingsStore.ApplyProxySettings();
 
 				CommandLineParser arguments = new CommandLineParser();
 				arguments.B(Localization.ResourceKeys.Oq());
@@ -359,9 +359,9 @@ internal static class Launcher
 
 				// The master password gate comes before the licence check. Cancelling the prompt
 				// returns the failure code.
-				if (!String.IsNullOrEmpty(AppSettingsStore.b().MasterPassword))
+				if (!String.IsNullOrEmpty(AppSettingsStore.Instance.MasterPassword))
 				{
-					AskMasterPassword dlg = new AskMasterPassword(AppSettingsStore.b().MasterPassword);
+					AskMasterPassword dlg = new AskMasterPassword(AppSettingsStore.Instance.MasterPassword);
 					if (dlg.ShowDialog() != DialogResult.OK)
 					{
 						return ExitCodeFailure;
@@ -545,7 +545,7 @@ internal static class Launcher
 	static void RunMainForm()
 	{
 		PlanStore.A(new MessageLogger(Localization.ResourceKeys.ok()));
-		if (!AppSettingsStore.B())
+		if (!AppSettingsStore.IsFirstStart())
 		{
 			ConsoleActions.DoBackgroundCheck(null, null);
 			PlanStore.C();

@@ -10,7 +10,7 @@ public static class StartupInitializer
 {
     public static void A()
     {
-        AppSettingsStore.H();
+        AppSettingsStore.ApplyProxySettings();
     }
 
     public static void Initialize()

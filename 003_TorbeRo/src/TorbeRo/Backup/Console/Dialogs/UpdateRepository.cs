@@ -31,7 +31,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
       lnkDescription.LinkArea = new LinkArea(lnkDescription.LinkArea.Start, AppSettingsStore.D().Length);
       // An explicit account wins; otherwise the account last used on the storage tab is
       // preselected, which may be null.
-      selectStorageAccount.SelectedAccount = selectedAccount ?? EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().StorageTabAccountID);
+      selectStorageAccount.SelectedAccount = selectedAccount ?? EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.StorageTabAccountID);
 
       // Runs once by hand so the button state and cloud image match the preselected account.
       selectStorageAccount_Changed(null, null);
