@@ -168,61 +168,61 @@ internal static class Launcher
 				AppSettingsStore.ApplyProxySettings();
 
 				CommandLineParser arguments = new CommandLineParser();
-				arguments.B(Localization.ResourceKeys.Oq());
+				arguments.SetDescription(Localization.ResourceKeys.Oq());
 
 				CommandOption releaseLicenseOption = new CommandOption(Localization.ResourceKeys.OR(), Localization.ResourceKeys.Or());
-				releaseLicenseOption.a().Add(Localization.ResourceKeys.OS());
-				arguments.A(releaseLicenseOption);
+				releaseLicenseOption.GetValueNames().Add(Localization.ResourceKeys.OS());
+				arguments.AddOption(releaseLicenseOption);
 
 				CommandOption createEventSourceOption = new CommandOption(Localization.ResourceKeys.Os(), Localization.ResourceKeys.OT());
-				arguments.A(createEventSourceOption);
+				arguments.AddOption(createEventSourceOption);
 
 				CommandOption mainWindowOption = new CommandOption(Localization.ResourceKeys.Ot(), Localization.ResourceKeys.OU());
-				mainWindowOption.a().Add(Localization.ResourceKeys.Ou());
-				arguments.A(mainWindowOption);
+				mainWindowOption.GetValueNames().Add(Localization.ResourceKeys.Ou());
+				arguments.AddOption(mainWindowOption);
 
 				CommandOption removeDiskDriverOption = new CommandOption(Localization.ResourceKeys.OV(), Localization.ResourceKeys.Ov());
-				removeDiskDriverOption.a().Add(Localization.ResourceKeys.OW());
-				arguments.A(removeDiskDriverOption);
+				removeDiskDriverOption.GetValueNames().Add(Localization.ResourceKeys.OW());
+				arguments.AddOption(removeDiskDriverOption);
 
 				CommandOption installDiskDriverOption = new CommandOption(Localization.ResourceKeys.Ow(), Localization.ResourceKeys.OX());
-				installDiskDriverOption.a().Add(Localization.ResourceKeys.Ox());
-				arguments.A(installDiskDriverOption);
+				installDiskDriverOption.GetValueNames().Add(Localization.ResourceKeys.Ox());
+				arguments.AddOption(installDiskDriverOption);
 
 				CommandOption serviceAccountOption = new CommandOption(Localization.ResourceKeys.OY(), Localization.ResourceKeys.Oy());
-				arguments.A(serviceAccountOption);
+				arguments.AddOption(serviceAccountOption);
 
 				CommandOption restartServiceOption = new CommandOption(Localization.ResourceKeys.OZ(), Localization.ResourceKeys.Oz());
-				arguments.A(restartServiceOption);
+				arguments.AddOption(restartServiceOption);
 
 				CommandOption startServiceOption = new CommandOption(Localization.ResourceKeys.oA(), Localization.ResourceKeys.oa());
-				arguments.A(startServiceOption);
+				arguments.AddOption(startServiceOption);
 
 				CommandOption editAccountOption = new CommandOption(Localization.ResourceKeys.oB(), Localization.ResourceKeys.ob());
-				editAccountOption.a().Add(Localization.ResourceKeys.oC());
-				arguments.A(editAccountOption);
+				editAccountOption.GetValueNames().Add(Localization.ResourceKeys.oC());
+				arguments.AddOption(editAccountOption);
 
 				CommandOption saveAllOption = new CommandOption(Localization.ResourceKeys.oc(), Localization.ResourceKeys.oD());
-				saveAllOption.a().Add(Localization.ResourceKeys.od());
-				arguments.A(saveAllOption);
+				saveAllOption.GetValueNames().Add(Localization.ResourceKeys.od());
+				arguments.AddOption(saveAllOption);
 
 				// All options must be registered before the arguments are parsed, or they are not
 				// recognised.
-				arguments.A(args);
+				arguments.Parse(args);
 
 				// Options are tested in this order and the first match wins, which sets precedence
 				// when several are given. These two tasks return 0, not ExitCodeSuccess.
-				if (releaseLicenseOption.E())
+				if (releaseLicenseOption.IsPresent())
 				{
 					ConsoleActions.ReleaseLicense(null, ConsoleResources.strReleaseLicenseMessage2);
 					return 0;
 				}
-				if (createEventSourceOption.E())
+				if (createEventSourceOption.IsPresent())
 				{
 					ConsoleActions.EnsureEventSource();
 					return 0;
 				}
-				if (removeDiskDriverOption.E())
+				if (removeDiskDriverOption.IsPresent())
 				{
 					try
 					{
@@ -234,25 +234,25 @@ internal static class Launcher
 						Log.ErrorWithException("RemoveDriver", ex);
 						// An error box appears only when a main window handle was passed, so runs
 						// without an owner just return the failure code.
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.J()));
+							form.A(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
 					}
 				}
-				if (installDiskDriverOption.E())
+				if (installDiskDriverOption.IsPresent())
 				{
 					try
 					{
 						VirtualDiskOptions options = new VirtualDiskOptions();
 						IntPtr handle = IntPtr.Zero;
 						// Without a passed handle the owner wraps IntPtr.Zero.
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
-							handle = new IntPtr(mainWindowOption.J());
+							handle = new IntPtr(mainWindowOption.GetNumber());
 						}
 						OwnerWindow owner = new OwnerWindow();
 						owner.A(handle);
@@ -261,16 +261,16 @@ internal static class Launcher
 					catch (Exception ex)
 					{
 						Log.ErrorWithException("InstallDriver", ex);
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.J()));
+							form.A(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
 					}
 				}
-				if (serviceAccountOption.E())
+				if (serviceAccountOption.IsPresent())
 				{
 					try
 					{
@@ -281,16 +281,16 @@ internal static class Launcher
 					catch (Exception ex)
 					{
 						Log.ErrorWithException("ControlService", ex);
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.J()));
+							form.A(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
 					}
 				}
-				if (startServiceOption.E())
+				if (startServiceOption.IsPresent())
 				{
 					try
 					{
@@ -300,16 +300,16 @@ internal static class Launcher
 					catch (Exception ex)
 					{
 						Log.ErrorWithException("ControlService", ex);
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.J()));
+							form.A(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
 					}
 				}
-				if (restartServiceOption.E())
+				if (restartServiceOption.IsPresent())
 				{
 					try
 					{
@@ -319,10 +319,10 @@ internal static class Launcher
 					catch (Exception ex)
 					{
 						Log.ErrorWithException("RestartService", ex);
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.J()));
+							form.A(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
@@ -330,18 +330,18 @@ internal static class Launcher
 				}
 				// Account editing needs a main window handle. Without one, startup falls through
 				// to the normal password and licence path.
-				if (editAccountOption.E() && mainWindowOption.E() && mainWindowOption.g())
+				if (editAccountOption.IsPresent() && mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 				{
 					OwnerWindow owner = new OwnerWindow();
-					owner.A(new IntPtr(mainWindowOption.J()));
+					owner.A(new IntPtr(mainWindowOption.GetNumber()));
 					try
 					{
 						bool saveAll = true;
 						// saveAll defaults to true. When a value is given, 1 means true and any
 						// other number means false.
-						if (saveAllOption.E() && saveAllOption.g())
+						if (saveAllOption.IsPresent() && saveAllOption.HasValue())
 						{
-							saveAll = saveAllOption.J() == 1;
+							saveAll = saveAllOption.GetNumber() == 1;
 						}
 						bool res = ConsoleActions.ConfigureServiceLogonForWindow(owner, saveAll);
 						return res ? ExitCodeReboot : ExitCodeFailure;
@@ -349,7 +349,7 @@ internal static class Launcher
 					catch (Exception ex)
 					{
 						Log.ErrorWithException("EditStorageAccounts", ex);
-						if (mainWindowOption.E() && mainWindowOption.g())
+						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							MessageBox.Show(owner, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}

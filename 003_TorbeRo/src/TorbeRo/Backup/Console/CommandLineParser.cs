@@ -5,9 +5,9 @@ using System.Globalization;
 namespace TorbeRo.Backup.Console
 {
     /// <summary>
-    /// Switches of the console's command line (Launcher.Main). Options are registered with A(option),
-    /// then A(args) reads the arguments: a switch matches an option by name (case-insensitive); an
-    /// option that declares value names (a()) takes the following argument as its value.
+    /// Switches of the console's command line (Launcher.Main). Options are registered with AddOption(option),
+    /// then Parse(args) reads the arguments: a switch matches an option by name (case-insensitive); an
+    /// option that declares value names (GetValueNames()) takes the following argument as its value.
     /// </summary>
     public class CommandLineParser
     {
@@ -16,7 +16,7 @@ namespace TorbeRo.Backup.Console
         private string description = string.Empty;
 
         /// <summary>Sets the text that describes the program's command line.</summary>
-        public void B(string text)
+        public void SetDescription(string text)
         {
             description = text ?? string.Empty;
         }
@@ -26,8 +26,8 @@ namespace TorbeRo.Backup.Console
             get { return description; }
         }
 
-        /// <summary>Registers an option; only registered options are recognised by A(args).</summary>
-        public void A(CommandOption option)
+        /// <summary>Registers an option; only registered options are recognised by Parse(args).</summary>
+        public void AddOption(CommandOption option)
         {
             options.Add(option);
         }
@@ -39,7 +39,7 @@ namespace TorbeRo.Backup.Console
         }
 
         /// <summary>Reads the arguments and marks the options they name.</summary>
-        public void A(string[] args)
+        public void Parse(string[] args)
         {
             if (args == null)
                 return;
@@ -52,7 +52,7 @@ namespace TorbeRo.Backup.Console
                     continue;
                 }
                 option.SetPresent();
-                if (option.a().Count > 0 && i + 1 < args.Length && Find(args[i + 1]) == null)
+                if (option.GetValueNames().Count > 0 && i + 1 < args.Length && Find(args[i + 1]) == null)
                 {
                     option.SetValue(args[i + 1]);
                     i++;
@@ -73,8 +73,8 @@ namespace TorbeRo.Backup.Console
 
     /// <summary>
     /// One switch of the command line: its name, description, the names of the values it takes
-    /// (a()), whether it was given (E()), whether a value was given (g()) and that value as a number
-    /// (J()).
+    /// (GetValueNames()), whether it was given (IsPresent()), whether a value was given (HasValue()) and
+    /// that value as a number (GetNumber()).
     /// </summary>
     public class CommandOption
     {
@@ -101,25 +101,25 @@ namespace TorbeRo.Backup.Console
         }
 
         /// <summary>The names of the values the option takes.</summary>
-        public List<string> a()
+        public List<string> GetValueNames()
         {
             return valueNames;
         }
 
         /// <summary>Whether the option was given.</summary>
-        public bool E()
+        public bool IsPresent()
         {
             return present;
         }
 
         /// <summary>Whether a value was given with the option.</summary>
-        public bool g()
+        public bool HasValue()
         {
             return value != null;
         }
 
         /// <summary>The given value as a number (a window handle, a flag); 0 when it is none.</summary>
-        public long J()
+        public long GetNumber()
         {
             long result;
             if (value != null && long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
