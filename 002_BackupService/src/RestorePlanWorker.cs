@@ -110,7 +110,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                     // Image restores select only the system image folder; the version is chosen
                     // separately by time.
                     RestoreSelection imageSelection = new RestoreSelection(BackupJob2);
-                    imageSelection.a().Add(HistoryPathHelper.SystemImageFolderName);
+                    imageSelection.GetPaths().Add(HistoryPathHelper.SystemImageFolderName);
                     SystemImageCatalog catalog = SystemImageCatalog.A(((BackupEngine) BackupJob2).a(), ((BackupEngine) BackupJob2).A());
                     SystemImageBackupKinds imageKind = SystemImageBackupKinds.Full;
                     if (RestorePlan.RestorePlanType == RestorePlanType.RestoreFileSystemHyperV) {
@@ -126,7 +126,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                         throw new Exception(Localization.LogMessages.cD());
 
                     Session.a(imageVersion.B());
-                    Session.A(imageSelection);
+                    Session.AddSelection(imageSelection);
                 } else {
                     // A file restore with neither items nor versions is treated as an error rather
                     // than a restore that does nothing.
@@ -136,10 +136,10 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                     if (RestorePlan.Items.Count > 0) {
                         RestoreSelection itemSelection = new RestoreSelection(BackupJob2);
                         foreach (PlanItem item in RestorePlan.Items) {
-                            itemSelection.a().Add(item.Path);
+                            itemSelection.GetPaths().Add(item.Path);
                         }
 
-                        Session.A(itemSelection);
+                        Session.AddSelection(itemSelection);
                     }
 
                     if (RestorePlan.Versions.Count > 0) {

@@ -255,7 +255,7 @@ internal static class BackupJobExtensions
 }
 
 /// <summary>
-/// The storage paths a restore is asked for (a()), looked up in the account's history as folders
+/// The storage paths a restore is asked for (GetPaths()), looked up in the account's history as folders
 /// or files when the restore session takes them.
 /// </summary>
 internal class RestoreSelection
@@ -269,7 +269,7 @@ internal class RestoreSelection
     }
 
     /// <summary>The selected paths.</summary>
-    public List<string> a()
+    public List<string> GetPaths()
     {
         return paths;
     }
@@ -292,10 +292,10 @@ internal class RestoreSelection
     }
 }
 
-/// <summary>The restore session takes a selection's items (Session.A(selection)).</summary>
+/// <summary>The restore session takes a selection's items (Session.AddSelection(selection)).</summary>
 internal static class RestoreSelectionEntries
 {
-    public static void A(this RestoreTask session, RestoreSelection selection) { session.AddEntries(selection.Items()); }
+    public static void AddSelection(this RestoreTask session, RestoreSelection selection) { session.AddEntries(selection.Items()); }
 }
 
 /// <summary>

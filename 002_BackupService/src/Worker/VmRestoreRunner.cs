@@ -54,7 +54,7 @@ internal class VmRestoreRunner : RestoreExecutionBase
             var machines = new RestoreSelection(BackupJob2);
             foreach (RestoredVirtualMachine machine in vmPlan.GetRestoredVirtualMachines())
             {
-                machines.a().Add(BackupPaths2.BuildFilePath(true, machine.HostName, machine.VMName));
+                machines.GetPaths().Add(BackupPaths2.BuildFilePath(true, machine.HostName, machine.VMName));
             }
 
             Session.AddEntries(machines.Items());
