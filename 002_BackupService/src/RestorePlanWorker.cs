@@ -58,12 +58,12 @@ internal class RestorePlanWorker : RestoreExecutionBase {
             BaseConnection connection = Plan.GetActualConnection();
             connection.BackupPath = RestorePlan.RestoreSourcePrefix;
             BackupJob2 = new BackupConnection(connection, false, true);
-            BackupJob2.B(true);
-            BackupJob2.c(true);
-            BackupJob2.D(true);
-            BackupJob2.d(true);
-            BackupJob2.C(true);
-            BackupJob2.b(false);
+            BackupJob2.IsConfigFolderIncluded(true);
+            BackupJob2.IsExchangeFolderIncluded(true);
+            BackupJob2.IsDatabaseFolderIncluded(true);
+            BackupJob2.IsSystemImageFolderIncluded(true);
+            BackupJob2.IsVmFolderIncluded(true);
+            BackupJob2.IsDataFolderIncluded(false);
         }
 
         // Each later step checks InterruptReason again, so an interrupt raised while connecting
@@ -87,7 +87,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                     failedEntries = ReportService.A(Plan.ID, OperationTypes.Restore, true, false, true, DateTime.MinValue);
                     List<IFileItem> filesToRestore = new List<IFileItem>();
                     foreach (ReportEntry entry in failedEntries) {
-                        ParentFolder folder = BackupJob2.b(entry.c());
+                        ParentFolder folder = BackupJob2.FindFileByPath(entry.c());
                         // A failed entry whose folder is gone from storage is reported again as
                         // missing and left out, so it does not stop the other files.
                         if (folder == null) {
@@ -147,7 +147,7 @@ internal class RestorePlanWorker : RestoreExecutionBase {
                         foreach (VersionInfo version in RestorePlan.Versions) {
                             // Each version's local path is mapped to its history path on storage,
                             // and the version is then picked by its ModifyDate.
-                            ParentFolder versionFolder = BackupJob2.b(HistoryPathHelper.GetHistoryPathFromLocal(version.Path, null, null));
+                            ParentFolder versionFolder = BackupJob2.FindFileByPath(HistoryPathHelper.GetHistoryPathFromLocal(version.Path, null, null));
                             // A missing history folder is reported per file and the remaining
                             // versions go on.
                             if (versionFolder == null) {

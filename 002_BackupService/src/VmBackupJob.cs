@@ -305,7 +305,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 // owns it yet; on success the stream is not closed in this method.
                 try
                 {
-                    parentFolder = BackupJob2.b(fileVersionHistoryPath);
+                    parentFolder = BackupJob2.FindFileByPath(fileVersionHistoryPath);
                     fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.GetStoredName(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(TorbeRo.Client.Command.TransferDirection));
                 }
                 catch

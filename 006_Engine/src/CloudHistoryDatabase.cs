@@ -512,18 +512,9 @@ public class CloudHistoryDatabase : DatabaseBase
   public void SetExchangeMode(bool value) { this.IsExchangeFolderIncluded(value); }
   public void Refresh() { this.Reset(); }
   // The names the console's files call.
-  public void D(bool value) => IsDatabaseFolderIncluded(value);
-  public void c(bool value) => IsExchangeFolderIncluded(value);
-  public void C(bool value) => IsVmFolderIncluded(value);
-  public void d(bool value) => IsSystemImageFolderIncluded(value);
-  public FolderNode g() => RootFolder();
-  public List<FolderNode> h() => AllFolders();
   public void UndeleteFiles(IEnumerable<BackupVersionList> i) => SaveFiles(i);
   public IEnumerable<BackupItem> Find(string basePath, string namePattern, ICancelable cancelToken) => EnumerateMatchingFolders(basePath, namePattern, cancelToken);
-  public DateTime E() => HistoryTimestamp();
   public long TotalSize() => GetTotalCompressedSize();
-  public void B(bool value) => IsConfigFolderIncluded(value);
-  public void b(bool value) => IsDataFolderIncluded(value);
   // The worker's names for the folder switches above.
   public void AddFolderCountingSupport(bool value) { this.IsConfigFolderIncluded(value); }
   public void AddFileCountingSupport(bool value) { this.IsVmFolderIncluded(value); }
@@ -535,7 +526,6 @@ public class CloudHistoryDatabase : DatabaseBase
   public DatabaseUtil GetHistory() { return base.GetDatabase(); }
   public void ResetSession() { base.Reset(); }
   public BaseConnection SessionId { get { return base.GetConnection(); } }
-  public BackupVersionList b(string historyPath) { return this.FindFileByPath(historyPath); }
   public long GetFolderSize() { return GetTotalCompressedSize(); }
 
   public BaseConnection Storage() { return base.GetConnection(); }

@@ -406,7 +406,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else
                 {
                   PlanSourceNode sourceNode = new PlanSourceNode(m_source);
-                  ((PlanTreeNode)sourceNode).A(m_source.g());
+                  ((PlanTreeNode)sourceNode).A(m_source.RootFolder());
                   sourceNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   sourceNode.ImageIndex = 8;
                   sourceNode.SelectedImageIndex = 8;
@@ -414,7 +414,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   sourceNode.SetState(0);
                   sourceNode.AddStateChanged(new EventHandler(this.OnNodeStateChanged));
                   ApplySelection(sourceNode, ((BrowserContext)m_source).a().BackupPath);
-                  if (m_source.h().Count > 0)
+                  if (m_source.AllFolders().Count > 0)
                     sourceNode.Nodes.Add(PlanTreeNode.A());
                   ns.Add(sourceNode);
                 }
@@ -437,12 +437,12 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                       BaseConnection conn = ((BrowserContext) m_source).a().Clone();
                       conn.BackupPath = path;
                       BackupPlan br = new BackupPlan(conn, false, false);
-                      br.D(FeatureFlags.n());
-                      br.c(FeatureFlags.M());
-                      br.C(FeatureFlags.s());
-                      br.d(FeatureFlags.R());
+                      br.IsDatabaseFolderIncluded(FeatureFlags.n());
+                      br.IsExchangeFolderIncluded(FeatureFlags.M());
+                      br.IsVmFolderIncluded(FeatureFlags.s());
+                      br.IsSystemImageFolderIncluded(FeatureFlags.R());
                       PlanSourceNode pathNode = new PlanSourceNode(br);
-                      ((PlanTreeNode)pathNode).A(br.g());
+                      ((PlanTreeNode)pathNode).A(br.RootFolder());
                       pathNode.Text = path;
                       pathNode.ImageIndex = 9;
                       pathNode.SelectedImageIndex = 9;
@@ -463,7 +463,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else {
                 // Without the flag, a file backup gets one top-level node per backed-up folder.
                 // The stored preselection is applied to each of them with no path filter.
-                List<BackupFolder2> folders = m_source.h();
+                List<BackupFolder2> folders = m_source.AllFolders();
                 if (m_restorePlanType == RestorePlanType.FileBackup) {
                   foreach(BackupFolder2 folder in folders) {
                     PlanTreeNode folderNode = new PlanTreeNode();

@@ -205,7 +205,7 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
                     var glacier = new BackupPlan(conn, true, true);
                     // The sync prompt is shown only when E() returns DateTime.MinValue; No is the
                     // default button, and declining keeps the skip flag true.
-                    if (glacier.E() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                    if (glacier.HistoryTimestamp() == DateTime.MinValue && MessageBox.Show(this, string.Format(Resources.GlacierWhetherSyncRequiredMessage, conn.Bucket), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
                         skipGlacieSync = false;
                     }
