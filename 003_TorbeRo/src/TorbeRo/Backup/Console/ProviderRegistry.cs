@@ -52,13 +52,6 @@ namespace TorbeRo.Backup.Console
             {
                 get { return ConnectionType == typeof(S3Connection) && !TorbeRo.Backup.Product.Resources.OnlyS3AndAzure ? typeof(S3SettingsTab) : typeof(SettingsTab); }
             }
-
-            // The names the account dialogs read.
-            public Type mt => OptionsType;
-            public Image mu => CloudImage;
-            public bool B() => CostEstimates;
-            public string mS => TabCaption;
-            public CloudType ms => CloudType;
         }
 
         static List<ProviderInfo> s_list;

@@ -72,14 +72,14 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
             var editSA = new EditStorageAccount();
             // The options page type, banner image, title, tab caption and cost estimate support
             // all come from the registry entry for the connection type.
-            Type optionsType = ProviderRegistry.ProvidersByType()[connectionType].mt;
+            Type optionsType = ProviderRegistry.ProvidersByType()[connectionType].OptionsType;
             editSA.GeneralOptions = (BaseOptions)Activator.CreateInstance(optionsType);
-            editSA.GeneralOptions.LeftBannerImage = ProviderRegistry.ProvidersByType()[connectionType].mu;
+            editSA.GeneralOptions.LeftBannerImage = ProviderRegistry.ProvidersByType()[connectionType].CloudImage;
             editSA.Text = ProviderRegistry.ProvidersByType()[connectionType].EditorTitle;
             editSA.SetGeneralTabTitle(ProviderRegistry.ProvidersByType()[connectionType].GeneralTabTitle);
             // Must come after GeneralOptions is set, since the Connection setter below reads
             // through the options page.
-            editSA.CostEstimates = ProviderRegistry.ProvidersByType()[connectionType].B();
+            editSA.CostEstimates = ProviderRegistry.ProvidersByType()[connectionType].CostEstimates;
             // Reassigning the page's own connection runs the setter, which clones it and copies
             // its drive and cost values into those tabs.
             editSA.Connection = editSA.Connection;

@@ -35,8 +35,8 @@ namespace TorbeRo.Backup.Console.Dialogs.Account
         {
             // Each tab takes its caption and CloudType tag from the provider registry entry for
             // the connection type.
-            var tabPage = new TabPage(ProviderRegistry.ProvidersByType()[connectionType].mS);
-            tabPage.Tag = ProviderRegistry.ProvidersByType()[connectionType].ms;
+            var tabPage = new TabPage(ProviderRegistry.ProvidersByType()[connectionType].TabCaption);
+            tabPage.Tag = ProviderRegistry.ProvidersByType()[connectionType].CloudType;
             var connectionControlType = ProviderRegistry.ProvidersByType()[connectionType].SettingsTabType;
             // The settings control type comes from the registry and must have a constructor that
             // takes the connection Type; it must also derive from SettingsTab or the cast fails.
