@@ -125,17 +125,11 @@ namespace TorbeRo.Backup.Console.Dialogs
         }
 
         // The names the callers use.
-        public void A(BaseConnection connection) => Init(connection);
         public void Initialize(BaseConnection connection) => Init(connection);
         public void FillControls(BaseConnection connection) => Init(connection);
-        public void D() => RefreshSettings();
-        public void A(bool allow) => CanEditBackupPath(allow);
         public void CheckIsValid(bool allow) => CanEditBackupPath(allow);
         public void UpdateConnectionObject() => ApplySettings();
-        public string bnR => BackupPath;
         public string DefaultBackupPath => BackupPath;
         public string m_backupPath { get => BackupPath; set => BackupPath = value; }
-        public bool b() => UseSSL();
-        public bool C() => UseGovCloud();
     }
 }

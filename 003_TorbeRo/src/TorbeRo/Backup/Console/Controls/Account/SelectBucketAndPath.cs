@@ -270,7 +270,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
             if (backupConnection is S3Connection)
                 cmbBuckets.DropDownStyle = ComboBoxStyle.DropDown;
 
-            m_advancedSettingsDialog.A(m_backupConnection);
+            m_advancedSettingsDialog.Init(m_backupConnection);
 
             cmbBuckets.TextChanged += BucketName_Changed;
         }
@@ -420,7 +420,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
                 // The advanced settings dialog is not refreshed for the "retrieving" placeholder.
                 if (cmbBuckets.SelectedItem.ToString() != Resources.strRetrievingData)
-                    m_advancedSettingsDialog.D();
+                    m_advancedSettingsDialog.RefreshSettings();
             }
             RaiseChanged();
         }
@@ -523,29 +523,29 @@ namespace TorbeRo.Backup.Console.Controls.Account
             m_backupConnection.Bucket = BucketName;
             if (m_backupConnection is TorbeRo.Client.IRegionalEndpoint)
                 ((TorbeRo.Client.IRegionalEndpoint)m_backupConnection).Region = BucketRegion;
-            m_advancedSettingsDialog.D();
+            m_advancedSettingsDialog.RefreshSettings();
         }
 
         void lnkAdvanced_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            m_advancedSettingsDialog.A(m_isAllowEditBackupPath);
+            m_advancedSettingsDialog.CanEditBackupPath(m_isAllowEditBackupPath);
 
             // A snapshot taken before the dialog, so Changed is raised only when a setting really
             // differs.
             BaseConnection currentConnection = m_backupConnection.Clone();
 
-            m_advancedSettingsDialog.A(m_backupConnection);
+            m_advancedSettingsDialog.Init(m_backupConnection);
 
             if (m_advancedSettingsDialog.ShowDialog(FindForm()) != DialogResult.OK)
             {
                 return;
             }
 
-            m_backupConnection.BackupPath = m_advancedSettingsDialog.bnR;
-            m_backupConnection.UseSSL = m_advancedSettingsDialog.b();
-            if (m_backupConnection is S3Connection && ((S3Connection)m_backupConnection).GovCloud != m_advancedSettingsDialog.C())
+            m_backupConnection.BackupPath = m_advancedSettingsDialog.BackupPath;
+            m_backupConnection.UseSSL = m_advancedSettingsDialog.UseSSL();
+            if (m_backupConnection is S3Connection && ((S3Connection)m_backupConnection).GovCloud != m_advancedSettingsDialog.UseGovCloud())
             {
-                ((S3Connection)m_backupConnection).GovCloud = m_advancedSettingsDialog.C();
+                ((S3Connection)m_backupConnection).GovCloud = m_advancedSettingsDialog.UseGovCloud();
                 // A GovCloud change empties the loaded list, so the next drop-down fetches buckets
                 // again.
                 RefreshBuckets();
