@@ -94,7 +94,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 			progressForm.DoWork = new DoWorkEventHandler(getDatastores_DoWork);
 			progressForm.SetProgressStyle(ProgressBarStyle.Marquee);
 			progressForm.ForceCancel = true;
-			progressForm.UpdateProgress(0, string.Format(Resources.strGettingDatastores, m_vmwareInstanceWrapper.A()));
+			progressForm.UpdateProgress(0, string.Format(Resources.strGettingDatastores, m_vmwareInstanceWrapper.GetName()));
 
 			// delay for datastore request
 			m_pauseWorker.Reset();
@@ -124,7 +124,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 			cmbDatastore.Items.Clear();
 			foreach (VMwareDatastore ds in datastores)
 			{
-				cmbDatastore.Items.Add(ds.A());
+				cmbDatastore.Items.Add(ds.GetName());
 			}
 			cmbDatastore.EndUpdate();
 
@@ -142,13 +142,13 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 		{
 			try
 			{
-				System.Collections.Generic.List<VMwareHost> hosts = m_vmwareInstanceWrapper.A(null);
+				System.Collections.Generic.List<VMwareHost> hosts = m_vmwareInstanceWrapper.GetHosts(null);
 				// The host is matched by exact string equality. If no host matches, a not-found
 				// error goes to the progress form.
-				VMwareHost host = hosts.Find(h => h.A() == Host);
+				VMwareHost host = hosts.Find(h => h.GetName() == Host);
 				if (host == null) throw new Exception(String.Format(Resources.strHostNotFound, Host));
 
-				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.GetDatastores(host.A(), new NeverCancelable());
+				System.Collections.Generic.List<VMwareDatastore> datastores = m_vmwareInstanceWrapper.GetDatastores(host.GetName(), new NeverCancelable());
 				e.Result = datastores;
 			}
 			catch { m_pauseWorker.WaitOne(); throw; }

@@ -96,10 +96,6 @@ public class VMwareInstanceWrapper : IDisposable
         }
         ServiceEventHub.DestroyVMInstance(m_instanceId);
     }
-
-    // The names the restore wizard's VMware options step calls.
-    public string A() => GetName();
-    public List<VMwareHost> A(ICancelable cancel) => GetHosts(cancel);
 }
 
 /// <summary>A host (hypervisor) of a VMware connection.</summary>
@@ -121,8 +117,6 @@ public class VMwareHost
     {
         return m_name;
     }
-
-    public string A() => GetName();
 }
 
 /// <summary>A datastore of a VMware host.</summary>
@@ -144,8 +138,6 @@ public class VMwareDatastore
     {
         return m_name;
     }
-
-    public string A() => GetName();
 }
 
 /// <summary>A virtual machine of a VMware host.</summary>
