@@ -149,7 +149,4 @@ public class PlanTreeNode : RestorePlanTreeNode
     public virtual bool HasVms { get { return base.HasCheckedState; } }
     public override List<RestoredVirtualMachine> GetSelectedRestoredVirtualMachines() { return GetRestoredVms(); }
     public virtual List<RestoredVirtualMachine> GetRestoredVms() { return base.GetSelectedRestoredVirtualMachines(); }
-    // The names RestoreTreeView calls.
-    public static RestorePlanTreeNode A() => CreateEmptyNode();
-    public void A(BackupItem item) => SetItem(item);
 }

@@ -406,7 +406,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else
                 {
                   PlanSourceNode sourceNode = new PlanSourceNode(m_source);
-                  ((PlanTreeNode)sourceNode).A(m_source.RootFolder());
+                  ((PlanTreeNode)sourceNode).SetItem(m_source.RootFolder());
                   sourceNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   sourceNode.ImageIndex = 8;
                   sourceNode.SelectedImageIndex = 8;
@@ -415,7 +415,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   sourceNode.AddStateChanged(new EventHandler(this.OnNodeStateChanged));
                   ApplySelection(sourceNode, ((BrowserContext)m_source).a().BackupPath);
                   if (m_source.AllFolders().Count > 0)
-                    sourceNode.Nodes.Add(PlanTreeNode.A());
+                    sourceNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                   ns.Add(sourceNode);
                 }
 
@@ -442,7 +442,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                       br.IsVmFolderIncluded(FeatureFlags.s());
                       br.IsSystemImageFolderIncluded(FeatureFlags.R());
                       PlanSourceNode pathNode = new PlanSourceNode(br);
-                      ((PlanTreeNode)pathNode).A(br.RootFolder());
+                      ((PlanTreeNode)pathNode).SetItem(br.RootFolder());
                       pathNode.Text = path;
                       pathNode.ImageIndex = 9;
                       pathNode.SelectedImageIndex = 9;
@@ -450,7 +450,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                       pathNode.SetState(0);
                       pathNode.AddStateChanged(this.OnNodeStateChanged);
                       ApplySelection(pathNode, ((BrowserContext) br).a().BackupPath);
-                      pathNode.Nodes.Add(PlanTreeNode.A());
+                      pathNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                       ns.Add(pathNode);
                     }
                   }
@@ -468,12 +468,12 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   foreach(BackupFolder2 folder in folders) {
                     PlanTreeNode folderNode = new PlanTreeNode();
                     folderNode.SetRestoreTreeView(this);
-                    folderNode.A(folder);
+                    folderNode.SetItem(folder);
                     folderNode.Text = folder.GetName();
                     folderNode.SetState(0);
                     folderNode.FilterPlanItems(ref m_planItems);
                     folderNode.FilterPlanVersions(ref m_planVersions);
-                    folderNode.Nodes.Add(PlanTreeNode.A());
+                    folderNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                     ns.Add(folderNode);
                   }
                 }
