@@ -5,8 +5,7 @@ using System.Xml;
 using System.Xml.Serialization;
 
 /// <summary>
-/// XML persistence of settings objects (plans, settings, flags, reports). Short names: A(path)
-/// loads a file, A(path, value, types, flag) saves one.
+/// XML persistence of settings objects (plans, settings, flags, reports).
 /// </summary>
 public static class ContentDeserializer<T>
 {
@@ -21,11 +20,6 @@ public static class ContentDeserializer<T>
         {
             return (T)CreateSerializer(extraTypes).Deserialize(stream);
         }
-    }
-
-    public static T A(string path)
-    {
-        return Load(path, null);
     }
 
     public static T Get(string path)
@@ -50,11 +44,6 @@ public static class ContentDeserializer<T>
         {
             CreateSerializer(extraTypes).Serialize(writer, value);
         }
-    }
-
-    public static void A(string path, T value, Type[] extraTypes, bool flag)
-    {
-        Save(path, value, extraTypes, flag);
     }
 
     public static string Serialize(T value)

@@ -181,7 +181,7 @@ public class SettingsExporter
 
         try
         {
-            var set = ContentDeserializer<EngineSettings>.A(EngineSettings.FileName);
+            var set = ContentDeserializer<EngineSettings>.Load(EngineSettings.FileName, null);
 
             // save settings creation time
             var forDateAndTime = ((FileMetadataBase)new DatabaseFile(EngineSettings.FileName)).e();
@@ -200,7 +200,7 @@ public class SettingsExporter
             // CleanupTempFiles.
             tempFiles.Add(desc);
             
-            ContentDeserializer<EngineSettings>.A(desc, set, (Type[])null, false);
+            ContentDeserializer<EngineSettings>.Save(desc, set, (Type[])null, false);
 
             // restore creation time
             ((FileMetadataBase)new DatabaseFile(desc)).c(forDateAndTime);

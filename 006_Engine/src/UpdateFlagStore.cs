@@ -41,7 +41,7 @@ public class UpdateFlagStore
         {
             // Only basic-only products write the flag; in other editions Save does nothing, but
             // Load still reads the file.
-            ContentDeserializer<UpdateFlag>.A(GetFlagPath(), flag, (Type[])null, true);
+            ContentDeserializer<UpdateFlag>.Save(GetFlagPath(), flag, (Type[])null, true);
         }
     }
 
@@ -50,7 +50,7 @@ public class UpdateFlagStore
     /// </summary>
     public static UpdateFlag Load()
     {
-        return ContentDeserializer<UpdateFlag>.A(GetFlagPath());
+        return ContentDeserializer<UpdateFlag>.Load(GetFlagPath(), null);
     }
 
     /// <summary>
