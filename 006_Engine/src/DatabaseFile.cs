@@ -37,11 +37,6 @@ public class DatabaseFile : FileMetadataBase
         return Attributes;
     }
 
-    public DateTime GetLastWriteTime()
-    {
-        return File.GetLastWriteTime(FullName);
-    }
-
     public void SetLastWriteTime(DateTime time)
     {
         File.SetLastWriteTime(FullName, time);

@@ -2,8 +2,7 @@ using System;
 using System.IO;
 
 /// <summary>
-/// The facts of a file or folder on this machine, read from disk on each call. Short names:
-/// e and c get and set the creation time, E gives the last write time.
+/// The facts of a file or folder on this machine, read from disk on each call.
 /// </summary>
 public abstract class FileMetadataBase
 {
@@ -85,17 +84,17 @@ public abstract class FileMetadataBase
         File.GetAttributes(FullName);
     }
 
-    public DateTime e()
+    public DateTime GetCreationTime()
     {
         return File.GetCreationTime(FullName);
     }
 
-    public void c(DateTime creationTime)
+    public void SetCreationTime(DateTime creationTime)
     {
         File.SetCreationTime(FullName, creationTime);
     }
 
-    public DateTime E()
+    public DateTime GetLastWriteTime()
     {
         return File.GetLastWriteTime(FullName);
     }

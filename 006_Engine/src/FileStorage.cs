@@ -119,6 +119,6 @@ internal class ZipEntryInfo
     {
         Name = name;
         SourcePath = sourcePath;
-        ModifiedTime = ((FileMetadataBase)new DatabaseFile(sourcePath)).E();
+        ModifiedTime = ((FileMetadataBase)new DatabaseFile(sourcePath)).GetLastWriteTime();
     }
 }

@@ -184,7 +184,7 @@ public class SettingsExporter
             var set = ContentDeserializer<EngineSettings>.Load(EngineSettings.FileName, null);
 
             // save settings creation time
-            var forDateAndTime = ((FileMetadataBase)new DatabaseFile(EngineSettings.FileName)).e();
+            var forDateAndTime = ((FileMetadataBase)new DatabaseFile(EngineSettings.FileName)).GetCreationTime();
 
             // remove accounts not in the list
             for (var i = set.Accounts.Count - 1; i >= 0; i--)
@@ -203,7 +203,7 @@ public class SettingsExporter
             ContentDeserializer<EngineSettings>.Save(desc, set, (Type[])null, false);
 
             // restore creation time
-            ((FileMetadataBase)new DatabaseFile(desc)).c(forDateAndTime);
+            ((FileMetadataBase)new DatabaseFile(desc)).SetCreationTime(forDateAndTime);
             
             return desc;
         }
@@ -229,7 +229,7 @@ public class SettingsExporter
         if (zeroPassword && plan is BaseBackupPlan && !string.IsNullOrEmpty(((BaseBackupPlan)plan).EncryptionPassword))
         {
             // save settings creation time
-            var forDateAndTime = ((FileMetadataBase)new DatabaseFile(p)).e();
+            var forDateAndTime = ((FileMetadataBase)new DatabaseFile(p)).GetCreationTime();
 
             // The plan is reloaded from disk so blanking the password does not alter the in-memory
             // plan.
@@ -243,7 +243,7 @@ public class SettingsExporter
             p = desc;
 
             // restore creation time
-            ((FileMetadataBase)new DatabaseFile(p)).c(forDateAndTime);
+            ((FileMetadataBase)new DatabaseFile(p)).SetCreationTime(forDateAndTime);
         }
 
         return p;
