@@ -3,7 +3,7 @@ using System.IO;
 
 /// <summary>
 /// A file (or folder) on this machine as the engine reads and stamps it: the history database,
-/// a file being backed up or restored. G is GetLength under its short name.
+/// a file being backed up or restored.
 /// </summary>
 public class DatabaseFile : FileMetadataBase
 {
@@ -13,11 +13,6 @@ public class DatabaseFile : FileMetadataBase
     }
 
     public long GetLength()
-    {
-        return Length;
-    }
-
-    public long G()
     {
         return Length;
     }

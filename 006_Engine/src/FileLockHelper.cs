@@ -6,8 +6,7 @@ using System.Threading;
 
 /// <summary>
 /// Locks of the engine: waits on a plan's mutex, named locks around shared files, and the
-/// read-only flag lifted for a copy and put back after it. Short names: A and a wait on and
-/// release a mutex, B and b lock and unlock a file by its path.
+/// read-only flag lifted for a copy and put back after it.
 /// </summary>
 public static class FileLockHelper
 {
@@ -31,11 +30,6 @@ public static class FileLockHelper
         WaitMutex(mutex);
     }
 
-    public static void A(Mutex mutex)
-    {
-        WaitMutex(mutex);
-    }
-
     /// <summary>Releases the mutex if this thread holds it.</summary>
     public static void ReleaseMutex(Mutex mutex)
     {
@@ -49,11 +43,6 @@ public static class FileLockHelper
     }
 
     public static void Release(Mutex mutex)
-    {
-        ReleaseMutex(mutex);
-    }
-
-    public static void a(Mutex mutex)
     {
         ReleaseMutex(mutex);
     }
@@ -90,16 +79,6 @@ public static class FileLockHelper
             }
         }
         ReleaseMutex(mutex);
-    }
-
-    public static void B(string path)
-    {
-        Lock(path);
-    }
-
-    public static void b(string path)
-    {
-        Unlock(path);
     }
 
     /// <summary>Waits until no other writer holds the file, and holds it until UnlockWaitForFile.</summary>

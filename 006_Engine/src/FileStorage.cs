@@ -50,7 +50,7 @@ internal class ZipArchiveBuilder
     {
         foreach (ZipEntryInfo entry in Entries)
         {
-            FileLockHelper.B(entry.SourcePath);
+            FileLockHelper.Lock(entry.SourcePath);
         }
 
         try
@@ -94,7 +94,7 @@ internal class ZipArchiveBuilder
         {
             foreach (ZipEntryInfo entry in Entries)
             {
-                FileLockHelper.b(entry.SourcePath);
+                FileLockHelper.Unlock(entry.SourcePath);
             }
         }
     }

@@ -62,9 +62,9 @@ public class HistoryScanner : VersionProviderBase
     private IEnumerable<FileVersionItem> GetDeletedVersions(PlanHistory.File currentFile)
     {
         // This takes and releases the backup mutex before any work starts.
-        FileLockHelper.A(mutex);
+        FileLockHelper.WaitMutex(mutex);
 
-        FileLockHelper.a(mutex);
+        FileLockHelper.ReleaseMutex(mutex);
 
         // Delete extra cloud versions
         if (settings.IsPathBelongsToPlan(currentFile.HistoryPath, true))

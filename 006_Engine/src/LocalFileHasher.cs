@@ -9,7 +9,7 @@ public class LocalFileHasher : FileChunkHasher
     /// The length is read once here; later growth of the file is not counted in ChunkCount.
     /// </summary>
     public LocalFileHasher(string filePath, string name, int chunkSize = 0)
-        : base(name, new DatabaseFile(filePath).G(), chunkSize)
+        : base(name, new DatabaseFile(filePath).GetLength(), chunkSize)
     {
         this.filePath = filePath;
     }
