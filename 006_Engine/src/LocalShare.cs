@@ -5,7 +5,8 @@ using System.Management;
 
 /// <summary>
 /// A disk folder this computer shares on the network (the console's file tree lists them in place
-/// of drives). a() is the share's name, b() the drive its folder lies on ("C:\", upper case).
+/// of drives). GetName() is the share's name, GetDriveRoot() the drive its folder lies on
+/// ("C:\", upper case).
 /// </summary>
 public class LocalShare
 {
@@ -19,13 +20,13 @@ public class LocalShare
     }
 
     /// <summary>The share's name.</summary>
-    public string a()
+    public string GetName()
     {
         return name;
     }
 
     /// <summary>The root of the drive the shared folder lies on, upper case.</summary>
-    public string b()
+    public string GetDriveRoot()
     {
         return (Path.GetPathRoot(folder) ?? string.Empty).ToUpper();
     }

@@ -114,12 +114,6 @@ public static class PathHelper
         }
     }
 
-    /// <summary>The disk folders this computer shares (see LocalShare).</summary>
-    public static System.Collections.Generic.List<LocalShare> a()
-    {
-        return LocalShare.GetAll();
-    }
-
     /// <summary>The computer of a UNC path ("\\srv\share\a" gives "srv"), or empty for any other path (the console's share dialogs).</summary>
     public static string GetUncComputer(string path)
     {
@@ -157,9 +151,6 @@ public static class PathHelper
 
     public static bool IsUncPath(string path) { return DrivePathParser.IsUncPath(path); }
     public static bool IsUnc(string path) { return DrivePathParser.IsUncPath(path); }
-
-    /// <summary>True for a UNC path.</summary>
-    public static bool a(string path) => DrivePathParser.IsUncPath(path);
     // The worker's name for the file check.
     public static bool FileExists(string path) { return FileHelper.Exists(path); }
 }

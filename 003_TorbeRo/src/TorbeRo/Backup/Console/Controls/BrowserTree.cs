@@ -562,14 +562,14 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     try
                     {
-                        var sharedFolders = PathHelper.a();
+                        var sharedFolders = LocalShare.GetAll();
                         foreach (var sharedFolder in sharedFolders)
                         {
                             // A shared folder is listed only when its key matches one of the drive
                             // names taken above.
-                            if (lstOfServers.Contains(sharedFolder.b()))
+                            if (lstOfServers.Contains(sharedFolder.GetDriveRoot()))
                             {
-                                treeNodeProperties.Add(CreateMyFtpServer().GetCloudFolder(HistoryPathHelper.GetLocalPathFromHistory(sharedFolder.a())), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
+                                treeNodeProperties.Add(CreateMyFtpServer().GetCloudFolder(HistoryPathHelper.GetLocalPathFromHistory(sharedFolder.GetName())), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
                             }
 
                         }
@@ -591,7 +591,7 @@ namespace TorbeRo.Backup.Console.Controls
                 lock (m_reserved)
                 foreach (PlanItem path in m_reserved)
                 {
-                    if (PathHelper.a(path.Path))
+                    if (PathHelper.IsUncPath(path.Path))
                     {
                         string hostName = PathHelper.GetUncComputer(path.Path);
                         string shareName = PathHelper.GetFileName(PathHelper.GetNetworkSharePath(path.Path));
