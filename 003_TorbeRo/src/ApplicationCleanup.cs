@@ -6,12 +6,12 @@ public class ApplicationCleanup
 {
     private static readonly ApplicationCleanup instance = new ApplicationCleanup();
 
-    public static ApplicationCleanup A()
+    public static ApplicationCleanup Instance()
     {
         return instance;
     }
 
-    public void D()
+    public void CleanupTempFiles()
     {
         SettingsExporter.CleanupTempFiles();
     }

@@ -497,7 +497,7 @@ internal static class Launcher
 					Log.NoticeFormat("ProcRequestCounter", new object[] { entry.Key, entry.Value.avE, entry.Value.ave });
 				}
 			}
-			ApplicationCleanup.A().D();
+			ApplicationCleanup.Instance().CleanupTempFiles();
 		}
 		// Reached after a caught exception or after the plan form closes.
 		return 0;
