@@ -152,7 +152,7 @@ internal static class Launcher
 				TordaFenLogger.LoggingLevel = EngineSettings.Instance.LoggingLevel;
 				TordaFenLogger.SaveInMemoryEvents(EngineSettings.Instance.LoggingLevel);
 
-				StartupInitializer.A();
+				StartupInitializer.ApplyProxySettings();
 
 				// The server OS check applies only when there are no arguments, so command-line
 				// tasks still run on a server. Refusal returns 0.

@@ -8,33 +8,33 @@ using System;
 /// </summary>
 public static class StartupInitializer
 {
-    public static void A()
+    public static void ApplyProxySettings()
     {
         AppSettingsStore.ApplyProxySettings();
     }
 
     public static void Initialize()
     {
-        A();
+        ApplyProxySettings();
     }
 
     public static void Init()
     {
-        A();
+        ApplyProxySettings();
     }
 
     public static void EnsureInitialized()
     {
-        A();
+        ApplyProxySettings();
     }
 
     public static void PrepareEnvironment()
     {
-        A();
+        ApplyProxySettings();
     }
 
     public static void LogBusinessPage()
     {
-        A();
+        ApplyProxySettings();
     }
 }

@@ -1111,7 +1111,7 @@ namespace TorbeRo.Backup.Console.Controls
         /// </summary>
         private void GetFolderChild_DoWork(object sender, DoWorkEventArgs e)
         {
-            StartupInitializer.A();
+            StartupInitializer.ApplyProxySettings();
 
             var expandedNode = (TreeNode)e.Argument;
 

@@ -285,7 +285,7 @@ namespace TorbeRo.Backup.Console.Dialogs
         protected virtual void DoTestSend(object sender, DoWorkEventArgs e)
         {
             // Runs on the worker thread before the send; it must stay ahead of TestMailSender.A.
-            StartupInitializer.A();
+            StartupInitializer.ApplyProxySettings();
 
             BackgroundWorker worker = (BackgroundWorker)sender;
 

@@ -130,7 +130,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e) {
       try {
-        StartupInitializer.A();
+        StartupInitializer.ApplyProxySettings();
 
         m_syncHelper.Synchronize();
         e.Result = null;

@@ -462,7 +462,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
 
         private void bgWorkerBucketList_DoWork(object sender, DoWorkEventArgs e)
         {
-            StartupInitializer.A();
+            StartupInitializer.ApplyProxySettings();
 
             List<BucketItem> buckets = new List<BucketItem>();
 

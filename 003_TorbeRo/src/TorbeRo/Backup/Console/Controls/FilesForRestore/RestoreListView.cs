@@ -160,7 +160,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
 
     private void OnDoWork(object b, DoWorkEventArgs dwea)
     {
-      StartupInitializer.A();
+      StartupInitializer.ApplyProxySettings();
       List<ListViewItem> lvis = new List<ListViewItem>();
       try {
         foreach(BackupEntity i in m_checkedBackupItems) {

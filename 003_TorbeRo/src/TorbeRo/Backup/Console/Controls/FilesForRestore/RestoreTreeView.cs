@@ -377,7 +377,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     {
       try
         {
-          StartupInitializer.A();
+          StartupInitializer.ApplyProxySettings();
           List<PlanTreeNode> ns = new List<PlanTreeNode>();
           if (FeatureFlags.O())
             {

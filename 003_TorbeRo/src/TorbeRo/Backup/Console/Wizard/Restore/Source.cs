@@ -390,7 +390,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         /// </summary>
         private void systemStateDataLoader_DoWork(object sender, DoWorkEventArgs e)
         {
-            ThreadContext.A();
+            ThreadContext.ApplyProxySettings();
 
             try
             {
