@@ -34,10 +34,4 @@ public static class ConnectionTester
             return ex.Message;
         }
     }
-
-    /// <summary>The network shares step's name for TestNetworkConnection.</summary>
-    public static string A(string share, string login, string password, bool connect, string settingsFile)
-    {
-        return TestNetworkConnection(share, login, password, connect, settingsFile);
-    }
 }

@@ -412,7 +412,7 @@ public class NetworkSharesStep : WizardStep
             if (vshares.Contains(curShare))
                 isShareForCheck = false;
 
-            string errorMessage = ConnectionTester.A(curShare, string.Empty, string.Empty,
+            string errorMessage = ConnectionTester.TestNetworkConnection(curShare, string.Empty, string.Empty,
                 isShareForCheck, EngineSettings.FileName);
 
             ShareCheckProgress notifyResult = new ShareCheckProgress {
