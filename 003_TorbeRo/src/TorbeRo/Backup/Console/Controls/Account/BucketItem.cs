@@ -34,7 +34,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
         }
 
         /// <summary>The region of the bucket.</summary>
-        public string a()
+        public string GetRegion()
         {
             return region;
         }

@@ -149,7 +149,7 @@ namespace TorbeRo.Backup.Console.Controls.Account
                     // placeholder text, the last cached or assigned region is returned.
                     if (cmbBuckets.SelectedItem is BucketItem)
                     {
-                        m_region = ((BucketItem)cmbBuckets.SelectedItem).a();
+                        m_region = ((BucketItem)cmbBuckets.SelectedItem).GetRegion();
                         return m_region;
                     }
                     return m_region;
