@@ -237,7 +237,7 @@ internal static class Launcher
 						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.GetNumber()));
+							form.SetHandle(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
@@ -255,7 +255,7 @@ internal static class Launcher
 							handle = new IntPtr(mainWindowOption.GetNumber());
 						}
 						OwnerWindow owner = new OwnerWindow();
-						owner.A(handle);
+						owner.SetHandle(handle);
 						return options.TryInstallDriver(owner) ? ExitCodeSuccess : ExitCodeFailure;
 					}
 					catch (Exception ex)
@@ -264,7 +264,7 @@ internal static class Launcher
 						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.GetNumber()));
+							form.SetHandle(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
@@ -284,7 +284,7 @@ internal static class Launcher
 						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.GetNumber()));
+							form.SetHandle(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
@@ -303,7 +303,7 @@ internal static class Launcher
 						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.GetNumber()));
+							form.SetHandle(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
@@ -322,7 +322,7 @@ internal static class Launcher
 						if (mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 						{
 							OwnerWindow form = new OwnerWindow();
-							form.A(new IntPtr(mainWindowOption.GetNumber()));
+							form.SetHandle(new IntPtr(mainWindowOption.GetNumber()));
 							MessageBox.Show(form, ex.Message, ConsoleActions.ProductTitle(), MessageBoxButtons.OK);
 						}
 						return ExitCodeFailure;
@@ -333,7 +333,7 @@ internal static class Launcher
 				if (editAccountOption.IsPresent() && mainWindowOption.IsPresent() && mainWindowOption.HasValue())
 				{
 					OwnerWindow owner = new OwnerWindow();
-					owner.A(new IntPtr(mainWindowOption.GetNumber()));
+					owner.SetHandle(new IntPtr(mainWindowOption.GetNumber()));
 					try
 					{
 						bool saveAll = true;

@@ -93,7 +93,7 @@ public static class UacElevation
     private static IWin32Window OwnerOf(IntPtr handle)
     {
         TorbeRo.Backup.Console.OwnerWindow window = new TorbeRo.Backup.Console.OwnerWindow();
-        window.A(handle);
+        window.SetHandle(handle);
         return window;
     }
 }

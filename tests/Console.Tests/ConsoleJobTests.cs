@@ -98,7 +98,7 @@ public class ConsoleJobTests : IDisposable
     public void DiskDriverRefusalShowsWithoutAnOwner()
     {
         var owner = new OwnerWindow();
-        owner.A(IntPtr.Zero);
+        owner.SetHandle(IntPtr.Zero);
 
         object installed;
         string shown = ConsoleStartTests.RunUi(() => new VirtualDiskOptions().TryInstallDriver(owner),

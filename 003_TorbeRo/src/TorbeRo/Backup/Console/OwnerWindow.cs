@@ -12,7 +12,7 @@ namespace TorbeRo.Backup.Console
         private IntPtr handle = IntPtr.Zero;
 
         /// <summary>Sets the handle of the owner window.</summary>
-        public void A(IntPtr hwnd)
+        public void SetHandle(IntPtr hwnd)
         {
             handle = hwnd;
         }
