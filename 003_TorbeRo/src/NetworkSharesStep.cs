@@ -258,7 +258,7 @@ public class NetworkSharesStep : WizardStep
         // forms appear in the display text.
         if (!pathForCheck.StartsWith(Localization.ResourceKeys.DS()))
         {
-            pathForCheck = PathMigrationHelper.c(path);
+            pathForCheck = DrivePathResolver.ResolveMappedPath(path);
             displayPath = string.Format(Localization.ResourceKeys.Pn(), path, pathForCheck);
         }
 

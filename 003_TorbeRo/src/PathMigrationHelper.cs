@@ -32,10 +32,4 @@ public static class PathMigrationHelper
         }
         return folder.FullName;
     }
-
-    /// <summary>The network path that a mapped drive path stands for (DrivePathResolver.ResolveMappedPath).</summary>
-    public static string c(string path)
-    {
-        return DrivePathResolver.ResolveMappedPath(path);
-    }
 }
