@@ -97,18 +97,8 @@ namespace TorbeRo.Backup.Console.Dialogs
             UpdateView();
         }
 
-        public void A()
-        {
-            Start();
-        }
-
         /// <summary>The operation ended well: the message is shown and the window can be closed.</summary>
         public void Finish(string message)
-        {
-            Finish(message, null);
-        }
-
-        public void A(string message)
         {
             Finish(message, null);
         }
@@ -127,11 +117,6 @@ namespace TorbeRo.Backup.Console.Dialogs
             ShowCloseButton = true;
             CloseButtonText = Resources.strClose;
             UpdateView();
-        }
-
-        public void a(string message, Exception error)
-        {
-            Finish(message, error);
         }
 
         /// <summary>Shows an error: its message, its details behind the Details button.</summary>

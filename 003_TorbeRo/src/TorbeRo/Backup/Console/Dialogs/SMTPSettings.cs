@@ -242,7 +242,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             err.ShowAbortButton = false;
             err.CloseButtonText = Resources.strCancel;
 
-            err.A();
+            err.Start();
 
             bwSendTestMessage = new BackgroundWorker();
 
@@ -274,11 +274,11 @@ namespace TorbeRo.Backup.Console.Dialogs
             // is detected here by type rather than through e.Error.
             if (e.Result is Exception)
             {
-                err.a(Resources.strSendingMessageFailed, (Exception)e.Result);
+                err.Finish(Resources.strSendingMessageFailed, (Exception)e.Result);
             }
             else
             {
-                err.A(Resources.strMessageSent);
+                err.Finish(Resources.strMessageSent);
             }
         }
 
