@@ -27,11 +27,6 @@ namespace TorbeRo.Backup.Console
             }
         }
 
-        public static void A(string url)
-        {
-            Open(url);
-        }
-
         public static void OpenUrl(string url)
         {
             Open(url);
@@ -81,11 +76,6 @@ namespace TorbeRo.Backup.Console
         public static Image ClientForum
         {
             get { return Resources.progress32; }
-        }
-
-        public static Image a()
-        {
-            return Resources.progress32;
         }
 
         public static void OpenURL(string url) => OpenUrl(url);

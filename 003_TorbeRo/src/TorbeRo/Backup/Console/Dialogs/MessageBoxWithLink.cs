@@ -65,7 +65,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
     protected virtual void linkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
       // Opens m_link as stored; the clicked LinkLabel.Link data is ignored, so every link area on
       // the label leads to the same target.
-      LinkOpener.A(m_link);      
+      LinkOpener.Open(m_link);      
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ namespace TorbeRo.Backup.Console.Dialogs
     /// <param name="e">The <see cref="System.Windows.Forms.LinkLabelLinkClickedEventArgs"/> instance containing the event data.</param>
     protected override void linkLabel3_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
-      LinkOpener.A("http://www.vendor.example/exchange-backup-amazon-s3-azure.aspx");
+      LinkOpener.Open("http://www.vendor.example/exchange-backup-amazon-s3-azure.aspx");
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ namespace TorbeRo.Backup.Console.Dialogs
     /// </summary>
     private void llMSSQL_Click(object sender, EventArgs e)
     {
-      LinkOpener.A("http://www.vendor.example/sql-backup-amazon-s3-azure.aspx");
+      LinkOpener.Open("http://www.vendor.example/sql-backup-amazon-s3-azure.aspx");
     }
 
     /// <summary>

@@ -235,7 +235,7 @@ namespace TorbeRo.Backup.Console.Dialogs
             err = new ErrorForm();
 
             err.Text = Resources.strTestSMTPSettings;
-            err.Picture = LinkOpener.a();
+            err.Picture = LinkOpener.ClientForum;
             err.MessageText = Resources.strSendingTestMessage;
             err.ShowProgressBar = true;
             err.ShowDetailsButton = false;

@@ -242,12 +242,12 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 
         private void lnkAwsGlacier_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkOpener.A("http://aws.amazon.com/glacier/");
+            LinkOpener.Open("http://aws.amazon.com/glacier/");
         }
 
         private void lnkUsePeakRetrievalRate_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkOpener.A("http://aws.amazon.com/glacier/faqs/#How_much_data_can_I_retrieve_for_free");
+            LinkOpener.Open("http://aws.amazon.com/glacier/faqs/#How_much_data_can_I_retrieve_for_free");
         }
 
         #region Component Designer generated code
