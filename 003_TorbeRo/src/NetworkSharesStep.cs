@@ -236,7 +236,7 @@ public class NetworkSharesStep : WizardStep
     {
         ShareRowItem item = new ShareRowItem();
         item.StateImage = Resources.empty;
-        item.Image = IconProvider.a().Images[5];
+        item.Image = IconProvider.GetImageList().Images[5];
         item.Path = path;
         item.PathForCheck = pathForCheck;
         item.Creds = string.IsNullOrEmpty(credsSettings.Login) ? Resources.strNo : Resources.strYes;

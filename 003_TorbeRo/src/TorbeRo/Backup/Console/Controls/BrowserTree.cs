@@ -56,8 +56,8 @@ namespace TorbeRo.Backup.Console.Controls
             // Stops here in the designer so that icons and feature flags are not loaded there.
             if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime) return;
 
-            navigateTree.ImageList = IconProvider.a();
-            navigateTree.StateImageList = IconProvider.A();
+            navigateTree.ImageList = IconProvider.GetImageList();
+            navigateTree.StateImageList = IconProvider.GetStateImages();
 
             m_showSharedFoldersInsteadOfDrives = FeatureFlags.o() || FeatureFlags.P();
 
@@ -879,7 +879,7 @@ namespace TorbeRo.Backup.Console.Controls
             switch (container.GetFileSystemObjectType())
             {
                case ObjectType.Drive:
-                    imageIndex = IconProvider.a(container.GetListedName());
+                    imageIndex = IconProvider.GetFileIconIndex(container.GetListedName());
                     break;
                case ObjectType.Share:
                     imageIndex = 2;
@@ -1266,7 +1266,7 @@ namespace TorbeRo.Backup.Console.Controls
         /// </summary>
         public static ImageList GetTreeImages()
         {
-            ImageList source = IconProvider.a();
+            ImageList source = IconProvider.GetImageList();
             var list = new ImageList { ColorDepth = source.ColorDepth, ImageSize = source.ImageSize };
             foreach (Image image in source.Images)
                 list.Images.Add(image);

@@ -120,8 +120,8 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     public RestoreListView()
     {
       InitializeComponent();
-      listView.SmallImageList = IconProvider.a();
-      listView.StateImageList = IconProvider.A();
+      listView.SmallImageList = IconProvider.GetImageList();
+      listView.StateImageList = IconProvider.GetStateImages();
     }
 
     public void LoadItems()
@@ -207,7 +207,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
           foreach (ListViewItem lvi in lvis)
             {
               if (lvi is RestoreFileItem)
-                lvi.ImageIndex = IconProvider.a(((BackupEntity)((RestoreFileItem)lvi).FileItem).a());
+                lvi.ImageIndex = IconProvider.GetFileIconIndex(((BackupEntity)((RestoreFileItem)lvi).FileItem).a());
               else if (lvi is VersionListItem2)
                 lvi.ImageIndex = 0;
               listView.Items.Add(lvi);

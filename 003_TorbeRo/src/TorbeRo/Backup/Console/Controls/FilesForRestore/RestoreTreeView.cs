@@ -230,8 +230,8 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     public RestoreTreeView()
     {
       InitializeComponent();
-      treeView.ImageList = IconProvider.a();
-      treeView.StateImageList = IconProvider.A();
+      treeView.ImageList = IconProvider.GetImageList();
+      treeView.StateImageList = IconProvider.GetStateImages();
     }
 
     /// <summary>

@@ -24,7 +24,7 @@ public static class IconProvider
     private static ImageList s_stateImages;
 
     /// <summary>The small icons (see the class summary for the order).</summary>
-    public static ImageList a()
+    public static ImageList GetImageList()
     {
         lock (s_sync)
         {
@@ -40,7 +40,7 @@ public static class IconProvider
     }
 
     /// <summary>The check-box state icons: unchecked, checked, partly checked.</summary>
-    public static ImageList A()
+    public static ImageList GetStateImages()
     {
         lock (s_sync)
         {
@@ -50,16 +50,14 @@ public static class IconProvider
         }
     }
 
-    public static ImageList GetImageList() { return a(); }
-    public static ImageList GetImageListSmall() { return a(); }
-    public static ImageList GetTreeImages() { return a(); }
-    public static ImageList Images { get { return a(); } }
+    public static ImageList GetImageListSmall() { return GetImageList(); }
+    public static ImageList GetTreeImages() { return GetImageList(); }
+    public static ImageList Images { get { return GetImageList(); } }
 
-    public static ImageList GetStateImages() { return A(); }
-    public static ImageList ImageListInState { get { return A(); } }
+    public static ImageList ImageListInState { get { return GetStateImages(); } }
 
     /// <summary>Icon of an item of a backup: a folder when the path ends with a separator, else a file.</summary>
-    public static int a(string name)
+    public static int GetFileIconIndex(string name)
     {
         if (!string.IsNullOrEmpty(name) &&
             (name.EndsWith(Path.DirectorySeparatorChar.ToString()) || name.EndsWith(Path.AltDirectorySeparatorChar.ToString())))
@@ -67,8 +65,7 @@ public static class IconProvider
         return FileIndex;
     }
 
-    public static int GetFileIconIndex(string name) { return a(name); }
-    public static int GetIconIndex(string name) { return a(name); }
+    public static int GetIconIndex(string name) { return GetFileIconIndex(name); }
 
     /// <summary>Icon of a storage account: a disk for a file system account, a cloud for the others.</summary>
     public static int GetConnectionIconIndex(BaseConnection connection)
