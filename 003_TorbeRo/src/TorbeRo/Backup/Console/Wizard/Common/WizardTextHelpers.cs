@@ -87,7 +87,7 @@ public static class GlacierCostCalculator
 
     /// <param name="peakMBPerHour">The peak retrieval rate in MB per hour.</param>
     /// <returns>Dollars per month.</returns>
-    public static double A(double peakMBPerHour)
+    public static double GetMonthlyRetrievalFee(double peakMBPerHour)
     {
         return Math.Round(peakMBPerHour / 1024.0 * PricePerGB * HoursPerMonth, 2);
     }

@@ -159,7 +159,7 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         }
         
         void numPeakRR_ValueChanged( object sender, EventArgs e ) {
-            this.lblEstimatedRetrievalCostValue.Text = string.Format(Resources.strDollarsPerMonth, GlacierCostCalculator.A((double)numPeakRR.Value));
+            this.lblEstimatedRetrievalCostValue.Text = string.Format(Resources.strDollarsPerMonth, GlacierCostCalculator.GetMonthlyRetrievalFee((double)numPeakRR.Value));
             if (numPeakRR.Value < numPeakRR.Maximum)
                 this.lblMaxFileSize.Text = SizeFormatter.FormatSize((long)(numPeakRR.Value * 1024 * 1024 * 4) );
         }
