@@ -253,7 +253,7 @@ public class BackupExchangeWizard : BackupPlanWizardBase
 				IExchangeStorageGroupItem storageGroupItem = selectedDatabase as IExchangeStorageGroupItem;
 				if (storageGroupItem != null)
 				{
-					StorageGroupInfo storageGroupInfo = storageGroupItem.HT(null);
+					StorageGroupInfo storageGroupInfo = storageGroupItem.GetExName(null);
 					database.StorageGroupName = storageGroupInfo.Name;
 					// Several databases can share a storage group; the dictionary keeps one
 					// StorageGroup per group name.

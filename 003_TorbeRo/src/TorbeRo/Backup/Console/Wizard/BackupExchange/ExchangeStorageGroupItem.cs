@@ -21,9 +21,3 @@ public class StorageGroupInfo
 
     public string LogPath { get; private set; }
 }
-
-public static class ExchangeStorageGroupItemExtensions
-{
-    /// <summary>The Exchange wizard's name for GetExName.</summary>
-    public static StorageGroupInfo HT(this IExchangeStorageGroupItem item, QueryOptions options) { return item.GetExName(options); }
-}
