@@ -4,7 +4,6 @@ using System.Threading;
 
 /// <summary>
 /// File operations of the engine (global, as its callers import no TorbeRo.Base namespace).
-/// a creates a file for writing.
 /// </summary>
 public static class FileHelper
 {
@@ -30,7 +29,7 @@ public static class FileHelper
         return new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
     }
 
-    public static FileStream a(string path)
+    public static FileStream CreateForWriting(string path)
     {
         return new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
     }

@@ -57,7 +57,7 @@ internal class ZipArchiveBuilder
         {
             try
             {
-                using (ZipOutputStream zip = new ZipOutputStream(FileHelper.a(zipPath)))
+                using (ZipOutputStream zip = new ZipOutputStream(FileHelper.CreateForWriting(zipPath)))
                 {
                     zip.SetLevel(9);
                     byte[] buffer = new byte[4096];

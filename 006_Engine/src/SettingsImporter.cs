@@ -63,7 +63,7 @@ public static class SettingsImporter
                         continue;
                     }
 
-                    using (var dstStream = FileHelper.a(output))
+                    using (var dstStream = FileHelper.CreateForWriting(output))
                     {
                         int iDataSize;
                         // Copies in 2048-byte chunks; Read returns 0 at the end of the current
