@@ -96,7 +96,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             VMConfigESXi vmConfig = snapshot.GetConfig();
 
-            var tmpFileName = PathBuilder.b();
+            var tmpFileName = Path.GetTempFileName();
 
             JsonSerializer<VMConfigESXi>.Serialize(tmpFileName, vmConfig, (Type[])null, false);
 
@@ -111,7 +111,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
         {
             UpdateSizes();
 
-            var tmpFileName = PathBuilder.b();
+            var tmpFileName = Path.GetTempFileName();
 
             JsonSerializer<VMBackupData>.Serialize(tmpFileName, BackupData, (Type[])null, false);
 
@@ -305,7 +305,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 // owns it yet; on success the stream is not closed in this method.
                 try
                 {
-                    parentFolder = BackupJob2.b(fileVersionHistoryPath);
+                    parentFolder = BackupJob2.FindFileByPath(fileVersionHistoryPath);
                     fileItem = ((BackupRunner)FileBackup).A((Stream)easyStream, fileVersionHistoryPath, file.GetStoredName(), parentFolder, vmSession.BackupData.CreateDateUTC, ((Stream)easyStream).Length, default(TorbeRo.Client.Command.TransferDirection));
                 }
                 catch
@@ -485,7 +485,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
     /// </summary>
     private void BackupVirtualMachine(VMwareConnection connection, IVMwareVirtualMachine machine)
     {
-        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.GetName(), FormatHelper.B(DateTime.UtcNow), CancelToken);
+        VmBackupSession vmSession = new VmBackupSession(EsxiPlan, machine.GetName(), FormatHelper.RemoveMilliseconds(DateTime.UtcNow), CancelToken);
         _vmSnapshots.Add(vmSession);
         try
         {
@@ -791,7 +791,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
 
                         sb.Append(Environment.NewLine);
                         sb.Append(Localization.LogMessages.aK());
-                        sb.Append(DurationFormatter.A(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
+                        sb.Append(DurationFormatter.FormatDuration(((CopyStatus)((BackupPlanRunner2)this).Status).ElapsedTime));
                         sb.Append(Environment.NewLine);
 
                         if (!String.IsNullOrEmpty(EngineSettings.Instance.NotificationSettings.UserName))

@@ -236,7 +236,7 @@ public class NetworkSharesStep : WizardStep
     {
         ShareRowItem item = new ShareRowItem();
         item.StateImage = Resources.empty;
-        item.Image = IconProvider.a().Images[5];
+        item.Image = IconProvider.GetImageList().Images[5];
         item.Path = path;
         item.PathForCheck = pathForCheck;
         item.Creds = string.IsNullOrEmpty(credsSettings.Login) ? Resources.strNo : Resources.strYes;
@@ -258,7 +258,7 @@ public class NetworkSharesStep : WizardStep
         // forms appear in the display text.
         if (!pathForCheck.StartsWith(Localization.ResourceKeys.DS()))
         {
-            pathForCheck = PathMigrationHelper.c(path);
+            pathForCheck = DrivePathResolver.ResolveMappedPath(path);
             displayPath = string.Format(Localization.ResourceKeys.Pn(), path, pathForCheck);
         }
 
@@ -412,7 +412,7 @@ public class NetworkSharesStep : WizardStep
             if (vshares.Contains(curShare))
                 isShareForCheck = false;
 
-            string errorMessage = ConnectionTester.A(curShare, string.Empty, string.Empty,
+            string errorMessage = ConnectionTester.TestNetworkConnection(curShare, string.Empty, string.Empty,
                 isShareForCheck, EngineSettings.FileName);
 
             ShareCheckProgress notifyResult = new ShareCheckProgress {

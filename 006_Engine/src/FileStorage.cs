@@ -50,14 +50,14 @@ internal class ZipArchiveBuilder
     {
         foreach (ZipEntryInfo entry in Entries)
         {
-            FileLockHelper.B(entry.SourcePath);
+            FileLockHelper.Lock(entry.SourcePath);
         }
 
         try
         {
             try
             {
-                using (ZipOutputStream zip = new ZipOutputStream(FileHelper.a(zipPath)))
+                using (ZipOutputStream zip = new ZipOutputStream(FileHelper.CreateForWriting(zipPath)))
                 {
                     zip.SetLevel(9);
                     byte[] buffer = new byte[4096];
@@ -94,7 +94,7 @@ internal class ZipArchiveBuilder
         {
             foreach (ZipEntryInfo entry in Entries)
             {
-                FileLockHelper.b(entry.SourcePath);
+                FileLockHelper.Unlock(entry.SourcePath);
             }
         }
     }
@@ -119,6 +119,6 @@ internal class ZipEntryInfo
     {
         Name = name;
         SourcePath = sourcePath;
-        ModifiedTime = ((FileMetadataBase)new DatabaseFile(sourcePath)).E();
+        ModifiedTime = ((FileMetadataBase)new DatabaseFile(sourcePath)).GetLastWriteTime();
     }
 }

@@ -24,7 +24,7 @@ internal class FolderVersionEntry : BackupVersionList
     {
         // A loaded folder that holds version subfolders but produced no versions is rebuilt once
         // from the already fetched listing before anything is returned.
-        if (IsLoaded && versions.Count == 0 && ((CloudFolder)_folder).C().Length > 0) LoadVersions_OneAtTime();
+        if (IsLoaded && versions.Count == 0 && ((CloudFolder)_folder).Folders.Length > 0) LoadVersions_OneAtTime();
         if (!IsLoaded)
             Load();
 
@@ -39,14 +39,14 @@ internal class FolderVersionEntry : BackupVersionList
         get {
             if (_folder is CloudFolder)
             {
-                if (((CloudFolder)_folder).dF() == false)
+                if (((CloudFolder)_folder).IsLoaded() == false)
                 {
                     return false;
                 }
-                CloudFolder[] subFolders = ((CloudFolder)_folder).C();
+                CloudFolder[] subFolders = ((CloudFolder)_folder).Folders;
                 foreach (CloudFolder folder in subFolders)
                 {
-                    if (folder.dF() == false)
+                    if (folder.IsLoaded() == false)
                         return false;
                 }
             }
@@ -66,31 +66,31 @@ internal class FolderVersionEntry : BackupVersionList
     {
         versions.Clear();
         //load folder file version
-        foreach (CloudFolder version in ((CloudFolder)_folder).C())
+        foreach (CloudFolder version in ((CloudFolder)_folder).Folders)
         {
             // Any failure inside one version subfolder is swallowed, so that version is dropped
             // while the others still load.
             try
             {
-                CloudFile2[] packageFiles = version.c();
+                CloudFile2[] packageFiles = version.GetFiles();
                 FileEntryVersion versionHistory = null;
                 foreach (CloudFile2 info in packageFiles)
                 {
-                    if (info.Cq().Equals(((BackupItem)this).Label))
+                    if (info.GetListedName().Equals(((BackupItem)this).Label))
                     {
-                        long compressedSize = info.CS();
+                        long compressedSize = info.GetDataLength();
                         versionHistory = new FileEntryVersion(this, _connection.GetHistoryPath(info),
-                            BackupConvert.ParseUtcDate(info.fF().Cq()), info,
+                            BackupConvert.ParseUtcDate(info.ParentFolder.GetListedName()), info,
                             compressedSize, (CloudHistoryDatabase)Database);
                         versionHistory.CompressedSize = compressedSize;
-                        versionHistory.IsBroken = info.fs();
+                        versionHistory.IsBroken = info.IsIncomplete();
                         versions.Add(versionHistory);
                         break;
                     }
                 }
 
                 //load subfolders
-                CloudFolder[] subversions = version.C();
+                CloudFolder[] subversions = version.Folders;
                 // A nested subfolder becomes a differential version built from the file data of
                 // its package files.
                 foreach (CloudFolder subversion in subversions)
@@ -99,14 +99,14 @@ internal class FolderVersionEntry : BackupVersionList
                     CloudFile2 lastFile = null;
                     DateTime lastModified = DateTime.MinValue;
                     bool isVersionBroken = false;
-                    foreach (CloudFile2 subfolderFile in subversion.c())
+                    foreach (CloudFile2 subfolderFile in subversion.GetFiles())
                     {
                         BackupVersion2 fileData = _connection.GetFileData(subfolderFile);
                         // Package files without readable data are logged and skipped, so they add
                         // nothing to the size or the date.
                         if (fileData == null)
                         {
-                            Log2.WarnFormat5(StringTable.N(), subfolderFile.CR());
+                            Log2.WarnFormat5(StringTable.N(), subfolderFile.GetDataId());
                             continue;
                         }
                         // Checked addition, so a size total past long.MaxValue throws and drops
@@ -152,7 +152,7 @@ internal class FolderVersionEntry : BackupVersionList
             Monitor.Enter(this, ref lockTaken);
             if (_folder is CloudFolder)
             {
-                ((CloudFolder)_folder).dH(null, null);
+                ((CloudFolder)_folder).LoadSubtree(null, null);
                 LoadVersions_OneAtTime();
             }else
             {
@@ -201,7 +201,7 @@ internal class CloudFolderNode : FolderNode
         {
             // A node that counts as loaded but has no entries although subfolders exist is scanned
             // again; Id returns at once when the node is already scanned.
-            if (CanLoad && folders.Count == 0 && files.Count == 0 && sourceItem.C().Length > 0)
+            if (CanLoad && folders.Count == 0 && files.Count == 0 && sourceItem.Folders.Length > 0)
             {
                 Id();
             }
@@ -226,7 +226,7 @@ internal class CloudFolderNode : FolderNode
             {
                 return true;
             }
-            return sourceItem.dF();
+            return sourceItem.IsLoaded();
         }
     }
 
@@ -234,7 +234,7 @@ internal class CloudFolderNode : FolderNode
         : base(connection.GetHistoryPath(folder), name, database)
     {
         this.connection = connection;
-        ((BackupItem)this).Label = folder.Cq();
+        ((BackupItem)this).Label = folder.GetListedName();
         sourceItem = folder;
     }
 
@@ -255,15 +255,15 @@ internal class CloudFolderNode : FolderNode
         }
         files.Clear();
         folders.Clear();
-        foreach (CloudFolder folder in sourceItem.C())
+        foreach (CloudFolder folder in sourceItem.Folders)
         {
-            if (((CloudHistoryDatabase)Database).IsAllowedHistoryFolder(folder.Cq()))
+            if (((CloudHistoryDatabase)Database).IsAllowedHistoryFolder(folder.GetListedName()))
             {
                 // A splitter after the first character marks a folder that holds the versions of
                 // one file, named by the text before the splitter, unless this node is populated.
-                if (folder.Cq().IndexOf(connection.FolderSplitter) > 0 && !Label())
+                if (folder.GetListedName().IndexOf(connection.FolderSplitter) > 0 && !Label())
                 {
-                    string name = folder.Cq().Substring(0, folder.Cq().IndexOf(connection.FolderSplitter));
+                    string name = folder.GetListedName().Substring(0, folder.GetListedName().IndexOf(connection.FolderSplitter));
                     BackupVersionList entry = new FolderVersionEntry(connection, folder,
                         string.Format(StringTable.n(), ((BackupItem)this).Id, name), (CloudHistoryDatabase)Database);
                     entry.HistoryPath = string.Format(StringTable.n(), HistoryPath, name);
@@ -282,9 +282,9 @@ internal class CloudFolderNode : FolderNode
                 {
                     // In a populated node, names that end with the splitter or do not contain it
                     // are plain top-level folders.
-                    if (folder.Cq().EndsWith(connection.FolderSplitterString) || !folder.Cq().Contains(connection.FolderSplitterString))
+                    if (folder.GetListedName().EndsWith(connection.FolderSplitterString) || !folder.GetListedName().Contains(connection.FolderSplitterString))
                     {
-                        string historyPath = folder.Cq();
+                        string historyPath = folder.GetListedName();
                         // With any splitter other than ':' the splitter in the path is replaced so
                         // the history path takes a single form.
                         if (connection.FolderSplitter != ':')
@@ -292,7 +292,7 @@ internal class CloudFolderNode : FolderNode
                             historyPath = historyPath.Replace(connection.FolderSplitterString, StringTable.o());
                         }
                         FolderNode child = new CloudFolderNode(connection, folder,
-                            HistoryPathHelper.GetLocalPathFromHistory(folder.Cq()), Database);
+                            HistoryPathHelper.GetLocalPathFromHistory(folder.GetListedName()), Database);
                         child.HistoryPath = historyPath;
                         child.SetParent(this);
                         AddFolderIfMissing(child);
@@ -301,10 +301,10 @@ internal class CloudFolderNode : FolderNode
                     {
                         // Other names are split into a root part and a child part; more than two
                         // parts is only logged, and only the first two are used.
-                        string[] parts = folder.Cq().Split(connection.FolderSplitter);
+                        string[] parts = folder.GetListedName().Split(connection.FolderSplitter);
                         if (parts.Length != 2)
                         {
-                            Log2.ErrorFormat5(StringTable.P(), folder.Cq());
+                            Log2.ErrorFormat5(StringTable.P(), folder.GetListedName());
                         }
                         // Roots are matched ignoring case so that entries sharing a root part are
                         // grouped under one synthetic root node.
@@ -332,7 +332,7 @@ internal class CloudFolderNode : FolderNode
                         string childPath = string.Format(StringTable.Q(), parts[0], parts[1]);
                         CloudFolderNode child = new CloudFolderNode(connection, folder, childPath, Database);
                         ((BackupItem)child).Label = childName;
-                        child.HistoryPath = folder.Cq();
+                        child.HistoryPath = folder.GetListedName();
                         child.SetParent(root);
                         child.SetNodeKind(ProductType2.Professional);
                         ((CloudFolderNode)root).AddFolderIfMissing(child);
@@ -341,8 +341,8 @@ internal class CloudFolderNode : FolderNode
                 else
                 {
                     FolderNode child = new CloudFolderNode(connection, folder,
-                        string.Format(StringTable.n(), ((BackupItem)this).Id, folder.Cq()), Database);
-                    child.HistoryPath = string.Format(StringTable.n(), HistoryPath, folder.Cq());
+                        string.Format(StringTable.n(), ((BackupItem)this).Id, folder.GetListedName()), Database);
+                    child.HistoryPath = string.Format(StringTable.n(), HistoryPath, folder.GetListedName());
                     child.SetParent(this);
                     AddFolderIfMissing(child);
                 }
@@ -350,11 +350,11 @@ internal class CloudFolderNode : FolderNode
         }
         // Every file in the listing becomes a single-version entry; a duplicate display name makes
         // the dictionary throw.
-        foreach (CloudFile2 file in sourceItem.c())
+        foreach (CloudFile2 file in sourceItem.GetFiles())
         {
             BackupVersionList entry = new SingleFileEntry(connection, file,
-                string.Format(StringTable.n(), ((BackupItem)this).Id, file.Cq()), (CloudHistoryDatabase)Database);
-            entry.HistoryPath = string.Format(StringTable.n(), HistoryPath, file.Cq());
+                string.Format(StringTable.n(), ((BackupItem)this).Id, file.GetListedName()), (CloudHistoryDatabase)Database);
+            entry.HistoryPath = string.Format(StringTable.n(), HistoryPath, file.GetListedName());
             AddFile(entry);
         }
         isScanned = true;
@@ -380,11 +380,11 @@ internal class CloudFolderNode : FolderNode
         List<BackupVersionList> ret = new List<BackupVersionList>();
         if (progressChanged != null)
         {
-            folder.B(new ProgressCallback(RaiseProgress));
+            folder.AddProgressHandler(new ProgressCallback(RaiseProgress));
         }
         try
         {
-            folder.dH(null, null);
+            folder.LoadSubtree(null, null);
         }
         finally
         {
@@ -392,7 +392,7 @@ internal class CloudFolderNode : FolderNode
             // leave this node attached to the folder.
             if (progressChanged != null)
             {
-                folder.b(new ProgressCallback(RaiseProgress));
+                folder.RemoveProgressHandler(new ProgressCallback(RaiseProgress));
             }
         }
         Queue<CloudFolderNode> queue = new Queue<CloudFolderNode>();
@@ -418,11 +418,11 @@ internal class CloudFolderNode : FolderNode
     {
         if (progressChanged != null)
         {
-            ProgressEventArgs2 args = new ProgressEventArgs2(progress.C(), progress.c());
+            ProgressEventArgs2 args = new ProgressEventArgs2(progress.GetEntryCount(), progress.GetByteCount());
             progressChanged(this, args);
             if (args.IsCancelled)
             {
-                progress.a(true);
+                progress.SetCancelled(true);
             }
         }
     }
@@ -433,7 +433,7 @@ internal class CloudFolderNode : FolderNode
         try
         {
             Monitor.Enter(this, ref lockTaken);
-            sourceItem.de();
+            sourceItem.RefreshItems();
             Id();
         }
         finally
@@ -457,7 +457,7 @@ internal class GatedFolderNode : CloudFolderNode
 
     public override FolderNode[] GetFolders()
     {
-        if (!sourceItem.CQ())
+        if (!sourceItem.DataExists())
         {
             return new FolderNode[0];
         }
@@ -466,7 +466,7 @@ internal class GatedFolderNode : CloudFolderNode
 
     public override BackupVersionList[] GetFiles()
     {
-        if (!sourceItem.CQ())
+        if (!sourceItem.DataExists())
         {
             return new BackupVersionList[0];
         }
@@ -475,7 +475,7 @@ internal class GatedFolderNode : CloudFolderNode
 
     protected override void EnsureLoaded()
     {
-        if (sourceItem.CQ())
+        if (sourceItem.DataExists())
         {
             base.EnsureLoaded();
         }
@@ -497,14 +497,14 @@ internal class SafeGatedFolderNode : GatedFolderNode
     {
         try
         {
-            if (!sourceItem.CQ())
+            if (!sourceItem.DataExists())
             {
                 return new FolderNode[0];
             }
         }
         catch (FtpLightWebException)
         {
-            Log2.ErrorFormat5(StringTable.T(), sourceItem.Cp());
+            Log2.ErrorFormat5(StringTable.T(), sourceItem.GetDataName());
             return new FolderNode[0];
         }
         return base.GetFolders();
@@ -514,14 +514,14 @@ internal class SafeGatedFolderNode : GatedFolderNode
     {
         try
         {
-            if (!sourceItem.CQ())
+            if (!sourceItem.DataExists())
             {
                 return new BackupVersionList[0];
             }
         }
         catch (FtpLightWebException)
         {
-            Log2.ErrorFormat5(StringTable.T(), sourceItem.Cp());
+            Log2.ErrorFormat5(StringTable.T(), sourceItem.GetDataName());
             return new BackupVersionList[0];
         }
         return base.GetFiles();

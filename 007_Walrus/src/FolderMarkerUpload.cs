@@ -9,15 +9,15 @@ public class FolderMarkerUpload : ChunkedUploadTask
 	}
 
 	/// <summary>
-	/// The ACL targets the marker object. It is built before base.A() uploads the marker and is run
+	/// The ACL targets the marker object. It is built before base.ExecuteCore() uploads the marker and is run
 	/// only afterwards, so the object exists by then.
 	/// </summary>
-	protected override void A()
+	protected override void ExecuteCore()
 	{
-		FileInfo file = new FileInfo(base.GetSource().d());
+		FileInfo file = new FileInfo(base.GetSource().GetPath());
 		if (file.Exists)
 		{
-			((ItemSummary)base.GetSource()).A(file.Length);
+			((ItemSummary)base.GetSource()).SetLength(file.Length);
 		}
 		ActionContext aclCommand;
 		{
@@ -30,19 +30,19 @@ public class FolderMarkerUpload : ChunkedUploadTask
 					WalrusFileItem marker;
 					string name;
 					{
-						name = string.Format(StringTable.Text84(), target.d(), base.GetSource().b());
-						marker = new WalrusFileItem(base.GetDestination().A(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
+						name = string.Format(StringTable.Text84(), target.GetPath(), base.GetSource().GetName());
+						marker = new WalrusFileItem(base.GetDestination().GetSettings(), null, ((WalrusItem)target).GetBucketName(), name, 0L, System.DateTime.MinValue);
 					}
 					target = marker;
 				}
 				aclCommand = new AclSetCommand(target, null);
-				aclCommand.A(base.GetAcl());
+				aclCommand.SetAclToApply(base.GetAcl());
 			}
 		}
-		base.A();
+		base.ExecuteCore();
 		if (aclCommand != null)
 		{
-			aclCommand.G();
+			aclCommand.Run();
 		}
 	}
 }

@@ -212,10 +212,10 @@ public class StorageClient : StorageClientBase
 
 	public string BuildSignedQueryString(RequestStyle style, string method, string bucketName, string key, DateTime dateTime)
 	{
-		RequestMethods.A(method);
+		RequestMethods.Validate(method);
 		string uriString = BuildCanonicalPath(bucketName, key, null, style, true);
 		string reqUrl = uriString;
-		string serverName = base.B().ToString();
+		string serverName = base.Endpoint.ToString();
 
 		// For virtual-hosted URLs the signature covers the path-style resource, but the URL is
 		// addressed to the bucket's own host. That is why the signed path and the server name
@@ -232,7 +232,7 @@ public class StorageClient : StorageClientBase
 
 		var iExpires = secondsSinceEpoch.ToString();
 		var canonicalString = BuildStringToSign(style, method, reqUrl, null, iExpires);
-		var iSignature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+		var iSignature = Convert.ToBase64String(HttpHelper.HmacSha1(Encoding.UTF8, iSecretAccessKey, canonicalString));
 
 		HeaderMap parameters = new HeaderMap();
 		parameters[StringTable.Text91()] = iAccessKeyID;
@@ -244,7 +244,7 @@ public class StorageClient : StorageClientBase
 		var signingUrl = serverName
 			+ uriString
 			+ StringTable.Text53()
-			+ HttpHelper.Join<string>(StringTable.Text94(), parameters.ConvertAll<string>(pair => pair.Key + StringTable.Text135() + HttpHelper.e(pair.Value)));
+			+ HttpHelper.Join<string>(StringTable.Text94(), parameters.ConvertAll<string>(pair => pair.Key + StringTable.Text135() + HttpHelper.EscapeDataString(pair.Value)));
 
 		return signingUrl;
 	}
@@ -258,7 +258,7 @@ public class StorageClient : StorageClientBase
 	public StorageResponse UploadObject(string bucketName, ObjectSource source)
 	{
 		StorageResponse response = null;
-		using (Stream stream = source.b())
+		using (Stream stream = source.GetBody())
 		{
 			response = SendRequest(RequestStyle.VirtualHosted, RequestMethods.aIW, bucketName, null, RequestParameters.BucketConfigSubResource, null, stream, false, null);
 		}
@@ -330,12 +330,12 @@ public class StorageClient : StorageClientBase
 
 	public StorageResponse GetBucket(RequestStyle style, string bucketName, HeaderMap query, RequestOptions options)
 	{
-		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.A(query), options);
+		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.BuildQueryString(query), options);
 	}
 
 	public StorageResponse GetBucketVersions(RequestStyle style, string bucketName, HeaderMap query, RequestOptions options)
 	{
-		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.A(query), options);
+		return SendRequest(style, RequestMethods.aIV, bucketName, null, HttpHelper.BuildQueryString(query), options);
 	}
 
 	public StorageResponse GetBucketVersioning(RequestStyle style, string bucketName)
@@ -369,7 +369,7 @@ public class StorageClient : StorageClientBase
 		switch (datacenter)
 		{    //If default (US), do not specify body
 			case Datacenter.US: body = null; break;
-			default: body = string.Format(StringTable.Text99(), RegionNames.A(datacenter)); break;
+			default: body = string.Format(StringTable.Text99(), RegionNames.GetLocationConstraint(datacenter)); break;
 		}
 
 		if (body == null)
@@ -395,7 +395,7 @@ public class StorageClient : StorageClientBase
 		{
 			HeaderMap parameters = new HeaderMap();
 			parameters[RequestParameters.VersionIdParameter] = versionId;
-			query = HttpHelper.A(parameters);
+			query = HttpHelper.BuildQueryString(parameters);
 		}
 		return SendRequest(style, RequestMethods.aIv, bucketName, key, query, null);
 	}
@@ -407,7 +407,7 @@ public class StorageClient : StorageClientBase
 		{
 			HeaderMap parameters = new HeaderMap();
 			parameters[RequestParameters.VersionIdParameter] = versionId;
-			query = HttpHelper.A(parameters);
+			query = HttpHelper.BuildQueryString(parameters);
 		}
 		return SendRequest(style, RequestMethods.aIw, bucketName, key, query, null);
 	}
@@ -424,7 +424,7 @@ public class StorageClient : StorageClientBase
 		{
 			HeaderMap parameters = new HeaderMap();
 			parameters[RequestParameters.VersionIdParameter] = versionId;
-			query = HttpHelper.A(parameters);
+			query = HttpHelper.BuildQueryString(parameters);
 		}
 		return SendRequest(style, RequestMethods.aIV, bucketName, key, query, null, null, processResponse, options);
 	}
@@ -471,7 +471,7 @@ public class StorageClient : StorageClientBase
 		// The caller's metadata map is copied, so the copy-source and directive headers added here
 		// never change it.
 		var copyData = new HeaderMap(metadataHeaders ?? new HeaderMap());
-		copyData[AclConstants.ResourceHeaderNames.BucketVersioningKey] = StringTable.Text47() + HttpHelper.H(sourceBucket) + StringTable.Text47() + HttpHelper.H(sourceKey);
+		copyData[AclConstants.ResourceHeaderNames.BucketVersioningKey] = StringTable.Text47() + HttpHelper.EscapePath(sourceBucket) + StringTable.Text47() + HttpHelper.EscapePath(sourceKey);
 		// Sets the copy directive
 		copyData[AclConstants.ResourceHeaderNames.BucketWebsiteKey] = directive.ToString().ToUpper();
 
@@ -594,62 +594,62 @@ public class StorageClient : StorageClientBase
 	{
 		XmlBuilder objPostHelper = new XmlBuilder();
 
-		using (objPostHelper.a())
+		using (objPostHelper.OpenObject())
 		{
-			objPostHelper.A(StringTable.Text109(), HttpHelper.a(expires));
-			objPostHelper.A(StringTable.Text110());
-			using (objPostHelper.B())
+			objPostHelper.WriteField(StringTable.Text109(), HttpHelper.ToIso8601(expires));
+			objPostHelper.WriteName(StringTable.Text110());
+			using (objPostHelper.OpenArray())
 			{
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text111(), bucket);
+					objPostHelper.WriteField(StringTable.Text111(), bucket);
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text112(), key);
+					objPostHelper.WriteField(StringTable.Text112(), key);
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text113(), acl);
+					objPostHelper.WriteField(StringTable.Text113(), acl);
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text114(), StringTable.Text115());
+					objPostHelper.WriteField(StringTable.Text114(), StringTable.Text115());
 				}
-				using (objPostHelper.a())
+				using (objPostHelper.OpenObject())
 				{
-					objPostHelper.A(StringTable.Text116(), contentType);
+					objPostHelper.WriteField(StringTable.Text116(), contentType);
 				}
 			}
 		}
 
 		// Retargets the shared base URI at the bucket's host. Later calls through this client see
 		// that change.
-		base.A(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
+		base.SetEndpoint(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
 
 		// The policy document is base64-encoded and signed with the secret key. The form carries
 		// both, and the file field is written last, after the policy fields.
 		string postHelperJson = Convert.ToBase64String(Encoding.UTF8.GetBytes(objPostHelper.ToString()));
-		string signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, postHelperJson));
+		string signature = Convert.ToBase64String(HttpHelper.HmacSha1(Encoding.UTF8, iSecretAccessKey, postHelperJson));
 
 		var postData = new HeaderMap();
 		MemoryStream body = new MemoryStream();
 		using (MultipartWriter postHelper = new MultipartWriter(new BinaryWriter(body), postData))
 		{
-			postHelper.A(StringTable.Text112(), key);
-			postHelper.A(StringTable.Text113(), acl);
-			postHelper.A(StringTable.Text116(), contentType);
-			postHelper.A(StringTable.Text114(), StringTable.Text115());
-			postHelper.A(StringTable.Text91(), AccessKeyId);
-			postHelper.A(StringTable.Text118(), postHelperJson);
-			postHelper.A(StringTable.Text93(), signature);
-			postHelper.A(StringTable.Text119(), StringTable.Text120(), contentType, stream);
+			postHelper.WriteField(StringTable.Text112(), key);
+			postHelper.WriteField(StringTable.Text113(), acl);
+			postHelper.WriteField(StringTable.Text116(), contentType);
+			postHelper.WriteField(StringTable.Text114(), StringTable.Text115());
+			postHelper.WriteField(StringTable.Text91(), AccessKeyId);
+			postHelper.WriteField(StringTable.Text118(), postHelperJson);
+			postHelper.WriteField(StringTable.Text93(), signature);
+			postHelper.WriteFile(StringTable.Text119(), StringTable.Text120(), contentType, stream);
 		}
 		// The body is rewound so the request is sent from its start and not from the end where the
 		// writer left it.
 		body.Position = 0;
 
-		base.A((ResponseHandler)RequestFactory.A(StringTable.Text121(), postData, body, options), callback);
+		base.Send(RequestFactory.Create(StringTable.Text121(), postData, body, options), callback);
 	}
 
 	public void CreatePresignedUrl(string bucket, string key, Action<StorageResponse> callback, RequestOptions options)
@@ -658,15 +658,15 @@ public class StorageClient : StorageClientBase
 		// not applied here.
 		TimeSpan expiresIn = TimeSpan.FromMinutes(30);
 
-		base.A(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
+		base.SetEndpoint(new Uri(string.Format(StringTable.Text117(), bucket, AclConstants.DefaultAclKey)));
 
 		string uri = BuildSignedQueryString(RequestStyle.VirtualHosted, RequestMethods.aIV, bucket, key, DateTime.Now.Add(expiresIn));
 
 		// The signed URL is cut down to the part after the base URI just set above. This assumes
 		// BuildSignedQueryString starts with that same base.
-		string requestUri = uri.Substring(base.B().ToString().Length);
+		string requestUri = uri.Substring(base.Endpoint.ToString().Length);
 
-		base.A((ResponseHandler)ResponseLoader.A(requestUri, options), callback);
+		base.Send(ResponseLoader.Create(requestUri, options), callback);
 	}
 
 	#endregion OBJECT
@@ -712,7 +712,7 @@ public class StorageClient : StorageClientBase
 		}
 
 		string resource = BuildCanonicalPath(bucketName, key, subResource, style);
-		RequestContext context = new RequestContext(style, base.B().AbsolutePath.TrimStart('/'), bucketName, key, subResource);
+		RequestContext context = new RequestContext(style, base.Endpoint.AbsolutePath.TrimStart('/'), bucketName, key, subResource);
 
 		headers = headers ?? new HeaderMap();
 		headers[HeaderNames.aiK] = host;
@@ -722,9 +722,9 @@ public class StorageClient : StorageClientBase
 		}
 
 		Stream stream = streamGetter();
-		ResponseHandler handler = ResponseHandler.A(method, resource, headers, stream, options, iOptionsFactory());
-		handler.A((object)context);
-		handler.A(processResponse);
+		ResponseHandler handler = ResponseHandler.CreateSigned(method, resource, headers, stream, options, iOptionsFactory());
+		handler.SetContext(context);
+		handler.SetProcessResponse(processResponse);
 
 		Uri requestUri = null;
 		// A port is appended to the host header only when it is not the scheme's standard one (80
@@ -734,26 +734,26 @@ public class StorageClient : StorageClientBase
 		{
 			if (!headers[HeaderNames.aiK].Contains(StringTable.Text122()))
 			{
-				if (!iIsHttps && base.B().Port != 80)
+				if (!iIsHttps && base.Endpoint.Port != 80)
 				{
-					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.B().Port.ToString();
+					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.Endpoint.Port.ToString();
 				}
-				else if (iIsHttps && base.B().Port != 443)
+				else if (iIsHttps && base.Endpoint.Port != 443)
 				{
-					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.B().Port.ToString();
+					headers[HeaderNames.aiK] = headers[HeaderNames.aiK] + StringTable.Text122() + base.Endpoint.Port.ToString();
 				}
 			}
-			requestUri = new Uri((iIsHttps ? StringTable.Text123() : StringTable.Text82()) + headers[HeaderNames.aiK] + base.B().PathAndQuery);
+			requestUri = new Uri((iIsHttps ? StringTable.Text123() : StringTable.Text82()) + headers[HeaderNames.aiK] + base.Endpoint.PathAndQuery);
 		}
 
 		// Sends the request. SignRequest runs on it before it goes out, so the signature and the
 		// date header are built from the skew in effect now.
-		StorageResponse response = base.A(handler, requestUri, (Action<StorageResponse>)null);
+		StorageResponse response = base.Send(handler, requestUri, (Action<StorageResponse>)null);
 		// On that failure status, and only while the options allow another attempt, the server
 		// time is read from the error body. iClockSkew is reset from it and the whole request is
-		// sent again. storageOptions.b() is called before recursing, so the retries are bounded by
+		// sent again. storageOptions.PrepareRetry() is called before recursing, so the retries are bounded by
 		// what the options permit.
-		if (response != null && response.Status.Equals(Status.akd) && storageOptions.A())
+		if (response != null && response.Status.Equals(Status.Forbidden) && storageOptions.CanRetry())
 		{
 			// A plain stream has already been consumed by the first send, so the retry is only
 			// made when there was no body or the caller asked to replay it through the getter.
@@ -768,7 +768,7 @@ public class StorageClient : StorageClientBase
 					// ahead gives +00:05:00, which SignRequest then adds to the clock it signs
 					// with.
 					iClockSkew = DateTime.Parse(serverTime) - DateTime.Now;
-					storageOptions.b();
+					storageOptions.PrepareRetry();
 					return ExecuteRequest(storageOptions, style, method, bucketName, key, subResource, headers, streamGetter, retryWithStream, processResponse, options);
 				}
 			}
@@ -812,7 +812,7 @@ public class StorageClient : StorageClientBase
 			{
 				uri.Append('/');
 			}
-			uri.Append(HttpHelper.H(key));
+			uri.Append(HttpHelper.EscapePath(key));
 		}
 
 		//Append sub-resource as needed
@@ -876,7 +876,7 @@ public class StorageClient : StorageClientBase
 		Comparison<string> comparer = (string l, string r) => String.Compare(l, r, StringComparison.Ordinal);
 		foreach (string key in HttpHelper.Sort<string>(headersMap.Keys, comparer))
 		{
-			if (CaseInsensitiveComparer.A(key, AclConstants.ResourceHeaderNames.BucketAclKey, StringComparison.InvariantCultureIgnoreCase))
+			if (CaseInsensitiveComparer.StartsWith(key, AclConstants.ResourceHeaderNames.BucketAclKey, StringComparison.InvariantCultureIgnoreCase))
 			{
 				canonicalString.Append(key.ToLower());
 				canonicalString.Append(StringTable.Text122());
@@ -929,12 +929,12 @@ public class StorageClient : StorageClientBase
 	}
 	public override void SignRequest(HttpWebRequest req, ResponseHandler fnx)
 	{
-		RequestContext objArgs = (RequestContext)fnx.G();
-		RequestStyle style = objArgs.C();
+		RequestContext objArgs = (RequestContext)fnx.GetContext();
+		RequestStyle style = objArgs.GetStyle();
 		DateTime curDateTime = DateTime.Now;
-		HttpHelper.A(curDateTime.Add(iClockSkew));
+		HttpHelper.ToHttpDate(curDateTime.Add(iClockSkew));
 
-		string resource = objArgs.c();
+		string resource = objArgs.GetSignedResource();
 		// collect the headers
 		HeaderMap headers = new HeaderMap();
 
@@ -987,7 +987,7 @@ public class StorageClient : StorageClientBase
 				else
 					gateway = new SecurityGateway(CustomPath);
 
-				signature = gateway.GetResourceString(DefaultRegion, ClientIdentity, ProxyHost, canonicalString, objArgs.b(), out iAccessKeyID);
+				signature = gateway.GetResourceString(DefaultRegion, ClientIdentity, ProxyHost, canonicalString, objArgs.GetBucket(), out iAccessKeyID);
 				// The gateway reports a refusal as a sentinel string and not as an exception. That
 				// string is turned into SecurityGateway403Exception, which is rethrown without the
 				// generic logging below.
@@ -1009,7 +1009,7 @@ public class StorageClient : StorageClientBase
 		}
 		else
 		{
-			signature = Convert.ToBase64String(HttpHelper.a(Encoding.UTF8, iSecretAccessKey, canonicalString));
+			signature = Convert.ToBase64String(HttpHelper.HmacSha1(Encoding.UTF8, iSecretAccessKey, canonicalString));
 		}
 		req.Headers[HeaderNames.aic] = string.Format(StringTable.Text133(), iAccessKeyID, signature);
 
@@ -1021,7 +1021,7 @@ public class StorageClient : StorageClientBase
 
 	private static IStorageOptions CreateDefaultOptions()
 	{
-		return new DefaultStorageOptions(AppConfiguration.A().a().GeneralOptions.RetryAttempts, AppConfiguration.A().a().GeneralOptions.b());
+		return new DefaultStorageOptions(AppConfiguration.Instance.Options.GeneralOptions.RetryAttempts, AppConfiguration.Instance.Options.GeneralOptions.RetryInterval);
 	}
 
 	private static class RequestParameters

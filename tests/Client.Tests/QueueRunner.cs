@@ -14,7 +14,7 @@ namespace Client.Tests
         public static List<QueuedItem> Run(CommandFactory factory, CommandEventArgs request)
         {
             List<BackupCommand> commands = factory.CreateTransferCommands(request);
-            QueueEngine queue = QueueManager.A().A(true, true);
+            QueueEngine queue = QueueManager.Instance.CreateEngine(true, true);
             var idle = new ManualResetEvent(false);
             queue.Start();
             queue.AddIdleHandler(new EventHandler((s, e) => idle.Set()));
@@ -31,7 +31,7 @@ namespace Client.Tests
         {
             foreach (QueuedItem item in items)
             {
-                Assert.True(item.a() == QueueItemStatus.Done, item.b() + ": " + item.a() + " " + item.b().ed());
+                Assert.True(item.Status == QueueItemStatus.Done, item.Command + ": " + item.Status + " " + item.Command.GetError());
             }
         }
     }

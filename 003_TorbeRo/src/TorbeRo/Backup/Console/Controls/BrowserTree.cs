@@ -56,8 +56,8 @@ namespace TorbeRo.Backup.Console.Controls
             // Stops here in the designer so that icons and feature flags are not loaded there.
             if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Designtime) return;
 
-            navigateTree.ImageList = IconProvider.a();
-            navigateTree.StateImageList = IconProvider.A();
+            navigateTree.ImageList = IconProvider.GetImageList();
+            navigateTree.StateImageList = IconProvider.GetStateImages();
 
             m_showSharedFoldersInsteadOfDrives = FeatureFlags.o() || FeatureFlags.P();
 
@@ -327,7 +327,7 @@ namespace TorbeRo.Backup.Console.Controls
                         // Matches the node's own path and paths below it; the separator keeps
                         // siblings whose names share the prefix (for example, "Data2" for "Data")
                         // from matching.
-                        var nodePath = ((StorageObject)node.Tag).CR().TrimEnd('\\');
+                        var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
                         if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
                             || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -344,7 +344,7 @@ namespace TorbeRo.Backup.Console.Controls
                     {
                         var path = m_reservedExcluded[i].Path;
 
-                        var nodePath = ((StorageObject)node.Tag).CR().TrimEnd('\\');
+                        var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
                         if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
                             || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -496,15 +496,15 @@ namespace TorbeRo.Backup.Console.Controls
         {
             var childNodes = new List<TreeNode>();
 
-            EngineSettings.Instance.FindShareAndConnect(folder.fc());
-            Bucket[] childFolders = folder.a(folder.fc());
+            EngineSettings.Instance.FindShareAndConnect(folder.GetPathOrNull());
+            Bucket[] childFolders = folder.GetSubFolders(folder.GetPathOrNull());
 
             var treeNodeProperties = new Dictionary<Bucket, TreeNodeTypeAndVssProps>();
 
 
             // A null path means the root: the node lists are rebuilt from scratch, so the clears
             // must come before any node is added below.
-            if (folder.fc() == null)
+            if (folder.GetPathOrNull() == null)
             {
                 ShareDriveNodes.Clear();
                 NetworkShareAndMappedNodes.Clear();
@@ -538,7 +538,7 @@ namespace TorbeRo.Backup.Console.Controls
 
                     foreach (Bucket childFolder in childFolders)
                     {
-                        if (String.Compare(childFolder.fc(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
+                        if (String.Compare(childFolder.GetPathOrNull(), CreateMyFtpServer().NormalizePath(drive.Name), true) == 0)
                         {
                             treeNodeProperties.Add(childFolder, new TreeNodeTypeAndVssProps(nodeKind, VssSnapshotManager.A(drive)));
                             break;
@@ -549,7 +549,7 @@ namespace TorbeRo.Backup.Console.Controls
                 // Drive names are captured before the m_showDrives clear below, so shared folders
                 // can still be matched to existing drives even when the drives themselves are
                 // hidden.
-                var lstOfServers = treeNodeProperties.Keys.Select(folder1 => folder1.fc().ToUpper()).ToList();
+                var lstOfServers = treeNodeProperties.Keys.Select(folder1 => folder1.GetPathOrNull().ToUpper()).ToList();
                 
                 //new lets check what we add - if m_showDrives == false then we do not want to see local drives
                 //so remove the'm
@@ -562,14 +562,14 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     try
                     {
-                        var sharedFolders = PathHelper.a();
+                        var sharedFolders = LocalShare.GetAll();
                         foreach (var sharedFolder in sharedFolders)
                         {
                             // A shared folder is listed only when its key matches one of the drive
                             // names taken above.
-                            if (lstOfServers.Contains(sharedFolder.b()))
+                            if (lstOfServers.Contains(sharedFolder.GetDriveRoot()))
                             {
-                                treeNodeProperties.Add(CreateMyFtpServer().A(HistoryPathHelper.GetLocalPathFromHistory(sharedFolder.a())), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
+                                treeNodeProperties.Add(CreateMyFtpServer().GetCloudFolder(HistoryPathHelper.GetLocalPathFromHistory(sharedFolder.GetName())), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
                             }
 
                         }
@@ -591,7 +591,7 @@ namespace TorbeRo.Backup.Console.Controls
                 lock (m_reserved)
                 foreach (PlanItem path in m_reserved)
                 {
-                    if (PathHelper.a(path.Path))
+                    if (PathHelper.IsUncPath(path.Path))
                     {
                         string hostName = PathHelper.GetUncComputer(path.Path);
                         string shareName = PathHelper.GetFileName(PathHelper.GetNetworkSharePath(path.Path));
@@ -629,13 +629,13 @@ namespace TorbeRo.Backup.Console.Controls
                     //add local shared folders
                     foreach (string localFolder in localFolders)
                     {
-                        treeNodeProperties.Add(CreateMyFtpServer().A(HistoryPathHelper.GetLocalPathFromHistory(localFolder)), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
+                        treeNodeProperties.Add(CreateMyFtpServer().GetCloudFolder(HistoryPathHelper.GetLocalPathFromHistory(localFolder)), new TreeNodeTypeAndVssProps(NodeKind.SharedFolder, false));
                     }    
                 }
 
                 foreach (var hostRemoteShare in hostRemoteShares)
                 {
-                    Bucket mappedDrive = CreateMyFtpServer().A(Localization.ResourceKeys.gJ() + hostRemoteShare);
+                    Bucket mappedDrive = CreateMyFtpServer().GetCloudFolder(Localization.ResourceKeys.gJ() + hostRemoteShare);
                     treeNodeProperties.Add(mappedDrive, new TreeNodeTypeAndVssProps(NodeKind.MappedDrive, false));
                 }
 
@@ -649,7 +649,7 @@ namespace TorbeRo.Backup.Console.Controls
             else if (childFolders != null)
             {
                 var childFoldersSorted = new List<Bucket>(childFolders);
-                childFoldersSorted.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                childFoldersSorted.Sort((x, y) => x.GetListedName().CompareTo(y.GetListedName()));
                 childFolders = childFoldersSorted.ToArray();
             }
 
@@ -662,14 +662,14 @@ namespace TorbeRo.Backup.Console.Controls
                         // Reparse points are skipped only below the root, because root entries are
                         // drives and shares, not directories. Whether a reparse point is shown
                         // depends on info.F().
-                        if (folder.fc() != null)
+                        if (folder.GetPathOrNull() != null)
                         {
-                            IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].fc()));
+                            IFileMetadata info = new DatabaseFile(CreateMyFtpServer().ToSystemPath(childFolders[i].GetPathOrNull()));
                             if ((info.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint && !info.IsMountPoint)
                                 continue;
                         }
 
-                        var tn = new TreeNode(childFolders[i].Cq());
+                        var tn = new TreeNode(childFolders[i].GetListedName());
                         tn.Tag = childFolders[i];
                         tn.Checked = isChecked;
 
@@ -698,7 +698,7 @@ namespace TorbeRo.Backup.Console.Controls
                                 case NodeKind.MappedDrive:
                                     tn.ImageIndex = 5;
                                     tn.SelectedImageIndex = 5;
-                                    tn.Text = childFolders[i].CR();
+                                    tn.Text = childFolders[i].GetDataId();
                                     NetworkShareAndMappedNodes.Add(tn);
                                     break;
                             }
@@ -718,20 +718,20 @@ namespace TorbeRo.Backup.Console.Controls
                     }
                     catch (Exception ed)
                     {
-                        Log.ErrorWithException("Failed to scan folder " + childFolders[i].fc(), ed);
+                        Log.ErrorWithException("Failed to scan folder " + childFolders[i].GetPathOrNull(), ed);
                     }
                 }
 
 
-            StorageFile[] childFilesUn = folder.c();
+            StorageFile[] childFilesUn = folder.GetFiles();
             if (childFilesUn != null)
             {
                 var childFiles = new List<StorageFile>(childFilesUn);
-                childFiles.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                childFiles.Sort((x, y) => x.GetListedName().CompareTo(y.GetListedName()));
             
                 foreach (var f in childFiles)
                 {
-                    var tn = new TreeNode(f.Cq())
+                    var tn = new TreeNode(f.GetListedName())
                     {
                         Tag = f,
                         Checked = isChecked,
@@ -760,7 +760,7 @@ namespace TorbeRo.Backup.Console.Controls
                         {
                             foreach (TreeNode subNode in childNodes)
                             {
-                                string nodePath = ((StorageObject)subNode.Tag).CR();
+                                string nodePath = ((StorageObject)subNode.Tag).GetDataId();
                                 if (!nodePath.EndsWith(Localization.ResourceKeys.DS())) nodePath += Localization.ResourceKeys.DS();
 
                                 if (path.Equals(nodePath.TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase))
@@ -819,7 +819,7 @@ namespace TorbeRo.Backup.Console.Controls
                     if (path.StartsWith(mask, StringComparison.InvariantCultureIgnoreCase))
                         foreach (TreeNode subNode in childNodes)
                         {
-                            string nodePath = ((StorageObject)subNode.Tag).CR();
+                            string nodePath = ((StorageObject)subNode.Tag).GetDataId();
 
                             if (path.Equals(nodePath, StringComparison.InvariantCultureIgnoreCase))
                             {
@@ -876,10 +876,10 @@ namespace TorbeRo.Backup.Console.Controls
         private static int GetNodeTypeFromFilesystemItem(StorageObject container)
         {
             int imageIndex;
-            switch (container.b())
+            switch (container.GetFileSystemObjectType())
             {
                case ObjectType.Drive:
-                    imageIndex = IconProvider.a(container.Cq());
+                    imageIndex = IconProvider.GetFileIconIndex(container.GetListedName());
                     break;
                case ObjectType.Share:
                     imageIndex = 2;
@@ -948,14 +948,14 @@ namespace TorbeRo.Backup.Console.Controls
                     var mDrive = node.Tag as StorageObject;
                     if (mDrive != null)
                     {
-                        m_excludedItems.A(mDrive.CR());
+                        m_excludedItems.A(mDrive.GetDataId());
                     }
                 }
                 else if (node.StateImageIndex == 1
                          && addChildIfChecked)
                 {
                     var mDrive = node.Tag as StorageObject;
-                    if (mDrive != null) foldersToBackup.A(mDrive.CR());
+                    if (mDrive != null) foldersToBackup.A(mDrive.GetDataId());
                 }
                 else if (node.StateImageIndex == 2)
                 {
@@ -964,12 +964,12 @@ namespace TorbeRo.Backup.Console.Controls
                         var mDrive = node.Tag as StorageObject;
                         if (mDrive != null)
                         {
-                            m_excludedItems.A(mDrive.CR());
+                            m_excludedItems.A(mDrive.GetDataId());
                         }
                     }
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((Bucket)node.Tag).CR();
+                        var path = ((Bucket)node.Tag).GetDataId();
 
                         foreach (var plannedPath in m_reserved)
                         {
@@ -999,7 +999,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     if (node.Nodes.Count == 1 && node.Nodes[0].Tag == null)
                     {
-                        var path = ((Bucket)node.Tag).CR();
+                        var path = ((Bucket)node.Tag).GetDataId();
 
                         foreach (var plannedPath in m_reserved)
                         {
@@ -1021,14 +1021,14 @@ namespace TorbeRo.Backup.Console.Controls
                         }
 
                         var mDrive = node.Tag as StorageObject;
-                        if (mDrive != null) foldersToBackup.A(mDrive.CR());
+                        if (mDrive != null) foldersToBackup.A(mDrive.GetDataId());
                     }
                     else
                     {
                         if (addChildIfChecked)
                         {
                             var mDrive = node.Tag as StorageObject;
-                            if (mDrive != null) foldersToBackup.A(mDrive.CR()); 
+                            if (mDrive != null) foldersToBackup.A(mDrive.GetDataId()); 
                         }
                         // Below a state 3 node the ancestor path already covers the children, so
                         // checked children are not added again and only unchecked ones are
@@ -1111,7 +1111,7 @@ namespace TorbeRo.Backup.Console.Controls
         /// </summary>
         private void GetFolderChild_DoWork(object sender, DoWorkEventArgs e)
         {
-            StartupInitializer.A();
+            StartupInitializer.ApplyProxySettings();
 
             var expandedNode = (TreeNode)e.Argument;
 
@@ -1123,7 +1123,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 // The mask always ends in exactly one separator, so a reserved path has to lie
                 // strictly under this folder to match.
-                string parentDirectoryName = folder.CR().TrimEnd('\\') + Localization.ResourceKeys.DS();
+                string parentDirectoryName = folder.GetDataId().TrimEnd('\\') + Localization.ResourceKeys.DS();
 
                 PlanItems preserved;
                 TreeNode[] childs = GetFolderChilds(folder, expandedNode.Checked, parentDirectoryName, out preserved);
@@ -1266,7 +1266,7 @@ namespace TorbeRo.Backup.Console.Controls
         /// </summary>
         public static ImageList GetTreeImages()
         {
-            ImageList source = IconProvider.a();
+            ImageList source = IconProvider.GetImageList();
             var list = new ImageList { ColorDepth = source.ColorDepth, ImageSize = source.ImageSize };
             foreach (Image image in source.Images)
                 list.Images.Add(image);
@@ -1321,7 +1321,7 @@ namespace TorbeRo.Backup.Console.Controls
 
             navigateTree.BeginUpdate();
             navigateTree.Nodes.Clear();
-            var rootNode = new TreeNode(root.Cq(), 6, 6) { Tag = root };
+            var rootNode = new TreeNode(root.GetListedName(), 6, 6) { Tag = root };
             rootNode.Nodes.Add(new TreeNode(StrRetrievingData ?? m_retievingData, 3, 3));
             navigateTree.Nodes.Add(rootNode);
             navigateTree.EndUpdate();
@@ -1333,7 +1333,7 @@ namespace TorbeRo.Backup.Console.Controls
                 TreeNode next = null;
                 foreach (TreeNode child in current.Nodes)
                 {
-                    if (child.Tag is CloudFolder && String.Equals(((CloudFolder)child.Tag).Cq().TrimEnd('\\', '/'), name, StringComparison.OrdinalIgnoreCase))
+                    if (child.Tag is CloudFolder && String.Equals(((CloudFolder)child.Tag).GetListedName().TrimEnd('\\', '/'), name, StringComparison.OrdinalIgnoreCase))
                     {
                         next = child;
                         break;
@@ -1352,12 +1352,12 @@ namespace TorbeRo.Backup.Console.Controls
             try
             {
                 var subFolders = new List<CloudFolder>(((CloudFolder)node.Tag).Folders);
-                subFolders.Sort((x, y) => x.Cq().CompareTo(y.Cq()));
+                subFolders.Sort((x, y) => x.GetListedName().CompareTo(y.GetListedName()));
                 navigateTree.BeginUpdate();
                 node.Nodes.Clear();
                 foreach (CloudFolder sub in subFolders)
                 {
-                    var tn = new TreeNode(sub.Cq(), 0, 0) { Tag = sub };
+                    var tn = new TreeNode(sub.GetListedName(), 0, 0) { Tag = sub };
                     tn.Nodes.Add(new TreeNode(StrRetrievingData ?? m_retievingData, 3, 3));
                     node.Nodes.Add(tn);
                 }
@@ -1367,7 +1367,7 @@ namespace TorbeRo.Backup.Console.Controls
             {
                 navigateTree.EndUpdate();
                 node.Nodes.Clear();
-                Log.ErrorWithException("Failed to read folder " + ((CloudFolder)node.Tag).fc(), ex);
+                Log.ErrorWithException("Failed to read folder " + ((CloudFolder)node.Tag).GetPathOrNull(), ex);
                 MessageBox.Show(this, ex.Message, StrProductName ?? EngineSettings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -1375,7 +1375,7 @@ namespace TorbeRo.Backup.Console.Controls
         private void NavigateTreeAfterSelect(object sender, TreeViewEventArgs e)
         {
             m_selectedFolder = e.Node == null ? null : e.Node.Tag as CloudFolder;
-            m_selectedPath = m_selectedFolder == null ? String.Empty : m_selectedFolder.fc();
+            m_selectedPath = m_selectedFolder == null ? String.Empty : m_selectedFolder.GetPathOrNull();
             if (SelectedPathChanged != null)
                 SelectedPathChanged(this, EventArgs.Empty);
         }
@@ -1394,9 +1394,9 @@ namespace TorbeRo.Backup.Console.Controls
                 var addFolderDlg = new Dialogs.AddSharedFolder();
                 if (addFolderDlg.ShowDialog(this) != DialogResult.OK) return;
 
-                Bucket share = CreateMyFtpServer().A(addFolderDlg.SharedLocation);
+                Bucket share = CreateMyFtpServer().GetCloudFolder(addFolderDlg.SharedLocation);
 
-                var tronNode = new TreeNode(share.CR());
+                var tronNode = new TreeNode(share.GetDataId());
                 tronNode.Tag = share;
                 tronNode.Checked = false;
                 tronNode.ImageIndex = 5;

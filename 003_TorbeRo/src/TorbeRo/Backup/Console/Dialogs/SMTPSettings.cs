@@ -235,14 +235,14 @@ namespace TorbeRo.Backup.Console.Dialogs
             err = new ErrorForm();
 
             err.Text = Resources.strTestSMTPSettings;
-            err.Picture = LinkOpener.a();
+            err.Picture = LinkOpener.ClientForum;
             err.MessageText = Resources.strSendingTestMessage;
             err.ShowProgressBar = true;
             err.ShowDetailsButton = false;
             err.ShowAbortButton = false;
             err.CloseButtonText = Resources.strCancel;
 
-            err.A();
+            err.Start();
 
             bwSendTestMessage = new BackgroundWorker();
 
@@ -274,18 +274,18 @@ namespace TorbeRo.Backup.Console.Dialogs
             // is detected here by type rather than through e.Error.
             if (e.Result is Exception)
             {
-                err.a(Resources.strSendingMessageFailed, (Exception)e.Result);
+                err.Finish(Resources.strSendingMessageFailed, (Exception)e.Result);
             }
             else
             {
-                err.A(Resources.strMessageSent);
+                err.Finish(Resources.strMessageSent);
             }
         }
 
         protected virtual void DoTestSend(object sender, DoWorkEventArgs e)
         {
             // Runs on the worker thread before the send; it must stay ahead of TestMailSender.A.
-            StartupInitializer.A();
+            StartupInitializer.ApplyProxySettings();
 
             BackgroundWorker worker = (BackgroundWorker)sender;
 

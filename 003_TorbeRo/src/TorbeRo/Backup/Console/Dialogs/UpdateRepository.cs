@@ -31,14 +31,14 @@ namespace TorbeRo.Backup.Console.Dialogs {
       lnkDescription.LinkArea = new LinkArea(lnkDescription.LinkArea.Start, AppSettingsStore.D().Length);
       // An explicit account wins; otherwise the account last used on the storage tab is
       // preselected, which may be null.
-      selectStorageAccount.SelectedAccount = selectedAccount ?? EngineSettings.Instance.GetAccountByID(AppSettingsStore.b().StorageTabAccountID);
+      selectStorageAccount.SelectedAccount = selectedAccount ?? EngineSettings.Instance.GetAccountByID(AppSettingsStore.Instance.StorageTabAccountID);
 
       // Runs once by hand so the button state and cloud image match the preselected account.
       selectStorageAccount_Changed(null, null);
       selectStorageAccount.Select();
       // Subscribes to a static hub; the FormClosing handler unsubscribes, so the handler must stay
       // a named method for removal to match.
-      SyncEventHub.A(OnSynchronizerSyncMsgChanged);
+      SyncEventHub.Subscribe(OnSynchronizerSyncMsgChanged);
     }
 
     void OnSyncMessageChanged(SyncStatus msg) {
@@ -130,9 +130,9 @@ namespace TorbeRo.Backup.Console.Dialogs {
     /// </summary>
     private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e) {
       try {
-        StartupInitializer.A();
+        StartupInitializer.ApplyProxySettings();
 
-        m_syncHelper.c();
+        m_syncHelper.Synchronize();
         e.Result = null;
       } catch (Exception ex) {
         Log.ErrorWithException("backgroundWorkerDoWork", ex);
@@ -166,7 +166,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         } else {
           // Only updates tagged with no account or with the selected account reach the UI on this
           // path; the marshalled path above skips this filter.
-          if (e.A() == null || selectStorageAccount.SelectedAccount.IsEqual(e.A())) {
+          if (e.GetConnection() == null || selectStorageAccount.SelectedAccount.IsEqual(e.GetConnection())) {
             OnSyncMessageChanged(e);
           }
         }
@@ -191,7 +191,7 @@ namespace TorbeRo.Backup.Console.Dialogs {
         return;
       }
       if (null != m_syncHelper) {
-        m_syncHelper.d();
+        m_syncHelper.Release();
         m_syncHelper = null;
       }
 

@@ -230,8 +230,8 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     public RestoreTreeView()
     {
       InitializeComponent();
-      treeView.ImageList = IconProvider.a();
-      treeView.StateImageList = IconProvider.A();
+      treeView.ImageList = IconProvider.GetImageList();
+      treeView.StateImageList = IconProvider.GetStateImages();
     }
 
     /// <summary>
@@ -377,7 +377,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
     {
       try
         {
-          StartupInitializer.A();
+          StartupInitializer.ApplyProxySettings();
           List<PlanTreeNode> ns = new List<PlanTreeNode>();
           if (FeatureFlags.O())
             {
@@ -406,7 +406,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else
                 {
                   PlanSourceNode sourceNode = new PlanSourceNode(m_source);
-                  ((PlanTreeNode)sourceNode).A(m_source.g());
+                  ((PlanTreeNode)sourceNode).SetItem(m_source.RootFolder());
                   sourceNode.Text = ((BrowserContext)m_source).a().BackupPath;
                   sourceNode.ImageIndex = 8;
                   sourceNode.SelectedImageIndex = 8;
@@ -414,8 +414,8 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                   sourceNode.SetState(0);
                   sourceNode.AddStateChanged(new EventHandler(this.OnNodeStateChanged));
                   ApplySelection(sourceNode, ((BrowserContext)m_source).a().BackupPath);
-                  if (m_source.h().Count > 0)
-                    sourceNode.Nodes.Add(PlanTreeNode.A());
+                  if (m_source.AllFolders().Count > 0)
+                    sourceNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                   ns.Add(sourceNode);
                 }
 
@@ -437,12 +437,12 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                       BaseConnection conn = ((BrowserContext) m_source).a().Clone();
                       conn.BackupPath = path;
                       BackupPlan br = new BackupPlan(conn, false, false);
-                      br.D(FeatureFlags.n());
-                      br.c(FeatureFlags.M());
-                      br.C(FeatureFlags.s());
-                      br.d(FeatureFlags.R());
+                      br.IsDatabaseFolderIncluded(FeatureFlags.n());
+                      br.IsExchangeFolderIncluded(FeatureFlags.M());
+                      br.IsVmFolderIncluded(FeatureFlags.s());
+                      br.IsSystemImageFolderIncluded(FeatureFlags.R());
                       PlanSourceNode pathNode = new PlanSourceNode(br);
-                      ((PlanTreeNode)pathNode).A(br.g());
+                      ((PlanTreeNode)pathNode).SetItem(br.RootFolder());
                       pathNode.Text = path;
                       pathNode.ImageIndex = 9;
                       pathNode.SelectedImageIndex = 9;
@@ -450,7 +450,7 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
                       pathNode.SetState(0);
                       pathNode.AddStateChanged(this.OnNodeStateChanged);
                       ApplySelection(pathNode, ((BrowserContext) br).a().BackupPath);
-                      pathNode.Nodes.Add(PlanTreeNode.A());
+                      pathNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                       ns.Add(pathNode);
                     }
                   }
@@ -463,17 +463,17 @@ namespace TorbeRo.Backup.Console.Controls.FilesForRestore
               else {
                 // Without the flag, a file backup gets one top-level node per backed-up folder.
                 // The stored preselection is applied to each of them with no path filter.
-                List<BackupFolder2> folders = m_source.h();
+                List<BackupFolder2> folders = m_source.AllFolders();
                 if (m_restorePlanType == RestorePlanType.FileBackup) {
                   foreach(BackupFolder2 folder in folders) {
                     PlanTreeNode folderNode = new PlanTreeNode();
                     folderNode.SetRestoreTreeView(this);
-                    folderNode.A(folder);
+                    folderNode.SetItem(folder);
                     folderNode.Text = folder.GetName();
                     folderNode.SetState(0);
                     folderNode.FilterPlanItems(ref m_planItems);
                     folderNode.FilterPlanVersions(ref m_planVersions);
-                    folderNode.Nodes.Add(PlanTreeNode.A());
+                    folderNode.Nodes.Add(PlanTreeNode.CreateEmptyNode());
                     ns.Add(folderNode);
                   }
                 }

@@ -159,9 +159,9 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
         }
         
         void numPeakRR_ValueChanged( object sender, EventArgs e ) {
-            this.lblEstimatedRetrievalCostValue.Text = string.Format(Resources.strDollarsPerMonth, GlacierCostCalculator.A((double)numPeakRR.Value));
+            this.lblEstimatedRetrievalCostValue.Text = string.Format(Resources.strDollarsPerMonth, GlacierCostCalculator.GetMonthlyRetrievalFee((double)numPeakRR.Value));
             if (numPeakRR.Value < numPeakRR.Maximum)
-                this.lblMaxFileSize.Text = SizeFormatter.A((long)(numPeakRR.Value * 1024 * 1024 * 4) );
+                this.lblMaxFileSize.Text = SizeFormatter.FormatSize((long)(numPeakRR.Value * 1024 * 1024 * 4) );
         }
 
         void numPeakRR_TextChanged( object sender, EventArgs e ) {
@@ -242,12 +242,12 @@ namespace TorbeRo.Backup.Console.Wizard.Restore
 
         private void lnkAwsGlacier_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkOpener.A("http://aws.amazon.com/glacier/");
+            LinkOpener.Open("http://aws.amazon.com/glacier/");
         }
 
         private void lnkUsePeakRetrievalRate_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkOpener.A("http://aws.amazon.com/glacier/faqs/#How_much_data_can_I_retrieve_for_free");
+            LinkOpener.Open("http://aws.amazon.com/glacier/faqs/#How_much_data_can_I_retrieve_for_free");
         }
 
         #region Component Designer generated code
