@@ -70,15 +70,13 @@ internal class SchedulerService
     {
         lock (autoStartPlanWatchers)
         {
-            if (!watchedPlanFolders.Add(path))
+            if (autoStartPlanWatchers.Exists(each => each.FolderPath == PathHelper.ToFileSystemCase(path)))
                 return;
             var watcher = new ProjectWatcher(path);
             watcher.AddPlanChanged(new EventHandler<PlanChangedEventArgs>(autoStartPlansFileSystemWatcher_Changed));
             autoStartPlanWatchers.Add(watcher);
         }
     }
-
-    static readonly HashSet<string> watchedPlanFolders = new HashSet<string>();
 
     /// <summary>
     /// Handles a start request from the command channel. A request with Start unset can still clear
