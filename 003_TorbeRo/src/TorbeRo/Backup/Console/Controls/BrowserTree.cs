@@ -322,14 +322,7 @@ namespace TorbeRo.Backup.Console.Controls
                     // Goes backwards so RemoveAt does not skip the item that shifts into index i.
                     for (int i = m_reserved.Count - 1; i >= 0; i--)
                     {
-                        var path = m_reserved[i].Path;
-
-                        // Matches the node's own path and paths below it; the separator keeps
-                        // siblings whose names share the prefix (for example, "Data2" for "Data")
-                        // from matching.
-                        var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
-                        if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
-                            || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
+                        if (IsNodePathOrBelow(node, m_reserved[i].Path))
                         {
                             m_reserved.RemoveAt(i);
                         }
@@ -342,11 +335,7 @@ namespace TorbeRo.Backup.Console.Controls
                 {
                     for (int i = m_reservedExcluded.Count - 1; i >= 0; i--)
                     {
-                        var path = m_reservedExcluded[i].Path;
-
-                        var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
-                        if (path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
-                            || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase))
+                        if (IsNodePathOrBelow(node, m_reservedExcluded[i].Path))
                         {
                             m_reservedExcluded.RemoveAt(i);
                         }
@@ -362,6 +351,17 @@ namespace TorbeRo.Backup.Console.Controls
             UpdateVssWarningVisibility();
 
 
+        }
+
+        /// <summary>
+        /// Matches the node's own path and paths below it; the separator keeps siblings whose names
+        /// share the prefix (for example, "Data2" for "Data") from matching.
+        /// </summary>
+        private static bool IsNodePathOrBelow(TreeNode node, string path)
+        {
+            var nodePath = ((StorageObject)node.Tag).GetDataId().TrimEnd('\\');
+            return path.TrimEnd('\\').Equals(nodePath, StringComparison.InvariantCultureIgnoreCase)
+                || path.StartsWith(nodePath + Localization.ResourceKeys.DS(), StringComparison.InvariantCultureIgnoreCase);
         }
 
 
