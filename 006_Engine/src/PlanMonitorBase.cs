@@ -163,17 +163,19 @@ public abstract class PlanMonitorBase
         {
             if (PlanChanged != null)
                 foreach (EventHandler<PlanStatusChangedEventArgs> handler in PlanChanged.GetInvocationList())
-                handler.BeginInvoke(this, new PlanStatusChangedEventArgs(planId, planFolder), ar =>
                 {
-                    try
+                    handler.BeginInvoke(this, new PlanStatusChangedEventArgs(planId, planFolder), ar =>
                     {
-                        handler.EndInvoke(ar);
-                    }
-                    catch (Exception ex)
-                    {
-                        Log2.Error2(String.Format(StringTable.Cn(), message, planId), ex);
-                    }
-                }, planId);
+                        try
+                        {
+                            handler.EndInvoke(ar);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log2.Error2(String.Format(StringTable.Cn(), message, planId), ex);
+                        }
+                    }, planId);
+                }
         }
         else
         {
