@@ -366,8 +366,8 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 if (vmSession.AreAllFilesDone)
                 {
                     // Encryption is switched off on the shared Storage before the history
-                    // descriptor is uploaded and is not switched back in this method, so later
-                    // machines in the same run inherit the setting.
+                    // descriptor is uploaded and switched back to the plan's setting once it is
+                    // flushed below, so later machines in the same run upload as the plan says.
                     Storage.UseEncryption = false;
                     Connection.SetBackupOptions(true, Storage);
 
@@ -382,6 +382,9 @@ internal class VmBackupJob : VirtualMachineRestoreBase
                 {
                     ArchiveWriter.Bv();
                     ArchiveWriter.k();
+
+                    Storage.UseEncryption = EsxiPlan.UseEncryption;
+                    Connection.SetBackupOptions(true, Storage);
                 }
 
                 if (vmSession.AreAllFilesDone)
