@@ -452,7 +452,7 @@ internal class VmBackupJob : VirtualMachineRestoreBase
             // again rather than reusing the earlier reference.
             using (VMwareConnection connectionDel2 = ((IVMwareConnectionFactory)connDel).Connect((IVMwareConnectionSettings)connectionDel))
             {
-                EsxiHost conn = (EsxiHost)connectionDel2.GetHost(EsxiPlan.Host, CancelToken);
+                EsxiHost conn = (EsxiHost)connectionDel2.GetHost(EsxiPlan.Host, (ICancelable)c);
 
                 List<IVMwareVirtualMachine> virtualMachinesDel = ((IEsxiHost)conn).GetVirtualMachines((ICancelable)c);
 
