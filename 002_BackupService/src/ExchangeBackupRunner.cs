@@ -359,6 +359,10 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         #endregion
 
         #region Backup needed files
+        // Detaching the list stops the plan and settings files below, and any later uploads, from
+        // being added to the last database's operations.
+        operations = null;
+
         // The plan and settings files are uploaded only when the plan asks for it and the run was
         // not interrupted. The UI settings file is skipped when it does not exist.
         if (!IsInterrupted && m_plan.SavePlanInCloud)
@@ -381,10 +385,6 @@ internal class ExchangeBackupRunner : BackupPlanRunner
         // Update status.
         ((BackupPlanRunner2)this).Status().Description = string.Empty;
         ((BackupPlanRunner2)this).Status().Save(ExecutionStatus.Uploading);
-
-        // Detaching the list stops the plan and settings files above, and any later uploads, from
-        // being added to the last database's operations.
-        operations = null;
 
         // Closing flushes what was queued while the completed handler is still attached, so
         // EndVssBackup runs for the collected databases. The writer is reopened only when the run
