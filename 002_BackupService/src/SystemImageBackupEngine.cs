@@ -156,6 +156,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
             _backupMutex = InstanceLock.GetMutex(LogMessages.SystemImageBackupPlan());
             if (InstanceLock.IsHeldElsewhere(LogMessages.SystemImageBackupPlan()) || !_backupMutex.WaitOne(0))
             {
+                _backupMutex = null;
                 throw new Exception(TorbeRo.Backup.Engine.Properties.Resources.errorAnotherSystemImageBackupPlanIsRunning);
             }
             InitializeBackup(true);
@@ -472,7 +473,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
 
     /// <summary>
     /// The base class is disposed first, and then the cancel signal, the instance lock and the
-    /// upload session are released. The lock is released only if it was created.
+    /// upload session are released. The lock is released only if it was taken.
     /// </summary>
     public override void Dispose()
     {
