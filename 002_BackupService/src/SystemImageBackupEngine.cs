@@ -276,7 +276,7 @@ internal class SystemImageBackupEngine : BackupPlanRunner
                     // folder uploads whole, under its own history name.
                     if (string.CompareOrdinal(backupDate, backupFolderName) == 0)
                     {
-                        _uploadStorage.AddDirectory(backupFolderName, backupFolderName,
+                        _uploadStorage.AddDirectory(backupFolder, backupFolderName,
                             FileFilters.Create(true, LogMessages.ImageInformation()), false);
                     }
                     else
