@@ -96,11 +96,11 @@ internal class ErrorCounter
 
         }
 
-        // These two branches count only when the run was not interrupted for a known reason.
+        // These two branches apply only when the run was not interrupted for a known reason; only
+        // the second, an item missing on storage, counts as an error.
         if (e.EventType == EventKind.Backuped && reason == EngineInterruptedReason.Unknown)
         {
             Log2.Info(string.Format(Localization.LogMessages.BackupSuccessful, e.FilePath));
-            GetErrorCount++;
             return;
         }
 
