@@ -76,6 +76,7 @@ namespace TorbeRo.Backup.Console.Options
         /// Applies the options and optionally raises SettingsChanged.
         /// </summary>
         public void SaveSettings(bool generateSettingsChanged = false) {
+            Serializer.Save(this.Serializer);
             ApplyOptions();
             if(generateSettingsChanged) {
                 GenerateSettingsChanged();
