@@ -241,13 +241,14 @@ public class ChunkedBackupFile : BackupFile2
 
 	internal override void UpdateVersionRecord(DatabaseUtil files, bool needRetry, bool mergedFlag)
 	{
-		// The base call already consumes TryBeginOperation. On a final attempt isFinished is then
-		// true, so the check below returns early and AddHashes cannot run after a non-retry base
-		// call.
+		// The base call consumes TryBeginOperation, so whether the item was finished already is
+		// asked before it (a retry call sets nothing); only an item finished earlier skips the
+		// hashes.
+		bool finishedBefore = !TryBeginOperation(true);
 		base.UpdateVersionRecord(files, needRetry, mergedFlag);
 		lock (SyncLock)
 		{
-			if (!TryBeginOperation(needRetry))
+			if (finishedBefore)
 				return;
 
 			try
