@@ -189,12 +189,12 @@ public partial class BackupJob2 : IDisposable
 
 	public int QueuedCount
 	{
-		get { return queue.GetSkippedCount(); }
+		get { return queue.GetQueueLength(); }
 	}
 
 	public int SkippedCount
 	{
-		get { return queue.GetQueueLength(); }
+		get { return queue.GetSkippedCount(); }
 	}
 
 	public long QueuedBytes
