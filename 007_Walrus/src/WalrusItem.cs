@@ -665,7 +665,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             return;
         }
         AclStorage client = ClientFactory.CreateClient(GetSettings(), GetItemData().IsExternalBucket());
-        client.PutObject(BucketName, StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
+        client.PutObject(BucketName, Prefix.TrimEnd('/') + StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
     }
 
     public override Folder ExecuteOnChild(string name, TransferListener listener)
