@@ -808,9 +808,9 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
         lock (this)
         {
             // The root has no bucket data, so the external flag is only written below the root; it
-            // is set to the value of noCache.
+            // is set from whether the enclosing bucket is a shared one.
             if (base.GetObjectType() != ObjectType.RootFolder)
-                GetItemData().SetExternalBucket(noCache);
+                GetItemData().SetExternalBucket(ObjectType.ExternalBucket == GetItemData().GetObjectType());
 
             if (null == GetChildItems())
                 LoadChildren(false, fileMask, options);
