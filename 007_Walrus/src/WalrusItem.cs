@@ -665,7 +665,7 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
             return;
         }
         AclStorage client = ClientFactory.CreateClient(GetSettings(), GetItemData().IsExternalBucket());
-        client.PutObject(BucketName, StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
+        client.PutObject(BucketName, Prefix.TrimEnd('/') + StringTable.Text47(), new HeaderMap(), new byte[0], (RequestOptions)listener);
     }
 
     public override Folder ExecuteOnChild(string name, TransferListener listener)
@@ -808,9 +808,9 @@ public partial class WalrusItem : Folder, IUrlItem, IWebItem
         lock (this)
         {
             // The root has no bucket data, so the external flag is only written below the root; it
-            // is set to the value of noCache.
+            // is set from whether the enclosing bucket is a shared one.
             if (base.GetObjectType() != ObjectType.RootFolder)
-                GetItemData().SetExternalBucket(noCache);
+                GetItemData().SetExternalBucket(ObjectType.ExternalBucket == GetItemData().GetObjectType());
 
             if (null == GetChildItems())
                 LoadChildren(false, fileMask, options);
