@@ -26,13 +26,14 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public EnumLastRunResult LastRunResult {
             get {
+                var status = plan.Status;
                 // Every property guards against a null status; the plan may not have run yet.
-                if (plan.Status == null) {
+                if (status == null) {
                     return EnumLastRunResult.Unknown;
                 }
 
                 // Modes not listed here fall through to Running.
-                switch (plan.Status.Mode) {
+                switch (status.Mode) {
                     case PlanStatusEnum.Success:
                         return EnumLastRunResult.Success;
                     case PlanStatusEnum.InterruptedBySchedule:
@@ -59,11 +60,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public string LastRunResultDescription {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return string.Empty;
                 }
 
-                return plan.Status.LastRunResult;
+                return status.LastRunResult;
             }
         }
 
@@ -72,13 +74,14 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public EnumCurrentStatus CurrentStatus {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return EnumCurrentStatus.NotStarted;
                 }
 
                 // Analysis, initialization and pre or post backup stages are all shown as
                 // SearchingForModifiedFiles.
-                switch (plan.Status.Mode) {
+                switch (status.Mode) {
                     case PlanStatusEnum.InProgress:
                         return EnumCurrentStatus.Running;
                     case PlanStatusEnum.Analyze:
@@ -105,11 +108,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public string CurrentStatusDescription {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return string.Empty;
                 }
 
-                return plan.Status.CurrentStatus;
+                return status.CurrentStatus;
             }
         }
 
@@ -118,12 +122,13 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public DateTime LastRunTime {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     // MaxValue, not MinValue, marks a plan that has no status.
                     return DateTime.MaxValue;
                 }
 
-                return plan.Status.LastRunTime;
+                return status.LastRunTime;
             }
         }
 
@@ -132,13 +137,14 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int DeletedFileCount {
             get {
+                var status = plan.Status;
                 // Deletion counts exist only on the engine PlanStatus subtype; other status types
                 // report 0.
-                if (plan.Status == null || !(plan.Status is TorbeRo.Backup.Engine.Status.PlanStatus)) {
+                if (status == null || !(status is TorbeRo.Backup.Engine.Status.PlanStatus)) {
                     return 0;
                 }
 
-                return ((TorbeRo.Backup.Engine.Status.PlanStatus)plan.Status).DeletedFileCount;
+                return ((TorbeRo.Backup.Engine.Status.PlanStatus)status).DeletedFileCount;
             }
         }
 
@@ -147,11 +153,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int TotalFilesToDeleteCount {
             get {
-                if (plan.Status == null || !(plan.Status is TorbeRo.Backup.Engine.Status.PlanStatus)) {
+                var status = plan.Status;
+                if (status == null || !(status is TorbeRo.Backup.Engine.Status.PlanStatus)) {
                     return 0;
                 }
 
-                return ((TorbeRo.Backup.Engine.Status.PlanStatus)plan.Status).FilesToDeleteCount;
+                return ((TorbeRo.Backup.Engine.Status.PlanStatus)status).FilesToDeleteCount;
             }
         }
 
@@ -160,11 +167,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public long DataSize {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.DataSize;
+                return status.DataSize;
             }
         }
 
@@ -173,11 +181,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public virtual TimeSpan ElapsedTime {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return TimeSpan.Zero;
                 }
 
-                return plan.Status.ElapsedTime;
+                return status.ElapsedTime;
             }
         }
 
@@ -186,11 +195,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public TimeSpan TimeLeft {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return TimeSpan.Zero;
                 }
 
-                return plan.Status.TimeLeft;
+                return status.TimeLeft;
             }
         }
 
@@ -199,11 +209,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int Progress {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.Progress;
+                return status.Progress;
             }
         }
 
@@ -212,11 +223,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int UploadedFileCount {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.UploadedFileCount;
+                return status.UploadedFileCount;
             }
         }
 
@@ -225,11 +237,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int TotalFileCount {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.FileCount;
+                return status.FileCount;
             }
         }
 
@@ -238,11 +251,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int FailedFileCount {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.FailedFileCount;
+                return status.FailedFileCount;
             }
         }
 
@@ -251,11 +265,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public long Speed {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.Speed;
+                return status.Speed;
             }
         }
 
@@ -264,11 +279,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public string LastFile {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return string.Empty;
                 }
 
-                return plan.Status.LastFile;
+                return status.LastFile;
             }
         }
 
@@ -277,11 +293,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int FilesInProgress {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.FilesInProgress;
+                return status.FilesInProgress;
             }
         }
 
@@ -290,11 +307,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public int ExistingFilesSkipCount {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return 0;
                 }
 
-                return plan.Status.ExistingFilesSkipCount;
+                return status.ExistingFilesSkipCount;
             }
         }
 
@@ -303,11 +321,12 @@ namespace TorbeRo.Backup.API {
         /// </summary>
         public bool IsRunning {
             get {
-                if (plan.Status == null) {
+                var status = plan.Status;
+                if (status == null) {
                     return false;
                 }
 
-                return plan.Status.IsRunning;
+                return status.IsRunning;
             }
         }
 
