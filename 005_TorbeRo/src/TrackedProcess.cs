@@ -76,16 +76,16 @@ public class TrackedProcess : IEquatable<TrackedProcess>
     /// <param name="process">Process object to control</param>
     public void AttachProcess(Process process)
     {
+        IsRunning = true;
+        LogFacade.LogInfoFormat(LocalizedStrings.BackupTaskStarted, Id, process.Id);
+
         lock (_locker)
         {
             _process = process;
 
-            _process.EnableRaisingEvents = true;
             _process.Exited += RunTaskCompleted;
+            _process.EnableRaisingEvents = true;
         }
-        
-        IsRunning = true;
-        LogFacade.LogInfoFormat(LocalizedStrings.BackupTaskStarted, Id, process.Id);
     }
 
     void RunTaskCompleted(object sender, EventArgs e)
