@@ -829,8 +829,8 @@ public class BackupPlanWizard : BackupPlanWizardBase
 	/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 	private void OnExcludeMappedDriveLinkClicked(object sender, EventArgs e)
 	{
-		// This handler removes the whole backup source step from the wizard, not just one item.
-		this.wizardForm.RemoveStep(this.cloudBackupSource);
+		// This handler takes the user back to the backup source step, where the mapped drive can be cleared.
+		this.wizardForm.GoToStep(this.cloudBackupSource);
 	}
 
 	/// <summary>

@@ -301,6 +301,15 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
         Assert.Equal(RecurType.RealTime, saved.Schedule.RecurType);
     }
 
+    // The mapped-drive warning's link on the schedule step takes the user back to the sources step.
+    [Fact]
+    public void MappedDriveLinkGoesBackToTheSources()
+    {
+        BaseWizardForm wizard = FilesPlanToSchedule("Ada mapped");
+        Ui(() => Handler(wizard.CurrentStep, "warningMappedDrive_LinkClicked"));
+        Assert.Equal("BackupSource", Ui(() => wizard.CurrentStep.GetType().Name));
+    }
+
     // A folder account added through File > Storage accounts while the main window shows its welcome
     // page (as it starts with no account) brings up the overview.
     [Fact]

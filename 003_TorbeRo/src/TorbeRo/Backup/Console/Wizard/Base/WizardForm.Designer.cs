@@ -84,18 +84,6 @@ namespace TorbeRo.Backup.Console.Wizard.Base {
             this.NextClicked(sender, e);
         }
 
-        /// <summary>
-        /// Takes a step out of the wizard together with its navigation link.
-        /// </summary>
-        public void RemoveStep(TorbeRo.Wizard.WizardStep step) {
-            this.Steps.Remove(step);
-            LinkLabel box;
-            if (this.Navigation.TryGetValue(step, out box)) {
-                this.panelLeft.Controls.Remove(box);
-                this.Navigation.Remove(step);
-            }
-        }
-
         protected override void Dispose(bool disposing) {
             if (disposing && (this.components != null)) {
                 this.components.Dispose();
