@@ -75,7 +75,7 @@ public class FileBackupEngine : BackupJob
                 {
                     state = Operation.Edit;
                 }
-                LoadItemForFullScan(uploadPath, dirPath, localPath, false, state, GetContext().FindFolderByPath(historyPath), true);
+                LoadItemForFullScan(uploadPath, dirPath, localPath, true, state, GetContext().FindFolderByPath(historyPath), true);
                 isContinueChecks = false;
             }
             else if (FileHelper.FileExists(dirPath))
