@@ -571,15 +571,18 @@ public static class VssSnapshotManager
         {
             if (!driveInfoCacheCollection.ContainsKey(drive))
             {
-                driveInfoCacheCollection[drive] = new VolumeSnapshotState(drive);
-                // Paths under the local storage folder are always marked unsupported, without
-                // querying the drive.
+                // Paths under the local storage folder are marked unsupported, without querying
+                // the drive, on a state that is not cached, so other paths on the volume still get
+                // the drive's own answer.
                 if (path.StartsWith(EngineSettings.LocalStorageFolder))
                 {
-                    driveInfoCacheCollection[drive].SetIsSupported(false);
+                    VolumeSnapshotState storageState = new VolumeSnapshotState(drive);
+                    storageState.SetIsSupported(false);
+                    return storageState;
                 }
                 else
                 {
+                    driveInfoCacheCollection[drive] = new VolumeSnapshotState(drive);
                     try
                     {
                         var di = new DriveInfo(drive);
