@@ -113,7 +113,7 @@ public class SystemImageBackupCatalog : DatabaseBase
 	}
 
 	/// <summary>
-	/// Returns the newest backup of the kind whose label is at or before the date, or null if none
+	/// Returns the newest backup of the kind created at or before the date, or null if none
 	/// qualifies.
 	/// </summary>
 	public SystemImageBackupEntry FindLatestOfKindBefore(SystemImageBackupKinds kind, DateTime date)
