@@ -272,6 +272,9 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
         Form warning = WaitFor<Form>(f => f.GetType().Name == "MessageBoxForm");
         Ui(() => Controls(warning).OfType<Button>().Single().PerformClick());
         Closed(warning);
+        // The OK handler ends by setting DialogResult.None once the warning returns; a click before that is lost.
+        for (DateTime end = DateTime.Now.AddSeconds(10); dialog.DialogResult != DialogResult.None && DateTime.Now < end; )
+            Thread.Sleep(100);
         Ui(() =>
         {
             Assert.True(dialog.Visible, "the dialog closed on the warning");
