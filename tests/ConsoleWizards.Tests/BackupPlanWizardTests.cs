@@ -19,8 +19,8 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
     private readonly Form main;
 
     // One main window for the class, on a thread of its own as the console's start opens it behind
-    // the licence gate, over one settings folder; it stays hidden when done (its pages keep handlers
-    // on the engine's static events).
+    // the licence gate, over one settings folder; it is closed when done, so that its message loop ends
+    // and the runner can exit.
     public sealed class MainWindow : IDisposable
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "console-wizards-" + Guid.NewGuid().ToString("N"));
@@ -48,7 +48,7 @@ public partial class BackupPlanWizardTests : IClassFixture<BackupPlanWizardTests
 
         public void Dispose()
         {
-            Form.Invoke(new MethodInvoker(Form.Hide));
+            Form.Invoke(new MethodInvoker(Form.Close));
             EngineSettings.DefaultSettingsFolder = previousFolder;
             try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
